@@ -1,0 +1,6 @@
+namespace PELMEDEX.IceLib.Configuration.DataTypes
+{
+    internal sealed class NamespaceDoc
+    {
+    }
+}

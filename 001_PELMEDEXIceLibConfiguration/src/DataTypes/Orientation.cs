@@ -1,0 +1,14 @@
+namespace PELMEDEX.IceLib.Configuration.DataTypes
+{
+	public enum Orientation
+	{
+		/// <summary>
+		/// None is the zero default, meaning no orientation.
+		/// </summary>
+		None,
+
+		Portrait,
+
+		Landscape
+	}
+}

@@ -1,0 +1,14 @@
+namespace PELMEDEX.IceLib.Configuration
+{
+	internal enum ManagedPhoneGroupTabType
+	{
+		/// <summary>
+		/// None is the zero default, meaning no tab.
+		/// </summary>
+		None,
+
+		Options,
+
+		AdvancedOptions
+	}
+}

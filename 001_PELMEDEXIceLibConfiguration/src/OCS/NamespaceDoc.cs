@@ -1,0 +1,9 @@
+namespace PELMEDEX.IceLib.Configuration.OCS
+{
+    /// <summary>
+    /// Holds no code; it exists only to carry the namespace documentation.
+    /// </summary>
+    internal sealed class NamespaceDoc
+    {
+    }
+}

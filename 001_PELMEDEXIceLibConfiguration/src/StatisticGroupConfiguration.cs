@@ -1,0 +1,200 @@
+using System.Collections.ObjectModel;
+using PELMEDEX.Diagnostics;
+
+namespace PELMEDEX.IceLib.Configuration
+{
+    /// <summary>
+    /// Represents configuration StatisticGroup.
+    /// </summary>
+    internal class StatisticGroupConfiguration : EditableListConfigurationObject<StatisticGroupConfiguration.Property>
+    {
+        #region Fields
+
+        //
+        // Standard values.
+        //
+
+        /// <summary>
+        /// Cache information, not publically accessible.
+        /// </summary>
+        private StatisticGroupConfigurationCacheData _CacheData;
+
+        //
+        // Property containers.
+        //
+
+        /// <summary>
+        /// Provides access to Standard specific properties.
+        /// </summary>
+        private readonly StandardProperties<StatisticGroupConfiguration, Property> _StandardProperties;
+
+        #endregion
+
+        /// <summary>
+        /// Initializes a new instance of the StatisticGroupConfiguration class.
+        /// </summary>
+        /// <param name="cacheData">Initial cache data to be used for the object.</param>
+        internal StatisticGroupConfiguration(StatisticGroupConfigurationCacheData cacheData)
+            : base(cacheData.ConfigurationManager, cacheData.Id)
+        {
+            // The cache is assigned first, because StandardProperties reads through this object.
+            _CacheData = cacheData;
+            // Property must keep StandardProperties_* at 3000 to 3003 for the shared mapping.
+            _StandardProperties = new StandardProperties<StatisticGroupConfiguration, Property>(this);
+        }
+
+        #region Internal Properites
+        /// <summary>
+        /// Gets or sets the cache data.
+        /// </summary>
+        /// <value>
+        /// This object's cache data.
+        /// </value>
+        internal override ICacheData CacheData
+        {
+            // Returns the live cache, which every property getter reads.
+            get { return _CacheData; }
+            set
+            {
+                // The lock is taken on the cache being replaced, so one must already be set.
+                lock (_CacheData)
+                {
+                    // Cache data of another type throws InvalidCastException here.
+                    _CacheData = (StatisticGroupConfigurationCacheData)value;
+                }
+            }
+        } // IConfigurationObject.CacheData
+        #endregion
+
+        #region Public Properties
+        /// <summary>
+        /// Gets the access control group assignment.
+        /// </summary>
+        /// <value>The access control group assignment.</value>
+        public GeneralConfigurationProperty<Property, ConfigurationId> AccessControlGroupAssignment
+        {
+            // The value is read at call time from the current cache.
+            get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.AccessControlGroupAssignment); }
+        }
+
+        /// <summary>
+        /// Gets the skill categories.
+        /// </summary>
+        /// <value>The skill categories.</value>
+        public GeneralConfigurationProperty<Property, Collection<ConfigurationId>> SkillCategories
+        {
+            // This is keyed by SkillCategories, which is value 1 of Property.
+            get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, Collection<ConfigurationId>>>(Property.SkillCategories); }
+        }
+
+        /// <summary>
+        /// Gets the standard properties.
+        /// </summary>
+        /// <value>The standard properties instance.</value>
+        public StandardProperties<StatisticGroupConfiguration, Property> StandardProperties
+        {
+            get { return _StandardProperties; }
+        }
+
+        /// <summary>
+        /// Returns a collection of the properties that have changed since the last time the configuration was refreshed.
+        /// </summary>
+        /// <value>An collection of properties that have changed.</value>
+        public ReadOnlyCollection<Property> PropertiesChanged { get { return _CacheData.PropertiesChanged.AsReadOnly(); } }
+        #endregion
+
+        #region Public class members - Rights
+        /// <summary>
+        /// Represents all querying of rights information for objects of type StatisticGroupConfiguration
+        /// </summary> 
+        public static class Rights
+        {
+            /// <summary>
+            /// Represents the View right filter for all StatisticGroupConfiguration objects.
+            /// </summary>
+            public static RightsQueryFilter<StatisticGroupConfiguration> View { get; private set; }
+
+            /// <summary>
+            /// Represents the Admin right filter for all StatisticGroupConfiguration objects.
+            /// </summary>
+            public static RightsQueryFilter<StatisticGroupConfiguration> Admin { get; private set; }
+            
+            /// <summary>
+            /// Initializes static members of the <see cref="Rights" /> class.
+            /// </summary> 
+            static Rights()
+            {
+                // Runs once, on first access to Rights. The Xml strings are right names and must
+                // match the server's names exactly.
+                View = new RightsQueryFilter<StatisticGroupConfiguration>() { Xml = "ViewRight" };
+                Admin = new RightsQueryFilter<StatisticGroupConfiguration>() { Xml = "AdminRightStatisticGroupList" };
+            }
+        } // Rights
+        #endregion
+
+        #region Public class members - types
+        /// <summary>
+        /// Represents a collection of enumerations that correspond to properties in the configuration object.
+        /// </summary>
+        /// <remarks>Each property of a configuration object has a corresponding value in this enumeration and can be
+        /// queried using the enumeration. Note that this enumeration is not guaranteed to remain the same between
+        /// versions of the IceLib API. Therefore, it should not be serialized between instances of an application.</remarks>
+        public enum Property
+        {
+            // Note that the following enums values must not change between builds.
+
+            //
+            // Configuration Object Specific Properties
+            //
+
+            /// <summary>
+            /// The access control group assignment.
+            /// </summary>
+            AccessControlGroupAssignment,
+
+            /// <summary>
+            /// The skill categories.
+            /// </summary>
+            SkillCategories,
+
+            /// <summary>
+            /// Display name
+            /// </summary>
+            DisplayName,
+
+            /// <summary>
+            /// The internal configuration manager id object
+            /// </summary>
+            Id,
+
+            // Note that the following enums values must not change between builds.
+            // Persisted instance names are stored in .INT files.
+
+            //
+            // Common Configuration Object Instance Standard Properties
+            //
+
+            /// <summary>
+            /// The date/time that this object was created. 
+            /// </summary>
+            /// <remarks>Note: This property is supported in PELMEDEX EIC Server 4.0.2 SU4 and CIC Server 4.0 SU6. Attempting to access this property on a configuration server that does not support it will throw an exception.</remarks>
+            StandardProperties_DateCreated = 3000,
+
+            /// <summary>
+            /// The last modified date/time
+            /// </summary>
+            StandardProperties_DateLastModified,
+
+            /// <summary>
+            /// The notes
+            /// </summary>
+            StandardProperties_Notes,
+
+            /// <summary>
+            /// The custom attributes
+            /// </summary>
+            StandardProperties_CustomAttributes,
+        } // enum Property
+        #endregion
+    }
+}

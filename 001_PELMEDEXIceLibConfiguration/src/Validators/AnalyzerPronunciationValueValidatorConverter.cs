@@ -1,0 +1,16 @@
+using System.Xml.XPath;
+
+namespace PELMEDEX.IceLib.Configuration.Validators
+{
+    /// <summary>
+    /// Builds the pronunciation validator from its id alone. The node's other content is ignored.
+    /// </summary>
+    internal class AnalyzerPronunciationValueValidatorConverter : ValidatorConverter
+    {
+        protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
+        {
+            Validator value = new AnalyzerPronunciationValueValidator(validatorId);
+            return value;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Xml.XPath;
+
+namespace PELMEDEX.IceLib.Configuration.Validators
+{
+    internal class ExistingExtensionValidatorConverter : ValidatorConverter
+    {
+        protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
+        {
+            // No settings are read from the node.
+            Validator validator = new ExistingExtensionValidator(validatorId);
+            return validator;
+        }
+    }
+}

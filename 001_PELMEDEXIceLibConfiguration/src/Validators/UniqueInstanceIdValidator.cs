@@ -1,0 +1,90 @@
+using System.Globalization;
+using System.Xml.XPath;
+
+namespace PELMEDEX.IceLib.Configuration.Validators
+{
+    /// <summary>
+    /// Validator to validate an InstanceId property.
+    /// </summary>
+    public class UniqueInstanceIdValidator : Validator
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Carries no settings. Single values pass and collections fail.
+        /// </summary>
+        internal UniqueInstanceIdValidator(string id)
+            : base(id)
+        {
+        }
+
+        #endregion
+
+        #region Public methods
+
+        /// <summary>
+        /// Gets a message that describes why the validation failed.
+        /// </summary>
+        internal override string GetValidationIssueDisplayMessage(CultureInfo cultureInfo)
+        {
+            return Localization.LoadString(cultureInfo, "UNIQUE_INSTANCEID_VALIDATOR_ERROR");
+        }
+
+        internal override string GetValidationIssueDisplayMessage(CultureInfo cultureInfo, string objectType)
+        {
+            if (string.IsNullOrEmpty(objectType))
+            {
+                return GetValidationIssueDisplayMessage(cultureInfo);
+            }
+
+            return string.Format(Localization.LoadString(cultureInfo, "UNIQUE_INSTANCEID_VALIDATOR_ERROR_WITH_OBJECT_TYPE"),
+                objectType);
+        }
+
+        /// <summary>
+        /// Whether to validate the value if it is not defined.
+        /// </summary>
+        internal override bool ValidateNotDefined()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Validates the value.
+        /// </summary>
+        internal override bool ValidateWireProtocolValue(string wireProtocolValue)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Validates the value.
+        /// </summary>
+        internal override bool ValidateWireProtocolValueCollection(System.Collections.Generic.ICollection<string> wireProtocolValueCollection)
+        {
+            return false;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Displays the Id property value.
+        /// </summary>
+        /// <returns></returns>
+        public override string ToString()
+        {
+            return "[UniqueInstanceId: Id='" + Id + "']";
+        }
+    }
+
+    internal class UniqueInstanceIdValidatorConverter : ValidatorConverter
+    {
+        protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
+        {
+            Validator validator;
+            validator = new UniqueInstanceIdValidator(validatorId);
+
+            return validator;
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions.Internal.Messages;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    // ICE API Interaction AttributeMonitor AttributeUnsetEvent
+    // Indicates attributes were unset on an attribute monitor
+    internal class AttributeMonitorAttributeUnsetEvent : Event
+    {
+        /// <summary>
+        /// Required; SendTo asserts it was assigned before writing.
+        /// </summary>
+        protected AttributeMonitorWireId _MonitorId;
+        protected bool _InternalUseOnlyHasSetMonitorId = false;
+        // WireId of the attribute monitor that got these attributes unset
+        public AttributeMonitorWireId MonitorId
+        {
+            get
+            {
+                return _MonitorId;
+            }
+            set
+            {
+                _MonitorId = value;
+                _InternalUseOnlyHasSetMonitorId = true;
+            }
+        }
+        /// <summary>
+        /// Optional list with no set-flag; an empty list goes out as a count of zero.
+        /// </summary>
+        protected List<InteractionAttributes> _Interactions = new List<InteractionAttributes>();
+        // Attributes that were unset on the interactions
+        public List<InteractionAttributes> Interactions
+        {
+            get
+            {
+                return _Interactions;
+            }
+            set
+            {
+                _Interactions = value;
+            }
+        }
+        public override int ThinBridgeMessageId
+        {
+            get
+            {
+                return 56;
+            }
+        }
+
+        /// <summary>
+        /// Same layout as the set event: monitor id, Int32 count, then the items. Only the message
+        /// id, 56, tells the two apart.
+        /// </summary>
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            if (false == base.SendTo(session, writer))
+            {
+                return false;
+            }
+            // The assert comes after the base header is written, so a missing id fails partway
+            // through the write.
+            AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetMonitorId, "MonitorId");
+            MonitorId.SendTo(session,writer);
+            writer.Write(_Interactions.Count);
+            for (int i=0; i < _Interactions.Count; ++i)
+            {
+               InteractionAttributes clsItem = _Interactions[i];
+               clsItem.SendTo(session, writer);
+            }
+            return true;
+        }
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            // The header is read before the body, in the order SendTo wrote them.
+            base.ReadFrom(session, reader);
+            return ReadFromAfterEvent(session, reader);
+        }
+
+        internal AttributeMonitorAttributeUnsetEvent ReadFromAfterEvent(Session session, NotifierReader reader)
+        {
+            this.MonitorId = (new AttributeMonitorWireId());
+            this.MonitorId.ReadFrom(session,reader);
+            // A count of zero or less gives an empty list.
+            int InteractionsCount = reader.ReadInt32();
+            // A new list replaces the previous contents, so rereading does not append.
+            List<InteractionAttributes> Interactionsarray = new List<InteractionAttributes>();
+            for (int i=0; i < InteractionsCount; ++i)
+            {
+               InteractionAttributes clsItem = new InteractionAttributes();
+               clsItem.ReadFrom(session, reader);
+                Interactionsarray.Add(clsItem);
+            }
+            this.Interactions = Interactionsarray;
+            return this;
+        }
+    }
+}

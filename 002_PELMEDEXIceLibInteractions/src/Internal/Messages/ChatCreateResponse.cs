@@ -1,0 +1,101 @@
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+	using PELMEDEX.IceLib;
+	using PELMEDEX.IceLib.Connection;
+	using PELMEDEX.IceLib.Internal.Messages;
+	using PELMEDEX.ThinBridge;
+
+	/// <summary>
+	/// Generated class.  Do not modify.  THINBRIDGE:THINBRIDGE:MESSAGECLASS:begin-generated
+	/// </summary>
+	/// THINBRIDGE:THINBRIDGE:MESSAGECLASS:begin-generated
+
+	internal class ChatCreateResponse : PELMEDEX.IceLib.Internal.Messages.Response
+	{
+		//
+		// Fields
+		//
+
+		protected uint _WireId;
+		/// <summary>
+		/// Set only by the WireId setter; SendTo asserts on it.
+		/// </summary>
+		protected bool _InternalUseOnlyHasSetWireId;
+
+		//
+		// Properties
+		//
+
+		public uint WireId
+		{
+			get
+			{
+				return _WireId;
+			}
+			
+			set
+			{
+				_WireId = value;
+				_InternalUseOnlyHasSetWireId = true;
+			}
+		}
+
+		//
+		// Overridden methods
+		//
+
+		public override int ThinBridgeMessageId
+		{
+			get
+			{
+				return 376;
+			}
+		}
+
+		/// <summary>
+		/// Required method to serialize the message into data to be sent.
+		/// </summary>
+		public override bool SendTo(Session session, NotifierWriter writer)
+		{
+			// Send the base call first.
+			if (!base.SendTo(session, writer)) 
+			{
+				return false;
+			}
+
+			// This message.
+			base.AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetWireId, "WireId");
+			writer.Write(WireId);
+			return true;
+		}
+
+		/// <summary>
+		/// Required method to deserialize the data into the message.
+		/// </summary>
+		public override Message ReadFrom(Session session, NotifierReader reader)
+		{
+			// Read the base response...
+			base.ReadFrom(session, reader);
+
+			return ReadFromAfterResponse(session, reader);
+		}
+
+		// Hide for our subclass impl.
+		internal ChatCreateResponse ReadFromAfterResponse(Session session, NotifierReader reader)
+		{
+			// This message itself.
+
+			if (base.Error.IsInError)
+			{
+				// On error the stream holds no id, so nothing more is read.
+				return this;
+			}
+
+			WireId = reader.ReadUInt32();
+
+			return this;
+		}
+	}
+
+	// THINBRIDGE:THINBRIDGE:MESSAGECLASS:end-generated
+}

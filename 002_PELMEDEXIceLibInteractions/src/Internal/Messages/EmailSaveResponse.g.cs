@@ -1,0 +1,46 @@
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.Interactions.Internal;
+using PELMEDEX.ThinBridge;
+using PELMEDEX.IceLib.Internal.Messages;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    internal class EmailSaveResponse : Response
+    {
+        public override int ThinBridgeMessageId
+        {
+            get
+            {
+                return 401;
+            }
+        }
+
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            if (base.SendTo(session, writer) == false)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            base.ReadFrom(session, reader);
+            return ReadFromAfterResponse(session, reader);
+        }
+
+        internal EmailSaveResponse ReadFromAfterResponse(Session session, NotifierReader reader)
+        {
+            if (base.Error.IsInError == true)
+            {
+                return this;
+            }
+
+            return this;
+        }
+    }
+}

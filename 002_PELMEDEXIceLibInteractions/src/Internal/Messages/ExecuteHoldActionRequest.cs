@@ -1,0 +1,104 @@
+using System.Timers;
+
+using PELMEDEX.ThinBridge;
+using PELMEDEX.TBConnector.ESM;
+
+using PELMEDEX.IceInternalLib;
+using InteractionsInternal = PELMEDEX.IceLib.Interactions.Internal;
+
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Configuration;
+using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.IceLib.Statistics;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    /// <summary>
+    /// Request that toggles hold on an interaction. It reuses the toggle action payload and adds no
+    /// fields of its own.
+    /// </summary>
+    internal class ExecuteHoldActionRequest : ExecuteToggleActionRequest
+    {
+
+        #region constructors
+
+        /// <summary>
+        /// Creates a new ExecuteHoldActionRequest
+        /// </summary>
+        public ExecuteHoldActionRequest()
+        {
+            // The constructor fixes the capability id to Hold, so the property assertions pass for
+            // a new instance.
+            base.InteractionCapabilityId = (int)(InteractionCapability.Hold);
+        }
+
+        #endregion
+        #region properties
+
+        /// <summary>
+        /// Gets or sets the type of action that will be executed.
+        /// </summary>
+        public override int InteractionCapabilityId
+        {
+            get
+            {
+                int value = base.InteractionCapabilityId;
+                // The getter asserts that the stored capability id is still Hold before it is
+                // returned.
+                AssertFieldValueOnGet((int)(InteractionCapability.Hold), value, "InteractionCapabilityId");
+                return value;
+            }
+
+            set
+            {
+                // Setting any capability other than Hold fails the assertion.
+                AssertFieldValueOnSet((int)(InteractionCapability.Hold), value, "InteractionCapabilityId");
+                base.InteractionCapabilityId = value;
+            }
+        }
+
+        #endregion
+        #region serialization/deserialization
+
+        /// <summary>
+        /// Serializes the message and sends it to the socket connection.
+        /// </summary>
+        /// <param name="session">The session where the message is sent.</param>
+        /// <param name="writer">The notifier writer where the message should be sent to.</param>
+        /// <returns>Returns true if the message was sent synchronously, false if the callback will be called
+        /// when the message is sent.</returns>
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            // All fields belong to the toggle base, so the result of the base send is the whole
+            // result.
+            if (!base.SendTo(session, writer))
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads this message from the passed in websocket.
+        /// </summary>
+        /// <param name="session">Session that is wrapping the websocket.</param>
+        /// <param name="reader">The reader where the message is readi from.</param>
+        /// <returns>Message read from the passed in websocket.</returns>
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            base.ReadFrom(session, reader);
+            // Nothing is read after the toggle base payload, so the tail read returns this
+            // instance.
+            return ReadFromAfterExecuteToggleActionRequest(session, reader);
+        }
+
+        internal ExecuteHoldActionRequest ReadFromAfterExecuteToggleActionRequest(Session session, NotifierReader reader)
+        {
+            return this;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,101 @@
+using System.Timers;
+
+using PELMEDEX.ThinBridge;
+using PELMEDEX.TBConnector.ESM;
+
+using PELMEDEX.IceInternalLib;
+using InteractionsInternal = PELMEDEX.IceLib.Interactions.Internal;
+
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Configuration;
+using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.IceLib.Statistics;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    /// <summary>
+    /// Request that toggles private mode on an interaction, using only the toggle payload.
+    /// </summary>
+    internal class ExecutePrivateActionRequest : ExecuteToggleActionRequest
+    {
+
+        #region constructors
+
+        /// <summary>
+        /// Creates a new ExecutePrivateActionRequest
+        /// </summary>
+        public ExecutePrivateActionRequest()
+        {
+            // The constructor fixes the capability id to Private, which the property assertions
+            // expect.
+            base.InteractionCapabilityId = (int)(InteractionCapability.Private);
+        }
+
+        #endregion
+        #region properties
+
+        /// <summary>
+        /// Gets or sets the type of action that will be executed.
+        /// </summary>
+        public override int InteractionCapabilityId
+        {
+            get
+            {
+                int value = base.InteractionCapabilityId;
+                // The getter asserts that the stored capability id is still Private before it is
+                // returned.
+                AssertFieldValueOnGet((int)(InteractionCapability.Private), value, "InteractionCapabilityId");
+                return value;
+            }
+
+            set
+            {
+                // Setting any capability other than Private fails the assertion.
+                AssertFieldValueOnSet((int)(InteractionCapability.Private), value, "InteractionCapabilityId");
+                base.InteractionCapabilityId = value;
+            }
+        }
+
+        #endregion
+        #region serialization/deserialization
+
+        /// <summary>
+        /// Serializes the message and sends it to the socket connection.
+        /// </summary>
+        /// <param name="session">The session where the message is sent.</param>
+        /// <param name="writer">The notifier writer where the message should be sent to.</param>
+        /// <returns>Returns true if the message was sent synchronously, false if the callback will be called
+        /// when the message is sent.</returns>
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            // No fields are added here, so the base send result is returned unchanged.
+            if (!base.SendTo(session, writer))
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads this message from the passed in websocket.
+        /// </summary>
+        /// <param name="session">Session that is wrapping the websocket.</param>
+        /// <param name="reader">The reader where the message is readi from.</param>
+        /// <returns>Message read from the passed in websocket.</returns>
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            base.ReadFrom(session, reader);
+            // No fields follow the toggle payload, so the tail read returns this instance.
+            return ReadFromAfterExecuteToggleActionRequest(session, reader);
+        }
+
+        internal ExecutePrivateActionRequest ReadFromAfterExecuteToggleActionRequest(Session session, NotifierReader reader)
+        {
+            return this;
+        }
+
+        #endregion
+    }
+}

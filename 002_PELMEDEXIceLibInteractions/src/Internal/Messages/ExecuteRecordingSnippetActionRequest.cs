@@ -1,0 +1,103 @@
+using System.Timers;
+
+using PELMEDEX.ThinBridge;
+using PELMEDEX.TBConnector.ESM;
+
+using PELMEDEX.IceInternalLib;
+using InteractionsInternal = PELMEDEX.IceLib.Interactions.Internal;
+
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Configuration;
+using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.IceLib.Statistics;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    /// <summary>
+    /// Supervisor request for the RecordingSnippet capability. It carries only the supervisor
+    /// toggle payload.
+    /// </summary>
+    internal class ExecuteRecordingSnippetActionRequest : ExecuteSupervisorToggleActionRequest
+    {
+
+        #region constructors
+
+        /// <summary>
+        /// Creates a new ExecuteRecordingSnippetActionRequest
+        /// </summary>
+        public ExecuteRecordingSnippetActionRequest()
+        {
+            // The constructor fixes the capability id to RecordingSnippet, which the property
+            // assertions expect.
+            base.InteractionCapabilityId = (int)(InteractionCapability.RecordingSnippet);
+        }
+
+        #endregion
+        #region properties
+
+        /// <summary>
+        /// Gets or sets the type of action that will be executed.
+        /// </summary>
+        public override int InteractionCapabilityId
+        {
+            get
+            {
+                int value = base.InteractionCapabilityId;
+                // The getter asserts that the stored capability id is still RecordingSnippet
+                // before it is returned.
+                AssertFieldValueOnGet((int)(InteractionCapability.RecordingSnippet), value, "InteractionCapabilityId");
+                return value;
+            }
+
+            set
+            {
+                // Setting any capability other than RecordingSnippet fails the assertion.
+                AssertFieldValueOnSet((int)(InteractionCapability.RecordingSnippet), value, "InteractionCapabilityId");
+                base.InteractionCapabilityId = value;
+            }
+        }
+
+        #endregion
+        #region serialization/deserialization
+
+        /// <summary>
+        /// Serializes the message and sends it to the socket connection.
+        /// </summary>
+        /// <param name="session">The session where the message is sent.</param>
+        /// <param name="writer">The notifier writer where the message should be sent to.</param>
+        /// <returns>Returns true if the message was sent synchronously, false if the callback will be called
+        /// when the message is sent.</returns>
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            // No fields are added here, so the base send result is returned unchanged.
+            if (!base.SendTo(session, writer))
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Reads this message from the passed in websocket.
+        /// </summary>
+        /// <param name="session">Session that is wrapping the websocket.</param>
+        /// <param name="reader">The reader where the message is readi from.</param>
+        /// <returns>Message read from the passed in websocket.</returns>
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            base.ReadFrom(session, reader);
+            // No fields follow the supervisor toggle payload, so the tail read returns this
+            // instance.
+            return ReadFromAfterExecuteSupervisorToggleActionRequest(session, reader);
+        }
+
+        internal ExecuteRecordingSnippetActionRequest ReadFromAfterExecuteSupervisorToggleActionRequest(Session session, NotifierReader reader)
+        {
+            return this;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,62 @@
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+    internal class InteractionLostRightsEvent : Event
+    {
+        /// <summary>
+        /// Required; the flag separates an unassigned id from a real 0.
+        /// </summary>
+        protected uint _WireId;
+        protected bool _InternalUseOnlyHasSetWireId = false;
+        public uint WireId
+        {
+            get
+            {
+                return _WireId;
+            }
+            set
+            {
+                _WireId = value;
+                _InternalUseOnlyHasSetWireId = true;
+            }
+        }
+        public override int ThinBridgeMessageId
+        {
+            get
+            {
+                return 49;
+            }
+        }
+
+        /// <summary>
+        /// The body is one UInt32 after the event header.
+        /// </summary>
+        public override bool SendTo(Session session, NotifierWriter writer)
+        {
+            if (false == base.SendTo(session, writer))
+            {
+                return false;
+            }
+            // Without this check, an unassigned id would be written as 0.
+            AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetWireId, "WireId");
+            writer.Write(this.WireId);
+            return true;
+        }
+        public override Message ReadFrom(Session session, NotifierReader reader)
+        {
+            // The header is read first, then the id.
+            base.ReadFrom(session, reader);
+            return ReadFromAfterEvent(session, reader);
+        }
+
+        internal InteractionLostRightsEvent ReadFromAfterEvent(Session session, NotifierReader reader)
+        {
+            this.WireId = reader.ReadUInt32();
+            return this;
+        }
+    }
+}

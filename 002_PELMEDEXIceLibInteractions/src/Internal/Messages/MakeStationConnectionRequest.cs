@@ -1,0 +1,117 @@
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+	using PELMEDEX.IceLib;
+	using PELMEDEX.IceLib.Connection;
+	using PELMEDEX.IceLib.Internal.Messages;
+	using PELMEDEX.ThinBridge;
+
+	/// <summary>
+	/// Generated class.  Do not modify.  THINBRIDGE:THINBRIDGE:MESSAGECLASS:begin-generated
+	/// </summary>
+	/// THINBRIDGE:THINBRIDGE:MESSAGECLASS:begin-generated
+
+	internal class MakeStationConnectionRequest : PELMEDEX.IceLib.Internal.Messages.Request
+	{
+		//
+		// Fields
+		//
+
+		protected string _Station;
+		/// <summary>
+		/// Set only by the Station setter; SendTo asserts on it.
+		/// </summary>
+		protected bool _InternalUseOnlyHasSetStation;
+
+		protected bool _IsAsync;
+		protected bool _InternalUseOnlyHasSetIsAsync;
+
+		//
+		// Properties
+		//
+
+		public string Station
+		{
+			get
+			{
+				return _Station;
+			}
+			
+			set
+			{
+				_Station = value;
+				_InternalUseOnlyHasSetStation = true;
+			}
+		}
+
+		public bool IsAsync
+		{
+			get
+			{
+				return _IsAsync;
+			}
+			
+			set
+			{
+				_IsAsync = value;
+				_InternalUseOnlyHasSetIsAsync = true;
+			}
+		}
+
+		//
+		// Overridden methods
+		//
+
+		public override int ThinBridgeMessageId
+		{
+			get
+			{
+				return 100;
+			}
+		}
+
+		/// <summary>
+		/// Required method to serialize the message into data to be sent.
+		/// </summary>
+		public override bool SendTo(Session session, NotifierWriter writer)
+		{
+			// Send the base call first.
+			if (!base.SendTo(session, writer)) 
+			{
+				return false;
+			}
+
+			// This message.
+			base.AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetStation, "Station");
+			// Station is written before IsAsync; the reader expects this order.
+			writer.Write(Station);
+
+			base.AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetIsAsync, "IsAsync");
+			writer.Write(IsAsync);
+			return true;
+		}
+
+		/// <summary>
+		/// Required method to deserialize the data into the message.
+		/// </summary>
+		public override Message ReadFrom(Session session, NotifierReader reader)
+		{
+			// Read the base request...
+			base.ReadFrom(session, reader);
+
+			return ReadFromAfterRequest(session, reader);
+		}
+
+		// Hide for our subclass impl.
+		internal MakeStationConnectionRequest ReadFromAfterRequest(Session session, NotifierReader reader)
+		{
+			// This message itself.
+			Station = reader.ReadString();
+			// The setter marks IsAsync as set, even when the value read is false.
+			IsAsync = reader.ReadBoolean();
+
+			return this;
+		}
+	}
+
+	// THINBRIDGE:THINBRIDGE:MESSAGECLASS:end-generated
+}

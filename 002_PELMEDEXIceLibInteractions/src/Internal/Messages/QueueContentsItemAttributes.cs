@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+	/// <summary>
+	/// Element holding WireId followed by an attribute count and the pairs.
+	/// </summary>
+	internal class QueueContentsItemAttributes : QueueContentsItem
+	{
+		/// <summary>
+		/// Starts empty, so sending without setting Attributes writes a count of zero.
+		/// </summary>
+		protected List<AttributeNameValuePair> _Attributes = new List<AttributeNameValuePair>();
+		public List<AttributeNameValuePair> Attributes
+		{
+			get
+			{
+				return _Attributes;
+			}
+			set
+			{
+				_Attributes = value;
+			}
+		}
+		public override bool SendTo( Session session, NotifierWriter writer )
+		{
+			if ( !base.SendTo(session, writer) )
+			{
+				return false;
+			}
+			
+			// Writing variableLengthList
+			writer.Write( _Attributes.Count );
+			// Pairs are written after the count, in list order.
+			for ( int _Attributes_iIterator = 0 ; _Attributes_iIterator < _Attributes.Count ; _Attributes_iIterator++ )
+			{
+   				AttributeNameValuePair _Attributes_NonPrimitivevariableLengthList_Item = _Attributes[ _Attributes_iIterator ];
+  				_Attributes_NonPrimitivevariableLengthList_Item.SendTo( session, writer );
+			}
+			
+			return true;
+		}
+
+		public override Message ReadFrom( Session session, NotifierReader reader )
+		{
+			base.ReadFrom(session, reader);
+			return ReadFromAfterQueueContentsItem( session, reader );
+		}
+		
+		internal QueueContentsItemAttributes ReadFromAfterQueueContentsItem( Session session, NotifierReader reader )
+		{
+			// A count of zero or less gives an empty list.
+			int _Attributes_iCount = reader.ReadInt32();
+			List<AttributeNameValuePair> _Attributes_NonPrimitiveList = new List<AttributeNameValuePair>();
+			for ( int _iIterator = 0 ; _iIterator < _Attributes_iCount ; _iIterator++ )
+			{
+   				AttributeNameValuePair _Attributes_NonPrimitive_Item = new AttributeNameValuePair();
+   				_Attributes_NonPrimitive_Item.ReadFrom(session, reader);
+   				_Attributes_NonPrimitiveList.Add( _Attributes_NonPrimitive_Item );
+			}
+			Attributes = _Attributes_NonPrimitiveList;
+			
+			return this;
+		}
+
+	}
+}

@@ -1,0 +1,44 @@
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+{
+	/// <summary>
+	/// Carries no fields beyond QueueName and WireId, so its payload ends after WireId.
+	/// </summary>
+	internal class QueueItemRemovedEvent : QueueInteractionEvent
+	{
+		public override int ThinBridgeMessageId
+		{
+			get
+			{
+				return 41;
+			}
+		}
+		public override bool SendTo( Session session, NotifierWriter writer )
+		{
+			if ( !base.SendTo(session, writer) )
+			{
+				return false;
+			}
+			
+			return true;
+		}
+
+		public override Message ReadFrom( Session session, NotifierReader reader )
+		{
+			base.ReadFrom(session, reader);
+			return ReadFromAfterQueueInteractionEvent( session, reader );
+		}
+		
+		/// <summary>
+		/// Nothing to read; the inherited fields are already consumed.
+		/// </summary>
+		internal QueueItemRemovedEvent ReadFromAfterQueueInteractionEvent( Session session, NotifierReader reader )
+		{
+			return this;
+		}
+
+	}
+}

@@ -1,0 +1,12 @@
+namespace PELMEDEX.IceLib.Interactions
+{
+#pragma warning disable 1591 // Suppress warning until all public members are documented
+
+    /// <summary>
+    /// Empty class used only as a place for namespace documentation.
+    /// </summary>
+    internal sealed class NamespaceDoc
+    {
+    }
+#pragma warning restore 1591 // Suppress warning until all public members are documented
+}

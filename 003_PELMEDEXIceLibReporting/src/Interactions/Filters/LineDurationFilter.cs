@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using PELMEDEX.Diagnostics;
+using PELMEDEX.IceLib.Reporting.Filters;
+
+namespace PELMEDEX.IceLib.Reporting.Interactions.Filters
+{
+    /// <summary>
+    /// A filter that selects interactions between a range of <see cref="TimeSpan"/> to pass to the report server when 
+    /// making <see cref="ReportingManager.GetInteractionSnapshots(ReportingOptions, CallListType, ReportingContext)"/> 
+    /// requests.
+    /// </summary>
+    /// <example>
+    /// <para>This example shows how to use a <see cref="LineDurationFilter"/>.
+    /// In addition to specifying a line duration value.</para>
+    /// <code>
+    /// using System;
+    /// using PELMEDEX.Alteon;
+    /// using PELMEDEX.IceLib;
+    /// using PELMEDEX.IceLib.Connection;
+    /// using PELMEDEX.IceLib.Reporting.Interactions.Filters;
+    /// 
+    /// namespace PELMEDEX.IceLib.Reporting.Examples
+    /// {
+    ///     class LineDurationFilterSample
+    ///     {
+    ///         static void Run()
+    ///         {
+    ///             // Configure our session
+    ///             Session session = new Session();
+    ///             SessionSettings settings = new SessionSettings();
+    /// 
+    ///             // Connection information
+    ///             settings.ApplicationName = "LineDuration Filter Example";
+    ///             settings.EnforceServerCertificateValidation = false;
+    ///             settings.IcServerHostName = "pureconnect-server";
+    ///             settings.IcServerPort = Connection.DefaultPort;
+    /// 
+    ///             // Authentication information.
+    ///             settings.AuthenticationInfo = new CICAuthenticationInfo("pureconnect-user", "password"); 
+    /// 
+    ///             // // Use this form to connect Windows Active Directory User
+    ///             // settings.AuthenticationInfo = 
+    ///             new ActiveDirectoryAuthenticationInfo("domain\\user-name", "pureconnect-user", "password");
+    /// 
+    ///             // // Use this form to connect Windows Integrated User (Windows Authentication is enabled with 
+    ///             CIC Authentication Server).
+    ///             // settings.AuthenticationInfo = new IntegratedWindowsAuthenticationInfo();
+    /// 
+    ///             // // Use this form to connect Windows RADIUS User.
+    ///             // settings.AuthenticationInfo = 
+    ///             new RadiusAuthenticationInfo("pureconnect-user", "password", "challenge-response");
+    /// 
+    ///             // // Use this form to connect Windows Smart Card User.
+    ///             // settings.AuthenticationInfo = 
+    ///             new SmartCardAuthenticationInfo("pin", new SmartCardTokenFactory());
+    ///
+    ///             // // Use this instead of new CICAuthenticationInfo() to connect 3rd party IDP user.
+    ///             // settings.AuthenticationInfo = 
+    ///             new ThirdPartyAuthenticationInfo("token", "sts-url", identityProvdierType, "app-location");
+    ///        
+    ///             // connect to session
+    ///             session.ConnectAsync(settings);
+    /// 
+    ///             // Used to specify the ReportingOptions for GetInteractionSnapshots
+    ///             ReportingOptions options = new ReportingOptions();
+    /// 
+    ///             // Used to specify a LineDurationFilter
+    ///             // Here we specify 10 seconds
+    ///             LineDurationFilter filter = new LineDurationFilter(TimeSpan.FromSeconds(10), 
+    ///             TimeSpan.FromSeconds(10));
+    /// 
+    ///             // Construct a new ReportingManager with our Session
+    ///             ReportingManager report = new ReportingManager(session);
+    /// 
+    ///             // Add our Filter we constructed to the options and then call GetInteractionSnapshot.
+    ///             options.Filters.Add(filter);
+    /// 
+    ///             // Call GetInteractionSnapshot
+    ///             InteractionSnapshot interactionSnapshot = report.GetInteractionSnapshots(options, CallListType.Active);
+    /// 
+    ///             // Return everything out
+    ///             Console.WriteLine("SiteId: {0}", interactionSnapshot.SiteId);
+    ///             Console.WriteLine("SequenceNumber: {0}", interactionSnapshot.SequenceNumber);
+    ///             Console.WriteLine("InteractionId: {0}", interactionSnapshot.InteractionId);
+    ///             Console.WriteLine("Direction: {0}", interactionSnapshot.Direction.ToString());
+    ///             Console.WriteLine("Disposition: {0}", interactionSnapshot.Disposition.ToString());
+    ///             Console.WriteLine("InitiationTime: {0}", interactionSnapshot.InitiationTime);
+    ///             Console.WriteLine("MediaType: {0}", interactionSnapshot.MediaType.ToString());
+    ///             Console.WriteLine("Segment Log: {0}", interactionSnapshot.SegmentLog);
+    ///             foreach (KeyValuePair&lt;string, string&gt; pair in interactionSnapshot.SummaryValues)
+    ///             {
+    ///                 Console.WriteLine("Summary Value: Key-&gt;{0}  Value-&gt;{1}", pair.Key, pair.Value);
+    ///             }
+    ///
+    ///             Console.ReadKey();
+    ///         }
+    ///     }
+    /// }
+    /// </code> 
+    /// </example>
+    public class LineDurationFilter : RangeValueFilter<TimeSpan>
+    {
+        private const string _FilterName = "LINEDURATIONRANGE";
+
+        /// <summary>
+        /// Creates a new <see cref="LineDurationFilter"/> with the specific min and max line durations.
+        /// </summary>
+        /// <param name="minLineDuration">Minimum line duration to be selected.</param>
+        /// <param name="maxLineDuration">Maximum line duration to be selected.</param>
+        public LineDurationFilter(TimeSpan minLineDuration, TimeSpan maxLineDuration)
+            : base(_FilterName, minLineDuration, maxLineDuration)
+        {
+            // This check runs after the base constructor has already stored both bounds, so a
+            // reversed range throws only once the base call has finished. Equal bounds pass, which
+            // selects one exact duration, as in min = max = 10 seconds.
+            Guard.ArgumentAtLeast(maxLineDuration, "maxLineDuration", minLineDuration);
+        }
+
+        /// <summary>
+        /// Durations go to the server as total milliseconds rather than the default TimeSpan text.
+        /// For example, 10 seconds becomes "10000" and 1.5 seconds becomes "1500".
+        /// </summary>
+        internal override string ConvertValueToString(TimeSpan value)
+        {
+            // The number is formatted with the current culture, so a fractional millisecond value
+            // could carry a locale-specific decimal separator.
+            return value.TotalMilliseconds.ToString();
+        }
+    }
+}

@@ -1,0 +1,74 @@
+namespace PELMEDEX.IceLib.Reporting.Internal
+{
+    using System;
+    using System.Globalization;
+
+    /// <summary>
+    /// A collection of common conversion methods
+    /// </summary>
+    static class Conversions
+    {
+        #region Public static methods
+
+        /// <summary>
+        /// Converts milliseconds to a readable string.
+        /// </summary>
+        /// <param name="value">The number of milliseconds to convert</param>
+        /// <returns>The milliseconds as a readable string.</returns>
+        public static string ConvertMillisecondsToFormattedString(int value)
+        {
+            // The value is in milliseconds; 90061001 ms becomes 1 day 1:01:01.001, but only the
+            // hour part of the day is formatted, so whole days are dropped.
+            TimeSpan timeSpan = new TimeSpan(0, 0, 0, 0, value);
+            return ConvertTimeSpanToString(timeSpan);
+        }
+
+        #endregion
+
+        #region Private static methods
+
+        /// <summary>
+        /// Converts a <see cref="TimeSpan"/> to a readable string.
+        /// </summary>
+        /// <param name="value">The <see cref="TimeSpan"/> to convert</param>
+        /// <returns>The <see cref="TimeSpan"/> as a readble string.</returns>
+        private static string ConvertTimeSpanToString(TimeSpan value)
+        {
+            // The default form covers spans under one second, for example 250 ms gives "0.250s".
+            string result = string.Format(CultureInfo.InvariantCulture,
+                                          "0.{0}s",
+                                          value.Milliseconds.ToString("000"));
+
+            // The largest non-zero unit picks the format: 3723004 ms gives "1:02:03.004", 65004 ms
+            // gives "1:05.004" and 5004 ms gives "5.004s".
+            if (value.Hours > 0)
+            {
+                result = string.Format(CultureInfo.InvariantCulture,
+                                       "{0}:{1}:{2}.{3}",
+                                       value.Hours,
+                                       value.Minutes.ToString("00"),
+                                       value.Seconds.ToString("00"),
+                                       value.Milliseconds.ToString("000"));
+            }
+            else if (value.Minutes > 0)
+            {
+                result = string.Format(CultureInfo.InvariantCulture,
+                                       "{0}:{1}.{2}",
+                                       value.Minutes,
+                                       value.Seconds.ToString("00"),
+                                       value.Milliseconds.ToString("000"));
+            }
+            else if (value.Seconds > 0)
+            {
+                result = string.Format(CultureInfo.InvariantCulture,
+                                        "{0}.{1}s",
+                                        value.Seconds,
+                                        value.Milliseconds.ToString("000"));
+            }
+
+            return result;
+        }
+
+        #endregion 
+    }
+}

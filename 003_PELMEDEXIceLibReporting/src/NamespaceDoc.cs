@@ -1,0 +1,9 @@
+namespace PELMEDEX.IceLib.Reporting
+{
+    /// <summary>
+    /// This class is used to provide documentation on
+    /// the PELMEDEX.IceLib.Reporting namespace.
+    /// </summary>
+    [System.Runtime.CompilerServices.CompilerGenerated]
+    internal sealed class NamespaceDoc { }
+}

@@ -1,0 +1,27 @@
+using System.IO;
+using System.Text;
+
+namespace PELMEDEX.IO
+{
+    public static class StreamUtilities
+    {
+        /// <summary>
+        /// Needs a seekable stream for Length. Bytes are decoded with the system ANSI code page,
+        /// and null yields an empty string.
+        /// </summary>
+        public static string ConvertStreamToString(Stream stream)
+        {
+            if (null != stream)
+            {
+// ReSharper disable SuspiciousCastInImplicitlyTypedArrayCreation
+                var buffer = new byte[(int)stream.Length];
+// ReSharper restore SuspiciousCastInImplicitlyTypedArrayCreation
+
+                stream.Read(buffer, 0, (int)stream.Length);
+                return Encoding.Default.GetString(buffer);
+            }
+
+            return string.Empty;
+        }
+    }
+}

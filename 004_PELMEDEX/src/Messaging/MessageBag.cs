@@ -1,0 +1,4 @@
+namespace PELMEDEX.Messaging {
+    public class MessageBag  {
+    }
+}

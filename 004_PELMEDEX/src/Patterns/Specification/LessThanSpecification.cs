@@ -1,0 +1,55 @@
+using System;
+
+namespace PELMEDEX.Patterns.Specification
+{
+	/// <summary>
+	/// Satisfied when the entity is strictly below Target. For example, with Target 10, 9 passes
+	/// and 10 fails.
+	/// </summary>
+	[Serializable]
+	public class LessThanSpecification<T> : ISpecification<T> where T : IComparable<T>
+	{
+		#region Constructors
+
+		public LessThanSpecification(T target)
+		{
+			this.Target = target;
+		}
+
+		#endregion
+
+		#region ISpecification<T> Implementation
+
+		public bool IsSatisfiedBy(T entity)
+		{
+			bool result = false;
+
+			try
+			{
+				// Target.CompareTo(entity) > 0 means the entity is smaller; a null Target throws
+				// here and yields false.
+				result = (this.Target.CompareTo(entity) > 0);
+			}
+			catch {}
+
+			return result;
+		}
+
+		#endregion
+
+		#region Properties
+
+		public T Target { get; set; }
+
+		#endregion
+
+		#region Untyped ISpecification Implementation
+
+		public bool IsSatisfiedBy(object entity)
+		{
+			return this.IsSatisfiedByObject(entity);
+		}
+
+		#endregion
+	}
+}

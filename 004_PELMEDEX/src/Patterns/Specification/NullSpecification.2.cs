@@ -1,0 +1,23 @@
+using System;
+
+namespace PELMEDEX.Patterns.Specification
+{
+	/// <summary>
+	/// Untyped null rule: satisfied only when the entity is null.
+	/// </summary>
+	[Serializable]
+	public class NullSpecification
+		: ISpecification<object>
+	{
+		#region ISpecification Implementation
+
+		public bool IsSatisfiedBy(object entity)
+		{
+			bool result = entity == null;
+			return result;
+		}
+
+		#endregion
+
+	}
+}

@@ -1,0 +1,66 @@
+using System;
+
+namespace PELMEDEX.Patterns.Specification
+{
+	/// <summary>
+	/// Untyped exclusive range; both bounds are converted to the entity's runtime type on every
+	/// call.
+	/// </summary>
+	[Serializable]
+	public class RangeExclusiveSpecification
+		: ISpecification<IComparable>
+	{
+		#region Constructors
+
+		public RangeExclusiveSpecification(object min, object max)
+		{
+			this.Min = min;
+			this.Max = max;
+		}
+
+		#endregion
+
+		#region ISpecification Implementation
+
+		public bool IsSatisfiedBy(IComparable entity)
+		{
+			bool result = false;
+
+			// Conversion or comparison failures, including a null entity, give false.
+			try
+			{
+				object minConverted = Convert.ChangeType(this.Min, entity.GetType());
+				object maxConverted = Convert.ChangeType(this.Max, entity.GetType());
+
+				result = (entity.CompareTo(minConverted) > 0) && (entity.CompareTo(maxConverted) < 0);
+			}
+			catch {}
+
+			return result;
+		}
+
+		#endregion
+
+		#region Untyped ISpecification Implementation
+
+		/// <summary>
+		/// The cast is outside any try, so an entity that is not IComparable throws instead of
+		/// returning false.
+		/// </summary>
+		public bool IsSatisfiedBy(object entity)
+		{
+			bool result = this.IsSatisfiedBy((IComparable)entity);
+
+			return result;
+		}
+
+		#endregion
+
+		#region Properties
+
+		public object Min { get; set; }
+		public object Max { get; set; }
+
+		#endregion
+	}
+}

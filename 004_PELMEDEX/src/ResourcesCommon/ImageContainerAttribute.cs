@@ -1,0 +1,15 @@
+using System;
+
+namespace PELMEDEX.ResourcesCommon
+{
+    /// <summary>
+    /// Marker attribute that carries no data; it can be applied only to properties.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ImageContainerAttribute : Attribute
+    {
+        public ImageContainerAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PELMEDEX.IceLib.UnifiedMessaging
+{
+	/// <summary>
+	/// COM byte-array backing for structured storage. Only ReadAt and WriteAt return an HRESULT;
+	/// the other methods throw on failure.
+	/// </summary>
+	[ComImport]
+	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	[Guid("0000000a-0000-0000-C000-000000000046")]
+	internal interface ILockBytes
+	{
+		/// <summary>
+		/// The result is an HRESULT and must be checked; pv is an out pointer filled by the callee.
+		/// </summary>
+		int ReadAt(long ulOffset, out IntPtr pv, int cb);
+
+		int WriteAt(long ulOffset, IntPtr pv, int cb);
+
+		void Flush();
+
+		void SetSize(long cb);
+
+		void LockRegion(long libOffset, long cb, int dwLockType);
+
+		void UnlockRegion(long libOffset, long cb, int dwLockType);
+
+		/// <summary>
+		/// Fills pstatstg in place; grfStatFlag controls whether the name is returned.
+		/// </summary>
+		void Stat([In] [Out] [MarshalAs(UnmanagedType.Struct)] ref System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, int grfStatFlag);
+	}
+}

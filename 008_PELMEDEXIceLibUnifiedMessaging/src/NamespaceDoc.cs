@@ -1,0 +1,9 @@
+namespace PELMEDEX.IceLib.UnifiedMessaging
+{
+    /// <summary>
+    /// Declares no members and no behaviour.
+    /// </summary>
+    internal sealed class NamespaceDoc
+    {
+    }
+}

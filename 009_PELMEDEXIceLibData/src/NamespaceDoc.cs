@@ -1,0 +1,20 @@
+namespace PELMEDEX.IceLib.Data
+{
+    /// <exclude/>
+    /// <summary>
+    /// Defines the namespace documentation
+    /// </summary>
+    sealed class NamespaceDoc
+    {
+    }
+}
+namespace PELMEDEX.IceLib.Data.TransactionBuilder
+{
+    /// <exclude/>
+    /// <summary>
+    /// Defines the namespace documentation
+    /// </summary>
+    sealed class NamespaceDoc
+    {
+    }
+}

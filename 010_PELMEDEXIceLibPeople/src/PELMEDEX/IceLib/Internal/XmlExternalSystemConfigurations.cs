@@ -1,0 +1,16 @@
+#pragma warning disable 1591
+
+namespace PELMEDEX.IceLib.Internal {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlSchemaAttribute(AttributeFormDefault=System.Xml.Schema.XmlSchemaForm.Unqualified, ElementFormDefault=System.Xml.Schema.XmlSchemaForm.Qualified)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlRootAttribute("ExternalSystemConfigurationData", Namespace="", IsNullable=false)]
+    public partial class XmlExternalSystemConfigurations {
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+// ReSharper disable CheckNamespace
+
+namespace PELMEDEX.IceLib.Statistics.Internal.Messages
+{
+	/// <summary>
+	/// Response to the administrative start watch, message id 808. On success it holds alert set
+	/// XML strings as an Int32 count followed by that many strings.
+	/// </summary>
+	internal class AdminAlertCatalogStartWatchResponse : Response
+	{
+		public List<string> AlertSetXml
+		{
+			get { return _AlertSetXml; }
+			set {_AlertSetXml = value;}
+		}
+		protected List<string> _AlertSetXml = new List<string>();
+
+
+		#region SendTo
+
+		public override int ThinBridgeMessageId
+		{
+			get { return 808; }
+		}
+
+		public override bool SendTo(Session session, NotifierWriter writer)
+		{
+			if(! base.SendTo(session, writer))
+			{
+				return false;
+			}
+
+			writer.Write(_AlertSetXml.Count);
+			for(int i = 0; i < _AlertSetXml.Count; ++i)
+			{
+				string value = _AlertSetXml[i];
+				writer.Write(value);
+			}
+
+			return true;
+		}
+
+		public override Message ReadFrom(Session session, NotifierReader reader)
+		{
+			base.ReadFrom(session, reader);
+			return ReadFromAfterResponse(session, reader);
+		}
+
+		#endregion
+
+		#region ReadFromAfterResponse
+
+		internal AdminAlertCatalogStartWatchResponse ReadFromAfterResponse(Session session, NotifierReader reader)
+		{
+			// An error response has no list on the wire, so AlertSetXml keeps its prior value.
+			if(Error.IsInError)
+			{
+				return this;
+			}
+
+			int count0 = reader.ReadInt32();
+			List<string> list = new List<string>();
+			for(int i = 0; i < count0; ++i)
+			{
+				string value = reader.ReadString();
+				list.Add(value);
+			}
+			AlertSetXml = list;
+
+			return this;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Statistics.Internal.Messages
+{
+	/// <summary> Internal AlertSetsUpdatedEvent.  </summary> 
+	internal class AlertSetsUpdatedEvent : Event
+	{
+		/// <summary> Gets or sets the AlertSetXml. </summary> 
+		/// <value> AlertSetXml is type List&lt;String&gt;. </value> 
+		public List<String> AlertSetXml
+		{
+			get { return _AlertSetXml; }
+			set { _AlertSetXml = value; }
+		}
+
+
+		/// <summary> Internal AlertSetsUpdatedEvent Constructor. </summary> 
+		public AlertSetsUpdatedEvent()
+		{
+		}
+
+		/// <summary> Gets ThinBridgeMessageId. </summary> 
+		/// <value> ThinBridgeMessageId is type Int32. </value> 
+		public override int ThinBridgeMessageId
+		{
+			get
+			{
+				// Each alert-set notice has its own id: added 711, updated 712, removed 713.
+				return 712;
+			}
+		}
+
+		/// <summary> SendTo method </summary> 
+		/// <param name='session' > (Session) </param> 
+		/// <param name='writer' > (NotifierWriter) </param> 
+		/// <returns> (Boolean) </returns> 
+		public override Boolean SendTo(Session session, NotifierWriter writer)
+		{
+			if (!base.SendTo(session, writer)) return false;
+
+			// Layout is a count then that many strings; a null list throws, and an empty list
+			// writes a count of zero.
+			writer.Write(_AlertSetXml.Count);
+			for (Int32 i = 0; i < _AlertSetXml.Count; i++)
+			{
+				String item = _AlertSetXml[i];
+
+				writer.Write(item);
+			}
+
+			return true;
+		}
+
+		/// <summary> ReadFrom method </summary> 
+		/// <param name='session' > (Session) </param> 
+		/// <param name='reader' > (NotifierReader) </param> 
+		/// <returns> (Message) </returns> 
+		public override Message ReadFrom(Session session, NotifierReader reader)
+		{
+			base.ReadFrom(session, reader);
+			return ReadFromAfterEvent(session, reader);
+		}
+
+		/// <param name='session' > (Session) </param> 
+		/// <param name='reader' > (NotifierReader) </param> 
+		/// <returns> (AlertSetsUpdatedEvent) </returns> 
+		internal AlertSetsUpdatedEvent ReadFromAfterEvent(Session session, NotifierReader reader)
+		{
+			// A fresh list replaces the old one, so reading never appends to strings already held.
+			Int32 count = reader.ReadInt32();
+			List<String> alertSetXml = new List<String>();
+			for (Int32 i = 0; i < count; i++)
+			{
+				String item = reader.ReadString();
+
+				alertSetXml.Add(item);
+			}
+			AlertSetXml = alertSetXml;
+
+			return this;
+		}
+
+		/// <summary> AlertSetXml field </summary> 
+		protected List<String> _AlertSetXml = new List<String>();
+
+	}
+}

@@ -1,0 +1,76 @@
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal.Messages;
+using PELMEDEX.ThinBridge;
+
+namespace PELMEDEX.IceLib.Statistics.Internal.Messages
+{
+	/// <summary>
+	/// Request to stop watching a query. Its layout matches the start request, with a different
+	/// message id.
+	/// </summary>
+	internal class ParameterQueryStopWatchRequest : Request
+	{
+		protected AssociatedParameterQuery _Query;
+		protected bool _InternalUseOnlyHasSetQuery;
+
+		/// <summary>
+		/// Gets or sets the query&#46;
+		/// </summary>
+		public AssociatedParameterQuery Query
+		{
+			get { return _Query;  }
+			set 
+            { 
+                _Query = value;   
+				_InternalUseOnlyHasSetQuery = true;
+            }
+		}
+
+		/// <summary>
+		/// Gets the ThinBridge message id&#46;
+		/// </summary>
+		public override int ThinBridgeMessageId
+		{
+			get { return 757; }
+		}
+
+		/// <summary>
+		/// Sends the message to the session and writes it to the writer&#46;
+		/// </summary>
+		/// <param name="session">The Session&#46;</param>
+		/// <param name="writer">The NotifierWriter&#46;</param>
+		public override bool SendTo(Session session, NotifierWriter writer)
+		{
+			if (!base.SendTo(session, writer))
+				return false;
+
+            // Query has no default, so it must be assigned before sending or this assertion fails.
+            AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetQuery, "Query");
+			Query.SendTo(session, writer);
+
+			return true;
+		}
+
+		/// <summary>
+		/// Reads the message from the specified reader&#46;
+		/// </summary>
+		/// <param name="session">The ELM session&#46;</param>
+		/// <param name="reader">The NotifierReader&#46;</param>
+		/// <returns>The Message read&#46;</returns>
+		public override Message ReadFrom(Session session, NotifierReader reader)
+		{
+			base.ReadFrom(session, reader);
+
+			return ReadFromAfterRequest(session, reader);
+		}
+
+		internal ParameterQueryStopWatchRequest ReadFromAfterRequest(Session session, NotifierReader reader)
+		{
+			// Setting Query through the property marks it as set.
+			Query = new AssociatedParameterQuery();
+			Query.ReadFrom(session, reader);
+
+			return this;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace PELMEDEX.IceLib.Connection.Extensions
+{
+    /// <summary>
+    /// This empty type carries no behaviour.
+    /// </summary>
+    internal sealed class NamespaceDoc
+    {
+    }
+}
