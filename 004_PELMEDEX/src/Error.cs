@@ -72,9 +72,7 @@ namespace PELMEDEX
 
         public static Exception InvalidEnumValue(string parameterName)
         {
-            // The message comes first and the parameter name second, which is the reverse of the
-            // one-argument constructor.
-            return new ArgumentOutOfRangeException(Strings.InvalidEnumValue(parameterName), parameterName);
+            return new ArgumentOutOfRangeException(parameterName, Strings.InvalidEnumValue(parameterName));
         }
 
         public static Exception ItemAlreadyExistsInCollection(string itemName, string collectionName)

@@ -263,6 +263,22 @@ namespace PELMEDEX
                 throw Error.InvalidEnumValue(valueName);
         }
 
+        /// <summary>
+        /// Same check as <see cref="ArgumentIsValidEnumValue{T}(Object, string)"/>, with the enum type taken from the value.
+        /// </summary>
+        public static void ArgumentIsValidEnumValue<T>(T value, string valueName) where T : struct
+        {
+            ArgumentIsValidEnumValue<T>((Object)value, valueName);
+        }
+
+        /// <summary>
+        /// Same check as <see cref="ArgumentIsValidNonFlagsEnumValue{T}(Object, string)"/>, with the enum type taken from the value.
+        /// </summary>
+        public static void ArgumentIsValidNonFlagsEnumValue<T>(T value, string valueName) where T : struct
+        {
+            ArgumentIsValidNonFlagsEnumValue<T>((Object)value, valueName);
+        }
+
         public static void ArgumentIsValidNonFlagsEnumValue<T>(Object value, string valueName)
         {
             System.Type type = typeof(T);

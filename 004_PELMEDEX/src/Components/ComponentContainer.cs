@@ -183,9 +183,9 @@ namespace PELMEDEX.Components
 			ComponentRegistrationData componentRegistration;
 			if (_ComponentRegistry.TryGetRegistration(componentAlias, out componentRegistration))
 			{
-				// Activation is tracked only for Single sharing; for other modes the question has
-				// no single answer, so it throws.
-				if (componentRegistration.InstanceSharing != RegistrationSharing.Single)
+				// Activation is tracked only for SingleInstance sharing; for other modes the question
+				// has no single answer, so it throws.
+				if (componentRegistration.InstanceSharing != InstanceSharing.SingleInstance)
 				{
 					throw new InvalidOperationException("Component is not sharing instances.");
 				}

@@ -75,6 +75,12 @@ namespace PELMEDEX.Components
             return component;
         }
 
+        public static LazyComponent<TComponent> ResolveLazy<TComponent>(this IComponentResolver componentResolver)
+            where TComponent : class
+        {
+            return ResolveLazyAs<TComponent, TComponent>(componentResolver);
+        }
+
         /// <summary>
         /// Nothing is resolved until the lazy value is first read; the result counts as a failure
         /// both when resolution fails and when the registered component cannot be cast to the

@@ -116,12 +116,25 @@ namespace PELMEDEX.IO
 
             if (success)
             {
-                // Only the first three characters of the prefix are used in the generated name.
-                uint result = GetTempFileName(tempPath, PREFIX, 0, builder); // last param is 'out'
-
-                if (result == 0)
+                try
                 {
-                    return false;
+                    // Only the first three characters of the prefix are used in the generated name.
+                    uint result = GetTempFileName(tempPath, PREFIX, 0, builder); // last param is 'out'
+
+                    if (result == 0)
+                    {
+                        return false;
+                    }
+                }
+                catch (DllNotFoundException)
+                {
+                    // No kernel32 (Mono on Linux): a unique name in the same folder, created
+                    // empty here as GetTempFileName does.
+                    builder.Append(CreateManagedTempFile(tempPath));
+                }
+                catch (EntryPointNotFoundException)
+                {
+                    builder.Append(CreateManagedTempFile(tempPath));
                 }
             }
 
@@ -131,6 +144,16 @@ namespace PELMEDEX.IO
             return success;
         }
         
+        private static string CreateManagedTempFile(string tempPath)
+        {
+            string name = Path.Combine(tempPath, PREFIX + Guid.NewGuid().ToString("N").Substring(0, 8) + ".tmp");
+            using (new FileStream(name, FileMode.CreateNew, FileAccess.Write))
+            {
+            }
+
+            return name;
+        }
+
         private static string GetEnvironmentVariable(string name)
         {
             string value = System.Environment.GetEnvironmentVariable(name);

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using PELMEDEX.Collections;
-using PELMEDEX.Logging;
 using PELMEDEX.Xml.Serialization;
 
 namespace PELMEDEX.Reflection.InterfacePluginModel
