@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using I3Trace;
 
 namespace PELMEDEX.ThinBridge
 {

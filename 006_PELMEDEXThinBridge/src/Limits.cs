@@ -16,6 +16,7 @@ namespace PELMEDEX.ThinBridge
     {
         public const int SESSION_MANAGER_PROTOCOL = 0;
         public const int WEBSOCKET_PROTOCOL = 1;
+        public const int WebSocket = WEBSOCKET_PROTOCOL;
     }
 
     /// <summary>

@@ -1,10 +1,11 @@
 using System;
 using System.IO;
 using System.Text;
-using Compression = PELMEDEX.Compression.Zlib;
 
 namespace PELMEDEX.ThinBridge
 {
+    using Compression = Ionic.Zlib;
+
     /// <summary>
     /// Message header struct definition
     /// </summary>

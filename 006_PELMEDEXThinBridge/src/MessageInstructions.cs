@@ -13,6 +13,11 @@ namespace PELMEDEX.ThinBridge
         /// <summary>
         /// Requests 64bit R/W.
         /// </summary>
-        ReadWrite64Bit = 1
+        ReadWrite64Bit = 1,
+
+        /// <summary>
+        /// Set for servers from session manager version 5 on, whose bulk results carry rights.
+        /// </summary>
+        InfoOnly = 2
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using PELMEDEX.Management.Messaging;
 
 namespace PELMEDEX.ThinBridge
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using PELMEDEX.Management.Messaging;
 
 namespace PELMEDEX.ThinBridge
 {

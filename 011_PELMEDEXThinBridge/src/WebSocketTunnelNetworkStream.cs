@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using WebSocketSharp;
+using ErrorEventArgs = WebSocketSharp.ErrorEventArgs;
 
 namespace PELMEDEX.ThinBridge
 {
@@ -165,7 +166,10 @@ namespace PELMEDEX.ThinBridge
 
         public override void Write(byte[] buffer, int offset, int count)
         {
-            _WebSocket.Send(buffer, offset, count);
+            // WebSocket.Send takes whole arrays, so the requested range is copied out first.
+            var data = new byte[count];
+            Buffer.BlockCopy(buffer, offset, data, 0, count);
+            _WebSocket.Send(data);
         }
 
         private void HandleIncomingData(object sender, MessageEventArgs e)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using PELMEDEX.Management.Messaging;
 
 namespace PELMEDEX.ThinBridge.MessagePipelines
 {

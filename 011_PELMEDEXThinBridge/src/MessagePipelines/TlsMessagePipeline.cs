@@ -7,7 +7,6 @@ using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
-using i3.Diagnostics;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.Security;
 using Microsoft.Win32;
@@ -151,7 +150,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
 
         private void SendUpgradeToTlsBridgeClientHeader()
         {
-            BridgeHeader upgradeHeader = new BridgeHeader(Version, 0);
+            BridgeHeader upgradeHeader = new BridgeHeader((byte)MessageVersion, 0);
             WriteToNetworkLayer(NetworkLayer.Stream, upgradeHeader);
         }
 
@@ -159,7 +158,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
         {
             base.Send(message);
 
-            var header = new BridgeHeader(Version, message.GetSize());
+            var header = new BridgeHeader((byte)MessageVersion, message.GetSize());
             WriteToNetworkLayer(_SslStream, header, message);
 
             PerformAfterSendProcessing(message);

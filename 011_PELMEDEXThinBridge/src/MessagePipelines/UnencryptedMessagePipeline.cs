@@ -12,7 +12,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
         {
             base.Send(message);
 
-            var header = new BridgeHeader(Version, message.GetSize());
+            var header = new BridgeHeader((byte)MessageVersion, message.GetSize());
             WriteToNetworkLayer(header, message);
 
             PerformAfterSendProcessing(message);
