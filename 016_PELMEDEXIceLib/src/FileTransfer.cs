@@ -7,7 +7,6 @@ using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.Security.Cryptography;
@@ -84,7 +83,7 @@ namespace PELMEDEX.IceLib
 
       // The key becomes part of a local path, so it is sanitised before the combine below.
       var sanitizedKey = PathUtilities.SanitizePath(settings.Key);
-      var cacheFolderString = settings.CacheFileType == ServerFileType.NotApplicable ?
+      var cacheFolderString = settings.CacheFileType == FileCacheHelper.CacheFileType.None ?
         FileCacheHelper.GetBaseFileCacheLocation(_Session) : Path.GetDirectoryName(FileCacheHelper.GetFileCacheLocation(_Session, settings.CacheFileType, string.IsNullOrEmpty(sanitizedKey) ? Path.GetFileName(settings.FilePath) : sanitizedKey));
       FileCacheHelper.EnsureCacheFolderExists(cacheFolderString);
 
@@ -289,7 +288,7 @@ namespace PELMEDEX.IceLib
         do
         {
           callback = callbackCreator();
-          callback.WaitState = new IntermediateWaitState();
+          callback.WaitState = new IntermediateWaitState(null, null);
           callback.Progress = settings.Progress;
           callback.Complete = settings.TransferComplete;
           callback.FileName = filePath;
@@ -441,7 +440,7 @@ namespace PELMEDEX.IceLib
 
             var fileHelper = new RemoteFileHelper(_Session);
             var tempFileName = RemoteFileHelper.NewLocalCacheFileName(_Session);
-            var destinationOk = fileHelper.DownloadFile(settings.ServerFilePath, tempFileName);
+            var destinationOk = fileHelper.DownloadFile(settings.ServerFilePath, tempFileName, null);
             if (destinationOk && File.Exists(tempFileName))
             {
               var fileInfo = new FileInfo(tempFileName);
@@ -515,7 +514,7 @@ namespace PELMEDEX.IceLib
     internal static byte[] GetMd5Hash(Stream stream)
     {
       byte[] computedHash;
-      if (EnvironmentUtilities.IsFipsEnabled)
+      if (IceLib.Internal.EnvironmentUtilities.IsFipsEnabled)
       {
         computedHash = MD5Provider.ComputeHash(stream);
       }
@@ -615,7 +614,7 @@ namespace PELMEDEX.IceLib
         var key = string.IsNullOrEmpty(settings.Key) ? Path.GetFileName(settings.FilePath) : settings.Key;
         // Uploads with NotApplicable are not copied into the cache, so temporary files never count
         // against disk space.
-        if (settings.CacheFileType != ServerFileType.NotApplicable && !string.IsNullOrEmpty(key))   // Do not add temporary folders to the cache manager, they will automatically fill up the hard drive
+        if (settings.CacheFileType != FileCacheHelper.CacheFileType.None && !string.IsNullOrEmpty(key))   // Do not add temporary folders to the cache manager, they will automatically fill up the hard drive
         {
           var fileCacheLocation = FileCacheHelper.GetFileCacheLocation(_Session, settings.CacheFileType, key);
           FileCacheHelper.CopyToFileCache(fileName, fileCacheLocation, fileDate);

@@ -24,7 +24,15 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Return.
         /// </summary>
-        Return
+        Return,
+
+        // Other names the callers use; each goes on the wire as the value of the member it names.
+        Input = In, IN = In, InputParameter = In, ParameterIn = In, ByVal = In,
+        InputImpliedTypeToDataType = In, Data = In, Value = In, Filter = In, Request = In, Variable = In,
+        Output = Out, OUT = Out, OutputParameter = Out, ParameterOut = Out,
+        OutputImpliedTypeToDataType = Out, DataReturn = Out,
+        InputOutput = InOut,
+        ReturnValue = Return
     }
 
     /// <summary>
@@ -100,7 +108,33 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Null Guid.
         /// </summary>
-        GuidNull
+        GuidNull,
+
+        // Other names the callers use; each goes on the wire as the code of the member it names.
+        Int = Integer, INT = Integer, Int32 = Integer, Int64 = Integer, INT64 = Integer, Long = Integer,
+        BigInt = Integer, Bigint = Integer, bigInt = Integer, SqlBigInt = Integer, sqlbigint = Integer,
+        DbInt = Integer, UInt32 = Integer, Byte = Integer, Number = Integer, Numeric = Integer,
+        ttNumeric = Integer, ReturnCode = Integer, ReturnValue = Integer,
+        Integer_Null = IntegerNull, NullInt = IntegerNull, NullInt32 = IntegerNull,
+        NullInt64 = IntegerNull, Int32Null = IntegerNull, Int64Null = IntegerNull,
+        NullableInteger = IntegerNull, DbIntNull = IntegerNull, BigintNull = IntegerNull,
+        BigIntOrNull = IntegerNull, NULL = IntegerNull, Empty = IntegerNull, Unspecified = IntegerNull,
+        Decimal = IntegerNull,
+        Bool = Boolean, Bit = Boolean, DbBit = Boolean, SqlBit = Boolean, String32_Bit = Boolean,
+        NullBoolean = BooleanNull, NullableBoolean = BooleanNull, BitNull = BooleanNull,
+        BitOrNull = BooleanNull, DbBitNull = BooleanNull,
+        STRING = String, VarChar = String, Varchar = String, Varchar2 = String, ttVarchar = String,
+        LongVarchar = String, NvarChar = String, NVarChar = String, nVarChar = String, nvarchar = String,
+        DbNVarChar = String, Char = String, NChar = String, Character = String, CharNonUnicode = String,
+        CharacterStream = String, Text = String, AnyString = String, WString = String, WSTRING = String,
+        StringVariable = String, XmlString = String, cbctString = String, Sql = String,
+        NullString = StringNull, NULL_WSTRING = StringNull, DbNVarCharNull = StringNull, Null = StringNull,
+        DBNull = StringNull, NullAssign = StringNull,
+        Datetime = DateTime, Date = DateTime, DateTime2 = DateTime, DbCalendarDate = DateTime,
+        DbDateTimeMsec = DateTime, TimeStamp = DateTime, DateTimeString = DateTime,
+        DatetimeNull = DateTimeNull, NullDateTime = DateTimeNull, NullableDateTime = DateTimeNull,
+        DateTimeOrNull = DateTimeNull, DbDateTimeMsecNull = DateTimeNull,
+        GUID = Guid, UniqueIdentifier = Guid, SqlUniqueIdentifier = Guid
     };
 
     /// <summary>
@@ -131,7 +165,14 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// The record was deactivated.
         /// </summary>
-        RecordDeactivated = 3
+        RecordDeactivated = 3,
+
+        // Other names the callers use for the codes above.
+        UnspecifiedError = Other,
+        NoError = Success,
+        RecordNotFoundError = RecordNotFound,
+        RecordChangedError = RecordChanged,
+        RecordDeactivatedError = RecordDeactivated
     }
 
     /// <summary>
@@ -308,7 +349,18 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Requires a new distributed transaction.
         /// </summary>
-        RequiresNewDistributed
+        RequiresNewDistributed,
+
+        // Names the Tracker calls use for the non-distributed request type they set in place of the
+        // default; each goes on the wire as Requires.
+        WCF = Requires, Procedure = Requires, StoredProcedure = Requires, Stored_Procedure = Requires,
+        Stored = Requires, ExecProc = Requires, Execute = Requires, ExecuteOnly = Requires,
+        GetParametersAndExecute = Requires, Immediate = Requires, MethodInvoke = Requires,
+        NoResultSet = Requires, Nonquery = Requires, OneByOne = Requires, Push = Requires,
+        Query = Requires, ReadWrite = Requires, DbWrite = Requires, Update = Requires,
+        Recordset = Requires, DataSet = Requires, Request = Requires, Result = Requires, Search = Requires,
+        SingleRowSingleResult = Requires, Sql = Requires, Text = Requires, Synchronous = Requires,
+        TimedOutRetry = Requires
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using System.Threading;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.Data.TransactionBuilder
 {
@@ -807,8 +808,8 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                     numberOfWaitOperations = 1;
                 }
 
-                // ensure the wait flag has been reset
-                transactionData.TransactionCompletedManualResetEvent.Reset();
+                // The flag was reset when the data was stored with the transaction manager; a
+                // notice that arrived since then has already set it.
                 var timer = new EggTimer();
 
                 TraceTopics.TransactionBuilder.status("Waiting for transaction completed event");
@@ -1283,13 +1284,9 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                     }
                     else if (parameter.DataType == ParameterDataType.DateTime)
                     {
-                        // Only InOut date/time parameters carry their value. Every other direction
-                        // sends the fixed placeholder date, as does an empty InOut value.
-                        if (parameter.Type != ParameterType.InOut)
-                        {
-                            rs.Append(_AdoDateTimeNull);
-                        }
-                        else if (parameter.Value == string.Empty)
+                        // Out and Return parameters were made null above, so only In and InOut
+                        // parameters get here; an empty value sends the fixed placeholder date.
+                        if (parameter.Value == string.Empty)
                         {
                             TraceTopics.TransactionBuilder.warning(
                                 "Warning, input datetime parameter was not initialized properly.  Using initialization value of {}",

@@ -5,6 +5,7 @@ using System.Security;
 using PELMEDEX.IceLib.Connection.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Security;
+using Interop.Sspi;
 
 namespace PELMEDEX.IceLib.Connection
 {
@@ -394,7 +395,7 @@ namespace PELMEDEX.IceLib.Connection
                         // Each call creates a new NTLM client with fresh credentials, replacing
                         // any earlier handshake state.
                         InitializeSspiClientNtlm();
-                        long resultCode;
+                        uint resultCode;
                         SspiData sspiData;
                         // A null input token starts a new handshake; on failure the client is
                         // disposed so later steps see NTLM as unavailable.
@@ -448,7 +449,7 @@ namespace PELMEDEX.IceLib.Connection
                         else
                         {
                             InitializeSspiClientKerberos();
-                            long rc;
+                            uint rc;
                             SspiData sd;
                             if(!_SspiClientKerberos.TryPrepareOutboundPackage(null, out sd, out rc))
                             {
@@ -482,7 +483,7 @@ namespace PELMEDEX.IceLib.Connection
                 if (passwdFound == false && krbPasswdFound == false)
                 {
                     TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                    throw new IceLibConnectionException(IceLibConnectionExceptionCode.WindowsAuthFailed, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = -2147221503 };
+                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = -2147221503 };
                 }
             }
             return true;
@@ -516,7 +517,7 @@ namespace PELMEDEX.IceLib.Connection
                 {
                     SspiData sspiDataNtlmIn = new SspiData(challenge[0]);
                     SspiData sspiDataNtlmOut;
-                    long resultCode;
+                    uint resultCode;
                     // Continues the existing handshake from the first step; if that step left the
                     // client null, the resulting exception is caught below and treated as NTLM
                     // failure.
@@ -566,7 +567,7 @@ namespace PELMEDEX.IceLib.Connection
                         TraceTopics.Session.note("KerberosHostName set to {}", _KerberosHostName);
                         InitializeSspiClientKerberos();
                         SspiData sspiData;
-                        long resultCode;
+                        uint resultCode;
                         if(!_SspiClientKerberos.TryPrepareOutboundPackage(null, out sspiData, out resultCode))
                         {
                             TraceTopics.Session.status("Preparation of Kerberos package failed (no Kerberos?).\nThe result code is: {}", resultCode);
@@ -587,7 +588,7 @@ namespace PELMEDEX.IceLib.Connection
                         // continues the existing handshake.
                         SspiData sspiDataKrbIn = new SspiData(challenge[1]);
                         SspiData sspiDataKrbOut;
-                        long resultCode;
+                        uint resultCode;
                         if(!_SspiClientKerberos.TryPrepareOutboundPackage(sspiDataKrbIn, out sspiDataKrbOut, out resultCode))
                         {
                             TraceTopics.Session.status("Preparation of Kerberos package failed (no Kerberos?).\nThe result code is: {}", resultCode);
@@ -619,7 +620,7 @@ namespace PELMEDEX.IceLib.Connection
             if (_SspiClientNtlm == null && _SspiClientKerberos == null)
             {
                 TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                throw new IceLibConnectionException(IceLibConnectionExceptionCode.WindowsAuthFailed, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
             }
 
             return true;
@@ -644,7 +645,7 @@ namespace PELMEDEX.IceLib.Connection
                 _SspiClientNtlm = null;
             }
 
-            _SspiClientNtlm = new SspiClient(SspiClientType.Ntlm);
+            _SspiClientNtlm = new SspiClient("NTLM");
 
             // A UPN user name carries its own realm, so no domain is passed to SSPI in that case.
             string domainToUse = IsUserNameUPN? null : _Domain;
@@ -670,7 +671,7 @@ namespace PELMEDEX.IceLib.Connection
             // "XicNotifier/srv01".
             string targetString = "XicNotifier/" + _KerberosHostName;
 
-            _SspiClientKerberos = new SspiClient(SspiClientType.Kerberos, targetString);
+            _SspiClientKerberos = new SspiClient("Kerberos", targetString);
 
             string domainToUse = IsUserNameUPN ? null : _Domain;
             _SspiClientKerberos.AcquireAlternateCredentials(domainToUse, _UserName, _Password.ConvertToUnsecureString());

@@ -307,7 +307,7 @@ namespace PELMEDEX.IceLib.Connection
             }
             catch (Exception ex)
             {
-                Internal.TraceTopics.Session.exception(ex, "Could not acquire host addresses for '{}', defaulting to use only '{}'", host, this);
+                IceLib.Internal.TraceTopics.Session.exception(ex, "Could not acquire host addresses for '{}', defaulting to use only '{}'", host, this);
             }
 
             if (hostAddresses != null)
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Connection
                         {
                             // Each endpoint keeps this port and resolves only to itself.
                             HostEndpoint endpoint = new HostEndpoint(address, _Port, true);
-                            Internal.TraceTopics.Session.note("Adding {} as a resolved endpoint of {}", endpoint, this);
+                            IceLib.Internal.TraceTopics.Session.note("Adding {} as a resolved endpoint of {}", endpoint, this);
                             _ResolvedEndpoints.Add(endpoint);
                         }
                     }
@@ -519,7 +519,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
             }
 
-            Internal.TraceTopics.Session.note("SetHost for '{}' to '{}' port '{}' with protocol type '{}'.", host, _Host, Port, GetProtocolTypeString(ProtocolType));
+            IceLib.Internal.TraceTopics.Session.note("SetHost for '{}' to '{}' port '{}' with protocol type '{}'.", host, _Host, Port, GetProtocolTypeString(ProtocolType));
         }
 
         private string GetProtocolTypeString(int protocolType)

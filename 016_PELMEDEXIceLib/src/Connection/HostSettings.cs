@@ -83,7 +83,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.Session.exception(ex);
+                    IceLib.Internal.TraceTopics.Session.exception(ex);
                     throw;
                 }
             }

@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Connection
 
 			try
 			{
-				if (passwordUsage != PasswordUsage.DoNotUse)
+				if (passwordUsage != PasswordUsage.None)
 				{
 					parameters[_PasswordKey] = _SrpAuthHelper.SRPCreateInitialRequest(session, _UserName, _Password);
 				}

@@ -20,7 +20,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             // Every constructor marks the error retryable, so callers can tell a timeout apart
             // from a hard failure.
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace PELMEDEX.IceLib.Connection
         public RequestTimeoutException(CultureInfo cultureInfo)
             : base(Localization.LoadString(cultureInfo, "REQUEST_TIMEOUT_ERROR"))
         {
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Connection
         public RequestTimeoutException(Exception innerException)
             : base(Localization.LoadStringWithThreadCulture("REQUEST_TIMEOUT_ERROR"), innerException)
         {
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace PELMEDEX.IceLib.Connection
         public RequestTimeoutException(string message)
             : base(message)
         {
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace PELMEDEX.IceLib.Connection
         public RequestTimeoutException(string message, Exception innerException)
             : base(message, innerException)
         {
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.Connection
         public RequestTimeoutException(CultureInfo cultureInfo, Exception innerException)
             : base(Localization.LoadString(cultureInfo, "REQUEST_TIMEOUT_ERROR"), innerException)
         {
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             // The base constructor has already run by this point.
             Guard.ArgumentNotNull(info, "info");
-            ErrorType = ErrorType.Retryable;
+            ErrorType = (int)Connection.ErrorType.Retryable;
         }
 
         /// <summary>

@@ -9,8 +9,6 @@ using System.Linq;
 using PELMEDEX.Security;
 
 using PELMEDEX.IceLib.Connection.Internal;
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 

@@ -6,29 +6,15 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using PELMEDEX.Common;
-using PELMEDEX.Common.Utilities;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection.Extensions;
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.CreateParameters;
-using PELMEDEX.IceLib.Interactions.Internal;
-using PELMEDEX.IceLib.Interactions.Internal.Messages;
-using PELMEDEX.IceLib.Interactions.MonitorParameters;
-using PELMEDEX.IceLib.Interactions.MonitorParameters.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
-using PELMEDEX.IceLib.Internal.Settings;
-using PELMEDEX.IceLib.Station.Internal;
-using PELMEDEX.IceLib.Station.Internal.Messages;
-using PELMEDEX.IceLib.Supervision.Internal;
 using PELMEDEX.IceLib.SystemMonitoring;
-using PELMEDEX.IceLib.SystemMonitoring.Internal;
-using PELMEDEX.IceLib.SystemMonitoring.Internal.Messages;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Interfaces;
-using PELMEDEX.ThinBridge.Types;
 using Microsoft.Win32;
+using Version = System.Version;
+using Message = PELMEDEX.ThinBridge.Message;
 
 namespace PELMEDEX.IceLib.Connection
 {
@@ -206,7 +192,7 @@ namespace PELMEDEX.IceLib.Connection
 									}
 									catch (Exception e)
 									{
-										loginLastError = (int)SystemException.AuthenticationFail;
+										loginLastError = InternalHRESULTs.E_I3ERR_AUTHENTICATION;
 										loginLastErrorMessage = e.Message;
 									}
 								}
@@ -297,7 +283,7 @@ namespace PELMEDEX.IceLib.Connection
 							ProcessConnectionEvent(ConnectionEvent.Connected, ConnectionStateReason.LogOn, Localization.LoadString(_CultureInfo, "SESSION_STATEMESSAGE_CONNECTED"));
 							break;
 						}
-						else if (loginLastError == (int)SystemException.AuthenticationContinue)
+						else if (loginLastError == InternalHRESULTs.E_I3ERR_AUTH_CONTINUE)
 						{
 							// For a continue reply these fields follow the error directly in the
 							// order challenge, session id, challenge. The session id must be kept
@@ -330,13 +316,13 @@ namespace PELMEDEX.IceLib.Connection
 							{
 								switch (loginLastError)
 								{
-									case (int)SystemException.AuthenticationFail:
-									case (int)SystemException.PasswordChangeRequired:
+									case InternalHRESULTs.E_I3ERR_AUTHENTICATION:
+									case InternalHRESULTs.E_I3ERR_PASSWORD_POLICY_VIOLATION:
 									{
 										ProcessConnectionEvent(ConnectionEvent.LogOnFailed, ConnectionStateReason.LogOnFailed, loginLastErrorMessage);
 										break;
 									}
-									case (int)SystemException.SmNotAccepting:
+									case InternalHRESULTs.E_I3ERR_SERVER_TOO_BUSY:
 									{
 										ProcessConnectionEvent(ConnectionEvent.ServerDown, ConnectionStateReason.ServerNotResponding, loginLastErrorMessage);
 										break;
@@ -394,7 +380,7 @@ namespace PELMEDEX.IceLib.Connection
 					}
 
 					ret = new IceLibConnectionException(error, message, ex);
-					ret.ErrorCode = (int)SystemException.NetworkTimeout;
+					ret.ErrorCode = InternalHRESULTs.E_I3ERR_TIMEOUT;
 				}
 				else if (ex is InvalidStringLengthException)
 				{

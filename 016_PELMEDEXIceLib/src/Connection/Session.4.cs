@@ -7,13 +7,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Globalization;
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.MenuCommands;
-using PELMEDEX.IceLib.Connection.Configurations;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
-using PELMEDEX.IceLib.Connection.Messages;
-using PELMEDEX.IceLib.Internal.IceLog;
 using PELMEDEX.IceLib.Connection.StsMethods;
 using PELMEDEX.IceLib.Connection.Internal;
 
@@ -583,7 +578,7 @@ namespace PELMEDEX.IceLib.Connection
 
         /// <summary>
         /// Builds the list of internal fields that this client can ask the server about. A public
-        /// field is skipped when it is None or when it maps to InternalAuthenticationFields.None.
+        /// field is skipped when it is None or when it maps to InternalAuthenticationFields.eAuthenticationFields_None.
         /// For example, with public values None, X and Y, where Y maps to None, the result holds
         /// only X's internal value.
         /// </summary>
@@ -596,7 +591,7 @@ namespace PELMEDEX.IceLib.Connection
                     continue;
 
                 var internalAuthField = AuthProviderContext.FromAuthenticationFields(authField);
-                if (internalAuthField == InternalAuthenticationFields.None)
+                if (internalAuthField == InternalAuthenticationFields.eAuthenticationFields_None)
                     continue;
 
                 allInternalAuthFields.Add(internalAuthField);

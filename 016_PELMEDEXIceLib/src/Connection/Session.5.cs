@@ -7,7 +7,8 @@ using PELMEDEX.IceLib.Connection.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Util;
+using Message = PELMEDEX.ThinBridge.Message;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.Connection
 {

@@ -9,21 +9,19 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using PELMEDEX.IceLib.Connection.Internal;
-using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
-using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.Tracing;
 using PELMEDEX.Ion.Serialization;
 using Reader = PELMEDEX.Ion.Serialization.BinaryReader;
 
 using Certificate = System.Security.Cryptography.X509Certificates.X509Certificate;
 using DomainCredentials = System.Net.NetworkCredential;
-using Localization = PELMEDEX.IceLib.Internal.ExceptionManager.Localization;
+using Localization = PELMEDEX.IceLib.Localization;
 using MessageEventArgs = PELMEDEX.IceLib.Connection.Internal.MessageEventArgs;
 using TemplateDictionary = System.Collections.Generic.Dictionary<string, System.Xml.XmlElement>;
 using InternalMessages = PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.ThinBridge.Message;
 
 #pragma warning disable 1591
 
@@ -624,7 +622,7 @@ namespace PELMEDEX.IceLib.Connection
 									reader);
 								// The reader is passed on with the arguments, so subscribers read
 								// whatever follows the end marker.
-								EventHelper.SafeRaise(dh, this, args, TraceTopics.Session);
+								EventHelper.SafeRaise(InternalQueueNotificationsSuspendedChanged, this, args, TraceTopics.Session);
 							}
 							break;
 

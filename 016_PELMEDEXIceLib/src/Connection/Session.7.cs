@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Connection
 				OnInternalConnectionStateChanged(e);
 
 				// Raise external event.
-				EventHelper.SafeRaise(dm, this, e, TraceTopics.Session, _InstanceId);
+				EventHelper.SafeRaise(ConnectionStateChanged, this, e, TraceTopics.Session, _InstanceId);
 
 				_DisconnectInProgress = false;
 
@@ -299,7 +299,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(df, this, e, TraceTopics.Session, _InstanceId);
+				EventHelper.SafeRaise(InternalConnectionStateChanged, this, e, TraceTopics.Session, _InstanceId);
 			}
 		}
 
@@ -315,7 +315,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(di, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
+				EventHelper.SafeRaise(InternalStationChanged, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
 			}
 		}
 
@@ -324,7 +324,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(dn, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
+				EventHelper.SafeRaise(StationSettingsChanged, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
 			}
 		}
 
@@ -333,10 +333,10 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(dg, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
+				EventHelper.SafeRaise(InternalEffectiveStationChanged, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
 
 				// Raise event
-				EventHelper.SafeRaise(dp, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
+				EventHelper.SafeRaise(EffectiveStationChanged, this, e, TraceTopics.Session, _InstanceId, _StationSettings);
 			}
 		}
 
@@ -345,7 +345,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(dj, this, e, TraceTopics.Session, _InstanceId);
+				EventHelper.SafeRaise(InternalRequestSent, this, e, TraceTopics.Session, _InstanceId);
 			}
 		}
 
@@ -354,7 +354,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(dk, this, e, TraceTopics.Session, _InstanceId);
+				EventHelper.SafeRaise(InternalResponseReceived, this, e, TraceTopics.Session, _InstanceId);
 			}
 		}
 
@@ -363,7 +363,7 @@ namespace PELMEDEX.IceLib.Connection
 			using (TraceContext.SessionId.create(_SessionId))
 			{
 				// Raise event
-				EventHelper.SafeRaise(dl, this, e, TraceTopics.Session, _InstanceId);
+				EventHelper.SafeRaise(InternalNotificationReceived, this, e, TraceTopics.Session, _InstanceId);
 			}
 		}
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Internal.Tracing;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Interaction;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
+using Message = PELMEDEX.ThinBridge.Message;
 
 namespace PELMEDEX.IceLib.Connection
 {
@@ -88,7 +86,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             using (new TraceContext.SessionId(_SessionId))
             {
-                Session.TraceSource.TraceStatus("Invoked. AutoReconnectEnabled: {}, ConnectionState: {}, ConnectionStateReason: {}, ConnectionUpSinceLastReconnect: {}",
+                TraceTopics.Session.status("Invoked. AutoReconnectEnabled: {}, ConnectionState: {}, ConnectionStateReason: {}, ConnectionUpSinceLastReconnect: {}",
                     AutoReconnectEnabled, ConnectionState, ConnectionStateReason, _ConnectionUpSinceLastReconnect);
 
                 if (_AutoReconnectEnabled && ConnectionStateEligibleForAutoReconnect(_ConnectionState, _ConnectionStateReason) && _ConnectionUpSinceLastReconnect)
@@ -102,7 +100,7 @@ namespace PELMEDEX.IceLib.Connection
                     // so a new reconnect cycle always begins at the initial interval.
                     _LastUpdateReconnectInterval = DateTime.Now;
                     _ConsecutiveReconnects = 0;
-                    Session.TraceSource.TraceNote("ReconnectTimer.Interval reset to ReconnectAttemptInterval ({}), Consecutive reconnect attempt count reset to 0, First reconnect attempt time set to Now ({}). InstanceId={}",
+                    TraceTopics.Session.note("ReconnectTimer.Interval reset to ReconnectAttemptInterval ({}), Consecutive reconnect attempt count reset to 0, First reconnect attempt time set to Now ({}). InstanceId={}",
                         _ReconnectAttemptInterval, _FirstReconnectAttemptTime, _InstanceId);
 
                     // enable auto-reconnect
@@ -143,9 +141,9 @@ namespace PELMEDEX.IceLib.Connection
         public void SetAutoReconnectInterval(int initialInterval, int subsequentIntervals)
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("initialInterval={}, subsequentIntervals={}, InstanceId={}", initialInterval, subsequentIntervals, _InstanceId);
+                TraceTopics.Session.status("initialInterval={}, subsequentIntervals={}, InstanceId={}", initialInterval, subsequentIntervals, _InstanceId);
                 try
                 {
                     // Zero and negative values are rejected because they would give a timer
@@ -173,12 +171,12 @@ namespace PELMEDEX.IceLib.Connection
                         _SubsequentReconnectAttemptInterval = subsequentIntervals * _MillisecondsPerSecond;
                     }
 
-                    Session.TraceSource.TraceNote("Reconnect interval set to {}, Subsequent reconnect interval set to {}. InstanceId={}",
+                    TraceTopics.Session.note("Reconnect interval set to {}, Subsequent reconnect interval set to {}. InstanceId={}",
                         _ReconnectAttemptInterval, _SubsequentReconnectAttemptInterval, _InstanceId);
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -224,9 +222,9 @@ namespace PELMEDEX.IceLib.Connection
         public GetAuthenticationTokenResult GetAuthenticationToken()
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("Invoked. InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("Invoked. InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -244,7 +242,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -261,9 +259,9 @@ namespace PELMEDEX.IceLib.Connection
         internal string GetAuthenticationToken(out Guid authTokenSeed)
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("Invoked. InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("Invoked. InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -277,7 +275,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -298,7 +296,7 @@ namespace PELMEDEX.IceLib.Connection
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(taskId))
             {
-                Session.TraceSource.TraceStatus("InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -318,7 +316,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -337,9 +335,9 @@ namespace PELMEDEX.IceLib.Connection
         {
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(asyncState.TaskId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -348,7 +346,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -377,7 +375,7 @@ namespace PELMEDEX.IceLib.Connection
                     asyncState.GetAuthenticationTokenCallback,
                     this,
                     eventArgs,
-                    Session.TraceSource,
+                    TraceTopics.Session,
                     _InstanceId);
             }
         }
@@ -435,15 +433,15 @@ namespace PELMEDEX.IceLib.Connection
         public void Disconnect()
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("Invoked. ConnectionState={}, InstanceId={}", _ConnectionState, _InstanceId);
+                TraceTopics.Session.status("Invoked. ConnectionState={}, InstanceId={}", _ConnectionState, _InstanceId);
 
                 try
                 {
                     if (_Disposed)
                     {
-                        Session.TraceSource.TraceError("Disconnect called on a disposed object. InstanceId={}", _InstanceId);
+                        TraceTopics.Session.error("Disconnect called on a disposed object. InstanceId={}", _InstanceId);
                         throw new ObjectDisposedException(GetType().FullName);
                     }
 
@@ -451,7 +449,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -472,13 +470,13 @@ namespace PELMEDEX.IceLib.Connection
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(taskId))
             {
-                Session.TraceSource.TraceStatus("Invoked. ConnectionState={}, InstanceId={}", _ConnectionState, _InstanceId);
+                TraceTopics.Session.status("Invoked. ConnectionState={}, InstanceId={}", _ConnectionState, _InstanceId);
 
                 try
                 {
                     if (_Disposed)
                     {
-                        Session.TraceSource.TraceError("Disconnect called on a disposed object. InstanceId={}", _InstanceId);
+                        TraceTopics.Session.error("Disconnect called on a disposed object. InstanceId={}", _InstanceId);
                         throw new ObjectDisposedException(GetType().FullName);
                     }
 
@@ -493,7 +491,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -511,15 +509,15 @@ namespace PELMEDEX.IceLib.Connection
         public void Disconnect(bool persistStationLogin)
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("Invoked. ConnectionState={}", _ConnectionState);
+                TraceTopics.Session.status("Invoked. ConnectionState={}", _ConnectionState);
 
                 try
                 {
                     if (_Disposed)
                     {
-                        Session.TraceSource.TraceError("Disconnect called on a disposed object");
+                        TraceTopics.Session.error("Disconnect called on a disposed object");
                         throw new ObjectDisposedException(GetType().FullName);
                     }
 
@@ -527,7 +525,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e);
+                    TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -549,13 +547,13 @@ namespace PELMEDEX.IceLib.Connection
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(taskId))
             {
-                Session.TraceSource.TraceStatus("Invoked. ConnectionState={}", _ConnectionState);
+                TraceTopics.Session.status("Invoked. ConnectionState={}", _ConnectionState);
 
                 try
                 {
                     if (_Disposed)
                     {
-                        Session.TraceSource.TraceError("Disconnect called on a disposed object");
+                        TraceTopics.Session.error("Disconnect called on a disposed object");
                         throw new ObjectDisposedException(GetType().FullName);
                     }
 
@@ -570,7 +568,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e);
+                    TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -584,9 +582,9 @@ namespace PELMEDEX.IceLib.Connection
         {
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(asyncState.TaskId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -594,7 +592,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -616,7 +614,7 @@ namespace PELMEDEX.IceLib.Connection
                     asyncState.CompletedCallback,
                     this,
                     eventArgs,
-                    Session.TraceSource,
+                    TraceTopics.Session,
                     _InstanceId);
             }
         }
@@ -632,9 +630,9 @@ namespace PELMEDEX.IceLib.Connection
         private void Disconnect(bool duringDispose, bool persistWorkstationLogin)
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("ConnectionState={}, DuringDispose={}, InstanceId={}", _ConnectionState, duringDispose, _InstanceId);
+                TraceTopics.Session.status("ConnectionState={}, DuringDispose={}, InstanceId={}", _ConnectionState, duringDispose, _InstanceId);
 
                 // The keep-alive timer is stopped first so it cannot fire against a connection
                 // that is being closed.
@@ -667,7 +665,7 @@ namespace PELMEDEX.IceLib.Connection
                             // If the logoff send fails, the session is still reported as ended
                             // before the exception is rethrown. The id, effective station and
                             // bridge client are left as they were in that case.
-                            Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                            TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                             ProcessConnectionEvent(ConnectionEvent.SessionEnded, ConnectionStateReason.UserLogOff,
                                 Localization.LoadString(_CultureInfo, "SESSION_STATEMESSAGE_ENDED"));
 
@@ -680,7 +678,7 @@ namespace PELMEDEX.IceLib.Connection
                     SetSessionId(0);
                     _EffectiveStation = String.Empty;
 
-                    Session.TraceSource.TraceNote("Cleaning up BridgeClient. InstanceId={}", _InstanceId);
+                    TraceTopics.Session.note("Cleaning up BridgeClient. InstanceId={}", _InstanceId);
                     CleanupBridgeClient();
 
                     // set this to clean up any interaction items
@@ -801,9 +799,9 @@ namespace PELMEDEX.IceLib.Connection
         public void ChangeStation(StationSettings stationSettings)
         {
             using (new TraceContext.SessionId(_SessionId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("Invoked. stationSettings={}, InstanceId={}", stationSettings, _InstanceId);
+                TraceTopics.Session.status("Invoked. stationSettings={}, InstanceId={}", stationSettings, _InstanceId);
 
                 try
                 {
@@ -819,7 +817,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -846,7 +844,7 @@ namespace PELMEDEX.IceLib.Connection
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(taskId))
             {
-                Session.TraceSource.TraceStatus("Invoked. stationSettings={}, InstanceId={}", stationSettings, _InstanceId);
+                TraceTopics.Session.status("Invoked. stationSettings={}, InstanceId={}", stationSettings, _InstanceId);
 
                 try
                 {
@@ -870,7 +868,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -884,9 +882,9 @@ namespace PELMEDEX.IceLib.Connection
         {
             using (new TraceContext.SessionId(_SessionId))
             using (new TraceContext.IceLibTaskId(asyncState.TaskId))
-            using (Session.TraceSource.TraceActivityScope())
+            using (TraceTopics.Session.scope())
             {
-                Session.TraceSource.TraceStatus("InstanceId={}", _InstanceId);
+                TraceTopics.Session.status("InstanceId={}", _InstanceId);
 
                 try
                 {
@@ -894,7 +892,7 @@ namespace PELMEDEX.IceLib.Connection
                 }
                 catch (Exception e)
                 {
-                    Session.TraceSource.TraceException(e, "InstanceId={}", _InstanceId);
+                    TraceTopics.Session.exception(e, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -916,7 +914,7 @@ namespace PELMEDEX.IceLib.Connection
                     asyncState.CompletedCallback,
                     this,
                     eventArgs,
-                    Session.TraceSource,
+                    TraceTopics.Session,
                     _InstanceId);
             }
         }
@@ -938,7 +936,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             if (_StationSettings.InternalPersistStationLogin && _SMSupportsNewPersistenceModel)
             {
-                Session.TraceSource.TraceVerbose("Not sending request to SM since the new persistence model is being used.");
+                TraceTopics.Session.verbose("Not sending request to SM since the new persistence model is being used.");
                 return;
             }
 

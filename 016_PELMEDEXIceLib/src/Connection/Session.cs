@@ -14,6 +14,8 @@ using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.IceLib;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 namespace PELMEDEX.IceLib.Connection
 {

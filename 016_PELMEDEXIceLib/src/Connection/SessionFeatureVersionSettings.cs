@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.Connection
 {
@@ -161,10 +162,10 @@ namespace PELMEDEX.IceLib.Connection
                         var version = reader.ReadInt32();
                         var isDefined = Enum.IsDefined(typeof(InternalSupportedServerFeature), serverFeature);
 
-                        // Ids that are Unknown, or that are not defined in the enum, are still
+                        // Ids that are None, or that are not defined in the enum, are still
                         // read so the stream stays aligned, but they are dropped. If an id is
                         // repeated, the last version read wins.
-                        if (serverFeature != InternalSupportedServerFeature.Unknown)
+                        if (serverFeature != InternalSupportedServerFeature.SupportedServerFeature_None)
                         {
                             if (isDefined)
                             {

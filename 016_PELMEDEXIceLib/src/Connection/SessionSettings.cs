@@ -8,8 +8,6 @@ using System.IO.IsolatedStorage;
 using System.Security;
 using System.Security.Permissions;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Media;
 using PELMEDEX.IceLib.Internal;
 using System.Collections;
 
@@ -44,7 +42,7 @@ namespace PELMEDEX.IceLib.Connection
         private String _MarketPlaceApplicationLicenseName = string.Empty;
         private String _MarketPlaceApplicationCode = string.Empty;
         private String _IsoLanguage = CultureInfo.CurrentUICulture.Name;
-        private String _MachineName = EnvironmentUtilities.SessionComputerName;
+        private String _MachineName = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
         private DeviceType _DeviceType = DeviceType.Win32;
         private String _ApplicationTraceId = string.Empty;
         private readonly Dictionary<String, String> _CustomSettings = new Dictionary<String, String>();
@@ -101,7 +99,7 @@ namespace PELMEDEX.IceLib.Connection
         internal void ResetMachineName()
         {
             _MachineNameExplicitlySet = false;
-            _MachineName = EnvironmentUtilities.SessionComputerName;
+            _MachineName = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
         }
 
         /// <summary>
@@ -123,7 +121,7 @@ namespace PELMEDEX.IceLib.Connection
             // as empty strings, and construction still succeeds.
             try
             {
-                _ApplicationHostComputerName = EnvironmentUtilities.SessionComputerName;
+                _ApplicationHostComputerName = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
                 NativeMethods.GetHostAppVersionInfo(
                     out _ApplicationHostFileVersion, out _ApplicationHostDisplayVersion);
             }
@@ -144,7 +142,7 @@ namespace PELMEDEX.IceLib.Connection
             {
                 try
                 {
-                    _ApplicationHostComputerName = EnvironmentUtilities.SessionComputerName;
+                    _ApplicationHostComputerName = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
                     NativeMethods.GetHostAppVersionInfo(
                         out _ApplicationHostFileVersion, out _ApplicationHostDisplayVersion);
                 }
@@ -269,7 +267,7 @@ namespace PELMEDEX.IceLib.Connection
 
             // Unlike the other constructors, this lookup is not wrapped in a try block. A failure
             // here propagates to the caller.
-            _ApplicationHostComputerName = EnvironmentUtilities.SessionComputerName;
+            _ApplicationHostComputerName = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
             NativeMethods.GetHostAppVersionInfo(
                 out _ApplicationHostFileVersion, out _ApplicationHostDisplayVersion);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 
@@ -181,7 +180,7 @@ namespace PELMEDEX.IceLib.Connection
             return new StationInfo
             {
                 Extension = reader.ReadString(),
-                Type = ToStationType((Internal.InternalStationType)reader.ReadInt32()), CanBeDialed = reader.ReadBoolean(),
+                Type = ToStationType((IceLib.Internal.InternalStationType)reader.ReadInt32()), CanBeDialed = reader.ReadBoolean(),
                 RingAlways = reader.ReadBoolean(), SipAddress = reader.ReadString(), SipUser = reader.ReadString(),
                 SipPassword = reader.ReadString()
             };
@@ -192,12 +191,12 @@ namespace PELMEDEX.IceLib.Connection
         /// </summary>
         /// <param name="stationInfoMessage">The message to read from.</param>
         /// <returns>The station that was read.</returns>
-        internal static StationInfo Read(Internal.Messages.StationInfo stationInfoMessage)
+        internal static StationInfo Read(IceLib.Internal.Messages.StationInfo stationInfoMessage)
         {
             return new StationInfo
             {
                 Extension = stationInfoMessage.Extension,
-                Type = ToStationType((Internal.InternalStationType)stationInfoMessage.StationType),
+                Type = ToStationType((IceLib.Internal.InternalStationType)stationInfoMessage.StationType),
                 CanBeDialed = stationInfoMessage.CanBeDialed,
                 RingAlways = stationInfoMessage.RingAlways,
                 SipAddress = stationInfoMessage.SipAddress,
@@ -210,19 +209,19 @@ namespace PELMEDEX.IceLib.Connection
         /// Unknown wire types become Unknown without a warning, unlike the conversions in
         /// SessionSettings.
         /// </summary>
-        private static StationType ToStationType(Internal.InternalStationType internalStationType)
+        private static StationType ToStationType(IceLib.Internal.InternalStationType internalStationType)
         {
             switch (internalStationType)
             {
-                case Internal.InternalStationType.eStationTypeUnknown:
+                case IceLib.Internal.InternalStationType.eStationTypeUnknown:
                     return StationType.Unknown;
-                case Internal.InternalStationType.eStationTypeLocal:
+                case IceLib.Internal.InternalStationType.eStationTypeLocal:
                     return StationType.Local;
-                case Internal.InternalStationType.eStationTypeRemote:
+                case IceLib.Internal.InternalStationType.eStationTypeRemote:
                     return StationType.Remote;
-                case Internal.InternalStationType.eStationTypeSIP:
+                case IceLib.Internal.InternalStationType.eStationTypeSIP:
                     return StationType.Sip;
-                case Internal.InternalStationType.eStationTypeTAPI:
+                case IceLib.Internal.InternalStationType.eStationTypeTAPI:
                     return StationType.Tapi;
             }
             return StationType.Unknown;

@@ -453,7 +453,7 @@ namespace PELMEDEX.IceLib.Connection
         /// <summary>
         /// Defaults to this machine's name when the default constructor is used.
         /// </summary>
-        string _Workstation = EnvironmentUtilities.SessionComputerName;
+        string _Workstation = IceLib.Internal.EnvironmentUtilities.SessionComputerName;
         string _RemoteNumber = string.Empty;
 
         #region Constructors

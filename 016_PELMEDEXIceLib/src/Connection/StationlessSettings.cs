@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Connection
@@ -43,7 +42,7 @@ namespace PELMEDEX.IceLib.Connection
         /// </summary>
         public override string StationId
         {
-            get { return EnvironmentUtilities.SessionComputerName; }
+            get { return IceLib.Internal.EnvironmentUtilities.SessionComputerName; }
         }
 
         public String ProxyStationForLicense

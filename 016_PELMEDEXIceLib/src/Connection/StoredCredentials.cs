@@ -614,7 +614,7 @@ namespace PELMEDEX.IceLib.Connection
 
 			// AuthSettings
 			if (_AuthSettings.RetrieveInitialParameters(null, parameters,
-				(_HasPersistedPassword ? PasswordUsage.Persist : PasswordUsage.None)))
+				(_HasPersistedPassword ? PasswordUsage.SaveToFile : PasswordUsage.None)))
 			{
 				AddSettingsXml(ref storedCredsElem, _XmlAuthSettings, _AuthSettings.GetType(), parameters, additionalAttributes);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using PELMEDEX.IceLib.Connection.Internal;
 using PELMEDEX.IceLib.Internal;
+using Interop.Sspi;
 
 namespace PELMEDEX.IceLib.Connection
 {
@@ -147,7 +148,7 @@ namespace PELMEDEX.IceLib.Connection
 
             if (passwordUsage != PasswordUsage.None)
             {
-                long resultCode;
+                uint resultCode;
                 Boolean ntlmSuccess = false;
                 Boolean kerberosSuccess = false;
 
@@ -252,7 +253,7 @@ namespace PELMEDEX.IceLib.Connection
                 if (!ntlmSuccess && !kerberosSuccess)
                 {
                     TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                    throw new IceLibConnectionException(Connection.ConnectionState.NotConnected,
+                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError,
                                 Localization.LoadString(session, "WINDOWS_AUTH_FAILED"))
                     {
                         ErrorCode = unchecked((int)0x80040001)
@@ -274,7 +275,7 @@ namespace PELMEDEX.IceLib.Connection
 			SspiData challengeData = null;
 			SspiData packageData = null;
 
-            long resultCode;
+            uint resultCode;
 
 			// Ntlm passwd
 			try
@@ -402,7 +403,7 @@ namespace PELMEDEX.IceLib.Connection
 			if (_SspiClientNtlm == null && _SspiClientKerberos == null)
 			{
 				TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-				throw new IceLibConnectionException(Connection.ConnectionState.NotConnected,
+				throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError,
 							Localization.LoadString(session, "WINDOWS_AUTH_FAILED"))
 				{
 					ErrorCode = unchecked((int)0x80040001)
@@ -452,7 +453,7 @@ namespace PELMEDEX.IceLib.Connection
 				_SspiClientNtlm = null;
 			}
 
-			_SspiClientNtlm = new SspiClient(SspiClientType.Ntlm);
+			_SspiClientNtlm = new SspiClient("NTLM");
 			_SspiClientNtlm.AcquireCredentials();
 		}
 
@@ -476,7 +477,7 @@ namespace PELMEDEX.IceLib.Connection
             TraceTopics.Session.note("Creating SspiClient with server SPN {}",
                 xicNotifierKerberosHostName);
 
-            _SspiClientKerberos = new SspiClient(SspiClientType.Kerberos, xicNotifierKerberosHostName);
+            _SspiClientKerberos = new SspiClient("Kerberos", xicNotifierKerberosHostName);
             _SspiClientKerberos.AcquireCredentials();
 		}
 	}

@@ -119,7 +119,18 @@ namespace PELMEDEX.IceLib.Internal
 
                 // If the API returns an error, then just return the current
                 // state.
-                if (NativeMethods.BCryptGetFipsAlgorithmMode(out fipsEnabled) != 0U)
+                // Where bcrypt is missing (as under Mono), the call fails like an API error and
+                // the default stands, as Query<T> does for terminal services.
+                uint fipsStatus;
+                try
+                {
+                    fipsStatus = NativeMethods.BCryptGetFipsAlgorithmMode(out fipsEnabled);
+                }
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                {
+                    fipsStatus = 1U;
+                }
+                if (fipsStatus != 0U)
                 {
                     TraceTopics.SystemInfo.warning(@"Attempted to check FIPS mode, but was not able to, assuming disabled.");
                 }

@@ -19,7 +19,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="sender">A source <see cref="Object" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(EventHandler eventHandler, Object sender, TopicTracer topicTracer, params Object[] scopingInformation)
+        public static void SafeRaise(this EventHandler eventHandler, Object sender, TopicTracer topicTracer, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="instanceId">An instance of <see cref="InstanceId" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(EventHandler eventHandler, Object sender, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
+        public static void SafeRaise(this EventHandler eventHandler, Object sender, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -171,7 +171,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="instanceId">An instance of <see cref="InstanceId" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(EventHandler eventHandler, Object sender, EventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
+        public static void SafeRaise(this EventHandler eventHandler, Object sender, EventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -233,7 +233,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="e">An instance of <see cref="EventArgs" />, which must not be a null reference (Nothing in Visual Basic).</param>
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(EventHandler eventHandler, Object sender, EventArgs e, TopicTracer topicTracer, params Object[] scopingInformation)
+        public static void SafeRaise(this EventHandler eventHandler, Object sender, EventArgs e, TopicTracer topicTracer, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -296,7 +296,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="instanceId">An instance of <see cref="InstanceId" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(AsyncCompletedEventHandler eventHandler, Object sender, AsyncCompletedEventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
+        public static void SafeRaise(this AsyncCompletedEventHandler eventHandler, Object sender, AsyncCompletedEventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -358,7 +358,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="e">An instance of <see cref="AsyncCompletedEventArgs" />, which must not be a null reference (Nothing in Visual Basic).</param>
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise(AsyncCompletedEventHandler eventHandler, Object sender, AsyncCompletedEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation)
+        public static void SafeRaise(this AsyncCompletedEventHandler eventHandler, Object sender, AsyncCompletedEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation)
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -420,7 +420,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="e">An instance of <see cref="EventArgs" />, which must not be a null reference (Nothing in Visual Basic).</param>
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise<TEventArgs>(EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation) where TEventArgs : EventArgs
+        public static void SafeRaise<TEventArgs>(this EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation) where TEventArgs : EventArgs
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -483,7 +483,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="instanceId">An instance of <see cref="InstanceId" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
-        public static void SafeRaise<TEventArgs>(EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation) where TEventArgs : EventArgs
+        public static void SafeRaise<TEventArgs>(this EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, InstanceId instanceId, params Object[] scopingInformation) where TEventArgs : EventArgs
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // Take a snapshot of the stack.  Currently used by this method to trace which event is being raised.
@@ -734,7 +734,7 @@ namespace PELMEDEX.IceLib.Internal
         /// <param name="topicTracer">An instance of <see cref="TopicTracer" />, which must not be a <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic).</param>
         /// <param name="scopingInformation">An array of <see cref="Object" />, which must not be <see langword="null" /> reference (<see langword="Nothing" /> in Visual Basic) and may be empty.</param>
         /// <returns><see langword="true" /> if a subscriber set <see cref="E:CancelEventArgs.Cancel" /> to <see langword="true" />; otherwise <see langword="false" />.</returns>
-        public static bool SafeRaiseCancel<TEventArgs>(EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation) where TEventArgs : CancelEventArgs
+        public static bool SafeRaiseCancel<TEventArgs>(this EventHandler<TEventArgs> eventHandler, Object sender, TEventArgs e, TopicTracer topicTracer, params Object[] scopingInformation) where TEventArgs : CancelEventArgs
         {
             Guard.ArgumentNotNull(topicTracer, "topicTracer");
             // This stays false when there are no subscribers, or when every subscriber throws or

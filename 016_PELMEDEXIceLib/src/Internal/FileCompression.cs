@@ -31,12 +31,12 @@ namespace PELMEDEX.IceLib.Internal
             }
 
             byte[] data;
-            PELMEDEX.Compression.Zip.ZipFile zip = new PELMEDEX.Compression.Zip.ZipFile(zipFileName);
+            Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(zipFileName);
             using (MemoryStream memStream = new MemoryStream())
             {
                 // The entry is extracted in full into memory, so memory use grows with the size of
                 // the uncompressed entry.
-                zip.Extract(fileNameInZip, memStream);
+                zip[fileNameInZip].Extract(memStream);
                 data = memStream.ToArray();
             }
 
@@ -60,10 +60,10 @@ namespace PELMEDEX.IceLib.Internal
 
             byte[] data;
             // The caller keeps ownership of fileStream; nothing here disposes it.
-            PELMEDEX.Compression.Zip.ZipFile zip = new PELMEDEX.Compression.Zip.ZipFile(fileStream);
+            Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(fileStream);
             using (MemoryStream memStream = new MemoryStream())
             {                
-                zip.Extract(fileNameInZip, memStream);
+                zip[fileNameInZip].Extract(memStream);
                 data = memStream.ToArray();
             }
 
@@ -96,10 +96,10 @@ namespace PELMEDEX.IceLib.Internal
 
             // If the file exists and the size is greater than 0 then we assume the file is a zip file.  Otherwise, we create a new zip file.
             bool isValidZipFile = (currentFileExists && currentFileLength > 0);
-            PELMEDEX.Compression.Zip.ZipFile zip = (isValidZipFile) ? new PELMEDEX.Compression.Zip.ZipFile(zipFileName) : new PELMEDEX.Compression.Zip.ZipFile();
+            Ionic.Zip.ZipFile zip = (isValidZipFile) ? new Ionic.Zip.ZipFile(zipFileName) : new Ionic.Zip.ZipFile();
             
-            // The empty string passed here places the entry at the root of the archive.
-            zip.AddFileFromString(fileNameInZip, string.Empty, fileContents);
+            // The entry sits at the root of the archive and replaces one of the same name.
+            zip.UpdateEntry(fileNameInZip, fileContents);
             // An archive that was opened from disk is saved back to its own path, while a new
             // archive needs the target name supplied.
             if (isValidZipFile)

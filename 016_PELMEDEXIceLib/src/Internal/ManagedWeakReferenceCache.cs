@@ -650,7 +650,7 @@ namespace PELMEDEX.IceLib.Internal
 					}
 					else
 					{
-						failure = weakTargetIsAlive ? ManagedWeakReferenceFailure.WeakReferenceDead : ManagedWeakReferenceFailure.WeakReferenceAlive;
+						failure = weakTargetIsAlive ? ManagedWeakReferenceFailure.WeakReferenceWasNotOfTheExpectedType : ManagedWeakReferenceFailure.WeakReferenceWasGarbageCollected;
 					}
 				}
 				else

@@ -83,7 +83,7 @@ namespace PELMEDEX.IceLib.Internal
             }
             else
             {
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Internal
                     if (EnvironmentUtilities.IsFipsEnabled && alg == EAlgorithm.eAlgorithm_Legacy)
                     {
                         // Don't want to go any further as we should be using a stronger encryption algorithm.
-                        throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_FIPS"))
+                        throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_FIPS"))
                         {
                             ErrorCode = -2147221503
                         };
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.Internal
                                 result = SRPCreateResponse_Step1_Algorithm_PBKDF2_SHA256(session, UserName, plaintextPassword, expandedSalt, bigServerB, hashIterations);
                                 break;
                             default:
-                                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                                 {
                                     ErrorCode = -2147221503
                                 };
@@ -167,7 +167,7 @@ namespace PELMEDEX.IceLib.Internal
                     byte[] rightM2 = CalculateM2();
 
                     if (rightM2.Length != expandedm2.Length)
-                        throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                        throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                         {
                             ErrorCode = -2147221503
                         };
@@ -175,7 +175,7 @@ namespace PELMEDEX.IceLib.Internal
                     for (int i = 0; i < rightM2.Length; i++)
                     {
                         if (rightM2[i] != expandedm2[i])
-                            throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                            throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                             {
                                 ErrorCode = -2147221503
                             };
@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Internal
             }
             else
             {
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };
@@ -266,7 +266,7 @@ namespace PELMEDEX.IceLib.Internal
             BigInteger u = Srp6Utilities.CalculateU(srp_digest, srp_N, srp_A, srp_B);
 
             if (u == BigInteger.Zero)
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };
@@ -313,7 +313,7 @@ namespace PELMEDEX.IceLib.Internal
             BigInteger u = Srp6Utilities.CalculateU(srp_digest, srp_N, srp_A, srp_B);
 
             if (u == BigInteger.Zero)
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };
@@ -447,7 +447,7 @@ namespace PELMEDEX.IceLib.Internal
         {
             if ((hexifiedData.Length - startIdx) < 4)
             {
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };
@@ -471,7 +471,7 @@ namespace PELMEDEX.IceLib.Internal
 
             if (length > (hexifiedData.Length - startIdx - 4))
             {
-                throw new IceLibConnectionException(IceLibConnectionError.UserNameAndLoginStationInvalid, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
                     ErrorCode = -2147221503
                 };

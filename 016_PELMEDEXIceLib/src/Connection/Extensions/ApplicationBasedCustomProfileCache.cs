@@ -10,7 +10,7 @@ using System.Runtime.Serialization.Json;
 
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Internal.StreamHelpers;
+using static PELMEDEX.IceLib.Internal.StreamHelpers;
 using TraceTopics = PELMEDEX.IceLib.Internal.TraceTopics;
 namespace PELMEDEX.IceLib.Connection.Extensions
 {

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text;
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 namespace PELMEDEX.IceLib.Connection.Extensions
 {

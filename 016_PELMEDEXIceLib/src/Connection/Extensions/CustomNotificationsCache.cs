@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 // ReSharper disable once CheckNamespace
 

@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         internal Dictionary<string, ProfileItem> GetNamespaceContents(string namespacePath, bool recursive)
         {
             // ReSharper disable once UnusedVariable
-            using (ContextAttributeTracer context = Internal.TraceContext.SessionIdFromSession(Session))
+            using (IceLib.Internal.ContextAttributeTracer context = IceLib.Internal.TraceContext.SessionIdFromSession(Session))
             {
                 // The exception is traced and then rethrown with "throw;", which keeps the
                 // original stack. The trace context is disposed either way.
@@ -281,7 +281,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Session.exception(e);
+                    IceLib.Internal.TraceTopics.Session.exception(e);
                     throw;
                 }
             }

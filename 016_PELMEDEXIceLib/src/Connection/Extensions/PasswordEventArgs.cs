@@ -97,5 +97,13 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             get { return _PasswordNagAge; }
             set { _PasswordNagAge = value; }
         }
+
+        /// <summary>
+        /// Gets the notifier for the password.
+        /// </summary>
+        /// <returns>The notifier for this password.</returns>
+        [Obsolete("No longer used.", true)]
+        [XmlIgnore()]
+        public IPasswordNotify PasswordNotify { get; set; }
     }    
 }

@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         }
         private static object Deserialize(string s)
         {
-            return Base64StringSerializer.Deserialize(s, Base64StringSerializerOptions.UseBinaryFormatter);
+            return Base64StringSerializer.Deserialize(s, Base64StringSerializerOptions.None);
         }
 
         internal class ProfileItemParts

@@ -4,8 +4,8 @@ using System.Globalization;
 using System.Security;
 
 using PELMEDEX.IceLib.Connection.Internal;
-using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.Security;
+using Interop.Sspi;
 
 namespace PELMEDEX.IceLib.Connection.Extensions
 {
@@ -531,9 +531,9 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             }
             parameters[_ProtocolsParameter] = ((int)Protocols).ToString(CultureInfo.InvariantCulture);
 
-            // With NeverAttempt, only the identity and protocol fields are sent and no SSPI client
+            // With None, only the identity and protocol fields are sent and no SSPI client
             // is created.
-            if (passwordUsage != PasswordUsage.NeverAttempt)
+            if (passwordUsage != PasswordUsage.None)
             {
                 bool ntlmSet = false;
                 bool kerberosSet = false;
@@ -557,7 +557,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         // this is the start of a new login.
                         InitializeSspiClientNtlm();
                         SspiData sspiData;
-                        long status;
+                        uint status;
 
                         // Initial package has empty input package
                         if (!_SspiClientNtlm.TryPrepareOutboundPackage(null, out sspiData, out status))
@@ -615,7 +615,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         {
                             InitializeSspiClientKerberos();
                             SspiData sspiData;
-                            long status;
+                            uint status;
 
                             // Initial package has empty input package
                             if (!_SspiClientKerberos.TryPrepareOutboundPackage(null, out sspiData, out status))
@@ -652,7 +652,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     PELMEDEX.IceLib.Internal.TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
                     // Neither protocol produced a token or placeholder, so there is nothing to
                     // send and the login cannot go on.
-                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = (int)Error.Code.InvalidCredentials };
+                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = IceLib.Internal.InternalHRESULTs.E_I3ERR_AUTHENTICATION };
                 }
             }
 
@@ -683,7 +683,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             try
             {
                 SspiData sspiData;
-                long status;
+                uint status;
 
                 parameters[_PasswdParameter] = string.Empty;
                 if ((_ProtocolFlags & WindowsAuthProtocols.Ntlm) == 0)
@@ -757,7 +757,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                             InitializeSspiClientKerberos();
 
                             SspiData sspiData;
-                            long status;
+                            uint status;
 
                             //  Initial package with empty input
                             if (!_SspiClientKerberos.TryPrepareOutboundPackage(null, out sspiData, out status))
@@ -781,7 +781,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                             // handshake that has already started.
                             SspiData challengeData = new SspiData(challenge[1]);
                             SspiData sspiData;
-                            long status;
+                            uint status;
 
                             if (!_SspiClientKerberos.TryPrepareOutboundPackage(challengeData, out sspiData, out status))
                             {
@@ -817,7 +817,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             if ((_SspiClientNtlm == null) && (_SspiClientKerberos == null))
             {
                 PELMEDEX.IceLib.Internal.TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = (int)Error.Code.InvalidCredentials };
+                throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = IceLib.Internal.InternalHRESULTs.E_I3ERR_AUTHENTICATION };
             }
 
             return true;
@@ -839,7 +839,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 _SspiClientNtlm.Dispose();
                 _SspiClientNtlm = null;
             }
-            _SspiClientNtlm = new SspiClient(SspiClientType.Ntlm);
+            _SspiClientNtlm = new SspiClient("NTLM");
             string domain = (IsUserNameUPN) ? null : _Domain;
             _SspiClientNtlm.AcquireAlternateCredentials(domain, _UserName, _Password.ConvertToUnsecureString());
         }
@@ -862,7 +862,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // Kerberos service principal name for the server, for example "XicNotifier/server01"
             // when the host name is "server01".
             string targetName = @"XicNotifier/" + _KerberosHostName;
-            _SspiClientKerberos = new SspiClient(SspiClientType.Kerberos, targetName);
+            _SspiClientKerberos = new SspiClient("Kerberos", targetName);
             string domain = (IsUserNameUPN) ? null : _Domain;
             _SspiClientKerberos.AcquireAlternateCredentials(domain, _UserName, _Password.ConvertToUnsecureString());
         }

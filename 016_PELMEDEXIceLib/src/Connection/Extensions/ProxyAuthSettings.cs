@@ -318,8 +318,8 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
             try
             {
-                // With NeverAttempt, no password field is sent at all.
-                if (passwordUsage != PasswordUsage.NeverAttempt)
+                // With None, no password field is sent at all.
+                if (passwordUsage != PasswordUsage.None)
                 {
                     parameters[_PasswordKey] = _SrpAuthHelper.SRPCreateInitialRequest(session, _ProxyUserName, _ProxyPassword);
                 }
@@ -331,7 +331,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 if (e.ConnectionErrorType == Connection.ConnectionErrorTypeCode.AuthenticationSetupError && LoadedFromStoredCredentials && !HasPersistedPassword)
                 {
                     // make it mean something...
-                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), e) { ErrorCode = (int)Error.Code.InvalidCredentials };
+                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), e) { ErrorCode = IceLib.Internal.InternalHRESULTs.E_I3ERR_AUTHENTICATION };
                 }
 
                 throw;
@@ -356,7 +356,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
                 else
                 {
-                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED")) { ErrorCode = (int)Error.Code.InvalidCredentials };
+                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED")) { ErrorCode = IceLib.Internal.InternalHRESULTs.E_I3ERR_AUTHENTICATION };
                 }
             }
             catch (IceLibConnectionException e)
@@ -364,7 +364,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 if (e.ConnectionErrorType == Connection.ConnectionErrorTypeCode.AuthenticationSetupError && LoadedFromStoredCredentials && !HasPersistedPassword)
                 {
                     // make it mean something...
-                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), e) { ErrorCode = (int)Error.Code.InvalidCredentials };
+                    throw new IceLibConnectionException(PELMEDEX.IceLib.Connection.ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), e) { ErrorCode = IceLib.Internal.InternalHRESULTs.E_I3ERR_AUTHENTICATION };
                 }
 
                 throw;

@@ -9,6 +9,7 @@ using PELMEDEX.IceLib.Connection.Extensions;
 using PELMEDEX.IceLib.Connection.Internal;
 using PELMEDEX.IceLib.Internal;
 using Microsoft.Win32;
+using Interop.Sspi;
 
 namespace PELMEDEX.IceLib.Connection.Extensions
 {
@@ -263,9 +264,9 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             parameters[_TargetUserTypeParameter] = ((int)_TargetUserType).ToString(CultureInfo.InvariantCulture);
             parameters[_ProtocolsParameter] = ((int)ProtocolFlags).ToString(CultureInfo.InvariantCulture);
 
-            // With NeverUse, only the identity parameters are sent and no SSPI client is created
+            // With None, only the identity parameters are sent and no SSPI client is created
             // or checked.
-            if (passwordUsage != PasswordUsage.NeverUse)
+            if (passwordUsage != PasswordUsage.None)
             {
                 // Try to ping the server for the NTLM client.
 
@@ -295,7 +296,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
                         // we don't have an inbound ping package since we can't detect this from the ICP
                         SspiData pingPackage;
-                        long pingResultCode;
+                        uint pingResultCode;
 
                         // A null inbound package asks SSPI for the first token of the exchange.
                         if (!_SspiClientNtlm.TryPrepareOutboundPackage(null, out pingPackage, out pingResultCode))
@@ -353,7 +354,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
                         // we don't have an inbound ping package since we can't detect this from the ICP
                         SspiData pingPackage;
-                        long pingResultCode;
+                        uint pingResultCode;
 
                         if (!_SspiClientKerberos.TryPrepareOutboundPackage(null, out pingPackage, out pingResultCode))
                         {
@@ -391,7 +392,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
                     // The HRESULT-style code is set on the exception so callers can check it as
                     // well as the disconnect reason.
-                    throw new IceLibConnectionException(DisconnectReason.UnableToConnect, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
                 }
             }
             
@@ -436,7 +437,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     // The hex-encoded challenge package is provided to us from the challenge string array argument.
                     SspiData incomingPackage = new SspiData(challenge[0]);
                     SspiData pingPackage; 
-                    long pingResultCode;
+                    uint pingResultCode;
 
                     if (!_SspiClientNtlm.TryPrepareOutboundPackage(incomingPackage, out pingPackage, out pingResultCode))
                     {
@@ -495,7 +496,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
                         // we don't have an inbound ping package since we can't detect this from the ICP
                         SspiData pingPackage;
-                        long pingResultCode;
+                        uint pingResultCode;
 
                         // The handshake starts again from the first token here, because no
                         // Kerberos token has been exchanged before this point.
@@ -520,7 +521,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         // The hex-encoded challenge package is provided to us from the challenge string array argument.
                         SspiData incomingPackage = new SspiData(challenge[1]);
                         SspiData pingPackage; 
-                        long pingResultCode;
+                        uint pingResultCode;
 
                         if (!_SspiClientKerberos.TryPrepareOutboundPackage(incomingPackage, out pingPackage, out pingResultCode))
                         {
@@ -557,7 +558,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             if ((_SspiClientNtlm == null) && (_SspiClientKerberos == null))
             {
                 TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                throw new IceLibConnectionException(DisconnectReason.UnableToConnect, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
             }            
 
             return true;
@@ -603,7 +604,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 _SspiClientNtlm = null;
             }
 
-		    _SspiClientNtlm = new SspiClient(SspiClientType.Ntlm);
+		    _SspiClientNtlm = new SspiClient("NTLM");
             _SspiClientNtlm.AcquireCredentials();
 		}
         private void InitializeSspiClientKerberos()
@@ -625,7 +626,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // example, a host named "srv1" gives "XicNotifier/srv1".
             string serverSpn = "XicNotifier/" + _KerberosHostName;
             TraceTopics.Session.note("Creating SspiClient with server SPN {}", serverSpn);
-            _SspiClientKerberos = new SspiClient(SspiClientType.Kerberos, serverSpn);
+            _SspiClientKerberos = new SspiClient("Kerberos", serverSpn);
             _SspiClientKerberos.AcquireCredentials();
 		}
         #endregion

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using PELMEDEX.IceLib.Internal;
+using Message = PELMEDEX.ThinBridge.Message;
 
 namespace PELMEDEX.IceLib.Connection.Extensions
 {

@@ -22,7 +22,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         /// One cache per session, shared by every watcher on it. The session is held weakly, so a
         /// cache does not keep its session alive.
         /// </summary>
-        private static ManagedWeakReferenceCache<IceLib.Connection.Session, ServerParameterCache> _ServerParameterCaches = new ManagedWeakReferenceCache<IceLib.Connection.Session, ServerParameterCache>(Internal.TraceTopics.Session);
+        private static ManagedWeakReferenceCache<IceLib.Connection.Session, ServerParameterCache> _ServerParameterCaches = new ManagedWeakReferenceCache<IceLib.Connection.Session, ServerParameterCache>(IceLib.Internal.TraceTopics.Session);
         private readonly static ReaderWriterLock _ServerParameterCachesLock = new ReaderWriterLock();
 
         private ServerParameterCache(IceLib.Connection.Session session)
@@ -34,11 +34,11 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
         public static ServerParameterCache GetInstance(IceLib.Connection.Session session)
         {
-            using (Internal.TraceContext.SessionIdFromSession(session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(session))
             {
                 Guard.ArgumentNotNull(session, "session");
 
-                Internal.TraceTopics.Session.note("Invoked.");
+                IceLib.Internal.TraceTopics.Session.note("Invoked.");
 
                 // GetOrCreate gives later callers for the same session the same instance.
                 return _ServerParameterCaches.GetOrCreate(session, () => new ServerParameterCache(session));
@@ -52,13 +52,13 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
         public ServerParameter[] GetServerParameters(string[] serverParameterNames)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
-                    Internal.TraceTopics.Session.note(
+                    IceLib.Internal.TraceTopics.Session.note(
                         "[{}]",
-                        Internal.StreamHelpers.TraceArray("serverParameterNames=", serverParameterNames, null));
+                        IceLib.Internal.StreamHelpers.TraceArray("serverParameterNames=", serverParameterNames, null));
                     
                     Guard.ArgumentCollectionNotNullOrEmpty(serverParameterNames, "serverParameterNames");
 
@@ -80,7 +80,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Session.exception(e);
+                    IceLib.Internal.TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -93,13 +93,13 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // calling, since the count decides this.
             if (watchOn && _ManagedWatchers.Count == 1)
             {
-                EventHandler<Internal.MessageReceivedEventArgs> handler = HandleChangeNotification;
+                EventHandler<IceLib.Internal.MessageReceivedEventArgs> handler = HandleChangeNotification;
 
                 _Session.RegisterMessageHandler(ServerParametersChangeNotificationMessageId, handler);
             }
             else if (!watchOn && _ManagedWatchers.Count == 0)
             {
-                EventHandler<Internal.MessageReceivedEventArgs> handler = HandleChangeNotification;
+                EventHandler<IceLib.Internal.MessageReceivedEventArgs> handler = HandleChangeNotification;
 
                 _Session.DeregisterMessageHandler(ServerParametersChangeNotificationMessageId, handler);
             }
@@ -111,7 +111,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             {
                 if (_Session.ConnectionState != ConnectionState.Up)
                 {
-                    Internal.TraceTopics.Session.status("Session.ConnectionState is not Up. Session is in the disconnected state");
+                    IceLib.Internal.TraceTopics.Session.status("Session.ConnectionState is not Up. Session is in the disconnected state");
                     return;
                 }
             }
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         
         public void StartWatching(IceLib.Connection.Extensions.ServerParameters watcher, string[] serverParamNames)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
@@ -168,7 +168,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         // ChangeWatchedParameters.
                         if (_ManagedWatchers.ContainsKey(watcher))
                         {
-                            throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectAlreadyWatched());
+                            throw new InvalidOperationException(IceLib.Internal.CommonResourceStrings.ObjectAlreadyWatched());
                         }
 
                         _Session.CheckSession();
@@ -211,14 +211,14 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         }
                         catch (Exception e)
                         {
-                            Internal.TraceTopics.Session.exception(e);
+                            IceLib.Internal.TraceTopics.Session.exception(e);
                             throw;
                         }
                     }
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Session.exception(e);
+                    IceLib.Internal.TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -226,7 +226,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
         public void ChangeWatchedParameters(IceLib.Connection.Extensions.ServerParameters watcher, string[] serverParameterNamesToAdd, string[] serverParameterNamesToRemove, bool replaceExisting)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
@@ -234,7 +234,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     {
                         if (!_ManagedWatchers.ContainsKey(watcher))
                         {
-                            throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectNotWatched());
+                            throw new InvalidOperationException(IceLib.Internal.CommonResourceStrings.ObjectNotWatched());
                         }
 
                         _Session.CheckSession();
@@ -310,14 +310,14 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         }
                         catch (Exception e)
                         {
-                            Internal.TraceTopics.Session.exception(e);
+                            IceLib.Internal.TraceTopics.Session.exception(e);
                             throw;
                         }
                     }
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Session.exception(e);
+                    IceLib.Internal.TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -325,7 +325,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
         public void StopWatching(IceLib.Connection.Extensions.ServerParameters watcher)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
@@ -344,7 +344,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         }
                         else
                         {
-                            throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectNotWatched());
+                            throw new InvalidOperationException(IceLib.Internal.CommonResourceStrings.ObjectNotWatched());
                         }
 
                         // The watch-off request still carries the union that is left, so the
@@ -354,7 +354,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Session.exception(e);
+                    IceLib.Internal.TraceTopics.Session.exception(e);
                     throw;
                 }
             }
@@ -366,7 +366,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             List<ServerParameter> serverParameters = new List<ServerParameter>();
 
             StringBuilder sb = null;
-            bool shouldTrace = Internal.TraceTopics.Session.should_trace(I3Trace.TraceLevel_Note);
+            bool shouldTrace = IceLib.Internal.TraceTopics.Session.should_trace(I3Trace.TraceLevel_Note);
             bool hasDefault;
             string value;
             
@@ -423,7 +423,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
             if(shouldTrace)
             {
-                Internal.TraceTopics.Session.note(
+                IceLib.Internal.TraceTopics.Session.note(
                     "Server parameters received: count={}\n{}",
                     serverParamCount,
                     sb.ToString());
@@ -438,15 +438,15 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             return retVal;
         }
 
-        private void HandleChangeNotification(object sender, Internal.MessageReceivedEventArgs e)
+        private void HandleChangeNotification(object sender, IceLib.Internal.MessageReceivedEventArgs e)
         {
             ServerParameter[] changedParameters;
 
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
             {
-                using (Internal.TraceTopics.Session.scope())
+                using (IceLib.Internal.TraceTopics.Session.scope())
                 {
-                    Internal.TraceTopics.Session.status(
+                    IceLib.Internal.TraceTopics.Session.status(
                         "EventID={}",
                         e.Message.EventID);
                     
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                                 // before the handler is deregistered; it is dropped unread.
                                 if (0 == _ManagedWatchers.Count)
                                 {
-                                    Internal.TraceTopics.Session.note(
+                                    IceLib.Internal.TraceTopics.Session.note(
                                         "No watchers for server parameters change, ignoring...");
 
                                     return;
@@ -546,7 +546,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
                 else
                 {
-                    throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectNotWatched());
+                    throw new InvalidOperationException(IceLib.Internal.CommonResourceStrings.ObjectNotWatched());
                 }
             }
         }

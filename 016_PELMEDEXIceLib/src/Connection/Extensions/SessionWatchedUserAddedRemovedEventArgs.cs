@@ -53,7 +53,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 {
                     // The failure is traced and then rethrown unchanged, so callers still see the
                     // original exception type and stack.
-                    Internal.TraceTopics.Session.exception(ex);
+                    IceLib.Internal.TraceTopics.Session.exception(ex);
                     throw;
                 }
             }

@@ -70,7 +70,7 @@ namespace PELMEDEX.IceLib.Connection.Internal
 			{
 				TraceTopics.Session.status("Session Manager Clusters have already been migrated, no migration necessary.");
 			}
-			else if (EnvironmentUtilities.IsFipsEnabled)
+			else if (IceLib.Internal.EnvironmentUtilities.IsFipsEnabled)
 			{
 				TraceTopics.Session.status("FIPS is enabled, cannot perform migration.");
 			}

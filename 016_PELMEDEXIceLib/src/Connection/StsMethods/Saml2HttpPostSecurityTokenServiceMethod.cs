@@ -10,7 +10,7 @@ using System.Xml;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Security;
 
-using StringUtilities = PELMEDEX.IceLib.UnifiedConfig.StringUtilities;
+using StringUtilities = PELMEDEX.StringUtilities;
 
 namespace PELMEDEX.IceLib.Connection.StsMethods
 {

@@ -7,7 +7,7 @@ using System.Security;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Security;
 
-using StringUtilities = PELMEDEX.IceLib.UnifiedConfig.StringUtilities;
+using StringUtilities = PELMEDEX.StringUtilities;
 
 namespace PELMEDEX.IceLib.Connection.StsMethods
 {

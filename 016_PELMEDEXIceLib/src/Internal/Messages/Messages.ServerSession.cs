@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.ThinBridge;
-using Winterdom.Diagnostics;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.Diagnostics;
 
@@ -30,7 +29,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -94,7 +93,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -144,7 +143,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -220,7 +219,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -271,7 +270,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -316,7 +315,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -352,7 +351,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -481,7 +480,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -527,7 +526,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -569,7 +568,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -618,7 +617,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -688,7 +687,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -781,7 +780,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -853,7 +852,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -902,7 +901,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);
@@ -973,7 +972,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterEvent(session, reader);
@@ -1062,7 +1061,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			MessageType = reader.ReadInt32();
 			ObjectType = reader.ReadString();
@@ -1127,7 +1126,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterRequest(session, reader);
@@ -1176,7 +1175,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			return true;
 		}
 
-		public override PELMEDEX.ThinBridge.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
+		public override Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
 		{
 			base.ReadFrom(session, reader);
 			return ReadFromAfterResponse(session, reader);

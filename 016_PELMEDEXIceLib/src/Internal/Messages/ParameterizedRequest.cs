@@ -5,8 +5,6 @@ namespace PELMEDEX.IceLib.Internal.Messages {
     using System.Security.Principal;
     using System.Collections.Generic;
     using PELMEDEX.IceLib.Connection;
-    using PELMEDEX.IceLib.Util;
-    using PELMEDEX.IceLib.Util.Debugging;
     using PELMEDEX.ThinBridge;
 
 

@@ -4,7 +4,6 @@ using System.IO;
 
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.IceLib.Interactions;
 
 namespace PELMEDEX.IceLib.Internal.Messages
 {

@@ -3,8 +3,6 @@ namespace PELMEDEX.IceLib.Internal.Messages {
     using System.Security.Cryptography;
     using System.Security.Principal;
     using PELMEDEX.IceLib.Connection;
-    using PELMEDEX.IceLib.Util;
-    using PELMEDEX.IceLib.Util.Debugging;
     using PELMEDEX.ThinBridge;
 
 
