@@ -23,6 +23,16 @@ namespace PELMEDEX.IceLib.Internal
     SupportedServerFeature_InteractionCapabilities,
     SupportedServerFeature_SingleStatusMessageApi,
     SupportedServerFeature_DirectoryAccess,
-    SupportedServerFeature_Tracker
+    SupportedServerFeature_Tracker,
+    // The features below follow in the order the server numbers them after Tracker.
+    SupportedServerFeature_UserStatusChangeListener,
+    Reporting,
+    HttpFileTransfers,
+    HttpOutOfBandTransfers,
+    TransferToVoicemail,
+    CallbackImprovements,
+    CallbackMakeCallVersion,
+    CategorizedQueueContentsChangedMessaging,
+    DirectoriesPerRecordPrivileges
   }
 }
