@@ -323,6 +323,9 @@ namespace PELMEDEX.Collections
                 : base(collection._KeyGetter)
             {
                 _Collection = collection;
+                // The wrapped collection's notifications are queued and raised by this wrapper.
+                collection.CollectionChanged += (s, e) => OnCollectionChanged(e);
+                collection.PropertyChanged += (s, e) => { lock (_EventQueue) { _EventQueue.Enqueue(e); } };
                 // _LockCount counts nested lock holders. Queued events are flushed only when it
                 // returns to zero.
                 _LockCount = 0;

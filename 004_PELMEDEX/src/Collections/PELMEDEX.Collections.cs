@@ -262,10 +262,8 @@ namespace PELMEDEX.Collections
 				{
 					var oldValue = _LinkToKey[node.Value];
 
-					// The event arguments carry the key that was just inserted, not the key being
-					// evicted.
 					if (purgeFromCacheEvent != null && purgeFromCacheEvent.GetInvocationList().Length > 0)
-						purgeFromCacheEvent(this, new PurgedFromCacheEventArgs(key, node.Value));
+						purgeFromCacheEvent(this, new PurgedFromCacheEventArgs(oldValue, node.Value));
 
 					// The evicted key comes from the tail node through the reverse map.
 					Remove((TKey) oldValue);

@@ -18,7 +18,9 @@ namespace PELMEDEX.Configuration
         /// </summary>
         public ConfigurationSection GetSection(string sectionName)
         {
-            return ConfigurationManager.GetSection(sectionName) as ConfigurationSection;
+            // Under Mono, once System.Web's HttpRuntime has started (InMemoryCacheManager),
+            // GetSection reads the web configuration; the exe configuration file still holds the section.
+            return (ConfigurationManager.GetSection(sectionName) ?? ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).GetSection(sectionName)) as ConfigurationSection;
         }
 
         /// <summary>

@@ -16,12 +16,13 @@ namespace PELMEDEX.Patterns
         private static readonly object m_Lock = new object();
 
         /// <summary>
-        /// Intended to set the instance of a singleton object; currently has no effect.
+        /// Sets the instance of a singleton object, registered under <typeparamref name="T"/>.
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="singleton"></param>
         public static void SetInstance<T>(T singleton)
         {
+            SetInstance(typeof(T), singleton);
         }
 
         /// <summary>

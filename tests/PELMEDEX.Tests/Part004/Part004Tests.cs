@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -28,6 +29,26 @@ namespace PELMEDEX.Tests.Part004
             var ex = Assert.Throws<ArgumentOutOfRangeException>(() => Guard.ArgumentIsValidNonFlagsEnumValue((Colour)7, "colour"));
             Assert.Equal("colour", ex.ParamName);
             Assert.Contains("colour", ex.Message);
+        }
+
+        [Flags]
+        public enum Access { Read = 1, Write = 2 }
+
+        [Fact]
+        public void GuardsThrowTheRightExceptionForEachBrokenRule()
+        {
+            var empty = Assert.Throws<ArgumentException>(() => Guard.ArgumentNotNullOrEmptyString("", "name"));
+            Assert.Equal("name", empty.ParamName);
+            Assert.Contains("name", empty.Message);
+            Guard.ArgumentInRange(10, "count", 0, 10);
+            Assert.Equal("count", Assert.Throws<ArgumentOutOfRangeException>(() => Guard.ArgumentInRange(11, "count", 0, 10)).ParamName);
+            Guard.ArgumentIsNonNegative(0, "index");
+            Assert.Throws<ArgumentOutOfRangeException>(() => Guard.ArgumentIsPositive(0, "size"));
+            Assert.Throws<InvalidOperationException>(() => Guard.CollectionNotEmpty<int>(new List<int>(), "items"));
+            Assert.Throws<ArgumentNullException>(() => Guard.ArgumentCollectionMembersNotNull(new[] { "a", null }, "items"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => Guard.CanUseCopyTo(new int[4], 2, 3));
+            Guard.ArgumentIsValidEnumValue(Access.Read | Access.Write, "access");
+            Assert.Throws<ArgumentOutOfRangeException>(() => Guard.ArgumentIsValidEnumValue((Access)4, "access"));
         }
 
         [Fact]
@@ -118,13 +139,26 @@ namespace PELMEDEX.Tests.Part004
         [Fact]
         public void DigestChallengeIsAnsweredWithTheRightResponse()
         {
-            int port;
+            Assert.Equal("welcome", AskListener(HttpAuthenticationModel.Digest, "Digest realm=\"test\", nonce=\"abc123\", qop=\"auth\", opaque=\"xyz\"",
+                (auth, method) => IsValidDigest(auth, method, "user", "secret")));
+        }
+
+        [Fact]
+        public void BasicCredentialsGoWithTheRequest()
+        {
+            string expected = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("user:secret"));
+            Assert.Equal("welcome", AskListener(HttpAuthenticationModel.Basic, "Basic realm=\"test\"", (auth, method) => auth == expected));
+        }
+
+        // Answers 401 with the given challenge until a request carries a valid Authorization header.
+        private static string AskListener(HttpAuthenticationModel model, string challenge, Func<string, string, bool> isValid)
+        {
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            string prefix = "http://127.0.0.1:" + port + "/digest/";
+            string prefix = "http://127.0.0.1:" + port + "/auth/";
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
@@ -132,13 +166,12 @@ namespace PELMEDEX.Tests.Part004
             {
                 var server = Task.Run(() =>
                 {
-                    // Answers 401 with a Digest challenge until a request carries a correct answer.
                     for (int i = 0; i < 4; i++)
                     {
                         HttpListenerContext ctx = listener.GetContext();
                         string auth = ctx.Request.Headers["Authorization"];
                         new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                        if (auth != null && IsValidDigest(auth, ctx.Request.HttpMethod, "user", "secret"))
+                        if (auth != null && isValid(auth, ctx.Request.HttpMethod))
                         {
                             byte[] body = Encoding.ASCII.GetBytes("welcome");
                             ctx.Response.OutputStream.Write(body, 0, body.Length);
@@ -146,19 +179,20 @@ namespace PELMEDEX.Tests.Part004
                             return true;
                         }
                         ctx.Response.StatusCode = 401;
-                        ctx.Response.AddHeader("WWW-Authenticate", "Digest realm=\"test\", nonce=\"abc123\", qop=\"auth\", opaque=\"xyz\"");
+                        ctx.Response.AddHeader("WWW-Authenticate", challenge);
                         ctx.Response.Close();
                     }
                     return false;
                 });
 
-                var client = new HttpRequestResponse("<ping/>", prefix, HttpAuthenticationModel.Digest);
+                var client = new HttpRequestResponse("<ping/>", prefix, model);
                 client.HttpUserName = "user";
                 client.HttpUserPassword = "secret";
                 client.UseNetworkCredentials = false;
 
-                Assert.Equal("welcome", client.GetResponse());
+                string result = client.GetResponse();
                 Assert.True(server.Wait(5000) && server.Result);
+                return result;
             }
             finally
             {

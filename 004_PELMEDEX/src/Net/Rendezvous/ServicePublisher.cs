@@ -71,14 +71,17 @@ namespace PELMEDEX.Net.Rendezvous {
 
         private void ListenForRequests(){
 
-            listener.JoinMulticastGroup(IPAddress.Parse(m_CurrentService.Address), m_CurrentService.RouterHops);
+            // A loopback address (a publisher found on this machine only) joins no group.
+            if (!IPAddress.IsLoopback(IPAddress.Parse(m_CurrentService.Address)))
+                listener.JoinMulticastGroup(IPAddress.Parse(m_CurrentService.Address), m_CurrentService.RouterHops);
             Thread t = new Thread(new ThreadStart(ThreadProc));
 			t.Start();
         }
 
 		public void Stop() {
 			if (this.listener != null) {
-				listener.DropMulticastGroup(IPAddress.Parse(m_CurrentService.Address));
+				if (!IPAddress.IsLoopback(IPAddress.Parse(m_CurrentService.Address)))
+					listener.DropMulticastGroup(IPAddress.Parse(m_CurrentService.Address));
 				this.listener.Close();
 				this.listener = null;
 			}

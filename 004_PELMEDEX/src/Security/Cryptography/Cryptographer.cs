@@ -212,10 +212,10 @@ namespace PELMEDEX.Security.Cryptography
         /// </summary>
         /// <param name="clearText">The original plain-text string to encrypt</param>
         /// <param name="publicKey">An XML string containing the RSA public key</param>
-        /// <returns>The encrypted data as a string</returns>
+        /// <returns>The encrypted data as a Base64 string</returns>
         public static string EncryptAsymmetric(string clearText, string publicKey)
         {
-            return Encoding.Unicode.GetString(Cryptographer.EncryptAsymmetric(Encoding.Unicode.GetBytes(clearText), publicKey));
+            return Convert.ToBase64String(Cryptographer.EncryptAsymmetric(Encoding.Unicode.GetBytes(clearText), publicKey));
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace PELMEDEX.Security.Cryptography
         /// <returns>The original plain-text string</returns>
         public static string DecryptAsymmetric(string cipherText, string privateKey)
         {
-            return Encoding.Unicode.GetString(Cryptographer.DecryptAsymmetric(Encoding.Unicode.GetBytes(cipherText), privateKey));
+            return Encoding.Unicode.GetString(Cryptographer.DecryptAsymmetric(Convert.FromBase64String(cipherText), privateKey));
         }
         #endregion
     }

@@ -68,7 +68,6 @@ namespace PELMEDEX.Xml.Serialization
             try
             {
                 stream = new MemoryStream(StringUtilities.StringToUTF8ByteArray(xml));
-                writer = new XmlTextWriter(stream, Encoding.UTF8);
                 o = (T)serializer.Deserialize(stream);
             }
             finally
