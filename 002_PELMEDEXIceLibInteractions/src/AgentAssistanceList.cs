@@ -2,9 +2,6 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using i3.ActionResults;
-using i3.ActionResults.Exceptions;
-using i3.models.services.interactionservice._2010._04.messages;
 
 namespace PELMEDEX.IceLib.Interactions
 {

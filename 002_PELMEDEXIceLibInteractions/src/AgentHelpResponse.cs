@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using i3serialize_managed;
 
 using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib;

@@ -6,10 +6,6 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using i3.ActionResults;
-using i3.ActionResults.Exceptions;
-using i3.models.services.interactionservice._2010._04.messages;
-using i3.models.services.interactionservice._2010._04.types;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -5,8 +5,8 @@ using System.Linq;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Serialization;
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 namespace PELMEDEX.IceLib.Interactions
 {

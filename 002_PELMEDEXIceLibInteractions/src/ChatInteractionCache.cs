@@ -373,7 +373,7 @@ namespace PELMEDEX.IceLib.Interactions
                             bool isExternal = response.Payload.Reader.ReadBoolean();
                             // The inline flag gives the first type guess; the property block may
                             // override it.
-                            ChatMemberType t = (isExternal) ? ChatMemberType.ChatExternal : ChatMemberType.ChatMember;
+                            ChatMemberType t = (isExternal) ? ChatMemberType.External : ChatMemberType.Internal;
                             chatMemberData[i] = new ChatMemberData(id, displayName, isExternal, t);
                         }
                         //process members
@@ -443,7 +443,7 @@ namespace PELMEDEX.IceLib.Interactions
                         // as an internal member.
                         bool.TryParse(response.Payload.Reader.ReadString(), out isExternal);
                         chatMemberData[i].IsExternal = isExternal;
-                        chatMemberData[i].ChatMemberType = isExternal ? ChatMemberType.ChatExternal : ChatMemberType.ChatMember;
+                        chatMemberData[i].ChatMemberType = isExternal ? ChatMemberType.External : ChatMemberType.Internal;
                     }
                     else
                     {
@@ -779,8 +779,8 @@ namespace PELMEDEX.IceLib.Interactions
 
                     bool isExternal = message.Payload.Reader.ReadBoolean();
                     ChatMemberType chatMemberType = isExternal
-                                                        ? ChatMemberType.ChatExternal
-                                                        : ChatMemberType.ChatMember;
+                                                        ? ChatMemberType.External
+                                                        : ChatMemberType.Internal;
 
                     Dictionary<string, string> additionalProperties = ReadAdditionalProperties(message);
 

@@ -43,6 +43,19 @@ namespace PELMEDEX.IceLib.Interactions
 			_Id = wireId;
 		}
 
+        /// <summary>
+        /// For wire ids held in a wider type; a value above uint.MaxValue throws rather than
+        /// wrapping.
+        /// </summary>
+        internal ConferenceId(ulong wireId)
+        {
+            if (wireId > uint.MaxValue)
+            {
+                throw new ArgumentOutOfRangeException("wireId");
+            }
+            _Id = (uint)wireId;
+        }
+
         internal static ConferenceId Read(NotifierReader notifierReader)
 	    {
 	        uint id = notifierReader.ReadUInt32();

@@ -68,7 +68,7 @@ namespace PELMEDEX.IceLib.Interactions {
 		private void StartWatchingConsultingMorph() {
 			if (_ConsultInteraction != null) {
 				_ConsultInteraction.Morphed += new EventHandler<InteractionEventArgs>(ConsultingInteractionMorphed);
-				_ConsultInteraction.StartWatching(AttributeKey.ObjectType.Name);
+				_ConsultInteraction.StartWatching(new[] { AttributeKey.ObjectType.Name });
 
 				TraceTopics.Interactions.note("Consult Interaction morph watched ID={}", ConsultInteractionId.WireId);
 			} else {
@@ -78,7 +78,7 @@ namespace PELMEDEX.IceLib.Interactions {
 		private void StartWatchingCallerMorph() {
 			if (_CallerInteraction != null) {
 				_CallerInteraction.Morphed += new EventHandler<InteractionEventArgs>(CallerInteractionMorphed);
-				_CallerInteraction.StartWatching(AttributeKey.ObjectType.Name);
+				_CallerInteraction.StartWatching(new[] { AttributeKey.ObjectType.Name });
 
 				TraceTopics.Interactions.note("Caller Interaction morph watched ID={}", _CallerInteractionId.WireId);
 			} else {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions.Internal;
-using PELMEDEX.IceLib.Interactions.Internal.Requests;
-using PELMEDEX.IceLib.Interactions.Internal.Responses;
-using PELMEDEX.IceLib.Interactions.Internal.Eic;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Internal;
 

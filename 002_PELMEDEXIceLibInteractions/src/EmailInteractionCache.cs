@@ -5,6 +5,7 @@ using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -2,6 +2,7 @@ using System;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.ThinBridge;
 using System.ComponentModel;
 

@@ -5,6 +5,7 @@ namespace PELMEDEX.IceLib.Interactions
 	using System.ComponentModel;
 	using PELMEDEX.IceLib.Internal;
 	using PELMEDEX.IceLib.Interactions.Internal;
+	using PELMEDEX.Collections;
 
 	/// <summary>
 	/// Provides data for the GetStringAttributesAsync methods.

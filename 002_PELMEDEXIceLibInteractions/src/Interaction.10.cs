@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using PELMEDEX.IceLib.ConfigurationService.UserGroupInformation;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 

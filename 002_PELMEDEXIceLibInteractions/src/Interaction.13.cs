@@ -7,6 +7,7 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.Collections;
 using PELMEDEX.ThinBridge;
 
 namespace PELMEDEX.IceLib.Interactions
@@ -277,9 +278,9 @@ namespace PELMEDEX.IceLib.Interactions
                 // The append mode is repeated for every entry. All entries in one message share
                 // the same mode and delimiter.
                 writer.Write(kvp.Value).Write((int)appendMode);
-                // The delimiter is written only in Delimit mode. Writing it in other modes would
+                // The delimiter is written only in AddWithDelimiter mode. Writing it in other modes would
                 // shift every following field the server reads.
-                if (InternalAppendMode.Delimit == appendMode)
+                if (InternalAppendMode.AddWithDelimiter == appendMode)
                 {
                     writer.Write(delimiter);
                 }
@@ -657,27 +658,27 @@ namespace PELMEDEX.IceLib.Interactions
         {
             // Handlers are raised through SafeRaise with the instance id for tracing, consistent
             // with the other notifications below.
-            EventHelper.SafeRaise(dj, this, e, TraceTopics.Interactions, _InstanceId);
+            EventHelper.SafeRaise(_AttributesChanged, this, e, TraceTopics.Interactions, _InstanceId);
         }
 
         internal void OnDeallocated(EventArgs e)
         {
-            EventHelper.SafeRaise(dk, this, e, TraceTopics.Interactions, _InstanceId);
+            EventHelper.SafeRaise(_Deallocated, this, e, TraceTopics.Interactions, _InstanceId);
         }
 
         internal void OnLostRights(EventArgs e)
         {
-            EventHelper.SafeRaise(dl, this, e, TraceTopics.Interactions, _InstanceId);
+            EventHelper.SafeRaise(_LostRights, this, e, TraceTopics.Interactions, _InstanceId);
         }
 
         internal void OnMorphed(InteractionEventArgs e)
         {
-            EventHelper.SafeRaise(dm, this, e, TraceTopics.Interactions, _InstanceId);
+            EventHelper.SafeRaise(_Morphed, this, e, TraceTopics.Interactions, _InstanceId);
         }
 
         internal void OnRecordingSnippetCreated(RecordingSnippetCreatedEventArgs e)
         {
-            EventHelper.SafeRaise(dn, this, e, TraceTopics.Interactions, _InstanceId);
+            EventHelper.SafeRaise(_RecordingSnippetCreated, this, e, TraceTopics.Interactions, _InstanceId);
         }
         #endregion
 

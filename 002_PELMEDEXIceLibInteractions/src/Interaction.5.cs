@@ -6,7 +6,6 @@ namespace PELMEDEX.IceLib.Interactions
     using System.Linq;
     using System.Security;
 
-    using PELMEDEX.DiagnosticServices;
     using PELMEDEX.IceLib.Interactions.Internal;
     using PELMEDEX.IceLib.Internal;
 

@@ -5,16 +5,12 @@ using System.Collections.ObjectModel;
 
 using Foreign = PELMEDEX.IceLib.Interactions.Internal;
 
-using PELMEDEX.Alliances.Extension;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Security;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Types;
 
-using MidLevelAttributeDemands;
-using MidLevelAttributeNames;
 
 namespace PELMEDEX.IceLib.Interactions
 {
@@ -184,7 +180,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // The result is wrapped read-only, so callers cannot change the dictionary
                     // returned by the implementation.
-                    return new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
+                    return new PELMEDEX.Collections.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
                 }
                 catch (Exception ephemeral)
                 {

@@ -13,40 +13,6 @@ namespace PELMEDEX.IceLib.Interactions
     /// </summary>
     public abstract partial class Interaction
     {
-        // Fields.
-        private readonly InteractionCache _InteractionCache;
-        /// <summary>
-        /// Written only through this field; the property below exposes it read-only inside the
-        /// assembly and it is included in every trace line.
-        /// </summary>
-        internal InstanceId _InstanceId;
-        /// <summary>
-        /// One tracker per interaction object issues task ids and runs each perform step and its
-        /// completion step.
-        /// </summary>
-        private readonly AsyncTaskTracker<AsyncInteractionState> _AsyncTaskTracker;
-
-        // Properties.
-        /// <summary>
-        /// Gets the <see cref="InteractionsManager"/> object for this interaction.
-        /// </summary>
-        public InteractionsManager InteractionsManager
-        {
-            // Forwarded from the cache rather than stored, so the interaction always reports what
-            // the shared cache holds.
-            get { return _InteractionCache.InteractionsManager; }
-        }
-
-        /// <summary>
-        /// Gets the Interaction ID for this interaction.
-        /// </summary>
-        public InteractionId InteractionId
-        {
-            get { return _InteractionCache.InteractionId; }
-        }
-
-        internal InstanceId InstanceId => _InstanceId;
-
         // Methods.
 
         /// <summary>

@@ -1,8 +1,5 @@
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.KnownFormats;
-using PELMEDEX.KnownFormats.Interactions;
-using PELMEDEX.KnownFormats.Primitives;
 using PELMEDEX.ThinBridge;
 
 namespace PELMEDEX.IceLib.Interactions

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Interactions

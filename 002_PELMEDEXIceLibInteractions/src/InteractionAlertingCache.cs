@@ -24,7 +24,7 @@ namespace PELMEDEX.IceLib.Interactions
         #region public
 		public InteractionAlertingCache(InteractionsManager interactionsManager)
 		{
-            using(Internal.TraceContext.SessionIdFromSession(interactionsManager.Session))
+            using(TraceContext.SessionIdFromSession(interactionsManager.Session))
             {
                 TraceTopics.Interactions.status("Invoked.");
 				_UserId = interactionsManager.Session.UserId;
@@ -86,7 +86,7 @@ namespace PELMEDEX.IceLib.Interactions
                         if (_ManagedWatchers.Contains(watcher))
                         {
                             managedWatchAdded = true;
-                            throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectAlreadyWatched());
+                            throw new InvalidOperationException(CommonResourceStrings.ObjectAlreadyWatched());
                         }
                         // Checked before adding, so a failed session check throws before the
                         // watcher is registered. The catch's Remove then has nothing to undo.
@@ -153,7 +153,7 @@ namespace PELMEDEX.IceLib.Interactions
                     {
                         // Stopping an unregistered watcher throws before any list change, so
                         // unbalanced stops are reported to the caller.
-                        throw new InvalidOperationException(Internal.CommonResourceStrings.ObjectNotWatched());
+                        throw new InvalidOperationException(CommonResourceStrings.ObjectNotWatched());
                     }
 
                     // Other watchers still rely on the server watch, so only the removal of the

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 
-using PELMEDEX.IceLib.Interactions.Handlers;
-using PELMEDEX.IceLib.Interactions.Interfaces;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Interactions.Internal;
 

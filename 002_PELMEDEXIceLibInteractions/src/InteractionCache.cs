@@ -6,10 +6,8 @@ using System.Linq;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Interactions.Internal.Attributes;
 using PELMEDEX.Ion.Serialization;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Util.Tracing;
 
 namespace PELMEDEX.IceLib.Interactions
 {
@@ -576,7 +574,7 @@ namespace PELMEDEX.IceLib.Interactions
                         }
                     }
 
-                    var type = blending ? InteractionMonitorType.Blending : InteractionMonitorType.Monitoring;
+                    var type = blending ? InteractionMonitorType.Coach : InteractionMonitorType.Monitor;
 
                     var newMonitor = new InteractionMonitor(user, type);
                     monitors.Add(newMonitor);

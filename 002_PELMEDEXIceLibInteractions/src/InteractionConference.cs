@@ -35,7 +35,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             Guard.ArgumentNotNull(interactionsManager, "interactionsManager");
 
-            if (conferenceType == InteractionType.Unknown)
+            if (conferenceType == InteractionType.None)
             {
                 throw new ArgumentException(Localization.LoadString(interactionsManager.Session, "INVALID_CONFERENCE_TYPE_ERROR"), "conferenceType");
             }
@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             Guard.ArgumentNotNull(interactionsManager, "interactionsManager");
             
-            if (conferenceType == InteractionType.Unknown)
+            if (conferenceType == InteractionType.None)
             {
                 throw new ArgumentException(Localization.LoadString(interactionsManager.Session, "INVALID_CONFERENCE_TYPE_ERROR"), "conferenceType");
             }

@@ -349,7 +349,7 @@ namespace PELMEDEX.IceLib.Interactions
             using (PELMEDEX.IceLib.Internal.TraceContext.ScopedQueueName.create(_InteractionQueueCache.QueueId))
             {
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
             }
         }
 
@@ -504,7 +504,7 @@ namespace PELMEDEX.IceLib.Interactions
             using (PELMEDEX.IceLib.Internal.TraceContext.ScopedQueueName.create(_InteractionQueueCache.QueueId))
             {
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
             }
         }
 
@@ -599,7 +599,7 @@ namespace PELMEDEX.IceLib.Interactions
             using (PELMEDEX.IceLib.Internal.TraceContext.ScopedQueueName.create(_InteractionQueueCache.QueueId))
             {
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+                EventHelper.SafeRaise(asyncState.CompletedCallback, this, args, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
             }
         }
 
@@ -698,7 +698,7 @@ namespace PELMEDEX.IceLib.Interactions
                     asyncState.InteractionsReturn,
                     asyncState.Exception,
                     asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState.InteractionsCompletedCallback, this, args, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+                EventHelper.SafeRaise(asyncState.InteractionsCompletedCallback, this, args, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
             }
         }
 
@@ -778,12 +778,12 @@ namespace PELMEDEX.IceLib.Interactions
         //---------------------------------------------------------------------
         internal void OnNotificationsSuspendedChanged(NotificationsSuspendedEventArgs e)
         {
-            EventHelper.SafeRaise(NotificationsSuspendedChanged, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(NotificationsSuspendedChanged, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnQueueContentsChanged(QueueContentsChangedEventArgs e)
         {
-            EventHelper.SafeRaise(QueueContentsChanged, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(QueueContentsChanged, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnInteractionAdded(InteractionAttributesEventArgs e)
@@ -791,7 +791,7 @@ namespace PELMEDEX.IceLib.Interactions
             if (PELMEDEX.IceLib.Internal.TraceTopics.Interactions.should_trace(I3Trace.TraceLevel_Note))
                 PELMEDEX.IceLib.Internal.TraceTopics.Interactions.note("[{}]\nInstanceId={}", PELMEDEX.IceLib.Internal.StreamHelpers.TraceCollection<string>("attributeNames=", e.InteractionAttributeNames), _InstanceId);
 
-            EventHelper.SafeRaise(InteractionAdded, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(InteractionAdded, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnInteractionChanged(InteractionAttributesEventArgs e)
@@ -799,12 +799,12 @@ namespace PELMEDEX.IceLib.Interactions
             if (PELMEDEX.IceLib.Internal.TraceTopics.Interactions.should_trace(I3Trace.TraceLevel_Note))
                 PELMEDEX.IceLib.Internal.TraceTopics.Interactions.note("[{}]\nInstanceId={}", PELMEDEX.IceLib.Internal.StreamHelpers.TraceCollection<string>("attributeNames=", e.InteractionAttributeNames), _InstanceId);
 
-            EventHelper.SafeRaise(InteractionChanged, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(InteractionChanged, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnInteractionRemoved(InteractionEventArgs e)
         {
-            EventHelper.SafeRaise(InteractionRemoved, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(InteractionRemoved, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnConferenceInteractionAdded(ConferenceInteractionAttributesEventArgs e)
@@ -812,7 +812,7 @@ namespace PELMEDEX.IceLib.Interactions
             if (PELMEDEX.IceLib.Internal.TraceTopics.Interactions.should_trace(I3Trace.TraceLevel_Note))
                 PELMEDEX.IceLib.Internal.TraceTopics.Interactions.note("[{}]\nInstanceId={}", PELMEDEX.IceLib.Internal.StreamHelpers.TraceCollection<string>("attributeNames=", e.InteractionAttributeNames), _InstanceId);
 
-            EventHelper.SafeRaise(ConferenceInteractionAdded, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(ConferenceInteractionAdded, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnConferenceInteractionChanged(ConferenceInteractionAttributesEventArgs e)
@@ -820,17 +820,17 @@ namespace PELMEDEX.IceLib.Interactions
             if (PELMEDEX.IceLib.Internal.TraceTopics.Interactions.should_trace(I3Trace.TraceLevel_Note))
                 PELMEDEX.IceLib.Internal.TraceTopics.Interactions.note("[{}]\nInstanceId={}", PELMEDEX.IceLib.Internal.StreamHelpers.TraceCollection<string>("attributeNames=", e.InteractionAttributeNames), _InstanceId);
 
-            EventHelper.SafeRaise(ConferenceInteractionChanged, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(ConferenceInteractionChanged, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnConferenceInteractionRemoved(ConferenceInteractionEventArgs e)
         {
-            EventHelper.SafeRaise(ConferenceInteractionRemoved, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(ConferenceInteractionRemoved, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         internal void OnLostRights(EventArgs e)
         {
-            EventHelper.SafeRaise(LostRights, this, e, trace: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
+            EventHelper.SafeRaise(LostRights, this, e, topicTracer: PELMEDEX.IceLib.Internal.TraceTopics.Interactions, instanceId: _InstanceId);
         }
 
         #endregion

@@ -91,7 +91,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             using (Trace.Interactions.scope())
             {
-                Trace.Interactions.status("Invoked. InstanceId={}. {}, ({})", _InstanceId, _QueueId.ScopedName, attributeKeys.TraceArray("attributeNames="));
+                Trace.Interactions.status("Invoked. InstanceId={}. {}, ({})", _InstanceId, _QueueId.ScopedName, StreamHelpers.TraceArray("attributeNames=", attributeKeys));
                 InteractionsManager.Session.CheckSession();
 
                 // Captured before the request so the post action uses the same decision the
@@ -146,7 +146,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             using (Trace.Interactions.scope())
             {
-                Trace.Interactions.status("Invoked. InstanceId={}. ({})", _InstanceId, attributeKeys.TraceArray("attributeNames="));
+                Trace.Interactions.status("Invoked. InstanceId={}. ({})", _InstanceId, StreamHelpers.TraceArray("attributeNames=", attributeKeys));
 
                 try
                 {

@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // sent.
                     SetWatching(true);
 
-                    Message request = _InteractionsManager.Session.CreateMessage((ushort) Request.InteractionHistoryGetList);
+                    Message request = _InteractionsManager.Session.CreateMessage((ushort) InternalThinManagerEventIds.eThinManagerReq_HistGetCallHistory);
                     HistoryFilter filter = new HistoryFilter();
                     // The request layout is fixed: start and end time, then flags as an int, then
                     // five counts in this order. The server reads the fields by position.
@@ -119,6 +119,60 @@ namespace PELMEDEX.IceLib.Interactions
             }
         }
 
+        /// <summary>
+        /// Reads one history item from a new-interaction history event, merges it into the cache
+        /// and tells the watchers whether it was added or changed.
+        /// </summary>
+        internal void HandleNewInteractionHistoryItem(Message message)
+        {
+            using (TraceTopics.Interactions.scope())
+            {
+                try
+                {
+                    HistoryItemCache itemCache = ReadHistoryItemCache(message.Payload.Reader);
+
+                    Collection<InteractionId> addedHistoryItemList = new Collection<InteractionId>();
+                    Dictionary<InteractionId, ReadOnlyCollection<HistoryItemProperty>> changedHistoryItemDictionary = new Dictionary<InteractionId, ReadOnlyCollection<HistoryItemProperty>>();
+                    Collection<HistoryItemProperty> changedProperties = null;
+                    switch (UpdateObjectInCache(itemCache.InteractionId.ToString(), itemCache, ref changedProperties))
+                    {
+                        case UpdateDisposition.Added:
+                            addedHistoryItemList.Add(itemCache.InteractionId);
+                            break;
+                        case UpdateDisposition.Changed:
+                            changedHistoryItemDictionary.Add(itemCache.InteractionId, new ReadOnlyCollection<HistoryItemProperty>(changedProperties));
+                            break;
+                        default:
+                            return;
+                    }
+
+                    // Watchers are copied under the lock and called outside it.
+                    var watchersCopy = new List<InteractionsHistory>();
+                    lock (Watchers)
+                    {
+                        foreach (var watcher in Watchers)
+                        {
+                            var interactionsHistory = watcher.Key as InteractionsHistory;
+                            if (interactionsHistory != null)
+                            {
+                                watchersCopy.Add(interactionsHistory);
+                            }
+                        }
+                    }
+
+                    foreach (var interactionsHistory in watchersCopy)
+                    {
+                        interactionsHistory.OnObjectsChanged(changedHistoryItemDictionary, new ReadOnlyCollection<InteractionId>(addedHistoryItemList), new ReadOnlyCollection<InteractionId>(new Collection<InteractionId>()));
+                    }
+                }
+                catch (Exception error)
+                {
+                    TraceTopics.Interactions.exception(error);
+                    throw;
+                }
+            }
+        }
+
         protected override void StopWatchingImpl()
         {
             try
@@ -152,7 +206,7 @@ namespace PELMEDEX.IceLib.Interactions
 
             // The same request is used to turn watching on and off, and the bool written next
             // chooses which.
-            Message request = _InteractionsManager.Session.CreateMessage((ushort)Request.InteractionHistoryClassOfService);
+            Message request = _InteractionsManager.Session.CreateMessage((ushort)InternalThinManagerEventIds.eThinManagerReq_HistWatchCallHistory);
             request.Payload.Writer.Write(on);
             _InteractionsManager.Session.SendMessageAndThrowIfError(request);
         }

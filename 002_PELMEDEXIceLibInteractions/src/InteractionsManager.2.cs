@@ -141,9 +141,9 @@ namespace PELMEDEX.IceLib.Interactions
                 lock (_SharedInteractions)
                 {
                     // The factory runs inside the _SharedInteractions lock and may make a blocking
-                    // server request through FetchInteractionType. With canWait set, callers
-                    // asking for the same wire ID are expected to wait for this result rather than
-                    // create a second object.
+                    // server request through FetchInteractionType. GetOrCreate holds its lock while
+                    // it runs, so callers asking for the same wire ID wait for this result rather
+                    // than create a second object.
                     return _SharedInteractions.GetOrCreate(wireId, () =>
                         {
                             // Query the interaction type.
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Interactions
                                 interaction.IsShared = true;
 
                             return interaction;
-                        }, canWait: true);
+                        });
                 }
             }
         }
@@ -381,7 +381,7 @@ namespace PELMEDEX.IceLib.Interactions
                                 interaction.IsShared = true;
 
                             return interaction;
-                        }, canWait: true);
+                        });
                 }
             }
         }
@@ -407,7 +407,7 @@ namespace PELMEDEX.IceLib.Interactions
                             interaction.IsShared = true;
 
                         return interaction;
-                    }, canWait: true);
+                    });
                 }
             }
         }
@@ -434,15 +434,15 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     switch (result)
                     {
-                        case ManagedWeakReferenceFailure.NoRef:
+                        case ManagedWeakReferenceFailure.KeyNotFound:
                             TraceTopics.Interactions.error("Interaction type {} does not have a provider. "
                                 + "Make sure appropriate manager object is created before you start watching.",
                                 interactionType.ToString());
                             break;
-                        case ManagedWeakReferenceFailure.Collected:
+                        case ManagedWeakReferenceFailure.WeakReferenceWasGarbageCollected:
                             TraceTopics.Interactions.error("provider for {} went out of scope", interactionType);
                             break;
-                        case ManagedWeakReferenceFailure.WrongType:
+                        case ManagedWeakReferenceFailure.WeakReferenceWasNotOfTheExpectedType:
                             // Should not happen.
                             TraceTopics.Interactions.error("Invalid provider for {}", interactionType);
                             break;
@@ -674,7 +674,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                 _InteractionProviders.TryGet(type, out temp, out error);
                 // Currently we only support registering interaction providers for InteractionTypes that don't exist already or has been collected.
-                if (error == ManagedWeakReferenceFailure.NoRef || error == ManagedWeakReferenceFailure.Collected)
+                if (error == ManagedWeakReferenceFailure.KeyNotFound || error == ManagedWeakReferenceFailure.WeakReferenceWasGarbageCollected)
                 {
                     _InteractionProviders.Add(type, provider);
                     // Any successful registration stops further add-on load attempts in

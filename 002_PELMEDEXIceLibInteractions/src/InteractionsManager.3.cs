@@ -2,9 +2,7 @@ using System;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Serialization;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -286,17 +286,17 @@ namespace PELMEDEX.IceLib.Interactions
         {
             // The handler can cancel through the event arguments; raised only after the
             // interaction has been obtained.
-            gu.SafeRaiseCancel(this, e, Topics.Interactions);
+            CallMade.SafeRaiseCancel(this, e, Topics.Interactions);
         }
 
         internal void OnPerformingAction(PerformingActionEventArgs e)
         {
-            gw.SafeRaiseCancel(this, e, Topics.Interactions, e.Action);
+            PerformingAction.SafeRaiseCancel(this, e, Topics.Interactions, e.Action);
         }
 
         internal void OnPerformedAction(PerformedActionEventArgs e)
         {
-            gx.SafeRaise(this, e, Topics.Interactions, e.Action);
+            PerformedAction.SafeRaise(this, e, Topics.Interactions, e.Action);
         }
 
         /// <summary>
@@ -737,14 +737,14 @@ namespace PELMEDEX.IceLib.Interactions
             switch (callMadeStage)
             {
                 case CallMadeStage.Allocated:
-                    return InternalMakeCallParams.CALL_MADE_ALLOCATED;
+                    return InternalMakeCallParams.eModeSyncCallAllocd;
                 case CallMadeStage.Started:
-                    return InternalMakeCallParams.CALL_MADE_STARTED;
+                    return InternalMakeCallParams.eModeSyncCallStarted;
                 case CallMadeStage.Completed:
-                    return InternalMakeCallParams.CALL_MADE_COMPLETED;
+                    return InternalMakeCallParams.eModeSyncCallCompleted;
                 default:
                     // Unknown stages fall back to Allocated, the earliest stage.
-                    return InternalMakeCallParams.CALL_MADE_ALLOCATED;
+                    return InternalMakeCallParams.eModeSyncCallAllocd;
             }
         }
     }

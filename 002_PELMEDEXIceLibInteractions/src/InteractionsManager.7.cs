@@ -1,7 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Internal.Extensions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 using PELMEDEX.IceLib.EFaq;
@@ -668,7 +667,7 @@ namespace PELMEDEX.IceLib.Interactions
 				TraceTopics.Interactions.note("Invoked.");
 				// Create the event only if someone is registered
 #pragma warning disable 420 // volatile variable may not be volatile...
-				EventHandler<InteractionEventArgs> autoAnsweredEvent = gv;
+				EventHandler<InteractionEventArgs> autoAnsweredEvent = InteractionAutoAnswered;
 #pragma warning restore 420
 				// The shared interaction is fetched or created only when a handler is attached.
 				// With no handler attached, the message causes no lookup and no object creation.
@@ -784,7 +783,7 @@ namespace PELMEDEX.IceLib.Interactions
 		{
 			// The event is raised through EventHelper.SafeRaise, with the interactions trace topic
 			// passed along.
-			EventHelper.SafeRaise(gv, this, e, TraceTopics.Interactions);
+			EventHelper.SafeRaise(InteractionAutoAnswered, this, e, TraceTopics.Interactions);
 		}
 
 		/// <summary>

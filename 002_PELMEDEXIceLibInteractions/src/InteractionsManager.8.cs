@@ -5,15 +5,10 @@ using System.Linq;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
-using PELMEDEX.IceLib.Interactions.Sequence;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Connection;
 
 using Msg = PELMEDEX.IceLib.Interactions.Internal.Messages;
-using TcsCallMadeStage = PELMEDEX.IceLib.Interactions.Internal.Messages.CallMadeStage;
-using PELMEDEX.IceLib.Recording;
-using PELMEDEX.Diagnostics.Internal;
-using PELMEDEX.IceLib.Externals.Internal;
 
 namespace PELMEDEX.IceLib.Interactions
 {
@@ -347,7 +342,7 @@ namespace PELMEDEX.IceLib.Interactions
         /// <param name="e">The event arguments.</param>
         private void InternalSessionEffectiveStationChanged(Object sender, EffectiveStationChangedEventArgs e)
         {
-            ((ITopicTracer)TraceTopics.Interactions).status("Invoked.");
+            TraceTopics.Interactions.status("Invoked.");
             // Everything below runs inside one trace scope, so the trace lines from a single
             // status change are grouped together.
             using (((TopicTracer)TraceTopics.Interactions).scope())
@@ -375,7 +370,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // false inside one wait leads to no events at all.
                     if (_HasEffectiveStationLastValue == hasEffectiveStation)
                     {
-                        ((ITopicTracer)TraceTopics.Interactions).note("HasEffectiveStation has not changed from '{}', exiting.", hasEffectiveStation);
+                        TraceTopics.Interactions.note("HasEffectiveStation has not changed from '{}', exiting.", hasEffectiveStation);
                         _WaitingOnHasEffectiveStationChangedTimer = false;
                         return;
                     }
@@ -395,7 +390,7 @@ namespace PELMEDEX.IceLib.Interactions
                     _WaitingOnHasEffectiveStationChangedTimer = false;
                     _HasEffectiveStationLastValue = hasEffectiveStation;
                     _EffectiveStationChangedTimerInfo = null;
-                    ((ITopicTracer)TraceTopics.Interactions).note("HasEffectiveStation has changed to '{}', processing changed events.", hasEffectiveStation);
+                    TraceTopics.Interactions.note("HasEffectiveStation has changed to '{}', processing changed events.", hasEffectiveStation);
                     // Events are built while the queue list is locked, but they are sent only
                     // after the lock is released, so that handlers never run while the lock is
                     // held.
@@ -479,7 +474,7 @@ namespace PELMEDEX.IceLib.Interactions
                         QueueContentsChangedEvent queueContentsChangedEvent = queueChangeEvent.Value;
                         // Queue events go out before the per-interaction events, so queue views
                         // already show the new capabilities when the attribute events fire.
-                        interactionQueueCache.HandleQueueContentsChanged(queueContentsChangedEvent, suppressLongPollErrors: false);
+                        interactionQueueCache.HandleQueueContentsChanged(queueContentsChangedEvent, updateChangedCache: false);
                     }
 
                     // Once we have sent all queue events, then send all of the interaction cache events.
@@ -509,7 +504,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // One set of arguments, naming only the capabilities attribute, is shared by
                     // every cache raised below.
-                    AttributesEventArgs attributesChangedArguments = new AttributesEventArgs(InteractionAttributeName.Capabilities);
+                    AttributesEventArgs attributesChangedArguments = new AttributesEventArgs(new[] { InteractionAttributeName.Capabilities });
                     foreach (InteractionCache interactionCache in toRaise)
                     {
                         interactionCache.RaiseCapabilitiesOnAttributesChanged(attributesChangedArguments);
@@ -517,7 +512,7 @@ namespace PELMEDEX.IceLib.Interactions
                 }
                 catch (Exception ex)
                 {
-                    ((ITopicTracer)TraceTopics.Interactions).exception(ex);
+                    TraceTopics.Interactions.exception(ex);
                     throw;
                 }
             }

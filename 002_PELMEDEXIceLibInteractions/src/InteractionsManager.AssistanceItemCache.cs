@@ -5,6 +5,7 @@ using System.Linq;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -24,14 +24,14 @@ namespace PELMEDEX.IceLib.Interactions
         /// Queue names are matched ignoring case under the current culture, so two names differing
         /// only in case share one cache.
         /// </summary>
-        private readonly ManagedWeakReferenceCache<string, InteractionQueueCache> _InteractionQueueCaches = new ManagedWeakReferenceCache<string, InteractionQueueCache>(StringComparer.CurrentCultureIgnoreCase, TraceTopics.Interactions);
+        private readonly ManagedWeakReferenceCache<string, InteractionQueueCache> _InteractionQueueCaches = new ManagedWeakReferenceCache<string, InteractionQueueCache>(ManagedWeakReferenceCacheContainer.Dictionary, (IEqualityComparer<string>)StringComparer.CurrentCultureIgnoreCase, TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<uint, ChatInteractionCache> _ChatInteractionCaches = new ManagedWeakReferenceCache<uint, ChatInteractionCache>(TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<uint, EmailInteractionCache> _EmailInteractionCaches = new ManagedWeakReferenceCache<uint, EmailInteractionCache>(TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<string, AssistanceItemCache> _AssistanceItemCaches = new ManagedWeakReferenceCache<string, AssistanceItemCache>(TraceTopics.Interactions);
         /// <summary>
         /// User ids are matched ignoring case under the current culture, like queue names.
         /// </summary>
-        private readonly ManagedWeakReferenceCache<string, InteractionAlertingCache> _AlertingCaches = new ManagedWeakReferenceCache<string, InteractionAlertingCache>(StringComparer.CurrentCultureIgnoreCase, TraceTopics.Interactions);
+        private readonly ManagedWeakReferenceCache<string, InteractionAlertingCache> _AlertingCaches = new ManagedWeakReferenceCache<string, InteractionAlertingCache>(ManagedWeakReferenceCacheContainer.Dictionary, (IEqualityComparer<string>)StringComparer.CurrentCultureIgnoreCase, TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<AttributeMonitorId, InteractionAttributeMonitorCache> _InteractionAttributeMonitorCaches = new ManagedWeakReferenceCache<AttributeMonitorId, InteractionAttributeMonitorCache>(TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<uint, MonitoredInteractionAttributesCache> _SharedInteractionAttributes = new ManagedWeakReferenceCache<uint, MonitoredInteractionAttributesCache>(TraceTopics.Interactions);
         private readonly ManagedWeakReferenceCache<uint, Interaction> _SharedInteractions = new ManagedWeakReferenceCache<uint, Interaction>(TraceTopics.Interactions);

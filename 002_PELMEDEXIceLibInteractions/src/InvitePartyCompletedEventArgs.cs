@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using SDS = PELMEDEX.IceLib.Interactions.Sequence;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -38,7 +38,7 @@ namespace PELMEDEX.IceLib.Interactions
                 }
                 catch (Exception e)
                 {
-                    ((ITopicTracer)TraceTopics.Interactions).exception(e);
+                    TraceTopics.Interactions.exception(e);
                     // The exception is traced and then passed on to the caller unchanged.
                     throw;
                 }

@@ -1,7 +1,6 @@
 using System;
 
 using PELMEDEX.IceLib.Interactions.Internal;
-using PELMEDEX.IceLib.Events;
 
 namespace PELMEDEX.IceLib.Interactions
 {

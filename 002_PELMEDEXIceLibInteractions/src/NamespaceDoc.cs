@@ -1,3 +1,10 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.ProcessAutomation")]
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.UnifiedMessaging")]
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.People")]
+
 namespace PELMEDEX.IceLib.Interactions
 {
 #pragma warning disable 1591 // Suppress warning until all public members are documented

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.Collections;
 
 namespace PELMEDEX.IceLib.Interactions
 {

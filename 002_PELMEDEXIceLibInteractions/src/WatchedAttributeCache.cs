@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using PELMEDEX.IceLib.Interactions.Internal;
-using PELMEDEX.IceLib.Interactions.Triggers;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Interactions
@@ -155,6 +154,17 @@ namespace PELMEDEX.IceLib.Interactions
 			{
 				bool isWatching = _ManagedWatchers.Count > 0 || _UnmanagedWatchers.Count > 0;
 				return isWatching;
+			}
+		}
+
+		/// <summary>
+		/// True if the watcher watches any attributes of this cache, managed or unmanaged.
+		/// </summary>
+		public bool IsWatching(object watcher)
+		{
+			lock (this._SyncRoot)
+			{
+				return _ManagedWatchers.ContainsKey(watcher) || _UnmanagedWatchers.ContainsKey(watcher);
 			}
 		}
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.Alliance;
-using PELMEDEX.Resources;
 
 namespace PELMEDEX.IceLib.Interactions
 {

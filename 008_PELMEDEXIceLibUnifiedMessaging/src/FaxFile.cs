@@ -12,11 +12,7 @@ using PELMEDEX;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Interactions;
-using PELMEDEX.IceLib.Interactions.Recording;
-using PELMEDEX.IceLib.InteractiveMedia;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Alliance;
 
 
 namespace PELMEDEX.IceLib.UnifiedMessaging
@@ -40,7 +36,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 				{
 					TraceTopics.UnifiedMessaging.status("Invoked. fileName={}, storageFormat={}", fileName, storageFormat);
 
-					if (storageFormat == StorageFormat.Auto)
+					if (storageFormat == StorageFormat.ByExtension)
 					{
 						if (Regex.IsMatch(fileName, @"^.*\.i3f$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant))
 							storageFormat = StorageFormat.I3F;
@@ -193,7 +189,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 				{
 					TraceTopics.UnifiedMessaging.status("Invoked. fileName={}, storageFormat={}", fileName, storageFormat);
 
-					if (storageFormat == StorageFormat.Auto)
+					if (storageFormat == StorageFormat.ByExtension)
 					{
 						if (Regex.IsMatch(fileName, @"^.*\.i3f$", RegexOptions.IgnoreCase))
 							storageFormat = StorageFormat.I3F;
@@ -934,7 +930,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
 					// With MultipageTIFF set, every frame becomes its own page. Otherwise only
 					// frame 0 is used.
-					if ((faxPageSettings.FaxImageSettings & FaxImageSettings.MultipageTIFF) == FaxImageSettings.MultipageTIFF)
+					if ((faxPageSettings.FaxImageSettings & FaxImageSettings.AddAllFrames) == FaxImageSettings.AddAllFrames)
 						frameLimit = clonedPageImage.GetFrameCount(FrameDimension.Page) - 1;
 
 					// All frames share the same cloned attributes object. An edit to one page's

@@ -3,7 +3,7 @@ using System;
 namespace PELMEDEX.IceLib.UnifiedMessaging
 {
 	/// <summary>
-	/// A combinable flag set. The values skip 4, so All = 1 | 2 | 8 = 11.
+	/// A combinable flag set. All = 1 | 2 | 8 = 11 leaves out Center (4).
 	/// </summary>
 	[Flags]
 	public enum FaxImageSettings
@@ -11,6 +11,10 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		None = 0,
 		FitToPage = 1,
 		MaintainAspectRatio = 2,
+		// FaxPageSettings accepts only Center, FitToPage and ShrinkToFit, and FaxFile's default
+		// settings are FitToPage | MaintainAspectRatio, so ShrinkToFit shares bit 2.
+		ShrinkToFit = MaintainAspectRatio,
+		Center = 4,
 		AddAllFrames = 8,
 		All = 11
 	}

@@ -1,5 +1,4 @@
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.UnifiedMessaging.Interactions;
 using Interactions = PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions;
 

@@ -1,6 +1,5 @@
 using System;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.UnifiedMessaging.Interactions;
 using Interactions = PELMEDEX.IceLib.Interactions;
 
 namespace PELMEDEX.IceLib.UnifiedMessaging

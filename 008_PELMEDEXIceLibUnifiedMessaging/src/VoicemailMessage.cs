@@ -11,6 +11,8 @@ using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 using static PELMEDEX.IceLib.Internal.TraceContext;
+using Version = System.Version;
+using InteractionId = PELMEDEX.IceLib.Interactions.InteractionId;
 
 #endregion // Using directives
 
@@ -1219,7 +1221,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                         // Watching State is what makes AttributesChanged fire. That event lets a
                         // hang-up be reported as playback complete even when no wave-complete
                         // event arrives.
-                        _PlaybackInteraction.StartWatching(InteractionAttributeName.State);
+                        _PlaybackInteraction.StartWatching(new[] { InteractionAttributeName.State });
                     }
                 }
                 catch (Exception e)

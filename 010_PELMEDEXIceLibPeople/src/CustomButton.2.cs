@@ -1,9 +1,7 @@
 using System;
 
 using PELMEDEX.IceLib.People.Internal.Messages;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.Alliance;
 using Interaction = PELMEDEX.IceLib.Interactions.Interaction;
 
 namespace PELMEDEX.IceLib.People

@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.People {
 		}
 
 		/// <summary>
-		/// Legacy default: Queue location and every InteractionType except Unknown. A null entry is
+		/// Legacy default: Queue location and every InteractionType except None. A null entry is
 		/// skipped.
 		/// </summary>
 		private static void SetLegacyCustomButtonLocationalData(CustomButtonCache details) {
@@ -193,7 +193,7 @@ namespace PELMEDEX.IceLib.People {
 				details.Locations = CustomButtonLocations.Queue;
 				details.InteractionTypes.Clear();
 				foreach (InteractionType interactionType in Enum.GetValues(typeof(InteractionType))) {
-					if (interactionType != InteractionType.Unknown) {
+					if (interactionType != InteractionType.None) {
 						details.InteractionTypes.Add(interactionType);
 					}
 				}
@@ -228,10 +228,10 @@ namespace PELMEDEX.IceLib.People {
 						}
 
 						details.InteractionTypes.Clear();
-						// Type names that map to Unknown are dropped rather than stored.
+						// Type names that map to None are dropped rather than stored.
 						foreach (string interactionType in tmpTypes) {
 							InteractionType type = Interaction.ToInteractionType(interactionType);
-							if (type != InteractionType.Unknown) {
+							if (type != InteractionType.None) {
 								details.InteractionTypes.Add(type);
 							}
 						}

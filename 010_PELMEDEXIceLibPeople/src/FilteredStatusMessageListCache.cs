@@ -336,7 +336,7 @@ namespace PELMEDEX.IceLib.People
                         stopWatchObjects = watchedObjectNames.Subtract(newWatchedObjectNames).ObjectSpec;
 
                         // Check the server version.
-                        if (newWatchObjects.Length > 0 && !PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.UserStatusChangeListener, 1))
+                        if (newWatchObjects.Length > 0 && !PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_UserStatusChangeListener, 1))
                         {
                             TraceTopics.People.verbose("Using legacy ChangeWatchedUsers because SM version is {}.",
                                 PeopleManager.Session.SessionManagerVersion);
@@ -395,7 +395,7 @@ namespace PELMEDEX.IceLib.People
                         }
                     }
 
-                    if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.UserStatusChangeListener, 1))
+                    if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_UserStatusChangeListener, 1))
                     {
                         TraceTopics.People.verbose("Using legacy ChangeWatch because SM version '{}' is not supported.", this.PeopleManager.Session.SessionManagerVersion);
                         RequestStatusMessageWatch(newWatchedObjects, oldWatchedObjects);
@@ -509,7 +509,7 @@ namespace PELMEDEX.IceLib.People
             using (TraceTopics.People.scope())
             {
                 // Check the server version.
-                if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.UserStatusChangeListener, 1))
+                if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_UserStatusChangeListener, 1))
                 {
                     TraceTopics.People.verbose("Using legacy StartWatch because SM version '{}' is not supported.", _PeopleManager.Session.SessionManagerVersion);
                     StartWatchingStandardImpl(watcher, objectNames);
@@ -855,7 +855,7 @@ namespace PELMEDEX.IceLib.People
                     {
                         TraceTopics.People.status("Session.ConnectionState is not Up. Session is in the disconnected state");
                     }
-                    else if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.UserStatusChangeListener, 1))
+                    else if (!this.PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_UserStatusChangeListener, 1))
                     {
                         // Stop watching all on legacy servers.
                         TraceTopics.People.verbose("Using legacy StopWatch because SM version '{}' is not supported.", _PeopleManager.Session.SessionManagerVersion);

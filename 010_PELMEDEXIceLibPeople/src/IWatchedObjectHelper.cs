@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Configuration;
 
 namespace PELMEDEX.IceLib.People
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.People
 {

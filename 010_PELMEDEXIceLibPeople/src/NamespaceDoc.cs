@@ -1,5 +1,8 @@
 using System.Runtime.CompilerServices;
 
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.Statistics")]
+
 namespace PELMEDEX.IceLib.People
 {
   /// <summary>

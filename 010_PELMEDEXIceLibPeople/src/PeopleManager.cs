@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.People
 {
@@ -37,13 +38,13 @@ namespace PELMEDEX.IceLib.People
 
         private static long _LastPeopleId = 1;
         private readonly long _PeopleId;
-        private readonly Internal.InstanceId _InstanceId = new Internal.InstanceId();
+        private readonly IceLib.Internal.InstanceId _InstanceId = new IceLib.Internal.InstanceId();
         private readonly Session _Session;
         private readonly UserSettingsCache _UserSettingsCache;
 
         private bool _WorkgroupsBeingWatched;
-        private readonly Internal.ManagedWeakReferenceCache<string, WorkgroupCache> _WorkgroupCaches =
-            new Internal.ManagedWeakReferenceCache<string, WorkgroupCache>(Internal.ManagedWeakReferenceCacheContainer.Dictionary, StringComparer.CurrentCultureIgnoreCase, Internal.TraceTopics.Interactions);
+        private readonly IceLib.Internal.ManagedWeakReferenceCache<string, WorkgroupCache> _WorkgroupCaches =
+            new IceLib.Internal.ManagedWeakReferenceCache<string, WorkgroupCache>(IceLib.Internal.ManagedWeakReferenceCacheContainer.Dictionary, (IEqualityComparer<string>)StringComparer.CurrentCultureIgnoreCase, IceLib.Internal.TraceTopics.Interactions);
 
         private readonly StatusMessageListCache _StatusMessageListCache;
         private readonly UserStatusListCache _UserStatusListCache;
@@ -54,13 +55,13 @@ namespace PELMEDEX.IceLib.People
         private readonly WorkgroupActivationListCache _WorkgroupActivationListCache;
         private readonly LicenseCache _LicenseCache;
 
-        private readonly Internal.ManagedWeakReferenceCache<string, ResponseManagement.ResponseManagementCache> _ResponseManagementCaches =
-            new Internal.ManagedWeakReferenceCache<string, ResponseManagement.ResponseManagementCache>(Internal.ManagedWeakReferenceCacheContainer.Dictionary, StringComparer.CurrentCultureIgnoreCase, Internal.TraceTopics.Interactions);
+        private readonly IceLib.Internal.ManagedWeakReferenceCache<string, ResponseManagement.ResponseManagementCache> _ResponseManagementCaches =
+            new IceLib.Internal.ManagedWeakReferenceCache<string, ResponseManagement.ResponseManagementCache>(IceLib.Internal.ManagedWeakReferenceCacheContainer.Dictionary, (IEqualityComparer<string>)StringComparer.CurrentCultureIgnoreCase, IceLib.Internal.TraceTopics.Interactions);
 
-        private Internal.InternaleNameFormat _NameFormat;
-        private Internal.InternaleCompanyFormat _CompanyFormat;
+        private IceLib.Internal.InternaleNameFormat _NameFormat;
+        private IceLib.Internal.InternaleCompanyFormat _CompanyFormat;
 
-        private readonly Internal.AsyncTaskTracker<AsyncGetLookupEntriesState> _AsyncTaskTracker;
+        private readonly IceLib.Internal.AsyncTaskTracker<AsyncGetLookupEntriesState> _AsyncTaskTracker;
         private uint _PreviousSessionId;
         private DateTime _PreviousTimestamp;
         private LookupEntriesDetails _PreviousLookupEntriesDetails;
@@ -78,9 +79,9 @@ namespace PELMEDEX.IceLib.People
         /// <param name="session">The session.</param>
         private PeopleManager(Session session)
         {
-            using (Internal.TraceContext.SessionIdFromSession(session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(session))
             {
-                using (Internal.TraceTopics.People.scope())
+                using (IceLib.Internal.TraceTopics.People.scope())
                 {
                     try
                     {
@@ -90,9 +91,9 @@ namespace PELMEDEX.IceLib.People
                         _PeopleId = _LastPeopleId++;
 
                         _Session = session;
-                        Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                        IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
 
-                        _AsyncTaskTracker = new Internal.AsyncTaskTracker<AsyncGetLookupEntriesState>(session);
+                        _AsyncTaskTracker = new IceLib.Internal.AsyncTaskTracker<AsyncGetLookupEntriesState>(session);
 
                         _UserSettingsCache = new UserSettingsCache(this);
 
@@ -121,7 +122,7 @@ namespace PELMEDEX.IceLib.People
                     }
                     catch (Exception ex)
                     {
-                        Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                        IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                         throw;
                     }
                 }
@@ -270,7 +271,7 @@ namespace PELMEDEX.IceLib.People
             }
             catch (Exception ex)
             {
-                Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                 return false;
             }
         }
@@ -285,7 +286,7 @@ namespace PELMEDEX.IceLib.People
         /// </summary>
         private void UpdateDisplayNameFormats(Message message)
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 var reader = message.Payload.Reader;
 
@@ -306,12 +307,12 @@ namespace PELMEDEX.IceLib.People
                             {
                                 // Written from the notification thread and read by GetDisplayName
                                 // without a lock; readers may briefly see the old format.
-                                _NameFormat = (Internal.InternaleNameFormat)format;
+                                _NameFormat = (IceLib.Internal.InternaleNameFormat)format;
                             }
                         }
                         else
                         {
-                            Internal.TraceTopics.People.warning("Unrecognized format string from Session Manager: '{}', ignoring.", settingValue);
+                            IceLib.Internal.TraceTopics.People.warning("Unrecognized format string from Session Manager: '{}', ignoring.", settingValue);
                         }
                     }
                     else if (settingValue.StartsWith("Company Format", StringComparison.OrdinalIgnoreCase))
@@ -323,17 +324,17 @@ namespace PELMEDEX.IceLib.People
                             var companyFormat = name[1].Trim();
                             if (int.TryParse(companyFormat, out var format))
                             {
-                                _CompanyFormat = (Internal.InternaleCompanyFormat)format;
+                                _CompanyFormat = (IceLib.Internal.InternaleCompanyFormat)format;
                             }
                         }
                         else
                         {
-                            Internal.TraceTopics.People.warning("Unrecognized format string from Session Manager: '{}', ignoring.", settingValue);
+                            IceLib.Internal.TraceTopics.People.warning("Unrecognized format string from Session Manager: '{}', ignoring.", settingValue);
                         }
                     }
                     else
                     {
-                        Internal.TraceTopics.People.verbose("Ignoring the value '{}'.", settingValue);
+                        IceLib.Internal.TraceTopics.People.verbose("Ignoring the value '{}'.", settingValue);
                     }
                 }
             }
@@ -350,29 +351,29 @@ namespace PELMEDEX.IceLib.People
             try
             {
                 var taskId = (long)taskIdObject;
-                using (Internal.TraceContext.SessionIdFromSession(_Session))
+                using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
                 {
-                    using (Internal.TraceContext.IceLibTaskId.create(taskId))
+                    using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
                     {
-                        using (Internal.TraceTopics.People.scope())
+                        using (IceLib.Internal.TraceTopics.People.scope())
                         {
-                            Internal.TraceTopics.People.status("InstanceId={}", _InstanceId);
+                            IceLib.Internal.TraceTopics.People.status("InstanceId={}", _InstanceId);
 
                             var message = _Session.CreateMessage(627);
                             var responseMessage = _Session.SendMessage(message);
                             // Other negative errors are logged as warnings and ignored; the
                             // display-name formats then keep their previous or default values.
-                            Internal.StreamErrorInformation.ReadLastError(responseMessage.Payload.Reader, out var dwErr, out var bstrText, false);
+                            IceLib.Internal.StreamErrorInformation.ReadLastError(responseMessage.Payload.Reader, out var dwErr, out var bstrText, false);
 
                             if (dwErr < 0)
                             {
                                 if (dwErr == _NotImplementedErrorCode)
                                 {
-                                    Internal.TraceTopics.People.status("Unable to get display name formats...not supported by SessionManager instance.  InstanceId={}", _InstanceId);
+                                    IceLib.Internal.TraceTopics.People.status("Unable to get display name formats...not supported by SessionManager instance.  InstanceId={}", _InstanceId);
                                 }
                                 else
                                 {
-                                    Internal.TraceTopics.People.warning("Ignoring problem with getting display name formats.  ErrorId={}, ErrorText={}. InstanceId={}", dwErr, bstrText, _InstanceId);
+                                    IceLib.Internal.TraceTopics.People.warning("Ignoring problem with getting display name formats.  ErrorId={}, ErrorText={}. InstanceId={}", dwErr, bstrText, _InstanceId);
                                 }
                             }
                         }
@@ -381,7 +382,7 @@ namespace PELMEDEX.IceLib.People
             }
             catch (Exception ex)
             {
-                Internal.TraceTopics.People.exception(ex, "Ignoring problem with getting display name formats.  InstanceId={}", _InstanceId);
+                IceLib.Internal.TraceTopics.People.exception(ex, "Ignoring problem with getting display name formats.  InstanceId={}", _InstanceId);
             }
         }
 
@@ -393,10 +394,10 @@ namespace PELMEDEX.IceLib.People
         {
             try
             {
-                var taskId = Internal.UniqueId.Next;
-                using (Internal.TraceContext.SessionIdFromSession(_Session))
+                var taskId = IceLib.Internal.UniqueId.Next;
+                using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
                 {
-                    using (Internal.TraceContext.IceLibTaskId.create(taskId))
+                    using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
                     {
                         StartAsyncRequestForDisplayNameFormat();
                     }
@@ -404,7 +405,7 @@ namespace PELMEDEX.IceLib.People
             }
             catch (Exception ex)
             {
-                Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
             }
         }
 
@@ -447,10 +448,10 @@ namespace PELMEDEX.IceLib.People
         {
             try
             {
-                var taskId = Internal.UniqueId.Next;
-                using (Internal.TraceContext.SessionIdFromSession(_Session))
+                var taskId = IceLib.Internal.UniqueId.Next;
+                using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
                 {
-                    using (Internal.TraceContext.IceLibTaskId.create(taskId))
+                    using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
                     {
                         // A foreground thread, not background, so an outstanding request can delay
                         // process exit until the server responds.
@@ -461,7 +462,7 @@ namespace PELMEDEX.IceLib.People
             }
             catch (Exception ex)
             {
-                Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
             }
         }
         
@@ -472,11 +473,11 @@ namespace PELMEDEX.IceLib.People
 
         internal WorkgroupCache GetWorkgroupCache(string workgroupName)
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
-                    Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                    IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
                     Guard.ArgumentNotNull(workgroupName, "workgroupName");
 
                     if (workgroupName.Length == 0)
@@ -489,7 +490,7 @@ namespace PELMEDEX.IceLib.People
                     // here, even after caches are collected.
                     lock (_WorkgroupCaches)
                     {
-                        var stored = _WorkgroupCaches.GetOrCreate(workgroupName, () => new WorkgroupCache(this, workgroupName), out Internal.ManagedWeakReferenceCacheGetOrCreateOutParameters getOrCreateOut);
+                        var stored = _WorkgroupCaches.GetOrCreate(workgroupName, () => new WorkgroupCache(this, workgroupName), out IceLib.Internal.ManagedWeakReferenceCacheGetOrCreateOutParameters getOrCreateOut);
                         if (getOrCreateOut.CreatedObject)
                         {
                             _WorkgroupsBeingWatched = true;
@@ -500,7 +501,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -512,11 +513,11 @@ namespace PELMEDEX.IceLib.People
         /// </summary>
         internal WorkgroupCache GetWorkgroupCacheIfExists(string workgroupName)
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
-                    Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                    IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
                     Guard.ArgumentNotNull(workgroupName, "workgroupName");
 
                     if (workgroupName.Length == 0)
@@ -532,7 +533,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -540,7 +541,7 @@ namespace PELMEDEX.IceLib.People
 
         internal ResponseManagement.ResponseManagementCache GetResponseManagementCache(string userId)
         {
-            Internal.TraceTopics.People.note("userId={}", userId);
+            IceLib.Internal.TraceTopics.People.note("userId={}", userId);
             Guard.ArgumentNotNull(userId, "userId");
 
             if (userId.Length == 0)
@@ -552,14 +553,14 @@ namespace PELMEDEX.IceLib.People
             {
                 // Keys are compared with current-culture, case-insensitive rules, so user ids that
                 // differ only in case share one cache.
-                var cache = _ResponseManagementCaches.GetOrCreate(userId, () => new ResponseManagement.ResponseManagementCache(this, userId), out Internal.ManagedWeakReferenceCacheGetOrCreateOutParameters getOrCreateOut);
+                var cache = _ResponseManagementCaches.GetOrCreate(userId, () => new ResponseManagement.ResponseManagementCache(this, userId), out IceLib.Internal.ManagedWeakReferenceCacheGetOrCreateOutParameters getOrCreateOut);
                 if (getOrCreateOut.CreatedObject)
                 {
-                    Internal.TraceTopics.People.verbose("Response Management cache does not have {}. Adding it now.", userId);
+                    IceLib.Internal.TraceTopics.People.verbose("Response Management cache does not have {}. Adding it now.", userId);
                 }
                 else
                 {
-                    Internal.TraceTopics.People.verbose("Found Response Management cache for {}", userId);
+                    IceLib.Internal.TraceTopics.People.verbose("Found Response Management cache for {}", userId);
                 }
 
                 return cache;
@@ -571,16 +572,16 @@ namespace PELMEDEX.IceLib.People
 
         private void RegisterEventHandlers()
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
-                    Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                    IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
 
                     // The same handler instance serves every event id. Deregistration builds a new
                     // delegate over the same method and target, which compares equal, so removal
                     // works.
-                    var bustedNewMessageHandler = new EventHandler<Internal.MessageReceivedEventArgs>(HandleChangeNotification);
+                    var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
                     _Session.RegisterMessageHandler(70, bustedNewMessageHandler);
@@ -606,7 +607,7 @@ namespace PELMEDEX.IceLib.People
                     _Session.RegisterMessageHandler(23, bustedNewMessageHandler);
 
                     // --- Response Management Data Changes ---
-                    var newMessageHandler = new EventHandler<Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
+                    var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
                     // Message 421 goes to its own handler because it concerns only the current
                     // user's response-management cache.
                     _Session.RegisterMessageHandler(421, newMessageHandler);
@@ -622,7 +623,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                 }
             }
         }
@@ -633,13 +634,13 @@ namespace PELMEDEX.IceLib.People
         /// </summary>
         private void DeregisterEventHandlers()
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
-                    Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                    IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
 
-                    var bustedNewMessageHandler = new EventHandler<Internal.MessageReceivedEventArgs>(HandleChangeNotification);
+                    var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
                     _Session.DeregisterMessageHandler(70, bustedNewMessageHandler);
@@ -665,7 +666,7 @@ namespace PELMEDEX.IceLib.People
                     _Session.DeregisterMessageHandler(23, bustedNewMessageHandler);
 
                     // --- Response Management Data Changes ---
-                    var newMessageHandler = new EventHandler<Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
+                    var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
                     _Session.DeregisterMessageHandler(421, newMessageHandler);
 
                     // --- System Setting Notifications ---
@@ -680,18 +681,18 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                 }
             }
         }
 
-        private void HandleChangeNotification(object sender, Internal.MessageReceivedEventArgs e)
+        private void HandleChangeNotification(object sender, IceLib.Internal.MessageReceivedEventArgs e)
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
-                    Internal.TraceTopics.People.status("PeopleId={}, EventID={}, InstanceId={}", PeopleId, e.Message.EventID, _InstanceId);
+                    IceLib.Internal.TraceTopics.People.status("PeopleId={}, EventID={}, InstanceId={}", PeopleId, e.Message.EventID, _InstanceId);
 
                     switch (e.Message.EventID)
                     {
@@ -703,7 +704,7 @@ namespace PELMEDEX.IceLib.People
                             }
                             else
                             {
-                                Internal.TraceTopics.People.error("_UserSettingsCache is null");
+                                IceLib.Internal.TraceTopics.People.error("_UserSettingsCache is null");
                             }
                             break;
 
@@ -774,13 +775,13 @@ namespace PELMEDEX.IceLib.People
                         default:
                             // Only reachable if an event id is registered above without a matching
                             // case here; keep the two lists in step.
-                            Internal.TraceTopics.People.warning("Unknown message received EventID={}", e.Message.EventID);
+                            IceLib.Internal.TraceTopics.People.warning("Unknown message received EventID={}", e.Message.EventID);
                             break;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     // The exception is rethrown to the session's dispatcher after tracing, unlike
                     // HandleRxDataChanges, which swallows errors.
                     throw;
@@ -788,9 +789,9 @@ namespace PELMEDEX.IceLib.People
             }
         }
 
-        void HandleRxDataChanges(object sender, Internal.MessageReceivedEventArgs e)
+        void HandleRxDataChanges(object sender, IceLib.Internal.MessageReceivedEventArgs e)
         {
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
@@ -815,7 +816,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                 }
             }
         }
@@ -961,17 +962,17 @@ namespace PELMEDEX.IceLib.People
                         }
                         else
                         {
-                            Internal.TraceTopics.People.verbose("Previous entries too old. Previous timestamp='{}'.", _PreviousTimestamp);
+                            IceLib.Internal.TraceTopics.People.verbose("Previous entries too old. Previous timestamp='{}'.", _PreviousTimestamp);
                         }
                     }
                     else
                     {
-                        Internal.TraceTopics.People.verbose("Previous entries for different session ID. Previous sessionID='{}'.", _PreviousSessionId);
+                        IceLib.Internal.TraceTopics.People.verbose("Previous entries for different session ID. Previous sessionID='{}'.", _PreviousSessionId);
                     }
                 }
                 else
                 {
-                    Internal.TraceTopics.People.verbose("Previous entries never saved.");
+                    IceLib.Internal.TraceTopics.People.verbose("Previous entries never saved.");
                 }
 
                 // Invalidate previous entries
@@ -1011,7 +1012,7 @@ namespace PELMEDEX.IceLib.People
             // GetPearl5CompatibleLookupString; every other comparison sends it unchanged.
             if (entries.ComparisonTypes.Contains(LookupComparisonType.Wildcards))
             {
-                message.Payload.Writer.Write(Internal.Conversions.GetPearl5CompatibleLookupString(entries.LookupString));
+                message.Payload.Writer.Write(IceLib.Internal.Conversions.GetPearl5CompatibleLookupString(entries.LookupString));
             }
             else
             {
@@ -1055,7 +1056,7 @@ namespace PELMEDEX.IceLib.People
                 _PreviousSessionId = _Session.RawSessionId;
                 _PreviousLookupEntriesDetails = entries;
                 _PreviousTimestamp = DateTime.Now;
-                Internal.TraceTopics.People.verbose("Saving as previous entries with timestamp='{}', count={}.",
+                IceLib.Internal.TraceTopics.People.verbose("Saving as previous entries with timestamp='{}', count={}.",
                     _PreviousTimestamp, resultingEntries.Count);
             }
             return entries;
@@ -1077,11 +1078,11 @@ namespace PELMEDEX.IceLib.People
             string lookupString,
             int maxEntries)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
-                Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, directoriesToSearch=[{}]\ncolumnsToMatch=[{}]\ncomparisonType={}, lookupString='{}', maxEntries={}.", 
-                    _PeopleId, _InstanceId, Internal.StreamHelpers.TraceCollection(string.Empty, directoriesToSearch, ","), Internal.StreamHelpers.TraceCollection(string.Empty, columnsToMatch, ","), comparisonType, lookupString, maxEntries);
+                IceLib.Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, directoriesToSearch=[{}]\ncolumnsToMatch=[{}]\ncomparisonType={}, lookupString='{}', maxEntries={}.", 
+                    _PeopleId, _InstanceId, IceLib.Internal.StreamHelpers.TraceCollection(string.Empty, directoriesToSearch, ","), IceLib.Internal.StreamHelpers.TraceCollection(string.Empty, columnsToMatch, ","), comparisonType, lookupString, maxEntries);
 
                 try
                 {
@@ -1102,7 +1103,7 @@ namespace PELMEDEX.IceLib.People
 
                     if (!Enum.IsDefined(typeof(LookupComparisonType), comparisonType))
                     {
-                        throw new ArgumentOutOfRangeException("comparisonType", comparisonType, Internal.CommonResourceStrings.InvalidEnumArgument());
+                        throw new ArgumentOutOfRangeException("comparisonType", comparisonType, IceLib.Internal.CommonResourceStrings.InvalidEnumArgument());
                     }
 
                     Guard.ArgumentNotNull(lookupString, "lookupString");
@@ -1119,7 +1120,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1132,10 +1133,10 @@ namespace PELMEDEX.IceLib.People
         /// <returns>The <see cref="LookupEntriesDetails"/>.</returns>
         public LookupEntriesDetails GetLookupEntries(LookupParameters queryParameters)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
-                Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, queryParameters={}.", _PeopleId, _InstanceId, queryParameters);
+                IceLib.Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, queryParameters={}.", _PeopleId, _InstanceId, queryParameters);
                 try
                 {
                     Guard.ArgumentNotNull(queryParameters, "queryParameters");
@@ -1154,7 +1155,7 @@ namespace PELMEDEX.IceLib.People
 
                     if (!Enum.IsDefined(typeof(LookupComparisonType), queryParameters.ComparisonType))
                     {
-                        throw new ArgumentOutOfRangeException("comparisonType", queryParameters.ComparisonType, Internal.CommonResourceStrings.InvalidEnumArgument());
+                        throw new ArgumentOutOfRangeException("comparisonType", queryParameters.ComparisonType, IceLib.Internal.CommonResourceStrings.InvalidEnumArgument());
                     }
 
                     Guard.ArgumentNotNull(queryParameters.LookupString, "lookupString");
@@ -1167,7 +1168,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1195,11 +1196,11 @@ namespace PELMEDEX.IceLib.People
             // The task id is created before validation, so each call gets a trace context even
             // when argument checks throw synchronously on the caller's thread.
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
-                Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, directoriesToSearch=[{}]\ncolumnsToMatch=[{}]\ncomparisonType={}, lookupString='{}', maxEntries={}.",
-                    _PeopleId, _InstanceId, Internal.StreamHelpers.TraceCollection(string.Empty, directoriesToSearch, ","), Internal.StreamHelpers.TraceCollection(string.Empty, columnsToMatch, ","), comparisonType, lookupString, maxEntries);
+                IceLib.Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, directoriesToSearch=[{}]\ncolumnsToMatch=[{}]\ncomparisonType={}, lookupString='{}', maxEntries={}.",
+                    _PeopleId, _InstanceId, IceLib.Internal.StreamHelpers.TraceCollection(string.Empty, directoriesToSearch, ","), IceLib.Internal.StreamHelpers.TraceCollection(string.Empty, columnsToMatch, ","), comparisonType, lookupString, maxEntries);
 
                 try
                 {
@@ -1217,7 +1218,7 @@ namespace PELMEDEX.IceLib.People
 
                     if (!Enum.IsDefined(typeof(LookupComparisonType), comparisonType))
                     {
-                        throw new ArgumentOutOfRangeException("comparisonType", comparisonType, Internal.CommonResourceStrings.InvalidEnumArgument());
+                        throw new ArgumentOutOfRangeException("comparisonType", comparisonType, IceLib.Internal.CommonResourceStrings.InvalidEnumArgument());
                     }
 
                     Guard.ArgumentNotNull(lookupString, "lookupString");
@@ -1235,7 +1236,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1250,10 +1251,10 @@ namespace PELMEDEX.IceLib.People
         public void GetLookupEntriesAsync(LookupParameters queryParameters, EventHandler<GetLookupEntriesCompletedEventArgs> completedCallback, object userState)
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
-                Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, queryParameters={}.", _PeopleId, _InstanceId, queryParameters);
+                IceLib.Internal.TraceTopics.People.status("Invoked. PeopleId={}, InstanceId={}, queryParameters={}.", _PeopleId, _InstanceId, queryParameters);
                 try
                 {
                     Guard.ArgumentNotNull(queryParameters, "queryParameters");
@@ -1272,7 +1273,7 @@ namespace PELMEDEX.IceLib.People
 
                     if (!Enum.IsDefined(typeof(LookupComparisonType), queryParameters.ComparisonType))
                     {
-                        throw new ArgumentOutOfRangeException("comparisonType", queryParameters.ComparisonType, Internal.CommonResourceStrings.InvalidEnumArgument());
+                        throw new ArgumentOutOfRangeException("comparisonType", queryParameters.ComparisonType, IceLib.Internal.CommonResourceStrings.InvalidEnumArgument());
                     }
 
                     Guard.ArgumentNotNull(queryParameters.LookupString, "lookupString");
@@ -1286,7 +1287,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1294,11 +1295,11 @@ namespace PELMEDEX.IceLib.People
 
         private void GetLookupEntriesAsyncPerformTask(AsyncGetLookupEntriesState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
-            using (Internal.TraceTopics.People.scope())
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
-                Internal.TraceTopics.People.status("Invoked. peopleId={}, InstanceId={}", _PeopleId, _InstanceId);
+                IceLib.Internal.TraceTopics.People.status("Invoked. peopleId={}, InstanceId={}", _PeopleId, _InstanceId);
                 try
                 {
                     // Make the synchronous request.
@@ -1306,7 +1307,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
+                    IceLib.Internal.TraceTopics.People.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1314,8 +1315,8 @@ namespace PELMEDEX.IceLib.People
 
         private void GetLookupEntriesAsyncCompleted(AsyncGetLookupEntriesState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 var e = new GetLookupEntriesCompletedEventArgs(
                     asyncState._LookupEntriesReturn,
@@ -1323,7 +1324,7 @@ namespace PELMEDEX.IceLib.People
                     asyncState.Cancelled,
                     asyncState.UserState);
                 // SafeRaise raises the callback, which may be null if none was supplied.
-                Internal.EventHelper.SafeRaise(asyncState._Callback, this, e, Internal.TraceTopics.People, _InstanceId);
+                IceLib.Internal.EventHelper.SafeRaise(asyncState._Callback, this, e, IceLib.Internal.TraceTopics.People, _InstanceId);
             }
         }
 
@@ -1401,8 +1402,8 @@ namespace PELMEDEX.IceLib.People
             var displayString = new StringBuilder();
             // Read once, so a format change arriving on another thread mid-call does not mix
             // settings within one name.
-            var displayCompanyName = (_CompanyFormat == Internal.InternaleCompanyFormat.AfterNameConditional);
-            using (Internal.TraceTopics.People.scope())
+            var displayCompanyName = (_CompanyFormat == IceLib.Internal.InternaleCompanyFormat.eCompanyFormat_Included);
+            using (IceLib.Internal.TraceTopics.People.scope())
             {
                 try
                 {
@@ -1433,20 +1434,20 @@ namespace PELMEDEX.IceLib.People
                         string value = string.Empty;
                         switch (_NameFormat)
                         {
-                            case Internal.InternaleNameFormat.FirstMiddleLast:
+                            case IceLib.Internal.InternaleNameFormat.eNameFormat_FML:
                                 first = FormatSeparatedValues(firstName, " ", middleName);
                                 displayString.Append(FormatSeparatedValues(first, " ", lastName));
                                 break;
-                            case Internal.InternaleNameFormat.LastCommaFirstMiddle:
+                            case IceLib.Internal.InternaleNameFormat.eNameFormat_LFM:
                                 first = FormatSeparatedValues(firstName, " ", middleName);
                                 displayString.Append(FormatSeparatedValues(lastName, ", ", first));
                                 break;
-                            case Internal.InternaleNameFormat.LastFirst:
+                            case IceLib.Internal.InternaleNameFormat.eNameFormat_LF:
                                 // No separator between parts, for example "Lee"+"Ann" gives
                                 // "LeeAnn"; the middle name is dropped.
                                 displayString.Append(FormatSeparatedValues(lastName, string.Empty, firstName));
                                 break;
-                            case Internal.InternaleNameFormat.LastFirstConditional:
+                            case IceLib.Internal.InternaleNameFormat.eNameFormat_LF_FML:
                                 // String concatenation treats null parts as empty, so this never
                                 // throws.
                                 value = lastName + firstName;
@@ -1460,7 +1461,7 @@ namespace PELMEDEX.IceLib.People
                                     displayString.Append(FormatSeparatedValues(first, " ", lastName));
                                 }
                                 break;
-                            case Internal.InternaleNameFormat.LastCommaFirstMiddleConditional:
+                            case IceLib.Internal.InternaleNameFormat.eNameFormat_LF_LFM:
                                 value = lastName + firstName;
                                 if (IsProbableAsianString(value))
                                 {
@@ -1501,7 +1502,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 catch (Exception ex)
                 {
-                    Internal.TraceTopics.People.exception(ex);
+                    IceLib.Internal.TraceTopics.People.exception(ex);
                     throw;
                 }
 
@@ -1618,8 +1619,8 @@ namespace PELMEDEX.IceLib.People
         /// </summary>
         private static readonly Dictionary<string, IconDownloadHelper> _IconDownloads = new Dictionary<string, IconDownloadHelper>();
 
-        private static readonly Internal.ManagedWeakReferenceCache<Session, PeopleManager> _PeopleManagerCache =
-            new Internal.ManagedWeakReferenceCache<Session, PeopleManager>(Internal.TraceTopics.People);
+        private static readonly IceLib.Internal.ManagedWeakReferenceCache<Session, PeopleManager> _PeopleManagerCache =
+            new IceLib.Internal.ManagedWeakReferenceCache<Session, PeopleManager>(IceLib.Internal.TraceTopics.People);
 
         /// <summary>
         /// Queues an icon for download on the shared per-server queue and makes sure a worker is
@@ -1649,7 +1650,7 @@ namespace PELMEDEX.IceLib.People
                     && string.Compare(i.DownloadKey, downloadKey, StringComparison.OrdinalIgnoreCase) == 0);
                 if (iconDownloadInfo != null)
                 {
-                    Internal.TraceTopics.People.note("Icon \"{}\" is already queued for download, setting completed action and changed properties only.", downloadKey);
+                    IceLib.Internal.TraceTopics.People.note("Icon \"{}\" is already queued for download, setting completed action and changed properties only.", downloadKey);
 
                     iconDownloadInfo.RegisterCompletedAction(completedAction);
                     foreach (var property in changedProperties)
@@ -1659,7 +1660,7 @@ namespace PELMEDEX.IceLib.People
                 }
                 else
                 {
-                    Internal.TraceTopics.People.note("Queuing icon \"{}\" for download.", downloadKey);
+                    IceLib.Internal.TraceTopics.People.note("Queuing icon \"{}\" for download.", downloadKey);
 
                     iconDownloadHelper.IconDownloadQueue.Enqueue(new IconDownloadInfo(_Session,
                                                                                       iconFileName,
@@ -1686,7 +1687,7 @@ namespace PELMEDEX.IceLib.People
                 var key = _Session.ICNamePairOrSessionManagerName;
                 if (!_IconDownloads.TryGetValue(key, out var iconDownloadHelper))
                 {
-                    Internal.TraceTopics.People.warning("Could not find an icon download helper for \"{}\".", key);
+                    IceLib.Internal.TraceTopics.People.warning("Could not find an icon download helper for \"{}\".", key);
                     return;
                 }
 
@@ -1695,7 +1696,7 @@ namespace PELMEDEX.IceLib.People
                 // recursive pass to find it.
                 if (iconDownloadHelper.IconDownloadThread != null && iconDownloadHelper.IconDownloadThread.IsAlive)
                 {
-                    Internal.TraceTopics.People.verbose("Icon download queue already running, not starting.");
+                    IceLib.Internal.TraceTopics.People.verbose("Icon download queue already running, not starting.");
 
                     return;
                 }
@@ -1725,13 +1726,13 @@ namespace PELMEDEX.IceLib.People
                 var key = _Session.ICNamePairOrSessionManagerName;
                 if (!_IconDownloads.TryGetValue(key, out var iconDownloadHelper))
                 {
-                    Internal.TraceTopics.People.warning("Could not find an icon download helper for \"{}\".", key);
+                    IceLib.Internal.TraceTopics.People.warning("Could not find an icon download helper for \"{}\".", key);
                     return;
                 }
 
                 if (iconDownloadHelper.IconDownloadQueue.Count == 0)
                 {
-                    Internal.TraceTopics.People.verbose("Icon download queue has nothing in it, not doing anything.");
+                    IceLib.Internal.TraceTopics.People.verbose("Icon download queue has nothing in it, not doing anything.");
 
                     return;
                 }
@@ -1759,7 +1760,7 @@ namespace PELMEDEX.IceLib.People
             }
             else
             {
-                Internal.TraceTopics.People.warning("Could not dequeue from the icon download queue, not doing anything.");
+                IceLib.Internal.TraceTopics.People.warning("Could not dequeue from the icon download queue, not doing anything.");
             }
 
             // Continue with the next queued icon; the lock is taken again inside, so items queued
@@ -1782,7 +1783,7 @@ namespace PELMEDEX.IceLib.People
                                                     {
                                                         FilePath = iconDownloadInfo.IconFileName,
                                                         Key = iconDownloadInfo.DownloadKey,
-                                                        CacheFileType = FileCacheHelper.CacheFileType.Icon,
+                                                        CacheFileType = FileCacheHelper.CacheFileType.Icons,
                                                         AppendIcUsernameToIconCachePath = iconDownloadInfo.Session.AppendIcUsernameToIconCachePath || Session.FileCacheSpecialProcessingEnabled,
                                                         AllowStaleData = false,
                                                         UseFallbackMethod = false,
@@ -1803,12 +1804,12 @@ namespace PELMEDEX.IceLib.People
                     }
                     catch (Exception ex)
                     {
-                        Internal.TraceTopics.People.exception(ex, "Failed to load icon from download.");
+                        IceLib.Internal.TraceTopics.People.exception(ex, "Failed to load icon from download.");
                     }
                 }
                 else
                 {
-                    Internal.TraceTopics.People.note("Could not download icon \"{}\".", iconDownloadInfo.DownloadKey);
+                    IceLib.Internal.TraceTopics.People.note("Could not download icon \"{}\".", iconDownloadInfo.DownloadKey);
                 }
             }
 
@@ -1819,7 +1820,7 @@ namespace PELMEDEX.IceLib.People
 
         #region Helper classes
 
-        private class AsyncGetLookupEntriesState : Internal.AsyncTaskState
+        private class AsyncGetLookupEntriesState : IceLib.Internal.AsyncTaskState
         {
             // The Completed event to raise in the callback, once the actual work has completed.
             public EventHandler<GetLookupEntriesCompletedEventArgs> _Callback;

@@ -2,56 +2,13 @@ using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
 using System.ComponentModel;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Configuration.DataTransferObjects;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Internal;
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Statistics.Configuration;
-using PELMEDEX.IceLib.Statistics;
-using PELMEDEX.Util.ObjectSerialization;
-using PELMEDEX.IceLib.Reporting;
-using PELMEDEX.Alarms;
-using PELMEDEX.IceLib.Conversations;
-using PELMEDEX.IceLib.Policy;
-using PELMEDEX.IceLib.Recording;
-using PELMEDEX.IceLib.Peers;
-using PELMEDEX.IceLib.Peers.Settings;
-using PELMEDEX.IceLib.People.Configuration;
 using System.Xml.Serialization;
-using PELMEDEX.IceLib.Voicemail.Configuration.DataTransferObjects;
-using PELMEDEX.IceLib.Voicemail.Configuration;
-using PELMEDEX.IceLib.Transfers;
-using PELMEDEX.IceLib.Voicemail;
-using PELMEDEX.IceLib.Notification;
-using PELMEDEX.IceLib.Streaming;
-using PELMEDEX.IceLib.Contacts;
-using PELMEDEX.IceLib.Cloud.Reporting;
-using PELMEDEX.IceLib.Cloud.Contacts;
-using PELMEDEX.IceLib.Cloud;
-using PELMEDEX.IceLib.Services;
-using PELMEDEX.IceLib.Services.ProvisioningTenant;
-using PELMEDEX.IceLib.Reporting.Configuration;
-using PELMEDEX.IceLib.Statistics.Configuration.DataTransferObjects;
-using PELMEDEX.IceLib.Statistics.Configuration.Criteria;
-using PELMEDEX.Alarms.Criteria;
-using PELMEDEX.Alarms.DataTransferObjects;
-using PELMEDEX.IceLib.People.Configuration.DataTransferObjects;
-using PELMEDEX.IceLib.Configuration.DataTransferObjects.Criteria;
-using PELMEDEX.IceLib.People.Configuration.Criteria;
-using PELMEDEX.IceLib.Interactions.Configuration;
-using PELMEDEX.IceLib.Interactions.Configuration.DataTransferObjects;
-using PELMEDEX.IceLib.Voicemail.Configuration.Criteria;
-using PELMEDEX.IceLib.Interop;
 using PELMEDEX.IceLib.Connection.Internal;
-using PELMEDEX.IceLib.Recording.Configuration;
-using PELMEDEX.IceLib.People.Configuration.DataTransferObjects.Criteria;
-using PELMEDEX.IceLib.Interactions.Configuration.Criteria;
-using PELMEDEX.IceLib.Contacts.Configuration;
-using PELMEDEX.IceLib.Contacts.Configuration.DataTransferObjects;
-using PELMEDEX.IceLib.Contacts.Configuration.Criteria;
 
 namespace PELMEDEX.IceLib.People
 {
@@ -493,7 +450,7 @@ namespace PELMEDEX.IceLib.People
                 // Wrapping in read-only views stops a list callback from altering the shared
                 // change data.
                 if (changedObjects != null)
-                    _ChangedObjects = new Internal.ReadOnlyDictionary<string, ReadOnlyCollection<UserEntryProperty>>(changedObjects);
+                    _ChangedObjects = new PELMEDEX.Collections.ReadOnlyDictionary<string, ReadOnlyCollection<UserEntryProperty>>(changedObjects);
                 else
                     _ChangedObjects = new Dictionary<string, ReadOnlyCollection<UserEntryProperty>>();
 

@@ -3,9 +3,7 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Types;
 using PELMEDEX.Ion.Serialization;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.People

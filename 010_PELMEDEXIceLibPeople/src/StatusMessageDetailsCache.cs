@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.People
 			bool forceDownload = false;
 			lock (_SyncRoot) {
 				// Check the downloaded file cache
-				using (FileStream fs = FileCacheHelper.GetFromFileCache(_PeopleManager.Session, FileCacheHelper.CacheFileType.Icon, path)) {
+				using (FileStream fs = FileCacheHelper.GetFromFileCache(_PeopleManager.Session, FileCacheHelper.CacheFileType.Icons, path)) {
 					if (fs != null) {
 						TraceTopics.People.note("Attempting to get cached icon from disk from \"{}\".", fs.Name);
 						try {

@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.People
                 try
                 {
                     // If the requested API version from prior SM releases is not supported, must use the legacy status message requests
-                    if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.StatusMessage, (int)StatusMessageFeatureFlags.PresenceSourceFeature))
+                    if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_StatusMessages, (int)StatusMessageFeatureFlags.PresenceSourceFeature))
                     {
                         TraceTopics.People.verbose("Using legacy StartWatch because SM version '{}' is not supported.", PeopleManager.Session.SessionManagerVersion);
                         QueryStatusMessages();
@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.People
             }
 
             StatusMessageDetails requestedStatusDetails = null;
-            if (PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.StatusMessageDetails, (int)StatusMessageFeatureFlags.StatusMessageDetails))
+            if (PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.SupportedServerFeature_SingleStatusMessageApi, (int)StatusMessageFeatureFlags.StatusMessageDetails))
             {
                 Message messageStatusMessageList = PeopleManager.Session.CreateMessage((long)InternalMessageId.StatusMessageGetStatus);
                 messageStatusMessageList.Payload.Writer.Write(statusKey);

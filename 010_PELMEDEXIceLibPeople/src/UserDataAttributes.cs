@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Configuration.Attributes;
 
 namespace PELMEDEX.IceLib.People
 {

@@ -2,16 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Configuration.Attributes;
-using PELMEDEX.IceLib.People.AttributeValues;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.AttributeValues;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Configuration.AttributeValues;
-using PELMEDEX.IceLib.Statistics;
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Chat.Internal;
-using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.People

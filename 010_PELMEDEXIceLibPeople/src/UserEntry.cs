@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Configuration.Attributes;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Chat.Internal;
-using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.People

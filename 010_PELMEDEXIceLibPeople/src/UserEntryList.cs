@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.People {
                     // userIds is traced before it is validated, so TraceArray has to cope with a
                     // null or empty array here.
                     TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}]",
-                        _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, userIds.TraceArray("userIds="));
+                        _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, StreamHelpers.TraceArray("userIds=", userIds));
                     try {
                         // A null array, an empty array or any null member is rejected before the
                         // cache is touched, so a failed call changes nothing.
@@ -226,7 +226,7 @@ namespace PELMEDEX.IceLib.People {
             using (TraceContext.SessionIdFromSession(_UserEntryListCache.PeopleManager.Session))
             using (TraceContext.IceLibTaskId.create(taskId)) {
                 TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}]",
-                    _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, userIds.TraceArray("userIds="));
+                    _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, StreamHelpers.TraceArray("userIds=", userIds));
 
                 try {
                     // Validation happens on the calling thread, so bad input throws to the caller
@@ -402,8 +402,8 @@ namespace PELMEDEX.IceLib.People {
             using (TraceContext.SessionIdFromSession(_UserEntryListCache.PeopleManager.Session))
             using (TraceTopics.People.scope()) {
                 TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}",
-                    _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, userIDsToAdd.TraceArray("add="),
-                    userIDsToRemove.TraceArray("remove="), replaceExisting);
+                    _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, StreamHelpers.TraceArray("add=", userIDsToAdd),
+                    StreamHelpers.TraceArray("remove=", userIDsToRemove), replaceExisting);
 
                 try {
                     // Validate the users array contents.
@@ -471,8 +471,8 @@ namespace PELMEDEX.IceLib.People {
             using (TraceContext.SessionIdFromSession(_UserEntryListCache.PeopleManager.Session))
             using (TraceContext.IceLibTaskId.create(taskId)) {
                 TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}",
-                        _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, userIDsToAdd.TraceArray("add="),
-                        userIDsToRemove.TraceArray("remove="), replaceExisting);
+                        _UserEntryListCache.PeopleManager.PeopleId, _InstanceId, StreamHelpers.TraceArray("add=", userIDsToAdd),
+                        StreamHelpers.TraceArray("remove=", userIDsToRemove), replaceExisting);
 
                 try {
                     // Validate the users array contents.

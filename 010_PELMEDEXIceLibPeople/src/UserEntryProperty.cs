@@ -1,5 +1,4 @@
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.People.Internal.Monitoring;
 
 namespace PELMEDEX.IceLib.People
 {

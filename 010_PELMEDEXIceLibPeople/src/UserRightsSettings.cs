@@ -34,7 +34,7 @@ namespace PELMEDEX.IceLib.People
 			{
 				// The tracer scope wraps both the read and the exception trace, so the trace entry
 				// carries the session id. Keep any new getter inside such a scope.
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -123,7 +123,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -180,7 +180,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -199,7 +199,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -218,7 +218,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -256,7 +256,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -275,7 +275,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -294,7 +294,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -317,7 +317,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -340,7 +340,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -359,7 +359,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -378,7 +378,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -401,7 +401,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -425,7 +425,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -448,7 +448,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -467,7 +467,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -486,7 +486,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -505,7 +505,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -524,7 +524,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -543,7 +543,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -566,7 +566,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -586,7 +586,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -605,7 +605,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -624,7 +624,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -643,7 +643,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -666,7 +666,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -689,7 +689,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -708,7 +708,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -731,7 +731,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -750,7 +750,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -773,7 +773,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -796,7 +796,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -815,7 +815,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -837,7 +837,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -856,7 +856,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -880,7 +880,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -902,7 +902,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -921,7 +921,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -940,7 +940,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -959,7 +959,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -978,7 +978,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -997,7 +997,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1016,7 +1016,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1035,7 +1035,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1054,7 +1054,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1073,7 +1073,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1095,7 +1095,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1114,7 +1114,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1133,7 +1133,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1157,7 +1157,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1176,7 +1176,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1199,7 +1199,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1218,7 +1218,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1237,7 +1237,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1256,7 +1256,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1279,7 +1279,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1298,7 +1298,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1321,7 +1321,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1340,7 +1340,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1359,7 +1359,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1381,7 +1381,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1400,7 +1400,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1423,7 +1423,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1446,7 +1446,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{
@@ -1469,7 +1469,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			get
 			{
-				using (ContextAttributeTracer tracer = Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+				using (ContextAttributeTracer tracer = IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
 				{
 					try
 					{

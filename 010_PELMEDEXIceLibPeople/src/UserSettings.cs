@@ -19,7 +19,7 @@ namespace PELMEDEX.IceLib.People
         /// fills only the fields that its operation reads, and the rest keep their default null or
         /// false.
         /// </summary>
-        private class AsyncUserSettingsState : Internal.AsyncTaskState
+        private class AsyncUserSettingsState : IceLib.Internal.AsyncTaskState
         {
             /// <summary>
             /// The caller's handler, raised by the matching completed method whether the task
@@ -97,7 +97,7 @@ namespace PELMEDEX.IceLib.People
         /// <summary>
         /// Instance id for debug tracing
         /// </summary>
-        internal readonly Internal.InstanceId _InstanceId = new Internal.InstanceId();
+        internal readonly IceLib.Internal.InstanceId _InstanceId = new IceLib.Internal.InstanceId();
 
         /// <summary>
         /// User settings cache
@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.People
         /// Creates task ids and runs the perform and completed steps for every async call on this
         /// object. It is bound to the people manager's session.
         /// </summary>
-        private readonly Internal.AsyncTaskTracker<AsyncUserSettingsState> _AsyncTaskTracker;
+        private readonly IceLib.Internal.AsyncTaskTracker<AsyncUserSettingsState> _AsyncTaskTracker;
 
 
         #endregion
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.People
             // a null argument would fail there with a less clear exception.
             Guard.ArgumentNotNull(peopleManager, "peopleManager");
 
-            _AsyncTaskTracker = new Internal.AsyncTaskTracker<AsyncUserSettingsState>(peopleManager.Session);
+            _AsyncTaskTracker = new IceLib.Internal.AsyncTaskTracker<AsyncUserSettingsState>(peopleManager.Session);
             // The cache is shared through the people manager. Reads, writes and watches all go to
             // it, and it later calls OnAttributeValuesChanged on this object.
             _UserSettingsCache = peopleManager.UserSettingsCache;
@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.People
         {
             // Every public entry point runs inside a trace context tied to the session. Any
             // exception is logged with the instance id and then rethrown unchanged.
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             {
                 try
                 {
@@ -179,7 +179,7 @@ namespace PELMEDEX.IceLib.People
         /// <returns>The attribute value as a string array, or <b>null</b> if the attribute's values are <b>null</b>.</returns>
         public string[] GetAttributeAsStrings(string attributeName)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             {
                 try
                 {
@@ -200,7 +200,7 @@ namespace PELMEDEX.IceLib.People
         /// <returns>The attribute value as a boolean.</returns>
         public bool GetAttributeAsBool(string attributeName)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             {
                 try
                 {
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.People
 
             // SafeRaise is given the trace topic and ids to report with. A null event, meaning no
             // subscribers, is handed to it as is.
-            Internal.EventHelper.SafeRaise(
+            IceLib.Internal.EventHelper.SafeRaise(
                 WatchedAttributesChanged,
                 this,
                 args,
@@ -254,7 +254,7 @@ namespace PELMEDEX.IceLib.People
         /// </returns>
         public bool IsWatching()
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             {
                 try
                 {
@@ -280,7 +280,7 @@ namespace PELMEDEX.IceLib.People
         /// <exception cref="T:System.ArgumentNullException"><paramref name="attributeName"/> is <b>null</b>.</exception>
         public bool IsWatching(string attributeName)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             {
                 try
                 {
@@ -309,10 +309,10 @@ namespace PELMEDEX.IceLib.People
         /// <param name="attributeNames">The attribute names.</param>
          public void StartWatching(string[] attributeNames)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
-                TraceTopics.People.status("Invoked. peopleId={} [{}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, Internal.StreamHelpers.TraceArray("attributeNames=", attributeNames), _InstanceId);
+                TraceTopics.People.status("Invoked. peopleId={} [{}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, IceLib.Internal.StreamHelpers.TraceArray("attributeNames=", attributeNames), _InstanceId);
 
                 try
                 {
@@ -343,10 +343,10 @@ namespace PELMEDEX.IceLib.People
             // already logged under this id.
             long taskId = _AsyncTaskTracker.CreateTaskId();
             
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
-                TraceTopics.People.status("Invoked. peopleId={} [{}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, Internal.StreamHelpers.TraceArray("attributeNames=", attributeNames), _InstanceId);
+                TraceTopics.People.status("Invoked. peopleId={} [{}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, IceLib.Internal.StreamHelpers.TraceArray("attributeNames=", attributeNames), _InstanceId);
 
                 try
                 {
@@ -369,8 +369,8 @@ namespace PELMEDEX.IceLib.People
         }
         private void StartWatchingAsyncPerformTask(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
@@ -392,13 +392,13 @@ namespace PELMEDEX.IceLib.People
 
         private void StartWatchingAsyncCompleted(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             { 
                 // The tracker's results go into a standard AsyncCompletedEventArgs together with
                 // the caller's userState.
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                Internal.EventHelper.SafeRaise(
+                IceLib.Internal.EventHelper.SafeRaise(
                     asyncState.CompletedCallback,
                     this,
                     args,
@@ -420,7 +420,7 @@ namespace PELMEDEX.IceLib.People
         /// </summary>
         public void StopWatching()
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
@@ -446,8 +446,8 @@ namespace PELMEDEX.IceLib.People
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
             
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
 
@@ -469,8 +469,8 @@ namespace PELMEDEX.IceLib.People
 
         private void StopWatchingAsyncPerformTask(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
@@ -489,11 +489,11 @@ namespace PELMEDEX.IceLib.People
 
         private void StopWatchingAsyncCompleted(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                Internal.EventHelper.SafeRaise(
+                IceLib.Internal.EventHelper.SafeRaise(
                     asyncState.CompletedCallback,
                     this,
                     args,
@@ -518,7 +518,7 @@ namespace PELMEDEX.IceLib.People
         /// <exception cref="T:System.ArgumentNullException"><paramref name="attributeValues"/> is <b>null</b>.</exception>
          public void SetAttributeFromStrings(string attributeName, string[] attributeValues)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.status("Invoked. peopleId={} [attributeName={}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, attributeName, _InstanceId);
@@ -556,8 +556,8 @@ namespace PELMEDEX.IceLib.People
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
             
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
                 // The label in this trace reads attributeNames, but the value logged is the single
                 // name.
@@ -584,8 +584,8 @@ namespace PELMEDEX.IceLib.People
 
         private void SetAttributeFromStringsAsyncPerformTask(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
@@ -606,11 +606,11 @@ namespace PELMEDEX.IceLib.People
 
         private void SetAttributeFromStringsAsyncCompleted(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             { 
                    AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                   Internal.EventHelper.SafeRaise(
+                   IceLib.Internal.EventHelper.SafeRaise(
                        asyncState.CompletedCallback,
                        this,
                        args,
@@ -629,7 +629,7 @@ namespace PELMEDEX.IceLib.People
         /// <exception cref="T:System.ArgumentNullException"><paramref name="attributeValue"/> is <b>null</b>.</exception>
          public void SetAttributeFromString(string attributeName, string attributeValue)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.status("Invoked. peopleId={} [attributeName={}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, attributeName, _InstanceId);
@@ -665,8 +665,8 @@ namespace PELMEDEX.IceLib.People
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
 
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
                 // The name is logged in the second slot, and the instance id follows the
                 // "attributeName=" label in the format text.
@@ -700,7 +700,7 @@ namespace PELMEDEX.IceLib.People
         /// <param name="attributeValue">if set to <b>true</b> [attribute value].</param>
         public void SetAttributeFromBool(string attributeName, bool attributeValue)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.status("Invoked. peopleId={} [attributeName={}], InstanceId={}", _UserSettingsCache.PeopleManager.PeopleId, attributeName, _InstanceId);
@@ -735,8 +735,8 @@ namespace PELMEDEX.IceLib.People
         public void SetAttributeFromBoolAsync(string attributeName, bool attributeValue, AsyncCompletedEventHandler completedCallback, object userState)
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))   
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))   
             {
                 TraceTopics.People.status("Invoked. peopleId={} [{}], InstanceId=attributeName={}", _UserSettingsCache.PeopleManager.PeopleId, attributeName, _InstanceId);
 
@@ -779,10 +779,10 @@ namespace PELMEDEX.IceLib.People
         /// </exception>
         public void ChangeWatchedAttributes(string[] attributeNamesToAdd, string[] attributeNamesToRemove, bool replaceExisting)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
             using (TraceTopics.People.scope())
             {
-                TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}", _UserSettingsCache.PeopleManager.PeopleId, _InstanceId, Internal.StreamHelpers.TraceArray("add=", attributeNamesToAdd), Internal.StreamHelpers.TraceArray("remove=", attributeNamesToRemove), replaceExisting);
+                TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}", _UserSettingsCache.PeopleManager.PeopleId, _InstanceId, IceLib.Internal.StreamHelpers.TraceArray("add=", attributeNamesToAdd), IceLib.Internal.StreamHelpers.TraceArray("remove=", attributeNamesToRemove), replaceExisting);
 
                 try
                 {
@@ -793,14 +793,14 @@ namespace PELMEDEX.IceLib.People
                         {
                             if (attributeNameToAdd == null)
                                 throw new ArgumentNullException("attributeNamesToAdd",
-                                                                Internal.CommonResourceStrings.InvalidArrayArgumentElement());
+                                                                IceLib.Internal.CommonResourceStrings.InvalidArrayArgumentElement());
                         }
                     if (attributeNamesToRemove != null)
                         foreach (string attributeNameToRemove in attributeNamesToRemove)
                         {
                             if (attributeNameToRemove == null)
                                 throw new ArgumentNullException("attributeNamesToRemove",
-                                                                Internal.CommonResourceStrings.InvalidArrayArgumentElement());
+                                                                IceLib.Internal.CommonResourceStrings.InvalidArrayArgumentElement());
                         }
 
                     // replaceExisting is passed straight to the cache, which decides how it
@@ -831,10 +831,10 @@ namespace PELMEDEX.IceLib.People
         public void ChangeWatchedAttributesAsync(string[] attributeNamesToAdd, string[] attributeNamesToRemove, bool replaceExisting, AsyncCompletedEventHandler completedCallback, object userState)
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(taskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
             {
-                TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}", _UserSettingsCache.PeopleManager.PeopleId, _InstanceId, Internal.StreamHelpers.TraceArray("add=", attributeNamesToAdd), Internal.StreamHelpers.TraceArray("remove=", attributeNamesToRemove), replaceExisting);
+                TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}", _UserSettingsCache.PeopleManager.PeopleId, _InstanceId, IceLib.Internal.StreamHelpers.TraceArray("add=", attributeNamesToAdd), IceLib.Internal.StreamHelpers.TraceArray("remove=", attributeNamesToRemove), replaceExisting);
 
                 try 
                 {
@@ -845,14 +845,14 @@ namespace PELMEDEX.IceLib.People
                         {
                             if (attributeNameToAdd == null)
                                 throw new ArgumentNullException("attributeNamesToAdd",
-                                                                Internal.CommonResourceStrings.InvalidArrayArgumentElement());
+                                                                IceLib.Internal.CommonResourceStrings.InvalidArrayArgumentElement());
                         }
                     if (attributeNamesToRemove != null)
                         foreach (string attributeNameToRemove in attributeNamesToRemove)
                         {
                             if (attributeNameToRemove == null)
                                 throw new ArgumentNullException("attributeNamesToRemove",
-                                                                Internal.CommonResourceStrings.InvalidArrayArgumentElement());
+                                                                IceLib.Internal.CommonResourceStrings.InvalidArrayArgumentElement());
                         }
 
                     AsyncUserSettingsState asyncState = new AsyncUserSettingsState(attributeNamesToAdd, attributeNamesToRemove, replaceExisting, taskId, completedCallback, userState);
@@ -869,8 +869,8 @@ namespace PELMEDEX.IceLib.People
         
          private void ChangeWatchedAttributesAsyncPerformTask(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (TraceTopics.People.scope())
             {
                 TraceTopics.People.note("Invoked. peopleId={}, InstanceId={}", PeopleManager.PeopleId, _InstanceId);
@@ -891,11 +891,11 @@ namespace PELMEDEX.IceLib.People
 
         private void ChangeWatchedAttributesAsyncCompleted(AsyncUserSettingsState asyncState)
         {
-            using (Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
-            using (Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (IceLib.Internal.TraceContext.SessionIdFromSession(_UserSettingsCache.PeopleManager.Session))
+            using (IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 AsyncCompletedEventArgs args = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                Internal.EventHelper.SafeRaise(
+                IceLib.Internal.EventHelper.SafeRaise(
                     asyncState.CompletedCallback,
                     this,
                     args,

@@ -1,12 +1,8 @@
 using System;
 using System.Text;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Types;
 
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.Requests;
 using PELMEDEX.IceLib.Internal;
 
 using TT = PELMEDEX.IceLib.Internal.TraceTopics;

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Client.Common.ContainerSafety;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.Client.Common.InteractionIdSafety;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Client.Common.Interactions;
 
 namespace PELMEDEX.IceLib.People
 {

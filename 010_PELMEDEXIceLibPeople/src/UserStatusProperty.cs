@@ -1,5 +1,3 @@
-using PELMEDEX.Alliance;
-using PELMEDEX.IceLib.People.Internal.Presence;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
 

@@ -144,7 +144,7 @@ namespace PELMEDEX.IceLib.People
 					}
 					catch(Exception exception)
 					{
-						TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+						TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 						throw;
 					}
 				}
@@ -176,7 +176,7 @@ namespace PELMEDEX.IceLib.People
 					}
 					catch(Exception exception)
 					{
-						TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+						TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 						throw;
 					}
 				}
@@ -220,7 +220,7 @@ namespace PELMEDEX.IceLib.People
 					}
 					catch(Exception exception)
 					{
-						TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+						TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 						throw;
 					}
 				}
@@ -336,7 +336,7 @@ namespace PELMEDEX.IceLib.People
 			}
 			catch(Exception exception)
 			{
-				TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+				TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 				throw;
 			}
 		}
@@ -345,7 +345,7 @@ namespace PELMEDEX.IceLib.People
 
 		private void UpdateRequestImpl()
 		{
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
 				try
 				{
@@ -456,7 +456,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch(Exception exception)
 				{
-					TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+					TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 					throw;
 				}
 			}
@@ -469,11 +469,11 @@ namespace PELMEDEX.IceLib.People
 		{
 			using(TraceContext.SessionIdFromSession(_PeopleManager.Session))
 			{
-				using (TraceTopics.People.Scope())
+				using (TraceTopics.People.scope())
 				{
 					// Reads StatusMessageDetails.Id, so this throws if no status was ever set,
 					// even before the session check.
-					TraceTopics.People.Status("UserId={0}, StatusKey={1}, Notes={2}, " +
+					TraceTopics.People.status("UserId={0}, StatusKey={1}, Notes={2}, " +
 									"Forward={3}, UntilDate={4}, UntilTime={5}, InstanceId={6}",
 									UserId, StatusMessageDetails.Id, Notes, ForwardNumber,
 									UntilDate, UntilTime, _InstanceId);
@@ -483,7 +483,7 @@ namespace PELMEDEX.IceLib.People
 					}
 					catch(Exception exception)
 					{
-						TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+						TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 						throw;
 					}
 				}
@@ -503,7 +503,7 @@ namespace PELMEDEX.IceLib.People
 			using(TraceContext.SessionIdFromSession(_PeopleManager.Session))
 			using(TraceContext.IceLibTaskId.create(taskId))
 			{
-				TraceTopics.People.Status("UserId={0}, StatusKey={1}, Notes={2}, " +
+				TraceTopics.People.status("UserId={0}, StatusKey={1}, Notes={2}, " +
 								"Forward={3}, UntilDate={4}, UntilTime={5}, InstanceId={6}",
 								UserId, StatusMessageDetails.Id, Notes, ForwardNumber,
 								UntilDate, UntilTime, _InstanceId);
@@ -518,7 +518,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch(Exception exception)
 				{
-					TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+					TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 					throw;
 				}
 			}
@@ -528,16 +528,16 @@ namespace PELMEDEX.IceLib.People
 		{
 			using(TraceContext.SessionIdFromSession(_PeopleManager.Session))
 			using(TraceContext.IceLibTaskId.create(asyncState.TaskId))
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
-				TraceTopics.People.Note("InstanceId={0}", _InstanceId);
+				TraceTopics.People.note("InstanceId={0}", _InstanceId);
 				try
 				{
 					UpdateRequestImpl();
 				}
 				catch(Exception exception)
 				{
-					TraceTopics.People.Exception(exception, "InstanceId={0}", _InstanceId);
+					TraceTopics.People.exception(exception, "InstanceId={0}", _InstanceId);
 					throw;
 				}
 			}

@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.People
 		public static ReadOnlyCollection<string> GetUserWorkgroups(PeopleManager peopleManager)
 		{
 
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
 				try
 				{
@@ -75,7 +75,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch (Exception exception)
 				{
-					TraceTopics.People.Exception(exception);
+					TraceTopics.People.exception(exception);
 					throw;
 				}
 			}
@@ -90,7 +90,7 @@ namespace PELMEDEX.IceLib.People
 		/// <remarks>This method returns values from the cache and not via a request to the server.</remarks>
 		public static ReadOnlyCollection<bool> GetUserWorkgroupActivations(PeopleManager peopleManager, ICollection<string> workgroups)
 		{
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
 				try
 				{
@@ -105,7 +105,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch (Exception exception)
 				{
-					TraceTopics.People.Exception(exception);
+					TraceTopics.People.exception(exception);
 					throw;
 				}
 			}
@@ -119,7 +119,7 @@ namespace PELMEDEX.IceLib.People
 		/// <returns>Activated and non activated workgroups.</returns>
 		public static ReadOnlyCollection<UserWorkgroupActivation> GetActivationsForUser(PeopleManager peopleManager, string userId)
 		{
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
 				try
 				{
@@ -166,7 +166,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch (Exception exception)
 				{
-					TraceTopics.People.Exception(exception);
+					TraceTopics.People.exception(exception);
 					throw;
 				}
 			}
@@ -221,7 +221,7 @@ namespace PELMEDEX.IceLib.People
 		/// <returns>A list of what has changed to indicate what events should fire or null.</returns>
 		public List<UserWorkgroupActivationProperty> HelperMergeDiff(object newObject)
 		{
-			using (TraceTopics.People.Scope())
+			using (TraceTopics.People.scope())
 			{
 				try
 				{
@@ -230,7 +230,7 @@ namespace PELMEDEX.IceLib.People
 					//Make sure the workgroup name is the same
 					if (string.Compare(userWorkgroup.Workgroup, Workgroup, true) != 0)
 					{
-						TraceTopics.People.Status("Workgroup names do not line up!  Expected '{0}', but got '{1}'.", Workgroup, userWorkgroup.Workgroup);
+						TraceTopics.People.status("Workgroup names do not line up!  Expected '{0}', but got '{1}'.", Workgroup, userWorkgroup.Workgroup);
 						return null;
 					}
 
@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.People
 				}
 				catch (Exception exception)
 				{
-					TraceTopics.People.Exception(exception);
+					TraceTopics.People.exception(exception);
 					throw;
 				}
 			}

@@ -35,7 +35,7 @@ namespace PELMEDEX.IceLib.People
                     TraceTopics.People.status("PeopleId={}", PeopleManager.PeopleId);
 
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
-                        InternalSupportedServerFeature.SM_Feature_AgentActivation_QueryAndWatch_Self, 1))
+                        InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
                         TraceTopics.People.verbose("Using legacy StartWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
 
@@ -288,7 +288,7 @@ namespace PELMEDEX.IceLib.People
                         string.Join(",", oldWatchedObjects));
 
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
-                        InternalSupportedServerFeature.SM_Feature_AgentActivation_QueryAndWatch_Self, 1))
+                        InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
                         TraceTopics.People.verbose("Using legacy ChangeWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
 
@@ -333,7 +333,7 @@ namespace PELMEDEX.IceLib.People
                     TraceTopics.People.status("PeopleId={}", PeopleManager.PeopleId);
 
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
-                        InternalSupportedServerFeature.SM_Feature_AgentActivation_QueryAndWatch_Self, 1))
+                        InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
                         TraceTopics.People.verbose("Using legacy StopWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
 

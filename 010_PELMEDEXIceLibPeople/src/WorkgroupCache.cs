@@ -787,7 +787,7 @@ namespace PELMEDEX.IceLib.People
 
         private static Message BuildWorkgroupDetailsWatchMessage(PeopleManager peopleManager, string[] workgroups, bool enableWatch, long? attributesBitfield = null)
         {
-            Message message = peopleManager.Session.CreateMessage(Connection.MessageTypes.ManageWorkgroupDetailsWatch);
+            Message message = peopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueryWorkgroupDetails);
             // The header order is workgroups, topic, enable flag, then the representation type
             // written twice. The server reads the fields in this order, so they must not be
             // reordered.

@@ -3,9 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Workgroup;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Util;
 
 namespace PELMEDEX.IceLib.People
 {

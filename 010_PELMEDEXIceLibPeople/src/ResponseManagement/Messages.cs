@@ -1,4 +1,3 @@
-using PELMEDEX.Alliance;
 using PELMEDEX.IceLib.Connection;
 
 namespace PELMEDEX.IceLib.People.ResponseManagement

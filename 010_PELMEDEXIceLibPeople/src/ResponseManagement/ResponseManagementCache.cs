@@ -321,7 +321,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 
 								m_ServerDocuments.Add(docName, currentDoc);
 								fireAdded = true;
-								returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Added : ChangeType.Modified, changedType, currentDoc, null);
+								returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Created : ChangeType.Modified, changedType, currentDoc, null);
 							}
 							else
 							{
@@ -350,7 +350,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 
 								currentDoc.Reconstruct(rxDoc);
 							}
-							returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Added : ChangeType.Modified, changedType, currentDoc, null);
+							returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Created : ChangeType.Modified, changedType, currentDoc, null);
 						}
 					}
 				}
@@ -413,7 +413,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 					TraceTopics.People.verbose("item exists, updating it.");
 
 					item.Update(newValue);
-					returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Added : ChangeType.Modified, ChangedResponseType.ResponseItem, null, item);
+					returnVal = new ResponseChangedEventArgs(fireAdded ? ChangeType.Created : ChangeType.Modified, ChangedResponseType.ResponseItem, null, item);
 				}
 
 				return returnVal;

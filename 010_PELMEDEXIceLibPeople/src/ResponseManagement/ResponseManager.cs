@@ -602,7 +602,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
         /// base class), the callback to raise, and for document requests the user id captured at
         /// call time.
         /// </summary>
-        private class AsyncResponseManagementState : Internal.AsyncTaskState
+        private class AsyncResponseManagementState : IceLib.Internal.AsyncTaskState
         {
             /// <summary>
             /// This is null for watch requests, which are created with the constructor that takes

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Context.Internal.Messages;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

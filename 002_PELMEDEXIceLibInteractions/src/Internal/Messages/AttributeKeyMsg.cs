@@ -1,8 +1,8 @@
 using System;
-using Assemblies.Collections;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

@@ -3,18 +3,11 @@
 
     using PELMEDEX.IceLib;
     using PELMEDEX.IceLib.Connection;
-    using PELMEDEX.IceLib.Interactions.Interaction;
-    using PELMEDEX.IceLib.QualityManagement.Internal.Messages;
 
-    using PELMEDEX.Alliances.Encode.ICWS.Data;
-    using PELMEDEX.TW.Internal;
-    using PELMEDEX.TW.Interactions.Data;
-    using PELMEDEX.TW.Interactions;
     using PELMEDEX.ThinBridge;
-    using PELMEDEX.ThinBridge.Types;
+    using Message = PELMEDEX.IceLib.Internal.Messages.Message;
     using PELMEDEX.IceLib.Internal.Messages;
 
-    using PELMEDEX.IceLib.Interactions.Internal.Attributes;
 
     namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {

@@ -3,6 +3,7 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 using PELMEDEX.IceLib.Internal.Messages;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages

@@ -1,18 +1,15 @@
 using System.Timers;
 
 using PELMEDEX.ThinBridge;
-using PELMEDEX.TBConnector.ESM;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
-using PELMEDEX.IceInternalLib;
 using InteractionsInternal = PELMEDEX.IceLib.Interactions.Internal;
 
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
-using PELMEDEX.IceLib.Statistics;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

@@ -4,6 +4,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 	using PELMEDEX.IceLib.Connection;
 	using PELMEDEX.IceLib.Internal.Messages;
 	using PELMEDEX.ThinBridge;
+	using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 	using System;
 	using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 

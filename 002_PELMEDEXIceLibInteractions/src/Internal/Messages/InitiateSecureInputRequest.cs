@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Assemblies.Collections;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

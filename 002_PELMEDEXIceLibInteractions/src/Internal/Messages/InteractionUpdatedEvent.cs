@@ -5,6 +5,7 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

@@ -4,16 +4,12 @@ using System.Collections.Generic;
 using System.Collections.Generic;
 using System.Collections.Generic;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Types;
-using PELMEDEX.ThinBridge.Types.Integration;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {
-  using I3TRACE = i3.Tracing.TracingLog;
-  using I3TRACE_BASE= i3.Tracing.TracingBase;
 
   // -------------------------------------------- //
   // THIS CODE IS GENERATED. DO NOT HAND MODIFY   //

@@ -3,7 +3,6 @@ using System.ComponentModel;
 
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions.Internal;
-using PELMEDEX.IceLib.Interactions.Internal.Responses;
 using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Internal;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using InstanceId = PELMEDEX.IceLib.Internal.InstanceId;
 
 namespace PELMEDEX.IceLib.EFaq
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.People;
 
 namespace PELMEDEX.IceLib.EFaq
 {

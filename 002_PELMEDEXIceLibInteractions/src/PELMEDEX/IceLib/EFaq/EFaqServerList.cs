@@ -501,6 +501,85 @@ namespace PELMEDEX.IceLib.EFaq
             return server;
         }
 
+        /// <summary>
+        /// Reads the full e-FAQ server list (a count, then each server) from a watch response or a
+        /// list-changed event, merges it into the cache and tells the watchers what was added,
+        /// changed and removed. A server missing from the list counts as removed.
+        /// </summary>
+        internal void HandleEFaqListChanged(PELMEDEX.ThinBridge.Message message)
+        {
+            using (TraceTopics.Interactions.scope())
+            {
+                try
+                {
+                    if (WatchCount == 0)
+                    {
+                        TraceTopics.Interactions.note("No watchers for e-FAQ servers, ignoring...");
+                        return;
+                    }
+
+                    int serverCount = message.Payload.Reader.ReadInt32();
+                    Dictionary<string, ReadOnlyCollection<EFaqServerProperty>> changed = new Dictionary<string, ReadOnlyCollection<EFaqServerProperty>>(StringComparer.CurrentCultureIgnoreCase);
+                    Collection<string> added = new Collection<string>();
+                    Collection<string> removed = new Collection<string>();
+                    List<string> serverNames = new List<string>();
+
+                    for (int serverIndex = 0; serverIndex < serverCount; serverIndex++)
+                    {
+                        EFaqServerCache server = ReadServerFromMessage(message);
+                        serverNames.Add(server.Name);
+
+                        Collection<EFaqServerProperty> changedProperties = null;
+                        switch (UpdateObjectInCache(server.Name, server, ref changedProperties))
+                        {
+                            case UpdateDisposition.Changed:
+                                changed[server.Name] = new ReadOnlyCollection<EFaqServerProperty>(changedProperties);
+                                break;
+                            case UpdateDisposition.Added:
+                                added.Add(server.Name);
+                                break;
+                        }
+                    }
+
+                    foreach (string cachedName in GetWatchedObjectsList())
+                    {
+                        if (!serverNames.Exists(name => string.Compare(name, cachedName, true) == 0))
+                        {
+                            removed.Add(cachedName);
+                            RemoveObjectFromCache(cachedName);
+                        }
+                    }
+
+                    if (changed.Count > 0 || added.Count > 0 || removed.Count > 0)
+                    {
+                        // Watchers are copied under the lock and called outside it.
+                        List<EFaqServerList> watchers = new List<EFaqServerList>();
+                        lock (Watchers)
+                        {
+                            foreach (object watcher in Watchers.Keys)
+                            {
+                                EFaqServerList serverList = watcher as EFaqServerList;
+                                if (serverList != null)
+                                {
+                                    watchers.Add(serverList);
+                                }
+                            }
+                        }
+
+                        foreach (EFaqServerList serverList in watchers)
+                        {
+                            serverList.OnServersChanged(changed, new ReadOnlyCollection<string>(added), new ReadOnlyCollection<string>(removed));
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    TraceTopics.Interactions.exception(e);
+                    throw;
+                }
+            }
+        }
+
 		/// <summary>
 		/// Start monitoring changes to the e-FAQ servers.
 		/// </summary>

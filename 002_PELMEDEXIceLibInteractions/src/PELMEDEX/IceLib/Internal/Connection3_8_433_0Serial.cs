@@ -7,6 +7,7 @@ using System.Security.Permissions;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 namespace PELMEDEX.IceLib.Internal {
     internal abstract class XmlSerializer11202754371 : System.Xml.Serialization.XmlSerializer {

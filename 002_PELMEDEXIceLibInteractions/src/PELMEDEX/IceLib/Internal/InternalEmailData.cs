@@ -1,12 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
-using PELMEDEX.Alliance;
-using PELMEDEX.IceLib.Configuration;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml;
-using PELMEDEX.Resources;
 
 namespace PELMEDEX.IceLib.Internal
 {

@@ -130,7 +130,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// reply-to, files, attached-messages, signatures) are not guarded this way, so a repeated
         /// list element replaces the array read from an earlier one.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailMessage Read10_XmlEmailMessage(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailMessage Read10_XmlEmailMessage(bool isNullable, bool checkType) {
             // The xsi:type and xsi:nil checks read attributes of the current element. They must
             // run before the attribute loop below moves the reader off the element.
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailMessage o = new PELMEDEX.IceLib.XmlEmailMessage();
+            PELMEDEX.IceLib.Internal.XmlEmailMessage o = new PELMEDEX.IceLib.Internal.XmlEmailMessage();
             // This list records which single-valued members have already been set, so that only
             // the first occurrence of each is taken. The keys are private labels; they only need
             // to be unique within this method and to match between each Contains call and its Add
@@ -262,7 +262,7 @@ namespace PELMEDEX.IceLib.Internal {
                                             // element and the property is left unchanged. It is
                                             // not set to null or to an empty array.
                                             if (!this.ReadNull()) {
-                                                PELMEDEX.IceLib.XmlEmailBody[] a_3_0 = null;
+                                                PELMEDEX.IceLib.Internal.XmlEmailBody[] a_3_0 = null;
                                                 int ca_3_0 = 0;
                                                 if (Reader.IsEmptyElement) {
                                                     Reader.Skip();
@@ -282,7 +282,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                 // The array can therefore hold more slots than the
                                                                 // items read so far, and the count, not the array
                                                                 // length, is the number of items.
-                                                                a_3_0 = ((PELMEDEX.IceLib.XmlEmailBody[])(this.EnsureArrayIndex(a_3_0, ca_3_0, typeof(PELMEDEX.IceLib.XmlEmailBody))));
+                                                                a_3_0 = ((PELMEDEX.IceLib.Internal.XmlEmailBody[])(this.EnsureArrayIndex(a_3_0, ca_3_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailBody))));
                                                                 // Each item is read nullable, so an xsi:nil item
                                                                 // stores a null entry in the array. The count still
                                                                 // advances for that entry.
@@ -309,7 +309,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                 // children) gives a zero-length array, not null. For
                                                 // example, three bodies that landed in a larger
                                                 // buffer come back as a length-3 array.
-                                                o.Bodies = ((PELMEDEX.IceLib.XmlEmailBody[])(this.ShrinkArray(a_3_0, ca_3_0, typeof(PELMEDEX.IceLib.XmlEmailBody), false)));
+                                                o.Bodies = ((PELMEDEX.IceLib.Internal.XmlEmailBody[])(this.ShrinkArray(a_3_0, ca_3_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailBody), false)));
                                             }
                                         }
                                         else {
@@ -320,7 +320,7 @@ namespace PELMEDEX.IceLib.Internal {
                                             if (((object)(Reader.LocalName) == (object)(this.id13_to) 
                                                         && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                 if (!this.ReadNull()) {
-                                                    PELMEDEX.IceLib.XmlEmailRecipient[] a_5_0 = null;
+                                                    PELMEDEX.IceLib.Internal.XmlEmailRecipient[] a_5_0 = null;
                                                     int ca_5_0 = 0;
                                                     if (Reader.IsEmptyElement) {
                                                         Reader.Skip();
@@ -335,7 +335,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                             if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                 if (((object)(Reader.LocalName) == (object)(this.id14_recip) 
                                                                             && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                    a_5_0 = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.EnsureArrayIndex(a_5_0, ca_5_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient))));
+                                                                    a_5_0 = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.EnsureArrayIndex(a_5_0, ca_5_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient))));
                                                                     // Recipients inside a list are read nullable. The
                                                                     // single sender above is not, so the same element
                                                                     // content can give a null here but an object as
@@ -356,14 +356,14 @@ namespace PELMEDEX.IceLib.Internal {
                                                     }
                                                     // An empty "to" list gives a zero-length array. A
                                                     // nil "to" list leaves ToRecipients unchanged.
-                                                    o.ToRecipients = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.ShrinkArray(a_5_0, ca_5_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient), false)));
+                                                    o.ToRecipients = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.ShrinkArray(a_5_0, ca_5_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient), false)));
                                                 }
                                             }
                                             else {
                                                 if (((object)(Reader.LocalName) == (object)(this.id15_cc) 
                                                             && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                     if (!this.ReadNull()) {
-                                                        PELMEDEX.IceLib.XmlEmailRecipient[] a_7_0 = null;
+                                                        PELMEDEX.IceLib.Internal.XmlEmailRecipient[] a_7_0 = null;
                                                         int ca_7_0 = 0;
                                                         if (Reader.IsEmptyElement) {
                                                             Reader.Skip();
@@ -378,7 +378,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                 if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                     if (((object)(Reader.LocalName) == (object)(this.id14_recip) 
                                                                                 && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                        a_7_0 = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.EnsureArrayIndex(a_7_0, ca_7_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient))));
+                                                                        a_7_0 = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.EnsureArrayIndex(a_7_0, ca_7_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient))));
                                                                         a_7_0[ca_7_0++] = this.Read3_XmlEmailRecipient(true, true);
                                                                     }
                                                                     else {
@@ -393,14 +393,14 @@ namespace PELMEDEX.IceLib.Internal {
                                                             }
                                                             ReadEndElement();
                                                         }
-                                                        o.CcRecipients = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.ShrinkArray(a_7_0, ca_7_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient), false)));
+                                                        o.CcRecipients = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.ShrinkArray(a_7_0, ca_7_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient), false)));
                                                     }
                                                 }
                                                 else {
                                                     if (((object)(Reader.LocalName) == (object)(this.id16_bcc) 
                                                                 && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                         if (!this.ReadNull()) {
-                                                            PELMEDEX.IceLib.XmlEmailRecipient[] a_9_0 = null;
+                                                            PELMEDEX.IceLib.Internal.XmlEmailRecipient[] a_9_0 = null;
                                                             int ca_9_0 = 0;
                                                             if (Reader.IsEmptyElement) {
                                                                 Reader.Skip();
@@ -415,7 +415,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                     if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                         if (((object)(Reader.LocalName) == (object)(this.id14_recip) 
                                                                                     && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                            a_9_0 = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.EnsureArrayIndex(a_9_0, ca_9_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient))));
+                                                                            a_9_0 = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.EnsureArrayIndex(a_9_0, ca_9_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient))));
                                                                             a_9_0[ca_9_0++] = this.Read3_XmlEmailRecipient(true, true);
                                                                         }
                                                                         else {
@@ -430,14 +430,14 @@ namespace PELMEDEX.IceLib.Internal {
                                                                 }
                                                                 ReadEndElement();
                                                             }
-                                                            o.BccRecipients = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.ShrinkArray(a_9_0, ca_9_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient), false)));
+                                                            o.BccRecipients = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.ShrinkArray(a_9_0, ca_9_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient), false)));
                                                         }
                                                     }
                                                     else {
                                                         if (((object)(Reader.LocalName) == (object)(this.id17_replyto) 
                                                                     && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                             if (!this.ReadNull()) {
-                                                                PELMEDEX.IceLib.XmlEmailRecipient[] a_11_0 = null;
+                                                                PELMEDEX.IceLib.Internal.XmlEmailRecipient[] a_11_0 = null;
                                                                 int ca_11_0 = 0;
                                                                 if (Reader.IsEmptyElement) {
                                                                     Reader.Skip();
@@ -452,7 +452,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                         if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                             if (((object)(Reader.LocalName) == (object)(this.id14_recip) 
                                                                                         && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                                a_11_0 = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.EnsureArrayIndex(a_11_0, ca_11_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient))));
+                                                                                a_11_0 = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.EnsureArrayIndex(a_11_0, ca_11_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient))));
                                                                                 a_11_0[ca_11_0++] = this.Read3_XmlEmailRecipient(true, true);
                                                                             }
                                                                             else {
@@ -467,7 +467,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                     }
                                                                     ReadEndElement();
                                                                 }
-                                                                o.ReplyToRecipients = ((PELMEDEX.IceLib.XmlEmailRecipient[])(this.ShrinkArray(a_11_0, ca_11_0, typeof(PELMEDEX.IceLib.XmlEmailRecipient), false)));
+                                                                o.ReplyToRecipients = ((PELMEDEX.IceLib.Internal.XmlEmailRecipient[])(this.ShrinkArray(a_11_0, ca_11_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailRecipient), false)));
                                                             }
                                                         }
                                                         else {
@@ -477,7 +477,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                             if (((object)(Reader.LocalName) == (object)(this.id18_files) 
                                                                         && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                                 if (!this.ReadNull()) {
-                                                                    PELMEDEX.IceLib.XmlEmailFileAttachment[] a_13_0 = null;
+                                                                    PELMEDEX.IceLib.Internal.XmlEmailFileAttachment[] a_13_0 = null;
                                                                     int ca_13_0 = 0;
                                                                     if (Reader.IsEmptyElement) {
                                                                         Reader.Skip();
@@ -492,7 +492,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                             if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                                 if (((object)(Reader.LocalName) == (object)(this.id19_file) 
                                                                                             && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                                    a_13_0 = ((PELMEDEX.IceLib.XmlEmailFileAttachment[])(this.EnsureArrayIndex(a_13_0, ca_13_0, typeof(PELMEDEX.IceLib.XmlEmailFileAttachment))));
+                                                                                    a_13_0 = ((PELMEDEX.IceLib.Internal.XmlEmailFileAttachment[])(this.EnsureArrayIndex(a_13_0, ca_13_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailFileAttachment))));
                                                                                     a_13_0[ca_13_0++] = this.Read8_XmlEmailFileAttachment(true, true);
                                                                                 }
                                                                                 else {
@@ -507,7 +507,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                         }
                                                                         ReadEndElement();
                                                                     }
-                                                                    o.FileAttachments = ((PELMEDEX.IceLib.XmlEmailFileAttachment[])(this.ShrinkArray(a_13_0, ca_13_0, typeof(PELMEDEX.IceLib.XmlEmailFileAttachment), false)));
+                                                                    o.FileAttachments = ((PELMEDEX.IceLib.Internal.XmlEmailFileAttachment[])(this.ShrinkArray(a_13_0, ca_13_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailFileAttachment), false)));
                                                                 }
                                                             }
                                                             else {
@@ -519,7 +519,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                 if (((object)(Reader.LocalName) == (object)(this.id20_attachedmessages) 
                                                                             && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                                     if (!this.ReadNull()) {
-                                                                        PELMEDEX.IceLib.XmlEmailMessageAttachment[] a_15_0 = null;
+                                                                        PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment[] a_15_0 = null;
                                                                         int ca_15_0 = 0;
                                                                         if (Reader.IsEmptyElement) {
                                                                             Reader.Skip();
@@ -534,7 +534,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                                 if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                                     if (((object)(Reader.LocalName) == (object)(this.id21_message) 
                                                                                                 && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                                        a_15_0 = ((PELMEDEX.IceLib.XmlEmailMessageAttachment[])(this.EnsureArrayIndex(a_15_0, ca_15_0, typeof(PELMEDEX.IceLib.XmlEmailMessageAttachment))));
+                                                                                        a_15_0 = ((PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment[])(this.EnsureArrayIndex(a_15_0, ca_15_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment))));
                                                                                         a_15_0[ca_15_0++] = this.Read9_XmlEmailMessageAttachment(true, true);
                                                                                     }
                                                                                     else {
@@ -549,7 +549,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                             }
                                                                             ReadEndElement();
                                                                         }
-                                                                        o.MessageAttachments = ((PELMEDEX.IceLib.XmlEmailMessageAttachment[])(this.ShrinkArray(a_15_0, ca_15_0, typeof(PELMEDEX.IceLib.XmlEmailMessageAttachment), false)));
+                                                                        o.MessageAttachments = ((PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment[])(this.ShrinkArray(a_15_0, ca_15_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment), false)));
                                                                     }
                                                                 }
                                                                 else {
@@ -559,7 +559,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                     if (((object)(Reader.LocalName) == (object)(this.id22_signatures) 
                                                                                 && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
                                                                         if (!this.ReadNull()) {
-                                                                            PELMEDEX.IceLib.XmlEmailSignature[] a_17_0 = null;
+                                                                            PELMEDEX.IceLib.Internal.XmlEmailSignature[] a_17_0 = null;
                                                                             int ca_17_0 = 0;
                                                                             if (Reader.IsEmptyElement) {
                                                                                 Reader.Skip();
@@ -574,7 +574,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                                     if ((Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                                                         if (((object)(Reader.LocalName) == (object)(this.id23_signature) 
                                                                                                     && (object)(Reader.NamespaceURI) == (object)(this.id2_Item))) {
-                                                                                            a_17_0 = ((PELMEDEX.IceLib.XmlEmailSignature[])(this.EnsureArrayIndex(a_17_0, ca_17_0, typeof(PELMEDEX.IceLib.XmlEmailSignature))));
+                                                                                            a_17_0 = ((PELMEDEX.IceLib.Internal.XmlEmailSignature[])(this.EnsureArrayIndex(a_17_0, ca_17_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailSignature))));
                                                                                             a_17_0[ca_17_0++] = this.Read6_XmlEmailSignature(true, true);
                                                                                         }
                                                                                         else {
@@ -589,7 +589,7 @@ namespace PELMEDEX.IceLib.Internal {
                                                                                 }
                                                                                 ReadEndElement();
                                                                             }
-                                                                            o.Signatures = ((PELMEDEX.IceLib.XmlEmailSignature[])(this.ShrinkArray(a_17_0, ca_17_0, typeof(PELMEDEX.IceLib.XmlEmailSignature), false)));
+                                                                            o.Signatures = ((PELMEDEX.IceLib.Internal.XmlEmailSignature[])(this.ShrinkArray(a_17_0, ca_17_0, typeof(PELMEDEX.IceLib.Internal.XmlEmailSignature), false)));
                                                                         }
                                                                     }
                                                                     else {
@@ -635,7 +635,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads a signature. It accepts no attributes other than namespace declarations, and it
         /// has three single-valued child elements holding status, status text and an X.509 string.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailSignature Read6_XmlEmailSignature(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailSignature Read6_XmlEmailSignature(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -649,7 +649,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailSignature o = new PELMEDEX.IceLib.XmlEmailSignature();
+            PELMEDEX.IceLib.Internal.XmlEmailSignature o = new PELMEDEX.IceLib.Internal.XmlEmailSignature();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!this.IsXmlnsAttribute(Reader.Name)) {
@@ -720,7 +720,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// sent to unknown-node handling with an empty list of expected names, so the content of
         /// the attached message is never materialized.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailMessageAttachment Read9_XmlEmailMessageAttachment(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment Read9_XmlEmailMessageAttachment(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -734,7 +734,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailMessageAttachment o = new PELMEDEX.IceLib.XmlEmailMessageAttachment();
+            PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment o = new PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_subject") 
@@ -790,7 +790,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads a file attachment from four attributes only (name, index, content-id, cookie). Any
         /// child content goes to unknown-node handling.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailFileAttachment Read8_XmlEmailFileAttachment(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailFileAttachment Read8_XmlEmailFileAttachment(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -804,7 +804,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailFileAttachment o = new PELMEDEX.IceLib.XmlEmailFileAttachment();
+            PELMEDEX.IceLib.Internal.XmlEmailFileAttachment o = new PELMEDEX.IceLib.Internal.XmlEmailFileAttachment();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_name") 
@@ -873,7 +873,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads a recipient from its text and address attributes. The "text" attribute supplies
         /// the display name, stored in Name. An address with no text leaves Name unset.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailRecipient Read3_XmlEmailRecipient(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailRecipient Read3_XmlEmailRecipient(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -887,7 +887,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailRecipient o = new PELMEDEX.IceLib.XmlEmailRecipient();
+            PELMEDEX.IceLib.Internal.XmlEmailRecipient o = new PELMEDEX.IceLib.Internal.XmlEmailRecipient();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_text") 
@@ -938,7 +938,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads a body from attributes only: "text" holds the body content and "content-type" its
         /// type. Both are stored as given, with no decoding or validation.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailBody Read5_XmlEmailBody(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailBody Read5_XmlEmailBody(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -952,7 +952,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailBody o = new PELMEDEX.IceLib.XmlEmailBody();
+            PELMEDEX.IceLib.Internal.XmlEmailBody o = new PELMEDEX.IceLib.Internal.XmlEmailBody();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_text") 
@@ -1003,7 +1003,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads encryption details from four single-valued child elements. Only the first
         /// occurrence of each is used, and later ones go to unknown-node handling.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailEncryptionInfo Read7_XmlEmailEncryptionInfo(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailEncryptionInfo Read7_XmlEmailEncryptionInfo(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -1017,7 +1017,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailEncryptionInfo o = new PELMEDEX.IceLib.XmlEmailEncryptionInfo();
+            PELMEDEX.IceLib.Internal.XmlEmailEncryptionInfo o = new PELMEDEX.IceLib.Internal.XmlEmailEncryptionInfo();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!this.IsXmlnsAttribute(Reader.Name)) {
@@ -1089,7 +1089,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads the receive time from a single "value" attribute. The value is kept as the raw
         /// string with no date parsing, so any format is accepted and is not checked here.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailReceiveTime Read4_XmlEmailReceiveTime(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailReceiveTime Read4_XmlEmailReceiveTime(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -1103,7 +1103,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailReceiveTime o = new PELMEDEX.IceLib.XmlEmailReceiveTime();
+            PELMEDEX.IceLib.Internal.XmlEmailReceiveTime o = new PELMEDEX.IceLib.Internal.XmlEmailReceiveTime();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_value") 
@@ -1146,7 +1146,7 @@ namespace PELMEDEX.IceLib.Internal {
         /// Reads the subject from its "text" attribute. A subject element without that attribute
         /// gives an object whose Subject is unset.
         /// </summary>
-        private PELMEDEX.IceLib.XmlEmailSubject Read2_XmlEmailSubject(bool isNullable, bool checkType) {
+        private PELMEDEX.IceLib.Internal.XmlEmailSubject Read2_XmlEmailSubject(bool isNullable, bool checkType) {
             System.Xml.XmlQualifiedName xsiType = checkType ? this.GetXsiType() : null;
             bool isNull = false;
             if (isNullable) {
@@ -1160,7 +1160,7 @@ namespace PELMEDEX.IceLib.Internal {
             if ((isNull == true)) {
                 return null;
             }
-            PELMEDEX.IceLib.XmlEmailSubject o = new PELMEDEX.IceLib.XmlEmailSubject();
+            PELMEDEX.IceLib.Internal.XmlEmailSubject o = new PELMEDEX.IceLib.Internal.XmlEmailSubject();
             System.Collections.Generic.List<string> paramsRead = new System.Collections.Generic.List<string>();
             while (Reader.MoveToNextAttribute()) {
                 if (!paramsRead.Contains("id2_text") 
