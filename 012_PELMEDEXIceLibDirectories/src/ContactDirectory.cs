@@ -6,6 +6,7 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 using System.Runtime.CompilerServices;
 using System.Threading;
 
@@ -210,7 +211,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns>Returns a ContactEntry object.</returns>
 		public ContactEntry GetEntry(string entryId)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -248,7 +249,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns>Returns ReadOnlyCollection of ContactEntries</returns>
 		public ReadOnlyCollection<ContactEntry> GetList()
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -289,7 +290,7 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			get
 			{
-				using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(this.DirectoriesManager.Session)))
+				using (TraceContext.SessionIdFromSession(this.DirectoriesManager.Session))
 				{
 					try
 					{
@@ -334,7 +335,7 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			get
 			{
-				using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+				using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 				{
 					try
 					{
@@ -563,7 +564,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns>Whether the user can delete the entry</returns>
 		public bool CanDeleteEntry(ContactEntry entry)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(this.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(this.DirectoriesManager.Session))
 			{
 				try
 				{
@@ -615,7 +616,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns>Whether the user can update the entry</returns>
 		public bool CanUpdateEntry(ContactEntry entry)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(this.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(this.DirectoriesManager.Session))
 			{
 				try
 				{
@@ -667,7 +668,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns>Whether the user can change the primary number designation</returns>
 		public bool CanUpdatePrimaryNumberDesignation(ContactEntry entry)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(this.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(this.DirectoriesManager.Session))
 			{
 				try
 				{
@@ -1164,7 +1165,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <remarks>The EntryId property of parameter editableEntry must be an empty string to create a new ContactDirectoryEntry.</remarks>
 		public void CreateContactEntry(EditableContactEntry editableEntry)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1202,9 +1203,9 @@ namespace PELMEDEX.IceLib.Directories
 			// The task id is created before the tracing scopes so the scopes can carry it. A call
 			// that then fails validation still uses up an id.
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 					try
@@ -1242,9 +1243,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void CreateContactEntryAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1270,9 +1271,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void CreateContactEntryAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					// The completion callback gets the task's exception, its cancel flag and the
 					// caller's user state unchanged.
@@ -1300,7 +1301,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <remarks>Modifies the contact directory entry.  The EntryId must not be empty.</remarks>
 		public void UpdateContactEntry(EditableContactEntry editableEntry)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1338,9 +1339,9 @@ namespace PELMEDEX.IceLib.Directories
 		public void UpdateContactEntryAsync(EditableContactEntry editableEntry, AsyncCompletedEventHandler completedCallback, object userState)
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -1373,9 +1374,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void UpdateContactEntryAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1401,9 +1402,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void UpdateContactEntryAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);
@@ -1457,7 +1458,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <remarks>The EntryId property of the contact directory entry to be deleted must not be null.</remarks>
 		public void DeleteContactEntry(string entryId)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1486,9 +1487,9 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -1516,9 +1517,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void DeleteContactEntryAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1543,9 +1544,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void DeleteContactEntryAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);
@@ -1581,7 +1582,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="primaryNumberDesignation"></param>
 		public void UpdateSpeedDialLink(ContactEntry speedDialEntry, ContactPrimaryNumberDesignation primaryNumberDesignation)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1612,9 +1613,9 @@ namespace PELMEDEX.IceLib.Directories
 		public void UpdateSpeedDialLinkAsync(ContactEntry speedDialEntry, ContactPrimaryNumberDesignation primaryNumberDesignation, AsyncCompletedEventHandler completedCallback, object userState)
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -1642,9 +1643,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void UpdateSpeedDialLinkAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1670,9 +1671,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void UpdateSpeedDialLinkAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);
@@ -1711,7 +1712,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="newLinkPrimaryNumberDesignation"></param>
 		public void CreateSpeedDialLink(DirectoryMetadata speedDialDirectoryMetadata, ContactEntry linkedContactEntry, ContactPrimaryNumberDesignation newLinkPrimaryNumberDesignation)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1739,9 +1740,9 @@ namespace PELMEDEX.IceLib.Directories
 		public void CreateSpeedDialLinkAsync(DirectoryMetadata speedDialDirectoryMetadata, ContactEntry linkedContactEntry, ContactPrimaryNumberDesignation newLinkPrimaryNumberDesignation, AsyncCompletedEventHandler completedCallback, object userState)
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 					try
@@ -1769,9 +1770,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void CreateSpeedDialLinkAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1800,9 +1801,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void CreateSpeedDialLinkAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);
@@ -1838,7 +1839,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// </summary>
 		public void RefreshContacts()
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -1872,9 +1873,9 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -1905,9 +1906,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void RefreshContactsAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -1933,9 +1934,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void RefreshContactsAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);
@@ -2162,7 +2163,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// </summary>
 		public void StartWatching()
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -2192,7 +2193,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// </summary>
 		public void StartWatching(ContactDirectoryWatchSettings watchSettings)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -2225,9 +2226,9 @@ namespace PELMEDEX.IceLib.Directories
 		public long StartWatchingAsync(AsyncCompletedEventHandler completedCallback, object userState)
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -2264,9 +2265,9 @@ namespace PELMEDEX.IceLib.Directories
 		public long StartWatchingAsync(ContactDirectoryWatchSettings watchSettings, AsyncCompletedEventHandler completedCallback, object userState)
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -2306,9 +2307,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void StartWatchingAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -2344,9 +2345,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void StartWatchingAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 
@@ -2392,9 +2393,9 @@ namespace PELMEDEX.IceLib.Directories
 				return;
 			}
 
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					TraceTopics.Directories.note("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 					EventHandler<ContactDirectoryProgressChangedEventArgs> EventTarget = m_StartWatchingProgressChanged;
@@ -2425,9 +2426,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// </summary>
 		public void StartWatchingAsyncCancel(long taskId)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -2467,7 +2468,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="watchSettings">new watch settings.</param>
 		public void ChangeWatched(ContactDirectoryWatchSettings watchSettings)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -2507,9 +2508,9 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -2551,9 +2552,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void ChangeWatchedAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -2579,9 +2580,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void ChangeWatchedAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 
@@ -2624,7 +2625,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// </summary>
 		public void StopWatching()
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
 				using (TraceTopics.Directories.scope())
 				{
@@ -2656,9 +2657,9 @@ namespace PELMEDEX.IceLib.Directories
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(taskId)))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Directories.status("Invoked. DirectoriesId={}, InstanceId={}", _CacheImpl.DirectoriesManager.DirectoriesId, _InstanceId);
 
@@ -2692,9 +2693,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void StopWatchingAsyncPerformTask(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					using (TraceTopics.Directories.scope())
 					{
@@ -2720,9 +2721,9 @@ namespace PELMEDEX.IceLib.Directories
 		/// <param name="asyncState">Internal AsyncTaskState instance.</param>
 		private void StopWatchingAsyncCompleted(AsyncContactDirectoryState asyncState)
 		{
-			using (new ContextAttributeTracer(TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session)))
+			using (TraceContext.SessionIdFromSession(_CacheImpl.DirectoriesManager.Session))
 			{
-				using (new ContextAttributeTracer(TraceContext.IceLibTaskId.create(asyncState.TaskId)))
+				using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
 				{
 					AsyncCompletedEventArgs e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 					EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopics.Directories, _InstanceId, _CacheImpl.DirectoriesManager.DirectoriesId);

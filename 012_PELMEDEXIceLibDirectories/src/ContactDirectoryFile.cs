@@ -507,7 +507,7 @@ namespace PELMEDEX.IceLib.Directories
 
             // When FIPS is enabled, migration is skipped and the shared cache stays without a file
             // until a normal write creates one.
-            if (EnvironmentUtilities.IsFipsEnabled)
+            if (Internal.EnvironmentUtilities.IsFipsEnabled)
             {
                 TraceTopics.Session.status("FIPS is enabled, cannot perform migration.");
                 return;

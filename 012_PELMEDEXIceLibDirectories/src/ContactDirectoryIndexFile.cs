@@ -61,7 +61,7 @@ namespace PELMEDEX.IceLib.Directories
             }
             catch (Exception ex)
             {
-                TraceTopics.Session.Exception(ex);
+                TraceTopics.Session.exception(ex);
             }
         }
 
@@ -74,30 +74,30 @@ namespace PELMEDEX.IceLib.Directories
             // Check if already migrated
             if (File.Exists(_MigratedCacheFullPath))
             {
-                TraceTopics.Session.Status("Contact Directory Index File has already been migrated, no migration necessary.");
+                TraceTopics.Session.status("Contact Directory Index File has already been migrated, no migration necessary.");
                 return;
             }
 
             // Check for FIPS
-            if (EnvironmentUtilities.IsFipsEnabled)
+            if (Internal.EnvironmentUtilities.IsFipsEnabled)
             {
-                TraceTopics.Session.Status("FIPS is enabled, cannot perform migration.");
+                TraceTopics.Session.status("FIPS is enabled, cannot perform migration.");
                 return;
             }
 
             // Need to do the actual migration
-            TraceTopics.Session.Status("Contact Directory Index File has not been migrated, and FIPS is not enabled, performing migration.");
+            TraceTopics.Session.status("Contact Directory Index File has not been migrated, and FIPS is not enabled, performing migration.");
 
             // Check for a valid base path
             if (ContactDirectoryFileHelper.BaseMigrationPath == null)
             {
-                TraceTopics.Directories.Error("Unable to migrate the Contact Directory Index File, there was a problem getting the save folder path.");
+                TraceTopics.Directories.error("Unable to migrate the Contact Directory Index File, there was a problem getting the save folder path.");
                 return;
             }
 
             if (!ContactDirectoryFileHelper.EnsureBaseMigrationPathExists())
             {
-                TraceTopics.Directories.Error("Unable to migrate the Contact Directory Index File, there was a problem creating the save folder path.");
+                TraceTopics.Directories.error("Unable to migrate the Contact Directory Index File, there was a problem creating the save folder path.");
                 return;
             }
 
@@ -116,7 +116,7 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         private void TryReadContactDirectoryIndexFileFromIsolatedStorage()
         {
-            using (TraceTopics.Directories.Scope())
+            using (TraceTopics.Directories.scope())
             {
                 EggTimer timer = new EggTimer();
                 bool success = false;
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Directories
                         // evaluate the value first, then perform the operation.  Thus, if we
                         // use the pre-use value with (x > 0), we will never execute the last
                         // retried attempt.
-                        TraceTopics.Directories.Status("Reading cached directory index file: fileName={}, retryCount={}", _FileName, retryCount);
+                        TraceTopics.Directories.status("Reading cached directory index file: fileName={}, retryCount={}", _FileName, retryCount);
 
                         // If this read fails partway, _NameMap may already have been cleared, so
                         // the write after it can save an empty or partial map.
@@ -148,19 +148,19 @@ namespace PELMEDEX.IceLib.Directories
                     }
                     catch (SerializationException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring SerializationException exception");
+                        TraceTopics.Directories.exception(ex, "Ignoring SerializationException exception");
                     }
                     catch (FileNotFoundException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring FileNotFoundException");
+                        TraceTopics.Directories.exception(ex, "Ignoring FileNotFoundException");
                     }
                     catch (PathTooLongException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring PathTooLongException");
+                        TraceTopics.Directories.exception(ex, "Ignoring PathTooLongException");
                     }
                     catch (IOException ex) // Possible another process is writing the file - retry
                     {
-                        TraceTopics.Directories.Exception(ex, "System.IO.IOException - ignoring...");
+                        TraceTopics.Directories.exception(ex, "System.IO.IOException - ignoring...");
                         
                         // Decrease retryCount; if non-zero; try again!
                         tryAgain = --retryCount > 0;
@@ -169,25 +169,25 @@ namespace PELMEDEX.IceLib.Directories
                         // the files or if the underlying drive was slow.
                         if (tryAgain)
                         {
-                            TraceTopics.Directories.Status("Writing contact directory file trying again in {} ms: {}", 100, _FileName);
+                            TraceTopics.Directories.status("Writing contact directory file trying again in {} ms: {}", 100, _FileName);
                             Thread.Sleep(100);
                         }
                     }
                     catch (IsolatedStorageException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring IsolatedStorageException");
+                        TraceTopics.Directories.exception(ex, "Ignoring IsolatedStorageException");
                     }
                     catch (XmlException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring XmlException");
+                        TraceTopics.Directories.exception(ex, "Ignoring XmlException");
                     }
                     catch (Exception ex) // Exception more or less moot here.
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring Exception");
+                        TraceTopics.Directories.exception(ex, "Ignoring Exception");
                     }
                     finally
                     {
-                        TraceTopics.Directories.Status("CDIndexFile read file={}; success={}; elapsed time={}", _FileName, success, timer.ElapsedTime);
+                        TraceTopics.Directories.status("CDIndexFile read file={}; success={}; elapsed time={}", _FileName, success, timer.ElapsedTime);
                     }
                 }
                 while (tryAgain);
@@ -201,7 +201,7 @@ namespace PELMEDEX.IceLib.Directories
         /// <returns>success of operation.</returns>
         private bool TryWriteContactDirectoryIndexFile(string newTargetKey)
         {
-            using (TraceTopics.Directories.Scope())
+            using (TraceTopics.Directories.scope())
             {
                 var timer = new EggTimer();
                 var success = false;
@@ -220,7 +220,7 @@ namespace PELMEDEX.IceLib.Directories
                             {
                                 // we are about to write the file anyway; first read in current
                                 // so we don't accidentally overwrite with bad index.
-                                TraceTopics.Directories.Status("Reading in current file to allocate new target key: {}", newTargetKey);
+                                TraceTopics.Directories.status("Reading in current file to allocate new target key: {}", newTargetKey);
                                 // The file is reread under the lock before allocating, so indexes
                                 // added by another process since this object loaded are kept.
                                 ReadXmlFile(fs);
@@ -228,7 +228,7 @@ namespace PELMEDEX.IceLib.Directories
                                 int ignored;
                                 if (_NameMap.TryGetValue(newTargetKey, out ignored))
                                 {
-                                    TraceTopics.Directories.Status("New target {} already has index value: {}. No need to write out file. Bye.", newTargetKey, ignored);
+                                    TraceTopics.Directories.status("New target {} already has index value: {}. No need to write out file. Bye.", newTargetKey, ignored);
                                     // Returning from inside the using closes the file unchanged,
                                     // and the finally still traces success as false even though
                                     // the key exists.
@@ -237,13 +237,13 @@ namespace PELMEDEX.IceLib.Directories
 
                                 var newValue = Interlocked.Increment(ref _LastIndexVal);
                                 _NameMap[newTargetKey] = newValue;
-                                TraceTopics.Directories.Status("New target {} has a new index value: {}", newTargetKey, newValue);
+                                TraceTopics.Directories.status("New target {} has a new index value: {}", newTargetKey, newValue);
                             }
 
                             // Truncates before rewriting, because OpenOrCreate keeps old bytes and
                             // a shorter document would leave trailing garbage.
                             fs.SetLength(0);
-                            TraceTopics.Directories.Status("Writing out index file: ", _FileName);
+                            TraceTopics.Directories.status("Writing out index file: ", _FileName);
                             using (var xmlWriter = new XmlTextWriter(fs, Encoding.UTF8))
                             {
                                 xmlWriter.WriteStartDocument();
@@ -272,14 +272,14 @@ namespace PELMEDEX.IceLib.Directories
                     }
                     catch (PathTooLongException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring PathTooLongException");
+                        TraceTopics.Directories.exception(ex, "Ignoring PathTooLongException");
                     }
                     catch (IOException ex) 
                     {
                         // This is normal in the case where another process is using the file
                         // via the exclusive lock.  Sleep a tiny amount of time and try
                         // again just in case.
-                        TraceTopics.Directories.Exception(ex, "Ignoring IOException - trying write again in case it's locked");
+                        TraceTopics.Directories.exception(ex, "Ignoring IOException - trying write again in case it's locked");
 
                         // Decrease retryCount; if non-zero; try again!
                         tryAgain = --retryCount > 0;
@@ -288,25 +288,25 @@ namespace PELMEDEX.IceLib.Directories
                         // the files or if the underlying drive was slow.
                         if (tryAgain)
                         {
-                            TraceTopics.Directories.Status("Writing contact directory file trying again in {} ms: {}", 100, _FileName);
+                            TraceTopics.Directories.status("Writing contact directory file trying again in {} ms: {}", 100, _FileName);
                             Thread.Sleep(100);
                         }
                     }
                     catch (IsolatedStorageException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring IsolatedStorageException");
+                        TraceTopics.Directories.exception(ex, "Ignoring IsolatedStorageException");
                     }
                     catch (XmlException ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring XmlException");
+                        TraceTopics.Directories.exception(ex, "Ignoring XmlException");
                     }
                     catch (Exception ex) 
                     {
-                        TraceTopics.Directories.Exception(ex, "Ignoring Exception - no .inindx file written");
+                        TraceTopics.Directories.exception(ex, "Ignoring Exception - no .inindx file written");
                     }
                     finally
                     {
-                        TraceTopics.Directories.Status("CDIndexFile read file={}; success={}; elapsed time={}", _FileName, success, timer.ElapsedTime);
+                        TraceTopics.Directories.status("CDIndexFile read file={}; success={}; elapsed time={}", _FileName, success, timer.ElapsedTime);
                     }
                 }
                 while (tryAgain);
@@ -334,7 +334,7 @@ namespace PELMEDEX.IceLib.Directories
             // We did not find it, we need to try to create it. First ensure the base migration  path exists
             if (!ContactDirectoryFileHelper.EnsureBaseMigrationPathExists())
             {
-                TraceTopics.Directories.Error("Unable to create the Contact Directory Index File, there was a problem creating the save folder path.");
+                TraceTopics.Directories.error("Unable to create the Contact Directory Index File, there was a problem creating the save folder path.");
                 return false;
             }
 
@@ -356,7 +356,7 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         private void ReadXmlFile(Stream fs)
         {
-            using (TraceTopics.Directories.Scope())
+            using (TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -432,7 +432,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Framework;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories
@@ -32,7 +31,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public ContactDirectoryPagedWatch24Impl(DirectoriesManager directoriesManager, DirectoryMetadata metaData, ContactDirectory parentContactDirectory, bool cachingEnabled)
         {
-            TraceTopics.Directories.Status("ContactDirectoryPagedWatch24Impl - using 2.4 client side caching! cachingEnabled={}", cachingEnabled.ToString());
+            TraceTopics.Directories.status("ContactDirectoryPagedWatch24Impl - using 2.4 client side caching! cachingEnabled={}", cachingEnabled.ToString());
 
             _DirectoriesManager = directoriesManager;
             _Metadata = metaData;
@@ -54,7 +53,7 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         private void CacheViewedItems(ref List<ContactEntry> viewedList, ref List<ContactEntry> allList, ref int filteredCount)
         {
-            using (TraceTopics.Directories.Scope())
+            using (TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -135,7 +134,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }
@@ -149,7 +148,7 @@ namespace PELMEDEX.IceLib.Directories
         {
             foreach (var watchSettingsSortItem in _WatchSettings.SortItems)
             {
-                var multiplier = ( watchSettingsSortItem.SortDirection == ContactSortDirection.Ascending ? 1 : -1 );
+                var multiplier = ( watchSettingsSortItem.SortDirection == System.ComponentModel.ListSortDirection.Ascending ? 1 : -1 );
                 
                 var compareResult = ContactEntryImpl.CompareProperty(
                     watchSettingsSortItem.Property,
@@ -206,11 +205,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void _LocalContactDirectory_ContactDirectoryChanged(object sender, DirectoryEventArgs<ContactEntry> e)
         {
-            using (TraceTopics.Directories.Scope())
+            using (TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Paged watch24 got change notification");
+                    TraceTopics.Directories.status("Paged watch24 got change notification");
 
                     var added = new List<ContactEntry>();
                     var removed = new List<ContactEntry>();
@@ -287,25 +286,25 @@ namespace PELMEDEX.IceLib.Directories
                     // this order, and each is skipped when empty.
                     if (changed.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged watch24 sending change notification");
+                        TraceTopics.Directories.status("Paged watch24 sending change notification");
                         _ParentContactDirectory.OnObjectsChanged(changed, null, null);
                     }
 
                     if (removed.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged watch24 sending removed notification");
+                        TraceTopics.Directories.status("Paged watch24 sending removed notification");
                         _ParentContactDirectory.OnObjectsChanged(null, null, removed);
                     }
 
                     if (added.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged watch24 sending added notification");
+                        TraceTopics.Directories.status("Paged watch24 sending added notification");
                         _ParentContactDirectory.OnObjectsChanged(null, added, null);
                     }
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
 
@@ -314,7 +313,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void StartPagedWatching(ContactDirectoryWatchSettings watchSettings)
         {
-            using (TraceTopics.Directories.Scope("ContactDirectoryPagedWatch24Impl StartPagedWatching"))
+            using (TraceTopics.Directories.scope("ContactDirectoryPagedWatch24Impl StartPagedWatching"))
             {
                 _WatchSettings = watchSettings;
 
@@ -333,7 +332,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void ChangePagedWatching(ContactDirectoryWatchSettings watchSettings)
         {
-            using (TraceTopics.Directories.Scope("ContactDirectoryPagedWatch24Impl ChangePagedWatching"))
+            using (TraceTopics.Directories.scope("ContactDirectoryPagedWatch24Impl ChangePagedWatching"))
             {
                 // Set the watch settings and just read them back in
                 _WatchSettings = watchSettings;
@@ -343,7 +342,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void StopPagedWatching()
         {
-            using (TraceTopics.Directories.Scope("ContactDirectoryPagedWatch24Impl StopPagedWatching"))
+            using (TraceTopics.Directories.scope("ContactDirectoryPagedWatch24Impl StopPagedWatching"))
             {
                 _WatchSettings = null;
                 _LocalContactDirectory.StopWatching();
@@ -352,7 +351,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void RefreshPagedWatch()
         {
-            using (TraceTopics.Directories.Scope("ContactDirectoryPagedWatch24Impl RefreshPagedWatch"))
+            using (TraceTopics.Directories.scope("ContactDirectoryPagedWatch24Impl RefreshPagedWatch"))
             {
                 if (_WatchSettings != null)
                 {

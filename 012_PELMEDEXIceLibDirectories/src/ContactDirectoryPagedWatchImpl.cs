@@ -59,7 +59,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public ContactDirectoryPagedWatchImpl(DirectoriesManager directoriesManager, DirectoryMetadata metaData, ContactDirectory parentContactDirectory)
         {
-            TraceTopics.Directories.Status(
+            TraceTopics.Directories.status(
                 "ContactDirectoryPagedWatchImpl - using SM enhanced paging! - InstanceId={}",
                 _InstanceId);
 
@@ -220,11 +220,11 @@ namespace PELMEDEX.IceLib.Directories
         {
             string filterXML = string.Empty;
 
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Creating filter XML: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Creating filter XML: InstanceId={}", _InstanceId);
                     
                     XmlWriterSettings xmlSettings = new XmlWriterSettings
                     {
@@ -270,11 +270,11 @@ namespace PELMEDEX.IceLib.Directories
                         filterXML = str.ToString();
                     }
 
-                    TraceTopics.Directories.Status("Created filter XML: InstanceId={}, XML=\n{}", _InstanceId, filterXML);
+                    TraceTopics.Directories.status("Created filter XML: InstanceId={}, XML=\n{}", _InstanceId, filterXML);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }
@@ -337,7 +337,7 @@ namespace PELMEDEX.IceLib.Directories
 
             // Items that are neither a match nor a group are left out of the XML, and the
             // surrounding elements stay well-formed.
-            TraceTopics.Directories.Warning("Unknown filter condition: InstanceId={}, item={}", _InstanceId, typeof(ContactFilterItem).ToString());
+            TraceTopics.Directories.warning("Unknown filter condition: InstanceId={}, item={}", _InstanceId, typeof(ContactFilterItem).ToString());
         }
 
         private string ConvertFilterTypeToMatchType(ContactFilterType contactFilterType)
@@ -369,11 +369,11 @@ namespace PELMEDEX.IceLib.Directories
         {
             string sortXML = string.Empty;
 
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Creating sort XML: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Creating sort XML: InstanceId={}", _InstanceId);
 
                     XmlWriterSettings xmlSettings = new XmlWriterSettings
                     {
@@ -398,7 +398,7 @@ namespace PELMEDEX.IceLib.Directories
 
                                 writer.WriteElementString("COL_ID", Convert.ToString((int)ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(item.Property)));
                                 // Any direction other than Ascending is sent as DESCENDING.
-                                writer.WriteElementString("SORT_TYPE", (SortDirection.Ascending == item.SortDirection) ? "ASCENDING" : "DESCENDING");
+                                writer.WriteElementString("SORT_TYPE", (System.ComponentModel.ListSortDirection.Ascending == item.SortDirection) ? "ASCENDING" : "DESCENDING");
 
                                 writer.WriteEndElement();
                             }
@@ -411,11 +411,11 @@ namespace PELMEDEX.IceLib.Directories
                         sortXML = str.ToString();
                     }
 
-                    TraceTopics.Directories.Status("Created sort XML: InstanceId={}, XML=\n{}", _InstanceId, sortXML);
+                    TraceTopics.Directories.status("Created sort XML: InstanceId={}, XML=\n{}", _InstanceId, sortXML);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }
@@ -425,14 +425,14 @@ namespace PELMEDEX.IceLib.Directories
 
         private void CreateDirectoryFilter(ContactDirectoryWatchSettings watchSettings, uint cookieId, uint filterIdToErase, uint sortIdToErase, ref uint filterId, ref uint sortId)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Creating directory filter: InstanceId={}, CookieId={}, Directory Id: {}, old filterId={}, old sortId={}",
+                    TraceTopics.Directories.status("Creating directory filter: InstanceId={}, CookieId={}, Directory Id: {}, old filterId={}, old sortId={}",
                         _InstanceId, cookieId, _Metadata.Id, filterIdToErase, sortIdToErase);
 
-                    TraceTopics.Directories.Status("Reset _FilterReady_MREvent event: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Reset _FilterReady_MREvent event: InstanceId={}", _InstanceId);
                     // The event is reset before the request is sent. The server's ready
                     // notification can arrive before the send returns, and resetting after sending
                     // could wipe out a signal that had already been set, leaving the wait to time
@@ -465,11 +465,11 @@ namespace PELMEDEX.IceLib.Directories
                     filterId = responseReader.ReadUInt32();
                     sortId = responseReader.ReadUInt32();
 
-                    TraceTopics.Directories.Status("Creating directory filter: Success! InstanceId={}, new filterId={}, new sortId={}", _InstanceId, filterId, sortId);
+                    TraceTopics.Directories.status("Creating directory filter: Success! InstanceId={}, new filterId={}, new sortId={}", _InstanceId, filterId, sortId);
                 }
                 catch(Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Creating directory filter: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Creating directory filter: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -477,11 +477,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private bool WaitForCreateDirectoryFilterEvent(uint cookieId)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 EggTimer timer = new EggTimer();
 
-                TraceTopics.Directories.Status("Waiting for CreateDirectoryFilterEvent: InstanceId={}, cookieId={}", _InstanceId, cookieId);
+                TraceTopics.Directories.status("Waiting for CreateDirectoryFilterEvent: InstanceId={}, cookieId={}", _InstanceId, cookieId);
 
                 try
                 {
@@ -495,19 +495,19 @@ namespace PELMEDEX.IceLib.Directories
                         // arrived before this call returns immediately on the first WaitOne.
                         if (_FilterReady_MREvent.WaitOne(timeoutInMilliseconds, false))
                         {
-                            TraceTopics.Directories.Status("Fired off CreateDirectoryFilterEvent: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
+                            TraceTopics.Directories.status("Fired off CreateDirectoryFilterEvent: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
                             return true;
                         }
 
-                        TraceTopics.Directories.Status("Timeout waiting for CreateDirectoryFilterEvent, trying again: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
+                        TraceTopics.Directories.status("Timeout waiting for CreateDirectoryFilterEvent, trying again: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
                     }
 
-                    TraceTopics.Directories.Warning("Timeout waiting for CreateDirectoryFilterEvent, giving up: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
+                    TraceTopics.Directories.warning("Timeout waiting for CreateDirectoryFilterEvent, giving up: InstanceId={}, cookieId={}, elapsed time {}", _InstanceId, cookieId, timer.ElapsedTime);
                     return false;
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Waiting for CreateDirectoryFilterEvent: InstanceId={}, cookieId={}", _InstanceId, cookieId);
+                    TraceTopics.Directories.exception(ex, "Waiting for CreateDirectoryFilterEvent: InstanceId={}, cookieId={}", _InstanceId, cookieId);
                     throw;
                 }
             }
@@ -515,11 +515,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void OnCreateDirectoryFilterNotification(uint cookieId, uint filterId, uint sortId, int filteredCount, int totalCount)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Got created filter result. InstanceId={}, cookieId={}, Directory={},  filterId={}, sortId={} filteredCount={} totalCount={}",
+                    TraceTopics.Directories.status("Got created filter result. InstanceId={}, cookieId={}, Directory={},  filterId={}, sortId={} filteredCount={} totalCount={}",
                         _InstanceId, cookieId, _Metadata.Id, filterId, sortId, filteredCount, totalCount);
 
                     lock (_SyncPending)
@@ -529,7 +529,7 @@ namespace PELMEDEX.IceLib.Directories
                         // cookie mismatch and throws MismatchedPendingNotification.
                         if (_PendingNotification._CookieId != cookieId)
                         {
-                            TraceTopics.Directories.Warning("_Pendingnotification is mismatched: got={}, expected={}", cookieId, _PendingNotification._CookieId);
+                            TraceTopics.Directories.warning("_Pendingnotification is mismatched: got={}, expected={}", cookieId, _PendingNotification._CookieId);
                         }
                         else
                         {
@@ -540,15 +540,15 @@ namespace PELMEDEX.IceLib.Directories
                         }
                     }
 
-                    TraceTopics.Directories.Status("Wake up thread: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Wake up thread: InstanceId={}", _InstanceId);
                     if (!_FilterReady_MREvent.Set())
                     {
-                        TraceTopics.Directories.Error("Unable to wake up thread! InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.error("Unable to wake up thread! InstanceId={}", _InstanceId);
                     }
                 }
                 catch(Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Create directory filter notification: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Create directory filter notification: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -556,11 +556,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private bool GetFilteredDirectoryRows(PagedResultSet resultSet, int startRow, int numberOfRows, out List<ContactEntry> rowResults)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Getting directory rows: InstanceId={}, cookieId={}, Directory Id: {}, filter={}, sort={}, startRow={}, numberOfRows={}",
+                    TraceTopics.Directories.status("Getting directory rows: InstanceId={}, cookieId={}, Directory Id: {}, filter={}, sort={}, startRow={}, numberOfRows={}",
                         _InstanceId, resultSet._CookieId, _Metadata.Id, resultSet._CurrentFilterId, resultSet._CurrentSortId, startRow, numberOfRows);
 
                     Message requestMessage = DirectoriesManager.Session.CreateMessage(eThinManagerRequestMessages.eThinManagerReq_GetFilteredDirectoryRows);
@@ -596,7 +596,7 @@ namespace PELMEDEX.IceLib.Directories
 
                     rowResults = rows;
 
-                    TraceTopics.Directories.Status("Getting directory rows: Got some! InstanceId={}, cookieId={} - size={}, filter={}, sort={}, rows.Count={}, moreData={}",
+                    TraceTopics.Directories.status("Getting directory rows: Got some! InstanceId={}, cookieId={} - size={}, filter={}, sort={}, rows.Count={}, moreData={}",
                         _InstanceId, resultSet._CookieId, response.Payload.GetLength(), filterId, sortId, rows.Count, moreData);
 
                     // The return value drives the chunking loop in GetAllRequestedRows.
@@ -604,7 +604,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Getting directory rows: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Getting directory rows: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -612,13 +612,13 @@ namespace PELMEDEX.IceLib.Directories
 
         private void ChangeDirectoryFilterSort(uint cookieId, uint filterId, uint existingSortId, string sortXML)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Changing Directory Filter Sort: InstanceId={}, cookie={}, filterId={}, sortId={}", _InstanceId, cookieId, filterId, existingSortId);
+                    TraceTopics.Directories.status("Changing Directory Filter Sort: InstanceId={}, cookie={}, filterId={}, sortId={}", _InstanceId, cookieId, filterId, existingSortId);
 
-                    TraceTopics.Directories.Status("Reset _FilterReady_MREvent event: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Reset _FilterReady_MREvent event: InstanceId={}", _InstanceId);
                     // This is the same ordering rule as in CreateDirectoryFilter: reset before
                     // sending, so an early notification's Set is not lost.
                     _FilterReady_MREvent.Reset();
@@ -636,11 +636,11 @@ namespace PELMEDEX.IceLib.Directories
                     NotifierReader responseReader = response.Payload.Reader;
 
                     uint newSortId = responseReader.ReadUInt32();
-                    TraceTopics.Directories.Status("Changing Directory Filter Sort:: Success! InstanceId={}, filterId={}, oldSortId={}, newSortId={}", _InstanceId, filterId, existingSortId, newSortId);
+                    TraceTopics.Directories.status("Changing Directory Filter Sort:: Success! InstanceId={}, filterId={}, oldSortId={}, newSortId={}", _InstanceId, filterId, existingSortId, newSortId);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Changing Directory Filter Sort: InstanceId={}, filterId={}, oldSortId={}", _InstanceId, filterId, existingSortId);
+                    TraceTopics.Directories.exception(ex, "Changing Directory Filter Sort: InstanceId={}, filterId={}, oldSortId={}", _InstanceId, filterId, existingSortId);
                     throw;
                 }
             }
@@ -648,11 +648,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void WatchDirectoryFilter(bool turnWatchOn, uint filterId, uint sortId)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Setting up directory watch: InstanceId={}, turnWatchOn={} : filterId={}, sortId={}", _InstanceId, turnWatchOn, filterId, sortId);
+                    TraceTopics.Directories.status("Setting up directory watch: InstanceId={}, turnWatchOn={} : filterId={}, sortId={}", _InstanceId, turnWatchOn, filterId, sortId);
 
                     Message requestMessage = DirectoriesManager.Session.CreateMessage(eThinManagerRequestMessages.eThinManagerReq_WatchDirectoryFilter);
 
@@ -664,11 +664,11 @@ namespace PELMEDEX.IceLib.Directories
 
                     DirectoriesManager.Session.SendMessageAndThrowIfError(requestMessage);
 
-                    TraceTopics.Directories.Status("Setting up directory watch:: Success! InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Setting up directory watch:: Success! InstanceId={}", _InstanceId);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Setting up directory watch: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Setting up directory watch: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -676,16 +676,16 @@ namespace PELMEDEX.IceLib.Directories
 
         private void EraseDirectoryFilter(uint filterId, uint sortId)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Erasing directory filter: InstanceId={}, filterId={}, sortId={}", _InstanceId, filterId, sortId);
+                    TraceTopics.Directories.status("Erasing directory filter: InstanceId={}, filterId={}, sortId={}", _InstanceId, filterId, sortId);
 
                     //don't bother erasing the filter on our way out (prob. due to a fatality) if the SM connection is down
                     if (DirectoriesManager.Session.ConnectionState != ConnectionState.Up)
                     {
-                        TraceTopics.People.Status("Session.ConnectionState is not Up. Session is in the disconnected state: InstanceId={}", _InstanceId);
+                        TraceTopics.People.status("Session.ConnectionState is not Up. Session is in the disconnected state: InstanceId={}", _InstanceId);
                         return;
                     }
 
@@ -697,11 +697,11 @@ namespace PELMEDEX.IceLib.Directories
 
                     DirectoriesManager.Session.SendMessageAndThrowIfError(requestMessage);
 
-                    TraceTopics.Directories.Status("Erasing directory filter:: Success! InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Erasing directory filter:: Success! InstanceId={}", _InstanceId);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Erasing directory filter: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Erasing directory filter: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -709,12 +709,12 @@ namespace PELMEDEX.IceLib.Directories
 
         public void StartPagedWatching(ContactDirectoryWatchSettings watchSettings)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
                     DirectoriesManager.AddPagedWatch(this);
-                    TraceTopics.Directories.Status("Starting paged watch: : InstanceId={}, watchSettings={}",
+                    TraceTopics.Directories.status("Starting paged watch: : InstanceId={}, watchSettings={}",
                         _InstanceId,
                         watchSettings.ToString());
 
@@ -749,7 +749,7 @@ namespace PELMEDEX.IceLib.Directories
                                 _CurrentSortId = 0
                             };
 
-                            TraceTopics.Directories.Status("StartPagedWatching: InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
+                            TraceTopics.Directories.status("StartPagedWatching: InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
 
                             lock (_SyncPending)
                             {
@@ -758,7 +758,7 @@ namespace PELMEDEX.IceLib.Directories
                                 // for the old cookie then counts as a mismatch.
                                 if (_PendingNotification._CookieId != CookieGen.NotSet)
                                 {
-                                    TraceTopics.Directories.Warning(
+                                    TraceTopics.Directories.warning(
                                         "Overwriting pending notification with cookieId={}, new cookie={}: InstanceId={}",
                                         _PendingNotification._CookieId, resultSet._CookieId, _InstanceId);
                                 }
@@ -793,7 +793,7 @@ namespace PELMEDEX.IceLib.Directories
                                     }
                                     else
                                     {
-                                        TraceTopics.Directories.Error(
+                                        TraceTopics.Directories.error(
                                             "Mismatched pending notification for cookieId={}, expected cookie={}: InstanceId={}",
                                             _PendingNotification._CookieId, resultSet._CookieId, _InstanceId);
                                         throw new IceLibException(Localization.LoadString(_DirectoriesManager.Session, "MismatchedPendingNotification"));
@@ -815,11 +815,11 @@ namespace PELMEDEX.IceLib.Directories
                                 _ResultSet = resultSet;
                                 _IsWatching = true;
 
-                                TraceTopics.Directories.Status("Starting paged watch: Success! InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
+                                TraceTopics.Directories.status("Starting paged watch: Success! InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
                             }
                             else
                             {
-                                TraceTopics.Directories.Warning("WaitForDirectoryFilterCreated times out. There will be no paged watch results. Throwing IceLib exception. InstanceId={}", _InstanceId);
+                                TraceTopics.Directories.warning("WaitForDirectoryFilterCreated times out. There will be no paged watch results. Throwing IceLib exception. InstanceId={}", _InstanceId);
                                 // If the server never confirms the filter within 200 seconds, the
                                 // watch fails. _ResultSet and _IsWatching are left unchanged.
                                 throw new IceLibException(Localization.LoadString(_DirectoriesManager.Session, "FilteredDirectoryTimeout"));
@@ -836,7 +836,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }
@@ -880,14 +880,14 @@ namespace PELMEDEX.IceLib.Directories
                     moreData = false;
 
                     //This should not happen - means we also must be at end of data...
-                    TraceTopics.Directories.Warning(
+                    TraceTopics.Directories.warning(
                         "Paged watch: InstanceId={} - Loop stopped prematurely.  Session Manager indicates that there are more results, but IceLib has determined that there are no more left.  Next start row={}, rows left to read={}, rows already read={}.",
                         _InstanceId, startRow, numberOfRows, resultSet._RowResults.Count);
                 }
                 else
                 {
                     //Request more data in a subsequent query
-                    TraceTopics.Directories.Status("Paged watch: InstanceId={} - next query: next startRow={}, numberOfRows left={}, rows read={}",
+                    TraceTopics.Directories.status("Paged watch: InstanceId={} - next query: next startRow={}, numberOfRows left={}, rows read={}",
                         _InstanceId, startRow, numberOfRows, resultSet._RowResults.Count);
                 }
             }
@@ -896,13 +896,13 @@ namespace PELMEDEX.IceLib.Directories
 
         public void ChangePagedWatching(ContactDirectoryWatchSettings watchSettings)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
                     try
                     {
-                        TraceTopics.Directories.Status("Changing paged watch: InstanceId={}, watchSettings={}",
+                        TraceTopics.Directories.status("Changing paged watch: InstanceId={}, watchSettings={}",
                             _InstanceId,
                             watchSettings.ToString());
 
@@ -922,7 +922,7 @@ namespace PELMEDEX.IceLib.Directories
                             //See if anything changed
                             if (oldFilterXML.CompareTo(newFilterXML) != 0)
                             {
-                                TraceTopics.Directories.Status("Filters are different - starting from scratch: InstanceId={}", _InstanceId);
+                                TraceTopics.Directories.status("Filters are different - starting from scratch: InstanceId={}", _InstanceId);
                                 // StartPagedWatching runs while this thread holds _SyncRoot
                                 // (re-entrant). It raises and releases the waiting count itself,
                                 // nested inside this call's own increment.
@@ -942,7 +942,7 @@ namespace PELMEDEX.IceLib.Directories
                                 _FilteredCount = _ResultSet._FilteredCount
                             };
 
-                            TraceTopics.Directories.Status("ChangePagedWatching: _InstanceId, cookieId={}", _InstanceId, resultSet._CookieId);
+                            TraceTopics.Directories.status("ChangePagedWatching: _InstanceId, cookieId={}", _InstanceId, resultSet._CookieId);
 
                             string oldSortXML = CreateSortOrderXML(oldWatchSettings);
                             string newSortXML = CreateSortOrderXML(watchSettings);
@@ -955,7 +955,7 @@ namespace PELMEDEX.IceLib.Directories
                                 {
                                     if (_PendingNotification._CookieId != CookieGen.NotSet)
                                     {
-                                        TraceTopics.Directories.Warning(
+                                        TraceTopics.Directories.warning(
                                             "Overwriting pending notification with cookieId={}, new cookie={}: InstanceId={}",
                                             _PendingNotification._CookieId, resultSet._CookieId, _InstanceId);
                                     }
@@ -964,7 +964,7 @@ namespace PELMEDEX.IceLib.Directories
                                     _PendingNotification._CookieId = resultSet._CookieId;
                                 }
 
-                                TraceTopics.Directories.Status("Sort critera are different - change the sort: InstanceId={}", _InstanceId);
+                                TraceTopics.Directories.status("Sort critera are different - change the sort: InstanceId={}", _InstanceId);
                                 // The new sort id returned by this call is only traced. The ids
                                 // actually used come from the ready notification matched by
                                 // cookie.
@@ -974,7 +974,7 @@ namespace PELMEDEX.IceLib.Directories
                                 // are still fetched with it below.
                                 if (!WaitForCreateDirectoryFilterEvent(resultSet._CookieId))
                                 {
-                                    TraceTopics.Directories.Warning("Change page sort didn't get changed: InstanceId={}", _InstanceId);
+                                    TraceTopics.Directories.warning("Change page sort didn't get changed: InstanceId={}", _InstanceId);
                                     lock (_SyncPending)
                                     {
                                         _PendingNotification = new PendingNotification();
@@ -992,7 +992,7 @@ namespace PELMEDEX.IceLib.Directories
                                             // The sort change can also change the filter id, so
                                             // both ids and both counts are taken from the
                                             // notification.
-                                            TraceTopics.Directories.Status("Filter {}'s current sort changed from {} to {}", resultSet._CurrentFilterId, resultSet._CurrentSortId, _PendingNotification._CurrentSortId);
+                                            TraceTopics.Directories.status("Filter {}'s current sort changed from {} to {}", resultSet._CurrentFilterId, resultSet._CurrentSortId, _PendingNotification._CurrentSortId);
                                             resultSet._CurrentFilterId = _PendingNotification._CurrentFilterId;
                                             resultSet._CurrentSortId = _PendingNotification._CurrentSortId;
                                             resultSet._FilteredCount = _PendingNotification._FilteredCount;
@@ -1000,7 +1000,7 @@ namespace PELMEDEX.IceLib.Directories
                                         }
                                         else
                                         {
-                                            TraceTopics.Directories.Error(
+                                            TraceTopics.Directories.error(
                                                 "Mismatched pending notification for cookieId={}, expected cookie={}: InstanceId={}",
                                                 _PendingNotification._CookieId, resultSet._CookieId, _InstanceId);
                                             throw new IceLibException(Localization.LoadString(_DirectoriesManager.Session, "MismatchedPendingNotification"));
@@ -1015,12 +1015,12 @@ namespace PELMEDEX.IceLib.Directories
                             // either the old page or the complete new one.
                             _ResultSet = resultSet;
 
-                            TraceTopics.Directories.Status("Change paged watch: Success! InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
+                            TraceTopics.Directories.status("Change paged watch: Success! InstanceId={}, cookieId={}", _InstanceId, resultSet._CookieId);
                         }
                     }
                     catch (Exception ex)
                     {
-                        TraceTopics.Directories.Exception(ex, "Change paged watch: InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.exception(ex, "Change paged watch: InstanceId={}", _InstanceId);
                         throw;
                     }
                 }
@@ -1035,7 +1035,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void StopPagedWatching()
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -1045,12 +1045,12 @@ namespace PELMEDEX.IceLib.Directories
                         // there is nothing on the server to erase.
                         if (_ResultSet._WatchSettings == null)
                         {
-                            TraceTopics.Directories.Status("Stop paged watch: No Watch, nothing to do: InstanceId={}", _InstanceId);
+                            TraceTopics.Directories.status("Stop paged watch: No Watch, nothing to do: InstanceId={}", _InstanceId);
                             _IsWatching = false;
                             return;
                         }
 
-                        TraceTopics.Directories.Status("Refresh paged watch: InstanceId={}, watchSettings={}",
+                        TraceTopics.Directories.status("Refresh paged watch: InstanceId={}, watchSettings={}",
                             _InstanceId,
                             _ResultSet._WatchSettings.ToString());
 
@@ -1064,12 +1064,12 @@ namespace PELMEDEX.IceLib.Directories
                         EraseDirectoryFilter(filterId, sortId);
 
                         _IsWatching = false;
-                        TraceTopics.Directories.Status("Stop paged watch: Success! InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.status("Stop paged watch: Success! InstanceId={}", _InstanceId);
                     }
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Stop paged watch: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Stop paged watch: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1077,7 +1077,7 @@ namespace PELMEDEX.IceLib.Directories
 
         public void RefreshPagedWatch()
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope("ContactDirectoryPagedWatchImpl refresh"))
+            using (ScopeTrace scope = TraceTopics.Directories.scope("ContactDirectoryPagedWatchImpl refresh"))
             {
                 try
                 {
@@ -1085,12 +1085,12 @@ namespace PELMEDEX.IceLib.Directories
                     {
                         if (_ResultSet._WatchSettings == null)
                         {
-                            TraceTopics.Directories.Status("Refresh paged watch: No Watch, nothing to do: InstanceId={}", _InstanceId);
+                            TraceTopics.Directories.status("Refresh paged watch: No Watch, nothing to do: InstanceId={}", _InstanceId);
                             _IsWatching = false;
                             return;
                         }
 
-                        TraceTopics.Directories.Status("Refresh paged watch: InstanceId={}, watchSettings={}",
+                        TraceTopics.Directories.status("Refresh paged watch: InstanceId={}, watchSettings={}",
                             _InstanceId,
                             _ResultSet._WatchSettings.ToString());
 
@@ -1099,11 +1099,11 @@ namespace PELMEDEX.IceLib.Directories
                         StartPagedWatching(_ResultSet._WatchSettings);
                     }
 
-                    TraceTopics.Directories.Status("Refresh paged watch: Success! InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.status("Refresh paged watch: Success! InstanceId={}", _InstanceId);
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "Refresh paged watch: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "Refresh paged watch: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1111,7 +1111,7 @@ namespace PELMEDEX.IceLib.Directories
 
         private bool UpdateObjectInCache(ContactEntry newEntry, out ContactEntry changedObject, out List<Enum> changedProperties)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope("ContactDirectoryPagedWatchImpl.UpdateObjectInCache: InstanceId={}", _InstanceId))
+            using (ScopeTrace scope = TraceTopics.Directories.scope("ContactDirectoryPagedWatchImpl.UpdateObjectInCache: InstanceId={}", _InstanceId))
             {
                 bool changesFound = false;
 
@@ -1140,7 +1140,7 @@ namespace PELMEDEX.IceLib.Directories
                         else
                         {
                             //changed events that are ignored because they are outside of the paging request range are normal and expected to occur.
-                            TraceTopics.Directories.Status("Ignoring Adds change notification in paged watch cache: InstanceId={}, entry={}", _InstanceId, newEntry.ToString());
+                            TraceTopics.Directories.status("Ignoring Adds change notification in paged watch cache: InstanceId={}, entry={}", _InstanceId, newEntry.ToString());
                         }
 
                         // False also covers rows outside the current page, which is normal for a
@@ -1150,7 +1150,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1158,11 +1158,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void OnViewDeletedNotification(NotificationInfo info, List<ContactEntry> rows)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope("ContactDirectoryPagedWatchImpl.OnViewDeletedNotification"))
+            using (ScopeTrace scope = TraceTopics.Directories.scope("ContactDirectoryPagedWatchImpl.OnViewDeletedNotification"))
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Paged watch got deleted notification. InstanceId={}, Directory={}, rows.Count={}, info={}",
+                    TraceTopics.Directories.status("Paged watch got deleted notification. InstanceId={}, Directory={}, rows.Count={}, info={}",
                         _InstanceId, _Metadata.Id, rows.Count, info.ToString());
 
                     List<ContactEntry> deletedRows = new List<ContactEntry>();
@@ -1171,7 +1171,7 @@ namespace PELMEDEX.IceLib.Directories
                         //make sure this notification is for the most recent filter...
                         if ((_ResultSet._CurrentFilterId != info.FilterId) || (_ResultSet._CurrentSortId != info.SortId))
                         {
-                            TraceTopics.Directories.Warning("Ignoring changed notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
+                            TraceTopics.Directories.warning("Ignoring changed notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
                                 _InstanceId, _ResultSet._CookieId, _ResultSet._CurrentFilterId, _ResultSet._CurrentSortId, info.FilterId, info.SortId);
                             return;
                         }
@@ -1188,7 +1188,7 @@ namespace PELMEDEX.IceLib.Directories
 
                             if (oldEntry != null)
                             {
-                                TraceTopics.Directories.Status("Paged watch found deleted contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
+                                TraceTopics.Directories.status("Paged watch found deleted contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
                                 deletedRows.Add(oldEntry);
                                 // The deleted list holds the page's own instances, not the
                                 // incoming entries.
@@ -1196,7 +1196,7 @@ namespace PELMEDEX.IceLib.Directories
                             }
                             else
                             {
-                                TraceTopics.Directories.Status("Paged watch ignoring paged watch deleted (since not in view): InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
+                                TraceTopics.Directories.status("Paged watch ignoring paged watch deleted (since not in view): InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
                             }
                         }
                     }
@@ -1205,13 +1205,13 @@ namespace PELMEDEX.IceLib.Directories
                     // row was actually in the page.
                     if ((deletedRows != null) && (deletedRows.Count > 0))
                     {
-                        TraceTopics.Directories.Status("Paged Watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.status("Paged Watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
                         _ParentContactDirectory.OnObjectsChanged(null, null, deletedRows);
                     }
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "On delete notification: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "On delete notification: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1219,11 +1219,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void OnViewAddedNotification(NotificationInfo info, List<ContactEntry> rows, bool clearExistingRows)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope("ContactDirectoryPagedWatchImpl.OnViewAddedNotification"))
+            using (ScopeTrace scope = TraceTopics.Directories.scope("ContactDirectoryPagedWatchImpl.OnViewAddedNotification"))
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Paged watch got deleted notification. InstanceId={}, Directory={}, rows.Count={}, info={}, clearExistingRows={}",
+                    TraceTopics.Directories.status("Paged watch got deleted notification. InstanceId={}, Directory={}, rows.Count={}, info={}, clearExistingRows={}",
                         _InstanceId, _Metadata.Id, rows.Count, info.ToString(), clearExistingRows);
 
                     // EntryId keys are compared case-insensitively. A repeated id within one
@@ -1238,7 +1238,7 @@ namespace PELMEDEX.IceLib.Directories
                         //make sure this notification is for the most recent filter...
                         if ((_ResultSet._CurrentFilterId != info.FilterId) || (_ResultSet._CurrentSortId != info.SortId))
                         {
-                            TraceTopics.Directories.Warning("Ignoring added notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
+                            TraceTopics.Directories.warning("Ignoring added notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
                                 _InstanceId, _ResultSet._CookieId, _ResultSet._CurrentFilterId, _ResultSet._CurrentSortId, info.FilterId, info.SortId);
                             return;
                         }
@@ -1247,7 +1247,7 @@ namespace PELMEDEX.IceLib.Directories
                         // next lines.
                         if (_ResultSet._TotalCount != info.TotalCount || _ResultSet._FilteredCount != info.FilteredCount)
                         {
-                            TraceTopics.Directories.Status("Contact count changed: InstanceId={}, oldFilteredCount={}, newFilteredCount={}, oldTotalContact={}, newTotalContacts={}",
+                            TraceTopics.Directories.status("Contact count changed: InstanceId={}, oldFilteredCount={}, newFilteredCount={}, oldTotalContact={}, newTotalContacts={}",
                                 _InstanceId, _ResultSet._FilteredCount, info.FilteredCount, _ResultSet._TotalCount, info.TotalCount);
                             filteredOrTotalContactCountChanged = true;
                         }
@@ -1274,7 +1274,7 @@ namespace PELMEDEX.IceLib.Directories
 
                             if (oldEntry == null)
                             {
-                                TraceTopics.Directories.Status("Paged watch add new contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
+                                TraceTopics.Directories.status("Paged watch add new contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
 
                                 newlyAddedRows[entry.EntryId] = entry;
 
@@ -1296,7 +1296,7 @@ namespace PELMEDEX.IceLib.Directories
                                 //Add on event that already exists should be converted to a changed event
                                 addEventFiredOnAlreadyExistingContacts[entry.EntryId] = entry;
 
-                                TraceTopics.Directories.Status("Paged watch got a add event, but the contact already exists. This event will be converted to a changed event.: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
+                                TraceTopics.Directories.status("Paged watch got a add event, but the contact already exists. This event will be converted to a changed event.: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
                             }
 
                             if (clearExistingRows == true)
@@ -1308,7 +1308,7 @@ namespace PELMEDEX.IceLib.Directories
 
                         //existingContactsConvertedToChanged will contain all older rows that still need deleting after this Add refresh.
 
-                        TraceTopics.Directories.Status("We have {} items to delete as a result of refresh operation", existingContactsConvertedToChanged.Count);
+                        TraceTopics.Directories.status("We have {} items to delete as a result of refresh operation", existingContactsConvertedToChanged.Count);
 
                         // Candidates that the refresh did not resend are removed from the page.
                         foreach (string deleteID in existingContactsConvertedToChanged.Keys)
@@ -1318,7 +1318,7 @@ namespace PELMEDEX.IceLib.Directories
 
                             if (oldEntry != null)
                             {
-                                TraceTopics.Directories.Status("Contact {} no longer exists in this directory as a result of refresh operation.", deleteID);
+                                TraceTopics.Directories.status("Contact {} no longer exists in this directory as a result of refresh operation.", deleteID);
                                 _ResultSet._RowResults.Remove(oldEntry);
                             }
                         }
@@ -1328,13 +1328,13 @@ namespace PELMEDEX.IceLib.Directories
                     // same position used by OnViewDeletedNotification.
                     if (existingContactsConvertedToChanged.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged Watch calling _ParentContactDirectory.OnObjectsAdded as special case of refresh / initial load: InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.status("Paged Watch calling _ParentContactDirectory.OnObjectsAdded as special case of refresh / initial load: InstanceId={}", _InstanceId);
                         _ParentContactDirectory.OnObjectsChanged(null, null, new List<ContactEntry>(existingContactsConvertedToChanged.Values));
                     }
 
                     if (newlyAddedRows.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged Watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.status("Paged Watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
                         _ParentContactDirectory.OnObjectsChanged(null, new List<ContactEntry>(newlyAddedRows.Values), null);
                     }
 
@@ -1350,13 +1350,13 @@ namespace PELMEDEX.IceLib.Directories
                     // callbacks run outside _SyncRoot.
                     if (filteredOrTotalContactCountChanged == true)
                     {
-                        TraceTopics.Directories.Status("Paged Watch calling _ParentContactDirectory.OnContactCountChanged: InstanceId={}.", _InstanceId);
+                        TraceTopics.Directories.status("Paged Watch calling _ParentContactDirectory.OnContactCountChanged: InstanceId={}.", _InstanceId);
                         _ParentContactDirectory.OnContactCountChanged(info.FilteredCount, info.TotalCount);
                     }
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "On added notification: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "On added notification: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1365,11 +1365,11 @@ namespace PELMEDEX.IceLib.Directories
 
         private void OnViewChangedNotification(NotificationInfo info, List<ContactEntry> rows)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope("ContactDirectoryPagedWatchImpl.OnViewChangedNotification"))
+            using (ScopeTrace scope = TraceTopics.Directories.scope("ContactDirectoryPagedWatchImpl.OnViewChangedNotification"))
             {
                 try
                 {
-                    TraceTopics.Directories.Status("Paged watch got change notification. InstanceId={}, Directory={}, rows.Count={}, info={}",
+                    TraceTopics.Directories.status("Paged watch got change notification. InstanceId={}, Directory={}, rows.Count={}, info={}",
                         _InstanceId, _Metadata.Id, rows.Count, info.ToString());
 
                     List<Enum> changedProperties = null;
@@ -1380,7 +1380,7 @@ namespace PELMEDEX.IceLib.Directories
                         //make sure this notification is for the most recent filter...
                         if ((_ResultSet._CurrentFilterId != info.FilterId) || (_ResultSet._CurrentSortId != info.SortId))
                         {
-                            TraceTopics.Directories.Warning("Ignoring changed notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
+                            TraceTopics.Directories.warning("Ignoring changed notification: InstanceId={}, cookieId: {}, expected filter/sort: {}/{}, got {}/{}",
                                 _InstanceId, _ResultSet._CookieId, _ResultSet._CurrentFilterId, _ResultSet._CurrentSortId, info.FilterId, info.SortId);
                             return;
                         }
@@ -1400,7 +1400,7 @@ namespace PELMEDEX.IceLib.Directories
                             // the existing page instance with the new values merged into it, not
                             // the incoming entry.
                             bool changesFound = UpdateObjectInCache(entry, out newEntry, out changedProperties);
-                            TraceTopics.Directories.Status("Paged watch InstanceId={} got changesFound = {} for entry = {}", _InstanceId, changesFound, entry.EntryId);
+                            TraceTopics.Directories.status("Paged watch InstanceId={} got changesFound = {} for entry = {}", _InstanceId, changesFound, entry.EntryId);
                             if (changesFound)
                             {
                                 if (changedRows == null)
@@ -1415,28 +1415,28 @@ namespace PELMEDEX.IceLib.Directories
                             else
                             {
                                 //changed events that are ignored because they are outside of the paging request range are normal and expected to occur.
-                                TraceTopics.Directories.Status("Paged watch ignoring change on contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
+                                TraceTopics.Directories.status("Paged watch ignoring change on contact: InstanceId={}, entry: {}", _InstanceId, entry.EntryId);
                             }
                         }
                     }
 
                     if (changedRows != null && changedRows.Count > 0)
                     {
-                        TraceTopics.Directories.Status("Paged watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
+                        TraceTopics.Directories.status("Paged watch calling _ParentContactDirectory.OnObjectsChanged: InstanceId={}", _InstanceId);
                         // A count change is reported separately only when no row changed. When
                         // rows changed, only OnObjectsChanged is called.
                         _ParentContactDirectory.OnObjectsChanged(changedRows, null, null);
                     }
                     else if (countChanged == true)
                     {
-                        TraceTopics.Directories.Status("Paged Watch calling _ParentContactDirectory.OnContactCountChanged: InstanceId={}.", _InstanceId);
+                        TraceTopics.Directories.status("Paged Watch calling _ParentContactDirectory.OnContactCountChanged: InstanceId={}.", _InstanceId);
                         _ParentContactDirectory.OnContactCountChanged(info.FilteredCount, info.TotalCount);
                     }
 
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex, "On change notification: InstanceId={}", _InstanceId);
+                    TraceTopics.Directories.exception(ex, "On change notification: InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -1444,7 +1444,7 @@ namespace PELMEDEX.IceLib.Directories
 
         internal static void HandleDirectoryFilterCreatedNotification(DirectoriesManager manager, Message message)
         {
-            using (ScopeTrace scope = TraceTopics.Directories.Scope())
+            using (ScopeTrace scope = TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -1457,7 +1457,7 @@ namespace PELMEDEX.IceLib.Directories
                     int totalCount = reader.ReadInt32();
                     int filteredCount = reader.ReadInt32();
 
-                    TraceTopics.Directories.Status("Got eThinManagerEvt_DirectoryFilterCreated: cookieId={}, filterId={}, sortId={}, totalCount={}, filteredCount={}",
+                    TraceTopics.Directories.status("Got eThinManagerEvt_DirectoryFilterCreated: cookieId={}, filterId={}, sortId={}, totalCount={}, filteredCount={}",
                         cookieId, filterId, sortId, totalCount, filteredCount);
 
                     // Cookies come from one static generator, so a cookie normally identifies a
@@ -1465,7 +1465,7 @@ namespace PELMEDEX.IceLib.Directories
                     List<ContactDirectoryPagedWatchImpl> watches = manager.FindPagedWatchesByCookieId(cookieId);
                     if (watches != null)
                     {
-                        TraceTopics.Directories.Status("Found {} watches with cookieId={}", watches.Count, cookieId);
+                        TraceTopics.Directories.status("Found {} watches with cookieId={}", watches.Count, cookieId);
                         foreach (ContactDirectoryPagedWatchImpl watch in watches)
                         {
                             // The arguments are passed as filtered, then total, reversing the read
@@ -1476,7 +1476,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception ex)
                 {
-                    TraceTopics.Directories.Exception(ex);
+                    TraceTopics.Directories.exception(ex);
                     throw;
                 }
             }
@@ -1557,7 +1557,7 @@ namespace PELMEDEX.IceLib.Directories
 
         internal void ProcessWaitingNotifications()
         {
-            TraceTopics.Directories.Status("Invoked.");
+            TraceTopics.Directories.status("Invoked.");
             lock (_WaitingNotifications)
             {
                 // The count is dropped first because Start and Change can nest.
@@ -1570,7 +1570,7 @@ namespace PELMEDEX.IceLib.Directories
                 // queued until it finishes and replays them.
                 if (_WaitingOnWatchCount != 0)
                 {
-                    TraceTopics.Directories.Verbose("We are waiting on a watch to complete, not processing.");
+                    TraceTopics.Directories.verbose("We are waiting on a watch to complete, not processing.");
                     return;
                 }
 

@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Directories.Protocols.Dotnet;
 
 namespace PELMEDEX.IceLib.Directories
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
-using PELMEDEX.IceLib.Directories.Protocols.Dotnet;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories
@@ -232,7 +231,7 @@ namespace PELMEDEX.IceLib.Directories
             {
                 // Sort keys print as "+" for ascending and "-" for any other direction, followed
                 // by the property name, for example "+LastName;".
-                sb.AppendFormat("{0}{1};", (item.SortDirection == ContactSortDirection.Ascending ? "+" : "-"), item.Property.ToString());
+                sb.AppendFormat("{0}{1};", (item.SortDirection == System.ComponentModel.ListSortDirection.Ascending ? "+" : "-"), item.Property.ToString());
             }
             if (SortItems.Count == 0)
             {

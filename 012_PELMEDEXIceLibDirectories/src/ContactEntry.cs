@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Directories.Protocols;
-using PELMEDEX.IceLib.Directories.Protocols.Dotnet;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Directories.Protocols;
-using PELMEDEX.IceLib.Directories.Protocols.Dotnet;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories

@@ -6,12 +6,6 @@ using System.Text;
 using System.Threading;
 
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Directories.SubmitCommon.Messages;
-using PELMEDEX.Alertaholic;
-using PELMEDEX.IceLib.Environment;
-using PELMEDEX.IceLib.Provisioning.Administration;
-using PELMEDEX.IceLib.Directories.Common;
-using PELMEDEX.Util.Assertion;
 using System.Linq;
 
 namespace PELMEDEX.IceLib.Directories

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using PELMEDEX.Alertaholic;
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.Util.Assertion;
 
 namespace PELMEDEX.IceLib.Directories
 {

@@ -1,5 +1,4 @@
 using System;
-using PELMEDEX.IceLib.Interactions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib.Internal;

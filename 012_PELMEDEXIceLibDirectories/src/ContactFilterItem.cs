@@ -1,4 +1,3 @@
-using PELMEDEX.Alertaholic;
 
 namespace PELMEDEX.IceLib.Directories
 {

@@ -1,11 +1,7 @@
 using PELMEDEX.IceLib.Connection;
 
-using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.InputDevice;
-using PELMEDEX.IceLib.Conferencing.Step;
 
 using PELMEDEX.ThinBridge;
-using PELMEDEX.IceLib.Conferencing;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories

@@ -1,6 +1,5 @@
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Types;
 using System;
 using System.Collections.Generic;
 
@@ -167,7 +166,7 @@ namespace PELMEDEX.IceLib.Directories
             }
             catch (Exception ex)
             {
-                TraceTopics.Directories.Exception(ex);
+                TraceTopics.Directories.exception(ex);
                 throw;
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
 using System.ComponentModel;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Directories

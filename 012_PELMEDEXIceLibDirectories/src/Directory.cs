@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Interactions.Attributes;
-using PELMEDEX.IceLib.Topology;
-using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Directories.Properties;
 

@@ -30,7 +30,7 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         internal DirectoryEventArgs(SortedList<TWatchedObject, List<Enum>> changedProperties, List<TWatchedObject> added, List<TWatchedObject> removed, PendingEntries pendingEntries)
         {
-            using (TraceScope traceScope = TraceTopics.Directories.TraceScope())
+            using (ScopeTrace traceScope = TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -70,7 +70,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception e)
                 {
-                    TraceTopics.Directories.Exception(e);
+                    TraceTopics.Directories.exception(e);
                     throw;
                 }
             }

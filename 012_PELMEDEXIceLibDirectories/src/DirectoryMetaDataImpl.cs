@@ -61,17 +61,17 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         public List<Enum> DoMergeDiff(DirectoryMetadataImpl newData)
         {
-            using (TraceTopics.Directories.TraceScope())
+            using (TraceTopics.Directories.scope())
             {
                 try
                 {
                     List<Enum> foundDifferences = new List<Enum>();
 
-                    TraceTopics.Directories.Status("Metadata id: New={}: Orig={}", newData.Id, Id);
+                    TraceTopics.Directories.status("Metadata id: New={}: Orig={}", newData.Id, Id);
                     // Ids are compared case-insensitively, so "Dir1" and "dir1" still merge.
                     if (string.Compare(newData.Id, Id, true) != 0)
                     {
-                        TraceTopics.Directories.Error("Metadata ids do not line up!");
+                        TraceTopics.Directories.error("Metadata ids do not line up!");
                         // On a mismatch nothing is copied, and the null result looks the same as
                         // "no differences".
                         return null;
@@ -139,7 +139,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception e)
                 {
-                    TraceTopics.Directories.Exception(e);
+                    TraceTopics.Directories.exception(e);
                     throw;
                 }
             }

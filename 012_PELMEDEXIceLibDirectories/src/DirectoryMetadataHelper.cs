@@ -16,7 +16,7 @@ namespace PELMEDEX.IceLib.Directories
         /// </summary>
         public List<Enum> HelperMergeDiff(DirectoryMetadata origEntry, DirectoryMetadata newEntry)
         {
-            using (TraceTopics.Directories.TraceScope())
+            using (TraceTopics.Directories.scope())
             {
                 try
                 {
@@ -24,7 +24,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
                 catch (Exception e)
                 {
-                    TraceTopics.Directories.Exception(e);
+                    TraceTopics.Directories.exception(e);
                     throw;
                 }
             }

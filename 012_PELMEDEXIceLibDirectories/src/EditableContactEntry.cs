@@ -1,5 +1,4 @@
 using System;
-using PELMEDEX.IceLib.Framework;
 
 namespace PELMEDEX.IceLib.Directories
 {

@@ -68,11 +68,11 @@ namespace PELMEDEX.IceLib.Directories
                                 // duplicate source the first entry is kept.
                                 if (source == ContactSource.Unknown)
                                 {
-                                    TraceTopics.Directories.Warning("Contact source was unknown, this entry will not be added to the ExternalContactEntries collection.\n{}", StreamHelpers.TraceDictionary("External Contact Entries: ", null, entry.GetFields(), null));
+                                    TraceTopics.Directories.warning("Contact source was unknown, this entry will not be added to the ExternalContactEntries collection.\n{}", StreamHelpers.TraceDictionary("External Contact Entries: ", null, entry.GetFields(), null));
                                 }
                                 else if(_ExternalContactEntries.ContainsKey(source))
                                 {
-                                    TraceTopics.Directories.Warning("Contact source with the same designation was already found, so this entry will not be added to the ExternalContactEntries collection.\n{}", StreamHelpers.TraceDictionary("External Contact Entries: ", null, entry.GetFields(), null));
+                                    TraceTopics.Directories.warning("Contact source with the same designation was already found, so this entry will not be added to the ExternalContactEntries collection.\n{}", StreamHelpers.TraceDictionary("External Contact Entries: ", null, entry.GetFields(), null));
                                 }
                                 else
                                 {
@@ -81,13 +81,13 @@ namespace PELMEDEX.IceLib.Directories
                             }
                             else
                             {
-                                TraceTopics.Directories.Warning("Attempted to parse unknown tag {}", element.Name.LocalName);
+                                TraceTopics.Directories.warning("Attempted to parse unknown tag {}", element.Name.LocalName);
                             }
                         }
                     }
                     else
                     {
-                        TraceTopics.Directories.Warning("Attempted to parse unknown root tag {}", root.Name.LocalName);
+                        TraceTopics.Directories.warning("Attempted to parse unknown root tag {}", root.Name.LocalName);
                     }
                 }
 

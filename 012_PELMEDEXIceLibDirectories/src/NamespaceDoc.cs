@@ -1,5 +1,8 @@
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
 
 namespace PELMEDEX.IceLib.Directories
 {

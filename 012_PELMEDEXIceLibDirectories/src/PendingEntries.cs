@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Directories.DataAccess;
 using Object = System.Object;
 
 namespace PELMEDEX.IceLib.Directories

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Interactions;
 
 namespace PELMEDEX.IceLib.Directories
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Globalization;
 using System.Collections.Generic;
-using PELMEDEX.Alliances;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.Alliances.Common;
 using PELMEDEX.IceLib.Internal;
 using System.Linq;
 

@@ -1,12 +1,8 @@
 using System.Runtime.CompilerServices;
-using PELMEDEX.Alliances.Diagnostics;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.Alliances;
-using PELMEDEX.Alliances.Common;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib;
-using PELMEDEX.Alliances.InteractionHelpers;
 
 namespace PELMEDEX.IceLib.QualityManagement
 {

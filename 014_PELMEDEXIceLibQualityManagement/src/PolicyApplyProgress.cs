@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Notifier;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using System.Resources;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.Collections;
 
 #endregion
 

@@ -7,8 +7,6 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
-using i3_dotnet_tracing;
-using Status=PELMEDEX.ThinBridge.Types.Status;
 
 #pragma warning disable 1591
 
@@ -77,7 +75,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// </summary>
         public void StartWatching()
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
             {
                 using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
                 {
@@ -102,8 +100,8 @@ namespace PELMEDEX.IceLib.QualityManagement
         public void StartWatchingAsync(AsyncCompletedEventHandler completedCallback, object userState)
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(taskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(taskId))
             {
                 TraceTopics.QualityManagement.status("Invoked.");
                 try
@@ -128,8 +126,8 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// </summary>
         private void StartWatchingAsyncPerformTask(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
             {
                 TraceTopics.QualityManagement.status("Invoked.");
@@ -152,8 +150,8 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// </summary>
         private void StartWatchingAsyncCompleted(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 TraceTopics.QualityManagement.note("Invoked.");
                 AsyncCompletedEventHandler completedCallback = asyncState.CompletedCallback;
@@ -190,7 +188,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// <returns>true if the connection is watching the recorder policy.</returns>
         public bool IsWatching()
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
             {
                 try
                 {
@@ -222,7 +220,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// </summary>
         public void StopWatching()
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
             {
                 using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
                 {
@@ -247,8 +245,8 @@ namespace PELMEDEX.IceLib.QualityManagement
         public void StopWatchingAsync(AsyncCompletedEventHandler completedCallback, object userState)
         {
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(taskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(taskId))
             {
                 TraceTopics.QualityManagement.status("Invoked.");
                 try
@@ -266,8 +264,8 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         private void StopWatchingAsyncPerformTask(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
             {
                 TraceTopics.QualityManagement.status("Invoked.");
@@ -286,8 +284,8 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         private void StopWatchingAsyncCompleted(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 TraceTopics.QualityManagement.note("Invoked.");
                 AsyncCompletedEventHandler completedCallback = asyncState.CompletedCallback;
@@ -340,7 +338,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// <param name="recorderPolicies">The dictionary of recorder policies.</param>
         public void SetRecorderPolicies(IDictionary<string, string> recorderPolicies)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
             using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
             {
 
@@ -384,8 +382,8 @@ namespace PELMEDEX.IceLib.QualityManagement
             // Arguments are checked on the caller's thread, so bad input throws here instead of
             // arriving through the callback.
             long taskId = _AsyncTaskTracker.CreateTaskId();
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(taskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(taskId))
             {
                 try
                 {
@@ -414,8 +412,8 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         private void SetRecorderPoliciesAsyncPerformTask(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             using (ScopeTrace scope = TraceTopics.QualityManagement.scope())
             {
                 TraceTopics.QualityManagement.status("Invoked.");
@@ -434,8 +432,8 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         private void SetRecorderPoliciesAsyncCompleted(AsyncRecorderPolicyState asyncState)
         {
-            using (TraceContext context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
-            using (TraceContext taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer context = TraceContext.SessionIdFromSession(_RecorderPolicyCache.Session))
+            using (ContextAttributeTracer taskContext = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 TraceTopics.QualityManagement.note("Invoked.");
                 AsyncCompletedEventHandler completedCallback = asyncState.CompletedCallback;

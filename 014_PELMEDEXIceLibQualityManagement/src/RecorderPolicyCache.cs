@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Objects;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.Collections;
 using PELMEDEX.ThinBridge;
-using i3_dotnet_tracing;
 
 #pragma warning disable 1591
 

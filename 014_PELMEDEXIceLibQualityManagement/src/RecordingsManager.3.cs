@@ -187,9 +187,9 @@ namespace PELMEDEX.IceLib.QualityManagement
                 string instanceID = message.Payload.Reader.ReadString();
                 string mpcxId = message.Payload.Reader.ReadString();
 
-                if (n != null)
+                if (HandleRecorderDatabaseUpdate != null)
                 {
-                    n(this, new RecorderDatabaseUpdateEventArgs(notificationType, batchSize, databaseId, instanceID, questionnaireId, personName, numberOfScreenRecords, mpcxId));
+                    HandleRecorderDatabaseUpdate(this, new RecorderDatabaseUpdateEventArgs(notificationType, batchSize, databaseId, instanceID, questionnaireId, personName, numberOfScreenRecords, mpcxId));
                 }
             }
         }
@@ -204,9 +204,9 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 string qdrId = message.Payload.Reader.ReadString();
 
-                if (o != null)
+                if (HandleRecorderQuestionnaireDirectoryRightsChanged != null)
                 {
-                    o(this, new RecorderQuestionnaireDirectoryRightsChangedEventArgs(qdrId));
+                    HandleRecorderQuestionnaireDirectoryRightsChanged(this, new RecorderQuestionnaireDirectoryRightsChangedEventArgs(qdrId));
                 }
             }
         }
@@ -622,8 +622,6 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 case EmailPriority.Low:
                     return InternalEmailImportance.EmailImportance_Low;
-                case EmailPriority.Urgent:
-                    return InternalEmailImportance.EmailImportance_Urgent;
                 case EmailPriority.Normal:
                     return InternalEmailImportance.EmailImportance_Normal;
                 case EmailPriority.High:

@@ -9,13 +9,7 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Ion.Serialization;
-using PELMEDEX.Ion.Values;
-using PELMEDEX.Licensing.Ic;
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.IceLib.Common;
-using PELMEDEX.ThinBridge.IceLib.Connection;
-using PELMEDEX.ThinBridge.ThinClient;
-using PELMEDEX.Alliances.Media;
 
 namespace PELMEDEX.IceLib.QualityManagement
 {

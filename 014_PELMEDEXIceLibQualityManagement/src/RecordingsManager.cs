@@ -5,11 +5,7 @@ using System.Runtime.InteropServices;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Criteria;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Logging;
-using PELMEDEX.IceLib.Logging.Criteria;
-using PELMEDEX.InteropServices;
 using PELMEDEX.Ion.Serialization;
 using PELMEDEX.ThinBridge;
 
@@ -141,7 +137,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                header1: 629);  // Message Type: 629 - MSG_REGISTER_USER
+                eventId: 629);  // Message Type: 629 - MSG_REGISTER_USER
 
             // Create payload
             message.Payload.Writer.Write(_Session.UserId);
@@ -279,10 +275,10 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 // Complete using the ProcessCompletedEventArgs
                 var asyncCompletedEventArgs = new RegisterUserCompletedEventArgs(
-                    registerUserData: asyncState.RegisterUserData,
-                    processException: asyncState.Exception,
-                    processCancelled: asyncState.Cancelled,
-                    processUserState: asyncState.UserState);
+                    userData: asyncState.RegisterUserData,
+                    error: asyncState.Exception,
+                    cancelled: asyncState.Cancelled,
+                    userState: asyncState.UserState);
 
                 EventHelper.SafeRaise(asyncState._RegisterUserCompletedCallback, this, asyncCompletedEventArgs, TraceTopics.QualityManagement, _InstanceId);
             }
@@ -295,7 +291,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                header1: 629);  // Message Type: 629 - MSG_REGISTER_USER
+                eventId: 629);  // Message Type: 629 - MSG_REGISTER_USER
 
             // Create payload
             message.Payload.Writer.Write(_Session.UserId);
@@ -445,7 +441,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                header1: 628);  // Message Type: 628 - MSG_GET_RECORDER_EMAIL_SETTINGS
+                eventId: 628);  // Message Type: 628 - MSG_GET_RECORDER_EMAIL_SETTINGS
 
             // The reply is not parsed. Only an error from the send surfaces, as an exception.
             _Session.SendMessageAndThrowIfError(message);
@@ -468,7 +464,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                 // Create the state object
                 asyncState = new AsyncRecordingsManagerState(
-                    taskId: taskId,
+                    taskid: taskId,
                     completedCallback: completedCallback,
                     userState: userState);
 
@@ -552,7 +548,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     // Create the state object
                     asyncState = new AsyncRecordingsManagerState(
-                        recordingId: recordingId,
+                        stringValue: recordingId,
                         mediaType: mediaType,
                         screenRecordingParticipantId: screenRecordingParticipantId,
                         attachmentId: attachmentId,
@@ -751,7 +747,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                 // Describe the message
                 Message message = _Session.CreateMessage(
-                    header1: 845);  // Message Type: 845 - MSG_GET_RECORDING_PLAYBACK_URI2_SECURE
+                    eventId: 845);  // Message Type: 845 - MSG_GET_RECORDING_PLAYBACK_URI2_SECURE
 
                 // This writer wraps the payload stream, so the marker framing and fields go into
                 // the same message body that the session sends.

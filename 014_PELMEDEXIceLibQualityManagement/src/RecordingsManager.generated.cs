@@ -93,7 +93,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         internal bool ArchiveRecording(Guid recordingId, int mediaType, int recordingType, string mediaUri, string mediaKey, InteractionId callId, DateTime dateTime, int attachmentId, int size, int duration, string ani, string dnis, string localParticipant, string localGroup, List<string> participants, int direction, List<string> tags, List<string[]> customAttributes, Uri archiveDirNVolPrefix, long maxSize, int socialPlatform, string socialChannelId, string socialChannelName, string socialKeywords, string socialPage)
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
@@ -104,7 +104,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     // Logs with the instance id, then uses a bare throw so the original stack
                     // trace is kept.
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         internal ArchivePath[] GetArchivePaths()
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             {
                 try
                 {
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -170,12 +170,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 return EncryptS3KeyImpl(secretKey);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -195,7 +195,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -206,12 +206,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 return TestS3BucketsAccessImpl(bucket, accountId, secretKey);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -220,12 +220,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 return TestS3BucketsRegionAccessImpl(bucket, accountId, secretKey, region, regionEndpoint);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -298,7 +298,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -308,12 +308,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 SetS3BucketsConfigImpl(buckets);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -336,7 +336,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -347,12 +347,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 return GetS3BucketsConfigImpl();
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -376,7 +376,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -387,7 +387,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 // A null or empty string returns an empty list without a server round trip.
                 if (string.IsNullOrEmpty(configStr))
                 {
@@ -397,7 +397,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -420,7 +420,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex);
+                TraceTopics.QualityManagement.exception(ex);
                 throw;
             }
         }
@@ -431,7 +431,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("Querying recording tags.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
+                TraceTopics.QualityManagement.note("Querying recording tags.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
                 var tags = QueryRecordingTagsImpl(recordingId);
                 // Callers get a read-only wrapper over the list the query built, so they cannot
                 // change it.
@@ -439,7 +439,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -489,7 +489,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             catch (Exception ex)
             {
                 // The public wrapper logs again, so a single failure shows up twice in the trace.
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
@@ -543,10 +543,10 @@ namespace PELMEDEX.IceLib.QualityManagement
             // The task id is created first so that this call, the background task and the
             // completion all trace under the same id.
             var id = _AsyncTaskTracker.CreateTaskId();
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(id))
             {
-                Tracer[TraceTopics.QualityManagement].note("Querying recording tags.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
+                TraceTopics.QualityManagement.note("Querying recording tags.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
                 try
                 {
                     // The recording id travels in the state's StringValue, and the callback is
@@ -556,7 +556,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -564,11 +564,11 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         void QueryRecordingTagsAsyncPerformTask(AsyncRecordingsManagerState asyncState)
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
-            using (Tracer[TraceTopics.QualityManagement].scope())
+            using (TraceTopics.QualityManagement.scope())
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 try
                 {
                     // The result is stored on the state for the completion step to read. Nothing
@@ -577,7 +577,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -585,13 +585,13 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         void QueryRecordingTagsAsyncCompleted(AsyncRecordingsManagerState asyncState)
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 // Error, cancellation and user state are passed straight from the tracked state to
                 // the caller's callback.
                 var e = new QueryRecordingTagsCompletedEventArgs(asyncState.Tags, asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState._QueryRecordingTagsCompletedCallback, this, e, Tracer[TraceTopics.QualityManagement], _InstanceId);
+                EventHelper.SafeRaise(asyncState._QueryRecordingTagsCompletedCallback, this, e, TraceTopics.QualityManagement, _InstanceId);
             }
         }
 
@@ -625,19 +625,19 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("Add tags to the recording.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
+                TraceTopics.QualityManagement.note("Add tags to the recording.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
                 AddRecordingTagsImpl(recordingId, tags);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }
 
         void AddRecordingTagsImpl(string recordingId, IEnumerable<string> tags)
         {
-            using (Tracer[TraceTopics.QualityManagement].scope())
+            using (TraceTopics.QualityManagement.scope())
             {
                 try
                 {
@@ -689,7 +689,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -740,10 +740,10 @@ namespace PELMEDEX.IceLib.QualityManagement
         public void AddRecordingTagsAsync(string recordingId, IEnumerable<string> tags, EventHandler<AsyncCompletedEventArgs> completedCallback, object userState)
         {
             var id = _AsyncTaskTracker.CreateTaskId();
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(id))
             {
-                Tracer[TraceTopics.QualityManagement].note("Add tags to the recording.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
+                TraceTopics.QualityManagement.note("Add tags to the recording.  recordingId={}, InstanceId={}", recordingId, _InstanceId);
                 try
                 {
                     // This overload also carries the tags, which the background step reads back as
@@ -753,7 +753,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -761,11 +761,11 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         void AddRecordingTagsAsyncPerformTask(AsyncRecordingsManagerState asyncState)
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
-            using (Tracer[TraceTopics.QualityManagement].scope())
+            using (TraceTopics.QualityManagement.scope())
             {
-                Tracer[TraceTopics.QualityManagement].note("InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.note("InstanceId={}", _InstanceId);
                 try
                 {
                     // The same validation and send path as the direct call runs here, so rejected
@@ -775,7 +775,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 }
                 catch (Exception ex)
                 {
-                    Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                    TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -783,13 +783,13 @@ namespace PELMEDEX.IceLib.QualityManagement
 
         void AddRecordingTagsAsyncCompleted(AsyncRecordingsManagerState asyncState)
         {
-            using (_Session.SessionIdFromSession())
+            using (TraceContext.SessionIdFromSession(_Session))
             using (PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 // No result is returned for adding tags, so plain AsyncCompletedEventArgs is
                 // enough.
                 var e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
-                EventHelper.SafeRaise(asyncState._CompletedCallback, this, e, Tracer[TraceTopics.QualityManagement], _InstanceId);
+                EventHelper.SafeRaise(asyncState._CompletedCallback, this, e, TraceTopics.QualityManagement, _InstanceId);
             }
         }
         #endregion
@@ -821,12 +821,12 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                Tracer[TraceTopics.QualityManagement].note("Removing tags from recording. recordingId={}, InstanceId={}", recordingId, _InstanceId);
+                TraceTopics.QualityManagement.note("Removing tags from recording. recordingId={}, InstanceId={}", recordingId, _InstanceId);
                 RemoveRecordingTagsImpl(recordingId, tags);
             }
             catch (Exception ex)
             {
-                Tracer[TraceTopics.QualityManagement].exception(ex, "InstanceId={}", _InstanceId);
+                TraceTopics.QualityManagement.exception(ex, "InstanceId={}", _InstanceId);
                 throw;
             }
         }

@@ -87,4 +87,14 @@ namespace PELMEDEX.IceLib.QualityManagement
         Retention,
         Security,
     }
+
+    /// <summary>
+    /// The importance that an e-mailed recording is sent with, written to the server as a uint.
+    /// </summary>
+    internal enum InternalEmailImportance
+    {
+        EmailImportance_Low = 0,
+        EmailImportance_Normal = 1,
+        EmailImportance_Important = 2,
+    }
 }

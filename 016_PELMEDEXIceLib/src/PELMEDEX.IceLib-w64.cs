@@ -783,6 +783,10 @@ namespace PELMEDEX.IceLib.Internal
             {
                 exception = e;
             }
+            catch (EntryPointNotFoundException e)
+            {
+                exception = e;
+            }
 
             // This runs only after one of the two caught exceptions. The result defaults to not
             // remote, so callers keep working without the metric.

@@ -205,7 +205,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
                     chainStringBuilder.AppendLine(chainElement.Certificate.ToString());
                     chainStringBuilder.Append("Information: ");
                     chainStringBuilder.AppendLine(chainElement.Information);
-                    foreach (var status in chainElement.ChainElementStatus)
+                    foreach (var status in chainElement.ChainElementStatus ?? new X509ChainStatus[0])
                     {
                         chainStringBuilder.AppendLine("Status:");
                         chainStringBuilder.AppendLine(status.Status.ToString());

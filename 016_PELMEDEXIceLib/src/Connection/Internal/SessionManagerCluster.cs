@@ -510,7 +510,7 @@ namespace PELMEDEX.IceLib.Connection.Internal
                 var rawHosts = BuildResolvedSessionManagerInstances(rawEndpoint);
                 foreach (var instance in rawHosts)
                 {
-                    var port = (HostEndpoint.IsWebSocketHost(instance.SessionManagerName)) ? parameters.RawEndpoint.Port : 3952;
+                    var port = parameters.RawEndpoint.Port;
                     debugtext.AppendLine(instance.SessionManagerName);
                     endPointsToReturn.Add(new HostEndpoint(instance.SessionManagerName, port, parameters.UnitTestsHint));
                 }

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using Xunit;
+
+namespace PELMEDEX.Tests.Session
+{
+    public class SessionConnectTests : IClassFixture<StandInFixture>
+    {
+        private readonly StandInFixture _Fixture;
+
+        public SessionConnectTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        private void Connect(IceLib.Connection.Session session, string user, string password)
+        {
+            session.Connect(new SessionSettings(), new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
+                new ICAuthSettings(user, password), new StationlessSettings());
+        }
+
+        [Fact]
+        public void ConnectsAsUserFromDataFileAndDisconnects()
+        {
+            var states = new List<ConnectionState>();
+            using (var session = new IceLib.Connection.Session())
+            {
+                session.ConnectionStateChanged += (sender, e) => { lock (states) states.Add(e.State); };
+
+                Connect(session, "alice", "alice-secret");
+                Assert.Equal(ConnectionState.Up, session.ConnectionState);
+                Assert.Equal("alice", session.UserId);
+                Assert.Equal("7001", session.EffectiveStation);
+
+                session.Disconnect();
+                Assert.Equal(ConnectionState.Down, session.ConnectionState);
+            }
+            lock (states)
+            {
+                Assert.Equal(new[] { ConnectionState.Up, ConnectionState.Down }, states.Where(s => s == ConnectionState.Up || s == ConnectionState.Down).ToArray());
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordIsRefused()
+        {
+            using (var session = new IceLib.Connection.Session())
+            {
+                var ex = Assert.Throws<IceLibConnectionException>(() => Connect(session, "alice", "not-her-password"));
+                Assert.Equal(-2147221503, ex.ErrorCode); // E_I3ERR_AUTHENTICATION
+                Assert.NotEqual(ConnectionState.Up, session.ConnectionState);
+            }
+        }
+
+        [Fact]
+        public void UnknownUserIsRefused()
+        {
+            using (var session = new IceLib.Connection.Session())
+            {
+                var ex = Assert.Throws<IceLibConnectionException>(() => Connect(session, "mallory", "anything"));
+                Assert.Equal(-2147221497, ex.ErrorCode); // E_I3ERR_UNKNOWN_USER
+                Assert.NotEqual(ConnectionState.Up, session.ConnectionState);
+            }
+        }
+    }
+}
