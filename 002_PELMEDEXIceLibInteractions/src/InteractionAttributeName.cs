@@ -177,6 +177,16 @@ namespace PELMEDEX.IceLib.Interactions
 		public static readonly string Notes = AttributeKey.Note.Name;
 
 		/// <summary>
+		/// The name of the attribute that holds a memo left on the interaction.
+		/// </summary>
+		public static readonly string Memo = "Eic_Memo";
+
+		/// <summary>
+		/// The name of the attribute that holds a note, kept apart from <see cref="Notes"/>.
+		/// </summary>
+		public static readonly string Note = "Eic_Notes";
+
+		/// <summary>
 		/// The name of the attribute that contains the log of all executed commands on the interaction for
 		/// active interactions on calls and recorded interactions.
 		/// </summary>

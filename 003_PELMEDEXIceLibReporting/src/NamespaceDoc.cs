@@ -1,3 +1,8 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PELMEDEX.IceLib.Configuration")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
+
 namespace PELMEDEX.IceLib.Reporting
 {
     /// <summary>

@@ -257,7 +257,7 @@ namespace PELMEDEX.IceLib.Reporting
                     ETag = filePath.ETag,
                     Md5Hash = filePath.Md5Hash,
                     FileType = Connection.ServerFileType.Reports,
-                    CacheFileType = FileCacheHelper.CacheFileType.Image,
+                    CacheFileType = FileCacheHelper.CacheFileType.CrystalReportTemplate,
                     Key = Path.GetFileName(filePath.ServerFileName),
                     UseFallbackMethod = false,
                     AllowStaleData = false,

@@ -25,7 +25,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
             switch(attrKey)
             {
-                case InteractionAttributeName.Memo:
+                case var _ when attrKey == InteractionAttributeName.Memo:
                     // Values at or under 400 characters pass through untouched, so a 400-character
                     // memo keeps all of it and a 401-character one loses its last character.
                     if(attrValue != null && attrValue.Length > 400)
@@ -36,7 +36,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                     }
                     break;
 
-                case InteractionAttributeName.Notes:
+                case var _ when attrKey == InteractionAttributeName.Notes:
                     // Notes keep at most 2000 characters, while a shorter value passes through
                     // unchanged.
                     if(attrValue != null && attrValue.Length > 2000)
@@ -61,9 +61,9 @@ namespace PELMEDEX.IceLib.ProcessAutomation
             switch(attributeName)
             {
                 // Note is excluded from filtering even though EditAttribute does not trim it.
-                case InteractionAttributeName.Note:
-                case InteractionAttributeName.Notes:
-                case InteractionAttributeName.Memo:
+                case var _ when attributeName == InteractionAttributeName.Note:
+                case var _ when attributeName == InteractionAttributeName.Notes:
+                case var _ when attributeName == InteractionAttributeName.Memo:
                     bRetVal = false;
                     break;
             }

@@ -38,10 +38,10 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         /// <param name="dataValuesVersion">Data Values Version</param>
         internal PageCommand(WorkItemInteraction scriptInteraction, PageCommandType type, string commandId, string commandName, string commandData, string dataValuesVersion)
         {
-            // All arguments are checked up front; the type must not be Empty and no string may be
+            // All arguments are checked up front; the type must not be None and no string may be
             // null.
             Guard.ArgumentNotNull(scriptInteraction, "scriptInteraction");
-            if (type == PageCommandType.Empty)
+            if (type == PageCommandType.None)
             {
                 // The error text is localised through the interaction's session.
                 throw new ArgumentException(Localization.LoadString(scriptInteraction.InteractionsManager.Session, "EMPTY_VALUE_ERROR"), "type");

@@ -4,9 +4,9 @@ using System.Linq;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.Diagnostics.Internal;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.ProcessAutomation
 {

@@ -49,7 +49,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
         private readonly ManagedWeakReferenceCache<string, ProcessInstanceCache>
             _ProcessInstanceCaches = new ManagedWeakReferenceCache<string, ProcessInstanceCache>(
-                ManagedWeakReferenceCacheContainer.Dictionary, StringComparer.InvariantCultureIgnoreCase, TraceTopics.ProcessAutomation);
+                ManagedWeakReferenceCacheContainer.Dictionary, (IEqualityComparer<string>)StringComparer.InvariantCultureIgnoreCase, TraceTopics.ProcessAutomation);
 
         private readonly ManagedWeakReferenceCache<uint, WorkItemInteractionCache>
             _WorkItemInteractionCaches = new ManagedWeakReferenceCache<uint, WorkItemInteractionCache>(TraceTopics.ProcessAutomation);

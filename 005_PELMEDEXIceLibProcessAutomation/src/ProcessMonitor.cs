@@ -6,6 +6,7 @@ using System.ComponentModel;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.ProcessAutomation
 {

@@ -6,8 +6,8 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Settings;
 using PELMEDEX.ThinBridge;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.ProcessAutomation
 {

@@ -3,12 +3,7 @@ using System.Linq;
 using System.ComponentModel;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data;
-using PELMEDEX.IceLib.Data.Transaction.Builders;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Capabilities;
-using PELMEDEX.IceLib.Interactions.Interfaces;
-using PELMEDEX.IceLib.Internal.Config;
-using PELMEDEX.Singularity.VoiceCore;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Reporting.Interactions

@@ -259,7 +259,7 @@ namespace PELMEDEX.IceLib.Reporting.Interactions
             {
                 // The exception is logged and then rethrown with `throw;`, which keeps the
                 // original stack trace. No partly built snapshot escapes.
-                Internal.TraceTopics.Reporting.exception(e);
+                PELMEDEX.IceLib.Internal.TraceTopics.Reporting.exception(e);
                 throw;
             }
         }

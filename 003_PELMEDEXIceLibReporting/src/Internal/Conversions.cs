@@ -23,6 +23,18 @@ namespace PELMEDEX.IceLib.Reporting.Internal
             return ConvertTimeSpanToString(timeSpan);
         }
 
+        /// <summary>
+        /// Converts a string to a <see cref="DateTime"/>.
+        /// </summary>
+        /// <param name="value">The string to convert</param>
+        /// <param name="defaultValue">The value returned when the string is empty or not a date</param>
+        /// <returns>The string as a <see cref="DateTime"/>, or <paramref name="defaultValue"/>.</returns>
+        public static DateTime ConvertToDateTime(string value, DateTime defaultValue)
+        {
+            DateTime result;
+            return DateTime.TryParse(value, out result) ? result : defaultValue;
+        }
+
         #endregion
 
         #region Private static methods

@@ -265,4 +265,26 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// </summary>
         Informational = 0x04
     }
+
+    /// <summary>
+    /// Return codes of the reporting stored procedures, read from TransactionData.ReturnCode.
+    /// </summary>
+    internal enum ExecuteProcedureReturnValue
+    {
+        /// <summary>
+        /// The procedure ran and reported success.
+        /// </summary>
+        Success = 0
+    }
+
+    /// <summary>
+    /// Version numbers that reporting metadata records start with.
+    /// </summary>
+    internal enum ReportingVersions
+    {
+        /// <summary>
+        /// The version number given to a newly added or imported record.
+        /// </summary>
+        ImportedConfigVersionNumber = 1
+    }
 }

@@ -80,7 +80,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             {
                 // Each failure is traced and then rethrown with a bare throw, which keeps the
                 // original exception and its stack trace for the caller.
-                TraceTopics.Reporting.Exception(e);
+                TraceTopics.Reporting.exception(e);
                 throw;
             }
         }
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             }
             catch (Exception e)
             {
-                TraceTopics.Reporting.Exception(e);
+                TraceTopics.Reporting.exception(e);
                 throw;
             }
         }
@@ -210,7 +210,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             }
             catch (Exception e)
             {
-                TraceTopics.Reporting.Exception(e);
+                TraceTopics.Reporting.exception(e);
                 throw;
             }
         }
@@ -223,7 +223,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// <returns>A copy of the current ReportCategory.</returns>
         public object Clone()
         {
-            using (TraceTopics.Reporting.Scope())
+            using (TraceTopics.Reporting.scope())
             {
 
                 // The copy goes through the full constructor, so it runs the same argument checks;

@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             }
             catch (Exception e)
             {
-                TraceTopics.Reporting.Exception(e);
+                TraceTopics.Reporting.exception(e);
                 throw;
             }
         }

@@ -1232,7 +1232,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             // Names are compared case-sensitively against the cached reports only.
             while (_ReportCache.Values.Any(c => c.Name.Equals(copiedName.ToString())))
             {
-                copiedName.AppendFormat(" [{0}]", Localization.LoadString(Session, "COPY"));  // concatenate the "smart" copy
+                copiedName.AppendFormat(" [{0}]", Reporting.Localization.LoadString(Session, "COPY"));  // concatenate the "smart" copy
                 // The length is checked after each append. A name that is already too long still
                 // passes when it is unique.
                 if (copiedName.Length > ReportingDatabaseConstants.ReportTable.NameMaxLength)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Reporting.Filters;
 
 namespace PELMEDEX.IceLib.Reporting.Interactions.Filters
 {

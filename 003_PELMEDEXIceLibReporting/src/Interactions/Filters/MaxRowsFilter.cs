@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Reporting.Filters;
 
 namespace PELMEDEX.IceLib.Reporting.Interactions.Filters
 {

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Reporting.Filters;
 
 namespace PELMEDEX.IceLib.Reporting.Interactions.Filters
 {
