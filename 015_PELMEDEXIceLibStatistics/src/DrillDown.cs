@@ -6,6 +6,7 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.Ion.Serialization;
+using Version = System.Version;
 
 namespace PELMEDEX.IceLib.Statistics
 {

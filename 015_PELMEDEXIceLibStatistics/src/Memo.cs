@@ -6,6 +6,7 @@ using System.IO;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Statistics.Internal.Messages;
+using PELMEDEX.IceLib.Statistics.Alerts;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Drawing;

@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Statistics
                 // looked up again on the next read.
                 if (string.IsNullOrEmpty(_CacheFilePath))
                 {
-                    _CacheFilePath = FileCacheHelper.GetFileCacheLocation(_Session, FileCacheHelper.CacheFileType.StatisticDefinitionCatalogue, _CacheFileName);
+                    _CacheFilePath = FileCacheHelper.GetFileCacheLocation(_Session, FileCacheHelper.CacheFileType.StatisticsCatalog, _CacheFileName);
                 }
 
                 return _CacheFilePath;
@@ -84,7 +84,7 @@ namespace PELMEDEX.IceLib.Statistics
                 bool isKeyedFileFormat;
                 try
                 {
-                    using (var filestream = FileCacheHelper.GetFromFileCache(_Session, FileCacheHelper.CacheFileType.StatisticDefinitionCatalogue, _CacheFileName))
+                    using (var filestream = FileCacheHelper.GetFromFileCache(_Session, FileCacheHelper.CacheFileType.StatisticsCatalog, _CacheFileName))
                     {
                         // A missing or empty cache file counts as "not loaded", so the caller
                         // fetches the catalog from the server instead.

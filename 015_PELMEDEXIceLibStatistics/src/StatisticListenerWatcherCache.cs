@@ -9,8 +9,6 @@ using System.Linq;
 using Guard = PELMEDEX.Guard;
 using PELMEDEX.Ion.Serialization;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Topics;
-using PELMEDEX.Internal;
 using PELMEDEX.IceLib.Statistics.Internal.Messages;
 
 #endregion

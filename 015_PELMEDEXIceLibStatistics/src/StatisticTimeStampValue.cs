@@ -1,6 +1,7 @@
 using System;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.Ion.Serialization;
+using PELMEDEX.IceLib.Statistics.Internal.Messages;
 
 namespace PELMEDEX.IceLib.Statistics
 {

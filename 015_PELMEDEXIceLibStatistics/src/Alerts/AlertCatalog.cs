@@ -115,7 +115,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             // Only alert sets marked for adding to the server can be created. An editable alert
             // set in any other update state is rejected before any server call or async task is
             // made.
-            if (alertSet.UpdateOperation != UpdateOperation.AddToServer)
+            if (alertSet.UpdateOperation != EditableAlertSetUpdateOperation.Create)
             {
                 throw new InvalidOperationException(LocalResourceStrings.AlertSetNotEditableError(session));
             }
@@ -1119,7 +1119,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                         // start watching everything
                         StartWatchingImpl();
                     }
-                    else if (asyncState.Categories != AlertSetCategories.None)
+                    else if (asyncState.Categories != AlertSetCategories.Unknown)
                     {
                         // start watching categories
                         StartWatchingImpl(asyncState.Categories, asyncState.WatchedProperties);
@@ -1362,7 +1362,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     // here. A state built with categories that passed the positive-value guard
                     // takes the category branch, and any other state is treated as an alert-set
                     // list.
-                    if (asyncState.Categories != AlertSetCategories.None)
+                    if (asyncState.Categories != AlertSetCategories.Unknown)
                     {
                         // change watched categories
                         ChangeWatchImpl(asyncState.Categories, asyncState.WatchedProperties);

@@ -67,7 +67,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
         internal void ChangeWatchedValues(IAlertListenerWatcher watcher, AlertFilterKey[] keysToAdd, AlertFilterKey[] keysToRemove, bool replaceExisting, AlertListenerFilter filter)
         {
-            using (Internal.TraceTopics.Statistics.scope("AlertListenerWatcherCache.ChangedWatchedValues"))
+            using (TraceTopics.Statistics.scope("AlertListenerWatcherCache.ChangedWatchedValues"))
             {
                 try
                 {
@@ -84,7 +84,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                             // The catalog is created once, when the first watcher registers, and
                             // is shared by every watcher; StopWatching tears it down only after
                             // the last filter is removed.
-                            _AlertCatalog.StartWatching(AlertSetCategories.Subscribed | AlertSetCategories.OwnerDefault, AlertSet.Property.AlertDefinitions, AlertSet.Property.Id);
+                            _AlertCatalog.StartWatching(AlertSetCategories.Subscribed | AlertSetCategories.OwnerDefault, new[] { AlertSet.Property.AlertDefinitions, AlertSet.Property.Id });
                         }
                     }
 
@@ -123,7 +123,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Statistics.exception(e);
+                    TraceTopics.Statistics.exception(e);
                     throw;
                 }
             }
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
         internal void StopWatching(IAlertListenerWatcher watcher)
         {
-            using (Internal.TraceTopics.Statistics.scope("AlertListenerWatcherCache.StopWatching"))
+            using (TraceTopics.Statistics.scope("AlertListenerWatcherCache.StopWatching"))
             {
                 try
                 {
@@ -155,7 +155,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Statistics.exception(e);
+                    TraceTopics.Statistics.exception(e);
                     throw;
                 }
                 finally
@@ -173,7 +173,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         // </summary>
         private void CleanUpAlertNotifications()
         {
-            using (Internal.TraceTopics.Statistics.scope("AlertListenerWatcherCache.CleanUpAlertNotifications"))
+            using (TraceTopics.Statistics.scope("AlertListenerWatcherCache.CleanUpAlertNotifications"))
             {
                 try
                 {
@@ -205,7 +205,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 }
                 catch (Exception e)
                 {
-                    Internal.TraceTopics.Statistics.exception(e);
+                    TraceTopics.Statistics.exception(e);
                     throw;
                 }
             }
@@ -259,14 +259,14 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
         internal AlertNotification ApplyAlertNotification(string alertDefinitionId, string alertRuleId, string statisticDefinitionId, DateTime timestamp, bool cleared, BinaryReader reader)
         {
-            Internal.TraceTopics.Statistics.status("Got alert notification: definitionId={}, ruleId={}", alertDefinitionId, alertRuleId);
+            TraceTopics.Statistics.status("Got alert notification: definitionId={}, ruleId={}", alertDefinitionId, alertRuleId);
 
             // The first watched value whose alert set contains the definition id wins, so when
             // several watched sets share a definition id only the first is used.
             var keys = _Cache.FindValue(v => AlertSetContainsAlertDefinition(v.Key.AlertSet, alertDefinitionId));
             if (keys == null)
             {
-                Internal.TraceTopics.Statistics.status("Not watching alert set, ignoring the notification.");
+                TraceTopics.Statistics.status("Not watching alert set, ignoring the notification.");
                 return null;
             }
 
@@ -274,7 +274,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             var definition = alertSet.GetDefinition(alertDefinitionId);
             if (definition == null)
             {
-                Internal.TraceTopics.Statistics.status("Alert definition does not exist, ignoring the notification.");
+                TraceTopics.Statistics.status("Alert definition does not exist, ignoring the notification.");
                 return null;
             }
 
@@ -282,12 +282,12 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             var rule = definition.AlertRules.FirstOrDefault(r => r.Id == alertRuleId);
             if (rule == null)
             {
-                Internal.TraceTopics.Statistics.status("Alert rule does not exist, ignoring notification");
+                TraceTopics.Statistics.status("Alert rule does not exist, ignoring notification");
                 return null;
             }
 
             // Notify the cache and get the notification to continue on to cached watchers.
-            var notification = _NotificationCache.Update(definition, rule, timestamp, cleared, statisticDefinitionId, reader);
+            var notification = _NotificationCache.Update(definition, rule, timestamp, cleared, statisticDefinitionId, reader, false);
             // Update can return several notifications, but only the first is passed back to
             // callers; null or empty means nothing is forwarded.
             var returnVal = notification != null && notification.Count > 0 ? notification[0] : null;
@@ -335,7 +335,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 }
                 var cleared = reader.ReadBool();
 
-                Internal.TraceTopics.Statistics.note("Got alert update: DefinitionId={}, RuleId={}; Cleared={}, Timestamp={}",
+                TraceTopics.Statistics.note("Got alert update: DefinitionId={}, RuleId={}; Cleared={}, Timestamp={}",
                     alertDefinitionId, alertRuleId, cleared, timestamp);
                 // The reader is passed on, so ApplyAlertNotification may read the value payload
                 // from this entry before the end marker is read below.
@@ -457,12 +457,12 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     filteredRules = filteredRules.Distinct().ToList();
                     if (filteredRules.Count > 0)
                     {
-                        Internal.TraceTopics.Statistics.note("Alerting watcher of {} rule changes", filteredRules.Count);
+                        TraceTopics.Statistics.note("Alerting watcher of {} rule changes", filteredRules.Count);
                         w.RaiseAlertChanged(new AlertListenerChangedEventArgs(filteredRules));
                     }
                     else
                     {
-                        Internal.TraceTopics.Statistics.note("No rule changes of interest");
+                        TraceTopics.Statistics.note("No rule changes of interest");
                     }
                 }
 
@@ -471,7 +471,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 // combined with other flags does not match.
                 foreach (var r in rules.Where(obj => obj.Changes == AlertRuleChange.Removed))
                 {
-                    notificationsSent.AddRange(_NotificationCache.Update(r.Rule.AlertDefinition, r.Rule, DateTime.Now, true, String.Empty, null, legacyUpdate: true));
+                    notificationsSent.AddRange(_NotificationCache.Update(r.Rule.AlertDefinition, r.Rule, DateTime.Now, true, String.Empty, null, includeAllExpandedDefinitions: true));
                 }
                 if (notificationsSent.Count > 0)
                 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Statistics.Alerts.AlertNotificationValues;
-using PELMEDEX.IceLib.Statistics.Alerts.AlertRules;
 using PELMEDEX.Ion.Serialization;
 
 namespace PELMEDEX.IceLib.Statistics.Alerts

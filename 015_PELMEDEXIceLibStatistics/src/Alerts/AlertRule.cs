@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Statistics.Alerts.AlertRules;
 
 namespace PELMEDEX.IceLib.Statistics.Alerts
 {

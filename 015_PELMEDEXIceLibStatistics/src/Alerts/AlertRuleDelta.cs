@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Statistics.Alerts.AlertRules;
 
 namespace PELMEDEX.IceLib.Statistics.Alerts
 {

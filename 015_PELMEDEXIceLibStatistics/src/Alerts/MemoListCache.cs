@@ -265,12 +265,12 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     iconString = string.Empty;
                 }
                 //Create the destinations for this request
-                var memoRecipients = new List<MemoRecipient>();
+                var memoRecipients = new List<Internal.Messages.MemoRecipient>();
                 // Users are listed before workgroups; neither sequence may be null, because both
                 // are enumerated unguarded.
                 foreach(string currentUserId in userIDs)
                 {
-                    memoRecipients.Add(new MemoRecipient()
+                    memoRecipients.Add(new Internal.Messages.MemoRecipient()
                         {
                             RecipientId = currentUserId, 
                             RecipientType = MemoRecipientTypeEnum.User, 
@@ -280,7 +280,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 }
                 foreach(string currentWorkgroupId in workgroupIDs)
                 {
-                    memoRecipients.Add(new MemoRecipient()
+                    memoRecipients.Add(new Internal.Messages.MemoRecipient()
                         {
                             RecipientId = currentWorkgroupId, 
                             RecipientType = MemoRecipientTypeEnum.Workgroup, 

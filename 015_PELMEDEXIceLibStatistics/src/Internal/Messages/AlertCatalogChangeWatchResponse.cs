@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 
 // ReSharper disable CheckNamespace
 

@@ -673,7 +673,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             writer.Write(_WatchedProperties.Count);
             for(int i = 0; i < _WatchedProperties.Count; ++i)
             {
-                PELMEDEX.IceLib.Statistics.AlertSetProperty t = _WatchedProperties[i];
+                PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty t = _WatchedProperties[i];
                 // Each property is written as an int, so enum member values are part of the
                 // protocol.
                 writer.Write((int)t);
@@ -686,13 +686,13 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         public override PELMEDEX.IceLib.Internal.Messages.Message ReadFrom(Session session, PELMEDEX.ThinBridge.NotifierReader reader)
         {
             // The cast accepts any int, including values with no named member.
-            WatchedCategories = (PELMEDEX.IceLib.Statistics.AlertSetCategories)reader.ReadInt32();
+            WatchedCategories = (PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetCategories)reader.ReadInt32();
             int WatchedPropertiesCount = reader.ReadInt32();
             List<AlertSetProperty> WatchedPropertiesNew = new List<AlertSetProperty>();
             for(int i = 0; i < WatchedPropertiesCount; ++i)
             {
                 // Unknown property numbers are kept as unnamed enum values rather than rejected.
-                PELMEDEX.IceLib.Statistics.AlertSetProperty WatchedPropertiesResult = (PELMEDEX.IceLib.Statistics.AlertSetProperty)reader.ReadInt32();
+                PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty WatchedPropertiesResult = (PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty)reader.ReadInt32();
                 WatchedPropertiesNew.Add(WatchedPropertiesResult);
             }
             WatchedProperties = WatchedPropertiesNew;
@@ -739,7 +739,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             writer.Write(_WatchedProperties.Count);
             for(int i = 0; i < _WatchedProperties.Count; ++i)
             {
-                PELMEDEX.IceLib.Statistics.AlertSetProperty t = _WatchedProperties[i];
+                PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty t = _WatchedProperties[i];
                 writer.Write((int)t);
             }
             return true;
@@ -755,7 +755,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             List<AlertSetProperty> WatchedPropertiesNew = new List<AlertSetProperty>();
             for(int i = 0; i < WatchedPropertiesCount; ++i)
             {
-                PELMEDEX.IceLib.Statistics.AlertSetProperty WatchedPropertiesResult = (PELMEDEX.IceLib.Statistics.AlertSetProperty)reader.ReadInt32();
+                PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty WatchedPropertiesResult = (PELMEDEX.IceLib.Statistics.Internal.Messages.AlertSetProperty)reader.ReadInt32();
                 WatchedPropertiesNew.Add(WatchedPropertiesResult);
             }
             WatchedProperties = WatchedPropertiesNew;

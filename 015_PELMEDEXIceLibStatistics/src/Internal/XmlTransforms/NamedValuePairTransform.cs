@@ -1,8 +1,6 @@
 using PELMEDEX.IceLib.Connection;
 using System.Xml.Serialization;
-using PELMEDEX.IceLib.Connection.Extensions.Utilities.ConfigurationUtilities;
 
-using i3.Services.StatisticsService;
 
 namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
 {

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using i3.Services.StatisticsService;
 
 namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
 {

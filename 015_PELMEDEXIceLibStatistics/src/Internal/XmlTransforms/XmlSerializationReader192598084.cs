@@ -1268,72 +1268,72 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms {
         }
         
         /// <remarks/>
-        private IceLib.Statistics.Internal.XmlTransforms.BoundValueType Read22_BoundValueType(string s) {
+        private IceLib.Statistics.BoundValueType Read22_BoundValueType(string s) {
             switch (s) {
                 case "None":
-                    return IceLib.Statistics.Internal.XmlTransforms.BoundValueType.None;
+                    return IceLib.Statistics.BoundValueType.None;
                 case "Dynamic":
-                    return IceLib.Statistics.Internal.XmlTransforms.BoundValueType.Dynamic;
+                    return IceLib.Statistics.BoundValueType.Dynamic;
                 case "Fixed":
-                    return IceLib.Statistics.Internal.XmlTransforms.BoundValueType.Fixed;
+                    return IceLib.Statistics.BoundValueType.Fixed;
             }
-            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.Internal.XmlTransforms.BoundValueType));
+            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.BoundValueType));
         }
         
         /// <remarks/>
-        private IceLib.Statistics.Internal.XmlTransforms.StatisticUnits Read21_StatisticUnits(string s) {
+        private IceLib.Statistics.StatisticUnits Read21_StatisticUnits(string s) {
             switch (s) {
                 case "None":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.None;
+                    return IceLib.Statistics.StatisticUnits.None;
                 case "Milliseconds":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.Milliseconds;
+                    return IceLib.Statistics.StatisticUnits.Milliseconds;
                 case "Seconds":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.Seconds;
+                    return IceLib.Statistics.StatisticUnits.Seconds;
                 case "Gigabytes":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.Gigabytes;
+                    return IceLib.Statistics.StatisticUnits.Gigabytes;
                 case "Kilobytes":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.Kilobytes;
+                    return IceLib.Statistics.StatisticUnits.Kilobytes;
                 case "Percent":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticUnits.Percent;
+                    return IceLib.Statistics.StatisticUnits.Percent;
             }
-            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.Internal.XmlTransforms.StatisticUnits));
+            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.StatisticUnits));
         }
         
         /// <remarks/>
-        private IceLib.Statistics.Internal.XmlTransforms.StatisticValueType Read20_StatisticValueType(string s) {
+        private IceLib.Statistics.StatisticValueType Read20_StatisticValueType(string s) {
             switch (s) {
                 case "NotSupported":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.NotSupported;
+                    return IceLib.Statistics.StatisticValueType.NotSupported;
                 case "Null":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Null;
+                    return IceLib.Statistics.StatisticValueType.Null;
                 case "Error":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Error;
+                    return IceLib.Statistics.StatisticValueType.Error;
                 case "Int":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Int;
+                    return IceLib.Statistics.StatisticValueType.Int;
                 case "Double":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Double;
+                    return IceLib.Statistics.StatisticValueType.Double;
                 case "String":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.String;
+                    return IceLib.Statistics.StatisticValueType.String;
                 case "Bool":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Bool;
+                    return IceLib.Statistics.StatisticValueType.Bool;
                 case "TimeStamp":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.TimeStamp;
+                    return IceLib.Statistics.StatisticValueType.TimeStamp;
                 case "TimeDuration":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.TimeDuration;
+                    return IceLib.Statistics.StatisticValueType.TimeDuration;
                 case "Duration":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Duration;
+                    return IceLib.Statistics.StatisticValueType.Duration;
                 case "FutureDuration":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.FutureDuration;
+                    return IceLib.Statistics.StatisticValueType.FutureDuration;
                 case "FiniteDuration":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.FiniteDuration;
+                    return IceLib.Statistics.StatisticValueType.FiniteDuration;
                 case "Percent":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.Percent;
+                    return IceLib.Statistics.StatisticValueType.Percent;
                 // The text "StatusMessage" maps to StatisticValueType.StatusMessageKey. The text
                 // "StatusMessageKey" is not accepted and throws.
                 case "StatusMessage":
-                    return IceLib.Statistics.Internal.XmlTransforms.StatisticValueType.StatusMessageKey;
+                    return IceLib.Statistics.StatisticValueType.StatusMessageKey;
             }
-            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.Internal.XmlTransforms.StatisticValueType));
+            throw this.CreateUnknownConstantException(s, typeof(IceLib.Statistics.StatisticValueType));
         }
         
         /// <remarks/>
