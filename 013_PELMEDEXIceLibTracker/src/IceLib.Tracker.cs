@@ -1,4 +1,5 @@
 using System;
+using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Tracker
 {

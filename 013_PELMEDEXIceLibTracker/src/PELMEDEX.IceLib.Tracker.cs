@@ -11,7 +11,6 @@ using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Directories;
 
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.ThinBridge.Types;
 
 namespace PELMEDEX.IceLib.Tracker
 {

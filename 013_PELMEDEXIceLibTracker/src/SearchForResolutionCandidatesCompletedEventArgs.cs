@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PELMEDEX.Diagnostics;
-using PELMEDEX.IceLib.Tracker.Internal;
-using telbero.ThinBridge.Logging;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.Diagnostics;
-using telbero.ThinBridge.Logging;
 
 namespace PELMEDEX.IceLib.Tracker
 {

@@ -1,29 +1,13 @@
 using System;
 using System.Data.SqlClient;
 using System.Diagnostics.CodeAnalysis;
-using PELMEDEX.Caching.DataCache;
-using PELMEDEX.Common.Licensing;
 using PELMEDEX.IceLib;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
-using PELMEDEX.IceLib.Data.Reporting;
-using PELMEDEX.IceLib.Dialing;
 using PELMEDEX.IceLib.Directories;
-using PELMEDEX.IceLib.Directories.DataTypes;
-using PELMEDEX.IceLib.Errors;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Internal.Directories;
-using PELMEDEX.IceLib.Monitoring;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.People.Providers.ActiveDirectory;
-using PELMEDEX.IceLib.People.Providers.Internal;
-using PELMEDEX.IceLib.People.Providers.OutlookAddressBook;
-using PELMEDEX.IceLib.QualityManagement.Data;
-using PELMEDEX.IceLib.Statistics;
-using PELMEDEX.IceLib.Transfer;
 
 namespace PELMEDEX.IceLib.Tracker
 {

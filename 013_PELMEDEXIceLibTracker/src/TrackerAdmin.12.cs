@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using PELMEDEX.Common;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data.TransactionBuilder;

@@ -6,7 +6,6 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Tracker;
-using PELMEDEX.Common;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 
@@ -17,11 +16,8 @@ namespace PELMEDEX.IceLib.Tracker
 #region PELMEDEX.IceLib.Tracker.TrackerAdmin
 	public partial class TrackerAdmin
 	{
-		private readonly Session _Session = null;
-		private readonly AsyncTaskTracker<AsyncTrackerAdminState> _AsyncTaskTracker = null;
 
 		#region Class Methods
-		public TransactionClient TransactionClient {get{return _Session._TransactionClient;}}
 
 		#region QueryOrganizationTypes
 		/// <summary>

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.People;
@@ -637,61 +636,5 @@ namespace PELMEDEX.IceLib.Tracker
     }
     #endregion TopicTracker
 
-    #region AsyncSupport
-
-    /// <summary>
-    /// Used to keep track of the state of individal async methods
-    /// </summary>
-    internal sealed class AsyncTrackerAdminState
-    {
-      /// <summary>
-      /// Which fields are filled depends on the constructor used. Fields a constructor does not set
-      /// keep their defaults (null or false). The titles callback and the plain completed callback
-      /// are never both set.
-      /// </summary>
-      public readonly EventHandler<QueryCollectionResultCompletedEventArgs<Title>> _QueryTitlesCompletedCallback;
-      public readonly AsyncCompletedEventHandler _CompletedCallback;
-      /// <summary>
-      /// This field is not readonly because the background work writes the result into it after
-      /// construction.
-      /// </summary>
-      public Collection<Title> _TitleCollectionReturn;
-      public readonly string _StringValue;
-      public readonly bool _BoolValue;
-
-      public AsyncTrackerAdminState(long taskId, EventHandler<QueryCollectionResultCompletedEventArgs<Title>> completedCallback, object userState)
-      {
-        TaskId = taskId;
-        _QueryTitlesCompletedCallback = completedCallback;
-        UserState = userState;
-      }
-
-      public AsyncTrackerAdminState(string stringValue, long taskId, AsyncCompletedEventHandler completedCallback, object userState)
-      {
-        TaskId = taskId;
-        _StringValue = stringValue;
-        _CompletedCallback = completedCallback;
-        UserState = userState;
-      }
-
-      public AsyncTrackerAdminState(bool boolValue, string stringValue, long taskId, AsyncCompletedEventHandler completedCallback, object userState)
-      {
-        TaskId = taskId;
-        _StringValue = stringValue;
-        _BoolValue = boolValue;
-        _CompletedCallback = completedCallback;
-        UserState = userState;
-      }
-
-      /// <summary>
-      /// Exception and Cancelled are settable, and the completion handlers pass them unchanged to
-      /// the callback arguments.
-      /// </summary>
-      public Exception Exception { get; set; }
-      public bool Cancelled { get; set; }
-      public long TaskId { get; private set; }
-      public object UserState { get; private set; }
-    }
-    #endregion AsyncSupport
   } //EndClass - TrackerAdmin
 } //EndNamespace - PELMEDEX.IceLib.Tracker

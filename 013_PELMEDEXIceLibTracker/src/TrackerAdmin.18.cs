@@ -4,7 +4,6 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.Directories.DirectoryObjects;
 
 namespace PELMEDEX.IceLib.Tracker
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
@@ -10,9 +9,7 @@ using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.Resources;
 using PELMEDEX.IceLib.Tracker;
-using PELMEDEX.IceLib.Tracker.Handlers;
 using Trace = PELMEDEX.IceLib.Internal.TraceTopics;
 
 
@@ -619,7 +616,7 @@ namespace PELMEDEX.IceLib.Tracker
 		/// Maps the extended result code from the transaction to a localized IceLibException. Only
 		/// NoError returns normally, and values with no known case raise UNKNOWN_ERROR.
 		/// </summary>
-		private static void CheckSuccessCodeAndThrowIfError(System.Globalization.CultureInfo cultureInfo, long successCode)
+		internal static void CheckSuccessCodeAndThrowIfError(System.Globalization.CultureInfo cultureInfo, long successCode)
 		{
 			var eCode = (ExtendedErrorCode)successCode;
 			switch (eCode)

@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 
-using PELMEDEX.Datastructures;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Historical;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Internal;

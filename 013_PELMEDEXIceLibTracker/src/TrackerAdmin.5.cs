@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Custom;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Interactions.Custom.Configuration;
 using TransactionBuilder = PELMEDEX.IceLib.Data.TransactionBuilder;
 
 namespace PELMEDEX.IceLib.Tracker

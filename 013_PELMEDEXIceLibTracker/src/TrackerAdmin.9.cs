@@ -1,11 +1,7 @@
 using System;
 
 using TraceContext=PELMEDEX.IceLib.Internal.TraceContext;
-using TraceConversion=PELMEDEX.IceLib.Internal.TraceConversion;
-using TraceCollection=PELMEDEX.IceLib.Internal.TraceCollection;
 using TraceTopics=PELMEDEX.IceLib.Internal.TraceTopics;
-using PELMEDEX.IceLib.Configuration;
-using PELMEDEX.IceLib.Contacts;
 
 namespace PELMEDEX.IceLib.Tracker
 {

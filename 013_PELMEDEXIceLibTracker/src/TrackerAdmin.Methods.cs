@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-using PELMEDEX.Common.Rng;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Directories;

@@ -3,11 +3,7 @@ using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.QueueTransfer;
-using PELMEDEX.IceLib.Workgroup;
-using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Alliance;
 namespace PELMEDEX.IceLib.Tracker
 {
     ///<summary>

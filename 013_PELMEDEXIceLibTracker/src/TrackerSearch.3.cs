@@ -3,7 +3,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PELMEDEX.ThinBridge.Types;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data;
@@ -159,10 +158,10 @@ public partial class TrackerSearch
 			TraceTopics.Tracker.note("Result Sets: ");
 			int curResultSet = 0;
 			// Only table 0 is checked, and only once: if it has at least one row, exactly one
-			// column, and a first cell equal to ResultSetType.FoundCount, it is treated as a row
+			// column, and a first cell equal to ResultSetTypes.RowCount, it is treated as a row
 			// count and the next table is used. A first cell that does not parse as a long makes
 			// long.Parse throw FormatException, not IceLibException.
-			if(transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetType.FoundCount)
+			if(transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
 			{
 				TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 				curResultSet++;

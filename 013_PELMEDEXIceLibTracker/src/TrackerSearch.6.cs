@@ -614,6 +614,44 @@ namespace PELMEDEX.IceLib.Tracker
             }
         }
 
+
+        /// <summary>
+        /// Maps how-ended members by name. Unmapped values become NotEnded with a warning.
+        /// </summary>
+        internal static HowEnded ToHowEnded( InternalHowEnded internalHowEnded )
+        {
+            switch ( internalHowEnded )
+            {
+                case InternalHowEnded.NotEnded        : return HowEnded.NotEnded;
+                case InternalHowEnded.Disconnect      : return HowEnded.Disconnect;
+                case InternalHowEnded.LocalDisconnect : return HowEnded.LocalDisconnect;
+                case InternalHowEnded.RemoteDisconnect: return HowEnded.RemoteDisconnect;
+                case InternalHowEnded.Transfer        : return HowEnded.Transfer;
+                case InternalHowEnded.LocalTransfer   : return HowEnded.LocalTransfer;
+                case InternalHowEnded.RemoteTransfer  : return HowEnded.RemoteTransfer;
+                case InternalHowEnded.Conference      : return HowEnded.Conference;
+                case InternalHowEnded.System          : return HowEnded.System;
+                case InternalHowEnded.Connect         : return HowEnded.Connect;
+                case InternalHowEnded.Messaging       : return HowEnded.Messaging;
+                case InternalHowEnded.Alert           : return HowEnded.Alert;
+                case InternalHowEnded.Hold            : return HowEnded.Hold;
+                case InternalHowEnded.Retrieve        : return HowEnded.Retrieve;
+                case InternalHowEnded.Park            : return HowEnded.Park;
+                case InternalHowEnded.ConsultTransfer : return HowEnded.ConsultTransfer;
+                case InternalHowEnded.Grabbed         : return HowEnded.Grabbed;
+                case InternalHowEnded.WorkgroupChanged: return HowEnded.WorkgroupChanged;
+                case InternalHowEnded.IVR             : return HowEnded.IVR;
+                case InternalHowEnded.Suspend         : return HowEnded.Suspend;
+                case InternalHowEnded.Delay           : return HowEnded.Delay;
+                case InternalHowEnded.Survey          : return HowEnded.Survey;
+                case InternalHowEnded.Snoozed         : return HowEnded.Snoozed;
+                case InternalHowEnded.Dialing         : return HowEnded.Dialing;
+                default                             :
+                    TraceTopics.Tracker.warning( "Unknown internal enum value, defaulted to NotEnded." );
+                    return HowEnded.NotEnded;
+            }
+        }
+
         #endregion
 
 

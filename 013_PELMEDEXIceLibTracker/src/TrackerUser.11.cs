@@ -1,9 +1,7 @@
 using System;
 using System.Security.Principal;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Directories;
-using PELMEDEX.IceLib.Environment;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Tracker;

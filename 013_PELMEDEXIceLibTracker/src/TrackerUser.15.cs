@@ -9,7 +9,6 @@ using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.Server.ConfigurationData;
 
 namespace PELMEDEX.IceLib.Tracker
 {
@@ -502,7 +501,7 @@ namespace PELMEDEX.IceLib.Tracker
 						// empty cell makes long.Parse throw. The parsed number is cast to
 						// InternalHowEnded before ToHowEnded maps it, so any value fits the cast.
 						InternalHowEnded internalHowEnded = (InternalHowEnded) long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[curRecord][18].ToString());
-						participantView.HowEnded = ToHowEnded(internalHowEnded);
+						participantView.HowEnded = TrackerSearch.ToHowEnded(internalHowEnded);
 						TraceTopics.Tracker.note("participantViews[{}].HowEnded = {}", curRecord, participantView.HowEnded);
 					}
 					else
@@ -990,7 +989,7 @@ namespace PELMEDEX.IceLib.Tracker
 							// ToSegmentTypes. The cast accepts values outside the enum, so the
 							// mapping sees them.
 							InternalSegmentTypes internalSegmentTypes = (InternalSegmentTypes)Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][3]);
-							interactionSegment.SegmentTypes = ToSegmentTypes(internalSegmentTypes);
+							interactionSegment.SegmentTypes = TrackerSearch.ToSegmentTypes(internalSegmentTypes);
 							TraceTopics.Tracker.note("interactionSegment.SegmentTypes:  transactionData.ResultSet.Tables[0].Rows[9][3] = {}", interactionSegment.SegmentTypes);
 						}
 						else

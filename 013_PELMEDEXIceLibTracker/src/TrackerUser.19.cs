@@ -4,7 +4,6 @@ using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using System.Globalization;
 using System.Security.Permissions;
-using PELMEDEX.Common;
 using System.Collections.ObjectModel;
 
 namespace PELMEDEX.IceLib.Tracker

@@ -7,7 +7,6 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
-using PELMEDEX.ThinBridge.Types;
 
 
 namespace PELMEDEX.IceLib.Tracker

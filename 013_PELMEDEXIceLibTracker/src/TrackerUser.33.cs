@@ -5,8 +5,6 @@ using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.People;
-using PELMEDEX.IceLib.People.Configuration;
-using PELMEDEX.IceLib.ServiceDiscovery;
 using PELMEDEX.IceLib.Directories;
 using System.Collections.ObjectModel;
 

@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;

@@ -2,18 +2,13 @@ using System;
 using System.Data.SqlClient;
 using System.ComponentModel;
 using PELMEDEX.IceLib;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Diagnostics;
-using PELMEDEX.IceLib.ServiceFoundation;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Directories;
-using PELMEDEX.IceLib.Configuration.Workgroups;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Tracker;
-using PELMEDEX.Common;
 
 namespace PELMEDEX.IceLib.Tracker {
 	public partial class TrackerUser

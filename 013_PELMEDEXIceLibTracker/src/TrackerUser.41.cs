@@ -3,7 +3,6 @@ using G = PELMEDEX.IceLib;
 using System.ComponentModel;
 using System.Globalization;
 
-using PELMEDEX.Common;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;
 

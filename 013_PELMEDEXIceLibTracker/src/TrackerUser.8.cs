@@ -13,7 +13,7 @@ namespace PELMEDEX.IceLib.Tracker
 		/// <summary>
 		/// Serves as a value structure to carry variables asynchronously and as a representation for entries in the asynchronous task list. 
 		/// </summary>
-		private class AsyncTrackerUserState : AsyncTaskStateBase
+		private partial class AsyncTrackerUserState : AsyncTaskState
 		{
 			/// <summary>
 			/// Each constructor sets only one of the two callbacks, so a state object serves

@@ -5,12 +5,9 @@ using System.Globalization;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Logging;
-using PELMEDEX.IceLib.Tracking;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Internal;
 
-using PELMEDEX.Common;
 
 namespace PELMEDEX.IceLib.Tracker
 {

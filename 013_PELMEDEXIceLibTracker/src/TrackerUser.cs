@@ -6,7 +6,6 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.People.Work;
 using IceTrace = PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Tracker 

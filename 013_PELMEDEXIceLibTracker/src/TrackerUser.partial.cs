@@ -17,7 +17,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// The key is generated here, before the call, and sent as the first parameter. The
 			// same string is returned only after Execute succeeds, so callers never get a key for
 			// a row that failed to insert.
-			string newUniqueKeyString = this.CreateId();
+			string newUniqueKeyString = CreateId();
 			TransactionData transactionData = new TransactionData();
 			transactionData.ProcedureName = "AddIndividual";
 			transactionData.TransactionName = "spintx_insert_individual";

@@ -859,6 +859,10 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
             Message msg = _Session.CreateMessage(_ExecuteTransactionRequestMessageType);
             msg.Payload.Writer.Write(data.ProcedureName);
             msg.Payload.Writer.Write(BuildRequest(data));
+            if (!string.IsNullOrEmpty(data.WebRequestorToken))
+            {
+                msg.Payload.Writer.Write(data.WebRequestorToken);
+            }
             // The transaction-scope timeout takes priority over the global one, the same way
             // BuildRequest resolves it. Seconds are multiplied by the constant 1000 (the
             // token-format version constant happens to equal 1000), so 30 gives a 30000 ms
@@ -1725,6 +1729,10 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                 Message msgRequest = _Session.CreateMessage(_ExecuteTransactionRequestMessageType);
                 msgRequest.Payload.Writer.Write(data.ProcedureName);
                 msgRequest.Payload.Writer.Write(BuildRequest(data));
+                if (!string.IsNullOrEmpty(data.WebRequestorToken))
+                {
+                    msgRequest.Payload.Writer.Write(data.WebRequestorToken);
+                }
 
                 // Now send the wait request.
                 execData.IntermediateResult = _Session.BeginSendMessage(

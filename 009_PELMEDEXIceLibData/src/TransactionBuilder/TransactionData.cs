@@ -59,6 +59,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
             TransactionTime = copy.TransactionTime;
             ForceOutOfBand = copy.ForceOutOfBand;
             UserState = copy.UserState;
+            WebRequestorToken = copy.WebRequestorToken;
             CompletedAction = copy.CompletedAction;
             _TransactionCompletedManualResetEvent = copy._TransactionCompletedManualResetEvent;
         }
@@ -163,6 +164,11 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
             get { return _ForceOutOfBand; }
             set { _ForceOutOfBand = value; }
         }
+
+        /// <summary>
+        /// Gets or sets the IC authentication token sent with a transaction made for a web requestor; null otherwise.
+        /// </summary>
+        public string WebRequestorToken { get; set; }
 
         /// <summary>
         /// Gets or sets the caller's state, handed back to <see cref="CompletedAction" />.

@@ -13,19 +13,13 @@ using PELMEDEX.IceLib.Directories;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Commands;
-using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Data;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
-using PELMEDEX.IceLib.Deployment;
 using PELMEDEX.IceLib.People.Internal;
-using PELMEDEX.Instrumentation;
-using PELMEDEX.ThinBridge.Types;
 namespace PELMEDEX {
     namespace IceLib {
         namespace Tracker {
             using PELMEDEX.IceLib.People;
-            using PELMEDEX.IceLib.Directories.ConstraintGroups;
             public partial class TrackerSearch {
                 private partial class AsyncTrackerSearchState : AsyncTaskState {
                     /// <summary>
