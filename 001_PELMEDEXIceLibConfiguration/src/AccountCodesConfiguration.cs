@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Configuration.ConfigurationTypes;
 
 namespace PELMEDEX.IceLib.Configuration
 {

@@ -1,7 +1,6 @@
 using System;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 
 namespace PELMEDEX.IceLib.Configuration
 {

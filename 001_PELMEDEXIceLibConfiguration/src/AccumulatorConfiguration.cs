@@ -2,10 +2,8 @@ using System.Collections.ObjectModel;
 using System.Xml;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Reporting;
-using PELMEDEX.ThinBridge.Types;
 
 namespace PELMEDEX.IceLib.Configuration
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml;
 using PELMEDEX.IceLib;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Configuration.Validators;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Configuration.DataTypes;

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Xml;
 using PELMEDEX.IceLib;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.Validators;
 using PELMEDEX.IceLib.Interactions;

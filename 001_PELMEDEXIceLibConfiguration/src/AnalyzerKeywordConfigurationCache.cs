@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using PELMEDEX.IceLib.Configuration.AttendantUser.V20090911;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

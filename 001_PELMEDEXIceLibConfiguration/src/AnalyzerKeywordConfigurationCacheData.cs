@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using PELMEDEX.IceLib.Configuration.AttendantUser.V20090911;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

@@ -4,7 +4,6 @@ namespace PELMEDEX.IceLib.Configuration
     using System.Collections.ObjectModel;
 	using System.Linq;
 
-	using PELMEDEX.IceLib.Configuration.Caching;
     using PELMEDEX.IceLib.Configuration.Validators;
     using PELMEDEX.IceLib.Internal;
 	using PELMEDEX.IceLib.Interactions;

@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using PELMEDEX.IceLib.Reporting;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.ThinBridge.Types;
 
 namespace PELMEDEX.IceLib.Configuration
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Xml;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

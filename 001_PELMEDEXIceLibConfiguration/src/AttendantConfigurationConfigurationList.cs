@@ -1,6 +1,5 @@
 using System;
 using PELMEDEX.IceLib;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

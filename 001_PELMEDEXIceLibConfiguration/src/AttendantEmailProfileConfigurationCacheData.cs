@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELMEDEX.IceLib.Configuration.AttendantUser.V20090911;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Xml;
-using PELMEDEX.Client.CIC.WebServices.ConfigurationService;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 
 namespace PELMEDEX.IceLib.Configuration

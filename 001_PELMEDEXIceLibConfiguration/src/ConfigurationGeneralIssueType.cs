@@ -1,13 +1,9 @@
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Security.Nonce;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Events;
 using PELMEDEX.IceLib.Internal.Messages;
 
 using PELMEDEX.IceLib.Configuration.Internal;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
-using PELMEDEX.IceLib.Configuration.Internal.Client;
-using PELMEDEX.IceLib.Configuration.Internal.Client.Events;
 
 namespace PELMEDEX.IceLib.Configuration
 {

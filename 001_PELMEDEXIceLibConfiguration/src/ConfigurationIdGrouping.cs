@@ -24,5 +24,9 @@ namespace PELMEDEX.IceLib.Configuration
         /// </summary>
         [Obsolete("AllGroups is not used, use Group instead.")]
         AllGroups = 3,
+        /// <summary>
+        /// No grouping given.
+        /// </summary>
+        None = 4,
     }
 }

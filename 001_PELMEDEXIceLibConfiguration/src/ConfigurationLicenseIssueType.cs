@@ -1,6 +1,4 @@
 using PELMEDEX.IceLib.Configuration.Internal;
-using PELMEDEX.IceLib.Configuration.Internal.Client;
-using PELMEDEX.IceLib.Configuration.Internal.Client.Events;
 
 namespace PELMEDEX.IceLib.Configuration
 {

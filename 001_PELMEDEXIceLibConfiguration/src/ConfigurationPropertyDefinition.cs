@@ -91,6 +91,14 @@ namespace PELMEDEX.IceLib.Configuration
         {
         }
 
+        /// <summary>
+        /// A property the client may change freely (PropertyModifyRestrictionType.None).
+        /// </summary>
+        public ConfigurationPropertyDefinition(TPropertyEnum propertyEnum, string propertyId, Func<ConfigurationProperty<TPropertyEnum>> configurationPropertyInitializer)
+            : this(propertyEnum, propertyId, configurationPropertyInitializer, PropertyModifyRestrictionType.None)
+        {
+        }
+
         public ConfigurationPropertyDefinition(TPropertyEnum propertyEnum, string propertyId, Func<ConfigurationProperty<TPropertyEnum>> configurationPropertyInitializer, PropertyModifyRestrictionType modifyRestrictionType)
         {
             PropertyEnum = propertyEnum;

@@ -1,6 +1,8 @@
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.ThinBridge;
+using System.IO;
+using System.Text;
 
 namespace PELMEDEX.IceLib.Configuration
 {
@@ -17,6 +19,41 @@ namespace PELMEDEX.IceLib.Configuration
         {
             ResponseVersionNumber = responseVersionNumber;
             Response = response;
+        }
+
+        /// <summary>
+        /// Reads a result the server sent compressed: the length of the result text in bytes,
+        /// the length of the compressed data, then the UTF-8 text compressed with zlib.
+        /// </summary>
+        protected static string GetCompressedResult(NotifierReader reader)
+        {
+            int uncompressedSize = reader.ReadInt32();
+            int compressedSize = reader.ReadInt32();
+            if (uncompressedSize < 0 || compressedSize < 0)
+            {
+                throw new InvalidDataException("Invalid compressed configuration result size.");
+            }
+
+            byte[] compressed = new byte[compressedSize];
+            reader.Extract(compressed, compressedSize);
+
+            byte[] result = new byte[uncompressedSize];
+            using (var compressedStream = new MemoryStream(compressed))
+            using (var decompressor = new Ionic.Zlib.ZlibStream(compressedStream, Ionic.Zlib.CompressionMode.Decompress))
+            {
+                int total = 0;
+                while (total < uncompressedSize)
+                {
+                    int read = decompressor.Read(result, total, uncompressedSize - total);
+                    if (read <= 0)
+                    {
+                        throw new InvalidDataException("Compressed configuration result ended early.");
+                    }
+                    total += read;
+                }
+            }
+
+            return Encoding.UTF8.GetString(result);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
-using PELMEDEX.IceLib.Connection.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib.Connection;

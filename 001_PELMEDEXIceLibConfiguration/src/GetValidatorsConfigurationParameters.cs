@@ -1,5 +1,4 @@
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
-using PELMEDEX.IceLib.Connection.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.ThinBridge;
 

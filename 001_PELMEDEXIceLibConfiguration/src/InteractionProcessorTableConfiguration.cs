@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using System.Xml;
-using PELMEDEX.IceLib.Configuration.Serialization;
-using PELMEDEX.IceLib.Configuration.Serialization.DataContractSerialization;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Reporting.DataAccess;
 using PELMEDEX.IceLib.Reporting;
-using PELMEDEX.IceLib.Interactions.Accounting;
-using PELMEDEX.IceLib.Interactions.Workgroup.Data;
 
 namespace PELMEDEX.IceLib.Configuration
 {

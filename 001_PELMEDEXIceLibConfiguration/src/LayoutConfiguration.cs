@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using PELMEDEX.IceLib.Configuration.Serialization;
-using PELMEDEX.IceLib.Configuration.Serialization.DataContractSerialization;
 
 namespace PELMEDEX.IceLib.Configuration
 {

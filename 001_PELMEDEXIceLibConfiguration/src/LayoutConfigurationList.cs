@@ -1,5 +1,3 @@
-using PELMEDEX.IceLib.Configuration.DataFilter;
-using PELMEDEX.IceLib.Configuration.Serialization.DataContractSerialization;
 
 namespace PELMEDEX.IceLib.Configuration
 {

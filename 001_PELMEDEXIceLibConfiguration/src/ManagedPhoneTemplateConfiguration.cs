@@ -10,10 +10,8 @@ namespace PELMEDEX.IceLib.Configuration
 	using PELMEDEX.IceLib.Configuration.Validators;
 	using PELMEDEX.IceLib.Connection;
 	using PELMEDEX.IceLib.Interactions;
-	using PELMEDEX.IceLib.Interactions.Users;
 	using PELMEDEX.IceLib.Reporting;
 	using PELMEDEX.Diagnostics;
-	using PELMEDEX.Primitives;
 	using PELMEDEX;
  	using PELMEDEX.IceLib.Internal;
 

@@ -4,7 +4,6 @@ namespace PELMEDEX.IceLib.Configuration
 
 	using PELMEDEX.IceLib;
 	using PELMEDEX.IceLib.Configuration.DataTypes;
-	using DataTypes = PELMEDEX.IceLib.Configuration.DataTypes;
 
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Configuration.Attributes;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 

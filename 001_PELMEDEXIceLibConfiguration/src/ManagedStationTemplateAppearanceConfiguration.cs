@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Xml;
-using PELMEDEX.IceLib.Configuration.Attributes;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 using PELMEDEX.IceLib.Configuration.Validators;

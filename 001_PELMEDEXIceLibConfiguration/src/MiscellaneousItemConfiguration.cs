@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Configuration.Attributes;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 using System.Linq;

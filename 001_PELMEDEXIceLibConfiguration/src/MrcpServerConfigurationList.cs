@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Configuration.Messages;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 using PELMEDEX.ThinBridge;
 using PELMEDEX.Xml;

@@ -32,7 +32,7 @@ namespace PELMEDEX.IceLib.Configuration
 		private readonly ManagedWeakReferenceCache<string, TObjectHelper> _CachedObjects =
 			new ManagedWeakReferenceCache<string, TObjectHelper>(
 				default(ManagedWeakReferenceCacheContainer),
-				StringComparer.OrdinalIgnoreCase,
+				(IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase,
 				TraceTopics.Configuration);
 
 		private readonly object _SyncRoot = new object();
@@ -218,7 +218,7 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		public Collection<TObjectEntry> GetAllWatchedObjects()
 		{
-			var resultList = new Collection<TObjectEntry>();
+			var resultList = new List<TObjectEntry>();
 			lock (_SyncRoot)
 			{
 				foreach (var watchDetails in _Watchers)
@@ -227,7 +227,7 @@ namespace PELMEDEX.IceLib.Configuration
 				}
 			}
 
-			return resultList;
+			return new Collection<TObjectEntry>(resultList);
 		}
 
 		public Collection<TObjectEntry> GetAllWatchedObjects(IConfigurationWatcher<TObjectEntry, TPropertyEnum> watcher)

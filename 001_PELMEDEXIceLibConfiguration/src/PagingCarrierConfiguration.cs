@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Configuration.DataTypes.FilterClauses;
 namespace PELMEDEX.IceLib.Configuration { public class PagingCarrierConfiguration : ListConfigurationObject { private PagingCarrierConfigurationCacheData _CacheData; private readonly StandardProperties<PagingCarrierConfiguration, PagingCarrierConfiguration.Property> _StandardProperties;
 internal PagingCarrierConfiguration( PagingCarrierConfigurationCacheData cacheData ) : base( cacheData.Id ) { _CacheData = cacheData; _StandardProperties = new StandardProperties<PagingCarrierConfiguration, Property>( this );  }
 

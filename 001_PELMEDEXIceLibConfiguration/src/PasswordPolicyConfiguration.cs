@@ -4,7 +4,6 @@ using System.Xml;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using IL = PELMEDEX.IceLib.Interactions.Logging;
 using IC = PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Configuration;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using PELMEDEX.IceLib.Interactions;
-using IL = PELMEDEX.IceLib.Interactions.Logging;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 

@@ -1,5 +1,4 @@
 using PELMEDEX.IceLib.Interactions;
-using IL = PELMEDEX.IceLib.Interactions.Logging;
 using IC = PELMEDEX.IceLib.Connection;
 
 

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.DataTypes.FilterClauses;
 namespace PELMEDEX.IceLib.Configuration { public class PositionConfiguration : EditableListConfigurationObject<PositionConfiguration.Property> { private PositionConfigurationCacheData _CacheData;
 /// <summary>
 /// The configuration manager and id come from the cache data, so that object must already be filled

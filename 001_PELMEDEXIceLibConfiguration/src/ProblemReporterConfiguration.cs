@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using PELMEDEX.IceLib.Configuration.DataTypes.FilterClauses;
 namespace PELMEDEX.IceLib.Configuration { public class ProblemReporterConfiguration : EditableContainerConfigurationObject<ProblemReporterConfiguration.Property> { private ProblemReporterConfigurationCacheData _CacheData; private readonly StandardProperties<ProblemReporterConfiguration, ProblemReporterConfiguration.Property> _StandardProperties;
 /// <summary>
 /// StandardProperties wraps this instance and is created once. It keeps working after the cache

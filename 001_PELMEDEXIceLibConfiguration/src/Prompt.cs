@@ -3,8 +3,6 @@ using PELMEDEX.Diagnostics;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Serialization;
-using PELMEDEX.IceLib.Serialization.XmlMaps;
 using PELMEDEX.ThinBridge;
 
 namespace PELMEDEX.IceLib.Configuration

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.IceLib.Serialization;
-using PELMEDEX.IceLib.Serialization.XmlMaps;
 using PELMEDEX.ThinBridge;
 
 namespace PELMEDEX.IceLib.Configuration
@@ -88,6 +86,14 @@ namespace PELMEDEX.IceLib.Configuration
                 Guard.ArgumentNotNullOrEmptyString(id, "id");
                 _Prompts[id] = value;
             }
+        }
+
+        /// <summary>
+        /// Drops a prompt that the server reports deleted.
+        /// </summary>
+        internal void RemovePrompt(string id)
+        {
+            _Prompts.Remove(id);
         }
         #endregion
 

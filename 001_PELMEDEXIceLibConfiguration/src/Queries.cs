@@ -7,7 +7,6 @@ using System.Linq;
 
 using PELMEDEX.IceLib.Configuration.Internal;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
-using PELMEDEX.IceLib.Configuration.Internal.Messages.Queries;
 
 namespace PELMEDEX.IceLib.Configuration
 {

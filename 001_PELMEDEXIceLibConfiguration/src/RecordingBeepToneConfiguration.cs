@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.Serializer;
 using PELMEDEX.IceLib.Interactions;
 
 namespace PELMEDEX.IceLib.Configuration {

@@ -239,7 +239,7 @@ namespace PELMEDEX.IceLib.Configuration
                 }
             }
 
-            FlagEditable(CacheData.IsEditable);
+            FlagEditable(_CacheData.IsEditable);
         }
 
         /// <summary>

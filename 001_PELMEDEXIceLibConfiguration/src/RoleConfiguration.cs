@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PELMEDEX.IceLib.Configuration.Rights;
-using PELMEDEX.IceLib.Configuration.Objects;
 
 namespace PELMEDEX.IceLib.Configuration
 {

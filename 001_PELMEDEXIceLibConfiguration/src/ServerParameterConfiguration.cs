@@ -10,7 +10,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false"/>
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.ServerParameters)]
+    [ConfigurationType(InternalAdminObjectType.ServerParameter)]
     public class ServerParameterConfiguration : EditableListConfigurationObject<ServerParameterConfiguration.Property>
     {
         /// <summary>

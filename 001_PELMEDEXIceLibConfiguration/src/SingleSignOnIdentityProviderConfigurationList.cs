@@ -7,7 +7,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false" />
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.SingleSignOnIdentityProviders)]
+    [ConfigurationType(InternalAdminObjectType.SingleSignOnIdentityProvider)]
     public class SingleSignOnIdentityProviderConfigurationList : ConfigurationList<SingleSignOnIdentityProviderConfiguration, SingleSignOnIdentityProviderConfiguration.Property>
     {
         /// <summary>

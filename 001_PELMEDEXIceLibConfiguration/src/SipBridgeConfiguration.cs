@@ -8,7 +8,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false" />
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.LineSideOptions)]
+    [ConfigurationType(InternalAdminObjectType.SipBridge)]
     public class SipBridgeConfiguration : ListConfigurationObject
     {
         /// <summary>

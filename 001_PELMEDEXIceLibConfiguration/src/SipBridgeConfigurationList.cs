@@ -7,7 +7,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false" />
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.LineSideOptions)]
+    [ConfigurationType(InternalAdminObjectType.SipBridge)]
     public class SipBridgeConfigurationList : ConfigurationList<SipBridgeConfiguration, SipBridgeConfiguration.Property>
     {
         /// <summary>

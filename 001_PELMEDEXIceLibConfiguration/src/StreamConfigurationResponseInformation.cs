@@ -9,7 +9,6 @@ namespace PELMEDEX.IceLib.Configuration
     using System.Xml;
     using System.Xml.XPath;
     using PELMEDEX.IceLib.Configuration.Internal.Messages;
-    using PELMEDEX.Logging;
     using PELMEDEX.ThinBridge;
     using PELMEDEX.IceLib.Internal;
 

@@ -7,7 +7,6 @@ namespace PELMEDEX.IceLib.Configuration
     using System.Linq;
     using PELMEDEX.IceLib.Configuration.Internal.Messages;
     using PELMEDEX.IceLib.Internal;
-    using PELMEDEX.Logging;
     using PELMEDEX.IceLib.Configuration.DataTypes;
 
     /// <summary>

@@ -1,6 +1,4 @@
-using PELMEDEX.IceLib.Configuration.WatcherRequestHandlers;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.WatcherHandlers;
 using System;
 using System.Collections.Generic;
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
-using PELMEDEX.IceLib.Connection.Utilities;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Reporting;
-using PELMEDEX.ThinBridge.Types;
 
 namespace PELMEDEX.IceLib.Configuration
 {

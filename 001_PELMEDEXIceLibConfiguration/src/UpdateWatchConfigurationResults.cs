@@ -1,10 +1,8 @@
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
-using PELMEDEX.IceLib.Connection.Utilities;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Reporting;
-using PELMEDEX.ThinBridge.Types;
 
 namespace PELMEDEX.IceLib.Configuration
 {

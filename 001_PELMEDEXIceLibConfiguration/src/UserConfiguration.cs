@@ -8,7 +8,7 @@ using PELMEDEX.ThinBridge;
 using System.Collections.Generic;
 using System.ComponentModel;
 using StructureTracer = PELMEDEX.IceLib.Internal.TraceContext;
-using TopicTracer = PELMEDEX.IceLib.Internal.TraceTopics;
+using TraceTopic = PELMEDEX.IceLib.Internal.TraceTopics;
 
 namespace PELMEDEX.IceLib.Configuration
 {
@@ -2122,11 +2122,11 @@ namespace PELMEDEX.IceLib.Configuration
 			// Tags every trace line in this call with the session id, so password changes can be
 			// matched to the session that issued them.
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
-			using (TopicTracer.Configuration.scope())
+			using (TraceTopic.Configuration.scope())
 			{
 				// Only the user id and the force flag are traced. The password itself is never
 				// written to the trace.
-				TopicTracer.Configuration.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
+				TraceTopic.Configuration.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
 				try
 				{
 					// The null check sits inside the try block, so a missing password is traced as
@@ -2136,7 +2136,7 @@ namespace PELMEDEX.IceLib.Configuration
 				}
 				catch (Exception ex)
 				{
-					TopicTracer.Configuration.exception(ex);
+					TraceTopic.Configuration.exception(ex);
 					// The exception is rethrown unchanged after logging, so callers see the
 					// original exception type and stack.
 					throw;
@@ -2163,7 +2163,7 @@ namespace PELMEDEX.IceLib.Configuration
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
 			using (StructureTracer.IceLibTaskId.create(taskId))
 			{
-				TopicTracer.Configuration
+				TraceTopic.Configuration
 					.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
 				try
 				{
@@ -2185,7 +2185,7 @@ namespace PELMEDEX.IceLib.Configuration
 				}
 				catch (Exception ex)
 				{
-					TopicTracer.Configuration.exception(ex);
+					TraceTopic.Configuration.exception(ex);
 					throw;
 				}
 			}
@@ -2199,16 +2199,16 @@ namespace PELMEDEX.IceLib.Configuration
 		{
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
 			using (StructureTracer.IceLibTaskId.create(asyncState.TaskId))
-			using (TopicTracer.Configuration.scope())
+			using (TraceTopic.Configuration.scope())
 			{
-				TopicTracer.Configuration.status("Invoked.");
+				TraceTopic.Configuration.status("Invoked.");
 				try
 				{
 					SetPasswordImpl(asyncState.NewPassword, asyncState.Force);
 				}
 				catch (Exception ex)
 				{
-					TopicTracer.Configuration.exception(ex);
+					TraceTopic.Configuration.exception(ex);
 					// Rethrowing lets the tracker record the failure on the state, where the
 					// completion step reads it from asyncState.Exception.
 					throw;
@@ -2230,7 +2230,7 @@ namespace PELMEDEX.IceLib.Configuration
 				var e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 				// The callback is raised through SafeRaise with this object as the sender. A null
 				// callback is allowed, since it is passed through without a check here.
-				EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TopicTracer.Configuration, _InstanceId);
+				EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopic.Configuration, _InstanceId);
 			}
 		}
 
@@ -2261,7 +2261,7 @@ namespace PELMEDEX.IceLib.Configuration
 			// treated as an error, and every block that is present is still read.
 			if (numberOfResults != 1)
 			{
-				TopicTracer.Configuration.warning("Only expected one result.");
+				TraceTopic.Configuration.warning("Only expected one result.");
 			}
 
 			// Each block may carry an error for its item, and the first one found throws with the

@@ -1,7 +1,4 @@
-using PELMEDEX.IceLib.Configuration.Serializers;
-using PELMEDEX.IceLib.Configuration.WatcherRequestHandlers;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.WatcherHandlers;
 using System.Collections.Generic;
 
 namespace PELMEDEX.IceLib.Configuration

@@ -207,7 +207,7 @@ namespace PELMEDEX.IceLib.Configuration
 				var functionParameters = mailboxSettings.FunctionParameters;
 
 				var functionHelper =
-					new ExecuteFunctionHelper<UserConfiguration.Property>(configurationManager, functionName);
+					new ExecuteFunctionHelper<UserConfiguration.Property>(configurationManager, functionName, null);
 				IDictionary<string, ExecuteFunctionResult> executeFunctionResults =
 					functionHelper.Execute(functionParameters);
 

@@ -5,7 +5,6 @@ namespace PELMEDEX.IceLib.Interactions
 	using System.ComponentModel;
 	using PELMEDEX.IceLib.Internal;
 	using PELMEDEX.IceLib.Interactions.Internal;
-	using PELMEDEX.Collections;
 
 	/// <summary>
 	/// Provides data for the GetStringAttributesAsync methods.

@@ -7,7 +7,6 @@ using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 using PELMEDEX.ThinBridge;
 
 namespace PELMEDEX.IceLib.Interactions

@@ -180,7 +180,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // The result is wrapped read-only, so callers cannot change the dictionary
                     // returned by the implementation.
-                    return new PELMEDEX.Collections.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
+                    return new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
                 }
                 catch (Exception ephemeral)
                 {

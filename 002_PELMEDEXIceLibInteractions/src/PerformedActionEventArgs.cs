@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 
 namespace PELMEDEX.IceLib.Interactions
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 
 namespace PELMEDEX.IceLib.Interactions
 {

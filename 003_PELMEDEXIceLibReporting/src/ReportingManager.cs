@@ -257,7 +257,7 @@ namespace PELMEDEX.IceLib.Reporting
                     ETag = filePath.ETag,
                     Md5Hash = filePath.Md5Hash,
                     FileType = Connection.ServerFileType.Reports,
-                    CacheFileType = FileCacheHelper.CacheFileType.CrystalReportTemplate,
+                    CacheFileType = FileCacheHelper.CacheFileType.Image,
                     Key = Path.GetFileName(filePath.ServerFileName),
                     UseFallbackMethod = false,
                     AllowStaleData = false,

@@ -11,9 +11,6 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		None = 0,
 		FitToPage = 1,
 		MaintainAspectRatio = 2,
-		// FaxPageSettings accepts only Center, FitToPage and ShrinkToFit, and FaxFile's default
-		// settings are FitToPage | MaintainAspectRatio, so ShrinkToFit shares bit 2.
-		ShrinkToFit = MaintainAspectRatio,
 		Center = 4,
 		AddAllFrames = 8,
 		All = 11

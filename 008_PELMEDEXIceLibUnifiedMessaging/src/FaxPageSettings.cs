@@ -35,7 +35,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		/// Gets or sets an image setting for a fax queued for transmission.
 		/// </summary>
 		/// <exception cref="ArgumentOutOfRangeException">Thrown when determined to be outside the range of permitted values from setting.</exception>
-		/// <exception cref="ArgumentException">Thrown when Fit to page is not set and setting shrink to fit is.</exception>
+		/// <exception cref="ArgumentException">Thrown when Fit to page is not set and maintain aspect ratio is.</exception>
         public FaxImageSettings FaxImageSettings
         {
             get
@@ -46,16 +46,16 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
             {
                 try
                 {
-                    // Any bit outside Center, FitToPage and ShrinkToFit is rejected; combinations
+                    // Any bit outside Center, FitToPage and MaintainAspectRatio is rejected; combinations
                     // of those three are allowed.
-                    if((value & ~(FaxImageSettings.Center | FaxImageSettings.FitToPage | FaxImageSettings.ShrinkToFit)) != 0)
+                    if((value & ~(FaxImageSettings.Center | FaxImageSettings.FitToPage | FaxImageSettings.MaintainAspectRatio)) != 0)
                     {
 						throw new ArgumentOutOfRangeException();
                     }
 
-					// ShrinkToFit is only valid together with FitToPage; for example ShrinkToFit
-					// alone throws, and ShrinkToFit with FitToPage is accepted.
-					if((value & FaxImageSettings.ShrinkToFit) == FaxImageSettings.ShrinkToFit)
+					// MaintainAspectRatio is only valid together with FitToPage; for example
+					// MaintainAspectRatio alone throws, and it is accepted with FitToPage.
+					if((value & FaxImageSettings.MaintainAspectRatio) == FaxImageSettings.MaintainAspectRatio)
 					{
 						if((value & FaxImageSettings.FitToPage) != FaxImageSettings.FitToPage)
 						{

@@ -37,7 +37,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         public string FilePath { get; set; }
 
         /// <summary>
-        /// The element type, numbered as StgElementType and OBJ_Type.
+        /// The element type, numbered as StgElementType.
         /// </summary>
         public int FileType { get; set; }
 

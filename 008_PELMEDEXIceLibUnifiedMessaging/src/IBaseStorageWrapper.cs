@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 fileObj.FileType = arraySTATSTG[0].type;
                 switch (arraySTATSTG[0].type)
                 {
-                    case (int)OBJ_Type.STGTY_STORAGE:
+                    case (int)StgElementType.Storage:
                         Internal.TraceTopics.UnifiedMessaging.verbose("Found Type: STORAGE (name={}, GUID={})", arraySTATSTG[0].pwcsName, arraySTATSTG[0].clsid.ToString());
                         IStorage storageObject = stgArgument.OpenStorage(arraySTATSTG[0].pwcsName, IntPtr.Zero, (int)accessMode, IntPtr.Zero, 0);
                         if (storageObject != null)
@@ -313,7 +313,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                             EnumIStorageObject(storageObject, sb.ToString());
                         }
                         break;
-                    case (int)OBJ_Type.STGTY_STREAM:
+                    case (int)StgElementType.Stream:
                         Internal.TraceTopics.UnifiedMessaging.verbose("Found Type: STREAM (name={}, GUID={})", arraySTATSTG[0].pwcsName, arraySTATSTG[0].clsid.ToString());
                         IStream theStream = stgArgument.OpenStream(arraySTATSTG[0].pwcsName, IntPtr.Zero, (int)accessMode, 0);
 
@@ -322,10 +322,10 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                         fileObj.FileStream = theStream;
                         foCollection.Add(fileObj);
                         break;
-                    case (int)OBJ_Type.STGTY_LOCKBYTES:
+                    case (int)StgElementType.LockBytes:
                         Internal.TraceTopics.UnifiedMessaging.verbose("Found Type: LOCKBYTES (name={}, GUID={}), ignoring...", arraySTATSTG[0].pwcsName, arraySTATSTG[0].clsid.ToString());
                         break;
-                    case (int)OBJ_Type.STGTY_PROPERTY:
+                    case (int)StgElementType.Property:
                         Internal.TraceTopics.UnifiedMessaging.verbose("Found Type: PROPERTY (name={}, GUID={}), ignoring...", arraySTATSTG[0].pwcsName, arraySTATSTG[0].clsid.ToString());
                         break;
                     default:

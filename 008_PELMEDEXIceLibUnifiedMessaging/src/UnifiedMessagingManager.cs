@@ -25,10 +25,6 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
     {
         #region Private Members
 
-        private static readonly ManagedWeakReferenceCache<Session, UnifiedMessagingManager>
-            _UnifiedMessagingManagerCache = new ManagedWeakReferenceCache<Session, UnifiedMessagingManager>(
-                TraceTopics.UnifiedMessaging);
-
         /// <summary>
         /// Matches a GUID with or without braces, for example
         /// {6F9619FF-8B86-D011-B42D-00C04FC964FF}.
@@ -80,17 +76,6 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 _Session.RegisterInternalConnectionStateChangedHandler(SessionInternalConnectionStateChanged);
                 RegisterEventHandlers();
             }
-        }
-
-        /// <summary>
-        /// Returns the shared manager of the session, creating it on first request.
-        /// </summary>
-        /// <param name="session">The session.</param>
-        /// <returns>The same manager for every call with the same session.</returns>
-        public static UnifiedMessagingManager GetInstance(Session session)
-        {
-            Guard.ArgumentNotNull(session, "session");
-            return _UnifiedMessagingManagerCache.GetOrCreate(session, () => new UnifiedMessagingManager(session));
         }
 
         #endregion

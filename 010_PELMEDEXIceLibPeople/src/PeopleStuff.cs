@@ -450,7 +450,7 @@ namespace PELMEDEX.IceLib.People
                 // Wrapping in read-only views stops a list callback from altering the shared
                 // change data.
                 if (changedObjects != null)
-                    _ChangedObjects = new PELMEDEX.Collections.ReadOnlyDictionary<string, ReadOnlyCollection<UserEntryProperty>>(changedObjects);
+                    _ChangedObjects = new IceLib.Internal.ReadOnlyDictionary<string, ReadOnlyCollection<UserEntryProperty>>(changedObjects);
                 else
                     _ChangedObjects = new Dictionary<string, ReadOnlyCollection<UserEntryProperty>>();
 

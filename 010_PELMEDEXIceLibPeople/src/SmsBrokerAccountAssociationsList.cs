@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PELMEDEX.Collections;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib;

@@ -68,7 +68,7 @@ namespace PELMEDEX.IceLib.Directories
                     sharedDictionary.Add(pair.Key, pair.Value);
                 }
             }
-            return new System.Collections.ObjectModel.ReadOnlyDictionary<string, string>(sharedDictionary);
+            return new IceLib.Internal.ReadOnlyDictionary<string, string>(sharedDictionary);
         }
     }
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 using PELMEDEX.ThinBridge;
 
 #pragma warning disable 1591

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib.Internal;
-using PELMEDEX.Collections;
 
 namespace PELMEDEX.IceLib.QualityManagement
 {

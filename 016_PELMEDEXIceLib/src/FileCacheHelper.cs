@@ -64,6 +64,16 @@ namespace PELMEDEX.IceLib
             /// Custom Crystal Reports templates
             /// </summary>
             CrystalReportTemplate,
+
+            /// <summary>
+            /// Images, such as report templates' pictures and image resources.
+            /// </summary>
+            Image,
+
+            /// <summary>
+            /// Response management documents.
+            /// </summary>
+            ResponseManagementDocument,
             
         }
 
@@ -114,6 +124,8 @@ namespace PELMEDEX.IceLib
             // Folders that include the user or culture keep each user or language from reading
             // another's cached copy.
             _CacheFileTypeFolderNames[CacheFileType.CrystalReportTemplate] = new CacheFolderSettings { BaseFolder = "CrystalReportTemplates", IncludeUserNameInPath = true, IncludeCultureInfoInPath = true };
+            _CacheFileTypeFolderNames[CacheFileType.Image] = new CacheFolderSettings { BaseFolder = "Images" };
+            _CacheFileTypeFolderNames[CacheFileType.ResponseManagementDocument] = new CacheFolderSettings { BaseFolder = "ResponseManagementDocuments" };
         }
 
         #endregion

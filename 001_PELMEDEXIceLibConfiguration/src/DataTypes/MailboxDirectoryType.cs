@@ -9,6 +9,11 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
 		Mailbox,
 		DistributionList,
 		ForumEntry,
-		External
+		External,
+
+		/// <summary>
+		/// A person.
+		/// </summary>
+		Person
 	}
 }

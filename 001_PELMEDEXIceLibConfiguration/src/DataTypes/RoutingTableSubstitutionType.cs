@@ -18,6 +18,11 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
 		/// <summary>
 		/// Specifies replacement dialed digits should simply be prefixed to the dialed digits.
 		/// </summary>
-		Prefix
+		Prefix,
+
+		/// <summary>
+		/// Waits; the destination is not used.
+		/// </summary>
+		Wait
 	}
 }

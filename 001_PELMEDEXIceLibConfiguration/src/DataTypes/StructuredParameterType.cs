@@ -11,6 +11,11 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
 
 		MultiString,
 
-		String
+		String,
+
+		/// <summary>
+		/// An unknown type, which is refused.
+		/// </summary>
+		Unknown
 	}
 }

@@ -93,22 +93,22 @@ namespace PELMEDEX.IceLib.Configuration.OCS
             /// <summary>
             /// Gets the date and time that this object was created.
             /// </summary>
-            StandardProperties_DateCreated = StandardProperties.PropertyOffset + StandardProperties.Property.DateCreated,
+            StandardProperties_DateCreated = 3000,
 
             /// <summary>
             /// Gets the date and time that this object was last modified.
             /// </summary>
-            StandardProperties_DateLastModified = StandardProperties.PropertyOffset + StandardProperties.Property.DateLastModified,
+            StandardProperties_DateLastModified = 3001,
 
             /// <summary>
             /// Gets or sets the notes.
             /// </summary>
-            StandardProperties_Notes = StandardProperties.PropertyOffset + StandardProperties.Property.Notes,
+            StandardProperties_Notes = 3002,
 
             /// <summary>
             /// Gets the Standard Custom Attributes collection.
             /// </summary>
-            StandardProperties_CustomAttributes = StandardProperties.PropertyOffset + StandardProperties.Property.CustomAttributes,
+            StandardProperties_CustomAttributes = 3003,
             #endregion
         }
     }

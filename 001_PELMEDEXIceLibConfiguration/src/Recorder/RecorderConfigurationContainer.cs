@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PELMEDEX.IceLib.Configuration.Utilities;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Configuration.Recorder

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using PELMEDEX.IceLib.Configuration.Utilities;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 

@@ -344,5 +344,26 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
       }
 
       #endregion
+
+      public string ExecuteFunction<TPropertyEnum>(string xml) where TPropertyEnum : struct
+      {
+         throw new NotSupportedException();
+      }
+
+      public void StartWatching(InternalAdminObjectType adminObjectType, List<ConfigurationWatchSettings> watchSettings)
+      {
+         throw new NotSupportedException();
+      }
+
+      public void UpdateWatch(InternalAdminObjectType adminObjectType, List<ConfigurationWatchSettings> addWatchSettings, List<string> removeWatchSettings)
+      {
+         throw new NotSupportedException();
+      }
+
+      public void StopWatching(InternalAdminObjectType adminObjectType)
+      {
+         throw new NotSupportedException();
+      }
+
    }
 }

@@ -8,7 +8,6 @@ using System.Xml;
 using PELMEDEX.IceLib.Configuration.Internal;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
 using PELMEDEX.IceLib.Connection;
-using PELMEDEX.IceLib.Connection.Extensions.Utilities;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Reporting.Metadata;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using PELMEDEX.IceLib.Configuration.Reporting;
-using PELMEDEX.IceLib.Configuration.Reporting.Template;
 
 namespace PELMEDEX.IceLib.Configuration.Reporting
 {

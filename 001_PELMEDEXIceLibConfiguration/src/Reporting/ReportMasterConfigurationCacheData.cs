@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Configuration.DataTypes;
-using PELMEDEX.IceLib.Configuration.Restrictions;
 
 namespace PELMEDEX.IceLib.Configuration.Reporting
 {

@@ -1,7 +1,6 @@
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using System.Xml.XPath;
-using PELMEDEX.IceLib.Configuration.Restrictions;
 
 namespace PELMEDEX.IceLib.Configuration.Reporting
 {

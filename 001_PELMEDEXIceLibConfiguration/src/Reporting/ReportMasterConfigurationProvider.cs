@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
         {
             // The reply holds one boolean: true when the report master was deleted, false when the
             // report manager refused.
-            Message response = _Session.CreateMessage(Opcode.IceOpDeleteObjects);
+            Message response = _Session.CreateMessage(168L);
 
             // get reportMaster for DSKey
             var reportMaster = _ReportManager.GetReportMasterById(new GetReportMasterByIdParameters(new Guid(id.Id), ProviderUtilities.RefreshCache));
@@ -564,7 +564,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             string storedProcedure = ProviderUtilities.GetTagOrDefault("StoredProcedure", string.Empty, doc);
             string storedProcedureCount = ProviderUtilities.GetTagOrDefault("StoredProcedureCount", string.Empty, doc);
             string storedProcedureSample = ProviderUtilities.GetTagOrDefault("StoredProcedureSample", string.Empty, doc);
-            ReportType reportType = ProviderUtilities.GetTagOrDefault("ReportType", ReportType.Web, doc);
+            ReportType reportType = ProviderUtilities.GetTagOrDefault("ReportType", ReportType.ActiveReport, doc);
             string license = ProviderUtilities.GetTagOrDefault("License", string.Empty, doc);
             string parameterPageHelpId = ProviderUtilities.GetTagOrDefault("ParameterPageHelpId", string.Empty, doc);
             string reportPageHelpId = ProviderUtilities.GetTagOrDefault("ReportPageHelpId", string.Empty, doc);
@@ -741,6 +741,26 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     }
                 }
             }
+        }
+
+        public string ExecuteFunction<TPropertyEnum>(string xml) where TPropertyEnum : struct
+        {
+            throw new NotSupportedException();
+        }
+
+        public void StartWatching(InternalAdminObjectType adminObjectType, List<ConfigurationWatchSettings> watchSettings)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void UpdateWatch(InternalAdminObjectType adminObjectType, List<ConfigurationWatchSettings> addWatchSettings, List<string> removeWatchSettings)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void StopWatching(InternalAdminObjectType adminObjectType)
+        {
+            throw new NotSupportedException();
         }
     }
 }

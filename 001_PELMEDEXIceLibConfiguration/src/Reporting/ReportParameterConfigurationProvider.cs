@@ -385,7 +385,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             ClassName = ProviderUtilities.GetTagOrDefault("ClassName", string.Empty, doc);
             UserControlAssemblyName = ProviderUtilities.GetTagOrDefault("UserControlAssemblyName", string.Empty, doc);
             UserControlClassName = ProviderUtilities.GetTagOrDefault("UserControlClassName", string.Empty, doc);
-            Source = ProviderUtilities.GetTagOrDefault("Source", ParameterSource.User, doc);
+            Source = ProviderUtilities.GetTagOrDefault("Source", ParameterSource.UserSupplied, doc);
             DataType = ProviderUtilities.GetTagOrDefault("DataType", ReportingParameterDataType.String, doc);
             DefaultValue = ProviderUtilities.GetTagOrDefault("DefaultValue", string.Empty, doc);
             IsVisible = ProviderUtilities.GetTagOrDefault("IsVisible", true, doc);
@@ -394,7 +394,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             ColumnName = ProviderUtilities.GetTagOrDefault("ColumnName", string.Empty, doc);
             ColumnName2 = ProviderUtilities.GetTagOrDefault("ColumnName2", string.Empty, doc);
             ConvertDateToGmt = ProviderUtilities.GetTagOrDefault("ConvertDateToGmt", true, doc);
-            ParameterType = ProviderUtilities.GetTagOrDefault("ParameterType", ReportingParameterTypes.User, doc);
+            ParameterType = ProviderUtilities.GetTagOrDefault("ParameterType", ReportingParameterTypes.SqlFilter, doc);
             License = ProviderUtilities.GetTagOrDefault("License", string.Empty, doc);
             CustomData1 = ProviderUtilities.GetTagOrDefault("CustomData1", string.Empty, doc);
             CustomData2 = ProviderUtilities.GetTagOrDefault("CustomData2", string.Empty, doc);

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 
 namespace PELMEDEX.IceLib.Configuration.Reporting
 {
-    using InternalConstants = Internal.Constants;
 
     /// <summary>
     /// Configuration object for a report section.

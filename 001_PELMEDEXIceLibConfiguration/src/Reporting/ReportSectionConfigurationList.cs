@@ -1,4 +1,3 @@
-using PELMEDEX.IceLib.Configuration.Reporting.Template;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Configuration.Reporting

@@ -35,7 +35,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             // The response always carries one boolean, true only when DeleteReportTable reports
             // success; the id must parse as a Guid or the Guid constructor throws before any
             // response is written.
-            PELMEDEX.ThinBridge.Message returnMessage = _Session.CreateMessage((long)MessageType.DeleteReportTableResp);
+            PELMEDEX.ThinBridge.Message returnMessage = _Session.CreateMessage(168L);
             if (_TableManager.DeleteReportTable(new Guid(id.Id)))
             {
                 returnMessage.Payload.Writer.Write(true);

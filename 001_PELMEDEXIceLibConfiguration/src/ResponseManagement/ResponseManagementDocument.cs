@@ -82,7 +82,7 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
             {
                 // DocumentItems is read once here, so changes made during export do not affect
                 // this pass.
-                container.DocumentItems.ForEach(d => d.Export(writer));
+                foreach (var d in container.DocumentItems) { d.Export(writer); }
             }
 
             writer.WriteEndElement();

@@ -81,7 +81,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 		/// Returns true whenever an entry exists for the type, even if the cast fails and
 		/// validators stays null.
 		/// </summary>
-		public static bool TryGetAllValidators<TPropertyEnum>(out Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> validators)
+		public static bool TryGetAllValidators<TPropertyEnum>(out PELMEDEX.IceLib.Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> validators)
 			where TPropertyEnum : struct
 		{
 			var result = false;
@@ -93,7 +93,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 				object v;
 				if (_ValidatorMetadata.TryGetValue(type, out v))
 				{
-					validators = v as Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>;
+					validators = v as PELMEDEX.IceLib.Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>;
 					if (validators == null)
 					{
 						TraceTopics.Configuration.warning("No validators were found.");
@@ -112,10 +112,10 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 			var result = false;
 			validators = null;
 
-			Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> v;
+			PELMEDEX.IceLib.Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> v;
 			// Fails when the enum type has never been loaded from the wire or the property has no
 			// validators.
-			if (TryGetAllValidators<TPropertyEnum>(out v) && v.TryGetValue(propertyKey, ref validators))
+			if (TryGetAllValidators<TPropertyEnum>(out v) && v.TryGetValue(propertyKey, out validators))
 			{
 				result = true;
 			}
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 			return converter;
 		}
 
-		public static Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> GetAllValidatorsFromWire<TPropertyEnum>(XPathNavigator validatorConfig)
+		public static PELMEDEX.IceLib.Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>> GetAllValidatorsFromWire<TPropertyEnum>(XPathNavigator validatorConfig)
 			where TPropertyEnum : struct
 		{
 			Dictionary<TPropertyEnum, ReadOnlyCollection<Validator>> validatorsDict = new Dictionary<TPropertyEnum, ReadOnlyCollection<Validator>>();
@@ -187,7 +187,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 
 			var type = typeof(TPropertyEnum);
 			// Built even when empty, so a later TryGetAllValidators reports the type as loaded.
-			var validators = new Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>((IDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>)validatorsDict);
+			var validators = new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>((IDictionary<TPropertyEnum, ReadOnlyCollection<Validator>>)validatorsDict);
 			lock (_ValidatorMetadata)
 			{
 				// Replaces any earlier dictionary for this enum type; the newest wire data wins.

@@ -148,7 +148,17 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// <summary>
         /// UserSupplied.
         /// </summary>
-        UserSupplied
+        UserSupplied,
+
+        /// <summary>
+        /// The value is supplied by the server itself.
+        /// </summary>
+        Internal,
+
+        /// <summary>
+        /// The value is supplied by a script.
+        /// </summary>
+        Script
     }
 
     /// <summary>
@@ -160,7 +170,22 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         None,
         ActiveReport,
         LiveGraph,
-        CrystalReport
+        CrystalReport,
+
+        /// <summary>
+        /// A standard report.
+        /// </summary>
+        StandardReport,
+
+        /// <summary>
+        /// A chart.
+        /// </summary>
+        ReportChart,
+
+        /// <summary>
+        /// A call log.
+        /// </summary>
+        CallLog
     }
 
     /// <summary>
@@ -241,7 +266,67 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// <summary>
         /// OrderClauseString
         /// </summary>
-        OrderClauseString
+        OrderClauseString,
+
+        /// <summary>
+        /// The value is of type Int32.
+        /// </summary>
+        Int32,
+
+        /// <summary>
+        /// The value is of type Int64.
+        /// </summary>
+        Int64,
+
+        /// <summary>
+        /// The value is of type Single.
+        /// </summary>
+        Single,
+
+        /// <summary>
+        /// The value is of type Double.
+        /// </summary>
+        Double,
+
+        /// <summary>
+        /// The value is of type DateTime.
+        /// </summary>
+        DateTime,
+
+        /// <summary>
+        /// The value is of type String array.
+        /// </summary>
+        StringArray,
+
+        /// <summary>
+        /// The value is of type Int32 array.
+        /// </summary>
+        Int32Array,
+
+        /// <summary>
+        /// The value is of type Int64 array.
+        /// </summary>
+        Int64Array,
+
+        /// <summary>
+        /// The value is of type Single array.
+        /// </summary>
+        SingleArray,
+
+        /// <summary>
+        /// The value is of type Double array.
+        /// </summary>
+        DoubleArray,
+
+        /// <summary>
+        /// The value is of type Boolean array.
+        /// </summary>
+        BooleanArray,
+
+        /// <summary>
+        /// The value is of type DateTime array.
+        /// </summary>
+        DateTimeArray
     }
 
     /// <summary>
@@ -263,7 +348,22 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// <summary>
         /// The parameter value is not used in a where clause
         /// </summary>
-        Informational = 0x04
+        Informational = 0x04,
+
+        /// <summary>
+        /// A parameter that names a user.
+        /// </summary>
+        User = 0x08,
+
+        /// <summary>
+        /// A parameter that names a group.
+        /// </summary>
+        Group = 0x10,
+
+        /// <summary>
+        /// A parameter that the system supplies.
+        /// </summary>
+        System = 0x20
     }
 
     /// <summary>

@@ -111,11 +111,11 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         GuidNull,
 
         // Other names the callers use; each goes on the wire as the code of the member it names.
-        Int = Integer, INT = Integer, Int32 = Integer, Int64 = Integer, INT64 = Integer, Long = Integer,
+        Int = Integer, Int32 = Integer, Int64 = Integer, INT64 = Integer, Long = Integer,
         BigInt = Integer, Bigint = Integer, bigInt = Integer, SqlBigInt = Integer, sqlbigint = Integer,
         DbInt = Integer, UInt32 = Integer, Byte = Integer, Number = Integer, Numeric = Integer,
         ttNumeric = Integer, ReturnCode = Integer, ReturnValue = Integer,
-        Integer_Null = IntegerNull, NullInt = IntegerNull, NullInt32 = IntegerNull,
+        Integer_Null = IntegerNull, NullInt32 = IntegerNull,
         NullInt64 = IntegerNull, Int32Null = IntegerNull, Int64Null = IntegerNull,
         NullableInteger = IntegerNull, DbIntNull = IntegerNull, BigintNull = IntegerNull,
         BigIntOrNull = IntegerNull, NULL = IntegerNull, Empty = IntegerNull, Unspecified = IntegerNull,

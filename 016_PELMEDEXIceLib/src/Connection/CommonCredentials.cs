@@ -31,7 +31,7 @@ namespace PELMEDEX.IceLib.Connection
         /// version, or no version at all, is rejected.
         /// </summary>
         private static readonly int _Version = 1;
-        private static readonly string _FileLocation = Path.Combine(PathUtilities.GetApplicationDataPath(), @"Example Vendor\creds");
+        private static readonly string _FileLocation = Path.Combine(PathUtilities.GetApplicationDataPath(), "Example Vendor", "creds");
         /// <summary>
         /// The open attempts and the sleep in milliseconds between them cover brief sharing
         /// conflicts with other processes. For example, five attempts with four 10 ms waits add

@@ -1,5 +1,6 @@
 // Stands in for the Interaction Center server, which can't be had here. Start it with the port to
-// listen on (127.0.0.1 only); it loads its users from users.txt beside it and runs until Enter.
+// listen on (127.0.0.1 only); it loads its users from users.txt beside it, its other state from
+// server.txt next to that, and runs until Enter.
 using System;
 using System.IO;
 

@@ -2,7 +2,8 @@
 // listens on 127.0.0.1, takes the TLS connection that the library opens for message version 4,
 // reads and writes frames with the library's own ThinBridge classes and typed messages, and answers
 // the login (SRP-6), the logout and the clock-skew request; a logged-in session is asked for
-// keep-alive pings. Its users come from a small data file.
+// keep-alive pings. Its users come from a small data file; the other requests are answered in
+// StandInJobs.cs from the state in server.txt beside it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +33,7 @@ namespace PELMEDEX.StandIn
         public string Station;
     }
 
-    public class StandInServer : IDisposable
+    public partial class StandInServer : IDisposable
     {
         private const byte MessageVersion = 4;
         private const int KeepAliveMinutes = 1;
@@ -61,6 +62,7 @@ namespace PELMEDEX.StandIn
                 _Users[fields[0].Trim()] = new StandInUser { Id = fields[0].Trim(), Password = fields[1], DisplayName = fields[2].Trim(), Station = fields[3].Trim() };
             }
             _Listener = new TcpListener(IPAddress.Loopback, port);
+            LoadState(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(usersFile)), "server.txt"));
         }
 
         /// <summary>The port listened on; with port 0 given, the one the system picked.</summary>
@@ -78,6 +80,7 @@ namespace PELMEDEX.StandIn
         {
             _Certificate = SelfSignedCertificate.Create("localhost");
             _Listener.Start();
+            StartHttp();
             new Thread(AcceptLoop) { IsBackground = true, Name = "StandIn accept" }.Start();
         }
 
@@ -102,6 +105,7 @@ namespace PELMEDEX.StandIn
         {
             _Stopped = true;
             _Listener.Stop();
+            StopHttp();
             lock (_Connections)
             {
                 foreach (var connection in _Connections)
@@ -173,6 +177,7 @@ namespace PELMEDEX.StandIn
                 {
                     _Connections.Remove(connection);
                 }
+                SessionEnded(connection);
             }
         }
 
@@ -185,7 +190,7 @@ namespace PELMEDEX.StandIn
             }
             else if (request.ObjectType == ObjectTypeIds.eTHIN_MANAGER_OBJECT && request.EventID == InternalThinManagerEventIds.eThinManagerReq_DestroySession)
             {
-                connection.User = null;
+                SessionEnded(connection);
                 connection.SessionId = 0;
                 response = new DestroySessionResponse();
             }
@@ -200,6 +205,10 @@ namespace PELMEDEX.StandIn
                 Error.Success.SendTo(null, reply.Payload.Writer);
                 StreamDateTime.Write(null, reply.Payload.Writer, DateTime.Now, false);
                 Send(connection, reply);
+                return;
+            }
+            else if (request.ObjectType == ObjectTypeIds.eTHIN_MANAGER_OBJECT && AnswerJob(connection, request))
+            {
                 return;
             }
             else
@@ -261,6 +270,7 @@ namespace PELMEDEX.StandIn
                 }
 
                 connection.User = user;
+                SessionStarted(connection, login.Parameters, string.IsNullOrEmpty(station) ? user.Station : station);
                 return new CreateSessionResponse
                 {
                     SessionId = connection.SessionId,
@@ -372,7 +382,7 @@ namespace PELMEDEX.StandIn
             return buffer;
         }
 
-        private class Connection
+        private partial class Connection
         {
             public TcpClient Client;
             public Stream Stream;

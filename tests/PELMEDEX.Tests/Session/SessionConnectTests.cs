@@ -44,6 +44,29 @@ namespace PELMEDEX.Tests.Session
         }
 
         [Fact]
+        public void DroppedConnectionGoesDownAndReconnects()
+        {
+            var states = new List<ConnectionState>();
+            using (var session = _Fixture.Connect("bob", "bob-secret"))
+            {
+                session.ConnectionStateChanged += (sender, e) => { lock (states) states.Add(e.State); };
+                session.SetAutoReconnectInterval(1);
+
+                _Fixture.Server.DropConnections("bob");
+                Assert.True(StandInFixture.WaitFor(() => { lock (states) return states.Contains(ConnectionState.Down) && states.Last() == ConnectionState.Up; }, 15000));
+                Assert.Equal(ConnectionState.Up, session.ConnectionState);
+                Assert.Equal(1, _Fixture.Server.SessionCount("bob"));
+
+                // Without auto-reconnect the session stays down.
+                session.AutoReconnectEnabled = false;
+                lock (states) states.Clear();
+                _Fixture.Server.DropConnections("bob");
+                Assert.True(StandInFixture.WaitFor(() => { lock (states) return states.Contains(ConnectionState.Down); }));
+                Assert.False(StandInFixture.WaitFor(() => session.ConnectionState == ConnectionState.Up, 2500));
+            }
+        }
+
+        [Fact]
         public void WrongPasswordIsRefused()
         {
             using (var session = new IceLib.Connection.Session())

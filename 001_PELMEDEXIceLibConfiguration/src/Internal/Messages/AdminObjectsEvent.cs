@@ -2,17 +2,10 @@ using System;
 using System.Net;
 
 using PELMEDEX.ThinBridge;
-using PELMEDEX.ThinBridge.Protocols;
-using PELMEDEX.ThinBridge.Security.Nonce;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
-using PELMEDEX.IceLib.Interactions.Voicemail;
-using PELMEDEX.IceLib.Interactions.Email;
-using PELMEDEX.IceLib.Interactions.Chat;
-using PELMEDEX.IceLib.Interactions.Callback;
 using PELMEDEX.IceLib.Internal.Messages;
-using PELMEDEX.Common.CrossPlatform;
 
 namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 {

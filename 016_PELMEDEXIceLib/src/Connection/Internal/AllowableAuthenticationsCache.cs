@@ -45,7 +45,7 @@ namespace PELMEDEX.IceLib.Connection.Internal
             // path.
             _FileLocation = string.IsNullOrEmpty(fileNameOverride)
                                 ? Path.Combine(PathUtilities.GetApplicationDataPath(),
-                                               @"Example Vendor\AllowableAuthenticationsCache")
+                                               "Example Vendor", "AllowableAuthenticationsCache")
                                  : fileNameOverride;
 
             // Host names match case-insensitively, so "Server1" and "server1" share one entry both

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Connection.Extensions;
+using Xunit;
+
+namespace PELMEDEX.Tests.Session
+{
+    /// <summary>The Session extensions (server parameters, custom profile, custom notifications, password) against the stand-in.</summary>
+    public class SessionExtensionTests : IClassFixture<StandInFixture>
+    {
+        private readonly StandInFixture _Fixture;
+
+        public SessionExtensionTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        [Fact]
+        public void ServerParametersAreReadAndWatchedForChanges()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var parameters = new ServerParameters(session);
+                var read = parameters.GetServerParameters(new[] { "MaxChatLength", "NoSuchParameter" });
+                Assert.Equal("400", read[0].Value);
+                Assert.True(read[0].Exists);
+                Assert.False(read[1].Exists);
+
+                var changed = new List<ServerParameter>();
+                parameters.ServerParametersChanged += (sender, e) => { lock (changed) changed.AddRange(e.ServerParameters); };
+                parameters.StartWatching(new[] { "ConnectionHelpUrl" });
+                Assert.Equal("http://help.standin.localhost/", parameters.GetCachedServerParameter("ConnectionHelpUrl").Value);
+
+                _Fixture.Server.SetServerParameter("ConnectionHelpUrl", "http://help2.standin.localhost/");
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Any(p => p.Value == "http://help2.standin.localhost/"); }));
+                Assert.Equal("http://help2.standin.localhost/", parameters.GetCachedServerParameter("ConnectionHelpUrl").Value);
+                parameters.StopWatching();
+                Assert.False(parameters.IsWatching());
+            }
+        }
+
+        [Fact]
+        public void CustomProfileItemsAreSetFlushedReadAndRemoved()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var profile = CustomProfile.GetLegacyCustomProfile(session);
+                Assert.Equal("hello", profile.GetProfileItem("/common", "greeting").Value);
+
+                profile.SetProfileItem("/common/colours", "background", "blue");
+                profile.SetProfileItem("/common/colours", "size", 12);
+                profile.FlushChanges();
+            }
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var profile = CustomProfile.GetLegacyCustomProfile(session);
+                var items = profile.GetNamespaceContents("/common/colours");
+                Assert.Equal("blue", items["background"].Value);
+                Assert.Equal(12, items["size"].Value);
+
+                profile.RemoveProfileItem("/common/colours", "background");
+                profile.FlushChanges();
+            }
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                Assert.Null(CustomProfile.GetLegacyCustomProfile(session).GetProfileItem("/common/colours", "background"));
+            }
+        }
+
+        [Fact]
+        public void ApplicationRequestReachesTheWatchingSessionAndItsResponseComesBack()
+        {
+            using (var sender = _Fixture.Connect("alice", "alice-secret"))
+            using (var receiver = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var header = new CustomMessageHeader(CustomMessageType.ApplicationRequest, "standin", "ping");
+                var received = new List<CustomMessage>();
+                var handler = new CustomNotification(receiver);
+                handler.CustomNotificationReceived += (s, e) => { lock (received) received.Add(e.Message); };
+                handler.StartWatching(new[] { header });
+
+                var responses = new List<CustomMessage>();
+                var asker = new CustomNotification(sender);
+                asker.CustomNotificationReceived += (s, e) => { lock (responses) responses.Add(e.Message); };
+                var request = new CustomRequest(header);
+                request.Write("hello bob");
+                asker.SendApplicationRequest(request);
+
+                Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Count == 1; }));
+                Assert.Equal("hello bob", received[0].ReadString());
+
+                var response = new CustomResponse(received[0]);
+                response.Write("hello alice");
+                handler.SendApplicationResponse(response);
+                Assert.True(StandInFixture.WaitFor(() => { lock (responses) return responses.Count == 1; }));
+                Assert.Equal(CustomMessageType.ApplicationResponse, responses[0].Header.CustomMessageType);
+                Assert.Equal("hello alice", responses[0].ReadString());
+
+                // A server request carries strings only; the stand-in passes it on as a server notification.
+                var notice = new CustomMessageHeader(CustomMessageType.ServerNotification, "standin", "notice");
+                handler.ChangeWatchedNotifications(new[] { notice }, new CustomMessageHeader[0]);
+                var serverRequest = new CustomRequest(notice);
+                serverRequest.Write(new[] { "one", "two" });
+                Assert.Throws<InvalidOperationException>(() => serverRequest.Write("typed values are refused"));
+                asker.SendServerRequestNoResponse(serverRequest);
+                Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Count == 2; }));
+                Assert.Equal(new[] { "one", "two" }, received[1].ReadStrings());
+                handler.StopWatching();
+            }
+        }
+
+        [Fact]
+        public void NewPasswordIsNeededForTheNextLoginAndPolicyIsKept()
+        {
+            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var security = new IceLib.Connection.Extensions.Security(session);
+                var policy = security.GetPasswordPolicy();
+                Assert.Equal(8, policy.MinimumLength);
+                Assert.Equal(1, policy.MinimumNumericCharacters);
+
+                var refused = Assert.ThrowsAny<IceLibException>(() => security.SetPassword("carol-secret1", "short1"));
+                Assert.Equal(-2147221243, refused.ErrorCode); // E_I3ERR_PASSWORD_POLICY_VIOLATION
+                security.SetPassword("carol-secret1", "carol-secret2");
+            }
+            Assert.Throws<IceLibConnectionException>(() => _Fixture.Connect("carol", "carol-secret1").Dispose());
+            using (var session = _Fixture.Connect("carol", "carol-secret2"))
+            {
+                Assert.Equal(ConnectionState.Up, session.ConnectionState);
+            }
+        }
+    }
+}
