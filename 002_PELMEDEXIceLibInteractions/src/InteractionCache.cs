@@ -6,6 +6,7 @@ using System.Linq;
 using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.IceLib.Interactions.Internal.Messages;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Interactions.Internal.Attributes;
 using PELMEDEX.Ion.Serialization;
 using PELMEDEX.ThinBridge;
 

@@ -52,11 +52,6 @@ namespace PELMEDEX.IceLib.Interactions
             _WatchingAllObjectsHint = watchingAllObjectsHint;
         }
 
-        internal Session Session
-        {
-            get { return _Session; }
-        }
-
         /// <summary>
         /// The watchers of this cache; lock it while reading.
         /// </summary>

@@ -10,7 +10,6 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         Justification = "Not a public interface.")]
     internal enum InternalFaxStatus : uint
     {
-        None                    = 0,
         Holding                 = 1,
         QueuedForSend           = 2,
         Connecting              = 3,

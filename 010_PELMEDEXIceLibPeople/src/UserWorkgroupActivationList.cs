@@ -34,38 +34,6 @@ namespace PELMEDEX.IceLib.People {
         }
 
         /// <summary>
-        ///     Gets the <see cref="UserWorkgroupActivation" /> of a watched workgroup. If the
-        ///     <paramref name="workgroup" /> is not watched, an exception will be thrown.
-        /// </summary>
-        public UserWorkgroupActivation this[string workgroup] {
-            get {
-                using (TraceContext.SessionIdFromSession(_UserWorkgroupActivationListCache.PeopleManager.Session)) {
-                    try {
-                        return _UserWorkgroupActivationListCache.GetWatchedObject(this, workgroup);
-                    } catch (Exception e) {
-                        TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
-                        throw;
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        ///     Provides a list of all <see cref="UserWorkgroupActivation" /> objects in the watched
-        ///     collection.
-        /// </summary>
-        public ReadOnlyCollection<UserWorkgroupActivation> GetList() {
-            using (TraceContext.SessionIdFromSession(_UserWorkgroupActivationListCache.PeopleManager.Session)) {
-                try {
-                    return new ReadOnlyCollection<UserWorkgroupActivation>(_UserWorkgroupActivationListCache.GetAllWatchedObjects(this));
-                } catch (Exception e) {
-                    TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
-                    throw;
-                }
-            }
-        }
-
-        /// <summary>
         ///     Fires when the activation in a watched workgroup changes.
         /// </summary>
         public event EventHandler<WatchedObjectsEventArgs<UserWorkgroupActivationProperty>> WatchedObjectsChanged;
@@ -81,35 +49,6 @@ namespace PELMEDEX.IceLib.People {
         }
 
         /// <summary>
-        ///     Returns true if this list is watching any workgroup.
-        /// </summary>
-        public bool IsWatching() {
-            using (TraceContext.SessionIdFromSession(_UserWorkgroupActivationListCache.PeopleManager.Session)) {
-                try {
-                    return _UserWorkgroupActivationListCache.IsWatching(this, null);
-                } catch (Exception e) {
-                    TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
-                    throw;
-                }
-            }
-        }
-
-        /// <summary>
-        ///     Returns true if this list is watching the given workgroup.
-        /// </summary>
-        public bool IsWatching(string workgroup) {
-            using (TraceContext.SessionIdFromSession(_UserWorkgroupActivationListCache.PeopleManager.Session)) {
-                try {
-                    Guard.ArgumentNotNull(workgroup, "workgroup");
-                    return _UserWorkgroupActivationListCache.IsWatching(this, workgroup);
-                } catch (Exception e) {
-                    TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
-                    throw;
-                }
-            }
-        }
-
-        /// <summary>
         ///     Starts watching the user's activation in the indicated workgroups.
         /// </summary>
         public void StartWatching(string[] workgroups) {
@@ -120,30 +59,6 @@ namespace PELMEDEX.IceLib.People {
                 try {
                     Guard.ArgumentCollectionNotEmptyAndMembersNotNull(workgroups, "workgroups");
                     _UserWorkgroupActivationListCache.StartWatching(this, workgroups);
-                } catch (Exception e) {
-                    TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
-                    throw;
-                }
-            }
-        }
-
-        /// <summary>
-        ///     Changes the workgroups being watched; workgroups to add and/or remove can be given.
-        /// </summary>
-        public void ChangeWatchedWorkgroups(string[] workgroupsToAdd, string[] workgroupsToRemove, bool replaceExisting) {
-            using (TraceContext.SessionIdFromSession(_UserWorkgroupActivationListCache.PeopleManager.Session))
-            using (TraceTopics.People.scope()) {
-                TraceTopics.People.status("Invoked. peopleId={}, InstanceId={} [{}] [{}] replace={}",
-                    _UserWorkgroupActivationListCache.PeopleManager.PeopleId, _InstanceId, StreamHelpers.TraceArray("add=", workgroupsToAdd),
-                    StreamHelpers.TraceArray("remove=", workgroupsToRemove), replaceExisting);
-                try {
-                    if (workgroupsToAdd != null && Array.IndexOf(workgroupsToAdd, null) >= 0) {
-                        throw new ArgumentNullException("workgroupsToAdd", CommonResourceStrings.InvalidArrayArgumentElement());
-                    }
-                    if (workgroupsToRemove != null && Array.IndexOf(workgroupsToRemove, null) >= 0) {
-                        throw new ArgumentNullException("workgroupsToRemove", CommonResourceStrings.InvalidArrayArgumentElement());
-                    }
-                    _UserWorkgroupActivationListCache.ChangeWatchedObjects(this, workgroupsToAdd, workgroupsToRemove, replaceExisting);
                 } catch (Exception e) {
                     TraceTopics.People.exception(e, @"InstanceId={}", _InstanceId);
                     throw;

@@ -14,10 +14,5 @@ namespace PELMEDEX.IceLib.Tracker
         {
             _EventArgsTypeName = eventArgsTypeName;
         }
-
-        public string EventArgsTypeName
-        {
-            get { return _EventArgsTypeName; }
-        }
     }
 }

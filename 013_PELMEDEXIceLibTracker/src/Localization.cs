@@ -1,6 +1,5 @@
 using System.Resources;
 using System.Globalization;
-using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.IceLib.Tracker
@@ -16,13 +15,6 @@ namespace PELMEDEX.IceLib.Tracker
         {
             _ResourceManager = new ResourceManager(
                 "PELMEDEX.IceLib.Tracker.Strings", GetType().Assembly);
-        }
-
-        public static string LoadString(Session session, string resourceId)
-        {
-            // A null session passes a null culture, so the resource lookup falls back to the
-            // current UI culture.
-            return LoadString((session != null) ? session.CultureInfo : null, resourceId);
         }
 
         public static string LoadString(CultureInfo cultureInfo, string resourceId)

@@ -30,7 +30,7 @@ namespace PELMEDEX.Tests.Part004
         public void BlockingBufferReaderWaitsForTheWriter()
         {
             var buffer = new BlockingCircularBuffer<int>(2);
-            var reader = Task.Run(() => buffer.Read(2));
+            var reader = Task.Factory.StartNew(() => buffer.Read(2), TaskCreationOptions.LongRunning);
             Assert.False(reader.Wait(100));
 
             buffer.Write(8);

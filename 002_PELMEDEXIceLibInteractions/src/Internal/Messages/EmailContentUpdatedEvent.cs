@@ -8,6 +8,7 @@ using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
 using PELMEDEX.IceLib.Internal.Messages;
 
+using PELMEDEX.IceLib.Interactions.Internal.Attributes;
 
 namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 {

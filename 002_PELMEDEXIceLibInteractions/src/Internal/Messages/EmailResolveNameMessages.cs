@@ -5,6 +5,7 @@
     using Message = PELMEDEX.IceLib.Internal.Messages.Message;
     using PELMEDEX.IceLib.Internal.Messages;
 
+    using PELMEDEX.IceLib.Interactions.Internal.Attributes;
 
     namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace PELMEDEX.IceLib.Interactions.Internal.Messages
+namespace PELMEDEX.IceLib.Interactions.Internal.Attributes
 {
     /// <summary>
     /// Names the service method that a typed request or event stands for, with its call settings
