@@ -1,6 +1,3 @@
-using System;
-using System.Collections.ObjectModel;
-
 namespace PELMEDEX.IceLib.Configuration
 {
     /// <summary>
@@ -11,7 +8,6 @@ namespace PELMEDEX.IceLib.Configuration
     {
         #region Private Fields
         private ClientTemplateConfigurationCacheData _CacheData;
-        private readonly StandardProperties<ClientTemplateConfiguration, Property> _StandardProperties;
         #endregion
 
         #region Constructors
@@ -19,7 +15,6 @@ namespace PELMEDEX.IceLib.Configuration
             : base(cacheData.ConfigurationManager, cacheData.Id)
         {
             this._CacheData = cacheData;
-            this._StandardProperties = new StandardProperties<ClientTemplateConfiguration, Property>(this);
         }
         #endregion
 
@@ -36,59 +31,6 @@ namespace PELMEDEX.IceLib.Configuration
                 {
                     _CacheData = (ClientTemplateConfigurationCacheData)value;
                 }
-            }
-        }
-
-        /// <summary>
-        /// Gets the id of the application the template is for.
-        /// </summary>
-        public GeneralConfigurationProperty<Property, string> ApplicationId
-        {
-            get
-            {
-                return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, string>>(ClientTemplateConfiguration.Property.ApplicationId);
-            }
-        }
-
-        /// <summary>
-        /// Gets when the template file was last changed. This property is read-only.
-        /// </summary>
-        public GeneralConfigurationProperty<Property, DateTime> FileDateLastModified
-        {
-            get
-            {
-                return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, DateTime>>(ClientTemplateConfiguration.Property.FileDateLastModified);
-            }
-        }
-
-        /// <summary>
-        /// Gets whether the template is permanent. This property is read-only.
-        /// </summary>
-        public GeneralConfigurationProperty<Property, bool> IsPermanent
-        {
-            get
-            {
-                return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, bool>>(ClientTemplateConfiguration.Property.IsPermanent);
-            }
-        }
-        #endregion
-
-        #region StandardProperties
-        public StandardProperties<ClientTemplateConfiguration, ClientTemplateConfiguration.Property> StandardProperties
-        {
-            get
-            {
-                return _StandardProperties;
-            }
-        }
-        #endregion
-
-        #region PropertiesChanged
-        public ReadOnlyCollection<ClientTemplateConfiguration.Property> PropertiesChanged
-        {
-            get
-            {
-                return _CacheData.PropertiesChanged.AsReadOnly();
             }
         }
         #endregion

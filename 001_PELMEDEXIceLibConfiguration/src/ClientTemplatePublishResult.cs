@@ -26,10 +26,5 @@ namespace PELMEDEX.IceLib.Configuration
         /// Gets the server's message when the publish failed, otherwise an empty string.
         /// </summary>
         public string ErrorMessage { get; private set; }
-
-        public override string ToString()
-        {
-            return Succeeded ? ObjectId : ObjectId + ": " + ErrorMessage;
-        }
     }
 }

@@ -7,7 +7,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// Two ids are equal when their <see cref="Id"/> values match, ignoring case, the way the
     /// configuration caches look objects up; the display name takes no part in equality.
     /// </summary>
-    public class ConfigurationId : IEquatable<ConfigurationId>, IComparable<ConfigurationId>, IComparable
+    public class ConfigurationId : IEquatable<ConfigurationId>, IComparable<ConfigurationId>
     {
         #region Private fields
         private static readonly ConfigurationId _None = new ConfigurationId(string.Empty);
@@ -104,15 +104,6 @@ namespace PELMEDEX.IceLib.Configuration
                 return 1;
             }
             return string.Compare(_Id, other._Id, StringComparison.OrdinalIgnoreCase);
-        }
-
-        int IComparable.CompareTo(object obj)
-        {
-            if (obj != null && !(obj is ConfigurationId))
-            {
-                throw new ArgumentException("obj");
-            }
-            return CompareTo((ConfigurationId)obj);
         }
 
         #endregion

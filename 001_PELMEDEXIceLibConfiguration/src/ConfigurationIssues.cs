@@ -24,11 +24,6 @@ namespace PELMEDEX.IceLib.Configuration
         {
             get { return _IssueType; }
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "IssueType={0}", _IssueType);
-        }
     }
 
     /// <summary>
@@ -60,11 +55,6 @@ namespace PELMEDEX.IceLib.Configuration
         {
             get { return _License; }
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "IssueType={0}, License={1}", _IssueType, _License);
-        }
     }
 
     /// <summary>
@@ -74,11 +64,6 @@ namespace PELMEDEX.IceLib.Configuration
     public class ConfigurationLicenseException : IceLibException
     {
         private readonly List<ConfigurationLicenseIssue> _LicenseIssues = new List<ConfigurationLicenseIssue>();
-
-        public ConfigurationLicenseException()
-            : base(Localization.LoadStringWithThreadCulture("CONFIGURATION_LICENSE_DEFAULT_ERROR"))
-        {
-        }
 
         public ConfigurationLicenseException(CultureInfo cultureInfo, IEnumerable<ConfigurationLicenseIssue> licenseIssues)
             : base(Localization.LoadString(cultureInfo, "CONFIGURATION_LICENSE_DEFAULT_ERROR"))
@@ -120,18 +105,8 @@ namespace PELMEDEX.IceLib.Configuration
     [Serializable]
     public class ConfigurationDeleteException : IceLibException
     {
-        public ConfigurationDeleteException()
-            : base(Localization.LoadStringWithThreadCulture("CONFIGURATION_DELETE_DEFAULT_ERROR"))
-        {
-        }
-
         public ConfigurationDeleteException(string message)
             : base(message)
-        {
-        }
-
-        public ConfigurationDeleteException(string message, Exception innerException)
-            : base(message, innerException)
         {
         }
 

@@ -19,10 +19,10 @@ namespace PELMEDEX.IceLib.Configuration
     {
         #region Private Members
 
-        private const int AdminObjectsFoundEventId = 451;
-        private const int AdminObjectsAddedEventId = 452;
-        private const int AdminObjectsUpdatedEventId = 453;
-        private const int AdminObjectsRemovedEventId = 454;
+        private const int AdminObjectsFoundEventId = InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsFound;
+        private const int AdminObjectsAddedEventId = InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded;
+        private const int AdminObjectsUpdatedEventId = InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsUpdated;
+        private const int AdminObjectsRemovedEventId = InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved;
         private const int PromptActionCompletedEventId = InternalThinSessionEventIds.eThinSessionEvt_PromptActionCompleted;
         private const int PromptsAddedEventId = InternalThinSessionEventIds.eThinSessionEvt_PromptsAdded;
         private const int PromptsUpdatedEventId = InternalThinSessionEventIds.eThinSessionEvt_PromptsUpdated;

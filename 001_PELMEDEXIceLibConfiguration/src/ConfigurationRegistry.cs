@@ -228,9 +228,9 @@ namespace PELMEDEX.IceLib.Configuration
             RegisterObjectDetails<SecureInputFormConfiguration>(InternalAdminObjectType.SecureInputForm);
             RegisterObjectDetails<SelectionRuleConfiguration>(InternalAdminObjectType.SelectionRuleList);
             RegisterObjectDetails<ServerParameterConfiguration>(InternalAdminObjectType.ServerParameter);
-            RegisterObjectDetails<ServerReportConfigurationConfiguration>(InternalAdminObjectType.ServerReportConfiguration);
+            RegisterObjectDetails<ServerReportConfigurationConfiguration>(InternalAdminObjectType.ReportingParameters);
             RegisterObjectDetails<SingleSignOnIdentityProviderConfiguration>(InternalAdminObjectType.SingleSignOnIdentityProvider);
-            RegisterObjectDetails<SipBridgeConfiguration>(InternalAdminObjectType.SipBridge);
+            RegisterObjectDetails<SipBridgeConfiguration>(InternalAdminObjectType.LineSideOptions);
             RegisterObjectDetails<SiteConfiguration>(InternalAdminObjectType.Site);
             RegisterObjectDetails<SkillCategoryConfiguration>(InternalAdminObjectType.SkillCategory);
             RegisterObjectDetails<SkillConfiguration>(InternalAdminObjectType.Skill);

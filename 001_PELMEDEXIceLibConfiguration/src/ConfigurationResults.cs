@@ -29,11 +29,6 @@ namespace PELMEDEX.IceLib.Configuration
         {
             int uncompressedSize = reader.ReadInt32();
             int compressedSize = reader.ReadInt32();
-            if (uncompressedSize < 0 || compressedSize < 0)
-            {
-                throw new InvalidDataException("Invalid compressed configuration result size.");
-            }
-
             byte[] compressed = new byte[compressedSize];
             reader.Extract(compressed, compressedSize);
 

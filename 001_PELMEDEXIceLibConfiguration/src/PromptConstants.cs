@@ -40,7 +40,6 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     internal enum AcdDbService
     {
-        Query = 0,
         Change = 1
     }
 }

@@ -6,7 +6,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false"/>
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.ServerReportConfiguration)]
+    [ConfigurationType(InternalAdminObjectType.ReportingParameters)]
     public class ServerReportConfigurationConfiguration : ContainerConfigurationObject
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false" />
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.ServerReportConfiguration)]
+    [ConfigurationType(InternalAdminObjectType.ReportingParameters)]
     public class ServerReportConfigurationConfigurationContainer : ConfigurationContainer<ServerReportConfigurationConfiguration, ServerReportConfigurationConfiguration.Property>
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// </summary>
     /// <threadsafety static="true" instance="false" />
     /// <pubsub>C</pubsub>
-    [ConfigurationType(InternalAdminObjectType.SipBridge)]
+    [ConfigurationType(InternalAdminObjectType.LineSideOptions)]
     public class SipBridgeConfiguration : ListConfigurationObject
     {
         /// <summary>

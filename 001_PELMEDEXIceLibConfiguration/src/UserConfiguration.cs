@@ -8,10 +8,11 @@ using PELMEDEX.ThinBridge;
 using System.Collections.Generic;
 using System.ComponentModel;
 using StructureTracer = PELMEDEX.IceLib.Internal.TraceContext;
-using TraceTopic = PELMEDEX.IceLib.Internal.TraceTopics;
 
 namespace PELMEDEX.IceLib.Configuration
 {
+	using TopicTracer = PELMEDEX.IceLib.Internal.TraceTopics;
+
 	/// <summary>
 	/// Refer to object type specific information in the namespace documentation at <see cref="PELMEDEX.IceLib.Configuration"/>.
 	/// </summary>
@@ -2122,11 +2123,11 @@ namespace PELMEDEX.IceLib.Configuration
 			// Tags every trace line in this call with the session id, so password changes can be
 			// matched to the session that issued them.
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
-			using (TraceTopic.Configuration.scope())
+			using (TopicTracer.Configuration.scope())
 			{
 				// Only the user id and the force flag are traced. The password itself is never
 				// written to the trace.
-				TraceTopic.Configuration.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
+				TopicTracer.Configuration.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
 				try
 				{
 					// The null check sits inside the try block, so a missing password is traced as
@@ -2136,7 +2137,7 @@ namespace PELMEDEX.IceLib.Configuration
 				}
 				catch (Exception ex)
 				{
-					TraceTopic.Configuration.exception(ex);
+					TopicTracer.Configuration.exception(ex);
 					// The exception is rethrown unchanged after logging, so callers see the
 					// original exception type and stack.
 					throw;
@@ -2163,7 +2164,7 @@ namespace PELMEDEX.IceLib.Configuration
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
 			using (StructureTracer.IceLibTaskId.create(taskId))
 			{
-				TraceTopic.Configuration
+				TopicTracer.Configuration
 					.status("Invoked. User='{}', Force={}", _CacheData.Id.Id, force);
 				try
 				{
@@ -2185,7 +2186,7 @@ namespace PELMEDEX.IceLib.Configuration
 				}
 				catch (Exception ex)
 				{
-					TraceTopic.Configuration.exception(ex);
+					TopicTracer.Configuration.exception(ex);
 					throw;
 				}
 			}
@@ -2199,16 +2200,16 @@ namespace PELMEDEX.IceLib.Configuration
 		{
 			using (StructureTracer.SessionIdFromSession(_CacheData.ConfigurationManager.Session))
 			using (StructureTracer.IceLibTaskId.create(asyncState.TaskId))
-			using (TraceTopic.Configuration.scope())
+			using (TopicTracer.Configuration.scope())
 			{
-				TraceTopic.Configuration.status("Invoked.");
+				TopicTracer.Configuration.status("Invoked.");
 				try
 				{
 					SetPasswordImpl(asyncState.NewPassword, asyncState.Force);
 				}
 				catch (Exception ex)
 				{
-					TraceTopic.Configuration.exception(ex);
+					TopicTracer.Configuration.exception(ex);
 					// Rethrowing lets the tracker record the failure on the state, where the
 					// completion step reads it from asyncState.Exception.
 					throw;
@@ -2230,7 +2231,7 @@ namespace PELMEDEX.IceLib.Configuration
 				var e = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 				// The callback is raised through SafeRaise with this object as the sender. A null
 				// callback is allowed, since it is passed through without a check here.
-				EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TraceTopic.Configuration, _InstanceId);
+				EventHelper.SafeRaise(asyncState.CompletedCallback, this, e, TopicTracer.Configuration, _InstanceId);
 			}
 		}
 
@@ -2261,7 +2262,7 @@ namespace PELMEDEX.IceLib.Configuration
 			// treated as an error, and every block that is present is still read.
 			if (numberOfResults != 1)
 			{
-				TraceTopic.Configuration.warning("Only expected one result.");
+				TopicTracer.Configuration.warning("Only expected one result.");
 			}
 
 			// Each block may carry an error for its item, and the first one found throws with the

@@ -612,7 +612,7 @@ namespace PELMEDEX.IceLib
 
         // Now that the file has been uploaded, set the cache and upload date
         var key = string.IsNullOrEmpty(settings.Key) ? Path.GetFileName(settings.FilePath) : settings.Key;
-        // Uploads with NotApplicable are not copied into the cache, so temporary files never count
+        // Uploads with CacheFileType.None are not copied into the cache, so temporary files never count
         // against disk space.
         if (settings.CacheFileType != FileCacheHelper.CacheFileType.None && !string.IsNullOrEmpty(key))   // Do not add temporary folders to the cache manager, they will automatically fill up the hard drive
         {

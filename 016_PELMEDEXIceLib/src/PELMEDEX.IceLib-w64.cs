@@ -788,7 +788,7 @@ namespace PELMEDEX.IceLib.Internal
                 exception = e;
             }
 
-            // This runs only after one of the two caught exceptions. The result defaults to not
+            // This runs only after one of the caught exceptions. The result defaults to not
             // remote, so callers keep working without the metric.
             Internal.TraceTopics.Session.exception(exception, "System metrics DLL not found, assuming not remote session.");
             return false;

@@ -23,8 +23,7 @@ namespace PELMEDEX.IceLib.Internal
         }
 
         /// <summary>
-        /// Reads a secret value back from its wire form. A value that is not in that form is
-        /// returned as it is.
+        /// Reads a secret value back from its wire form.
         /// </summary>
         public string RemoveFormatting(string value)
         {
@@ -33,15 +32,7 @@ namespace PELMEDEX.IceLib.Internal
                 return string.Empty;
             }
 
-            try
-            {
-                return Encoding.UTF8.GetString(Convert.FromBase64String(value));
-            }
-            catch (FormatException)
-            {
-                TraceTopics.Configuration.warning("Secret value is not in its wire form; using it as it is.");
-                return value;
-            }
+            return Encoding.UTF8.GetString(Convert.FromBase64String(value));
         }
     }
 }

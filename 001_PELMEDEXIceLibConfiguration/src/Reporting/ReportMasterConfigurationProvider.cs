@@ -564,7 +564,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             string storedProcedure = ProviderUtilities.GetTagOrDefault("StoredProcedure", string.Empty, doc);
             string storedProcedureCount = ProviderUtilities.GetTagOrDefault("StoredProcedureCount", string.Empty, doc);
             string storedProcedureSample = ProviderUtilities.GetTagOrDefault("StoredProcedureSample", string.Empty, doc);
-            ReportType reportType = ProviderUtilities.GetTagOrDefault("ReportType", ReportType.ActiveReport, doc);
+            ReportType reportType = ProviderUtilities.GetTagOrDefault("ReportType", ReportType.Web, doc);
             string license = ProviderUtilities.GetTagOrDefault("License", string.Empty, doc);
             string parameterPageHelpId = ProviderUtilities.GetTagOrDefault("ParameterPageHelpId", string.Empty, doc);
             string reportPageHelpId = ProviderUtilities.GetTagOrDefault("ReportPageHelpId", string.Empty, doc);

@@ -394,7 +394,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             ColumnName = ProviderUtilities.GetTagOrDefault("ColumnName", string.Empty, doc);
             ColumnName2 = ProviderUtilities.GetTagOrDefault("ColumnName2", string.Empty, doc);
             ConvertDateToGmt = ProviderUtilities.GetTagOrDefault("ConvertDateToGmt", true, doc);
-            ParameterType = ProviderUtilities.GetTagOrDefault("ParameterType", ReportingParameterTypes.SqlFilter, doc);
+            ParameterType = ProviderUtilities.GetTagOrDefault("ParameterType", ReportingParameterTypes.User, doc);
             License = ProviderUtilities.GetTagOrDefault("License", string.Empty, doc);
             CustomData1 = ProviderUtilities.GetTagOrDefault("CustomData1", string.Empty, doc);
             CustomData2 = ProviderUtilities.GetTagOrDefault("CustomData2", string.Empty, doc);

@@ -185,7 +185,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// <summary>
         /// A call log.
         /// </summary>
-        CallLog
+        CallLog,
+
+        /// <summary>
+        /// A web report.
+        /// </summary>
+        Web
     }
 
     /// <summary>

@@ -20,14 +20,6 @@ namespace PELMEDEX.IceLib.Internal
             Trace.CorrelationManager.StartLogicalOperation(_Attribute);
         }
 
-        /// <summary>
-        /// Gets the attribute as it stands on the stack, for example "SessionId=12".
-        /// </summary>
-        public string Attribute
-        {
-            get { return _Attribute; }
-        }
-
         public void Dispose()
         {
             if (_Disposed)

@@ -24,7 +24,7 @@ namespace PELMEDEX.IceLib.Internal
     SupportedServerFeature_SingleStatusMessageApi,
     SupportedServerFeature_DirectoryAccess,
     SupportedServerFeature_Tracker,
-    // The features below follow in the order the server numbers them after Tracker.
+    // The features below are the ones callers ask about, appended so the values above keep theirs.
     SupportedServerFeature_UserStatusChangeListener,
     Reporting,
     HttpFileTransfers,

@@ -33,14 +33,6 @@ namespace PELMEDEX.IceLib.Internal
         }
 
         /// <summary>
-        /// Gets whether the set stands for all objects.
-        /// </summary>
-        internal bool WatchingAll
-        {
-            get { return _WatchingAll; }
-        }
-
-        /// <summary>
         /// Gets the names (none when the set stands for all objects), in the order added.
         /// </summary>
         internal IList<T> Names
@@ -81,14 +73,6 @@ namespace PELMEDEX.IceLib.Internal
         internal bool Contains(T objectName)
         {
             return _WatchingAll || _Set.Contains(objectName);
-        }
-
-        internal void Remove(T objectName)
-        {
-            if (_Set.Remove(objectName))
-            {
-                _Names.RemoveAll(name => _Comparer.Equals(name, objectName));
-            }
         }
 
         /// <summary>

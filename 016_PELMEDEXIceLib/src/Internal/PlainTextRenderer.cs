@@ -18,23 +18,18 @@ namespace PELMEDEX.IceLib.Internal
             @"<!--.*?-->|<(script|style)\b[^>]*>.*?</\1\s*>|<(/?)([a-zA-Z][a-zA-Z0-9]*)\b[^>]*>|[^<]+|<",
             RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnoreCase);
         private static readonly Regex _WhiteSpace = new Regex(@"\s+", RegexOptions.Compiled);
+        private const int _LineWidth = 80;
 
         public PlainTextRenderer()
         {
             WrapLines = true;
-            LineWidth = 80;
         }
 
         /// <summary>
-        /// Gets or sets whether lines longer than <see cref="LineWidth"/> are broken between
-        /// words. On by default.
+        /// Gets or sets whether lines longer than 80 characters are broken between words. On by
+        /// default.
         /// </summary>
         public bool WrapLines { get; set; }
-
-        /// <summary>
-        /// Gets or sets the width that <see cref="WrapLines"/> breaks at; 80 by default.
-        /// </summary>
-        public int LineWidth { get; set; }
 
         /// <summary>
         /// Gets or sets whether the line breaks that end the text are removed.
@@ -51,7 +46,7 @@ namespace PELMEDEX.IceLib.Internal
                 return new StringBuilder();
             }
             string text = _AnyTag.IsMatch(html) ? RenderHtml(html) : html;
-            if (WrapLines && LineWidth > 0)
+            if (WrapLines)
             {
                 text = Wrap(text);
             }
@@ -160,13 +155,13 @@ namespace PELMEDEX.IceLib.Internal
                     result.Append('\n');
                 }
                 string line = lines[i];
-                while (line.Length > LineWidth)
+                while (line.Length > _LineWidth)
                 {
-                    int breakAt = line.LastIndexOf(' ', LineWidth);
+                    int breakAt = line.LastIndexOf(' ', _LineWidth);
                     if (breakAt <= 0)
                     {
                         // A word longer than the line stays whole.
-                        breakAt = line.IndexOf(' ', LineWidth);
+                        breakAt = line.IndexOf(' ', _LineWidth);
                         if (breakAt < 0)
                         {
                             break;

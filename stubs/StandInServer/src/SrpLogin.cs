@@ -48,12 +48,6 @@ namespace PELMEDEX.StandIn
             _K = Hash(Pad(s));
         }
 
-        /// <summary>The user name that the client put into its first request.</summary>
-        public string UserName
-        {
-            get { return _UserName; }
-        }
-
         /// <summary>The AuthContinue challenge: salt, B and the public algorithm properties.</summary>
         public string Challenge
         {

@@ -20,8 +20,6 @@ namespace PELMEDEX.StandIn
 
     public partial class StandInServer
     {
-        private const uint SessionObject = 169;
-
         private readonly Dictionary<string, string> _ServerParameters = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, int> _PasswordPolicy = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, SortedDictionary<string, List<string>>> _Profiles = new Dictionary<string, SortedDictionary<string, List<string>>>(StringComparer.OrdinalIgnoreCase);
@@ -200,8 +198,6 @@ namespace PELMEDEX.StandIn
                     ChangeStation(connection, reader, writer);
                     break;
                 case InternalThinManagerEventIds.eThinManagerReq_SetCSLoginExpiration:
-                    connection.LoginExpirationLevel = reader.ReadInt32();
-                    connection.ApplicationGroupId = reader.ReadInt32();
                     Error.Success.SendTo(null, writer);
                     writer.Write(connection.MediaFlags);
                     break;
@@ -553,7 +549,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Sends a server event on the session object to a logged-in session.</summary>
         private static void Push(Connection connection, int eventId, Action<NotifierWriter> write)
         {
-            var message = new Message(SessionObject, connection.SessionId, (uint)eventId, MessageInstructions.None);
+            var message = new Message(ObjectTypeIds.eTHIN_SESSION_OBJECT, connection.SessionId, (uint)eventId, MessageInstructions.None);
             write(message.Payload.Writer);
             try
             {
@@ -579,8 +575,6 @@ namespace PELMEDEX.StandIn
             public int SessionType;
             public int ClassOfService;
             public int DeviceType;
-            public int LoginExpirationLevel;
-            public int ApplicationGroupId;
             public bool ReadyForInteractions;
 
             /// <summary>The names under which a session watch finds this session.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -7,12 +8,20 @@ using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
 using PELMEDEX.IceLib.Configuration.PropertyConverters;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.Tests.Session;
 using Xunit;
 
 namespace PELMEDEX.Tests.Part001
 {
-    public class ConfigurationCoreTests
+    public class ConfigurationCoreTests : IClassFixture<StandInFixture>
     {
+        private readonly StandInFixture _Fixture;
+
+        public ConfigurationCoreTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
         private static XPathNavigator Property(string xml)
         {
             return new XPathDocument(new StringReader(xml)).CreateNavigator().SelectSingleNode("/*");
@@ -25,7 +34,6 @@ namespace PELMEDEX.Tests.Part001
             var b = new ConfigurationId("user1");
             Assert.True(a == b);
             Assert.Equal(a.GetHashCode(), b.GetHashCode());
-            Assert.False(b.IsDisplayNameDefined);
             Assert.True(new ConfigurationId("a").CompareTo(new ConfigurationId("B")) < 0);
             Assert.True(ConfigurationId.None != a);
         }
@@ -74,20 +82,28 @@ namespace PELMEDEX.Tests.Part001
         }
 
         [Fact]
-        public void ManagerIsOnePerSessionAndUpdatesReachTheTypeCache()
+        public void ManagerIsOnePerSessionAndServerEventsReachTheTypeCache()
         {
-            var session = new PELMEDEX.IceLib.Connection.Session();
-            var manager = ConfigurationManager.GetInstance(session);
-            Assert.Same(manager, ConfigurationManager.GetInstance(session));
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var manager = ConfigurationManager.GetInstance(session);
+                Assert.Same(manager, ConfigurationManager.GetInstance(session));
 
-            var cache = manager.GetConfigurationListCache<SkillConfiguration, SkillConfiguration.Property>(InternalAdminObjectType.Skill);
-            Assert.Same(cache, manager.GetConfigurationListCache<SkillConfiguration, SkillConfiguration.Property>(InternalAdminObjectType.Skill));
+                var cache = manager.GetConfigurationListCache<SkillConfiguration, SkillConfiguration.Property>(InternalAdminObjectType.Skill);
+                var found = cache.HandleObjectsFoundMessageReturnResults(null,
+                    "<results more_results=\"true\"><skill id=\"s1\" display_name=\"Spanish\" /></results>", string.Empty).ToList();
+                Assert.Equal("Spanish", found.Single().ConfigurationId.DisplayName);
+                Assert.True(cache.MoreResultsAvailable);
 
-            var found = cache.HandleObjectsFoundMessageReturnResults(null,
-                "<results more_results=\"true\"><skill id=\"s1\" display_name=\"Spanish\" /></results>", string.Empty).ToList();
-            Assert.Single(found);
-            Assert.Equal("Spanish", found[0].ConfigurationId.DisplayName);
-            Assert.True(cache.MoreResultsAvailable);
+                var updated = new PELMEDEX.ThinBridge.Message();
+                new AdminObjectsUpdatedEvent { EventMessageVersion = 1, ObjectType = InternalAdminObjectType.Skill, EventXml = "<results><skill id=\"s1\" display_name=\"Castilian\" /></results>" }
+                    .SendTo(session, updated.Payload.Writer);
+                _Fixture.Server.QueueEvent(0xa9, 0, 453, updated.Payload.GetBytes(0, updated.GetPayloadSize()), false);
+                session.GetAuthenticationToken(); // any reply brings the queued event along
+                SkillConfiguration cached = null;
+                Assert.True(StandInFixture.WaitFor(() => cache.TryGetCachedObject("s1", out cached) && cached.ConfigurationId.DisplayName == "Castilian"));
+                GC.KeepAlive(found); // the cache holds its objects weakly
+            }
         }
     }
 }

@@ -151,5 +151,59 @@ namespace PELMEDEX.Tests.Part004
             Assert.Equal(new[] { 2, 4 }, CollectionUtilities.FindWhere(CollectionUtilities.Range(1, 4), n => n % 2 == 0).ToArray());
             Assert.Equal(new[] { 3, 2, 1 }, CollectionUtilities.Reverse(new[] { 1, 2, 3 }).ToArray());
         }
+
+        public class Person
+        {
+            public Person(string name, int age) { Name = name; Age = age; }
+            [Bindable(true)] public string Name { get; set; }
+            [Bindable(true)] public int Age { get; set; }
+            public override string ToString() { return Name; }
+        }
+
+        public class People : ListBase<Person> { }
+
+        private static People MakePeople()
+        {
+            var people = new People();
+            people.Add(new Person("Smith", 40));
+            people.Add(new Person("Jones", 20));
+            people.Add(new Person("Sato", 25));
+            people.Add(new Person("Brown", 50));
+            return people;
+        }
+
+        [Fact]
+        public void FilterJoinsClausesWithAndBeforeOrAndCanBeRemoved()
+        {
+            var people = MakePeople();
+
+            people.Filter = "Age > 30 AND Name LIKE 's%' OR Name = 'Jones'";
+
+            Assert.Equal(new[] { "Smith", "Jones" }, people.Select(p => p.Name).ToArray());
+            Assert.Equal(new[] { "Sato", "Brown" }, people.ExcludedItems.Select(p => p.Name).ToArray());
+
+            people.RemoveFilter();
+            Assert.Equal(4, people.Count);
+        }
+
+        [Fact]
+        public void FilterNamingAnUnknownPropertyLeavesTheListWhole()
+        {
+            var people = MakePeople();
+
+            Assert.Throws<ArgumentException>(() => people.Filter = "Height > 3");
+            Assert.Equal(4, people.Count);
+        }
+
+        [Fact]
+        public void SortByOrderByTextUsesEachPropertyInTurn()
+        {
+            var people = MakePeople();
+            people.Add(new Person("Adams", 40));
+
+            people.Sort("Age DESC, Name");
+
+            Assert.Equal(new[] { "Brown", "Adams", "Smith", "Sato", "Jones" }, people.Select(p => p.Name).ToArray());
+        }
     }
 }

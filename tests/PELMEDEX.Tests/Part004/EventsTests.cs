@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using PELMEDEX.Extensions;
 using PELMEDEX.Messaging;
-using PELMEDEX.Throttling;
 using PELMEDEX.WeakEvents;
+using PELMEDEX.Throttling;
 using Xunit;
 
 namespace PELMEDEX.Tests.Part004

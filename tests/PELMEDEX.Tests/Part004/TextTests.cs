@@ -77,5 +77,20 @@ namespace PELMEDEX.Tests.Part004
             Assert.Equal("a.b.*", RegExUtilities.ReplaceCommandLineWildcards("a?b*"));
             Assert.Equal("<p>hi</p>", RegExUtilities.CleanHtml("<p>hi</p><script>alert(1)</script><!-- note -->"));
         }
+
+        [Fact]
+        public void SafeTempFileNameGivesAnExistingFile()
+        {
+            string fileName;
+            Assert.True(PathUtilities.TryGetSafeTempFileName(out fileName));
+            try
+            {
+                Assert.True(File.Exists(fileName));
+            }
+            finally
+            {
+                File.Delete(fileName);
+            }
+        }
     }
 }

@@ -103,5 +103,21 @@ namespace PELMEDEX.Tests.Part004
             Assert.True(flag);
             Assert.True(flag.SetFalse());
         }
+
+        [Fact]
+        public void SynchronizationContextRunsSendOnItsOwnThreadAndWrapsFailures()
+        {
+            using (var context = new ThreadSynchronizationContext())
+            {
+                int callbackThread = 0;
+                context.Post(_ => Thread.Sleep(20), null);
+                context.Send(_ => callbackThread = Thread.CurrentThread.ManagedThreadId, null);
+                Assert.NotEqual(0, callbackThread);
+                Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, callbackThread);
+
+                var ex = Assert.Throws<Exception>(() => context.Send(_ => { throw new InvalidOperationException("boom"); }, null));
+                Assert.IsType<InvalidOperationException>(ex.InnerException);
+            }
+        }
     }
 }

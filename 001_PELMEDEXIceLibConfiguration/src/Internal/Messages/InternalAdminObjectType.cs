@@ -384,6 +384,10 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
 		WestE911,
 
-		WidgetsConfiguration
+		WidgetsConfiguration,
+
+		LineSideOptions,
+
+		ReportingParameters
 	}
 }
