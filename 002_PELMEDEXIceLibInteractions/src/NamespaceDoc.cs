@@ -4,6 +4,8 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.UnifiedMessaging")]
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.People")]
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
 
 namespace PELMEDEX.IceLib.Interactions
 {

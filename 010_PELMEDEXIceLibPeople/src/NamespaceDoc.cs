@@ -2,6 +2,8 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.Statistics")]
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
 
 namespace PELMEDEX.IceLib.People
 {

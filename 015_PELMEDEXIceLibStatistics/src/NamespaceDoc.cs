@@ -1,4 +1,8 @@
 using System;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
 
 namespace PELMEDEX.IceLib.Statistics
 {

@@ -204,7 +204,7 @@ namespace PELMEDEX.StandIn
                     break;
                 }
                 default:
-                    return false;
+                    return AnswerPart(connection, request, reply);
             }
             Send(connection, reply);
             return true;

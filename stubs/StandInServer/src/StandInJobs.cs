@@ -28,13 +28,15 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, bool> _Allowed = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase) { { "ic", true }, { "windows", true }, { "alternatewindows", true }, { "cachedcredentials", true } };
         private readonly List<string[]> _AuthProviders = new List<string[]>();
         private readonly object _StateLock = new object();
+        private string _Version = "4.0.0.0";
 
         /// <summary>
         /// Reads server.txt: 'param|name|value' lines are server parameters, 'policy|attribute|number'
         /// lines the password policy (the attribute names of its XML), 'profile|user|key|value' lines
         /// custom profile items, 'station|id' workstations (besides the users' own), 'allow|kind|0 or 1'
         /// the kinds of login allowed and 'provider|id|display name|fields|methods' token-service
-        /// providers. A missing file leaves the state empty.
+        /// providers; a 'version|a.b.c.d' line gives the versions reported at login. A missing file
+        /// leaves the state empty.
         /// </summary>
         private void LoadState(string stateFile)
         {
@@ -65,6 +67,9 @@ namespace PELMEDEX.StandIn
                         break;
                     case "provider":
                         _AuthProviders.Add(fields.Skip(1).Select(f => f.Trim()).ToArray());
+                        break;
+                    case "version":
+                        _Version = fields[1].Trim();
                         break;
                     case "profile":
                         ProfileOf(fields[1].Trim())[fields[2].Trim()] = new List<string> { fields[3] };

@@ -62,7 +62,9 @@ namespace PELMEDEX.StandIn
                 _Users[fields[0].Trim()] = new StandInUser { Id = fields[0].Trim(), Password = fields[1], DisplayName = fields[2].Trim(), Station = fields[3].Trim() };
             }
             _Listener = new TcpListener(IPAddress.Loopback, port);
-            LoadState(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(usersFile)), "server.txt"));
+            string folder = Path.GetDirectoryName(Path.GetFullPath(usersFile));
+            LoadState(Path.Combine(folder, "server.txt"));
+            StartParts(folder);
         }
 
         /// <summary>The port listened on; with port 0 given, the one the system picked.</summary>
@@ -280,12 +282,12 @@ namespace PELMEDEX.StandIn
                     VendorSupport = "stand-in",
                     StationInfo = new StationInfo { Extension = user.Station, StationType = 0, CanBeDialed = true, RingAlways = false, SipAddress = string.Empty, SipUser = string.Empty, SipPassword = string.Empty },
                     UserId = user.Id,
-                    SessionManagerVersion = "4.0.0.0",
+                    SessionManagerVersion = _Version,
                     DndStatusSyncAvailable = false,
                     CustomerName = "Stand-In",
                     ServerUsingIceLibLicense = true,
-                    InteractionCenterReleaseVersion = "4.0.0.0",
-                    SessionManagerReleaseVersion = "4.0.0.0",
+                    InteractionCenterReleaseVersion = _Version,
+                    SessionManagerReleaseVersion = _Version,
                     NtlmResponseData = serverProof,
                     KerberosResponseData = string.Empty,
                     EffectiveStation = string.IsNullOrEmpty(station) ? user.Station : station,
@@ -366,6 +368,79 @@ namespace PELMEDEX.StandIn
             return message;
         }
 
+        /// <summary>Answers a request of a part; the reply goes out, then what the part queued for after it.</summary>
+        private delegate void PartAnswer(Connection connection, Message request, NotifierReader reader, NotifierWriter writer);
+
+        private readonly Dictionary<int, PartAnswer> _PartAnswers = new Dictionary<int, PartAnswer>();
+
+        // Each part file (StandIn<Area>.cs) loads its data file (<area>.txt beside server.txt) and
+        // registers the request ids that it answers with Answers.
+        partial void StartInteractions(string folder);
+        partial void StartInteractionMedia(string folder);
+        partial void StartDirectories(string folder);
+        partial void StartConfiguration(string folder);
+        partial void StartData(string folder);
+        partial void StartTracker(string folder);
+        partial void StartReporting(string folder);
+        partial void StartStatistics(string folder);
+        partial void StartQualityManagement(string folder);
+        partial void StartProcessAutomation(string folder);
+        partial void StartUnifiedMessaging(string folder);
+        partial void StartPeople(string folder);
+
+        private void StartParts(string folder)
+        {
+            StartInteractions(folder);
+            StartInteractionMedia(folder);
+            StartDirectories(folder);
+            StartConfiguration(folder);
+            StartData(folder);
+            StartTracker(folder);
+            StartReporting(folder);
+            StartStatistics(folder);
+            StartQualityManagement(folder);
+            StartProcessAutomation(folder);
+            StartUnifiedMessaging(folder);
+            StartPeople(folder);
+        }
+
+        private void Answers(PartAnswer answer, params int[] requestIds)
+        {
+            foreach (int id in requestIds)
+            {
+                if (_PartAnswers.ContainsKey(id))
+                {
+                    throw new InvalidOperationException("Two parts answer request " + id + ".");
+                }
+                _PartAnswers[id] = answer;
+            }
+        }
+
+        /// <summary>Hands a request to the part that answers it; false when none does.</summary>
+        private bool AnswerPart(Connection connection, Message request, Message reply)
+        {
+            PartAnswer answer;
+            if (!_PartAnswers.TryGetValue((int)request.EventID, out answer))
+            {
+                return false;
+            }
+            answer(connection, request, request.Payload.Reader, reply.Payload.Writer);
+            Send(connection, reply);
+            List<Action> after = connection.AfterReply;
+            connection.AfterReply = new List<Action>();
+            foreach (var action in after)
+            {
+                action();
+            }
+            return true;
+        }
+
+        /// <summary>Runs an action (an event to this session, say) once the reply has gone out.</summary>
+        private static void AfterReply(Connection connection, Action action)
+        {
+            connection.AfterReply.Add(action);
+        }
+
         private static byte[] ReadExactly(Stream stream, int count)
         {
             byte[] buffer = new byte[count];
@@ -390,6 +465,7 @@ namespace PELMEDEX.StandIn
             public uint SessionId;
             public StandInUser User;
             public bool KeepAliveRequested;
+            public List<Action> AfterReply = new List<Action>();
         }
     }
 }

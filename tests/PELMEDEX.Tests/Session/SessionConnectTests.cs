@@ -33,6 +33,9 @@ namespace PELMEDEX.Tests.Session
                 Assert.Equal(ConnectionState.Up, session.ConnectionState);
                 Assert.Equal("alice", session.UserId);
                 Assert.Equal("7001", session.EffectiveStation);
+                // The versions come from the version line of the stand-in's server.txt.
+                Assert.Equal(new System.Version(16, 1, 0, 0), session.SessionManagerVersion);
+                Assert.Equal(new System.Version(16, 1, 0, 0), session.InteractionCenterReleaseVersion);
 
                 session.Disconnect();
                 Assert.Equal(ConnectionState.Down, session.ConnectionState);
