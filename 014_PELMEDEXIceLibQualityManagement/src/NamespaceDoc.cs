@@ -4,6 +4,9 @@ using PELMEDEX.ThinBridge;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib;
 
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
+
 namespace PELMEDEX.IceLib.QualityManagement
 {
     /// <summary>
