@@ -7,6 +7,8 @@ using System.Runtime.InteropServices;
                                "easy access to workgroup default media and routing capabilities. This includes defaults " +
                                "voice, file and chat.")]
 [assembly: ComVisible(false)]
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
 [assembly: Guid("81f17ba1-69b3-4889-8cec-335b372bc891")]
 
 namespace PELMEDEX.IceLib.ProcessAutomation

@@ -2389,7 +2389,6 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
                         // Version
                         // The read of version used to have string check, but this has been changed to take what is sent directly regardless of content
-                        payloadReader.ReadString();
                         diffProperties[ProcessInstanceProperty.Version] = payloadReader.ReadString();
 
                         // State Name
