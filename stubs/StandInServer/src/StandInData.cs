@@ -4,7 +4,8 @@
 // licensed, the configuration strings, and the notes table of its own procedures).
 //
 // The stored procedure registry, for the other parts' stand-in files (StandInTracker.cs,
-// StandInReporting.cs, ...). In your Start method register one handler a procedure name:
+// StandInReporting.cs, ...). In your Start method register one handler a procedure name (the enums
+// ParameterType and ParameterDataType are the library's, in PELMEDEX.IceLib.Data.TransactionBuilder):
 //
 //     Procedure("GetThing", call =>
 //     {
@@ -23,9 +24,14 @@
 //   ParameterDataType without its Null form: Integer, String, DateTime, ...), Value (string, null for
 //   NULL; Out and Return parameters arrive null) and Name (sent back as the parameter metadata name).
 // - ProcedureResult: ReturnCode (negative: the client reports failure with WarningMessage), the
-//   WarningMessage, and RowSets; ProcedureRowSet.Count(n) is a row-count set (one RowCountInteger
-//   column). A Return parameter left null gets the ReturnCode. A handler that throws answers with
-//   ReturnCode -1 and the exception's message.
+//   WarningMessage, and RowSets; ProcedureResult.Failed(code, text) refuses a call, and
+//   ProcedureRowSet.Count(n) is a row-count set (one RowCountInteger column). A Return parameter
+//   left null gets the ReturnCode. A handler that throws answers with ReturnCode -1 and the
+//   exception's message.
+// - What the client sees: the returned parameters in ResultSet.Tables[0], row Position-1 (column 2
+//   the data type code, its Null form when NULL; column 3 the value); each row set in Tables[1],
+//   [2], ...: without row set metadata its columns are "Data Type 0", ... and its first row holds
+//   the columns' type codes; with it, the columns carry their names and the rows follow alone.
 // - The codec (TransactionClient's request string in, its reply string out, with or without the
 //   parameter and row set metadata, the row limit, out-of-band execution and its completion event,
 //   an unknown procedure or data source, the -900 status of an unlicensed data source) is done once
@@ -365,7 +371,7 @@ namespace PELMEDEX.StandIn
                 if (parameterMetadata)
                 {
                     reply.Append(Field(parameter.Name)).Append((int)parameter.Direction).Append('|').Append((int)parameter.DataType).Append('|')
-                        .Append(Field(parameter.DataType.ToString())).Append(Field((parameter.Value ?? string.Empty).Length.ToString(CultureInfo.InvariantCulture)))
+                        .Append(Field(TypeName(parameter.DataType))).Append(Field((parameter.Value ?? string.Empty).Length.ToString(CultureInfo.InvariantCulture)))
                         .Append(Field(Radix(parameter.DataType))).Append("1|").Append('|');
                 }
                 reply.Append(dataType).Append('|').Append(Field(parameter.Value));
@@ -381,7 +387,7 @@ namespace PELMEDEX.StandIn
                     for (int i = 0; i < rowSet.Columns.Count; i++)
                     {
                         reply.Append(Field(rowSet.Columns[i])).Append(i + 1).Append('|').Append((int)rowSet.Types[i]).Append('|')
-                            .Append(Field(rowSet.Types[i].ToString())).Append("0|").Append(Field(Radix(rowSet.Types[i]))).Append("0|1|");
+                            .Append(Field(TypeName(rowSet.Types[i]))).Append("0|").Append(Field(Radix(rowSet.Types[i]))).Append("0|1|");
                     }
                 }
                 if (rows.Count > 0)
@@ -401,6 +407,14 @@ namespace PELMEDEX.StandIn
                 }
             }
             return reply.ToString();
+        }
+
+        /// <summary>The name of a data type code (the enum's other names share its codes).</summary>
+        private static string TypeName(ParameterDataType type)
+        {
+            string[] names = { "Integer", "RowCountInteger", "Boolean", "String", "Real", "DateTime", "Guid" };
+            int code = (int)type;
+            return code >= 0 && code / 2 < names.Length ? names[code / 2] + ((code & 1) == 1 ? "Null" : string.Empty) : code.ToString(CultureInfo.InvariantCulture);
         }
 
         private static string Radix(ParameterDataType type)
@@ -441,10 +455,6 @@ namespace PELMEDEX.StandIn
             if (call.Parameters.Count < 3)
             {
                 return ProcedureResult.Failed(-2, "AddNote takes an owner, a text and the new note's id.");
-            }
-            if (call.ReadOnly)
-            {
-                return ProcedureResult.Failed(-3, "AddNote changes the notes table; the call is read only.");
             }
             string text = call.Parameters[1].Value;
             if (string.IsNullOrEmpty(text))
