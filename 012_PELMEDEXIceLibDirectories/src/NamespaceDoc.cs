@@ -3,6 +3,8 @@ using PELMEDEX.IceLib.Internal;
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.Tracker")]
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
 
 namespace PELMEDEX.IceLib.Directories
 {
