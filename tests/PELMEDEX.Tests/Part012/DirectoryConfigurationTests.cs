@@ -18,6 +18,14 @@ namespace PELMEDEX.Tests.Part012
             _Fixture = fixture;
         }
 
+        private static int Count(List<string> seen)
+        {
+            lock (seen)
+            {
+                return seen.Count;
+            }
+        }
+
         [Fact]
         public void DirectoryListLoadsItsPendingGroupAndKeepsPrivateDirectoriesToTheirOwner()
         {
@@ -55,8 +63,6 @@ namespace PELMEDEX.Tests.Part012
             {
                 var configuration = new DirectoryConfiguration(DirectoriesManager.GetInstance(alice));
                 var watcher = new DirectoryConfiguration(DirectoriesManager.GetInstance(watching));
-                watcher.StartWatching();
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry("Stations") != null));
                 var seen = new List<string>();
                 watcher.DirectoryConfigurationChanged += (s, e) =>
                 {
@@ -67,28 +73,35 @@ namespace PELMEDEX.Tests.Part012
                         seen.AddRange(e.Removed.Select(d => "removed " + d.DisplayName));
                     }
                 };
+                // The group still loading when the list is first asked for arrives as an addition.
+                watcher.StartWatching();
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 1));
 
                 string speedDialId = configuration.CreateSpeedDialDirectory("Friends", DirectoryMetadataAccessRights.Read | DirectoryMetadataAccessRights.Create);
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(speedDialId) != null));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 2));
                 var speedDial = watcher.GetEntry(speedDialId);
                 Assert.Equal(DirectoryMetadataCategory.SpeedDial, speedDial.Category);
                 Assert.Equal("alice", speedDial.OwnerId);
                 configuration.RenameDirectory(speedDial, "Close friends");
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(speedDialId).DisplayName == "Close friends"));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 3));
+                Assert.Equal("Close friends", watcher.GetEntry(speedDialId).DisplayName);
                 configuration.DeleteDirectory(watcher.GetEntry(speedDialId));
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(speedDialId) == null));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 4));
+                Assert.Null(watcher.GetEntry(speedDialId));
 
                 var settings = new TrackerFilterSettings { Department = "Sales" };
                 string trackerId = configuration.CreateTrackerDirectory("Sales people", settings);
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(trackerId) != null));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 5));
                 Assert.Equal(DirectoryMetadataCategory.Tracker, watcher.GetEntry(trackerId).Category);
                 configuration.ModifyTrackerDirectory(trackerId, "Support people", new TrackerFilterSettings { Department = "Support" });
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(trackerId).DisplayName == "Support people"));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 6));
+                Assert.Equal("Support people", watcher.GetEntry(trackerId).DisplayName);
                 configuration.DeleteDirectory(watcher.GetEntry(trackerId));
-                Assert.True(StandInFixture.WaitFor(() => watcher.GetEntry(trackerId) == null));
+                Assert.True(StandInFixture.WaitFor(() => Count(seen) == 7));
+                Assert.Null(watcher.GetEntry(trackerId));
                 lock (seen)
                 {
-                    Assert.Equal(new[] { "added Friends", "changed Close friends", "removed Close friends", "added Sales people", "changed Support people", "removed Support people" }, seen.ToArray());
+                    Assert.Equal(new[] { "added Station Directory", "added Friends", "changed Close friends", "removed Close friends", "added Sales people", "changed Support people", "removed Support people" }, seen.ToArray());
                 }
 
                 Assert.Throws<ArgumentException>(() => configuration.CreateTrackerDirectory(string.Empty, settings));
