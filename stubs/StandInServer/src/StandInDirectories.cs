@@ -232,7 +232,7 @@ namespace PELMEDEX.StandIn
                     var pending = _DirPendingGroups.Where(g => !connection.DirectoryGroupsLoaded.Contains(g)).ToList();
                     Error.Success.SendTo(null, writer);
                     DirWriteSchemas(writer);
-                    DirWriteEntries(writer, connection, _Directories.Where(d => DirVisible(connection, d) && !pending.Contains(d.PendingGroup)).ToList());
+                    DirWriteEntries(writer, _Directories.Where(d => DirVisible(connection, d) && !pending.Contains(d.PendingGroup)).ToList());
                     writer.Write((uint)pending.Count);
                     foreach (string group in pending)
                     {
@@ -247,7 +247,7 @@ namespace PELMEDEX.StandIn
                             lock (_DirLock)
                             {
                                 DirWriteSchemas(w);
-                                DirWriteEntries(w, connection, loaded);
+                                DirWriteEntries(w, loaded);
                             }
                         }));
                     }
@@ -521,7 +521,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>The version 4 list of directory entries; the company and workgroup directories carry status.</summary>
-        private static void DirWriteEntries(NotifierWriter writer, Connection connection, List<StandInDirectory> directories)
+        private static void DirWriteEntries(NotifierWriter writer, List<StandInDirectory> directories)
         {
             writer.Write((uint)directories.Count);
             foreach (var d in directories)
@@ -546,7 +546,7 @@ namespace PELMEDEX.StandIn
                             return;
                         }
                         DirWriteSchemas(w);
-                        DirWriteEntries(w, watcher, new List<StandInDirectory> { directory });
+                        DirWriteEntries(w, new List<StandInDirectory> { directory });
                     }
                 }));
             }
@@ -649,7 +649,7 @@ namespace PELMEDEX.StandIn
 
         private static DirectoryMetadataCategory DirCategory(StandInDirectory directory)
         {
-            return directory.Category == DirCategoryTracker ? DirectoryMetadataCategory.Tracker : DirectoryMetadataCategory.None;
+            return (DirectoryMetadataCategory)Enum.Parse(typeof(DirectoryMetadataCategory), _DirCategories.First(c => c.Value == directory.Category).Key);
         }
 
         /// <summary>
