@@ -254,7 +254,7 @@ namespace PELMEDEX.StandIn
                     return null;
                 }
                 case InternalThinManagerEventIds.eThinManagerReq_WatchAvailableDirectories:
-                    // The watch of the directory list (and of the contacts' changes) on or off.
+                    // The watch of the directory list on or off.
                     connection.WatchesDirectories = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     return null;
@@ -779,7 +779,13 @@ namespace PELMEDEX.StandIn
             {
                 if (watcher.WatchedDirectoryIds.Contains(directory.Id))
                 {
-                    foreach (var batch in new[] { Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsAdded, addedRows), Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsChanged, changedRows), Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsRemoved, removedRows) })
+                    var batches = new[]
+                    {
+                        Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsAdded, addedRows),
+                        Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsChanged, changedRows),
+                        Tuple.Create(InternalThinSessionEventIds.eThinSessionEvt_DirectoryContactsRemoved, removedRows)
+                    };
+                    foreach (var batch in batches)
                     {
                         if (batch.Item2.Count > 0)
                         {
