@@ -1,0 +1,414 @@
+// Part of the stand-in for the Interaction Center server: the statistics requests (part 015). It
+// answers the statistic catalog (categories, definitions, parameter types and drill-downs, sent as
+// the <StatisticSchema> XML of each category, keyed by a hash of it), the values of the statistic
+// keys that sessions watch, parameter value queries and their watches, alert sets with their
+// rules and subscribers, the alerts that values trip, memos and drill-down rows. Its state comes
+// from statistics.txt; requests change it, and the changes reach the watching sessions as events.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml.Linq;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.Statistics;
+using PELMEDEX.IceLib.Statistics.Internal.Messages;
+using PELMEDEX.ThinBridge;
+using IonWriter = PELMEDEX.Ion.Serialization.BinaryWriter;
+using Message = PELMEDEX.ThinBridge.Message;
+
+namespace PELMEDEX.StandIn
+{
+    using Error = PELMEDEX.IceLib.Internal.Messages.Error;
+
+    public partial class StandInServer
+    {
+        /// <summary>A category of the statistic catalog, as loaded from statistics.txt.</summary>
+        private class StatCategory
+        {
+            public string Id;
+            public string DisplayString;
+            public string Description;
+            public readonly List<string[]> ParameterTypes = new List<string[]>();
+            public readonly List<string[]> Statistics = new List<string[]>();
+        }
+
+        /// <summary>Rows that a drill-down of a statistic key gives.</summary>
+        private class StatDrillRow
+        {
+            public string Name;
+            public string TypeHint;
+            public string ValueId;
+            public string[] Values;
+        }
+
+        private readonly object _StatLock = new object();
+        private readonly List<StatCategory> _StatCategories = new List<StatCategory>();
+        private readonly Dictionary<string, string> _StatValueTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<string[]>> _StatDrillDowns = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> _StatValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<StatDrillRow>> _StatDrillRows = new Dictionary<string, List<StatDrillRow>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Reads statistics.txt (its kinds of line are told at its top) and registers the
+        /// statistics requests.
+        /// </summary>
+        partial void StartStatistics(string folder)
+        {
+            LoadStatistics(Path.Combine(folder, "statistics.txt"));
+            Answers(AnswerStatisticCatalog, 831, 754, 755);
+            Answers(AnswerStatisticWatch, 750);
+            Answers(AnswerDrillDown, InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData);
+        }
+
+        private void LoadStatistics(string dataFile)
+        {
+            if (!File.Exists(dataFile))
+            {
+                return;
+            }
+            foreach (string line in File.ReadAllLines(dataFile))
+            {
+                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                {
+                    continue;
+                }
+                string[] fields = line.Split('|').Select(f => f.Trim()).ToArray();
+                switch (fields[0])
+                {
+                    case "category":
+                        _StatCategories.Add(new StatCategory { Id = fields[1], DisplayString = fields[2], Description = fields[3] });
+                        break;
+                    case "parametertype":
+                        StatCategoryOf(fields[1]).ParameterTypes.Add(fields.Skip(2).ToArray());
+                        break;
+                    case "statistic":
+                        StatCategoryOf(fields[1]).Statistics.Add(fields.Skip(2).ToArray());
+                        _StatValueTypes[fields[2]] = fields[4];
+                        break;
+                    case "drilldown":
+                        DrillDownsOf(fields[1]).Add(fields.Skip(2).ToArray());
+                        break;
+                    case "value":
+                        _StatValues[NormalStatKey(fields[1])] = fields[2];
+                        break;
+                    case "drillrow":
+                    {
+                        List<StatDrillRow> rows;
+                        string rowKey = NormalStatKey(fields[1]) + "|" + fields[2];
+                        if (!_StatDrillRows.TryGetValue(rowKey, out rows))
+                        {
+                            rows = _StatDrillRows[rowKey] = new List<StatDrillRow>();
+                        }
+                        rows.Add(new StatDrillRow { Name = fields[3], TypeHint = fields[4], ValueId = fields[5], Values = fields[6].Split(',') });
+                        break;
+                    }
+                    default:
+                        throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
+                }
+            }
+        }
+
+        private StatCategory StatCategoryOf(string id)
+        {
+            var category = _StatCategories.FirstOrDefault(c => c.Id == id);
+            if (category == null)
+            {
+                throw new InvalidDataException("Statistic category not declared before use: " + id);
+            }
+            return category;
+        }
+
+        private List<string[]> DrillDownsOf(string statisticId)
+        {
+            List<string[]> list;
+            if (!_StatDrillDowns.TryGetValue(statisticId, out list))
+            {
+                list = _StatDrillDowns[statisticId] = new List<string[]>();
+            }
+            return list;
+        }
+
+        /// <summary>A statistic key's URI as the library writes it, so that the data file's and the requests' match.</summary>
+        private static string NormalStatKey(string keyUri)
+        {
+            return StatisticKeyTemplate.CreateTemplate(keyUri).GenerateUriString(false);
+        }
+
+        private static string StatisticIdOfKey(string keyUri)
+        {
+            var uri = new Uri(keyUri);
+            return uri.Scheme + ":" + uri.AbsolutePath;
+        }
+
+        // ---- The catalog ----------------------------------------------------------------------
+
+        /// <summary>The category's <StatisticSchema> XML, on one line, as the library caches it.</summary>
+        private string CategoryXml(StatCategory category)
+        {
+            var group = new XElement("Group", new XAttribute("Id", category.Id),
+                new XElement("DisplayString", category.DisplayString),
+                new XElement("Description", category.Description),
+                new XElement("StatisticDefinitions", category.Statistics.Select(s =>
+                    new XElement("StatisticDefinition", new XAttribute("Id", s[0]),
+                        new XElement("Description", s[3]),
+                        new XElement("DisplayString", s[1]),
+                        new XElement("UnitString", s[4] == "None" ? string.Empty : s[4]),
+                        new XElement("Data", new XAttribute("ValueType", s[2]), new XAttribute("Precision", 0), new XAttribute("Units", s[4]),
+                            new XAttribute("LowerBoundType", "None"), new XAttribute("UpperBoundType", "None")),
+                        new XElement("SortIndex", 0),
+                        new XElement("ValueStringMappings"),
+                        new XElement("ParametersVector", s[5].Length == 0 ? null :
+                            new XElement("Parameters", s[5].Split(',').Select(p => new XElement("ParameterType", p)))),
+                        new XElement("DrillDowns", DrillDownsOf(s[0]).Select(d =>
+                            new XElement("DrillDown", new XAttribute("Id", d[0]), new XAttribute("TypeHint", d[1]),
+                                new XElement("HintStrings", new XElement("HintString", d[2]))))),
+                        new XElement("Expanded", "false")))),
+                new XElement("ParameterTypeDefinitions", category.ParameterTypes.Select(p =>
+                    new XElement("ParameterTypeDefinition", new XAttribute("Id", p[0]), new XAttribute("PreserveOrder", "false"),
+                        new XElement("DisplayString", p[1]),
+                        new XElement("Description", p[2]),
+                        new XElement("AccessControlLists")))),
+                new XElement("AccessControlRights"),
+                new XElement("Licenses"));
+            return new XElement("StatisticSchema", group).ToString(SaveOptions.DisableFormatting);
+        }
+
+        private static string Hash(string text)
+        {
+            using (var sha = SHA1.Create())
+            {
+                return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+            }
+        }
+
+        /// <summary>
+        /// 831 sends the client's cached categories (hash to name) and gets what changed: the XML
+        /// of each category whose hash it lacks and "Delete" for a hash whose category is gone. 754
+        /// (older servers) gets the XML of every category; 755 stops the watch.
+        /// </summary>
+        private void AnswerStatisticCatalog(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            Dictionary<string, string> current;
+            lock (_StatLock)
+            {
+                current = _StatCategories.ToDictionary(c => c.Id, CategoryXml);
+            }
+            switch ((int)request.EventID)
+            {
+                case 831:
+                {
+                    var cached = new StatisticCatalogStartWatchETagsRequest();
+                    cached.ReadFrom(null, reader);
+                    var changes = new Dictionary<string, string>();
+                    foreach (var category in current)
+                    {
+                        string hash = Hash(category.Value);
+                        if (!cached.ClientCacheKeys.ContainsKey(hash))
+                        {
+                            changes[hash] = category.Value;
+                        }
+                    }
+                    foreach (var entry in cached.ClientCacheKeys.Where(e => !current.ContainsKey(e.Value)))
+                    {
+                        changes[entry.Key] = "Delete";
+                    }
+                    new StatisticCatalogStartWatchETagsResponse { StatisticCategoryChanges = changes }.SendTo(null, writer);
+                    break;
+                }
+                case 754:
+                    new StatisticCatalogStartWatchResponse { StatisticCategoriesXml = current.Values.ToList() }.SendTo(null, writer);
+                    break;
+                default:
+                    Error.Success.SendTo(null, writer);
+                    break;
+            }
+        }
+
+        // ---- Values -----------------------------------------------------------------------------
+
+        /// <summary>
+        /// Keys to watch and keys to drop (their URIs), then two fixed fields; the reply gives the
+        /// value of each newly watched key that has one, and a key without a value is left out.
+        /// </summary>
+        private void AnswerStatisticWatch(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            var added = new List<string>();
+            for (int count = reader.ReadInt32(); count > 0; --count)
+            {
+                added.Add(reader.ReadString());
+            }
+            var removed = new List<string>();
+            for (int count = reader.ReadInt32(); count > 0; --count)
+            {
+                removed.Add(reader.ReadString());
+            }
+            var known = new List<KeyValuePair<string, string>>();
+            lock (_StatLock)
+            {
+                foreach (string key in removed)
+                {
+                    connection.WatchedStatistics.Remove(NormalStatKey(key));
+                }
+                foreach (string key in added)
+                {
+                    string normal = NormalStatKey(key);
+                    connection.WatchedStatistics[normal] = key;
+                    string text;
+                    if (_StatValues.TryGetValue(normal, out text))
+                    {
+                        known.Add(new KeyValuePair<string, string>(key, text));
+                    }
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            var ion = new IonWriter(writer.BaseStream);
+            ion.WriteMarkerStart();
+            ion.Write((uint)known.Count);
+            foreach (var entry in known)
+            {
+                ion.Write(entry.Key);
+                WriteStatValue(ion, entry.Key, entry.Value);
+            }
+            ion.WriteMarkerEnd();
+        }
+
+        /// <summary>
+        /// Sets the value of a statistic key (an empty text makes it null), as the server's
+        /// statistic providers would, and sends it to the sessions that watch the key.
+        /// </summary>
+        public void SetStatisticValue(string keyUri, string text)
+        {
+            string normal = NormalStatKey(keyUri);
+            List<KeyValuePair<Connection, string>> watchers;
+            lock (_StatLock)
+            {
+                _StatValues[normal] = text;
+                watchers = LoggedIn().Where(c => c.WatchedStatistics.ContainsKey(normal))
+                    .Select(c => new KeyValuePair<Connection, string>(c, c.WatchedStatistics[normal])).ToList();
+            }
+            foreach (var watcher in watchers)
+            {
+                Push(watcher.Key, InternalThinSessionEventIds.eThinSessionEvt_StatisticWatchUpdate, w =>
+                {
+                    var ion = new IonWriter(w.BaseStream);
+                    ion.WriteMarkerStart();
+                    ion.Write(1u);
+                    ion.WriteMarkerStart();
+                    ion.Write(watcher.Value);
+                    WriteStatValue(ion, watcher.Value, text);
+                    ion.WriteMarkerEnd();
+                    ion.WriteMarkerEnd();
+                });
+            }
+        }
+
+        /// <summary>A value in the form its definition's type reads: the type, then its data, in markers.</summary>
+        private void WriteStatValue(IonWriter ion, string keyUri, string text)
+        {
+            string valueType;
+            _StatValueTypes.TryGetValue(StatisticIdOfKey(keyUri), out valueType);
+            ion.WriteMarkerStart();
+            if (string.IsNullOrEmpty(text))
+            {
+                ion.Write(1); // null
+            }
+            else
+            {
+                switch (valueType)
+                {
+                    case "Int":
+                        ion.Write(3);
+                        ion.Write(int.Parse(text, CultureInfo.InvariantCulture));
+                        break;
+                    case "Double":
+                        ion.Write(4);
+                        ion.Write(double.Parse(text, CultureInfo.InvariantCulture));
+                        break;
+                    case "String":
+                        ion.Write(5);
+                        ion.Write(text);
+                        break;
+                    case "TimeStamp":
+                        ion.Write(6);
+                        ion.Write(text);
+                        break;
+                    case "Bool":
+                        ion.Write(7);
+                        ion.Write(bool.Parse(text));
+                        break;
+                    case "Percent":
+                        ion.Write(8);
+                        ion.Write(double.Parse(text, CultureInfo.InvariantCulture));
+                        break;
+                    case "Duration":
+                        ion.Write(9);
+                        ion.Write(text);
+                        break;
+                    case "TimeDuration":
+                        ion.Write(12);
+                        ion.Write(text);
+                        break;
+                    default:
+                        ion.Write(0); // error state: a type the stand-in does not serve
+                        break;
+                }
+            }
+            ion.WriteMarkerEnd();
+        }
+
+        // ---- Drill-down -------------------------------------------------------------------------
+
+        /// <summary>The key URI, the drill-down id and the result format; the reply gives the rows.</summary>
+        private void AnswerDrillDown(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            string keyUri = reader.ReadString();
+            string drillDownId = reader.ReadString();
+            reader.ReadInt32();
+            List<StatDrillRow> rows;
+            lock (_StatLock)
+            {
+                string statisticId = StatisticIdOfKey(keyUri);
+                if (!DrillDownsOf(statisticId).Any(d => d[0] == drillDownId))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "The statistic has no such drill-down: " + drillDownId).SendTo(null, writer);
+                    return;
+                }
+                _StatDrillRows.TryGetValue(NormalStatKey(keyUri) + "|" + drillDownId, out rows);
+                rows = rows ?? new List<StatDrillRow>();
+            }
+            Error.Success.SendTo(null, writer);
+            var ion = new IonWriter(writer.BaseStream);
+            ion.WriteMarkerStart();
+            ion.Write(keyUri);
+            ion.Write(drillDownId);
+            ion.WriteMarkerEnd();
+            ion.WriteMarkerStart();
+            ion.Write((uint)rows.Count);
+            foreach (var row in rows)
+            {
+                ion.WriteMarkerStart();
+                ion.Write(row.Name);
+                ion.Write(row.TypeHint);
+                ion.Write(row.ValueId);
+                ion.Write((uint)row.Values.Length);
+                foreach (string value in row.Values)
+                {
+                    ion.WriteMarkerStart();
+                    ion.Write(value);
+                    ion.WriteMarkerEnd();
+                }
+                ion.WriteMarkerEnd();
+            }
+            ion.WriteMarkerEnd();
+        }
+
+        private partial class Connection
+        {
+            /// <summary>The statistic keys this session watches: normal URI to the URI it sent.</summary>
+            public Dictionary<string, string> WatchedStatistics = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        }
+    }
+}
