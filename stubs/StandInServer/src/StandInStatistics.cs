@@ -50,6 +50,8 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, List<string[]>> _StatDrillDowns = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, string> _StatValues = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<StatDrillRow>> _StatDrillRows = new Dictionary<string, List<StatDrillRow>>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<string[]> _ParamValues = new List<string[]>();
+        private readonly List<Dictionary<string, string>> _ParamSets = new List<Dictionary<string, string>>();
 
         /// <summary>
         /// Reads statistics.txt (its kinds of line are told at its top) and registers the
@@ -61,6 +63,7 @@ namespace PELMEDEX.StandIn
             Answers(AnswerStatisticCatalog, 831, 754, 755);
             Answers(AnswerStatisticWatch, 750);
             Answers(AnswerDrillDown, InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData);
+            Answers(AnswerParameterValues, 752, 756, 757, 758, 759);
         }
 
         private void LoadStatistics(string dataFile)
@@ -105,6 +108,12 @@ namespace PELMEDEX.StandIn
                         rows.Add(new StatDrillRow { Name = fields[3], TypeHint = fields[4], ValueId = fields[5], Values = fields[6].Split(',') });
                         break;
                     }
+                    case "paramvalue":
+                        _ParamValues.Add(fields.Skip(1).ToArray());
+                        break;
+                    case "paramset":
+                        _ParamSets.Add(fields.Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]));
+                        break;
                     default:
                         throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
                 }
@@ -405,10 +414,205 @@ namespace PELMEDEX.StandIn
             ion.WriteMarkerEnd();
         }
 
+        // ---- Parameter values -------------------------------------------------------------------
+
+        /// <summary>
+        /// 752 queries the values of a parameter type (a filter, "[[*]]" for all, matched within
+        /// the value or its display string; a maximum, -1 for all; and associated values that a
+        /// value must share a parameter set with); 758 validates the values of a parameter set;
+        /// 759 gives the details of values; 756 and 757 start and stop watching the parameter sets
+        /// that match a query, whose changes go out as event 586.
+        /// </summary>
+        private void AnswerParameterValues(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            lock (_StatLock)
+            {
+                switch ((int)request.EventID)
+                {
+                    case 752:
+                    {
+                        var query = new StatisticParameterValuesRequest();
+                        query.ReadFrom(null, reader);
+                        var response = new StatisticParameterValuesResponse { ResultStatus = 0, TotalResultsAvailable = 0 };
+                        if (!_StatCategories.Any(c => c.ParameterTypes.Any(p => p[0] == query.Type)))
+                        {
+                            response.ResultStatus = 1; // not supported
+                        }
+                        else
+                        {
+                            var found = _ParamValues.Where(v => v[0] == query.Type)
+                                .Where(v => query.Filter == FilteredParameterQuery.NoFilter || string.IsNullOrEmpty(query.Filter)
+                                            || v[1].IndexOf(query.Filter, StringComparison.OrdinalIgnoreCase) >= 0
+                                            || v[2].IndexOf(query.Filter, StringComparison.OrdinalIgnoreCase) >= 0)
+                                .Where(v => query.AssociatedParameterValues.All(a => _ParamSets.Any(set => InSet(set, a.Type, a.Value) && InSet(set, v[0], v[1]))))
+                                .ToList();
+                            response.TotalResultsAvailable = found.Count;
+                            response.QueryResults = found.Take(query.MaximumValuesToReturn < 0 ? found.Count : query.MaximumValuesToReturn).Select(QueryItem).ToList();
+                        }
+                        response.SendTo(null, writer);
+                        break;
+                    }
+                    case 758:
+                    {
+                        var validate = new StatisticParameterValuesValidateRequest();
+                        validate.ReadFrom(null, reader);
+                        var response = new StatisticParameterValuesValidateResponse();
+                        foreach (var item in validate.Query.ParameterValues)
+                        {
+                            var matching = _ParamValues.Where(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase)).ToList();
+                            bool valid = matching.Count > 0 && (validate.Query.ParameterValues.Count == 1
+                                || _ParamSets.Any(set => validate.Query.ParameterValues.All(other => InSet(set, other.Type, other.Value))));
+                            response.ValidatedValues.Add(new ValidatedParameterValue
+                            {
+                                ValueIsValid = valid,
+                                MatchingValues = matching.Count,
+                                ValidatedValue = matching.Count > 0 ? QueryItem(matching[0]) : QueryItem(new[] { item.Type, item.Value, string.Empty, string.Empty })
+                            });
+                        }
+                        response.SendTo(null, writer);
+                        break;
+                    }
+                    case 759:
+                    {
+                        var details = new ParameterValuesRequest();
+                        details.ReadFrom(null, reader);
+                        var response = new ParameterValuesResponse();
+                        foreach (var item in details.Parameters)
+                        {
+                            var known = _ParamValues.FirstOrDefault(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase));
+                            if (known != null)
+                            {
+                                response.ParameterValues.Add(QueryItem(known));
+                            }
+                        }
+                        response.SendTo(null, writer);
+                        break;
+                    }
+                    case 756:
+                    {
+                        var watch = new ParameterQueryStartWatchRequest();
+                        watch.ReadFrom(null, reader);
+                        connection.WatchedParameterQueries.Add(watch.Query);
+                        new ParameterQueryStartWatchResponse { QueryResults = MatchingPaths(watch.Query).Select(ParameterPath).ToList() }.SendTo(null, writer);
+                        break;
+                    }
+                    case 757:
+                    {
+                        var stop = new ParameterQueryStopWatchRequest();
+                        stop.ReadFrom(null, reader);
+                        connection.WatchedParameterQueries.RemoveAll(q => QueryText(q) == QueryText(stop.Query));
+                        Error.Success.SendTo(null, writer);
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds a parameter value (or, with a null display string, removes it), as a
+        /// configuration change on the server would, and tells the sessions whose watched queries
+        /// it matches.
+        /// </summary>
+        public void SetParameterValue(string type, string value, string displayString)
+        {
+            var events = new List<KeyValuePair<Connection, ParameterQueryResultsChangeEvent>>();
+            lock (_StatLock)
+            {
+                var old = _ParamValues.FirstOrDefault(v => v[0] == type && v[1] == value);
+                var before = LoggedIn().SelectMany(c => c.WatchedParameterQueries.Select(q => new { Connection = c, Query = q, Paths = MatchingPaths(q) })).ToList();
+                _ParamValues.Remove(old);
+                if (displayString != null)
+                {
+                    _ParamValues.Add(new[] { type, value, displayString, string.Empty });
+                }
+                foreach (var watch in before)
+                {
+                    var after = MatchingPaths(watch.Query);
+                    var change = new ParameterQueryResultsChangeEvent { Query = watch.Query };
+                    change.PathsAdded = after.Where(p => !watch.Paths.Any(b => SamePath(b, p))).Select(ParameterPath).ToList();
+                    change.PathsChanged = after.Where(p => old != null && displayString != null && p.Contains(old) && watch.Paths.Any(b => SamePath(b, p))).Select(ParameterPath).ToList();
+                    change.PathsRemoved = watch.Paths.Where(b => !after.Any(p => SamePath(b, p))).Select(ParameterPath).ToList();
+                    if (change.PathsAdded.Count + change.PathsChanged.Count + change.PathsRemoved.Count > 0)
+                    {
+                        events.Add(new KeyValuePair<Connection, ParameterQueryResultsChangeEvent>(watch.Connection, change));
+                    }
+                }
+            }
+            foreach (var entry in events)
+            {
+                Push(entry.Key, InternalThinSessionEventIds.eThinSessionEvt_ParameterQueryResultsChange, w => entry.Value.SendTo(null, w));
+            }
+        }
+
+        private static bool InSet(Dictionary<string, string> set, string type, string value)
+        {
+            string inSet;
+            return set.TryGetValue(type, out inSet) && string.Equals(inSet, value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The parameter sets that match a query, each as the known values of the query's types
+        /// in its order: with one type, each value of it; with more, the parameter sets of the
+        /// data file that hold them all. An empty value in the query matches any.
+        /// </summary>
+        private List<List<string[]>> MatchingPaths(IceLib.Statistics.Internal.Messages.AssociatedParameterQuery query)
+        {
+            var paths = new List<List<string[]>>();
+            var types = query.ParameterValues;
+            if (types.Count == 1)
+            {
+                foreach (var value in _ParamValues.Where(v => v[0] == types[0].Type && (string.IsNullOrEmpty(types[0].Value) || string.Equals(v[1], types[0].Value, StringComparison.OrdinalIgnoreCase))))
+                {
+                    paths.Add(new List<string[]> { value });
+                }
+                return paths;
+            }
+            foreach (var set in _ParamSets)
+            {
+                var path = types.Select(t =>
+                {
+                    string inSet;
+                    if (!set.TryGetValue(t.Type, out inSet) || (!string.IsNullOrEmpty(t.Value) && !string.Equals(inSet, t.Value, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        return null;
+                    }
+                    return _ParamValues.FirstOrDefault(v => v[0] == t.Type && string.Equals(v[1], inSet, StringComparison.OrdinalIgnoreCase));
+                }).ToList();
+                if (path.All(v => v != null))
+                {
+                    paths.Add(path);
+                }
+            }
+            return paths;
+        }
+
+        private static bool SamePath(List<string[]> a, List<string[]> b)
+        {
+            return a.Count == b.Count && a.Zip(b, (x, y) => x[0] == y[0] && x[1] == y[1]).All(same => same);
+        }
+
+        private static string QueryText(IceLib.Statistics.Internal.Messages.AssociatedParameterQuery query)
+        {
+            return string.Join("&", query.ParameterValues.Select(v => v.Type + "=" + v.Value));
+        }
+
+        private static ParameterValueQueryItem QueryItem(string[] value)
+        {
+            return new ParameterValueQueryItem { Type = value[0], Value = value[1], DisplayText = value[2], Description = value.Length > 3 ? value[3] : string.Empty };
+        }
+
+        private static AssociatedParameterValuePath ParameterPath(List<string[]> path)
+        {
+            return new AssociatedParameterValuePath { AssociatedParameterValues = path.Select(QueryItem).ToList() };
+        }
+
         private partial class Connection
         {
             /// <summary>The statistic keys this session watches: normal URI to the URI it sent.</summary>
             public Dictionary<string, string> WatchedStatistics = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            /// <summary>The parameter queries this session watches, as it sent them.</summary>
+            public List<IceLib.Statistics.Internal.Messages.AssociatedParameterQuery> WatchedParameterQueries = new List<IceLib.Statistics.Internal.Messages.AssociatedParameterQuery>();
         }
     }
 }
