@@ -52,6 +52,8 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, List<StatDrillRow>> _StatDrillRows = new Dictionary<string, List<StatDrillRow>>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _ParamValues = new List<string[]>();
         private readonly List<Dictionary<string, string>> _ParamSets = new List<Dictionary<string, string>>();
+        private readonly Dictionary<string, string[]> _Workgroups = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<KeyValuePair<MemoData, bool>> _Memos = new List<KeyValuePair<MemoData, bool>>();
 
         /// <summary>
         /// Reads statistics.txt (its kinds of line are told at its top) and registers the
@@ -64,6 +66,7 @@ namespace PELMEDEX.StandIn
             Answers(AnswerStatisticWatch, 750);
             Answers(AnswerDrillDown, InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData);
             Answers(AnswerParameterValues, 752, 756, 757, 758, 759);
+            Answers(AnswerMemos, 693, 694, 695, 696);
         }
 
         private void LoadStatistics(string dataFile)
@@ -113,6 +116,19 @@ namespace PELMEDEX.StandIn
                         break;
                     case "paramset":
                         _ParamSets.Add(fields.Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]));
+                        break;
+                    case "workgroup":
+                        _Workgroups[fields[1]] = fields[2].Split(',');
+                        break;
+                    case "memo":
+                        _Memos.Add(new KeyValuePair<MemoData, bool>(new MemoData
+                        {
+                            SenderId = fields[1], SenderDisplayName = fields[1], MessageId = fields[2], MessageName = fields[3], MessageText = fields[4],
+                            MemoRecipients = fields[5].Length == 0 ? new List<IceLib.Statistics.Internal.Messages.MemoRecipient>() : fields[5].Split(',').Select(r => r.Split(':')).Select(r =>
+                                new IceLib.Statistics.Internal.Messages.MemoRecipient { RecipientType = r[0] == "workgroup" ? MemoRecipientTypeEnum.Workgroup : MemoRecipientTypeEnum.User, RecipientId = r[1], DisplayName = r[1] }).ToList(),
+                            AlertSetId = fields[6], Url = string.Empty, PopupType = false, Icon = string.Empty, Sound = string.Empty, AllowEditing = true,
+                            Expiration = string.Empty, CanExpire = false
+                        }, false));
                         break;
                     default:
                         throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
@@ -606,10 +622,144 @@ namespace PELMEDEX.StandIn
             return new AssociatedParameterValuePath { AssociatedParameterValues = path.Select(QueryItem).ToList() };
         }
 
+        // ---- Memos ------------------------------------------------------------------------------
+
+        /// <summary>
+        /// 693 and 694 start and stop watching a memo list (my memos: those sent to the user or a
+        /// workgroup of the user; general: those sent to no one in particular; an alert set's:
+        /// those of the alert set); 695 commits a memo (a new one, or one of the same id again)
+        /// from the session's user; 696 deletes one. Events 5 and 7 go to the sessions whose
+        /// watched lists hold the memo.
+        /// </summary>
+        private void AnswerMemos(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            var events = new List<Action>();
+            lock (_StatLock)
+            {
+                switch ((int)request.EventID)
+                {
+                    case 693:
+                    {
+                        var watch = new MemoStartWatchRequest();
+                        watch.ReadFrom(null, reader);
+                        connection.WatchedMemoLists.Add(MemoListKey(watch.WatchSettings));
+                        var response = new MemoStartWatchResponse();
+                        foreach (var memo in _Memos.Where(m => MemoIsInList(m.Key, watch.WatchSettings, connection.User.Id)))
+                        {
+                            response.ExistingMessages.Add(memo.Key);
+                            response.SendToAlertSetSubscribers[memo.Key.MessageId] = memo.Value;
+                        }
+                        response.SendTo(null, writer);
+                        return;
+                    }
+                    case 694:
+                    {
+                        var stop = new MemoStopWatchRequest();
+                        stop.ReadFrom(null, reader);
+                        connection.WatchedMemoLists.Remove(MemoListKey(stop.WatchSettings));
+                        break;
+                    }
+                    case 695:
+                    {
+                        var commit = new MemoCreateRequest();
+                        commit.ReadFrom(null, reader);
+                        var data = commit.MessageData;
+                        if (string.IsNullOrEmpty(data.MessageName))
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "A memo needs a name.").SendTo(null, writer);
+                            return;
+                        }
+                        data.SenderId = connection.User.Id;
+                        data.SenderDisplayName = connection.User.DisplayName;
+                        int index = _Memos.FindIndex(m => m.Key.MessageId == data.MessageId);
+                        var entry = new KeyValuePair<MemoData, bool>(data, commit.SendToAlertSetSubscribers);
+                        if (index >= 0)
+                        {
+                            _Memos[index] = entry;
+                        }
+                        else
+                        {
+                            _Memos.Add(entry);
+                        }
+                        foreach (var target in MemoWatchers(data))
+                        {
+                            var memoEvent = new GeneralMessageEvent { WatchSettings = target.Value, MessageData = data, BulkMessages = new List<GeneralMessageEntry>() };
+                            memoEvent.SendToAlertSetSubscribers[data.MessageId] = commit.SendToAlertSetSubscribers;
+                            var to = target.Key;
+                            events.Add(() => Push(to, InternalThinSessionEventIds.eThinSessionEvt_GeneralMessage, w => memoEvent.SendTo(null, w)));
+                        }
+                        break;
+                    }
+                    case 696:
+                    {
+                        var delete = new MemoDeleteRequest();
+                        delete.ReadFrom(null, reader);
+                        int index = _Memos.FindIndex(m => m.Key.MessageId == delete.MessageId);
+                        if (index < 0)
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "There is no memo " + delete.MessageId + ".").SendTo(null, writer);
+                            return;
+                        }
+                        var data = _Memos[index].Key;
+                        _Memos.RemoveAt(index);
+                        foreach (var target in MemoWatchers(data))
+                        {
+                            var deleteEvent = new GeneralMessageDeleteEvent { WatchSettings = target.Value, MessageId = data.MessageId };
+                            var to = target.Key;
+                            events.Add(() => Push(to, InternalThinSessionEventIds.eThinSessionEvt_GeneralMessageDelete, w => deleteEvent.SendTo(null, w)));
+                        }
+                        break;
+                    }
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            foreach (var send in events)
+            {
+                AfterReply(connection, send);
+            }
+        }
+
+        private static string MemoListKey(MemoWatchSettings settings)
+        {
+            return settings.WatchType == MemoMessageWatchTypeEnum.Alerts ? "alerts|" + settings.AlertSetId : settings.WatchType.ToString();
+        }
+
+        private bool MemoIsInList(MemoData memo, MemoWatchSettings list, string userId)
+        {
+            switch (list.WatchType)
+            {
+                case MemoMessageWatchTypeEnum.Alerts:
+                    return !string.IsNullOrEmpty(memo.AlertSetId) && memo.AlertSetId == list.AlertSetId;
+                case MemoMessageWatchTypeEnum.General:
+                    return string.IsNullOrEmpty(memo.AlertSetId) && memo.MemoRecipients.Count == 0;
+                default:
+                    return string.IsNullOrEmpty(memo.AlertSetId) && memo.MemoRecipients.Any(r =>
+                        (r.RecipientType == MemoRecipientTypeEnum.User && string.Equals(r.RecipientId, userId, StringComparison.OrdinalIgnoreCase))
+                        || (r.RecipientType == MemoRecipientTypeEnum.Workgroup && _Workgroups.ContainsKey(r.RecipientId)
+                            && _Workgroups[r.RecipientId].Contains(userId, StringComparer.OrdinalIgnoreCase)));
+            }
+        }
+
+        /// <summary>The sessions that watch a list holding the memo, each with that list.</summary>
+        private List<KeyValuePair<Connection, MemoWatchSettings>> MemoWatchers(MemoData memo)
+        {
+            var lists = new[]
+            {
+                new MemoWatchSettings { WatchType = MemoMessageWatchTypeEnum.MyMemos, AlertSetId = string.Empty },
+                new MemoWatchSettings { WatchType = MemoMessageWatchTypeEnum.General, AlertSetId = string.Empty },
+                new MemoWatchSettings { WatchType = MemoMessageWatchTypeEnum.Alerts, AlertSetId = memo.AlertSetId ?? string.Empty }
+            };
+            return LoggedIn().SelectMany(c => lists.Where(l => c.WatchedMemoLists.Contains(MemoListKey(l)) && MemoIsInList(memo, l, c.User.Id))
+                .Select(l => new KeyValuePair<Connection, MemoWatchSettings>(c, l))).ToList();
+        }
+
         private partial class Connection
         {
             /// <summary>The statistic keys this session watches: normal URI to the URI it sent.</summary>
             public Dictionary<string, string> WatchedStatistics = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            /// <summary>The memo lists this session watches (see MemoListKey).</summary>
+            public HashSet<string> WatchedMemoLists = new HashSet<string>();
 
             /// <summary>The parameter queries this session watches, as it sent them.</summary>
             public List<IceLib.Statistics.Internal.Messages.AssociatedParameterQuery> WatchedParameterQueries = new List<IceLib.Statistics.Internal.Messages.AssociatedParameterQuery>();
