@@ -145,7 +145,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 // empty.
                 if (
                         !string.IsNullOrEmpty(statisticDefinitionId) &&
-                        (string)rule.AlertDefinition.StatisticKey.Identifier != statisticDefinitionId)
+                        rule.AlertDefinition.StatisticKey.Identifier.Uri != statisticDefinitionId)
                 {
                     expandedStatisticDefinitionId = statisticDefinitionId;
                 }

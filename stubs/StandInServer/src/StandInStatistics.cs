@@ -15,6 +15,7 @@ using System.Xml.Linq;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.IceLib.Statistics.Internal.Messages;
+using PELMEDEX.IceLib.Statistics.Internal.XmlTransforms;
 using PELMEDEX.ThinBridge;
 using IonWriter = PELMEDEX.Ion.Serialization.BinaryWriter;
 using Message = PELMEDEX.ThinBridge.Message;
@@ -54,6 +55,8 @@ namespace PELMEDEX.StandIn
         private readonly List<Dictionary<string, string>> _ParamSets = new List<Dictionary<string, string>>();
         private readonly Dictionary<string, string[]> _Workgroups = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<KeyValuePair<MemoData, bool>> _Memos = new List<KeyValuePair<MemoData, bool>>();
+        private readonly List<AlertSetTransform> _AlertSets = new List<AlertSetTransform>();
+        private readonly HashSet<string> _TrippedAlerts = new HashSet<string>();
 
         /// <summary>
         /// Reads statistics.txt (its kinds of line are told at its top) and registers the
@@ -67,6 +70,8 @@ namespace PELMEDEX.StandIn
             Answers(AnswerDrillDown, InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData);
             Answers(AnswerParameterValues, 752, 756, 757, 758, 759);
             Answers(AnswerMemos, 693, 694, 695, 696);
+            Answers(AnswerAlertCatalog, 760, 761, 762, 763, 764, 765, 766, 767, 768, 808, 825, 826);
+            Answers(AnswerAlertWatch, 751);
         }
 
         private void LoadStatistics(string dataFile)
@@ -130,6 +135,53 @@ namespace PELMEDEX.StandIn
                             Expiration = string.Empty, CanExpire = false
                         }, false));
                         break;
+                    case "alertset":
+                        _AlertSets.Add(new AlertSetTransform
+                        {
+                            Id = fields[1], Owner = fields[2], OwnerDisplayName = fields[2], ModifiedBy = fields[2],
+                            AccessMode = (IceLib.Statistics.Alerts.AlertSetAccessMode)Enum.Parse(typeof(IceLib.Statistics.Alerts.AlertSetAccessMode), fields[3]),
+                            DisplayString = fields[4], Description = fields[5], Created = DateTime.Now, Modified = DateTime.Now,
+                            Definitions = new AlertDefinitionTransform[0], Subscribers = new AlertSetSubscriberTransform[0]
+                        });
+                        break;
+                    case "alertrule":
+                    {
+                        var set = _AlertSets.First(a => a.Id == fields[1]);
+                        var definition = set.Definitions.FirstOrDefault(d => d.Id == fields[3]);
+                        if (definition == null)
+                        {
+                            definition = new AlertDefinitionTransform { Id = fields[3], StatisticKey = fields[2], DisplayString = string.Empty, Description = string.Empty, Rules = new AlertRuleTransform[0] };
+                            set.Definitions = set.Definitions.Concat(new[] { definition }).ToArray();
+                        }
+                        definition.Rules = definition.Rules.Concat(new[]
+                        {
+                            new AlertRuleTransform
+                            {
+                                Id = fields[4], Severity = (IceLib.Statistics.Alerts.AlertSeverity)Enum.Parse(typeof(IceLib.Statistics.Alerts.AlertSeverity), fields[5]),
+                                Condition = new AlertConditionTransform
+                                {
+                                    ConditionType = (IceLib.Statistics.Alerts.AlertConditionType)Enum.Parse(typeof(IceLib.Statistics.Alerts.AlertConditionType), fields[6]),
+                                    AlertConditionComparisonMode = (AlertConditionComparisonType)Enum.Parse(typeof(AlertConditionComparisonType), fields[7]),
+                                    Minimum = fields[8], Maximum = fields[9]
+                                },
+                                Actions = fields[10].Split(',').Select(t => new AlertActionTransform { ActionId = fields[4] + "-" + t, TargetId = t, NamedValuePairs = new NamedValuePairTransform[0] }).ToArray()
+                            }
+                        }).ToArray();
+                        break;
+                    }
+                    case "alertsubscriber":
+                    {
+                        var set = _AlertSets.First(a => a.Id == fields[1]);
+                        set.Subscribers = set.Subscribers.Concat(new[]
+                        {
+                            new AlertSetSubscriberTransform
+                            {
+                                Type = (IceLib.Statistics.Alerts.AlertSetSubscriberType)Enum.Parse(typeof(IceLib.Statistics.Alerts.AlertSetSubscriberType), fields[2]),
+                                Id = fields[3], Action = IceLib.Statistics.Alerts.AlertSetSubscriberAction.Add, IsSubscribed = true, IsSubscriptionForced = false
+                            }
+                        }).ToArray();
+                        break;
+                    }
                     default:
                         throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
                 }
@@ -302,7 +354,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Sets the value of a statistic key (an empty text makes it null), as the server's
-        /// statistic providers would, and sends it to the sessions that watch the key.
+        /// statistic providers would, sends it to the sessions that watch the key and trips or
+        /// clears the alerts on it.
         /// </summary>
         public void SetStatisticValue(string keyUri, string text)
         {
@@ -328,6 +381,7 @@ namespace PELMEDEX.StandIn
                     ion.WriteMarkerEnd();
                 });
             }
+            EvaluateAlerts(normal);
         }
 
         /// <summary>A value in the form its definition's type reads: the type, then its data, in markers.</summary>
@@ -753,10 +807,438 @@ namespace PELMEDEX.StandIn
                 .Select(l => new KeyValuePair<Connection, MemoWatchSettings>(c, l))).ToList();
         }
 
+        // ---- Alert sets -------------------------------------------------------------------------
+
+        /// <summary>
+        /// The alert catalog: 760 and 768 watch the alert sets of categories (owned, shared,
+        /// subscribed, the owner's default, all for an administrator), 761 stops that; 765 and 766
+        /// watch named alert sets, 767 stops that; 808 and 826 start and stop the administrator's
+        /// watch of every set. 762 saves an alert set (a new one, or the owner's changes, a new
+        /// owner included), 763 removes one, 825 changes its subscribers and 764 subscribes the
+        /// user or not. Events 711, 712 and 713 tell each watching session of the sets it sees
+        /// that were added, changed or removed.
+        /// </summary>
+        private void AnswerAlertCatalog(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            string userId = connection.User.Id;
+            lock (_StatLock)
+            {
+                switch ((int)request.EventID)
+                {
+                    case 760:
+                    {
+                        var watch = new AlertCatalogStartWatchRequest();
+                        watch.ReadFrom(null, reader);
+                        connection.AlertCategoryWatches = watch.CategoryWatches;
+                        new AlertCatalogStartWatchResponse { AlertSetXml = AlertSetsXml(connection, s => InWatchedCategory(connection, s)) }.SendTo(null, writer);
+                        return;
+                    }
+                    case 768:
+                    {
+                        var watch = new AlertCatalogChangeWatchRequest();
+                        watch.ReadFrom(null, reader);
+                        connection.AlertCategoryWatches = watch.CategoryWatches;
+                        new AlertCatalogChangeWatchResponse { AlertSetXml = AlertSetsXml(connection, s => InWatchedCategory(connection, s)) }.SendTo(null, writer);
+                        return;
+                    }
+                    case 761:
+                        connection.AlertCategoryWatches = new List<AlertCategoryWatch>();
+                        break;
+                    case 765:
+                    case 766:
+                    {
+                        var watch = request.EventID == 765 ? new AlertSetStartWatchRequest().ReadFrom(null, reader) : new AlertSetChangeWatchRequest().ReadFrom(null, reader);
+                        var watches = request.EventID == 765 ? ((AlertSetStartWatchRequest)watch).AlertSetWatches : ((AlertSetChangeWatchRequest)watch).AlertSetWatches;
+                        connection.AlertSetWatches = new HashSet<string>(watches.Select(w => w.AlertSetId));
+                        var xml = AlertSetsXml(connection, s => connection.AlertSetWatches.Contains(s.Id));
+                        if (request.EventID == 765)
+                        {
+                            new AlertSetStartWatchResponse { AlertSetXml = xml }.SendTo(null, writer);
+                        }
+                        else
+                        {
+                            new AlertSetChangeWatchResponse { AlertSetXml = xml }.SendTo(null, writer);
+                        }
+                        return;
+                    }
+                    case 767:
+                        connection.AlertSetWatches = new HashSet<string>();
+                        break;
+                    case 808:
+                        connection.AlertAdministratorWatch = true;
+                        new AlertCatalogStartWatchResponse { AlertSetXml = AlertSetsXml(connection, s => true) }.SendTo(null, writer);
+                        return;
+                    case 826:
+                        connection.AlertAdministratorWatch = false;
+                        break;
+                    case 762:
+                    {
+                        var save = new AlertCatalogSaveAlertSetRequest();
+                        save.ReadFrom(null, reader);
+                        var saved = (AlertSetTransform)new AlertSetTransformSerializer().Deserialize(new StringReader(save.AlertSetXml));
+                        var old = _AlertSets.FirstOrDefault(a => a.Id == saved.Id);
+                        if (old != null && !string.Equals(old.Owner, userId, StringComparison.OrdinalIgnoreCase))
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "Only the owner changes an alert set.").SendTo(null, writer);
+                            return;
+                        }
+                        saved.Owner = string.IsNullOrEmpty(saved.Owner) ? userId : saved.Owner;
+                        saved.OwnerDisplayName = _Users.ContainsKey(saved.Owner) ? _Users[saved.Owner].DisplayName : saved.Owner;
+                        saved.Created = old != null ? old.Created : DateTime.Now;
+                        saved.Modified = DateTime.Now;
+                        saved.ModifiedBy = userId;
+                        saved.Definitions = saved.Definitions ?? new AlertDefinitionTransform[0];
+                        saved.Subscribers = saved.Subscribers ?? new AlertSetSubscriberTransform[0];
+                        ChangeAlertSet(connection, old, saved);
+                        break;
+                    }
+                    case 763:
+                    {
+                        var delete = new AlertCatalogDeleteAlertSetRequest();
+                        delete.ReadFrom(null, reader);
+                        var old = _AlertSets.FirstOrDefault(a => a.Id == delete.AlertSetId);
+                        if (old == null || !string.Equals(old.Owner, userId, StringComparison.OrdinalIgnoreCase))
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "The user owns no alert set " + delete.AlertSetId + ".").SendTo(null, writer);
+                            return;
+                        }
+                        ChangeAlertSet(connection, old, null);
+                        break;
+                    }
+                    case 825:
+                    case 764:
+                    {
+                        string alertSetId;
+                        List<IceLib.Statistics.Internal.Messages.AlertSetSubscriber> changes;
+                        if (request.EventID == 825)
+                        {
+                            var update = new AlertCatalogUpdateSubscriptionsRequest();
+                            update.ReadFrom(null, reader);
+                            alertSetId = update.AlertSetId;
+                            changes = update.Subscribers;
+                        }
+                        else
+                        {
+                            var subscribe = new AlertCatalogSubscribeRequest();
+                            subscribe.ReadFrom(null, reader);
+                            alertSetId = subscribe.AlertSetId;
+                            changes = new List<IceLib.Statistics.Internal.Messages.AlertSetSubscriber>
+                            {
+                                new IceLib.Statistics.Internal.Messages.AlertSetSubscriber { SubscriberId = userId, Type = IceLib.Statistics.Internal.Messages.AlertSetSubscriberType.User, Action = IceLib.Statistics.Internal.Messages.AlertSetSubscriberAction.Add, IsSubscribed = subscribe.SubscribeFlag, IsSubscriptionForced = false }
+                            };
+                        }
+                        var old = _AlertSets.FirstOrDefault(a => a.Id == alertSetId);
+                        if (old == null || (request.EventID == 825 && !string.Equals(old.Owner, userId, StringComparison.OrdinalIgnoreCase)))
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "The user can't change the subscribers of alert set " + alertSetId + ".").SendTo(null, writer);
+                            return;
+                        }
+                        var changed = CopyAlertSet(old);
+                        var subscribers = changed.Subscribers.ToList();
+                        foreach (var change in changes)
+                        {
+                            // The wire's enums number their members otherwise than the XML's: match them by name.
+                            var type = (IceLib.Statistics.Alerts.AlertSetSubscriberType)Enum.Parse(typeof(IceLib.Statistics.Alerts.AlertSetSubscriberType), change.Type.ToString());
+                            subscribers.RemoveAll(x => string.Equals(x.Id, change.SubscriberId, StringComparison.OrdinalIgnoreCase) && x.Type == type);
+                            if (change.Action != IceLib.Statistics.Internal.Messages.AlertSetSubscriberAction.Remove)
+                            {
+                                subscribers.Add(new AlertSetSubscriberTransform
+                                {
+                                    Id = change.SubscriberId, Type = type,
+                                    Action = IceLib.Statistics.Alerts.AlertSetSubscriberAction.Add, IsSubscribed = change.IsSubscribed, IsSubscriptionForced = change.IsSubscriptionForced
+                                });
+                            }
+                        }
+                        changed.Subscribers = subscribers.ToArray();
+                        ChangeAlertSet(connection, old, changed);
+                        break;
+                    }
+                }
+            }
+            Error.Success.SendTo(null, writer);
+        }
+
+        /// <summary>Replaces (or adds, or with null removes) an alert set and queues the events for the sessions that see it.</summary>
+        private void ChangeAlertSet(Connection requester, AlertSetTransform old, AlertSetTransform changed)
+        {
+            var before = LoggedIn().Where(c => old != null && SeesAlertSet(c, old)).ToList();
+            if (old != null)
+            {
+                _AlertSets.Remove(old);
+            }
+            if (changed != null)
+            {
+                _AlertSets.Add(changed);
+            }
+            foreach (var watcher in LoggedIn())
+            {
+                bool seen = before.Contains(watcher);
+                bool sees = changed != null && SeesAlertSet(watcher, changed);
+                if (sees)
+                {
+                    var xml = new List<string> { AlertSetXml(changed, watcher.User.Id) };
+                    var to = watcher;
+                    AfterReply(requester, seen
+                        ? (Action)(() => Push(to, InternalThinSessionEventIds.eThinSessionEvt_AlertSetsUpdated, w => new AlertSetsUpdatedEvent { AlertSetXml = xml }.SendTo(null, w)))
+                        : () => Push(to, InternalThinSessionEventIds.eThinSessionEvt_AlertSetsAdded, w => new AlertSetsAddedEvent { AlertSetXml = xml }.SendTo(null, w)));
+                }
+                else if (seen)
+                {
+                    var ids = new List<string> { old.Id };
+                    var to = watcher;
+                    AfterReply(requester, () => Push(to, InternalThinSessionEventIds.eThinSessionEvt_AlertSetsRemoved, w => new AlertSetsRemovedEvent { AlertSetId = ids }.SendTo(null, w)));
+                }
+            }
+            if (changed != null)
+            {
+                foreach (var definition in changed.Definitions)
+                {
+                    AfterReply(requester, () => EvaluateAlerts(NormalStatKey(definition.StatisticKey)));
+                }
+            }
+        }
+
+        private static AlertSetTransform CopyAlertSet(AlertSetTransform alertSet)
+        {
+            var serializer = new AlertSetTransformSerializer();
+            var text = new StringWriter();
+            serializer.Serialize(text, alertSet);
+            var copy = (AlertSetTransform)serializer.Deserialize(new StringReader(text.ToString()));
+            copy.Created = alertSet.Created;
+            copy.Modified = alertSet.Modified;
+            return copy;
+        }
+
+        private bool IsSubscribed(AlertSetTransform alertSet, string userId)
+        {
+            return alertSet.Subscribers.Any(s => s.IsSubscribed &&
+                ((s.Type == IceLib.Statistics.Alerts.AlertSetSubscriberType.User && string.Equals(s.Id, userId, StringComparison.OrdinalIgnoreCase))
+                 || (s.Type == IceLib.Statistics.Alerts.AlertSetSubscriberType.Workgroup && _Workgroups.ContainsKey(s.Id) && _Workgroups[s.Id].Contains(userId, StringComparer.OrdinalIgnoreCase))));
+        }
+
+        /// <summary>Whether an alert set falls in a category that the session watches, as seen by its user.</summary>
+        private bool InWatchedCategory(Connection connection, AlertSetTransform alertSet)
+        {
+            string userId = connection.User.Id;
+            bool owner = string.Equals(alertSet.Owner, userId, StringComparison.OrdinalIgnoreCase);
+            bool subscribed = IsSubscribed(alertSet, userId);
+            bool listed = alertSet.Subscribers.Any(s => string.Equals(s.Id, userId, StringComparison.OrdinalIgnoreCase));
+            return connection.AlertCategoryWatches.Any(w =>
+                (w.WatchedCategories & AlertSetCategories.AdminAccess) != 0
+                || ((w.WatchedCategories & AlertSetCategories.Owned) != 0 && owner && alertSet.AccessMode == IceLib.Statistics.Alerts.AlertSetAccessMode.Owned)
+                || ((w.WatchedCategories & AlertSetCategories.OwnerDefault) != 0 && owner && alertSet.AccessMode == IceLib.Statistics.Alerts.AlertSetAccessMode.OwnerDefault)
+                || ((w.WatchedCategories & AlertSetCategories.Shared) != 0 && alertSet.AccessMode == IceLib.Statistics.Alerts.AlertSetAccessMode.Shared && (owner || listed || subscribed))
+                || ((w.WatchedCategories & AlertSetCategories.Subscribed) != 0 && subscribed));
+        }
+
+        private bool SeesAlertSet(Connection connection, AlertSetTransform alertSet)
+        {
+            return connection.AlertAdministratorWatch || connection.AlertSetWatches.Contains(alertSet.Id) || InWatchedCategory(connection, alertSet);
+        }
+
+        private List<string> AlertSetsXml(Connection connection, Func<AlertSetTransform, bool> which)
+        {
+            return _AlertSets.Where(which).Select(s => AlertSetXml(s, connection.User.Id)).ToList();
+        }
+
+        /// <summary>An alert set's XML as a user sees it (whether the user and others subscribe).</summary>
+        private string AlertSetXml(AlertSetTransform alertSet, string userId)
+        {
+            alertSet.SubscribedByUser = IsSubscribed(alertSet, userId);
+            alertSet.SubscribedByOther = alertSet.Subscribers.Any(s => s.IsSubscribed && !string.Equals(s.Id, userId, StringComparison.OrdinalIgnoreCase));
+            var text = new StringWriter();
+            new AlertSetTransformSerializer().Serialize(text, alertSet);
+            return text.ToString();
+        }
+
+        // ---- Alerts -----------------------------------------------------------------------------
+
+        /// <summary>
+        /// The alert sets (and action targets) whose alerts the session listens to, and those it
+        /// no longer does; the alerts that stand tripped go out after the reply as event 582.
+        /// </summary>
+        private void AnswerAlertWatch(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            var added = new List<string>();
+            lock (_StatLock)
+            {
+                for (int count = reader.ReadInt32(); count > 0; --count)
+                {
+                    string key = reader.ReadString() + "|" + reader.ReadString();
+                    connection.AlertListens.Add(key);
+                    added.Add(key);
+                }
+                for (int count = reader.ReadInt32(); count > 0; --count)
+                {
+                    connection.AlertListens.Remove(reader.ReadString() + "|" + reader.ReadString());
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () =>
+            {
+                List<string[]> tripped;
+                lock (_StatLock)
+                {
+                    tripped = AlertRules().Where(r => _TrippedAlerts.Contains(r.Item4) && r.Item3.Actions.Any(a => added.Contains(r.Item1.Id + "|" + a.TargetId)))
+                        .Select(r => AlertUpdate(r.Item2, r.Item3, true)).ToList();
+                }
+                if (tripped.Count > 0)
+                {
+                    Push(connection, InternalThinSessionEventIds.eThinSessionEvt_StatisticAlertWatchUpdate, w => WriteAlertUpdates(w, tripped));
+                }
+            });
+        }
+
+        /// <summary>Every rule of every alert set: the set, the definition, the rule and the rule's state key.</summary>
+        private IEnumerable<Tuple<AlertSetTransform, AlertDefinitionTransform, AlertRuleTransform, string>> AlertRules()
+        {
+            return _AlertSets.SelectMany(s => s.Definitions.SelectMany(d => (d.Rules ?? new AlertRuleTransform[0])
+                .Select(r => Tuple.Create(s, d, r, s.Id + "|" + d.Id + "|" + r.Id))));
+        }
+
+        /// <summary>
+        /// Checks the rules on a statistic key against its value: a rule whose condition now holds
+        /// trips, one whose condition no longer holds clears, and the sessions that listen to the
+        /// rule's alert set and action target get event 582.
+        /// </summary>
+        private void EvaluateAlerts(string normalKey)
+        {
+            var updates = new Dictionary<Connection, List<string[]>>();
+            lock (_StatLock)
+            {
+                string text;
+                _StatValues.TryGetValue(normalKey, out text);
+                foreach (var rule in AlertRules().Where(r => string.Equals(NormalStatKey(r.Item2.StatisticKey), normalKey, StringComparison.OrdinalIgnoreCase)).ToList())
+                {
+                    bool holds = ConditionHolds(rule.Item3.Condition, text);
+                    if (holds == _TrippedAlerts.Contains(rule.Item4))
+                    {
+                        continue;
+                    }
+                    if (holds)
+                    {
+                        _TrippedAlerts.Add(rule.Item4);
+                    }
+                    else
+                    {
+                        _TrippedAlerts.Remove(rule.Item4);
+                    }
+                    foreach (var listener in LoggedIn().Where(c => rule.Item3.Actions.Any(a => c.AlertListens.Contains(rule.Item1.Id + "|" + a.TargetId))))
+                    {
+                        if (!updates.ContainsKey(listener))
+                        {
+                            updates[listener] = new List<string[]>();
+                        }
+                        updates[listener].Add(AlertUpdate(rule.Item2, rule.Item3, holds));
+                    }
+                }
+            }
+            foreach (var update in updates)
+            {
+                Push(update.Key, InternalThinSessionEventIds.eThinSessionEvt_StatisticAlertWatchUpdate, w => WriteAlertUpdates(w, update.Value));
+            }
+        }
+
+        /// <summary>An alert's update: definition, rule, statistic, time, whether cleared, and the key it reads the value of.</summary>
+        private string[] AlertUpdate(AlertDefinitionTransform definition, AlertRuleTransform rule, bool tripped)
+        {
+            return new[] { definition.Id, rule.Id, StatisticIdOfKey(definition.StatisticKey), DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), tripped ? "0" : "1", NormalStatKey(definition.StatisticKey) };
+        }
+
+        private void WriteAlertUpdates(NotifierWriter writer, List<string[]> updates)
+        {
+            var ion = new IonWriter(writer.BaseStream);
+            ion.WriteMarkerStart();
+            ion.Write((uint)updates.Count);
+            foreach (var update in updates)
+            {
+                ion.WriteMarkerStart();
+                ion.Write(update[0]);
+                ion.Write(update[1]);
+                ion.Write(update[2]);
+                ion.Write(update[3]);
+                ion.Write(update[4] == "1");
+                string text;
+                lock (_StatLock)
+                {
+                    _StatValues.TryGetValue(update[5], out text);
+                }
+                WriteStatValue(ion, update[5], text);
+                ion.WriteMarkerEnd();
+            }
+            ion.WriteMarkerEnd();
+        }
+
+        /// <summary>
+        /// Whether a rule's condition holds for a value (its text as the data file and the
+        /// stand-in keep it; durations in seconds): numbers compare with the minimum and maximum,
+        /// strings with the minimum, and availability with whether there is a value.
+        /// </summary>
+        private static bool ConditionHolds(AlertConditionTransform condition, string text)
+        {
+            bool available = !string.IsNullOrEmpty(text);
+            switch (condition.AlertConditionComparisonMode)
+            {
+                case AlertConditionComparisonType.IsAvailable:
+                    return available;
+                case AlertConditionComparisonType.IsNotAvailable:
+                    return !available;
+            }
+            if (!available)
+            {
+                return false;
+            }
+            if (condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.String || condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.Bool)
+            {
+                string wanted = condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.Bool ? (condition.Minimum == "1" || string.Equals(condition.Minimum, "true", StringComparison.OrdinalIgnoreCase)).ToString() : condition.Minimum;
+                switch (condition.AlertConditionComparisonMode)
+                {
+                    case AlertConditionComparisonType.EqualTo:
+                        return string.Equals(text, wanted, StringComparison.OrdinalIgnoreCase);
+                    case AlertConditionComparisonType.NotEqualTo:
+                        return !string.Equals(text, wanted, StringComparison.OrdinalIgnoreCase);
+                    case AlertConditionComparisonType.Contains:
+                        return text.IndexOf(wanted, StringComparison.OrdinalIgnoreCase) >= 0;
+                    case AlertConditionComparisonType.DoesNotContain:
+                        return text.IndexOf(wanted, StringComparison.OrdinalIgnoreCase) < 0;
+                    case AlertConditionComparisonType.MatchesPrefix:
+                        return text.StartsWith(wanted, StringComparison.OrdinalIgnoreCase);
+                    default:
+                        return false;
+                }
+            }
+            double value = double.Parse(text, CultureInfo.InvariantCulture);
+            double minimum = double.Parse(condition.Minimum, CultureInfo.InvariantCulture);
+            double maximum = double.Parse(condition.Maximum, CultureInfo.InvariantCulture);
+            switch (condition.AlertConditionComparisonMode)
+            {
+                case AlertConditionComparisonType.IsLessThan:
+                    return value < maximum;
+                case AlertConditionComparisonType.IsGreaterThan:
+                    return value > minimum;
+                case AlertConditionComparisonType.Range:
+                    return value >= minimum && value <= maximum;
+                case AlertConditionComparisonType.EqualTo:
+                    return value == minimum;
+                case AlertConditionComparisonType.NotEqualTo:
+                    return value != minimum;
+                default:
+                    return false;
+            }
+        }
+
         private partial class Connection
         {
             /// <summary>The statistic keys this session watches: normal URI to the URI it sent.</summary>
             public Dictionary<string, string> WatchedStatistics = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            /// <summary>The alert categories, alert sets and administrator watch of this session's alert catalog.</summary>
+            public List<AlertCategoryWatch> AlertCategoryWatches = new List<AlertCategoryWatch>();
+            public HashSet<string> AlertSetWatches = new HashSet<string>();
+            public bool AlertAdministratorWatch;
+
+            /// <summary>The alerts this session listens to: alert set id and action target, joined by '|'.</summary>
+            public HashSet<string> AlertListens = new HashSet<string>();
 
             /// <summary>The memo lists this session watches (see MemoListKey).</summary>
             public HashSet<string> WatchedMemoLists = new HashSet<string>();
