@@ -37,7 +37,8 @@ namespace PELMEDEX.Tests.Part015
 
                 var daves = new AlertCatalog(StatisticsManager.GetInstance(dave));
                 daves.StartWatching(AlertSetCategories.OwnerDefault | AlertSetCategories.Owned, AllProperties);
-                Assert.Equal("dave-default", daves.GetWatchedOwnerDefaultAlertSet().Id);
+                var daveDefault = daves.GetWatchedOwnerDefaultAlertSet();
+                Assert.Equal("dave-default", daveDefault.Id);
                 daves.ChangeWatch(AlertSetCategories.Shared, AllProperties);
                 Assert.Empty(daves.GetWatchedAlertSets());
                 daves.StopWatching();
@@ -45,6 +46,8 @@ namespace PELMEDEX.Tests.Part015
                 var byId = new AlertCatalog(StatisticsManager.GetInstance(dave));
                 byId.StartWatching(new[] { queue }, AllProperties);
                 Assert.Equal("carol", byId.GetAlertSet("queue-alerts").Owner);
+                byId.ChangeWatch(new[] { daveDefault }, AllProperties);
+                Assert.Equal("dave-default", byId.GetWatchedAlertSets().Single().Id);
                 byId.StopWatching();
                 Assert.False(byId.IsWatching());
 
