@@ -92,7 +92,7 @@ namespace PELMEDEX.Tests.Part015
                 var waiting = Key("standin.queue:InteractionsWaiting?standin.Workgroup=Support");
                 var longest = Key("standin.queue:LongestWait?standin.Workgroup=Support");
                 var running = Key("standin.system:Running");
-                Assert.Throws<ArgumentException>(() => listener.StartWatching(new StatisticKey[0]));
+                Assert.StartsWith("The value must not be empty.", Assert.Throws<ArgumentException>(() => listener.StartWatching(new StatisticKey[0])).Message);
 
                 listener.StartWatching(new[] { waiting, longest });
                 Assert.True(StandInFixture.WaitFor(() => !listener[waiting].IsNull));
