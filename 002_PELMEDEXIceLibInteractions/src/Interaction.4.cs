@@ -105,9 +105,7 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     try
                     {
-                        // Returns the raw WrapUpCodeSet string. The setter writes to a different
-                        // key, WrapUpCode, so a value set here may not read back the same way.
-                        return (GetWatchedStringAttributeImpl(AttributeKey.WrapUpCodeSet));
+                        return (GetWatchedStringAttributeImpl(AttributeKey.WrapUpCode));
                     }
                     catch (Exception ex)
                     {
@@ -274,8 +272,7 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     try
                     {
-                        // Reads the same WrapUpCodeSet attribute as the obsolete WrapUpCodeId, but
-                        // parses it into assignments instead of returning the raw string.
+                        // Parses the WrapUpCodeSet attribute into assignments.
                         String value = (GetWatchedStringAttributeImpl(PELMEDEX.IceLib.Interactions.Internal.AttributeKey.WrapUpCodeSet));
                         // A missing or empty wrap-up code set gives an empty read-only list rather
                         // than null.
@@ -365,7 +362,6 @@ namespace PELMEDEX.IceLib.Interactions
 
         private void SetWrapUpCodeIdImpl(string wrapUpCodeId)
         {
-            // Writes the WrapUpCode key, while the getters read WrapUpCodeSet.
             SetStringAttributeImpl(PELMEDEX.IceLib.Interactions.Internal.AttributeKey.WrapUpCode, wrapUpCodeId);
         }
 
