@@ -664,7 +664,7 @@ namespace PELMEDEX.IceLib.Interactions
                         displayName = split[i];
                     }
 
-                    retList.Add(new RelatedSnippetRecording(user, id, displayName));
+                    retList.Add(new RelatedSnippetRecording(id, user, displayName));
                 }
             }
 

@@ -1187,6 +1187,7 @@ namespace PELMEDEX.StandIn
                     {
                         i.Users.Add(user);
                         i.Queues.Add(UserQueue(user));
+                        i.Attributes["Eic_UserName"] = Toggled(i.Get("Eic_UserName"), user, true, string.Empty);
                         SetState(i, StateConnected);
                     });
                     break;
@@ -1374,7 +1375,7 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Starts or ends a snippet of the interaction's recording; an ended snippet is listed in
-        /// Eic_IRRelatedSnippetRecordings (id|user|name) and its id reaches the watchers (event 759).
+        /// Eic_IRRelatedSnippetRecordings (id|user|time) and its id reaches the watchers (event 759).
         /// </summary>
         private Error RecordSnippet(Connection connection, StandInInteraction interaction, bool on)
         {
@@ -1392,7 +1393,7 @@ namespace PELMEDEX.StandIn
             Update(interaction, i =>
             {
                 string list = i.Get("Eic_IRRelatedSnippetRecordings");
-                string entry = snippet.ToString() + "|" + user + "|" + connection.User.DisplayName;
+                string entry = snippet.ToString() + "|" + user + "|" + DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture);
                 i.Attributes["Eic_IRRelatedSnippetRecordings"] = list.Length == 0 ? entry : list + "|" + entry;
                 i.Attributes["Eic_IRSnippetRecording"] = string.Empty;
             });
