@@ -1366,8 +1366,8 @@ namespace PELMEDEX.StandIn
                 i.Attributes["Eic_UserName"] = to.Id;
                 i.Attributes["Eic_LocalName"] = to.DisplayName;
                 i.Attributes["Eic_LocalAddress"] = to.Station;
-                i.Attributes.Remove("Eic_ConsultCallId");
-                i.Attributes.Remove("Eic_ConsultCallSpeakTo");
+                i.Attributes["Eic_ConsultCallId"] = string.Empty;
+                i.Attributes["Eic_ConsultCallSpeakTo"] = string.Empty;
                 SetState(i, StateAlerting);
             });
             return Error.Success;
@@ -1451,7 +1451,7 @@ namespace PELMEDEX.StandIn
         /// <summary>
         /// Requests 801 (the caller's interaction and who speaks: bit 2 the caller, bit 4 the consult
         /// call; the one left out is held), 802 (the caller goes to the consult call's party) and 803
-        /// (the consult call ends and the caller comes back).
+        /// (the caller comes back; the client then disconnects the consult call).
         /// </summary>
         private Error ChangeConsult(Connection connection, int requestId, NotifierReader reader)
         {
@@ -1500,15 +1500,15 @@ namespace PELMEDEX.StandIn
                     return error;
                 }
                 default:
+                    // The consult call stays up; the client disconnects it.
                     lock (_InteractionLock)
                     {
                         _Consults.Remove(callerId);
                     }
-                    Disconnect(consult);
                     Update(caller, i =>
                     {
-                        i.Attributes.Remove("Eic_ConsultCallId");
-                        i.Attributes.Remove("Eic_ConsultCallSpeakTo");
+                        i.Attributes["Eic_ConsultCallId"] = string.Empty;
+                        i.Attributes["Eic_ConsultCallSpeakTo"] = string.Empty;
                         SetState(i, StateConnected);
                     });
                     return Error.Success;
@@ -1628,7 +1628,7 @@ namespace PELMEDEX.StandIn
                 writer.Write(user == null ? 0u : 2u);
                 if (user != null)
                 {
-                    writer.Write("Extension").Write(user.Station).Write("AutoDialExtension").Write("1");
+                    writer.Write("extension").Write(user.Station).Write("auto-dial-extension").Write("1");
                 }
             }
         }
