@@ -4,8 +4,10 @@
 // cancelling process instances by instance id (659) or by numeric id (697), whether a process
 // runs (703) and the watch on the saved process definitions (667, with event 621 when the list
 // is replaced and 622 when definitions change). Its process definitions (each with the users
-// that may launch it) and process instances come from processautomation.txt beside server.txt,
-// and requests change them.
+// that may launch it), process instances and their work items come from processautomation.txt
+// beside server.txt, and requests change them. A work item is a "Work Item" interaction in its
+// user's queue in the interaction store (StandInInteractions.cs); it ends when its instance is
+// cancelled.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,6 +61,8 @@ namespace PELMEDEX.StandIn
             public string StartTime = string.Empty;
             public string EndTime = string.Empty;
             public string CancelReason = string.Empty;
+            /// <summary>The interaction ids of the instance's work items.</summary>
+            public List<uint> WorkItems = new List<uint>();
 
             public bool IsRunning
             {
@@ -123,10 +127,32 @@ namespace PELMEDEX.StandIn
                         _ProcessInstances.Add(instance);
                         _LastProcessNumericId = Math.Max(_LastProcessNumericId, instance.NumericId);
                         break;
+                    case "workitem":
+                        AddWorkItem(_ProcessInstances.First(i => i.Id == fields[1]), fields[2], fields[3], fields[4],
+                            DateTime.ParseExact(fields[5], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), fields[6] == "1");
+                        break;
                     default:
                         throw new InvalidDataException("Unknown line in " + stateFile + ": " + line);
                 }
             }
+        }
+
+        /// <summary>Puts a work item of an instance in the user's queue, with the attributes a WorkItemInteraction reads.</summary>
+        private void AddWorkItem(StandInProcessInstance instance, string userId, string category, string description, DateTime dueUtc, bool transferable)
+        {
+            var attributes = new Dictionary<string, string>
+            {
+                { WorkItemInteractionAttributeName.ProcessInstanceId, instance.Id },
+                { WorkItemInteractionAttributeName.ProcessNumericId, instance.NumericId.ToString(CultureInfo.InvariantCulture) },
+                { WorkItemInteractionAttributeName.ProcessDefinitionId, instance.Definition.Id },
+                { WorkItemInteractionAttributeName.WorkItemCategory, category },
+                { WorkItemInteractionAttributeName.WorkItemDescription, description },
+                { WorkItemInteractionAttributeName.WorkItemDueDate, AttributeTime(dueUtc) },
+                { WorkItemInteractionAttributeName.WorkItemInitiationTime, AttributeTime(DateTime.ParseExact(instance.StartTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)) },
+                { WorkItemInteractionAttributeName.WorkItemIsTransferable, transferable ? "1" : "0" },
+                { WorkItemInteractionAttributeName.WorkItemError, string.Empty }
+            };
+            instance.WorkItems.Add(NewInteraction("Work Item", attributes, UserQueue(userId)).Id);
         }
 
         /// <summary>
@@ -240,7 +266,16 @@ namespace PELMEDEX.StandIn
                     break;
                 case (int)Request.IPA_CANCEL_RUNNING_PROCESS_REQUEST:
                 case (int)Request.IPA_CANCEL_PROCESS_INSTANCES:
-                    CancelProcessInstances(request.EventID == (uint)Request.IPA_CANCEL_PROCESS_INSTANCES, reader, writer);
+                    // The work items that a cancel ends are told to this session after the reply.
+                    _Answering = connection;
+                    try
+                    {
+                        CancelProcessInstances(request.EventID == (uint)Request.IPA_CANCEL_PROCESS_INSTANCES, reader, writer);
+                    }
+                    finally
+                    {
+                        _Answering = null;
+                    }
                     break;
                 case (int)Request.IPA_DOES_PROCESS_DEFINITION_EXIST:
                 {
@@ -351,12 +386,14 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Cancels instances given by instance id (659) or by numeric id (697), each with its
-        /// reason; each gets code 0 when it was running, or an error code and text.
+        /// reason; each gets code 0 when it was running, or an error code and text. The work items
+        /// of the instances cancelled end.
         /// </summary>
         private void CancelProcessInstances(bool byNumericId, NotifierReader reader, NotifierWriter writer)
         {
             int count = reader.ReadInt32();
             var results = new List<KeyValuePair<int, string>>();
+            var endedWorkItems = new List<uint>();
             lock (_ProcessLock)
             {
                 for (int i = 0; i < count; ++i)
@@ -389,8 +426,13 @@ namespace PELMEDEX.StandIn
                         instance.CancelReason = reason;
                         instance.EndTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                         results.Add(new KeyValuePair<int, string>(0, string.Empty));
+                        endedWorkItems.AddRange(instance.WorkItems);
                     }
                 }
+            }
+            foreach (uint workItem in endedWorkItems)
+            {
+                EndInteraction(workItem, false);
             }
             Error.Success.SendTo(null, writer);
             writer.Write((uint)results.Count);
