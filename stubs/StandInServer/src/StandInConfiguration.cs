@@ -1,0 +1,648 @@
+// Part of the stand-in for the Interaction Center server: its configuration store (part 001). It
+// holds configuration objects by admin type (id, display name and property elements) in one store
+// that every type shares, answers the search XML (where, sort, select, result limit, start record,
+// more results), the defaults, the add/modify XML, deletes (with the objects that still refer to
+// one), validators, server functions, a user's password set by an administrator and the error
+// information of skills and wrap-up codes; a change that a session commits reaches the sessions
+// that watch the object as an admin objects event.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using PELMEDEX.IceLib.Configuration.Internal.Messages;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.ThinBridge.Message;
+
+namespace PELMEDEX.StandIn
+{
+    using Error = PELMEDEX.IceLib.Internal.Messages.Error;
+
+    /// <summary>A configuration object of the stand-in: its id, display name and property elements.</summary>
+    internal class StandInConfigurationObject
+    {
+        public string Id;
+        public string DisplayName;
+        public Dictionary<string, XElement> Properties = new Dictionary<string, XElement>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The texts of the property's value elements (or its own text when it has none).</summary>
+        public IEnumerable<string> Values(string propertyId)
+        {
+            if (string.Equals(propertyId, "id", StringComparison.OrdinalIgnoreCase))
+            {
+                return new[] { Id };
+            }
+            if (string.Equals(propertyId, "display_name", StringComparison.OrdinalIgnoreCase))
+            {
+                return new[] { DisplayName };
+            }
+            XElement property;
+            if (!Properties.TryGetValue(propertyId, out property))
+            {
+                return new string[0];
+            }
+            var values = property.Descendants("value").Select(v => v.Value).ToList();
+            return values.Count > 0 ? values : new List<string> { property.Value };
+        }
+
+        public string FirstValue(string propertyId)
+        {
+            return Values(propertyId).FirstOrDefault() ?? string.Empty;
+        }
+    }
+
+    public partial class StandInServer
+    {
+        private const int ConfigurationGetObjectList = 591;
+        private const int ConfigurationCreateObjects = 592;
+        private const int ConfigurationModifyObjects = 593;
+        private const int ConfigurationDeleteObjects = 594;
+        private const int ConfigurationGetObjectDefaults = 595;
+        private const int ConfigurationGetValidators = 596;
+        private const int ConfigurationChangePassword = 597;
+        private const int ConfigurationExecuteFunction = 598;
+        private const int ConfigurationStartWatching = 588;
+        private const int ConfigurationChangeWatch = 589;
+        private const int ConfigurationStopWatching = 590;
+        private const int ConfigurationErrorInformation = 873;
+
+        // Objects by wire type name ("user", "workgroup", ...), in the order they were loaded or added.
+        private readonly Dictionary<string, List<StandInConfigurationObject>> _ConfigurationObjects = new Dictionary<string, List<StandInConfigurationObject>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<XElement>> _ConfigurationDefaults = new Dictionary<string, List<XElement>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<XElement>> _ConfigurationValidators = new Dictionary<string, List<XElement>>(StringComparer.OrdinalIgnoreCase);
+        private readonly object _ConfigurationLock = new object();
+
+        /// <summary>
+        /// Reads configuration.txt: 'object|type|id|display name|prop=value;prop=value' lines are
+        /// configuration objects (a value of several items separates them with ','),
+        /// 'default|type|prop=value;...' the defaults of a new object of a type and
+        /// 'validator|type|prop|validator XML' a validator of a property.
+        /// </summary>
+        partial void StartConfiguration(string folder)
+        {
+            string file = Path.Combine(folder, "configuration.txt");
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    string[] fields = line.Split('|');
+                    switch (fields[0].Trim())
+                    {
+                        case "object":
+                        {
+                            var item = new StandInConfigurationObject { Id = fields[2].Trim(), DisplayName = fields[3].Trim() };
+                            foreach (var property in ParseConfigurationProperties(fields.Length > 4 ? fields[4] : string.Empty))
+                            {
+                                item.Properties[property.Name.LocalName] = property;
+                            }
+                            ConfigurationObjectsOf(fields[1].Trim()).Add(item);
+                            break;
+                        }
+                        case "default":
+                            _ConfigurationDefaults[fields[1].Trim()] = ParseConfigurationProperties(fields[2]);
+                            break;
+                        case "validator":
+                        {
+                            List<XElement> validators;
+                            string key = fields[1].Trim() + "|" + fields[2].Trim();
+                            if (!_ConfigurationValidators.TryGetValue(key, out validators))
+                            {
+                                validators = _ConfigurationValidators[key] = new List<XElement>();
+                            }
+                            validators.Add(XElement.Parse(string.Join("|", fields.Skip(3))));
+                            break;
+                        }
+                        default:
+                            throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                    }
+                }
+            }
+            Answers(AnswerConfiguration, ConfigurationGetObjectList, ConfigurationModifyObjects, ConfigurationDeleteObjects, ConfigurationGetObjectDefaults,
+                ConfigurationGetValidators, ConfigurationChangePassword, ConfigurationExecuteFunction, ConfigurationStartWatching, ConfigurationChangeWatch,
+                ConfigurationStopWatching, ConfigurationErrorInformation);
+        }
+
+        /// <summary>'prop=v1,v2;prop2=v' as property elements with one value element per item.</summary>
+        private static List<XElement> ParseConfigurationProperties(string text)
+        {
+            var properties = new List<XElement>();
+            foreach (string pair in text.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                var property = new XElement(pair.Substring(0, equals).Trim());
+                foreach (string value in pair.Substring(equals + 1).Split(','))
+                {
+                    property.Add(new XElement("value", value));
+                }
+                properties.Add(property);
+            }
+            return properties;
+        }
+
+        private List<StandInConfigurationObject> ConfigurationObjectsOf(string type)
+        {
+            List<StandInConfigurationObject> objects;
+            if (!_ConfigurationObjects.TryGetValue(type, out objects))
+            {
+                objects = _ConfigurationObjects[type] = new List<StandInConfigurationObject>();
+            }
+            return objects;
+        }
+
+        private StandInConfigurationObject FindConfigurationObject(string type, string id)
+        {
+            return ConfigurationObjectsOf(type).FirstOrDefault(o => string.Equals(o.Id, id, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The configuration object of a type, or null (as a test or a program's administrator would look).</summary>
+        internal StandInConfigurationObject GetConfigurationObject(string type, string id)
+        {
+            lock (_ConfigurationLock)
+            {
+                return FindConfigurationObject(type, id);
+            }
+        }
+
+        private static string ConfigurationWireType(int adminObjectType)
+        {
+            string name = ((InternalAdminObjectType)adminObjectType).ToString();
+            return char.ToLowerInvariant(name[0]) + name.Substring(1);
+        }
+
+        private void AnswerConfiguration(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            switch ((int)request.EventID)
+            {
+                case ConfigurationGetObjectList:
+                {
+                    var search = new AdminGetObjectListRequest();
+                    search.ReadFrom(null, reader);
+                    string results;
+                    lock (_ConfigurationLock)
+                    {
+                        results = SearchConfiguration(XElement.Parse(search.InputXml));
+                    }
+                    new AdminGetObjectListResponse { ResponseMessageVersion = 1, ResponseXml = string.Empty, ResultsXml = results }.SendTo(null, writer);
+                    break;
+                }
+                case ConfigurationGetObjectDefaults:
+                {
+                    var defaults = new AdminGetObjectDefaultsRequest();
+                    defaults.ReadFrom(null, reader);
+                    string type = ConfigurationWireType((int)defaults.ObjectType);
+                    var result = new XElement(type);
+                    lock (_ConfigurationLock)
+                    {
+                        List<XElement> properties;
+                        if (_ConfigurationDefaults.TryGetValue(type, out properties))
+                        {
+                            result.Add(properties.Select(p => new XElement(p)));
+                        }
+                    }
+                    new AdminGetObjectDefaultsResponse { ResponseMessageVersion = 1, ResponseXml = string.Empty, ResultsXml = new XElement("results", result).ToString(SaveOptions.DisableFormatting) }.SendTo(null, writer);
+                    break;
+                }
+                case ConfigurationModifyObjects:
+                {
+                    reader.ReadInt32();
+                    string type = ConfigurationWireType(reader.ReadInt32());
+                    string responses, results;
+                    List<Action> events;
+                    lock (_ConfigurationLock)
+                    {
+                        events = ModifyConfiguration(type, XElement.Parse(reader.ReadString()), out responses, out results);
+                    }
+                    Error.Success.SendTo(null, writer);
+                    writer.Write(1).Write(responses).Write(results);
+                    foreach (var tell in events)
+                    {
+                        AfterReply(connection, tell);
+                    }
+                    break;
+                }
+                case ConfigurationDeleteObjects:
+                    DeleteConfiguration(connection, reader, writer);
+                    break;
+                case ConfigurationGetValidators:
+                {
+                    reader.ReadInt32();
+                    string type = ConfigurationWireType(reader.ReadInt32());
+                    var system = new XElement("system");
+                    lock (_ConfigurationLock)
+                    {
+                        foreach (var validators in _ConfigurationValidators.Where(v => v.Key.StartsWith(type + "|", StringComparison.OrdinalIgnoreCase)))
+                        {
+                            system.Add(new XElement(validators.Key.Substring(type.Length + 1), new XElement("validators", validators.Value.Select(v => new XElement(v)))));
+                        }
+                    }
+                    Error.Success.SendTo(null, writer);
+                    writer.Write(1).Write(string.Empty).Write(new XElement("results", new XElement(type, system)).ToString(SaveOptions.DisableFormatting));
+                    break;
+                }
+                case ConfigurationChangePassword:
+                    SetUserPassword(reader, writer);
+                    break;
+                case ConfigurationExecuteFunction:
+                {
+                    reader.ReadInt32();
+                    var function = XElement.Parse(reader.ReadString());
+                    string results;
+                    string failure;
+                    lock (_ConfigurationLock)
+                    {
+                        results = ExecuteConfigurationFunction(connection, function, out failure);
+                    }
+                    if (failure != null)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_UNEXPECTED_MESSAGE_FORMAT, failure).SendTo(null, writer);
+                        break;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    writer.Write(1).Write(string.Empty).Write(results);
+                    break;
+                }
+                case ConfigurationStartWatching:
+                {
+                    var watch = new AdminStartWatchingObjectListRequest();
+                    watch.ReadFrom(null, reader);
+                    SetConfigurationWatch(connection, ConfigurationWireType((int)watch.ObjectType), watch.WatchSettings, null, true);
+                    new AdminStartWatchingObjectListResponse().SendTo(null, writer);
+                    break;
+                }
+                case ConfigurationChangeWatch:
+                {
+                    var watch = new AdminChangeWatchedObjectListRequest();
+                    watch.ReadFrom(null, reader);
+                    SetConfigurationWatch(connection, ConfigurationWireType((int)watch.ObjectType), watch.AddWatchSettings, watch.RemoveWatchSettings, true);
+                    new AdminChangeWatchedObjectListResponse().SendTo(null, writer);
+                    break;
+                }
+                case ConfigurationStopWatching:
+                {
+                    var watch = new AdminStopWatchingObjectListRequest();
+                    watch.ReadFrom(null, reader);
+                    SetConfigurationWatch(connection, ConfigurationWireType((int)watch.ObjectType), null, null, false);
+                    new AdminStopWatchingObjectListResponse().SendTo(null, writer);
+                    break;
+                }
+                case ConfigurationErrorInformation:
+                {
+                    // 1 asks about a skill, 0 about a wrap-up code; an unknown one is what there is to tell.
+                    string type = reader.ReadInt32() == 1 ? "skill" : "wrapUpCode";
+                    string name = reader.ReadString();
+                    string information;
+                    lock (_ConfigurationLock)
+                    {
+                        information = ConfigurationObjectsOf(type).Any(o => string.Equals(o.Id, name, StringComparison.OrdinalIgnoreCase) || string.Equals(o.DisplayName, name, StringComparison.OrdinalIgnoreCase))
+                            ? string.Empty
+                            : string.Format(CultureInfo.InvariantCulture, "There is no {0} named '{1}'.", type == "skill" ? "skill" : "wrap-up code", name);
+                    }
+                    Error.Success.SendTo(null, writer);
+                    writer.Write(information);
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers a search: the where elements filter (filter_type 0 prefix, 2 contains, 3 exact;
+        /// a multi_value element matches any of its values), the sortable one sorts, and the select
+        /// element names the properties to send, the result limit and the first record.
+        /// </summary>
+        private string SearchConfiguration(XElement search)
+        {
+            var query = search.Elements().First();
+            string type = query.Name.LocalName;
+            IEnumerable<StandInConfigurationObject> found = ConfigurationObjectsOf(type);
+            string sortProperty = "id";
+            bool descending = false;
+            var where = query.Element("where");
+            if (where != null)
+            {
+                foreach (var condition in where.Elements())
+                {
+                    var sortable = condition.Attribute("sortable");
+                    string propertyId = condition.Name.LocalName == "custom" ? "custom:" + (string)condition.Attribute("id") : condition.Name.LocalName;
+                    if (sortable != null)
+                    {
+                        sortProperty = propertyId;
+                        descending = sortable.Value == "descending";
+                    }
+                    var filterType = condition.Attribute("filter_type");
+                    if (filterType == null)
+                    {
+                        continue;
+                    }
+                    var wanted = (string)condition.Attribute("multi_value") == "true" ? condition.Elements("value").Select(v => v.Value).ToList() : new List<string> { condition.Value };
+                    string match = filterType.Value;
+                    found = found.Where(o => ConfigurationValues(o, propertyId).Any(value => wanted.Any(w => ConfigurationMatches(value, w, match)))).ToList();
+                }
+            }
+            found = descending ? found.OrderByDescending(o => ConfigurationValues(o, sortProperty).FirstOrDefault() ?? string.Empty, StringComparer.OrdinalIgnoreCase)
+                : found.OrderBy(o => ConfigurationValues(o, sortProperty).FirstOrDefault() ?? string.Empty, StringComparer.OrdinalIgnoreCase);
+
+            var select = query.Element("select");
+            var all = found.ToList();
+            int start = select != null && select.Attribute("result_number_to_start_at") != null ? (int)select.Attribute("result_number_to_start_at") : 0;
+            int limit = select != null && select.Attribute("result_limit") != null ? (int)select.Attribute("result_limit") : int.MaxValue;
+            var page = all.Skip(start).Take(limit).ToList();
+            var names = select == null ? new List<string>() : select.Elements().Select(e => e.Name.LocalName).ToList();
+
+            var results = new XElement("results", new XAttribute("more_results", start + page.Count < all.Count ? "true" : "false"));
+            foreach (var item in page)
+            {
+                results.Add(ConfigurationObjectXml(type, item, names, null));
+            }
+            return results.ToString(SaveOptions.DisableFormatting);
+        }
+
+        private static IEnumerable<string> ConfigurationValues(StandInConfigurationObject item, string propertyId)
+        {
+            if (propertyId.StartsWith("custom:", StringComparison.Ordinal))
+            {
+                XElement custom;
+                if (!item.Properties.TryGetValue("custom", out custom))
+                {
+                    return new string[0];
+                }
+                string id = propertyId.Substring("custom:".Length);
+                return custom.Elements().Where(a => string.Equals((string)a.Attribute("id"), id, StringComparison.OrdinalIgnoreCase)).Select(a => a.Element("value") != null ? a.Element("value").Value : a.Value);
+            }
+            return item.Values(propertyId);
+        }
+
+        private static bool ConfigurationMatches(string value, string wanted, string filterType)
+        {
+            switch (filterType)
+            {
+                case "3":
+                    return string.Equals(value, wanted, StringComparison.OrdinalIgnoreCase);
+                case "2":
+                    return value.IndexOf(wanted, StringComparison.OrdinalIgnoreCase) >= 0;
+                default:
+                    return value.StartsWith(wanted, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        /// <summary>
+        /// An object as the library reads it: the type's element with id and display name, and the
+        /// property elements named (all of them when names is null).
+        /// </summary>
+        private static XElement ConfigurationObjectXml(string type, StandInConfigurationObject item, ICollection<string> names, string correlationId)
+        {
+            var element = new XElement(type, new XAttribute("id", item.Id), new XAttribute("display_name", item.DisplayName));
+            if (correlationId != null)
+            {
+                element.Add(new XAttribute("correlation_id", correlationId));
+            }
+            foreach (var property in item.Properties)
+            {
+                if (names == null || names.Contains(property.Key, StringComparer.OrdinalIgnoreCase))
+                {
+                    element.Add(new XElement(property.Value));
+                }
+            }
+            return element;
+        }
+
+        /// <summary>
+        /// Applies an update's add and modify elements: an add needs an id of its own, a modify an
+        /// object that exists; property elements replace the stored ones (hasValue="false" clears
+        /// one), and a display_name element renames. The result names each object by the id that
+        /// the request sent (correlation_id); the returned actions tell the watchers.
+        /// </summary>
+        private List<Action> ModifyConfiguration(string type, XElement update, out string responses, out string results)
+        {
+            var events = new List<Action>();
+            var responseList = new XElement("responses");
+            var resultList = new XElement("results");
+            foreach (var change in update.Elements())
+            {
+                string id = (string)change.Attribute("id") ?? string.Empty;
+                bool add = change.Name.LocalName == "add";
+                var item = FindConfigurationObject(type, id);
+                if (add == (item != null) || id.Length == 0)
+                {
+                    // An add of an id in use fails its unique id check; a modify of a missing object fails as unknown.
+                    responseList.Add(new XElement("response", new XAttribute("object_type", type), new XAttribute("object_id", id), new XAttribute("success", "false"),
+                        add ? new XElement("detail", new XAttribute("type", "validation"), new XAttribute("error_id", 1), new XAttribute("attribute_key", "id"), new XAttribute("attribute_value", id))
+                            : new XElement("detail", new XAttribute("type", "general"), new XAttribute("error_id", 3))));
+                    continue;
+                }
+                if (add)
+                {
+                    item = new StandInConfigurationObject { Id = id, DisplayName = (string)change.Attribute("display_name") ?? id };
+                    List<XElement> defaults;
+                    if (_ConfigurationDefaults.TryGetValue(type, out defaults))
+                    {
+                        foreach (var property in defaults)
+                        {
+                            item.Properties[property.Name.LocalName] = new XElement(property);
+                        }
+                    }
+                    ConfigurationObjectsOf(type).Add(item);
+                }
+                foreach (var property in change.Elements())
+                {
+                    string name = property.Name.LocalName;
+                    if (name == "display_name")
+                    {
+                        item.DisplayName = property.Element("value") != null ? property.Element("value").Value : property.Value;
+                    }
+                    else if ((string)property.Attribute("hasValue") == "false")
+                    {
+                        item.Properties.Remove(name);
+                    }
+                    else
+                    {
+                        item.Properties[name] = new XElement(property);
+                    }
+                }
+                resultList.Add(ConfigurationObjectXml(type, item, null, id));
+                responseList.Add(new XElement("response", new XAttribute("object_type", type), new XAttribute("object_id", id), new XAttribute("success", "true")));
+                events.AddRange(TellConfigurationWatchers(type, item, add ? InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded : InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsUpdated));
+            }
+            responses = responseList.ToString(SaveOptions.DisableFormatting);
+            results = resultList.ToString(SaveOptions.DisableFormatting);
+            return events;
+        }
+
+        /// <summary>
+        /// Deletes an object unless others refer to it (a property value naming its id): then the
+        /// reply says so and lists them, id by id.
+        /// </summary>
+        private void DeleteConfiguration(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            reader.ReadInt32();
+            string type = ConfigurationWireType(reader.ReadInt32());
+            string id = reader.ReadString();
+            List<KeyValuePair<string, StandInConfigurationObject>> references;
+            StandInConfigurationObject item;
+            lock (_ConfigurationLock)
+            {
+                item = FindConfigurationObject(type, id);
+                if (item == null)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNEXPECTED_MESSAGE_FORMAT, string.Format(CultureInfo.InvariantCulture, "There is no {0} '{1}'.", type, id)).SendTo(null, writer);
+                    return;
+                }
+                references = _ConfigurationObjects.SelectMany(t => t.Value.Where(o => o != item && o.Properties.Values.Any(p => p.Descendants("value").Any(v => string.Equals(v.Value, id, StringComparison.OrdinalIgnoreCase))))
+                    .Select(o => new KeyValuePair<string, StandInConfigurationObject>(t.Key, o))).ToList();
+                if (references.Count == 0)
+                {
+                    ConfigurationObjectsOf(type).Remove(item);
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            writer.Write(1).Write(references.Count == 0);
+            if (references.Count > 0)
+            {
+                writer.Write(1).Write(item.Id).Write(references.Count);
+                foreach (var reference in references)
+                {
+                    writer.Write(reference.Value.Id).Write(reference.Key).Write(reference.Value.DisplayName);
+                }
+                return;
+            }
+            foreach (var tell in TellConfigurationWatchers(type, item, InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved))
+            {
+                AfterReply(connection, tell);
+            }
+        }
+
+        /// <summary>
+        /// The events for the sessions that watch an object's type: an added object goes to each
+        /// of them, a changed or removed one to those that watch its id, with the watched properties.
+        /// </summary>
+        private List<Action> TellConfigurationWatchers(string type, StandInConfigurationObject item, int eventId)
+        {
+            var events = new List<Action>();
+            foreach (var watcher in LoggedIn())
+            {
+                ConfigurationWatch watch;
+                lock (watcher.ConfigurationWatches)
+                {
+                    if (!watcher.ConfigurationWatches.TryGetValue(type, out watch) || (eventId != InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded && !watch.Ids.Contains(item.Id)))
+                    {
+                        continue;
+                    }
+                }
+                var element = ConfigurationObjectXml(type, item, eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new string[0] : (ICollection<string>)watch.Attributes.ToList(), null);
+                string xml = new XElement("results", element).ToString(SaveOptions.DisableFormatting);
+                int adminType = (int)Enum.Parse(typeof(InternalAdminObjectType), char.ToUpperInvariant(type[0]) + type.Substring(1));
+                var target = watcher;
+                events.Add(() => Push(target, eventId, w => w.Write(1).Write(adminType).Write(xml)));
+            }
+            return events;
+        }
+
+        private static void SetConfigurationWatch(Connection connection, string type, List<ConfigurationWatchSettings> add, List<string> remove, bool watching)
+        {
+            lock (connection.ConfigurationWatches)
+            {
+                if (!watching)
+                {
+                    connection.ConfigurationWatches.Remove(type);
+                    return;
+                }
+                ConfigurationWatch watch;
+                if (!connection.ConfigurationWatches.TryGetValue(type, out watch))
+                {
+                    watch = connection.ConfigurationWatches[type] = new ConfigurationWatch();
+                }
+                foreach (var settings in add ?? new List<ConfigurationWatchSettings>())
+                {
+                    watch.Ids.UnionWith(settings.WatchedObjectIds);
+                    watch.Attributes.UnionWith(settings.WatchedObjectAttributes);
+                }
+                foreach (string id in remove ?? new List<string>())
+                {
+                    watch.Ids.Remove(id);
+                }
+            }
+        }
+
+        /// <summary>Whether a session of the user watches configuration objects of a type.</summary>
+        public bool WatchesConfiguration(string userId, string type)
+        {
+            return LoggedIn().Any(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase) && c.ConfigurationWatches.ContainsKey(type));
+        }
+
+        /// <summary>
+        /// An administrator's new password for users: each must exist and the password meet the
+        /// policy; the user's next login needs it. One result a user: 0, or a negative code and its text.
+        /// </summary>
+        private void SetUserPassword(NotifierReader reader, NotifierWriter writer)
+        {
+            var change = new AdminChangePasswordRequest();
+            change.ReadFrom(null, reader);
+            Error.Success.SendTo(null, writer);
+            writer.Write(1).Write(change.UserIds.Count);
+            foreach (string userId in change.UserIds)
+            {
+                StandInUser user;
+                int minimum;
+                lock (_StateLock)
+                {
+                    if (!_Users.TryGetValue(userId, out user))
+                    {
+                        writer.Write(InternalHRESULTs.E_I3ERR_UNKNOWN_USER).Write("The user is not known to this server.");
+                    }
+                    else if (_PasswordPolicy.TryGetValue("MinLength", out minimum) && change.NewPassword.Length < minimum)
+                    {
+                        writer.Write(InternalHRESULTs.E_I3ERR_PASSWORD_POLICY_VIOLATION).Write(string.Format(CultureInfo.InvariantCulture, "The password must have at least {0} characters.", minimum));
+                    }
+                    else
+                    {
+                        user.Password = change.NewPassword;
+                        writer.Write(0);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs a server function on the store: its parameters by name, its results as result
+        /// elements with a name, attributes and values. An unknown function is refused.
+        /// </summary>
+        private string ExecuteConfigurationFunction(Connection connection, XElement function, out string failure)
+        {
+            failure = null;
+            var parameters = function.Elements("parameters").Elements("parameter")
+                .GroupBy(p => (string)p.Attribute("name"), StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.SelectMany(p => p.Elements("value").Select(v => v.Value)).ToList(), StringComparer.OrdinalIgnoreCase);
+            Func<string, string> parameter = name => { List<string> values; return parameters.TryGetValue(name, out values) && values.Count > 0 ? values[0] : string.Empty; };
+            var results = new XElement("results");
+            string name = (string)function.Attribute("name");
+            switch (name)
+            {
+                default:
+                    failure = "The stand-in server does not know the function " + name + ".";
+                    break;
+            }
+            return results.ToString(SaveOptions.DisableFormatting);
+        }
+
+        private static XElement FunctionResult(string name, IEnumerable<string> values, params XAttribute[] attributes)
+        {
+            return new XElement("result", new XAttribute("name", name), attributes, values.Select(v => new XElement("value", v)));
+        }
+
+        private class ConfigurationWatch
+        {
+            public readonly HashSet<string> Ids = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public readonly HashSet<string> Attributes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        }
+
+        private partial class Connection
+        {
+            public Dictionary<string, ConfigurationWatch> ConfigurationWatches = new Dictionary<string, ConfigurationWatch>(StringComparer.OrdinalIgnoreCase);
+        }
+    }
+}
