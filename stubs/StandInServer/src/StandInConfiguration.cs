@@ -160,12 +160,16 @@ namespace PELMEDEX.StandIn
             return ConfigurationObjectsOf(type).FirstOrDefault(o => string.Equals(o.Id, id, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>The configuration object of a type, or null (as a test or a program's administrator would look).</summary>
-        internal StandInConfigurationObject GetConfigurationObject(string type, string id)
+        /// <summary>
+        /// The first value of a configuration object's property ("display_name" for its name), or
+        /// null when there is no such object (as a program's administrator would look).
+        /// </summary>
+        public string GetConfigurationValue(string type, string id, string propertyId)
         {
             lock (_ConfigurationLock)
             {
-                return FindConfigurationObject(type, id);
+                var item = FindConfigurationObject(type, id);
+                return item == null ? null : item.FirstValue(propertyId);
             }
         }
 

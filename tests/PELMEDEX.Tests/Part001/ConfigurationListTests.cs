@@ -55,5 +55,97 @@ namespace PELMEDEX.Tests.Part001
                 Assert.Equal("The property Extension cannot be used to sort.", mistake.Message);
             }
         }
+
+        [Fact]
+        public void WatchedListHearsAnotherSessionsCommit()
+        {
+            using (var watching = _Fixture.Connect("alice", "alice-secret"))
+            using (var editing = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var watched = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(watching));
+                var settings = watched.CreateQuerySettings().SetPropertiesToRetrieve(WorkgroupConfiguration.Property.Id, WorkgroupConfiguration.Property.Extension);
+                ConfigurationObjectChangesEventArgs<WorkgroupConfiguration, WorkgroupConfiguration.Property> changes = null;
+                watched.ConfigurationObjectsChanged += (s, e) => changes = e;
+                watched.StartWatching(settings);
+                Assert.Equal(3, watched.GetConfigurationList().Count);
+                Assert.True(_Fixture.Server.WatchesConfiguration("alice", "workgroup"));
+
+                var editable = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(editing));
+                editable.StartCaching(editable.CreateQuerySettings().SetPropertiesToRetrieve(WorkgroupConfiguration.Property.Id, WorkgroupConfiguration.Property.Extension));
+                var support = editable.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Support");
+                support.PrepareForEdit();
+                support.Extension.Value = "8102";
+                support.Commit();
+
+                Assert.True(StandInFixture.WaitFor(() => changes != null));
+                Assert.Equal("8102", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Support").Extension.Value);
+
+                watched.ChangeWatchQuerySettings(watched.CreateQuerySettings().SetFilterDefinition(WorkgroupConfiguration.Property.Id, "Support", FilterMatchType.Exact));
+                Assert.Equal("Support", watched.GetConfigurationList().Single().ConfigurationId.Id);
+                watched.RefreshWatch();
+                Assert.Single(watched.GetConfigurationList());
+                watched.StopWatching();
+                Assert.False(_Fixture.Server.WatchesConfiguration("alice", "workgroup"));
+                Assert.Throws<InvalidOperationException>(() => watched.RefreshWatch());
+            }
+        }
+
+        [Fact]
+        public void CreateEditCancelAndDeleteObjects()
+        {
+            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var workgroups = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(session));
+                var marketing = workgroups.CreateObject();
+                Assert.True(marketing.HasQueue.Value); // from the server's defaults
+                marketing.PrepareForEdit();
+                marketing.SetConfigurationId("Marketing");
+                marketing.Extension.Value = "8004";
+                marketing.Commit();
+                Assert.Equal("8004", _Fixture.Server.GetConfigurationValue("workgroup", "Marketing", "Extension"));
+
+                marketing.PrepareForEdit();
+                marketing.Extension.Value = "8005";
+                marketing.CancelEdit();
+                Assert.Equal("8004", marketing.Extension.Value);
+
+                var done = new ManualResetEvent(false);
+                marketing.DeleteAsync((s, e) => done.Set(), null);
+                Assert.True(done.WaitOne(5000));
+                Assert.Null(_Fixture.Server.GetConfigurationValue("workgroup", "Marketing", "id"));
+
+                var duplicate = workgroups.CreateObject();
+                duplicate.PrepareForEdit();
+                duplicate.SetConfigurationId("Billing");
+                duplicate.Extension.Value = "8009";
+                var taken = Assert.Throws<ConfigurationValidationException>(() => duplicate.Commit());
+                Assert.Equal("The id must be unique.", taken.GetValidationIssues<WorkgroupConfiguration.Property>().Single().DisplayMessage);
+
+                workgroups.StartCaching();
+                var sales = workgroups.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Sales");
+                var refused = Assert.Throws<ConfigurationReferenceException>(() => sales.Delete());
+                Assert.Equal("The object Sales is referenced by other configuration objects.", refused.Message);
+                Assert.Contains(refused.ConfigurationReferenceDetails.ReferenceList, r => r.Id.Id == "alice");
+            }
+        }
+
+        [Fact]
+        public void ValidatorsComeFromTheServerAndCheckACommit()
+        {
+            using (var session = _Fixture.Connect("dave", "dave-secret1"))
+            {
+                var workgroups = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(session));
+                workgroups.StartCaching(workgroups.CreateQuerySettings().SetPropertiesToRetrieve(WorkgroupConfiguration.Property.Id, WorkgroupConfiguration.Property.Extension));
+                var billing = workgroups.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Billing");
+                var validators = billing.GetValidators();
+                Assert.Equal(6, ((PELMEDEX.IceLib.Configuration.Validators.StringLengthValidator)validators[WorkgroupConfiguration.Property.Extension].Single()).MaximumValue);
+
+                billing.PrepareForEdit();
+                billing.Extension.Value = "80030000";
+                var invalid = Assert.Throws<ConfigurationValidationException>(() => billing.Commit());
+                Assert.Equal("The text needs from 1 to 6 characters for the WorkgroupConfiguration.", invalid.GetValidationIssues<WorkgroupConfiguration.Property>().Single().DisplayMessage);
+                Assert.Equal("8003", _Fixture.Server.GetConfigurationValue("workgroup", "Billing", "Extension"));
+            }
+        }
     }
 }
