@@ -141,10 +141,10 @@ namespace PELMEDEX.IceLib.Configuration
         {
             PELMEDEX.Guard.ArgumentNotNull(configurationManager, "configurationManager");
 
-            // The third argument is passed to the helper as "1". GetTimeZonesImpl passes the same
-            // value.
+            // Protocol version "1", results not grouped by an attribute. GetTimeZonesImpl passes
+            // the same values.
             ExecuteFunctionHelper<Property> executor = new ExecuteFunctionHelper<Property>(
-                configurationManager, _GetAllSystemLanguagesFunctionName, "1");
+                configurationManager, _GetAllSystemLanguagesFunctionName, "1", null);
 
             IDictionary<string, ExecuteFunctionResult> results = executor.Execute(new ExecuteFunctionParameters());
 
@@ -217,7 +217,7 @@ namespace PELMEDEX.IceLib.Configuration
         private static ReadOnlyCollection<ConfigurationId> GetTimeZonesImpl(ConfigurationManager configurationManager, TimeZoneDisplayNameType displayNameType)
         {
             ExecuteFunctionHelper<Property> timeZoneExecuteFunction = new ExecuteFunctionHelper<Property>(
-                configurationManager, _GetTimeZonesMethodName, "1");
+                configurationManager, _GetTimeZonesMethodName, "1", null);
 
             // Get the time zones from the server.
             IDictionary<string, ExecuteFunctionResult> timeZoneResults = timeZoneExecuteFunction.Execute(GetTimeZonesParameters(displayNameType));

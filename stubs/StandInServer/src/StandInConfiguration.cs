@@ -624,13 +624,207 @@ namespace PELMEDEX.StandIn
             Func<string, string> parameter = name => { List<string> values; return parameters.TryGetValue(name, out values) && values.Count > 0 ? values[0] : string.Empty; };
             var results = new XElement("results");
             string name = (string)function.Attribute("name");
+            var system = ConfigurationObjectsOf("system").FirstOrDefault() ?? new StandInConfigurationObject { Id = "system", DisplayName = "System" };
             switch (name)
             {
+                case "IsDialerEnabled":
+                    // The dialer runs where its feature is licensed.
+                    results.Add(FunctionResult(name, new[] { (FindConfigurationObject("featureLicense", "I3_FEATURE_DIALER") != null).ToString().ToLowerInvariant() }));
+                    break;
+                case "AreACGsInUse":
+                    results.Add(FunctionResult(name, new[] { (ConfigurationObjectsOf("accessControlGroup").Count > 0).ToString().ToLowerInvariant() }));
+                    break;
+                case "GetACGListForClass":
+                {
+                    // Each top access control group with its children, as one XML value.
+                    var groups = ConfigurationObjectsOf("accessControlGroup");
+                    Func<StandInConfigurationObject, XElement> tree = null;
+                    tree = g => new XElement("ACG", new XAttribute("id", g.Id), new XAttribute("display_name", g.DisplayName),
+                        groups.Where(c => string.Equals(c.FirstValue("Parent"), g.Id, StringComparison.OrdinalIgnoreCase)).Select(c => tree(c)));
+                    results.Add(FunctionResult(parameter("Class"), groups.Where(g => g.FirstValue("Parent").Length == 0).Select(g => tree(g).ToString(SaveOptions.DisableFormatting))));
+                    break;
+                }
+                case "AssignACGMembership":
+                {
+                    var group = FindConfigurationObject("accessControlGroup", parameter("id"));
+                    if (group == null)
+                    {
+                        failure = "There is no access control group '" + parameter("id") + "'.";
+                        break;
+                    }
+                    XElement members;
+                    if (!group.Properties.TryGetValue("Members", out members))
+                    {
+                        members = group.Properties["Members"] = new XElement("Members");
+                    }
+                    foreach (string member in parameters["Objects"].Where(m => !members.Elements("value").Any(v => string.Equals(v.Value, m, StringComparison.OrdinalIgnoreCase))))
+                    {
+                        members.Add(new XElement("value", member));
+                    }
+                    results.Add(FunctionResult(group.Id, members.Elements("value").Select(v => v.Value)));
+                    break;
+                }
+                case "GetAllSystemLanguages":
+                    results.Add(FunctionResult(system.FirstValue("DefaultLanguage"), system.Values("Languages")));
+                    break;
+                case "GetTimeZones":
+                    foreach (var zone in ConfigurationObjectsOf("timeZone"))
+                    {
+                        results.Add(FunctionResult(zone.Id, new[] { zone.DisplayName }));
+                    }
+                    break;
+                case "CheckKeywordSupportedLanguages":
+                    // The analyzer understands the languages the system has.
+                    results.Add(FunctionResult("languages", system.Values("Languages")));
+                    break;
+                case "PreviewKeywordRuntime":
+                {
+                    // The more words (and the fewer anti-words) a keyword has, the better it is spotted.
+                    int words = parameters.ContainsKey("KeywordUserWords") ? parameters["KeywordUserWords"].Count : 0;
+                    int antiWords = parameters.ContainsKey("KeywordUserAntiWords") ? parameters["KeywordUserAntiWords"].Count : 0;
+                    float accuracy = words == 0 ? 0f : (float)words / (words + antiWords);
+                    results.Add(FunctionResult("AccuracyIndex", new[] { accuracy.ToString(CultureInfo.InvariantCulture) }));
+                    break;
+                }
+                case "GetKeywordCountInformation":
+                {
+                    // Parameters name keyword sets; their keywords are counted per language against the system's limit.
+                    int limit = int.Parse(system.FirstValue("KeywordCountLimit") == string.Empty ? "0" : system.FirstValue("KeywordCountLimit"), CultureInfo.InvariantCulture);
+                    results.Add(GroupedResult(string.Empty, "keyword_count_limit", limit.ToString(CultureInfo.InvariantCulture)));
+                    var sets = parameters.Keys.Select(id => FindConfigurationObject("analyzerKeywordSet", id)).Where(s => s != null);
+                    foreach (var language in sets.GroupBy(s => s.FirstValue("Language"), StringComparer.OrdinalIgnoreCase))
+                    {
+                        int count = language.Sum(s => s.Values("Keywords").Count());
+                        results.Add(GroupedResult(language.Key, "count", count.ToString(CultureInfo.InvariantCulture)));
+                        results.Add(GroupedResult(language.Key, "exceeds_limit", (count > limit).ToString().ToLowerInvariant()));
+                    }
+                    break;
+                }
+                case "GetIvrHandlerIds":
+                    results.Add(FunctionResult("handlers", ConfigurationObjectsOf("handler").Where(h => h.FirstValue("IvrHandler") == "true").Select(h => h.Id)));
+                    break;
+                case "PublishClientTemplate":
+                {
+                    // Each object gets the template, or an error when it or the template is unknown.
+                    var template = FindConfigurationObject("clientTemplate", parameter("ClientTemplateId"));
+                    string type = parameter("ObjectType");
+                    foreach (string id in parameters["ObjectIds"])
+                    {
+                        var target = FindConfigurationObject(type, id);
+                        string error = template == null ? "There is no client template '" + parameter("ClientTemplateId") + "'." : target == null ? "There is no " + type + " '" + id + "'." : null;
+                        if (error == null)
+                        {
+                            target.Properties["ClientTemplate"] = new XElement("ClientTemplate", new XElement("value", template.Id));
+                        }
+                        results.Add(error == null ? FunctionResult(id, new string[0]) : FunctionResult(id, new string[0], new XAttribute("error", error)));
+                    }
+                    break;
+                }
+                case "GetAttributesForImapSmtpMailbox":
+                    results.Add(FunctionResult("displayName", new[] { parameter("display_name") }));
+                    results.Add(FunctionResult("emailAddress", new[] { parameter("e_mail") }));
+                    results.Add(FunctionResult("Directory Entry", new[] { "IMAP:" + parameter("e_mail") }));
+                    results.Add(FunctionResult("Mailbox", new[] { "IMAP:" + parameter("id") + "@" + parameter("server_name") }));
+                    break;
+                case "GetAttributesForInteractionMessageStoreMailbox":
+                {
+                    var mailbox = FindConfigurationObject("mailbox", "IMS:" + parameter("UserId"));
+                    if (mailbox == null)
+                    {
+                        failure = "The user " + parameter("UserId") + " has no interaction message store mailbox.";
+                        break;
+                    }
+                    results.Add(FunctionResult("displayName", new[] { parameters.ContainsKey("DisplayName") ? parameter("DisplayName") : mailbox.DisplayName }));
+                    results.Add(FunctionResult("emailAddress", new[] { mailbox.FirstValue("EmailAddress") }));
+                    results.Add(FunctionResult("Directory Entry", new[] { mailbox.Id }));
+                    results.Add(FunctionResult("Mailbox", new[] { mailbox.Id }));
+                    break;
+                }
+                case "GetAttributesForNoMailbox":
+                    results.Add(FunctionResult("displayName", new[] { parameter("DisplayName") }));
+                    break;
+                case "GetEnabledMailboxTypes":
+                    results.Add(FunctionResult("enabled_mailbox_types", ConfigurationObjectsOf("mailbox").Select(m => m.FirstValue("Type")).Distinct()));
+                    break;
+                case "GetImapServers":
+                    foreach (var server in ConfigurationObjectsOf("imapServer"))
+                    {
+                        results.Add(GroupedResult(server.Id, "server_name", server.FirstValue("ServerName")));
+                        results.Add(GroupedResult(server.Id, "supports_proxy_authentication", server.FirstValue("SupportsProxyAuthentication")));
+                    }
+                    break;
+                case "GetSearchableDirectories":
+                    foreach (var directory in ConfigurationObjectsOf("mailDirectory"))
+                    {
+                        results.Add(FunctionResult(directory.Id, new string[0]));
+                    }
+                    break;
+                case "GetInteractionMessageStoreUsers":
+                    foreach (var mailbox in ConfigurationObjectsOf("mailbox").Where(m => m.FirstValue("Type") == "3"))
+                    {
+                        string user = mailbox.FirstValue("User");
+                        results.Add(GroupedResult(user, "displayName", mailbox.DisplayName));
+                        results.Add(GroupedResult(user, "emailAddress", mailbox.FirstValue("EmailAddress")));
+                        results.Add(GroupedResult(user, "Mailbox", mailbox.Id));
+                    }
+                    break;
+                case "ListFolders":
+                {
+                    var mailbox = FindConfigurationObject("mailbox", parameter("moniker"));
+                    if (mailbox == null)
+                    {
+                        failure = "There is no mailbox '" + parameter("moniker") + "'.";
+                        break;
+                    }
+                    results.Add(FunctionResult(mailbox.Id, mailbox.Values("Folders")));
+                    break;
+                }
+                case "TestMoniker":
+                case "OpenMailbox":
+                    // 0 when the mailbox can be reached, 1 when it cannot.
+                    results.Add(FunctionResult("result", new[] { FindConfigurationObject("mailbox", parameter("moniker")) != null ? "0" : "1" }));
+                    break;
+                case "SendEmail":
+                {
+                    // The e-mail is kept as the server would have sent it, to recipients it knows.
+                    var recipients = parameters.ContainsKey("recipients") ? parameters["recipients"] : new List<string>();
+                    bool known = recipients.Count > 0 && recipients.All(r => ConfigurationObjectsOf("mailbox").Any(m => string.Equals(m.FirstValue("EmailAddress"), r, StringComparison.OrdinalIgnoreCase)));
+                    if (known)
+                    {
+                        var mail = new StandInConfigurationObject { Id = Guid.NewGuid().ToString("N"), DisplayName = parameter("subject") };
+                        mail.Properties["Recipients"] = new XElement("Recipients", recipients.Select(r => new XElement("value", r)));
+                        mail.Properties["Body"] = new XElement("Body", new XElement("value", parameter("body")));
+                        ConfigurationObjectsOf("sentEmail").Add(mail);
+                    }
+                    results.Add(FunctionResult("result", new[] { known ? "0" : "1" }));
+                    break;
+                }
+                case "SearchDirectories":
+                {
+                    // Names or addresses of the mailboxes that hold the search term.
+                    string term = parameter("search_term");
+                    bool byAddress = parameter("search_type") == "address";
+                    foreach (var mailbox in ConfigurationObjectsOf("mailbox").Where(m => (byAddress ? m.FirstValue("EmailAddress") : m.DisplayName).IndexOf(term, StringComparison.OrdinalIgnoreCase) >= 0))
+                    {
+                        results.Add(GroupedResult(mailbox.Id, "displayName", mailbox.DisplayName));
+                        results.Add(GroupedResult(mailbox.Id, "emailAddress", mailbox.FirstValue("EmailAddress")));
+                        results.Add(GroupedResult(mailbox.Id, "Directory Entry", mailbox.Id));
+                        results.Add(GroupedResult(mailbox.Id, "Mailbox", mailbox.Id));
+                        results.Add(GroupedResult(mailbox.Id, "type", "1"));
+                    }
+                    break;
+                }
                 default:
                     failure = "The stand-in server does not know the function " + name + ".";
                     break;
             }
             return results.ToString(SaveOptions.DisableFormatting);
+        }
+
+        /// <summary>A result that a function groups by id: the attribute named by name carries the value.</summary>
+        private static XElement GroupedResult(string id, string name, string value)
+        {
+            return new XElement("result", new XAttribute("id", id), new XAttribute("name", name), new XElement("value", value));
         }
 
         private static XElement FunctionResult(string name, IEnumerable<string> values, params XAttribute[] attributes)
