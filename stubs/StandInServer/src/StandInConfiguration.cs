@@ -814,11 +814,49 @@ namespace PELMEDEX.StandIn
                     }
                     break;
                 }
+                case "RenameImageResource":
+                {
+                    // The uploaded file becomes the resource's image under its id: 0, or 4 for an
+                    // unknown category, 10 for a file that did not arrive.
+                    string code = FindConfigurationObject("imageResourceCategory", parameter("category_id")) == null ? "4"
+                        : MoveUploadedFile(parameter("source_filename"), parameter("id")) ? "0" : "10";
+                    results.Add(FunctionResult("error_code", new[] { code }));
+                    break;
+                }
+                case "RenameResponseManagementDocument":
+                    results.Add(FunctionResult("error_code", new[] { MoveUploadedFile(parameter("source_filename"), parameter("document_id")) ? "0" : "2" }));
+                    break;
+                case "DeleteResponseManagementDocument":
+                {
+                    bool deleted;
+                    lock (_Files)
+                    {
+                        deleted = _Files.Remove(parameter("document_id"));
+                    }
+                    results.Add(FunctionResult("error_code", new[] { deleted ? "0" : "2" }));
+                    break;
+                }
                 default:
                     failure = "The stand-in server does not know the function " + name + ".";
                     break;
             }
             return results.ToString(SaveOptions.DisableFormatting);
+        }
+
+        /// <summary>Stores an uploaded file (its name without the folder) under the name downloads ask for.</summary>
+        private bool MoveUploadedFile(string uploadedName, string name)
+        {
+            lock (_Files)
+            {
+                string key = _Files.Keys.FirstOrDefault(k => uploadedName.Length > 0 && (k == uploadedName || k.EndsWith("/" + uploadedName, StringComparison.Ordinal)));
+                if (key == null)
+                {
+                    return false;
+                }
+                _Files[name] = _Files[key];
+                _Files.Remove(key);
+                return true;
+            }
         }
 
         /// <summary>A result that a function groups by id: the attribute named by name carries the value.</summary>

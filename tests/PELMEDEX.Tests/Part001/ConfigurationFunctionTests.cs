@@ -1,11 +1,14 @@
 using System;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Threading;
 using System.Linq;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Configuration.DataTypes;
 using PELMEDEX.IceLib.Configuration.Mailbox;
 using PELMEDEX.IceLib.Configuration.Mailbox.Utility;
+using PELMEDEX.IceLib.Configuration.ResponseManagement;
 using PELMEDEX.Tests.Session;
 using Xunit;
 
@@ -124,6 +127,68 @@ namespace PELMEDEX.Tests.Part001
                 Assert.Equal("Sales mailbox", mailboxes.SearchDirectories(new SearchDirectoriesParameters("sales@", SearchDirectoryType.Address, "Company Directory")).Single().DisplayName);
                 Assert.True(mailboxes.SendEmail(new SendEmailParameters(new[] { "bob@standin.localhost" }, "Hello", "Hi Bob")));
                 Assert.False(mailboxes.SendEmail(new SendEmailParameters(new[] { "stranger@example.invalid" }, "Hello", "Hi")));
+            }
+        }
+
+        [Fact]
+        public void ImageResourcesUploadAndDownload()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var manager = ConfigurationManager.GetInstance(session);
+                var images = new ImageResourceConfigurationList(manager);
+                var logo = images.CreateObject();
+                logo.PrepareForEdit();
+                logo.SetConfigurationId("CompanyLogo");
+                logo.Category.Value = new ConfigurationId("Logos");
+                Assert.Throws<InvalidOperationException>(() => logo.Commit());
+                var picture = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3, 4 };
+                logo.ImageResource.SetImage(new MemoryStream(picture));
+                logo.Commit();
+                Assert.Equal(picture, _Fixture.Server.GetFile("CompanyLogo"));
+
+                var listed = new ImageResourceConfigurationList(manager);
+                listed.StartCaching();
+                var stored = listed.GetConfigurationList().Single(i => i.ConfigurationId.Id == "CompanyLogo");
+                var done = new ManualResetEvent(false);
+                stored.DownloadResourceAsync((s, e) => done.Set(), null);
+                Assert.True(done.WaitOne(5000));
+                Assert.Equal(picture, ((MemoryStream)stored.ImageResource.ImageStream).ToArray());
+
+                var uncategorized = images.CreateObject();
+                uncategorized.PrepareForEdit();
+                uncategorized.SetConfigurationId("Banner");
+                uncategorized.Category.Value = new ConfigurationId("Banners");
+                uncategorized.ImageResource.SetImage(new MemoryStream(picture));
+                Assert.Equal("The image resource has no category.", Assert.Throws<IceLibException>(() => uncategorized.Commit()).Message);
+            }
+        }
+
+        [Fact]
+        public void ResponseManagementDocumentsUploadDownloadAndDelete()
+        {
+            using (var session = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var manager = ConfigurationManager.GetInstance(session);
+                var documents = new ResponseManagementDocumentConfigurationList(manager);
+                var greetings = documents.CreateObject();
+                greetings.SetDocument(new ResponseManagementDocument("Greetings"));
+                greetings.PrepareForEdit();
+                greetings.SetConfigurationId("Greetings");
+                greetings.Document.AddDocumentItem(new ResponseManagementCategoryDocumentItem("Openers"));
+                greetings.Commit();
+                Assert.NotNull(_Fixture.Server.GetFile("Greetings"));
+
+                var listed = new ResponseManagementDocumentConfigurationList(manager);
+                listed.StartCaching();
+                var stored = listed.GetConfigurationList().Single(d => d.ConfigurationId.Id == "Greetings");
+                stored.DownloadDocument();
+                Assert.Equal("Openers", ((ResponseManagementCategoryDocumentItem)stored.Document.DocumentItems.Single()).Title);
+
+                stored.Delete();
+                Assert.Null(_Fixture.Server.GetFile("Greetings"));
+                Assert.Null(_Fixture.Server.GetConfigurationValue("responseManagementDocument", "Greetings", "id"));
+                Assert.Throws<ArgumentException>(() => documents.CreateObject().SetConfigurationId("bad/name"));
             }
         }
     }
