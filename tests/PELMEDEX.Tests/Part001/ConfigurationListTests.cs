@@ -86,6 +86,13 @@ namespace PELMEDEX.Tests.Part001
                 Assert.Single(watched.GetConfigurationList());
                 watched.StopWatching();
                 Assert.False(_Fixture.Server.WatchesConfiguration("alice", "workgroup"));
+
+                var lineGroups = new LineGroupConfigurationList(ConfigurationManager.GetInstance(watching));
+                var started = new ManualResetEvent(false);
+                lineGroups.StartWatchingAsync((s, e) => started.Set(), null);
+                Assert.True(started.WaitOne(5000));
+                Assert.Equal(new[] { "AllLines", "Outbound" }, lineGroups.GetConfigurationList().Select(g => g.ConfigurationId.Id));
+                lineGroups.StopWatching();
                 Assert.Throws<InvalidOperationException>(() => watched.RefreshWatch());
             }
         }
