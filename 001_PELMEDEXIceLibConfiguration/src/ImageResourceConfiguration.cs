@@ -88,8 +88,8 @@ namespace PELMEDEX.IceLib.Configuration
             // CacheData later does not rebind it.
             _AsyncTaskTracker = new AsyncTaskTracker<AsyncImageResourceState>(_CacheData.ConfigurationManager.Session);
 
-            //Always reset the image resource
-            _ImageResource = ImageResource.Empty;
+            //Always reset the image resource: an empty one of its own, since SetImage changes it
+            _ImageResource = ImageResource.FromBytes(new byte[0]);
         }
 
         #endregion

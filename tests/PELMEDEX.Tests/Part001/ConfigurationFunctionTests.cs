@@ -156,6 +156,7 @@ namespace PELMEDEX.Tests.Part001
                 Assert.Equal(picture, ((MemoryStream)stored.ImageResource.ImageStream).ToArray());
 
                 var uncategorized = images.CreateObject();
+                Assert.Equal(0, uncategorized.ImageResource.ImageStream.Length);
                 uncategorized.PrepareForEdit();
                 uncategorized.SetConfigurationId("Banner");
                 uncategorized.Category.Value = new ConfigurationId("Banners");
