@@ -621,7 +621,8 @@ namespace PELMEDEX.StandIn
             var parameters = function.Elements("parameters").Elements("parameter")
                 .GroupBy(p => (string)p.Attribute("name"), StringComparer.OrdinalIgnoreCase)
                 .ToDictionary(g => g.Key, g => g.SelectMany(p => p.Elements("value").Select(v => v.Value)).ToList(), StringComparer.OrdinalIgnoreCase);
-            Func<string, string> parameter = name => { List<string> values; return parameters.TryGetValue(name, out values) && values.Count > 0 ? values[0] : string.Empty; };
+            Func<string, List<string>> all = name => { List<string> values; return parameters.TryGetValue(name, out values) ? values : new List<string>(); };
+            Func<string, string> parameter = name => all(name).FirstOrDefault() ?? string.Empty;
             var results = new XElement("results");
             string name = (string)function.Attribute("name");
             var system = ConfigurationObjectsOf("system").FirstOrDefault() ?? new StandInConfigurationObject { Id = "system", DisplayName = "System" };
@@ -657,7 +658,7 @@ namespace PELMEDEX.StandIn
                     {
                         members = group.Properties["Members"] = new XElement("Members");
                     }
-                    foreach (string member in parameters["Objects"].Where(m => !members.Elements("value").Any(v => string.Equals(v.Value, m, StringComparison.OrdinalIgnoreCase))))
+                    foreach (string member in all("Objects").Where(m => !members.Elements("value").Any(v => string.Equals(v.Value, m, StringComparison.OrdinalIgnoreCase))))
                     {
                         members.Add(new XElement("value", member));
                     }
@@ -680,8 +681,8 @@ namespace PELMEDEX.StandIn
                 case "PreviewKeywordRuntime":
                 {
                     // The more words (and the fewer anti-words) a keyword has, the better it is spotted.
-                    int words = parameters.ContainsKey("KeywordUserWords") ? parameters["KeywordUserWords"].Count : 0;
-                    int antiWords = parameters.ContainsKey("KeywordUserAntiWords") ? parameters["KeywordUserAntiWords"].Count : 0;
+                    int words = all("KeywordUserWords").Count;
+                    int antiWords = all("KeywordUserAntiWords").Count;
                     float accuracy = words == 0 ? 0f : (float)words / (words + antiWords);
                     results.Add(FunctionResult("AccuracyIndex", new[] { accuracy.ToString(CultureInfo.InvariantCulture) }));
                     break;
@@ -708,7 +709,7 @@ namespace PELMEDEX.StandIn
                     // Each object gets the template, or an error when it or the template is unknown.
                     var template = FindConfigurationObject("clientTemplate", parameter("ClientTemplateId"));
                     string type = parameter("ObjectType");
-                    foreach (string id in parameters["ObjectIds"])
+                    foreach (string id in all("ObjectIds"))
                     {
                         var target = FindConfigurationObject(type, id);
                         string error = template == null ? "There is no client template '" + parameter("ClientTemplateId") + "'." : target == null ? "There is no " + type + " '" + id + "'." : null;
@@ -787,7 +788,7 @@ namespace PELMEDEX.StandIn
                 case "SendEmail":
                 {
                     // The e-mail is kept as the server would have sent it, to recipients it knows.
-                    var recipients = parameters.ContainsKey("recipients") ? parameters["recipients"] : new List<string>();
+                    var recipients = all("recipients");
                     bool known = recipients.Count > 0 && recipients.All(r => ConfigurationObjectsOf("mailbox").Any(m => string.Equals(m.FirstValue("EmailAddress"), r, StringComparison.OrdinalIgnoreCase)));
                     if (known)
                     {
