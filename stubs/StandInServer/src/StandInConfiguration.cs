@@ -56,7 +56,6 @@ namespace PELMEDEX.StandIn
     public partial class StandInServer
     {
         private const int ConfigurationGetObjectList = 591;
-        private const int ConfigurationCreateObjects = 592;
         private const int ConfigurationModifyObjects = 593;
         private const int ConfigurationDeleteObjects = 594;
         private const int ConfigurationGetObjectDefaults = 595;
