@@ -587,6 +587,7 @@ namespace PELMEDEX.IceLib.People
                     _Session.RegisterMessageHandler(70, bustedNewMessageHandler);
                     _Session.RegisterMessageHandler(132, bustedNewMessageHandler);
                     _Session.RegisterMessageHandler(21, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(24, bustedNewMessageHandler);
 
                     // --- Status Message List ---
                     _Session.RegisterMessageHandler(20, bustedNewMessageHandler);
@@ -646,6 +647,7 @@ namespace PELMEDEX.IceLib.People
                     _Session.DeregisterMessageHandler(70, bustedNewMessageHandler);
                     _Session.DeregisterMessageHandler(132, bustedNewMessageHandler);
                     _Session.DeregisterMessageHandler(21, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(24, bustedNewMessageHandler);
 
                     // --- Status Message List ---
                     _Session.DeregisterMessageHandler(20, bustedNewMessageHandler);
@@ -718,6 +720,11 @@ namespace PELMEDEX.IceLib.People
                         // --- User status changed ---
                         case 21:
                             _UserStatusListCache.HandleStatusChangedMessage(e.Message);
+                            break;
+
+                        // --- Presence server up or down ---
+                        case 24:
+                            _UserStatusListCache.HandlePresenceServerStateChanged(e.Message);
                             break;
 
                         // --- Status message list ---

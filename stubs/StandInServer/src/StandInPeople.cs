@@ -1,0 +1,502 @@
+// Part of the stand-in for the Interaction Center server: the people requests of part 010 (the
+// display-name formats, directory lookups, the status message table, users' statuses and their
+// watches). Each is answered from the state loaded from people.txt and changed as the requests
+// ask; the changes reach the sessions that watch them as the part's events.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using PELMEDEX.IceLib.Internal;
+using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.ThinBridge.Message;
+
+namespace PELMEDEX.StandIn
+{
+    using Error = PELMEDEX.IceLib.Internal.Messages.Error;
+
+    public partial class StandInServer
+    {
+        /// <summary>A status message of the status message table.</summary>
+        private class PeopleStatusMessage
+        {
+            public string Key, Text, IconFile, Group, Flags;
+            public int Id;
+        }
+
+        /// <summary>A user's status.</summary>
+        private class PeopleUserStatus
+        {
+            public string UserId, Key, Notes = string.Empty, Forward = string.Empty, PresenceServer = string.Empty;
+            public DateTime Until = DateTime.MinValue;
+            public int SetFlags;
+            public bool OnPhone;
+            public DateTime OnPhoneChanged = DateTime.Now, StatusChanged = DateTime.Now;
+            public string PreviousNotes = string.Empty, PreviousForward = string.Empty;
+        }
+
+        // Directory ids and column bits of the lookup request (request 486).
+        private static readonly Dictionary<string, int> _LookupTypes = new Dictionary<string, int> { { "user", 37 }, { "station", 39 }, { "workgroup", 42 } };
+        private const long LookupFirstName = 1L, LookupLastName = 2L, LookupExtension = 4L, LookupEntryId = 8L, LookupDepartment = 16L, LookupDisplayName = 67108864L;
+        private const long LookupEntryTypeKey = 549755813888L, LookupComparisonKey = 1099511627776L, LookupStatusUri = 137438953472L;
+
+        private readonly object _PeopleLock = new object();
+        private readonly List<string> _DisplayFormats = new List<string>();
+        private readonly List<PeopleStatusMessage> _StatusMessages = new List<PeopleStatusMessage>();
+        private readonly Dictionary<string, PeopleUserStatus> _Statuses = new Dictionary<string, PeopleUserStatus>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, bool> _PresenceServers = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<string[]> _LookupEntries = new List<string[]>();
+
+        partial void StartPeople(string folder)
+        {
+            LoadPeople(Path.Combine(folder, "people.txt"));
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22);
+        }
+
+        /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
+        private void LoadPeople(string file)
+        {
+            if (!File.Exists(file))
+            {
+                return;
+            }
+            foreach (string line in File.ReadAllLines(file))
+            {
+                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                {
+                    continue;
+                }
+                string[] f = line.Split('|');
+                switch (f[0].Trim())
+                {
+                    case "format":
+                        _DisplayFormats.Add(f[1].Trim());
+                        break;
+                    case "statusmessage":
+                        _StatusMessages.Add(new PeopleStatusMessage { Key = f[1], Text = f[2], IconFile = f[3], Group = f[4], Flags = f[5], Id = int.Parse(f[6], CultureInfo.InvariantCulture) });
+                        break;
+                    case "status":
+                        _Statuses[f[1].Trim()] = new PeopleUserStatus { UserId = f[1].Trim(), Key = f[2], Notes = f[3], Forward = f[4], PresenceServer = f[5].Trim(), SetFlags = (f[3].Length > 0 ? 4 : 0) | (f[4].Length > 0 ? 8 : 0) };
+                        break;
+                    case "presence":
+                        _PresenceServers[f[1].Trim()] = f[2].Trim() == "1";
+                        break;
+                    case "entry":
+                        _LookupEntries.Add(f.Skip(1).ToArray());
+                        break;
+                    default:
+                        throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                }
+            }
+        }
+
+        private void AnswerPeople(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            switch ((int)request.EventID)
+            {
+                case 627:
+                    // The display-name formats come as event 541 after the reply.
+                    Error.Success.SendTo(null, writer);
+                    AfterReply(connection, () => Push(connection, 541, w =>
+                    {
+                        lock (_PeopleLock)
+                        {
+                            w.Write(_DisplayFormats.Count);
+                            foreach (string format in _DisplayFormats)
+                            {
+                                w.Write(format);
+                            }
+                        }
+                    }));
+                    break;
+                case 486:
+                    AnswerLookup(reader, writer);
+                    break;
+                case 23:
+                    // The list; a longer request (a filter and a flag) also starts the watch.
+                    reader.ReadBoolean();
+                    if (reader.BaseStream.Position != reader.BaseStream.Length)
+                    {
+                        reader.ReadString();
+                        connection.WatchingStatusMessages = reader.ReadBoolean();
+                    }
+                    Error.Success.SendTo(null, writer);
+                    lock (_PeopleLock)
+                    {
+                        writer.Write((uint)_StatusMessages.Count);
+                        foreach (var message in _StatusMessages)
+                        {
+                            WriteStatusMessage(writer, message);
+                        }
+                    }
+                    break;
+                case 24:
+                    connection.WatchingStatusMessages = reader.ReadBoolean();
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 29:
+                    {
+                        string key = reader.ReadString();
+                        lock (_PeopleLock)
+                        {
+                            var message = _StatusMessages.FirstOrDefault(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
+                            if (message == null)
+                            {
+                                Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_STATUS, "The status message is not known to this server: " + key).SendTo(null, writer);
+                                break;
+                            }
+                            Error.Success.SendTo(null, writer);
+                            WriteStatusMessage(writer, message);
+                        }
+                    }
+                    break;
+                case 20:
+                    AnswerUserStatusQuery(reader, writer);
+                    break;
+                case 25:
+                    AnswerUserStatusWatch(connection, reader, writer);
+                    break;
+                case 26:
+                    AnswerPreviousStatusInfo(reader, writer);
+                    break;
+                case 22:
+                    AnswerSetUserStatus(connection, reader, writer);
+                    break;
+            }
+        }
+
+        /// <summary>Key, text, icon file, group, nine flags, deleted and id, as the library reads a status message.</summary>
+        private static void WriteStatusMessage(NotifierWriter writer, PeopleStatusMessage message)
+        {
+            writer.Write(message.Key).Write(message.Text).Write(message.IconFile).Write(message.Group);
+            foreach (char flag in "DTNSPFWAU")
+            {
+                writer.Write(message.Flags.IndexOf(flag) >= 0);
+            }
+            writer.Write(false).Write(message.Id);
+        }
+
+        /// <summary>Adds a status message to the table (as an administrator would) and tells the watching sessions (event 25).</summary>
+        public void AddStatusMessage(string key, string text, string flags, int id)
+        {
+            var message = new PeopleStatusMessage { Key = key, Text = text, IconFile = string.Empty, Group = string.Empty, Flags = flags, Id = id };
+            lock (_PeopleLock)
+            {
+                _StatusMessages.Add(message);
+            }
+            PushStatusMessages(25, message);
+        }
+
+        /// <summary>Changes a status message's text and tells the watching sessions (event 27).</summary>
+        public void ChangeStatusMessageText(string key, string text)
+        {
+            PeopleStatusMessage message;
+            lock (_PeopleLock)
+            {
+                message = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
+                message.Text = text;
+            }
+            PushStatusMessages(27, message);
+        }
+
+        /// <summary>Deletes a status message from the table and tells the watching sessions (event 26).</summary>
+        public void DeleteStatusMessage(string key)
+        {
+            PeopleStatusMessage message;
+            lock (_PeopleLock)
+            {
+                message = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
+                _StatusMessages.Remove(message);
+            }
+            PushStatusMessages(26, message);
+        }
+
+        private void PushStatusMessages(int eventId, PeopleStatusMessage message)
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.WatchingStatusMessages))
+            {
+                Push(watcher, eventId, w =>
+                {
+                    w.Write((uint)1);
+                    WriteStatusMessage(w, message);
+                });
+            }
+        }
+
+        /// <summary>
+        /// A lookup: directory ids, column bits and comparison flags, the lookup string, the most
+        /// entries and whether users left out of the company directory count; the reply lists the
+        /// entries matched (id, then key and value pairs) and whether more matched.
+        /// </summary>
+        private void AnswerLookup(NotifierReader reader, NotifierWriter writer)
+        {
+            var types = new HashSet<int>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                types.Add(reader.ReadInt32());
+            }
+            var columns = new List<long>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                columns.Add(reader.ReadInt64());
+            }
+            var comparisons = new List<int>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                comparisons.Add(reader.ReadInt32());
+            }
+            string lookup = reader.ReadString();
+            int maxEntries = reader.ReadInt32();
+            reader.ReadBoolean();
+
+            var found = new List<KeyValuePair<string[], int>>();
+            foreach (string[] entry in _LookupEntries)
+            {
+                int type;
+                if (!_LookupTypes.TryGetValue(entry[0], out type) || !types.Contains(type))
+                {
+                    continue;
+                }
+                var values = LookupValues(entry);
+                foreach (int comparison in comparisons)
+                {
+                    if (columns.Any(c => values.ContainsKey(c) && LookupMatches(values[c], lookup, comparison)))
+                    {
+                        found.Add(new KeyValuePair<string[], int>(entry, comparison));
+                        break;
+                    }
+                }
+            }
+
+            Error.Success.SendTo(null, writer);
+            var sent = found.Take(maxEntries > 0 ? maxEntries : found.Count).ToList();
+            writer.Write((uint)sent.Count);
+            foreach (var match in sent)
+            {
+                var values = LookupValues(match.Key);
+                values[LookupStatusUri] = match.Key[1];
+                values[LookupEntryTypeKey] = _LookupTypes[match.Key[0]].ToString(CultureInfo.InvariantCulture);
+                values[LookupComparisonKey] = match.Value.ToString(CultureInfo.InvariantCulture);
+                writer.Write(match.Key[1]);
+                writer.Write((uint)values.Count);
+                foreach (var value in values)
+                {
+                    writer.Write(value.Key).Write(value.Value);
+                }
+            }
+            writer.Write(sent.Count < found.Count);
+        }
+
+        private static Dictionary<long, string> LookupValues(string[] entry)
+        {
+            var values = new Dictionary<long, string> { { LookupEntryId, entry[1] }, { LookupFirstName, entry[2] }, { LookupLastName, entry[3] }, { LookupDisplayName, entry[4] }, { LookupExtension, entry[5] }, { LookupDepartment, entry[6] } };
+            foreach (var empty in values.Where(v => v.Value.Length == 0).Select(v => v.Key).ToList())
+            {
+                values.Remove(empty);
+            }
+            return values;
+        }
+
+        /// <summary>The comparison flags of a lookup: 1 exact, 2 starts with, 4 contains, 8 a wildcard pattern (a regular expression).</summary>
+        private static bool LookupMatches(string value, string lookup, int comparison)
+        {
+            switch (comparison)
+            {
+                case 1:
+                    return string.Equals(value, lookup, StringComparison.OrdinalIgnoreCase);
+                case 2:
+                    return value.StartsWith(lookup, StringComparison.OrdinalIgnoreCase);
+                case 4:
+                    return value.IndexOf(lookup, StringComparison.OrdinalIgnoreCase) >= 0;
+                case 8:
+                    return Regex.IsMatch(value, lookup, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>A user's status as the library reads it: key, notes, until, forward, on the phone and when, when set, stations, servers, presence servers and the set-fields mask.</summary>
+        private void WriteUserStatus(NotifierWriter writer, PeopleUserStatus status)
+        {
+            var sessions = LoggedIn().Where(c => string.Equals(c.User.Id, status.UserId, StringComparison.OrdinalIgnoreCase)).ToList();
+            writer.Write(status.Key).Write(status.Notes);
+            StreamDateTime.Write(null, writer, status.Until, false);
+            writer.Write(status.Forward).Write(status.OnPhone);
+            StreamDateTime.Write(null, writer, status.OnPhoneChanged, false);
+            StreamDateTime.Write(null, writer, status.StatusChanged, false);
+            writer.Write(sessions.Select(c => c.Station).Where(s => !string.IsNullOrEmpty(s)).Distinct().ToArray());
+            writer.Write(sessions.Count > 0 ? new[] { "standin" } : new string[0]);
+            writer.Write(1).Write("__AGGREGATOR__").Write(status.PresenceServer);
+            writer.Write(status.SetFlags);
+        }
+
+        /// <summary>A count and user ids; the reply counts the users found and those not, then the status or the error.</summary>
+        private void AnswerUserStatusQuery(NotifierReader reader, NotifierWriter writer)
+        {
+            int count = reader.ReadInt32();
+            var userIds = new List<string>();
+            for (int i = 0; i < count; i++)
+            {
+                userIds.Add(reader.ReadString());
+            }
+            Error.Success.SendTo(null, writer);
+            lock (_PeopleLock)
+            {
+                var known = userIds.Where(u => _Statuses.ContainsKey(u)).ToList();
+                writer.Write((uint)known.Count).Write((uint)(userIds.Count - known.Count));
+                foreach (string userId in known)
+                {
+                    WriteUserStatus(writer, _Statuses[userId]);
+                }
+                foreach (string userId in userIds.Except(known))
+                {
+                    writer.Write("The user is not known to this server: " + userId);
+                }
+            }
+        }
+
+        /// <summary>Users to watch and users to stop watching (none of either stops the watch); the statuses of the added users follow as event 21.</summary>
+        private void AnswerUserStatusWatch(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var added = new List<string>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                added.Add(reader.ReadString());
+            }
+            var removed = new List<string>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                removed.Add(reader.ReadString());
+            }
+            lock (_PeopleLock)
+            {
+                if (added.Count == 0 && removed.Count == 0)
+                {
+                    connection.WatchedStatuses.Clear();
+                }
+                connection.WatchedStatuses.ExceptWith(removed);
+                connection.WatchedStatuses.UnionWith(added);
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () => PushUserStatuses(connection, added));
+        }
+
+        private void PushUserStatuses(Connection connection, IEnumerable<string> userIds)
+        {
+            List<PeopleUserStatus> statuses;
+            lock (_PeopleLock)
+            {
+                statuses = userIds.Where(u => _Statuses.ContainsKey(u)).Select(u => _Statuses[u]).ToList();
+            }
+            if (statuses.Count == 0)
+            {
+                return;
+            }
+            Push(connection, 21, w =>
+            {
+                lock (_PeopleLock)
+                {
+                    w.Write((uint)statuses.Count);
+                    foreach (var status in statuses)
+                    {
+                        w.Write(status.UserId);
+                        WriteUserStatus(w, status);
+                    }
+                }
+            });
+        }
+
+        /// <summary>A flag and a user id; the reply lists the user's previous notes (2) and forward number (1).</summary>
+        private void AnswerPreviousStatusInfo(NotifierReader reader, NotifierWriter writer)
+        {
+            reader.ReadBoolean();
+            string userId = reader.ReadString();
+            lock (_PeopleLock)
+            {
+                PeopleUserStatus status;
+                if (!_Statuses.TryGetValue(userId, out status))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + userId).SendTo(null, writer);
+                    return;
+                }
+                Error.Success.SendTo(null, writer);
+                writer.Write((uint)2);
+                writer.Write(status.UserId).Write(2).Write(status.PreviousNotes);
+                writer.Write(status.UserId).Write(1).Write(status.PreviousForward);
+            }
+        }
+
+        /// <summary>
+        /// Sets a user's status: user, key, notes, until, forward number, then fixed slots and the
+        /// mask of the fields set. The sessions watching the user get event 21.
+        /// </summary>
+        private void AnswerSetUserStatus(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string userId = reader.ReadString();
+            string key = reader.ReadString();
+            string notes = reader.ReadString();
+            DateTime until = StreamDateTime.ReadRaw(reader);
+            string forward = reader.ReadString();
+            reader.ReadBoolean();
+            StreamDateTime.ReadRaw(reader);
+            StreamDateTime.ReadRaw(reader);
+            reader.ReadInt32();
+            reader.ReadInt32();
+            reader.ReadInt32();
+            int flags = reader.ReadInt32();
+            lock (_PeopleLock)
+            {
+                PeopleUserStatus status;
+                if (!_Statuses.TryGetValue(userId, out status))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + userId).SendTo(null, writer);
+                    return;
+                }
+                if (!_StatusMessages.Any(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase)))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_STATUS, "The status message is not known to this server: " + key).SendTo(null, writer);
+                    return;
+                }
+                status.PreviousNotes = status.Notes;
+                status.PreviousForward = status.Forward;
+                if (!string.Equals(status.Key, key, StringComparison.OrdinalIgnoreCase))
+                {
+                    status.StatusChanged = DateTime.Now;
+                }
+                status.Key = key;
+                status.Notes = notes;
+                status.Forward = forward;
+                status.Until = until;
+                status.SetFlags = flags;
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () =>
+            {
+                foreach (var watcher in LoggedIn().Where(c => c.WatchedStatuses.Contains(userId)))
+                {
+                    PushUserStatuses(watcher, new[] { userId });
+                }
+            });
+        }
+
+        /// <summary>Brings a presence server up or down (as its outage would) and tells the sessions watching statuses (event 24).</summary>
+        public void SetPresenceServerState(string name, bool up)
+        {
+            lock (_PeopleLock)
+            {
+                _PresenceServers[name] = up;
+            }
+            foreach (var watcher in LoggedIn().Where(c => c.WatchedStatuses.Count > 0))
+            {
+                Push(watcher, 24, w => w.Write((uint)1).Write(name).Write(up));
+            }
+        }
+
+        private partial class Connection
+        {
+            public bool WatchingStatusMessages;
+            public HashSet<string> WatchedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.People;
+using PELMEDEX.Tests.Session;
+using Xunit;
+
+namespace PELMEDEX.Tests.Part010
+{
+    /// <summary>The status message table and users' statuses against the stand-in.</summary>
+    public class StatusTests : IClassFixture<StandInFixture>
+    {
+        private readonly StandInFixture _Fixture;
+
+        public StatusTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        [Fact]
+        public void StatusMessageListFollowsTheTable()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var list = new StatusMessageList(PeopleManager.GetInstance(session));
+                var events = new List<WatchedObjectsEventArgs<StatusMessageProperty>>();
+                list.WatchedObjectsChanged += (s, e) => { lock (events) events.Add(e); };
+                list.StartWatching();
+                Assert.Contains("At lunch", list.GetList().Select(m => m.Id));
+                Assert.True(list.IsValidStatus("Away from desk"));
+                Assert.False(list.IsValidStatus("Sailing"));
+                Assert.True(list["Away from desk"].IsDoNotDisturbStatus);
+                Assert.True(list["Away from desk"].CanHaveDate);
+
+                _Fixture.Server.AddStatusMessage("In training", "In training", "SN", 40);
+                Assert.True(StandInFixture.WaitFor(() => list.IsValidStatus("In training")));
+                _Fixture.Server.ChangeStatusMessageText("In training", "Training");
+                Assert.True(StandInFixture.WaitFor(() => list["In training"].MessageText == "Training"));
+                _Fixture.Server.DeleteStatusMessage("In training");
+                Assert.True(StandInFixture.WaitFor(() => !list.IsValidStatus("In training")));
+                lock (events)
+                {
+                    Assert.Contains(events, e => e.Added.Contains("In training"));
+                    Assert.Contains(events, e => e.Changed.ContainsKey("In training"));
+                    Assert.Contains(events, e => e.Removed.Contains("In training"));
+                }
+                list.StopWatching();
+            }
+        }
+
+        [Fact]
+        public void StatusUpdatesReachTheSessionsWatchingTheUser()
+        {
+            using (var watcherSession = _Fixture.Connect("bob", "bob-secret"))
+            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var watched = new UserStatusList(PeopleManager.GetInstance(watcherSession));
+                var changedUsers = new List<string>();
+                watched.WatchedObjectsChanged += (s, e) => { lock (changedUsers) changedUsers.AddRange(e.Changed.Keys); };
+                watched.StartWatching(new[] { "dave" });
+                Assert.True(StandInFixture.WaitFor(() => watched["dave"].StatusMessageDetails.Id == "Gone home"));
+                watched.ChangeWatchedUsers(new[] { "carol" }, new[] { "dave" }, false);
+                Assert.True(StandInFixture.WaitFor(() => watched.IsWatching("carol") && watched["carol"].StatusMessageDetails.Id == "Available"));
+                Assert.False(watched.IsWatching("dave"));
+                Assert.Contains("7003", watched["carol"].Stations);
+
+                var people = PeopleManager.GetInstance(session);
+                var list = new StatusMessageList(people);
+                list.StartWatching();
+                var update = new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Away from desk"], Notes = "dentist" };
+                update.UpdateRequest();
+                Assert.True(StandInFixture.WaitFor(() => watched["carol"].StatusMessageDetails.Id == "Away from desk"));
+                Assert.Equal("dentist", watched["carol"].Notes);
+                lock (changedUsers) Assert.Contains("carol", changedUsers);
+
+                var own = new UserStatusList(people);
+                Assert.Equal("Away from desk", own.GetUserStatus("carol").StatusMessageDetails.Id);
+                GetUserStatusCompletedEventArgs done = null;
+                own.GetUserStatusAsync("bob", (s, e) => done = e, null);
+                Assert.True(StandInFixture.WaitFor(() => done != null));
+                Assert.Equal("At lunch", done.UserStatus.StatusMessageDetails.Id);
+                Assert.Equal("back at one", done.UserStatus.Notes);
+                Assert.Throws<IceLibException>(() => own.GetUserStatus("nobody"));
+
+                new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Available"], Notes = "back" }.UpdateRequest();
+                Assert.Equal("dentist", own.GetPreviousStatusInfo()["carol"].Notes);
+
+                update.StatusMessageDetails = list["Gone home"];
+                update.UserId = "nobody";
+                Assert.ThrowsAny<IceLibException>(() => update.UpdateRequest());
+
+                watched.StopWatching();
+                Assert.False(watched.IsWatching());
+            }
+        }
+
+        [Fact]
+        public void PresenceServerOutagesReachTheWatchers()
+        {
+            using (var session = _Fixture.Connect("dave", "dave-secret1"))
+            {
+                var watched = new UserStatusList(PeopleManager.GetInstance(session));
+                var presence = new List<string>();
+                watched.WatchedObjectsChanged += (s, e) => { lock (presence) presence.AddRange(e.Changed.Where(c => c.Value.SequenceEqual(new[] { UserStatusProperty.PresenceServer })).Select(c => c.Key)); };
+                watched.StartWatching(new[] { "alice" });
+                Assert.True(StandInFixture.WaitFor(() => watched["alice"].PresenceServer == "presence-one"));
+                _Fixture.Server.SetPresenceServerState("presence-one", false);
+                Assert.True(StandInFixture.WaitFor(() => { lock (presence) return presence.Contains("alice"); }));
+                _Fixture.Server.SetPresenceServerState("presence-one", true);
+            }
+        }
+    }
+}
