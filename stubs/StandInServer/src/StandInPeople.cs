@@ -166,10 +166,14 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        /// <summary>Key, text, icon file, group, nine flags, deleted and id, as the library reads a status message.</summary>
-        private static void WriteStatusMessage(NotifierWriter writer, PeopleStatusMessage message)
+        /// <summary>
+        /// Key, text, icon file, group, nine flags, deleted and id, as the library reads a status
+        /// message; the icon file is given as its address in the file store's HTTP listener.
+        /// </summary>
+        private void WriteStatusMessage(NotifierWriter writer, PeopleStatusMessage message)
         {
-            writer.Write(message.Key).Write(message.Text).Write(message.IconFile).Write(message.Group);
+            string icon = message.IconFile.Length == 0 ? string.Empty : _HttpPrefix + message.IconFile;
+            writer.Write(message.Key).Write(message.Text).Write(icon).Write(message.Group);
             foreach (char flag in "DTNSPFWAU")
             {
                 writer.Write(message.Flags.IndexOf(flag) >= 0);

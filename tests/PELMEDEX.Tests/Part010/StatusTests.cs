@@ -33,6 +33,10 @@ namespace PELMEDEX.Tests.Part010
                 Assert.True(list["Away from desk"].IsDoNotDisturbStatus);
                 Assert.True(list["Away from desk"].CanHaveDate);
 
+                // The icon comes from the server's file store; until it is there the stock one shows.
+                _Fixture.Server.PutFile("icons/lunch.ico", BlankIcon(32));
+                Assert.True(StandInFixture.WaitFor(() => list["At lunch"].Icon != null && list["At lunch"].Icon.Width == 32));
+
                 _Fixture.Server.AddStatusMessage("In training", "In training", "SN", 40);
                 Assert.True(StandInFixture.WaitFor(() => list.IsValidStatus("In training")));
                 _Fixture.Server.ChangeStatusMessageText("In training", "Training");
@@ -108,6 +112,24 @@ namespace PELMEDEX.Tests.Part010
                 _Fixture.Server.SetPresenceServerState("presence-one", false);
                 Assert.True(StandInFixture.WaitFor(() => { lock (presence) return presence.Contains("alice"); }));
                 _Fixture.Server.SetPresenceServerState("presence-one", true);
+            }
+        }
+
+        /// <summary>A blank square icon of the given size, as an .ico file holds it.</summary>
+        private static byte[] BlankIcon(int size)
+        {
+            using (var stream = new System.IO.MemoryStream())
+            using (var writer = new System.IO.BinaryWriter(stream))
+            {
+                int pixels = size * size * 4, mask = size * ((size + 31) / 32) * 4;
+                writer.Write((short)0); writer.Write((short)1); writer.Write((short)1);
+                writer.Write((byte)size); writer.Write((byte)size); writer.Write((short)0); writer.Write((short)1); writer.Write((short)32);
+                writer.Write(40 + pixels + mask); writer.Write(22);
+                writer.Write(40); writer.Write(size); writer.Write(size * 2); writer.Write((short)1); writer.Write((short)32);
+                writer.Write(0); writer.Write(pixels + mask); writer.Write(0); writer.Write(0); writer.Write(0); writer.Write(0);
+                writer.Write(new byte[pixels + mask]);
+                writer.Flush();
+                return stream.ToArray();
             }
         }
     }
