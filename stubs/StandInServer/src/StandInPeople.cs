@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.IceLib.People.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.ThinBridge.Message;
 
@@ -47,11 +48,12 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, PeopleUserStatus> _Statuses = new Dictionary<string, PeopleUserStatus>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, bool> _PresenceServers = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _LookupEntries = new List<string[]>();
+        private readonly Dictionary<string, List<string>> _AllowedStatuses = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22);
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -81,6 +83,9 @@ namespace PELMEDEX.StandIn
                         break;
                     case "presence":
                         _PresenceServers[f[1].Trim()] = f[2].Trim() == "1";
+                        break;
+                    case "allowed":
+                        _AllowedStatuses[f[1].Trim()] = f[2].Split(',').Select(k => k.Trim()).ToList();
                         break;
                     case "entry":
                         _LookupEntries.Add(f.Skip(1).ToArray());
@@ -114,8 +119,13 @@ namespace PELMEDEX.StandIn
                     AnswerLookup(reader, writer);
                     break;
                 case 23:
-                    // The list; a longer request (a filter and a flag) also starts the watch.
-                    reader.ReadBoolean();
+                    // The list; a longer request (a filter and a flag) also starts the watch. With
+                    // false first it asks for the statuses a user may have.
+                    if (!reader.ReadBoolean())
+                    {
+                        AnswerAllowedStatuses(reader.ReadString(), writer);
+                        break;
+                    }
                     if (reader.BaseStream.Position != reader.BaseStream.Length)
                     {
                         reader.ReadString();
@@ -162,6 +172,25 @@ namespace PELMEDEX.StandIn
                     break;
                 case 22:
                     AnswerSetUserStatus(connection, reader, writer);
+                    break;
+                case 28:
+                    AnswerAllowedStatusesWatch(connection, reader, writer);
+                    break;
+                case 832:
+                    {
+                        var watch = new GetStatusMessageIdsRequest();
+                        watch.ReadFrom(null, reader);
+                        var response = new GetStatusMessageIdsResponse();
+                        lock (_PeopleLock)
+                        {
+                            ChangeAllowedStatusesWatch(connection, watch.UsersToAdd, watch.UsersToRemove);
+                            foreach (string userId in watch.UsersToAdd)
+                            {
+                                response.StatusMessageDetails.Add(new UserStatusMessageDetails { StatusMessageKeys = AllowedStatusesOf(userId) });
+                            }
+                        }
+                        response.SendTo(null, writer);
+                    }
                     break;
             }
         }
@@ -484,6 +513,85 @@ namespace PELMEDEX.StandIn
             });
         }
 
+        /// <summary>The status keys a user may have (every key when people.txt names none for the user).</summary>
+        private List<string> AllowedStatusesOf(string userId)
+        {
+            List<string> keys;
+            return _AllowedStatuses.TryGetValue(userId, out keys) ? keys.ToList() : _StatusMessages.Select(m => m.Key).ToList();
+        }
+
+        /// <summary>A count and the status keys that the user may have.</summary>
+        private void AnswerAllowedStatuses(string userId, NotifierWriter writer)
+        {
+            lock (_PeopleLock)
+            {
+                if (!_Statuses.ContainsKey(userId))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + userId).SendTo(null, writer);
+                    return;
+                }
+                Error.Success.SendTo(null, writer);
+                var keys = AllowedStatusesOf(userId);
+                writer.Write(keys.Count);
+                foreach (string key in keys)
+                {
+                    writer.Write(key);
+                }
+            }
+        }
+
+        /// <summary>Users whose allowed statuses to watch and users to stop watching (none of either stops the watch).</summary>
+        private void AnswerAllowedStatusesWatch(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var added = new List<string>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                added.Add(reader.ReadString());
+            }
+            var removed = new List<string>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                removed.Add(reader.ReadString());
+            }
+            lock (_PeopleLock)
+            {
+                ChangeAllowedStatusesWatch(connection, added, removed);
+            }
+            Error.Success.SendTo(null, writer);
+        }
+
+        private static void ChangeAllowedStatusesWatch(Connection connection, List<string> added, List<string> removed)
+        {
+            if (added.Count == 0 && removed.Count == 0)
+            {
+                connection.WatchedAllowedStatuses.Clear();
+            }
+            connection.WatchedAllowedStatuses.ExceptWith(removed);
+            connection.WatchedAllowedStatuses.UnionWith(added);
+        }
+
+        /// <summary>Changes the statuses a user may have (as an administrator would) and tells the sessions watching them (event 23).</summary>
+        public void SetAllowedStatuses(string userId, params string[] keys)
+        {
+            List<Connection> watchers;
+            lock (_PeopleLock)
+            {
+                _AllowedStatuses[userId] = keys.ToList();
+                watchers = LoggedIn().Where(c => c.WatchedAllowedStatuses.Contains(userId)).ToList();
+            }
+            foreach (var watcher in watchers)
+            {
+                Push(watcher, 23, w =>
+                {
+                    w.Write(userId).Write((uint)keys.Length);
+                    foreach (string key in keys)
+                    {
+                        w.Write(key);
+                    }
+                });
+            }
+        }
+
         /// <summary>Brings a presence server up or down (as its outage would) and tells the sessions watching statuses (event 24).</summary>
         public void SetPresenceServerState(string name, bool up)
         {
@@ -501,6 +609,7 @@ namespace PELMEDEX.StandIn
         {
             public bool WatchingStatusMessages;
             public HashSet<string> WatchedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public HashSet<string> WatchedAllowedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
     }
 }

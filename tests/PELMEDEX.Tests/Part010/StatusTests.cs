@@ -115,6 +115,32 @@ namespace PELMEDEX.Tests.Part010
             }
         }
 
+        [Fact]
+        public void AllowedStatusesFollowTheUsersRights()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var allowed = new FilteredStatusMessageList(PeopleManager.GetInstance(session));
+                var changed = new List<string>();
+                allowed.WatchedObjectsChanged += (s, e) => { lock (changed) changed.AddRange(e.Changed.Keys); };
+                allowed.StartWatching(new[] { "bob", "carol" });
+                Assert.Equal(new[] { "Available", "At lunch", "Gone home" }, allowed["bob"].Select(m => m.Id).ToArray());
+                Assert.True(allowed.CanHaveStatus("bob", "At lunch"));
+                Assert.False(allowed.CanHaveStatus("bob", "Away from desk"));
+                Assert.True(allowed.CanHaveStatus("carol", "Away from desk"));
+                Assert.Equal(2, allowed.GetList().Count);
+
+                _Fixture.Server.SetAllowedStatuses("bob", "Available", "Away from desk");
+                Assert.True(StandInFixture.WaitFor(() => allowed.CanHaveStatus("bob", "Away from desk")));
+                Assert.False(allowed.CanHaveStatus("bob", "At lunch"));
+                lock (changed) Assert.Contains("bob", changed);
+                _Fixture.Server.SetAllowedStatuses("bob", "Available", "At lunch", "Gone home");
+
+                allowed.StopWatching();
+                Assert.ThrowsAny<IceLibException>(() => allowed.StartWatching(new[] { "nobody" }));
+            }
+        }
+
         /// <summary>A blank square icon of the given size, as an .ico file holds it.</summary>
         private static byte[] BlankIcon(int size)
         {
