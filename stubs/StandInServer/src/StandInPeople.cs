@@ -42,18 +42,24 @@ namespace PELMEDEX.StandIn
         private const long LookupFirstName = 1L, LookupLastName = 2L, LookupExtension = 4L, LookupEntryId = 8L, LookupDepartment = 16L, LookupDisplayName = 67108864L;
         private const long LookupEntryTypeKey = 549755813888L, LookupComparisonKey = 1099511627776L, LookupStatusUri = 137438953472L;
 
+        /// <summary>E_INVALIDARG: a request names something the server does not have.</summary>
+        private const int InvalidArgument = unchecked((int)0x80070057);
+
         private readonly object _PeopleLock = new object();
         private readonly List<string> _DisplayFormats = new List<string>();
         private readonly List<PeopleStatusMessage> _StatusMessages = new List<PeopleStatusMessage>();
         private readonly Dictionary<string, PeopleUserStatus> _Statuses = new Dictionary<string, PeopleUserStatus>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, bool> _PresenceServers = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _LookupEntries = new List<string[]>();
+        private readonly Dictionary<string, string[]> _UserEntries = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<string[]> _Buttons = new List<string[]>();
+        private readonly List<string> _ButtonActivations = new List<string>();
         private readonly Dictionary<string, List<string>> _AllowedStatuses = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832);
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -86,6 +92,12 @@ namespace PELMEDEX.StandIn
                         break;
                     case "allowed":
                         _AllowedStatuses[f[1].Trim()] = f[2].Split(',').Select(k => k.Trim()).ToList();
+                        break;
+                    case "userentry":
+                        _UserEntries[f[1].Trim()] = f.Skip(1).ToArray();
+                        break;
+                    case "button":
+                        _Buttons.Add(f.Skip(1).ToArray());
                         break;
                     case "entry":
                         _LookupEntries.Add(f.Skip(1).ToArray());
@@ -175,6 +187,77 @@ namespace PELMEDEX.StandIn
                     break;
                 case 28:
                     AnswerAllowedStatusesWatch(connection, reader, writer);
+                    break;
+                case 472:
+                    {
+                        string[] userIds = reader.ReadStrings();
+                        Error.Success.SendTo(null, writer);
+                        lock (_PeopleLock)
+                        {
+                            var known = userIds.Where(u => _UserEntries.ContainsKey(u)).ToList();
+                            writer.Write((uint)known.Count);
+                            foreach (string userId in known)
+                            {
+                                WriteUserEntry(writer, userId);
+                            }
+                        }
+                    }
+                    break;
+                case 471:
+                    // 1 and the users to add to the watch, or 0 to stop it.
+                    lock (_PeopleLock)
+                    {
+                        if (reader.ReadInt32() == 0)
+                        {
+                            connection.WatchedUserEntries.Clear();
+                        }
+                        else
+                        {
+                            connection.WatchedUserEntries.UnionWith(reader.ReadStrings());
+                        }
+                    }
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 97:
+                    Error.Success.SendTo(null, writer);
+                    lock (_PeopleLock)
+                    {
+                        WriteButtons(writer);
+                    }
+                    break;
+                case 98:
+                    connection.WatchingButtons = reader.ReadBoolean();
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 675:
+                    {
+                        var activate = new ExecuteButtonActionRequest();
+                        activate.ReadFrom(null, reader);
+                        var response = new ExecuteButtonActionResponse();
+                        bool deactivated = false;
+                        lock (_PeopleLock)
+                        {
+                            string[] button = _Buttons.FirstOrDefault(b => string.Equals(b[0], activate.ButtonId, StringComparison.OrdinalIgnoreCase));
+                            if (button == null || button[2] != "1")
+                            {
+                                response.Error = Failure(InvalidArgument, "The custom button is not known to this server or is disabled: " + activate.ButtonId);
+                            }
+                            else
+                            {
+                                _ButtonActivations.Add(connection.User.Id + "|" + button[0] + "|" + activate.InteractionId.ToString(CultureInfo.InvariantCulture));
+                                if (button[4] == "1")
+                                {
+                                    button[2] = "0";
+                                    deactivated = true;
+                                }
+                            }
+                        }
+                        response.SendTo(null, writer);
+                        if (deactivated)
+                        {
+                            AfterReply(connection, PushButtons);
+                        }
+                    }
                     break;
                 case 832:
                     {
@@ -513,6 +596,128 @@ namespace PELMEDEX.StandIn
             });
         }
 
+        /// <summary>
+        /// A user entry: the user id, the tagged fields (1 display name, 2 company, 4 department,
+        /// 8 extension, 16 home site, 128 default workstation) and no further bytes. An entry
+        /// without fields tells of a deleted user.
+        /// </summary>
+        private void WriteUserEntry(NotifierWriter writer, string userId)
+        {
+            string[] entry;
+            _UserEntries.TryGetValue(userId, out entry);
+            writer.Write(userId);
+            if (entry == null)
+            {
+                writer.Write(0);
+            }
+            else
+            {
+                long[] tags = { 1L, 2L, 4L, 8L, 16L, 128L };
+                writer.Write(tags.Length);
+                for (int i = 0; i < tags.Length; i++)
+                {
+                    writer.Write(tags[i]).Write(entry[i + 1]);
+                }
+            }
+            writer.Write(0);
+        }
+
+        /// <summary>Changes a user's department (as an administrator would) and tells the sessions watching the user's entry (event 422).</summary>
+        public void SetUserDepartment(string userId, string department)
+        {
+            lock (_PeopleLock)
+            {
+                _UserEntries[userId][3] = department;
+            }
+            PushUserEntry(userId);
+        }
+
+        /// <summary>Deletes a user's entry and tells the sessions watching it (event 422 with no fields).</summary>
+        public void DeleteUserEntry(string userId)
+        {
+            lock (_PeopleLock)
+            {
+                _UserEntries.Remove(userId);
+            }
+            PushUserEntry(userId);
+        }
+
+        private void PushUserEntry(string userId)
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.WatchedUserEntries.Contains(userId)))
+            {
+                Push(watcher, 422, w =>
+                {
+                    lock (_PeopleLock)
+                    {
+                        w.Write((uint)1);
+                        WriteUserEntry(w, userId);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// The custom buttons: the entries (a layout tag, then key, text, enabled, icon file and
+        /// data, availability, deactivate after use, description, local application, action),
+        /// then the display-notification flags, then the locations and interaction types.
+        /// </summary>
+        private void WriteButtons(NotifierWriter writer)
+        {
+            writer.Write((uint)_Buttons.Count);
+            foreach (string[] b in _Buttons)
+            {
+                writer.Write("SSBSSDBSSD").Write(b[0]).Write(b[1]).Write(b[2] == "1").Write(string.Empty).Write(string.Empty);
+                writer.Write(int.Parse(b[3], CultureInfo.InvariantCulture)).Write(b[4] == "1").Write(b[5]).Write(b[7]);
+                writer.Write(int.Parse(b[6], CultureInfo.InvariantCulture));
+            }
+            writer.Write((uint)_Buttons.Count);
+            foreach (string[] b in _Buttons)
+            {
+                writer.Write(b[10] == "1");
+            }
+            writer.Write((uint)_Buttons.Count);
+            foreach (string[] b in _Buttons)
+            {
+                var locations = new List<int>();
+                if (b[8].Contains("Queue"))
+                {
+                    locations.Add(1);
+                }
+                if (b[8].Contains("Interaction"))
+                {
+                    locations.Add(2);
+                }
+                writer.Write(locations.Count);
+                foreach (int location in locations)
+                {
+                    writer.Write(location);
+                }
+                writer.Write(b[9].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
+
+        /// <summary>The custom buttons activated: user, button and interaction id, one an item.</summary>
+        public string[] ButtonActivations
+        {
+            get { lock (_PeopleLock) return _ButtonActivations.ToArray(); }
+        }
+
+        /// <summary>Sends the custom buttons to the sessions watching them (event 92).</summary>
+        private void PushButtons()
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.WatchingButtons))
+            {
+                Push(watcher, 92, w =>
+                {
+                    lock (_PeopleLock)
+                    {
+                        WriteButtons(w);
+                    }
+                });
+            }
+        }
+
         /// <summary>The status keys a user may have (every key when people.txt names none for the user).</summary>
         private List<string> AllowedStatusesOf(string userId)
         {
@@ -610,6 +815,8 @@ namespace PELMEDEX.StandIn
             public bool WatchingStatusMessages;
             public HashSet<string> WatchedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public HashSet<string> WatchedAllowedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public HashSet<string> WatchedUserEntries = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public bool WatchingButtons;
         }
     }
 }

@@ -42,12 +42,12 @@ namespace PELMEDEX.Tests.Part010
                 _Fixture.Server.ChangeStatusMessageText("In training", "Training");
                 Assert.True(StandInFixture.WaitFor(() => list["In training"].MessageText == "Training"));
                 _Fixture.Server.DeleteStatusMessage("In training");
-                Assert.True(StandInFixture.WaitFor(() => !list.IsValidStatus("In training")));
+                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Removed.Contains("In training")); }));
+                Assert.False(list.IsValidStatus("In training"));
                 lock (events)
                 {
                     Assert.Contains(events, e => e.Added.Contains("In training"));
                     Assert.Contains(events, e => e.Changed.ContainsKey("In training"));
-                    Assert.Contains(events, e => e.Removed.Contains("In training"));
                 }
                 list.StopWatching();
             }
@@ -76,7 +76,7 @@ namespace PELMEDEX.Tests.Part010
                 update.UpdateRequest();
                 Assert.True(StandInFixture.WaitFor(() => watched["carol"].StatusMessageDetails.Id == "Away from desk"));
                 Assert.Equal("dentist", watched["carol"].Notes);
-                lock (changedUsers) Assert.Contains("carol", changedUsers);
+                Assert.True(StandInFixture.WaitFor(() => { lock (changedUsers) return changedUsers.Contains("carol"); }));
 
                 var own = new UserStatusList(people);
                 Assert.Equal("Away from desk", own.GetUserStatus("carol").StatusMessageDetails.Id);
@@ -133,7 +133,7 @@ namespace PELMEDEX.Tests.Part010
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "Away from desk");
                 Assert.True(StandInFixture.WaitFor(() => allowed.CanHaveStatus("bob", "Away from desk")));
                 Assert.False(allowed.CanHaveStatus("bob", "At lunch"));
-                lock (changed) Assert.Contains("bob", changed);
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("bob"); }));
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "At lunch", "Gone home");
 
                 allowed.StopWatching();
