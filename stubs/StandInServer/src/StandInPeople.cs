@@ -37,6 +37,26 @@ namespace PELMEDEX.StandIn
             public string PreviousNotes = string.Empty, PreviousForward = string.Empty;
         }
 
+        /// <summary>A workgroup with its members and whether each is activated in it.</summary>
+        private class PeopleWorkgroup
+        {
+            public string Name, Extension, QueueType, Flags;
+            public int WrapUpTimeout;
+            public string[] Supervisors;
+            public List<KeyValuePair<string, bool>> Members = new List<KeyValuePair<string, bool>>();
+            public string[][] WrapUpCodes;
+
+            public bool IsMember(string userId)
+            {
+                return Members.Any(m => string.Equals(m.Key, userId, StringComparison.OrdinalIgnoreCase));
+            }
+
+            public bool IsActivated(string userId)
+            {
+                return Members.Any(m => m.Value && string.Equals(m.Key, userId, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
         // Directory ids and column bits of the lookup request (request 486).
         private static readonly Dictionary<string, int> _LookupTypes = new Dictionary<string, int> { { "user", 37 }, { "station", 39 }, { "workgroup", 42 } };
         private const long LookupFirstName = 1L, LookupLastName = 2L, LookupExtension = 4L, LookupEntryId = 8L, LookupDepartment = 16L, LookupDisplayName = 67108864L;
@@ -54,12 +74,14 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, string[]> _UserEntries = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _Buttons = new List<string[]>();
         private readonly List<string> _ButtonActivations = new List<string>();
+        private readonly List<PeopleWorkgroup> _Workgroups = new List<PeopleWorkgroup>();
+        private readonly Dictionary<string, Dictionary<string, string[]>> _UserSettings = new Dictionary<string, Dictionary<string, string[]>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<string>> _AllowedStatuses = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675);
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 313, 315, 314, 312, 132);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -98,6 +120,19 @@ namespace PELMEDEX.StandIn
                         break;
                     case "button":
                         _Buttons.Add(f.Skip(1).ToArray());
+                        break;
+                    case "workgroup":
+                        _Workgroups.Add(new PeopleWorkgroup
+                        {
+                            Name = f[1].Trim(), Extension = f[2], QueueType = f[3], Flags = f[4],
+                            Supervisors = f[5].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries),
+                            Members = f[6].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(m => m.Split(':')).Select(m => new KeyValuePair<string, bool>(m[0], m[1] == "1")).ToList(),
+                            WrapUpTimeout = int.Parse(f[7], CultureInfo.InvariantCulture),
+                            WrapUpCodes = f[8].Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Split(':')).ToArray()
+                        });
+                        break;
+                    case "setting":
+                        SettingsOf(f[1].Trim())[f[2].Trim()] = f[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         break;
                     case "entry":
                         _LookupEntries.Add(f.Skip(1).ToArray());
@@ -258,6 +293,151 @@ namespace PELMEDEX.StandIn
                             AfterReply(connection, PushButtons);
                         }
                     }
+                    break;
+                case 71:
+                    {
+                        string[] names = reader.ReadStrings();
+                        Error.Success.SendTo(null, writer);
+                        lock (_PeopleLock)
+                        {
+                            writer.Write((uint)names.Length);
+                            foreach (string name in names)
+                            {
+                                writer.Write(name).Write(UserSetting(connection.User.Id, name));
+                            }
+                        }
+                    }
+                    break;
+                case 72:
+                    AnswerSetUserSettings(connection, reader, writer);
+                    break;
+                case 70:
+                    connection.WatchingUserSettings = reader.ReadBoolean();
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 311:
+                    {
+                        var pairs = new List<string[]>();
+                        for (int i = reader.ReadInt32(); i > 0; i--)
+                        {
+                            pairs.Add(new[] { reader.ReadString(), reader.ReadString() });
+                        }
+                        Error.Success.SendTo(null, writer);
+                        lock (_PeopleLock)
+                        {
+                            writer.Write(pairs.Count);
+                            foreach (string[] pair in pairs)
+                            {
+                                var workgroup = WorkgroupNamed(pair[0]);
+                                writer.Write(workgroup != null && workgroup.IsActivated(pair[1]));
+                            }
+                        }
+                    }
+                    break;
+                case 316:
+                    {
+                        string userId = reader.ReadString();
+                        Error.Success.SendTo(null, writer);
+                        lock (_PeopleLock)
+                        {
+                            var memberOf = _Workgroups.Where(w => w.IsMember(userId)).ToList();
+                            var active = memberOf.Where(w => w.IsActivated(userId)).Select(w => w.Name).ToArray();
+                            writer.Write(active);
+                            writer.Write(memberOf.Select(w => w.Name).Except(active).ToArray());
+                        }
+                    }
+                    break;
+                case 833:
+                    {
+                        var query = new AgentActivationQueryAndWatchSelfRequest();
+                        query.ReadFrom(null, reader);
+                        var response = new AgentActivationQueryAndWatchSelfResponse();
+                        lock (_PeopleLock)
+                        {
+                            connection.WatchingOwnActivations = query.StartWatch;
+                            foreach (string name in query.WorkgroupsToQuery)
+                            {
+                                var workgroup = WorkgroupNamed(name);
+                                response.AgentActivations.Add(workgroup != null && workgroup.IsActivated(query.UserId));
+                            }
+                        }
+                        response.SendTo(null, writer);
+                    }
+                    break;
+                case 313:
+                    reader.ReadInt32();
+                    reader.ReadString();
+                    connection.WatchingOwnActivations = reader.ReadBoolean();
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 315:
+                    AnswerActivateAgents(connection, reader, writer);
+                    break;
+                case 314:
+                    {
+                        string name = reader.ReadString();
+                        lock (_PeopleLock)
+                        {
+                            var workgroup = WorkgroupNamed(name);
+                            if (workgroup == null)
+                            {
+                                Failure(InvalidArgument, "The workgroup is not known to this server: " + name).SendTo(null, writer);
+                                break;
+                            }
+                            Error.Success.SendTo(null, writer);
+                            foreach (bool active in new[] { true, false })
+                            {
+                                var members = workgroup.Members.Where(m => m.Value == active).ToList();
+                                writer.Write(members.Count);
+                                foreach (var member in members)
+                                {
+                                    writer.Write(member.Key).Write(DisplayNameOf(member.Key));
+                                }
+                            }
+                        }
+                    }
+                    break;
+                case 312:
+                    {
+                        var names = new List<string>();
+                        for (int i = reader.ReadInt32(); i > 0; i--)
+                        {
+                            names.Add(reader.ReadString());
+                        }
+                        bool start = reader.ReadBoolean();
+                        lock (_PeopleLock)
+                        {
+                            string unknown = names.FirstOrDefault(n => WorkgroupNamed(n) == null);
+                            if (unknown != null)
+                            {
+                                Failure(InvalidArgument, "The workgroup is not known to this server: " + unknown).SendTo(null, writer);
+                                break;
+                            }
+                            if (start)
+                            {
+                                connection.WatchedActivationWorkgroups.UnionWith(names);
+                            }
+                            else
+                            {
+                                connection.WatchedActivationWorkgroups.ExceptWith(names);
+                            }
+                        }
+                        Error.Success.SendTo(null, writer);
+                        if (start)
+                        {
+                            // The watch starts with the activations as they are.
+                            AfterReply(connection, () =>
+                            {
+                                foreach (string name in names)
+                                {
+                                    PushWorkgroupActivations(connection, WorkgroupNamed(name), null);
+                                }
+                            });
+                        }
+                    }
+                    break;
+                case 132:
+                    AnswerWorkgroupDetails(connection, reader, writer);
                     break;
                 case 832:
                     {
@@ -718,6 +898,284 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        private Dictionary<string, string[]> SettingsOf(string userId)
+        {
+            Dictionary<string, string[]> settings;
+            if (!_UserSettings.TryGetValue(userId, out settings))
+            {
+                settings = _UserSettings[userId] = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+            }
+            return settings;
+        }
+
+        /// <summary>
+        /// A user setting's values; the workgroups the user belongs to ("Workgroups") and
+        /// supervises ("Supervisors") come from the workgroups, the rest from people.txt.
+        /// </summary>
+        private string[] UserSetting(string userId, string name)
+        {
+            if (string.Equals(name, "Workgroups", StringComparison.OrdinalIgnoreCase))
+            {
+                return _Workgroups.Where(w => w.IsMember(userId)).Select(w => w.Name).ToArray();
+            }
+            if (string.Equals(name, "Supervisors", StringComparison.OrdinalIgnoreCase))
+            {
+                return _Workgroups.Where(w => w.Supervisors.Contains(userId, StringComparer.OrdinalIgnoreCase)).Select(w => w.Name).ToArray();
+            }
+            string[] values;
+            return SettingsOf(userId).TryGetValue(name, out values) ? values : new string[0];
+        }
+
+        /// <summary>Sets the user's own settings (a count, then name and values); the user's sessions that watch settings get event 70.</summary>
+        private void AnswerSetUserSettings(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var names = new List<string>();
+            var values = new List<string[]>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                names.Add(reader.ReadString());
+                values.Add(reader.ReadStrings());
+            }
+            string userId = connection.User.Id;
+            lock (_PeopleLock)
+            {
+                string derived = names.FirstOrDefault(n => n.Equals("Workgroups", StringComparison.OrdinalIgnoreCase) || n.Equals("Supervisors", StringComparison.OrdinalIgnoreCase));
+                if (derived != null)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "The setting comes from the workgroups and can't be set: " + derived).SendTo(null, writer);
+                    return;
+                }
+                for (int i = 0; i < names.Count; i++)
+                {
+                    SettingsOf(userId)[names[i]] = values[i];
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () => PushUserSettings(userId, names.ToArray()));
+        }
+
+        /// <summary>Sends changed settings of a user to the user's sessions that watch settings (event 70).</summary>
+        private void PushUserSettings(string userId, string[] names)
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.WatchingUserSettings && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+            {
+                Push(watcher, 70, w =>
+                {
+                    lock (_PeopleLock)
+                    {
+                        w.Write(names.Length);
+                        foreach (string name in names)
+                        {
+                            w.Write(name).Write(UserSetting(userId, name));
+                        }
+                    }
+                });
+            }
+        }
+
+        /// <summary>Changes a user's setting (as an administrator would) and tells the user's sessions that watch settings (event 70).</summary>
+        public void SetUserSetting(string userId, string name, params string[] values)
+        {
+            lock (_PeopleLock)
+            {
+                SettingsOf(userId)[name] = values;
+            }
+            PushUserSettings(userId, new[] { name });
+        }
+
+        private PeopleWorkgroup WorkgroupNamed(string name)
+        {
+            return _Workgroups.FirstOrDefault(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private string DisplayNameOf(string userId)
+        {
+            StandInUser user;
+            return _Users.TryGetValue(userId, out user) ? user.DisplayName : userId;
+        }
+
+        /// <summary>
+        /// Activates and deactivates users in a workgroup: the workgroup, then a count and the
+        /// users to activate, a count and the users to deactivate. A user may change only their
+        /// own activation unless they supervise the workgroup. The users' sessions that watch
+        /// their activations get event 310, the watchers of the workgroup's activations event 312
+        /// and the watchers of its details event 132.
+        /// </summary>
+        private void AnswerActivateAgents(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string name = reader.ReadString();
+            var changes = new List<KeyValuePair<string, bool>>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                changes.Add(new KeyValuePair<string, bool>(reader.ReadString(), true));
+            }
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                changes.Add(new KeyValuePair<string, bool>(reader.ReadString(), false));
+            }
+            PeopleWorkgroup workgroup;
+            lock (_PeopleLock)
+            {
+                workgroup = WorkgroupNamed(name);
+                if (workgroup == null)
+                {
+                    Failure(InvalidArgument, "The workgroup is not known to this server: " + name).SendTo(null, writer);
+                    return;
+                }
+                string stranger = changes.Select(c => c.Key).FirstOrDefault(u => !workgroup.IsMember(u));
+                if (stranger != null)
+                {
+                    Failure(InvalidArgument, "The user is not a member of the workgroup: " + stranger).SendTo(null, writer);
+                    return;
+                }
+                bool supervisor = workgroup.Supervisors.Contains(connection.User.Id, StringComparer.OrdinalIgnoreCase);
+                if (!supervisor && changes.Any(c => !string.Equals(c.Key, connection.User.Id, StringComparison.OrdinalIgnoreCase)))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "Only a supervisor of the workgroup may change other users' activations.").SendTo(null, writer);
+                    return;
+                }
+                foreach (var change in changes)
+                {
+                    int index = workgroup.Members.FindIndex(m => string.Equals(m.Key, change.Key, StringComparison.OrdinalIgnoreCase));
+                    workgroup.Members[index] = new KeyValuePair<string, bool>(workgroup.Members[index].Key, change.Value);
+                }
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () =>
+            {
+                var users = changes.Select(c => c.Key).ToList();
+                foreach (var watcher in LoggedIn().Where(c => c.WatchingOwnActivations && users.Contains(c.User.Id, StringComparer.OrdinalIgnoreCase)))
+                {
+                    string userId = watcher.User.Id;
+                    Push(watcher, 310, w =>
+                    {
+                        lock (_PeopleLock)
+                        {
+                            w.Write(1).Write(userId).Write(workgroup.Name).Write(workgroup.IsActivated(userId));
+                        }
+                    });
+                }
+                foreach (var watcher in LoggedIn().Where(c => c.WatchedActivationWorkgroups.Contains(workgroup.Name)))
+                {
+                    PushWorkgroupActivations(watcher, workgroup, users);
+                }
+                foreach (var watcher in LoggedIn().Where(c => c.WatchedWorkgroups.Contains(workgroup.Name)))
+                {
+                    Push(watcher, 132, w =>
+                    {
+                        lock (_PeopleLock)
+                        {
+                            w.Write((uint)1);
+                            WriteWorkgroupDetails(w, workgroup, WorkgroupActiveMembers);
+                        }
+                    });
+                }
+            });
+        }
+
+        /// <summary>Event 312: a count, then workgroup, user, display name and whether activated, for the users given (all members when null).</summary>
+        private void PushWorkgroupActivations(Connection connection, PeopleWorkgroup workgroup, List<string> users)
+        {
+            Push(connection, 312, w =>
+            {
+                lock (_PeopleLock)
+                {
+                    var members = workgroup.Members.Where(m => users == null || users.Contains(m.Key, StringComparer.OrdinalIgnoreCase)).ToList();
+                    w.Write(members.Count);
+                    foreach (var member in members)
+                    {
+                        w.Write(workgroup.Name).Write(member.Key).Write(DisplayNameOf(member.Key)).Write(member.Value);
+                    }
+                }
+            });
+        }
+
+        private const long WorkgroupActiveMembers = 512;
+
+        /// <summary>
+        /// Workgroup details: the workgroups, a topic, whether to watch, two representation types
+        /// and, for a query, the bits of the attributes wanted. A query is answered with the
+        /// details of each workgroup; a watch alone with the error block only.
+        /// </summary>
+        private void AnswerWorkgroupDetails(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string[] names = reader.ReadStrings();
+            reader.ReadInt32();
+            bool watch = reader.ReadBoolean();
+            reader.ReadInt32();
+            reader.ReadInt32();
+            long? bits = reader.BaseStream.Position != reader.BaseStream.Length ? reader.ReadInt64() : (long?)null;
+            lock (_PeopleLock)
+            {
+                string unknown = names.FirstOrDefault(n => WorkgroupNamed(n) == null);
+                if (unknown != null)
+                {
+                    Failure(InvalidArgument, "The workgroup is not known to this server: " + unknown).SendTo(null, writer);
+                    return;
+                }
+                if (watch)
+                {
+                    connection.WatchedWorkgroups.UnionWith(names);
+                }
+                else if (names.Length == 0)
+                {
+                    connection.WatchedWorkgroups.Clear();
+                }
+                else
+                {
+                    connection.WatchedWorkgroups.ExceptWith(names);
+                }
+                Error.Success.SendTo(null, writer);
+                if (bits != null)
+                {
+                    writer.Write((uint)names.Length);
+                    foreach (string name in names)
+                    {
+                        WriteWorkgroupDetails(writer, WorkgroupNamed(name), bits.Value);
+                    }
+                }
+            }
+        }
+
+        /// <summary>The "Parameterized" form of a workgroup's details: the bits present, then each bit and its value.</summary>
+        private void WriteWorkgroupDetails(NotifierWriter writer, PeopleWorkgroup workgroup, long bits)
+        {
+            writer.Write("Parameterized").Write(workgroup.Name).Write(bits);
+            for (long bit = 1; bit <= 262144; bit <<= 1)
+            {
+                if ((bits & bit) == 0)
+                {
+                    continue;
+                }
+                writer.Write(bit);
+                switch (bit)
+                {
+                    case 1: writer.Write(workgroup.Extension); break;
+                    case 2: writer.Write(workgroup.Flags.Contains('Q')); break;
+                    case 4: writer.Write(workgroup.Flags.Contains('M')); break;
+                    case 8: writer.Write(workgroup.QueueType); break;
+                    case 16: writer.Write(workgroup.Flags.Contains('A')); break;
+                    case 32: writer.Write(workgroup.Flags.Contains('I')); break;
+                    case 64: writer.Write(workgroup.Flags.Contains('W')); break;
+                    case 128: writer.Write(workgroup.Supervisors); break;
+                    case 256: writer.Write(workgroup.Members.Select(m => m.Key).ToArray()); break;
+                    case 512: writer.Write(workgroup.Members.Where(m => m.Value).Select(m => m.Key).ToArray()); break;
+                    case 1024: writer.Write(workgroup.WrapUpTimeout); break;
+                    case 2048:
+                        writer.Write(workgroup.WrapUpCodes.Length);
+                        foreach (string[] code in workgroup.WrapUpCodes)
+                        {
+                            writer.Write(code[0]).Write(code[1]).Write(code[2]);
+                        }
+                        break;
+                    case 65536: writer.Write(workgroup.Flags.Contains('R')); break;
+                    case 131072: writer.Write(0); break;
+                    case 262144: writer.Write(0); break;
+                    default: writer.Write(string.Empty); break; // the ring tones
+                }
+            }
+        }
+
         /// <summary>The status keys a user may have (every key when people.txt names none for the user).</summary>
         private List<string> AllowedStatusesOf(string userId)
         {
@@ -817,6 +1275,10 @@ namespace PELMEDEX.StandIn
             public HashSet<string> WatchedAllowedStatuses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public HashSet<string> WatchedUserEntries = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public bool WatchingButtons;
+            public bool WatchingUserSettings;
+            public bool WatchingOwnActivations;
+            public HashSet<string> WatchedActivationWorkgroups = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public HashSet<string> WatchedWorkgroups = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
     }
 }
