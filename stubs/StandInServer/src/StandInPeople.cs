@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Serialization;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.People.Internal.Messages;
 using PELMEDEX.ThinBridge;
@@ -76,12 +77,17 @@ namespace PELMEDEX.StandIn
         private readonly List<string> _ButtonActivations = new List<string>();
         private readonly List<PeopleWorkgroup> _Workgroups = new List<PeopleWorkgroup>();
         private readonly Dictionary<string, Dictionary<string, string[]>> _UserSettings = new Dictionary<string, Dictionary<string, string[]>>(StringComparer.OrdinalIgnoreCase);
+        private readonly HashSet<string> _Licenses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<string[]> _ResponseItems = new List<string[]>();
+        private readonly List<XMLRxDoc> _ResponseDocuments = new List<XMLRxDoc>();
+        private readonly Dictionary<string, string> _UserResponseDocuments = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> _VoicePrompts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<string>> _AllowedStatuses = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 313, 315, 314, 312, 132);
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 313, 315, 314, 312, 132, 250, 251, 434, 435, 436, 76);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -133,6 +139,19 @@ namespace PELMEDEX.StandIn
                         break;
                     case "setting":
                         SettingsOf(f[1].Trim())[f[2].Trim()] = f[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        break;
+                    case "license":
+                        _Licenses.Add(f[1].Trim());
+                        break;
+                    case "response":
+                        _ResponseItems.Add(new[] { f[1].Trim(), f[2], f[3] });
+                        break;
+                    case "responsedoc":
+                        _ResponseDocuments.Add(new XMLRxDoc
+                        {
+                            Title = f[1], Description = f[2], Server = "standin", Guid = Guid.NewGuid().ToString(),
+                            Items = f[3].Split(';').Select(i => i.Split(':')).Select(i => new XMLRxItem { Title = i[0], Name = i[0], Type = "message", Text = i[1], Guid = Guid.NewGuid().ToString(), Shortcut = string.Empty, Keywords = new string[0] }).ToList()
+                        });
                         break;
                     case "entry":
                         _LookupEntries.Add(f.Skip(1).ToArray());
@@ -438,6 +457,35 @@ namespace PELMEDEX.StandIn
                     break;
                 case 132:
                     AnswerWorkgroupDetails(connection, reader, writer);
+                    break;
+                case 250:
+                    AnswerLicenseOperation(connection, reader, writer);
+                    break;
+                case 251:
+                    // Watching the licences the user holds: there are none, as the stand-in grants none.
+                    connection.WatchingLicenses = reader.ReadBoolean();
+                    if (connection.WatchingLicenses)
+                    {
+                        reader.ReadStrings();
+                    }
+                    Error.Success.SendTo(null, writer);
+                    if (connection.WatchingLicenses)
+                    {
+                        writer.Write(new string[0]);
+                    }
+                    break;
+                case 434:
+                    AnswerResponses(reader.ReadString(), writer);
+                    break;
+                case 435:
+                    AnswerSaveUserDocument(connection, reader, writer);
+                    break;
+                case 436:
+                    connection.WatchingResponses = reader.ReadBoolean();
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case 76:
+                    AnswerVoicePrompts(connection, reader, writer);
                     break;
                 case 832:
                     {
@@ -1176,6 +1224,197 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        /// <summary>
+        /// A licence operation: a count, then each licence's name and kind (0 query, 1 request,
+        /// 2 replace, 4 release). Standing in for a licence server, the stand-in grants none: a
+        /// licence asked for is unavailable (3), one queried or released is not assigned (2), and
+        /// a licence it does not know is a feature unavailable (8). The user's sessions watching
+        /// licences are then told the licences held (event 253: none).
+        /// </summary>
+        private void AnswerLicenseOperation(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var requests = new List<KeyValuePair<string, int>>();
+            for (int i = reader.ReadInt32(); i > 0; i--)
+            {
+                requests.Add(new KeyValuePair<string, int>(reader.ReadString(), reader.ReadInt32()));
+            }
+            Error.Success.SendTo(null, writer);
+            writer.Write(requests.Count);
+            lock (_PeopleLock)
+            {
+                foreach (var request in requests)
+                {
+                    int status = !_Licenses.Contains(request.Key) ? 8 : (request.Value == 1 || request.Value == 2) ? 3 : 2;
+                    writer.Write(request.Key).Write(1).Write(status).Write(0);
+                }
+            }
+            string userId = connection.User.Id;
+            AfterReply(connection, () =>
+            {
+                foreach (var watcher in LoggedIn().Where(c => c.WatchingLicenses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+                {
+                    Push(watcher, 253, w => w.Write(new string[0]));
+                }
+            });
+        }
+
+        /// <summary>The responses a user has, as the XML of the library's RxData: the server documents, messages, URLs and files, and the user's own document.</summary>
+        private void AnswerResponses(string userId, NotifierWriter writer)
+        {
+            var data = new XMLRxData { Server = "standin", InitCollapsed = false };
+            lock (_PeopleLock)
+            {
+                if (!_Statuses.ContainsKey(userId))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + userId).SendTo(null, writer);
+                    return;
+                }
+                data.XMLServerDocs.AddRange(_ResponseDocuments);
+                foreach (string[] item in _ResponseItems)
+                {
+                    var legacy = new XMLRxLegacyItem { Title = item[1], Text = item[2] };
+                    (item[0] == "url" ? data.XMLUrls : item[0] == "file" ? data.XMLFiles : data.XMLMessages).Add(legacy);
+                }
+                string userDocument;
+                if (_UserResponseDocuments.TryGetValue(userId, out userDocument))
+                {
+                    using (var text = new StringReader(userDocument))
+                    {
+                        data.XMLUserDoc = (XMLRxDoc)new XmlSerializer(typeof(XMLRxDoc)).Deserialize(text);
+                    }
+                }
+            }
+            using (var text = new StringWriter(CultureInfo.InvariantCulture))
+            {
+                new XmlSerializer(typeof(XMLRxData)).Serialize(text, data);
+                Error.Success.SendTo(null, writer);
+                writer.Write(text.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Saves a user's own response document (1, the user, the document's XML); a user may save
+        /// only their own. The user's sessions watching responses get event 421 (a plain-titled
+        /// user document change).
+        /// </summary>
+        private void AnswerSaveUserDocument(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            reader.ReadInt32();
+            string userId = reader.ReadString();
+            string xml = reader.ReadString();
+            XMLRxDoc document;
+            try
+            {
+                using (var text = new StringReader(xml))
+                {
+                    document = (XMLRxDoc)new XmlSerializer(typeof(XMLRxDoc)).Deserialize(text);
+                }
+            }
+            catch (InvalidOperationException ex)
+            {
+                Failure(InvalidArgument, "The response document is not valid: " + ex.Message).SendTo(null, writer);
+                return;
+            }
+            if (!string.Equals(userId, connection.User.Id, StringComparison.OrdinalIgnoreCase))
+            {
+                Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "A user may save only their own response document.").SendTo(null, writer);
+                return;
+            }
+            lock (_PeopleLock)
+            {
+                _UserResponseDocuments[userId] = xml;
+            }
+            Error.Success.SendTo(null, writer);
+            AfterReply(connection, () =>
+            {
+                foreach (var watcher in LoggedIn().Where(c => c.WatchingResponses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+                {
+                    Push(watcher, 421, w => w.Write(1).Write(1).Write(0).Write(1).Write(document.Title ?? string.Empty).Write(xml));
+                }
+            });
+        }
+
+        /// <summary>Adds an interaction message to the responses (as an administrator would) and tells the sessions watching responses (event 421).</summary>
+        public void AddResponseMessage(string title, string text)
+        {
+            lock (_PeopleLock)
+            {
+                _ResponseItems.Add(new[] { "message", title, text });
+            }
+            foreach (var watcher in LoggedIn().Where(c => c.WatchingResponses))
+            {
+                Push(watcher, 421, w => w.Write(0).Write(1).Write(0).Write(1).Write(title).Write(text));
+            }
+        }
+
+        /// <summary>
+        /// Manages a user's voice prompt: its type (19 to 25, or 999 for all), the actions (1
+        /// record, 2 commit, 4 preview, 8 clear, 16 cancel) and an async flag. Recording needs the
+        /// session's station; a commit needs a recording, a preview a prompt.
+        /// </summary>
+        private void AnswerVoicePrompts(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var request = new ManageVoicePromptsRequest();
+            request.ReadFrom(null, reader);
+            var response = new ManageVoicePromptsResponse();
+            int type = (int)request.PromptType;
+            int actions = (int)request.Actions;
+            var types = type == 999 ? Enumerable.Range(19, 7).ToList() : new List<int> { type };
+            lock (_PeopleLock)
+            {
+                foreach (int promptType in types)
+                {
+                    string key = connection.User.Id + "|" + promptType.ToString(CultureInfo.InvariantCulture);
+                    string state;
+                    _VoicePrompts.TryGetValue(key, out state);
+                    state = state ?? string.Empty;
+                    if ((actions & 1) != 0)
+                    {
+                        if (string.IsNullOrEmpty(connection.Station))
+                        {
+                            response.Error = Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_STATION, "A voice prompt is recorded through a station; the session has none.");
+                            break;
+                        }
+                        state = state.Replace("recording", string.Empty) + "recording";
+                    }
+                    if ((actions & 2) != 0)
+                    {
+                        if (!state.Contains("recording"))
+                        {
+                            response.Error = Failure(InvalidArgument, "There is no recording to commit.");
+                            break;
+                        }
+                        state = "prompt";
+                    }
+                    if ((actions & 4) != 0 && state.Length == 0 && type != 999)
+                    {
+                        response.Error = Failure(InvalidArgument, "There is no voice prompt to preview.");
+                        break;
+                    }
+                    if ((actions & 8) != 0)
+                    {
+                        state = state.Replace("prompt", string.Empty);
+                    }
+                    if ((actions & 16) != 0)
+                    {
+                        state = state.Replace("recording", string.Empty);
+                    }
+                    _VoicePrompts[key] = state;
+                }
+            }
+            response.SendTo(null, writer);
+        }
+
+        /// <summary>Whether a user has a voice prompt of a type (19 to 25) committed, and whether one is being recorded.</summary>
+        public string VoicePromptState(string userId, int promptType)
+        {
+            lock (_PeopleLock)
+            {
+                string state;
+                return _VoicePrompts.TryGetValue(userId + "|" + promptType.ToString(CultureInfo.InvariantCulture), out state) ? state : string.Empty;
+            }
+        }
+
         /// <summary>The status keys a user may have (every key when people.txt names none for the user).</summary>
         private List<string> AllowedStatusesOf(string userId)
         {
@@ -1277,6 +1516,8 @@ namespace PELMEDEX.StandIn
             public bool WatchingButtons;
             public bool WatchingUserSettings;
             public bool WatchingOwnActivations;
+            public bool WatchingLicenses;
+            public bool WatchingResponses;
             public HashSet<string> WatchedActivationWorkgroups = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public HashSet<string> WatchedWorkgroups = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
