@@ -556,6 +556,38 @@ namespace PELMEDEX.StandIn
             PushStatusMessages(26, message);
         }
 
+        /// <summary>
+        /// Puts a new icon for a status message in the file store and tells the watching sessions
+        /// (event 20: the whole table, then a flag for each message whose icon changed).
+        /// </summary>
+        public void ChangeStatusMessageIcon(string key, byte[] icon)
+        {
+            PeopleStatusMessage changed;
+            lock (_PeopleLock)
+            {
+                changed = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
+            }
+            PutFile(changed.IconFile, icon);
+            foreach (var watcher in LoggedIn().Where(c => c.WatchingStatusMessages))
+            {
+                Push(watcher, 20, w =>
+                {
+                    lock (_PeopleLock)
+                    {
+                        w.Write((uint)_StatusMessages.Count);
+                        foreach (var message in _StatusMessages)
+                        {
+                            WriteStatusMessage(w, message);
+                        }
+                        foreach (var message in _StatusMessages)
+                        {
+                            w.Write(message == changed);
+                        }
+                    }
+                });
+            }
+        }
+
         private void PushStatusMessages(int eventId, PeopleStatusMessage message)
         {
             foreach (var watcher in LoggedIn().Where(c => c.WatchingStatusMessages))

@@ -13,6 +13,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>Licences, response management and voice prompts against the stand-in.</summary>
     public class LicenseResponseAndPromptTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public LicenseResponseAndPromptTests(StandInFixture fixture)
@@ -67,9 +70,9 @@ namespace PELMEDEX.Tests.Part010
                 responses.StartWatching();
                 responses.UserDocument.AddResponseItem(new EditableResponseItem(ResponseItemType.Message, "Thanks", "Thank you for calling."));
                 responses.SaveUserDocument();
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Count > 0; }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Count > 0; }, Patience));
                 _Fixture.Server.AddResponseMessage("Goodbye", "Have a nice day.");
-                Assert.True(StandInFixture.WaitFor(() => responses.InteractionMessages.Any(m => m.Name == "Goodbye")));
+                Assert.True(StandInFixture.WaitFor(() => responses.InteractionMessages.Any(m => m.Name == "Goodbye"), Patience));
                 responses.StopWatching();
 
                 using (var again = _Fixture.Connect("bob", "bob-secret"))
@@ -94,7 +97,7 @@ namespace PELMEDEX.Tests.Part010
 
                 AsyncCompletedEventArgsHolder done = new AsyncCompletedEventArgsHolder();
                 prompts.ManageVoicePromptsAsync(VoicePromptActionTypes.Commit, VoicePromptType.Greeting, (s, e) => done.Args = e, null);
-                Assert.True(StandInFixture.WaitFor(() => done.Args != null));
+                Assert.True(StandInFixture.WaitFor(() => done.Args != null, Patience));
                 Assert.Null(done.Args.Error);
                 Assert.Equal("prompt", _Fixture.Server.VoicePromptState("carol", 23));
                 prompts.ManageVoicePrompts(VoicePromptActionTypes.Preview, VoicePromptType.Greeting);

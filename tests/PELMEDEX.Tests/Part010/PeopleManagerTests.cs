@@ -11,6 +11,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>The people manager of a connected session: display names and lookups against the stand-in.</summary>
     public class PeopleManagerTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public PeopleManagerTests(StandInFixture fixture)
@@ -28,7 +31,7 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal(16, StatusMessageDetails.DefaultAvailableIcon.Width);
 
                 // people.txt gives "Name Format = 2" (last, first middle) through event 541.
-                Assert.True(StandInFixture.WaitFor(() => people.GetDisplayName("Ann", "B", "Lee", "ann", null, null, null) == "Lee, Ann B"));
+                Assert.True(StandInFixture.WaitFor(() => people.GetDisplayName("Ann", "B", "Lee", "ann", null, null, null) == "Lee, Ann B", Patience));
                 Assert.Equal("ann", people.GetDisplayName(null, null, null, "ann", "7001", null, "sip:ann"));
                 Assert.Equal("sip:ann", people.GetDisplayName(null, null, null, null, null, null, "sip:ann"));
             }
@@ -51,7 +54,7 @@ namespace PELMEDEX.Tests.Part010
 
                 GetLookupEntriesCompletedEventArgs done = null;
                 people.GetLookupEntriesAsync(new[] { LookupEntryType.Workgroup }, new[] { LookupEntryProperty.DisplayName }, LookupComparisonType.Wildcards, "Sup*", 10, (s, e) => done = e, null);
-                Assert.True(StandInFixture.WaitFor(() => done != null));
+                Assert.True(StandInFixture.WaitFor(() => done != null, Patience));
                 Assert.Null(done.Error);
                 Assert.Equal("Support", done.LookupEntriesDetails.LookupEntries.Single().EntryId);
                 Assert.Equal(LookupEntryType.Workgroup, done.LookupEntriesDetails.LookupEntries.Single().LookupEntryType);

@@ -11,6 +11,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>The status message table and users' statuses against the stand-in.</summary>
     public class StatusTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public StatusTests(StandInFixture fixture)
@@ -35,14 +38,17 @@ namespace PELMEDEX.Tests.Part010
 
                 // The icon comes from the server's file store; until it is there the stock one shows.
                 _Fixture.Server.PutFile("icons/lunch.ico", BlankIcon(32));
-                Assert.True(StandInFixture.WaitFor(() => list["At lunch"].Icon != null && list["At lunch"].Icon.Width == 32));
+                Assert.True(StandInFixture.WaitFor(() => list["At lunch"].Icon != null && list["At lunch"].Icon.Width == 32, Patience));
+                _Fixture.Server.ChangeStatusMessageIcon("At lunch", BlankIcon(48));
+                Assert.True(StandInFixture.WaitFor(() => list["At lunch"].Icon.Width == 48, Patience));
+                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Changed.ContainsKey("At lunch") && e.Changed["At lunch"].Contains(StatusMessageProperty.Icon)); }, Patience));
 
                 _Fixture.Server.AddStatusMessage("In training", "In training", "SN", 40);
-                Assert.True(StandInFixture.WaitFor(() => list.IsValidStatus("In training")));
+                Assert.True(StandInFixture.WaitFor(() => list.IsValidStatus("In training"), Patience));
                 _Fixture.Server.ChangeStatusMessageText("In training", "Training");
-                Assert.True(StandInFixture.WaitFor(() => list["In training"].MessageText == "Training"));
+                Assert.True(StandInFixture.WaitFor(() => list["In training"].MessageText == "Training", Patience));
                 _Fixture.Server.DeleteStatusMessage("In training");
-                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Removed.Contains("In training")); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Removed.Contains("In training")); }, Patience));
                 Assert.False(list.IsValidStatus("In training"));
                 lock (events)
                 {
@@ -63,9 +69,9 @@ namespace PELMEDEX.Tests.Part010
                 var changedUsers = new List<string>();
                 watched.WatchedObjectsChanged += (s, e) => { lock (changedUsers) changedUsers.AddRange(e.Changed.Keys); };
                 watched.StartWatching(new[] { "dave" });
-                Assert.True(StandInFixture.WaitFor(() => watched["dave"].StatusMessageDetails.Id == "Gone home"));
+                Assert.True(StandInFixture.WaitFor(() => watched["dave"].StatusMessageDetails.Id == "Gone home", Patience));
                 watched.ChangeWatchedUsers(new[] { "carol" }, new[] { "dave" }, false);
-                Assert.True(StandInFixture.WaitFor(() => watched.IsWatching("carol") && watched["carol"].StatusMessageDetails.Id == "Available"));
+                Assert.True(StandInFixture.WaitFor(() => watched.IsWatching("carol") && watched["carol"].StatusMessageDetails.Id == "Available", Patience));
                 Assert.False(watched.IsWatching("dave"));
                 Assert.Contains("7003", watched["carol"].Stations);
 
@@ -74,18 +80,18 @@ namespace PELMEDEX.Tests.Part010
                 list.StartWatching();
                 var update = new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Away from desk"], Notes = "dentist" };
                 update.UpdateRequest();
-                Assert.True(StandInFixture.WaitFor(() => watched["carol"].StatusMessageDetails.Id == "Away from desk"));
+                Assert.True(StandInFixture.WaitFor(() => watched["carol"].StatusMessageDetails.Id == "Away from desk", Patience));
                 Assert.Equal("dentist", watched["carol"].Notes);
-                Assert.True(StandInFixture.WaitFor(() => { lock (changedUsers) return changedUsers.Contains("carol"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changedUsers) return changedUsers.Contains("carol"); }, Patience));
 
                 var own = new UserStatusList(people);
                 Assert.Equal("Away from desk", own.GetUserStatus("carol").StatusMessageDetails.Id);
                 GetUserStatusCompletedEventArgs done = null;
                 own.GetUserStatusAsync("bob", (s, e) => done = e, null);
-                Assert.True(StandInFixture.WaitFor(() => done != null));
+                Assert.True(StandInFixture.WaitFor(() => done != null, Patience));
                 Assert.Equal("At lunch", done.UserStatus.StatusMessageDetails.Id);
                 Assert.Equal("back at one", done.UserStatus.Notes);
-                Assert.Throws<IceLibException>(() => own.GetUserStatus("nobody"));
+                Assert.Equal("The user status could not be got.", Assert.Throws<IceLibException>(() => own.GetUserStatus("nobody")).Message);
 
                 new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Available"], Notes = "back" }.UpdateRequest();
                 Assert.Equal("dentist", own.GetPreviousStatusInfo()["carol"].Notes);
@@ -108,9 +114,9 @@ namespace PELMEDEX.Tests.Part010
                 var presence = new List<string>();
                 watched.WatchedObjectsChanged += (s, e) => { lock (presence) presence.AddRange(e.Changed.Where(c => c.Value.SequenceEqual(new[] { UserStatusProperty.PresenceServer })).Select(c => c.Key)); };
                 watched.StartWatching(new[] { "alice" });
-                Assert.True(StandInFixture.WaitFor(() => watched["alice"].PresenceServer == "presence-one"));
+                Assert.True(StandInFixture.WaitFor(() => watched["alice"].PresenceServer == "presence-one", Patience));
                 _Fixture.Server.SetPresenceServerState("presence-one", false);
-                Assert.True(StandInFixture.WaitFor(() => { lock (presence) return presence.Contains("alice"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (presence) return presence.Contains("alice"); }, Patience));
                 _Fixture.Server.SetPresenceServerState("presence-one", true);
             }
         }
@@ -131,9 +137,9 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal(2, allowed.GetList().Count);
 
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "Away from desk");
-                Assert.True(StandInFixture.WaitFor(() => allowed.CanHaveStatus("bob", "Away from desk")));
+                Assert.True(StandInFixture.WaitFor(() => allowed.CanHaveStatus("bob", "Away from desk"), Patience));
                 Assert.False(allowed.CanHaveStatus("bob", "At lunch"));
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("bob"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("bob"); }, Patience));
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "At lunch", "Gone home");
 
                 allowed.StopWatching();

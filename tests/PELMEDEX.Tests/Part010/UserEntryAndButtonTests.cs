@@ -12,6 +12,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>User entries and custom buttons against the stand-in.</summary>
     public class UserEntryAndButtonTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public UserEntryAndButtonTests(StandInFixture fixture)
@@ -33,10 +36,10 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal("Stand-In Inc", entries["carol"].Company);
 
                 _Fixture.Server.SetUserDepartment("bob", "Escalations");
-                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Changed.ContainsKey("bob") && e.Changed["bob"].Contains(UserEntryProperty.Department)); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Changed.ContainsKey("bob") && e.Changed["bob"].Contains(UserEntryProperty.Department)); }, Patience));
                 Assert.Equal("Escalations", entries["bob"].Department);
                 _Fixture.Server.DeleteUserEntry("carol");
-                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Removed.Contains("carol")); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (events) return events.Any(e => e.Removed.Contains("carol")); }, Patience));
 
                 entries.StopWatching();
                 Assert.False(entries.IsWatching());
@@ -66,7 +69,7 @@ namespace PELMEDEX.Tests.Part010
 
                 // The CRM button is deactivated after use; the change comes as an event.
                 buttons.ActivateButtonAction("crm");
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("crm"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("crm"); }, Patience));
                 Assert.False(buttons["crm"].Enabled);
                 Assert.ThrowsAny<IceLibException>(() => buttons.ActivateButtonAction("crm"));
                 Assert.ThrowsAny<IceLibException>(() => buttons.ActivateButtonAction("nothing"));

@@ -11,6 +11,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>The user's own settings, rights, data and access lists against the stand-in.</summary>
     public class UserSettingsTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public UserSettingsTests(StandInFixture fixture)
@@ -33,7 +36,7 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Empty(settings.GetAttributeAsStrings("Colours"));
 
                 settings.SetAttributeFromStrings("Colours", new[] { "red", "blue" });
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("Colours"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("Colours"); }, Patience));
                 Assert.Equal(new[] { "red", "blue" }, settings.GetAttributeAsStrings("Colours"));
 
                 // The user's other session sees it too, and so does an administrator's change.
@@ -41,7 +44,7 @@ namespace PELMEDEX.Tests.Part010
                 otherSettings.StartWatching(new[] { "Colours" });
                 Assert.Equal(new[] { "red", "blue" }, otherSettings.GetAttributeAsStrings("Colours"));
                 _Fixture.Server.SetUserSetting("alice", "Colours", "green");
-                Assert.True(StandInFixture.WaitFor(() => otherSettings.GetAttributeAsString("Colours") == "green"));
+                Assert.True(StandInFixture.WaitFor(() => otherSettings.GetAttributeAsString("Colours") == "green", Patience));
                 otherSettings.StopWatching();
 
                 Assert.ThrowsAny<IceLibException>(() => settings.SetAttributeFromStrings("Workgroups", new[] { "Support" }));

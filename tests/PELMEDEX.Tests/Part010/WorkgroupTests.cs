@@ -11,6 +11,9 @@ namespace PELMEDEX.Tests.Part010
     /// <summary>Workgroup activations and details against the stand-in.</summary>
     public class WorkgroupTests : IClassFixture<StandInFixture>
     {
+        /// <summary>How long to wait for an event: generous, as the tests run side by side on a busy machine.</summary>
+        private const int Patience = 15000;
+
         private readonly StandInFixture _Fixture;
 
         public WorkgroupTests(StandInFixture fixture)
@@ -34,7 +37,7 @@ namespace PELMEDEX.Tests.Part010
                 list.WatchedObjectsChanged += (s, e) => { lock (changed) changed.AddRange(e.Changed.Keys); };
                 list.StartWatching(new[] { "Sales", "Support" });
                 new UserWorkgroupActivationUpdate(people, all.Single(a => a.Workgroup == "Sales")) { IsActive = true }.UpdateRequest();
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("Sales"); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains("Sales"); }, Patience));
                 Assert.True(UserWorkgroupActivation.GetUserWorkgroupActivations(people, new[] { "Sales" }).Single());
                 list.StopWatching();
 
@@ -57,15 +60,15 @@ namespace PELMEDEX.Tests.Part010
 
                 GetUserActivationListCompletedEventArgs done = null;
                 activations.GetUserActivationListAsync("Support", (s, e) => done = e, null);
-                Assert.True(StandInFixture.WaitFor(() => done != null));
+                Assert.True(StandInFixture.WaitFor(() => done != null, Patience));
                 Assert.Equal(new[] { "bob", "dave" }, done.WorkgroupActivations.Select(a => a.UserId).ToArray());
 
                 var changes = new List<WorkgroupActivation>();
                 activations.WatchedObjectsChanged += (s, e) => { lock (changes) changes.AddRange(e.Changed); };
                 activations.StartWatching("Sales");
-                Assert.True(StandInFixture.WaitFor(() => activations.GetActivationList("Sales").Count == 3));
+                Assert.True(StandInFixture.WaitFor(() => activations.GetActivationList("Sales").Count == 3, Patience));
                 activations.SetUserActivations(new[] { new WorkgroupActivation("alice", false) }, "Sales");
-                Assert.True(StandInFixture.WaitFor(() => { lock (changes) return changes.Any(c => c.UserId == "alice" && !c.IsActive); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changes) return changes.Any(c => c.UserId == "alice" && !c.IsActive); }, Patience));
                 Assert.False(activations.GetActivationList("Sales").Single(a => a.UserId == "alice").IsActive);
                 activations.SetUserActivations(new[] { new WorkgroupActivation("alice", true) }, "Sales");
                 activations.StopWatching();
@@ -91,7 +94,7 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal(new[] { "bob", "dave" }, details.ActiveMembers.ToArray());
 
                 new WorkgroupActivationList(people).SetUserActivations(new[] { new WorkgroupActivation("dave", false) }, "Support");
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(WorkgroupAttributes.ActiveMembers); }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(WorkgroupAttributes.ActiveMembers); }, Patience));
                 Assert.Equal(new[] { "bob" }, details.ActiveMembers.ToArray());
                 new WorkgroupActivationList(people).SetUserActivations(new[] { new WorkgroupActivation("dave", true) }, "Support");
                 details.StopWatching();
