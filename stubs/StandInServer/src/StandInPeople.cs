@@ -1,7 +1,10 @@
 // Part of the stand-in for the Interaction Center server: the people requests of part 010 (the
-// display-name formats, directory lookups, the status message table, users' statuses and their
-// watches). Each is answered from the state loaded from people.txt and changed as the requests
-// ask; the changes reach the sessions that watch them as the part's events.
+// display-name formats, directory lookups, the status message table, users' statuses and the
+// statuses they may have, user entries, custom buttons, workgroups with their activations and
+// details, user settings, licences, response management and voice prompts). Each is answered
+// from the state loaded from people.txt and changed as the requests ask; the changes reach the
+// sessions that watch them as the part's events. Standing in for a licence server, it grants no
+// licence.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,7 +73,6 @@ namespace PELMEDEX.StandIn
         private readonly List<string> _DisplayFormats = new List<string>();
         private readonly List<PeopleStatusMessage> _StatusMessages = new List<PeopleStatusMessage>();
         private readonly Dictionary<string, PeopleUserStatus> _Statuses = new Dictionary<string, PeopleUserStatus>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, bool> _PresenceServers = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _LookupEntries = new List<string[]>();
         private readonly Dictionary<string, string[]> _UserEntries = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _Buttons = new List<string[]>();
@@ -114,9 +116,6 @@ namespace PELMEDEX.StandIn
                         break;
                     case "status":
                         _Statuses[f[1].Trim()] = new PeopleUserStatus { UserId = f[1].Trim(), Key = f[2], Notes = f[3], Forward = f[4], PresenceServer = f[5].Trim(), SetFlags = (f[3].Length > 0 ? 4 : 0) | (f[4].Length > 0 ? 8 : 0) };
-                        break;
-                    case "presence":
-                        _PresenceServers[f[1].Trim()] = f[2].Trim() == "1";
                         break;
                     case "allowed":
                         _AllowedStatuses[f[1].Trim()] = f[2].Split(',').Select(k => k.Trim()).ToList();
@@ -568,7 +567,7 @@ namespace PELMEDEX.StandIn
                 changed = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
             }
             PutFile(changed.IconFile, icon);
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingStatusMessages))
+            foreach (var watcher in PeopleWatchers(c => c.WatchingStatusMessages))
             {
                 Push(watcher, 20, w =>
                 {
@@ -588,9 +587,18 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        /// <summary>The logged-in sessions that watch something, read under the people lock.</summary>
+        private List<Connection> PeopleWatchers(Func<Connection, bool> watching)
+        {
+            lock (_PeopleLock)
+            {
+                return LoggedIn().Where(watching).ToList();
+            }
+        }
+
         private void PushStatusMessages(int eventId, PeopleStatusMessage message)
         {
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingStatusMessages))
+            foreach (var watcher in PeopleWatchers(c => c.WatchingStatusMessages))
             {
                 Push(watcher, eventId, w =>
                 {
@@ -849,7 +857,7 @@ namespace PELMEDEX.StandIn
             Error.Success.SendTo(null, writer);
             AfterReply(connection, () =>
             {
-                foreach (var watcher in LoggedIn().Where(c => c.WatchedStatuses.Contains(userId)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchedStatuses.Contains(userId)))
                 {
                     PushUserStatuses(watcher, new[] { userId });
                 }
@@ -904,7 +912,7 @@ namespace PELMEDEX.StandIn
 
         private void PushUserEntry(string userId)
         {
-            foreach (var watcher in LoggedIn().Where(c => c.WatchedUserEntries.Contains(userId)))
+            foreach (var watcher in PeopleWatchers(c => c.WatchedUserEntries.Contains(userId)))
             {
                 Push(watcher, 422, w =>
                 {
@@ -966,7 +974,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Sends the custom buttons to the sessions watching them (event 92).</summary>
         private void PushButtons()
         {
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingButtons))
+            foreach (var watcher in PeopleWatchers(c => c.WatchingButtons))
             {
                 Push(watcher, 92, w =>
                 {
@@ -1037,7 +1045,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Sends changed settings of a user to the user's sessions that watch settings (event 70).</summary>
         private void PushUserSettings(string userId, string[] names)
         {
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingUserSettings && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+            foreach (var watcher in PeopleWatchers(c => c.WatchingUserSettings && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
             {
                 Push(watcher, 70, w =>
                 {
@@ -1124,7 +1132,7 @@ namespace PELMEDEX.StandIn
             AfterReply(connection, () =>
             {
                 var users = changes.Select(c => c.Key).ToList();
-                foreach (var watcher in LoggedIn().Where(c => c.WatchingOwnActivations && users.Contains(c.User.Id, StringComparer.OrdinalIgnoreCase)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchingOwnActivations && users.Contains(c.User.Id, StringComparer.OrdinalIgnoreCase)))
                 {
                     string userId = watcher.User.Id;
                     Push(watcher, 310, w =>
@@ -1135,11 +1143,11 @@ namespace PELMEDEX.StandIn
                         }
                     });
                 }
-                foreach (var watcher in LoggedIn().Where(c => c.WatchedActivationWorkgroups.Contains(workgroup.Name)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchedActivationWorkgroups.Contains(workgroup.Name)))
                 {
                     PushWorkgroupActivations(watcher, workgroup, users);
                 }
-                foreach (var watcher in LoggedIn().Where(c => c.WatchedWorkgroups.Contains(workgroup.Name)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchedWorkgroups.Contains(workgroup.Name)))
                 {
                     Push(watcher, 132, w =>
                     {
@@ -1283,7 +1291,7 @@ namespace PELMEDEX.StandIn
             string userId = connection.User.Id;
             AfterReply(connection, () =>
             {
-                foreach (var watcher in LoggedIn().Where(c => c.WatchingLicenses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchingLicenses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
                 {
                     Push(watcher, 253, w => w.Write(new string[0]));
                 }
@@ -1359,7 +1367,7 @@ namespace PELMEDEX.StandIn
             Error.Success.SendTo(null, writer);
             AfterReply(connection, () =>
             {
-                foreach (var watcher in LoggedIn().Where(c => c.WatchingResponses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+                foreach (var watcher in PeopleWatchers(c => c.WatchingResponses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
                 {
                     Push(watcher, 421, w => w.Write(1).Write(1).Write(0).Write(1).Write(document.Title ?? string.Empty).Write(xml));
                 }
@@ -1373,7 +1381,7 @@ namespace PELMEDEX.StandIn
             {
                 _ResponseItems.Add(new[] { "message", title, text });
             }
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingResponses))
+            foreach (var watcher in PeopleWatchers(c => c.WatchingResponses))
             {
                 Push(watcher, 421, w => w.Write(0).Write(1).Write(0).Write(1).Write(title).Write(text));
             }
@@ -1507,13 +1515,11 @@ namespace PELMEDEX.StandIn
         /// <summary>Changes the statuses a user may have (as an administrator would) and tells the sessions watching them (event 23).</summary>
         public void SetAllowedStatuses(string userId, params string[] keys)
         {
-            List<Connection> watchers;
             lock (_PeopleLock)
             {
                 _AllowedStatuses[userId] = keys.ToList();
-                watchers = LoggedIn().Where(c => c.WatchedAllowedStatuses.Contains(userId)).ToList();
             }
-            foreach (var watcher in watchers)
+            foreach (var watcher in PeopleWatchers(c => c.WatchedAllowedStatuses.Contains(userId)))
             {
                 Push(watcher, 23, w =>
                 {
@@ -1529,11 +1535,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Brings a presence server up or down (as its outage would) and tells the sessions watching statuses (event 24).</summary>
         public void SetPresenceServerState(string name, bool up)
         {
-            lock (_PeopleLock)
-            {
-                _PresenceServers[name] = up;
-            }
-            foreach (var watcher in LoggedIn().Where(c => c.WatchedStatuses.Count > 0))
+            foreach (var watcher in PeopleWatchers(c => c.WatchedStatuses.Count > 0))
             {
                 Push(watcher, 24, w => w.Write((uint)1).Write(name).Write(up));
             }
