@@ -59,6 +59,7 @@ namespace PELMEDEX.Tests.Part010
                 var changed = new List<ResponseChangedEventArgs>();
                 responses.ResponseAdded += (s, e) => { lock (added) added.Add(e); };
                 responses.ResponseChanged += (s, e) => { lock (changed) changed.Add(e); };
+                Assert.Equal("The responses are not ready yet.", Assert.Throws<InvalidOperationException>(() => responses.InteractionMessages).Message);
                 responses.GetAvailableResponses();
                 Assert.Equal("Hello, how can I help you?", responses.InteractionMessages.Single(m => m.Name == "Greeting").Value);
                 Assert.Equal("http://help.standin.localhost/desk", responses.InteractionUrls.Single().Value);
