@@ -96,10 +96,10 @@ namespace PELMEDEX.Tests.Part010
                 prompts.ManageVoicePrompts(VoicePromptActionTypes.Record, VoicePromptType.Greeting);
                 Assert.Equal("recording", _Fixture.Server.VoicePromptState("carol", 23));
 
-                AsyncCompletedEventArgsHolder done = new AsyncCompletedEventArgsHolder();
-                prompts.ManageVoicePromptsAsync(VoicePromptActionTypes.Commit, VoicePromptType.Greeting, (s, e) => done.Args = e, null);
-                Assert.True(StandInFixture.WaitFor(() => done.Args != null, Patience));
-                Assert.Null(done.Args.Error);
+                System.ComponentModel.AsyncCompletedEventArgs done = null;
+                prompts.ManageVoicePromptsAsync(VoicePromptActionTypes.Commit, VoicePromptType.Greeting, (s, e) => done = e, null);
+                Assert.True(StandInFixture.WaitFor(() => done != null, Patience));
+                Assert.Null(done.Error);
                 Assert.Equal("prompt", _Fixture.Server.VoicePromptState("carol", 23));
                 prompts.ManageVoicePrompts(VoicePromptActionTypes.Preview, VoicePromptType.Greeting);
                 prompts.ManageVoicePrompts(VoicePromptActionTypes.Clear, VoicePromptType.All);
@@ -108,11 +108,6 @@ namespace PELMEDEX.Tests.Part010
                 stationless.ChangeStation(new StationlessSettings());
                 Assert.ThrowsAny<IceLibException>(() => new VoicePrompts(PeopleManager.GetInstance(stationless)).ManageVoicePrompts(VoicePromptActionTypes.Record, VoicePromptType.Name));
             }
-        }
-
-        private class AsyncCompletedEventArgsHolder
-        {
-            public volatile System.ComponentModel.AsyncCompletedEventArgs Args;
         }
     }
 }
