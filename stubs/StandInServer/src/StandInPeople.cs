@@ -77,7 +77,7 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, string[]> _UserEntries = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _Buttons = new List<string[]>();
         private readonly List<string> _ButtonActivations = new List<string>();
-        private readonly List<PeopleWorkgroup> _Workgroups = new List<PeopleWorkgroup>();
+        private readonly List<PeopleWorkgroup> _PeopleWorkgroups = new List<PeopleWorkgroup>();
         private readonly Dictionary<string, Dictionary<string, string[]>> _UserSettings = new Dictionary<string, Dictionary<string, string[]>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> _Licenses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _ResponseItems = new List<string[]>();
@@ -127,7 +127,7 @@ namespace PELMEDEX.StandIn
                         _Buttons.Add(f.Skip(1).ToArray());
                         break;
                     case "workgroup":
-                        _Workgroups.Add(new PeopleWorkgroup
+                        _PeopleWorkgroups.Add(new PeopleWorkgroup
                         {
                             Name = f[1].Trim(), Extension = f[2], QueueType = f[3], Flags = f[4],
                             Supervisors = f[5].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries),
@@ -358,7 +358,7 @@ namespace PELMEDEX.StandIn
                         Error.Success.SendTo(null, writer);
                         lock (_PeopleLock)
                         {
-                            var memberOf = _Workgroups.Where(w => w.IsMember(userId)).ToList();
+                            var memberOf = _PeopleWorkgroups.Where(w => w.IsMember(userId)).ToList();
                             var active = memberOf.Where(w => w.IsActivated(userId)).Select(w => w.Name).ToArray();
                             writer.Write(active);
                             writer.Write(memberOf.Select(w => w.Name).Except(active).ToArray());
@@ -1004,11 +1004,11 @@ namespace PELMEDEX.StandIn
         {
             if (string.Equals(name, "Workgroups", StringComparison.OrdinalIgnoreCase))
             {
-                return _Workgroups.Where(w => w.IsMember(userId)).Select(w => w.Name).ToArray();
+                return _PeopleWorkgroups.Where(w => w.IsMember(userId)).Select(w => w.Name).ToArray();
             }
             if (string.Equals(name, "Supervisors", StringComparison.OrdinalIgnoreCase))
             {
-                return _Workgroups.Where(w => w.Supervisors.Contains(userId, StringComparer.OrdinalIgnoreCase)).Select(w => w.Name).ToArray();
+                return _PeopleWorkgroups.Where(w => w.Supervisors.Contains(userId, StringComparer.OrdinalIgnoreCase)).Select(w => w.Name).ToArray();
             }
             string[] values;
             return SettingsOf(userId).TryGetValue(name, out values) ? values : new string[0];
@@ -1073,7 +1073,7 @@ namespace PELMEDEX.StandIn
 
         private PeopleWorkgroup WorkgroupNamed(string name)
         {
-            return _Workgroups.FirstOrDefault(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
+            return _PeopleWorkgroups.FirstOrDefault(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
         private string DisplayNameOf(string userId)
