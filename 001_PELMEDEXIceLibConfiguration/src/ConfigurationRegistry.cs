@@ -212,15 +212,15 @@ namespace PELMEDEX.IceLib.Configuration
             RegisterObjectDetails<Recorder.RecorderConfiguration>(InternalAdminObjectType.RecorderConfiguration);
             RegisterObjectDetails<Recorder.RecorderQuestionnaireConfiguration>(InternalAdminObjectType.RecorderQuestionnaire);
             RegisterObjectDetails<RecordingBeepToneConfiguration>(InternalAdminObjectType.RecordingBeepTone);
-            RegisterObjectDetails<Reporting.ReportCategoryConfiguration>(InternalAdminObjectType.ReportCategory);
-            RegisterObjectDetails<Reporting.ReportCustomDataConfiguration>(InternalAdminObjectType.ReportCustomData);
-            RegisterObjectDetails<Reporting.ReportFlexibleColumnConfiguration>(InternalAdminObjectType.ReportFlexibleColumn);
+            RegisterProvidedObjectDetails<Reporting.ReportCategoryConfiguration>(InternalAdminObjectType.ReportCategory);
+            RegisterProvidedObjectDetails<Reporting.ReportCustomDataConfiguration>(InternalAdminObjectType.ReportCustomData);
+            RegisterProvidedObjectDetails<Reporting.ReportFlexibleColumnConfiguration>(InternalAdminObjectType.ReportFlexibleColumn);
             RegisterObjectDetails<ReportLogConfiguration>(InternalAdminObjectType.ReportLog);
-            RegisterObjectDetails<Reporting.ReportMasterConfiguration>(InternalAdminObjectType.ReportMaster);
-            RegisterObjectDetails<Reporting.ReportParameterConfiguration>(InternalAdminObjectType.ReportParameter);
-            RegisterObjectDetails<Reporting.ReportSectionConfiguration>(InternalAdminObjectType.ReportSection);
-            RegisterObjectDetails<Reporting.ReportSystemSettingConfiguration>(InternalAdminObjectType.ReportSystemSetting);
-            RegisterObjectDetails<Reporting.ReportTableConfiguration>(InternalAdminObjectType.ReportTable);
+            RegisterProvidedObjectDetails<Reporting.ReportMasterConfiguration>(InternalAdminObjectType.ReportMaster);
+            RegisterProvidedObjectDetails<Reporting.ReportParameterConfiguration>(InternalAdminObjectType.ReportParameter);
+            RegisterProvidedObjectDetails<Reporting.ReportSectionConfiguration>(InternalAdminObjectType.ReportSection);
+            RegisterProvidedObjectDetails<Reporting.ReportSystemSettingConfiguration>(InternalAdminObjectType.ReportSystemSetting);
+            RegisterProvidedObjectDetails<Reporting.ReportTableConfiguration>(InternalAdminObjectType.ReportTable);
             RegisterObjectDetails<ResponseManagementDocumentConfiguration>(InternalAdminObjectType.ResponseManagementDocument);
             RegisterObjectDetails<RoleConfiguration>(InternalAdminObjectType.Role);
             RegisterObjectDetails<ScheduleConfiguration>(InternalAdminObjectType.Schedule);
@@ -274,6 +274,17 @@ namespace PELMEDEX.IceLib.Configuration
         private static void RegisterObjectDetails<TConfigurationObject>(InternalAdminObjectType adminObjectType)
         {
             string objectTypeForWire = GetObjectTypeForWire(adminObjectType);
+            ConfigurationMetadataRegistry.RegisterObjectDetails<TConfigurationObject>(
+                adminObjectType, objectTypeForWire, "/*/" + objectTypeForWire);
+        }
+
+        /// <summary>
+        /// Registers an object type that a provider of the client serves (the report metadata): its
+        /// objects carry the admin object type's own name, as the provider writes them.
+        /// </summary>
+        private static void RegisterProvidedObjectDetails<TConfigurationObject>(InternalAdminObjectType adminObjectType)
+        {
+            string objectTypeForWire = adminObjectType.ToString();
             ConfigurationMetadataRegistry.RegisterObjectDetails<TConfigurationObject>(
                 adminObjectType, objectTypeForWire, "/*/" + objectTypeForWire);
         }

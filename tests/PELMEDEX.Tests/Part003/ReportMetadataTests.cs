@@ -1,0 +1,186 @@
+using System;
+using System.Linq;
+using PELMEDEX.IceLib.Configuration;
+using PELMEDEX.IceLib.Configuration.Reporting;
+using PELMEDEX.Tests.Session;
+using Xunit;
+
+namespace PELMEDEX.Tests.Part003
+{
+    /// <summary>The report metadata through part 001's reporting configuration lists, as an administrator edits it.</summary>
+    public class ReportMetadataTests : IClassFixture<StandInFixture>
+    {
+        private const string AgentSummary = "8a0d4e21-5b62-4f70-8c13-2d3e4f5a6b01";
+
+        private readonly StandInFixture _Fixture;
+
+        public ReportMetadataTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        /// <summary>A list's objects as the stand-in has them now (cached again, so that they can be edited).</summary>
+        private static T[] Listed<T, TProperty>(EditableConfigurationList<T, TProperty> list)
+            where T : EditableListConfigurationObject<TProperty>
+            where TProperty : struct
+        {
+            if (list.IsCaching)
+            {
+                list.StopCaching();
+            }
+            list.StartCaching();
+            return list.GetConfigurationList().ToArray();
+        }
+
+        private static T New<T, TProperty>(EditableConfigurationList<T, TProperty> list)
+            where T : EditableListConfigurationObject<TProperty>
+            where TProperty : struct
+        {
+            var created = list.CreateObject();
+            created.PrepareForEdit();
+            created.SetConfigurationId(Guid.NewGuid().ToString());
+            return created;
+        }
+
+        [Fact]
+        public void CategoriesAndReportsListCreateCommitAndDelete()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var manager = ConfigurationManager.GetInstance(session);
+                // The historical report registry that report keys (DSKey) come from.
+                var registry = new HistoricalReportConfigurationList(manager);
+                var agentSummary = registry.CreateObject();
+                agentSummary.PrepareForEdit();
+                agentSummary.SetConfigurationId("101");
+                agentSummary.SetDisplayName("Agent Summary");
+                agentSummary.Commit();
+
+                var categories = new ReportCategoryConfigurationList(manager);
+                Assert.Equal(new[] { "Agent Performance", "Queue Statistics" }, Listed(categories).Select(c => c.Name.Value));
+                var created = New(categories);
+                created.Name.Value = "Campaigns";
+                created.License.Value = "_NO_LICENSE_REQUIRED_";
+                created.Commit();
+                var campaigns = Listed(categories).Single(c => c.Name.Value == "Campaigns");
+                Assert.Equal(3, campaigns.Sequence.Value);
+                Assert.Equal("alice", campaigns.LastModifiedUser.Value);
+
+                var reports = new ReportMasterConfigurationList(manager);
+                Assert.Equal("Agent Summary", Listed(reports).Single().Name.Value);
+                var report = New(reports);
+                report.CategoryId.Value = campaigns.ConfigurationId.Id;
+                report.Name.Value = "Campaign Results";
+                report.License.Value = "_NO_LICENSE_REQUIRED_";
+                report.Commit();
+                var results = Listed(reports).Single(r => r.Name.Value == "Campaign Results");
+                Assert.Equal(campaigns.ConfigurationId.Id, results.CategoryId.Value);
+                Assert.Equal(102, results.DSKey.Value);
+                results.PrepareForEdit();
+                results.Description.Value = "Calls by campaign";
+                results.Commit();
+                Assert.Equal("Calls by campaign", Listed(reports).Single(r => r.Name.Value == "Campaign Results").Description.Value);
+
+                campaigns.PrepareForEdit();
+                campaigns.Description.Value = "Outbound campaigns";
+                campaigns.Commit();
+                Assert.Equal("Outbound campaigns", Listed(categories).Single(c => c.Name.Value == "Campaigns").Description.Value);
+
+                Listed(reports).Single(r => r.Name.Value == "Campaign Results").Delete();
+                Listed(categories).Single(c => c.Name.Value == "Campaigns").Delete();
+                Assert.Equal(new[] { "Agent Performance", "Queue Statistics" }, Listed(categories).Select(c => c.Name.Value));
+                Assert.Equal("Agent Summary", Listed(reports).Single().Name.Value);
+            }
+        }
+
+        [Fact]
+        public void AReportsPartsListCreateCommitAndDelete()
+        {
+            using (var session = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var manager = ConfigurationManager.GetInstance(session);
+
+                var parameters = new ReportParameterConfigurationList(manager);
+                Assert.Equal("Start date", Listed(parameters).Single().Name.Value);
+                var parameter = New(parameters);
+                parameter.ReportId.Value = AgentSummary;
+                parameter.Name.Value = "Workgroup";
+                parameter.FriendlyKey.Value = "workgroup";
+                parameter.AssemblyName.Value = "Reports.Parameters";
+                parameter.ClassName.Value = "Reports.Parameters.WorkgroupParameter";
+                parameter.Commit();
+                var workgroup = Listed(parameters).Single(p => p.Name.Value == "Workgroup");
+                Assert.Equal(2, workgroup.Sequence.Value);
+                workgroup.PrepareForEdit();
+                workgroup.DefaultValue.Value = "Sales";
+                workgroup.Commit();
+                Assert.Equal("Sales", Listed(parameters).Single(p => p.Name.Value == "Workgroup").DefaultValue.Value);
+
+                var tables = new ReportTableConfigurationList(manager);
+                Assert.Equal("AgentActivityLog", Listed(tables).Single().TableName.Value);
+                var table = New(tables);
+                table.ReportId.Value = AgentSummary;
+                table.TableName.Value = "IWrkgrpQueueStats";
+                table.IcDataSource.Value = "IC Tracker";
+                table.Commit();
+
+                var sections = new ReportSectionConfigurationList(manager);
+                Assert.Equal("Totals", Listed(sections).Single().Name.Value);
+                var section = New(sections);
+                section.ReportId.Value = AgentSummary;
+                section.Name.Value = "Details";
+                section.Commit();
+
+                var customData = new ReportCustomDataConfigurationList(manager);
+                Assert.Equal("blue,green", Listed(customData).Single().Data.Value);
+                var data = New(customData);
+                data.ReportId.Value = AgentSummary;
+                data.Name.Value = "PageSize";
+                data.Data.Value = "A4";
+                data.Commit();
+
+                var flexibleColumns = new ReportFlexibleColumnConfigurationList(manager);
+                Assert.Equal("Region", Listed(flexibleColumns).Single().Name.Value);
+                var column = New(flexibleColumns);
+                column.ReportId.Value = AgentSummary;
+                column.Name.Value = "Account";
+                column.ColumnName.Value = "CustomString2";
+                column.Commit();
+
+                Assert.Equal(new[] { "AgentActivityLog", "IWrkgrpQueueStats" }, Listed(tables).Select(t => t.TableName.Value).OrderBy(n => n));
+                Assert.Equal(new[] { "Details", "Totals" }, Listed(sections).Select(s => s.Name.Value).OrderBy(n => n));
+                Assert.Equal("A4", Listed(customData).Single(d => d.Name.Value == "PageSize").Data.Value);
+                Assert.Equal("CustomString2", Listed(flexibleColumns).Single(c => c.Name.Value == "Account").ColumnName.Value);
+
+                Listed(parameters).Single(p => p.Name.Value == "Workgroup").Delete();
+                Listed(tables).Single(t => t.TableName.Value == "IWrkgrpQueueStats").Delete();
+                Listed(sections).Single(s => s.Name.Value == "Details").Delete();
+                Listed(customData).Single(d => d.Name.Value == "PageSize").Delete();
+                Listed(flexibleColumns).Single(c => c.Name.Value == "Account").Delete();
+                Assert.Single(Listed(parameters));
+                Assert.Single(Listed(tables));
+                Assert.Single(Listed(sections));
+                Assert.Single(Listed(customData));
+                Assert.Single(Listed(flexibleColumns));
+            }
+        }
+
+        [Fact]
+        public void SystemSettingsCommit()
+        {
+            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var settingsList = new ReportSystemSettingConfigurationList(ConfigurationManager.GetInstance(session));
+                var settings = Listed(settingsList).Single();
+                Assert.Equal(600, settings.TimeoutPeriod.Value);
+                settings.PrepareForEdit();
+                settings.TimeoutPeriod.Value = 900;
+                settings.FirstDayOfWeek.Value = DayOfWeek.Sunday;
+                settings.Commit();
+                var changed = Listed(settingsList).Single();
+                Assert.Equal(900, changed.TimeoutPeriod.Value);
+                Assert.Equal(DayOfWeek.Sunday, changed.FirstDayOfWeek.Value);
+            }
+        }
+    }
+}
