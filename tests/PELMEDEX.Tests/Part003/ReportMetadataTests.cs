@@ -68,6 +68,11 @@ namespace PELMEDEX.Tests.Part003
 
                 var reports = new ReportMasterConfigurationList(manager);
                 Assert.Equal("Agent Summary", Listed(reports).Single().Name.Value);
+                var taken = New(reports);
+                taken.CategoryId.Value = campaigns.ConfigurationId.Id;
+                taken.Name.Value = "Agent Summary";
+                Assert.Equal("A report named Agent Summary already exists.", Assert.Throws<PELMEDEX.IceLib.IceLibException>(() => taken.Commit()).Message);
+
                 var report = New(reports);
                 report.CategoryId.Value = campaigns.ConfigurationId.Id;
                 report.Name.Value = "Campaign Results";
