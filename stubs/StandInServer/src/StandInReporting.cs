@@ -59,7 +59,6 @@ namespace PELMEDEX.StandIn
         }
 
         private const string ReportingVersionColumn = "version";
-        private const string ReportingUserColumn = "last_modified_user";
         private const string ReportingDateColumn = "last_modified_dateUTC";
         private const string ReportingCommon = " version:int last_modified_user last_modified_dateUTC:date release_version";
 
@@ -123,9 +122,9 @@ namespace PELMEDEX.StandIn
                 "flexible_columns_id report_id name name_resource description description_resource column_name" + ReportingCommon,
                 "flexible_columns_id report_id name name_resource description description_resource column_name last_modified_user >date >result",
                 "flexible_columns_id report_id name name_resource description description_resource column_name version last_modified_user >date >result", null);
-            AddReportingKind("systemsetting", "sprpt_query_system_setting_2", "sprpt_insert_system_setting", "sprpt_update_system_set_by_id", "sprpt_delete_system_setting_by_id",
-                "system_settings_id system_logo_file first_day_of_week:int timeout_period:int" + ReportingCommon,
-                "system_settings_id system_logo_file first_day_of_week timeout_period last_modified_user >date >result",
+            // The system settings are one row, listed and updated only.
+            AddReportingKind("systemsetting", "sprpt_query_system_setting_2", null, "sprpt_update_system_set_by_id", null,
+                "system_settings_id system_logo_file first_day_of_week:int timeout_period:int" + ReportingCommon, string.Empty,
                 "system_settings_id system_logo_file first_day_of_week timeout_period version last_modified_user >date >result", null);
 
             LoadReporting(Path.Combine(folder, "reporting.txt"));
@@ -133,9 +132,12 @@ namespace PELMEDEX.StandIn
             {
                 var current = kind;
                 Procedure(kind.List, call => ListReportingRows(current));
-                Procedure(kind.Insert, call => InsertReportingRow(current, call));
                 Procedure(kind.Update, call => UpdateReportingRow(current, call));
-                Procedure(kind.Delete, call => DeleteReportingRow(current, call));
+                if (kind.Insert != null)
+                {
+                    Procedure(kind.Insert, call => InsertReportingRow(current, call));
+                    Procedure(kind.Delete, call => DeleteReportingRow(current, call));
+                }
             }
             Procedure("GetSiteID", GetSiteId);
             Procedure("GetIntxSumDetail", GetInteractionDetail);
@@ -152,7 +154,7 @@ namespace PELMEDEX.StandIn
                 Update = update,
                 Delete = delete,
                 Columns = columns.Split(' '),
-                InsertParameters = insertParameters.Split(' '),
+                InsertParameters = insertParameters.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries),
                 UpdateParameters = updateParameters.Split(' '),
                 SequenceScope = sequenceScope
             };
@@ -343,10 +345,14 @@ namespace PELMEDEX.StandIn
                     case "-":
                         break;
                     case ">seqno":
-                        int next = kind.Rows.Where(r => kind.SequenceScope == null || string.Equals(ReportingCell(r, kind.SequenceScope), call.Parameters[Array.IndexOf(parameters, kind.SequenceScope)].Value, StringComparison.OrdinalIgnoreCase))
+                    {
+                        // One after the last of the kind's rows, or of those that share the scope (the report's category, ...).
+                        string scope = kind.SequenceScope == null ? null : call.Parameters[Array.IndexOf(parameters, kind.SequenceScope)].Value;
+                        int next = kind.Rows.Where(r => scope == null || string.Equals(ReportingCell(r, kind.SequenceScope), scope, StringComparison.OrdinalIgnoreCase))
                             .Select(r => ReportingCell(r, "seqno")).Select(s => string.IsNullOrEmpty(s) ? 0 : int.Parse(s, CultureInfo.InvariantCulture)).DefaultIfEmpty(0).Max() + 1;
                         parameter.Value = row["seqno"] = next.ToString(CultureInfo.InvariantCulture);
                         break;
+                    }
                     case ">date":
                         parameter.Value = row[ReportingDateColumn] = ReportingNow();
                         break;
