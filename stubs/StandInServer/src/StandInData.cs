@@ -145,7 +145,7 @@ namespace PELMEDEX.StandIn
         private const int NotLicensedStatus = -900;
 
         /// <summary>How long an out-of-band procedure takes before its completion event goes out.</summary>
-        private const int OutOfBandRunMilliseconds = 300;
+        private const int OutOfBandRunMilliseconds = 1000;
 
         private readonly Dictionary<string, ProcedureHandler> _Procedures = new Dictionary<string, ProcedureHandler>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, bool> _DataSources = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);

@@ -29,13 +29,15 @@ namespace PELMEDEX.StandIn
         private readonly List<string[]> _AuthProviders = new List<string[]>();
         private readonly object _StateLock = new object();
         private string _Version = "4.0.0.0";
+        private readonly Dictionary<InternalSupportedServerFeature, int> _Features = new Dictionary<InternalSupportedServerFeature, int>();
 
         /// <summary>
         /// Reads server.txt: 'param|name|value' lines are server parameters, 'policy|attribute|number'
         /// lines the password policy (the attribute names of its XML), 'profile|user|key|value' lines
         /// custom profile items, 'station|id' workstations (besides the users' own), 'allow|kind|0 or 1'
         /// the kinds of login allowed and 'provider|id|display name|fields|methods' token-service
-        /// providers; a 'version|a.b.c.d' line gives the versions reported at login. A missing file
+        /// providers; a 'version|a.b.c.d' line gives the versions reported at login, and 'feature|name|version'
+        /// lines the server features it lists there. A missing file
         /// leaves the state empty.
         /// </summary>
         private void LoadState(string stateFile)
@@ -67,6 +69,9 @@ namespace PELMEDEX.StandIn
                         break;
                     case "provider":
                         _AuthProviders.Add(fields.Skip(1).Select(f => f.Trim()).ToArray());
+                        break;
+                    case "feature":
+                        _Features[(InternalSupportedServerFeature)Enum.Parse(typeof(InternalSupportedServerFeature), fields[1].Trim())] = int.Parse(fields[2], CultureInfo.InvariantCulture);
                         break;
                     case "version":
                         _Version = fields[1].Trim();

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
@@ -292,7 +293,11 @@ namespace PELMEDEX.StandIn
                     KerberosResponseData = string.Empty,
                     EffectiveStation = string.IsNullOrEmpty(station) ? user.Station : station,
                     UserAgreement = string.Empty,
-                    DisplayName = user.DisplayName
+                    DisplayName = user.DisplayName,
+                    // The media that the session asked for are granted; the features follow them.
+                    SupportedMedia = connection.MediaFlags,
+                    SMSupportsNewPersistenceModel = false,
+                    ServerFeatures = _Features.Select(f => new SessionFeatureVersion { ServerFeature = (int)f.Key, ServerVersion = f.Value }).ToList()
                 };
             }
             catch (Exception ex)

@@ -24,8 +24,10 @@ namespace PELMEDEX.Tests.Part003
             {
                 var manager = ReportingManager.GetInstance(session);
                 Assert.Same(manager, ReportingManager.GetInstance(session));
-                Assert.False(manager.SupportsAllSites);
-                Assert.Throws<ArgumentOutOfRangeException>(() => new SiteIdFilter(manager, -1));
+                // The stand-in lists the Reporting feature at login, so -1 (all sites) is allowed.
+                Assert.True(manager.SupportsAllSites);
+                Assert.Equal(-1, new SiteIdFilter(manager, -1).FilterValue);
+                Assert.Throws<ArgumentOutOfRangeException>(() => new SiteIdFilter(manager, -2));
             }
         }
 

@@ -61,7 +61,7 @@ namespace PELMEDEX.Tests.Part005
                 Assert.True(manager.CancelProcessInstances(new[] { new ProcessInstanceCancelData(item.ProcessInstanceId, "hire withdrawn") }).Single().Success);
                 Assert.True(StandInFixture.WaitFor(() => { lock (removed) return removed.Count == 1; }));
                 Assert.Same(item, removed[0]);
-                Assert.Empty(queue.GetContents().OfType<WorkItemInteraction>());
+                Assert.True(StandInFixture.WaitFor(() => !queue.GetContents().OfType<WorkItemInteraction>().Any()));
             }
         }
     }
