@@ -1,3 +1,8 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("StandInServer")]
+[assembly: InternalsVisibleTo("PELMEDEX.Tests")]
+
 namespace PELMEDEX.IceLib.UnifiedMessaging
 {
     /// <summary>
