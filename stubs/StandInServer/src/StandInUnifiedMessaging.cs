@@ -1,12 +1,13 @@
 // Part of the stand-in for the Interaction Center server: unified messaging. It holds each user's
 // voicemails and faxes (their attachments sit in the file store), the fax server settings and the
 // envelopes of sent faxes, loaded from unifiedmessaging.txt, and answers the voicemail list (211),
-// the message light watch (210), playing (212), downloading (215) and deleting (214) a voicemail,
-// downloading (217) and deleting (218) a fax, submitting a fax that was uploaded (330), the fax
-// server settings (334) and an envelope's properties (336). A session that watches the message
-// light is told of new voicemails (event 210), gets the voicemail list when it changes (event 211)
-// and the fax list when it starts watching and when it changes (event 216); a submitted fax's
-// states go to the session that sent it (events 330 and 331).
+// the message light watch (210), playing a voicemail to the handset or on a call of the
+// interaction store (212), downloading (215) and deleting (214) a voicemail, downloading (217) and
+// deleting (218) a fax, submitting a fax that was uploaded (330), the fax server settings (334)
+// and an envelope's properties (336). A session that watches the message light is told of new
+// voicemails (event 210), gets the voicemail list when it changes (event 211) and the fax list
+// when it starts watching and when it changes (event 216); the play result (event 212) and a
+// submitted fax's states (events 330 and 331) go to the session that asked.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -242,6 +243,11 @@ namespace PELMEDEX.StandIn
                     string file;
                     if (!AttachmentFile(connection, false, id, attachmentId, writer, out file))
                     {
+                        break;
+                    }
+                    if (onCall && ConnectedCall(interactionId).IsInError)
+                    {
+                        ConnectedCall(interactionId).SendTo(null, writer);
                         break;
                     }
                     MarkAsRead(connection, false, id, markAsRead);

@@ -94,6 +94,30 @@ namespace PELMEDEX.Tests.Part008
         }
 
         [Fact]
+        public void PlayToStationAndNumberPlayOnACall()
+        {
+            using (var session = _Fixture.Connect("bob", "bob-secret", new WorkstationSettings("7002", SupportedMedia.Call)))
+            {
+                var voicemail = new UnifiedMessagingManager(session).GetVoicemailSummary().Single();
+                int completed = 0;
+                voicemail.PlaybackComplete += (s, e) => Interlocked.Increment(ref completed);
+
+                voicemail.PlayToStation(voicemail.Attachments[0], "7101", false, false);
+                Assert.True(StandInFixture.WaitFor(() => completed == 1));
+                voicemail.StopPlayToStation();
+
+                System.ComponentModel.AsyncCompletedEventArgs done = null;
+                voicemail.PlayToNumberAsync(voicemail.Attachments[0], "3175550100", false, true, (s, e) => done = e, null);
+                Assert.True(StandInFixture.WaitFor(() => done != null && completed == 2));
+                Assert.Null(done.Error);
+                voicemail.StopPlayToNumber();
+
+                Assert.Throws<IceLibException>(() => voicemail.PlayToStation(voicemail.Attachments[0], "9999", false, false));
+                Assert.Throws<ArgumentException>(() => voicemail.PlayToNumber(voicemail.Attachments[0], string.Empty, false, false));
+            }
+        }
+
+        [Fact]
         public void SaveAsFileDownloadsTheAttachment()
         {
             using (var session = _Fixture.Connect("carol", "carol-secret1"))
