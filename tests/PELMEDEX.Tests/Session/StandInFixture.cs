@@ -9,6 +9,13 @@ namespace PELMEDEX.Tests.Session
     /// <summary>The stand-in server on a free loopback port, shared by the tests of a class.</summary>
     public sealed class StandInFixture : IDisposable
     {
+        static StandInFixture()
+        {
+            // Test classes run side by side, each blocking pool threads while the library's events
+            // arrive on others; Mono adds pool threads slowly, so they are there from the start.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         public StandInFixture()
         {
             Server = new StandInServer(0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "users.txt"));
