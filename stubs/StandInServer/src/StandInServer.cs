@@ -2,8 +2,9 @@
 // listens on 127.0.0.1, takes the TLS connection that the library opens for message version 4,
 // reads and writes frames with the library's own ThinBridge classes and typed messages, and answers
 // the login (SRP-6), the logout and the clock-skew request; a logged-in session is asked for
-// keep-alive pings. Its users come from a small data file; the other requests are answered in
-// StandInJobs.cs from the state in server.txt beside it.
+// keep-alive pings. Its users come from a small data file; the session's other requests are answered
+// in StandInJobs.cs from the state in server.txt beside it, and each part's requests in the part's
+// file (StandIn<Area>.cs), which loads its own data file and registers the ids that it answers.
 using System;
 using System.Collections.Generic;
 using System.IO;
