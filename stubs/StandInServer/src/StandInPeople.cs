@@ -89,7 +89,7 @@ namespace PELMEDEX.StandIn
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 28, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 313, 315, 314, 312, 132, 250, 251, 434, 435, 436, 76);
+            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 315, 314, 312, 132, 250, 251, 434, 435, 436, 76);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -184,18 +184,10 @@ namespace PELMEDEX.StandIn
                     AnswerLookup(reader, writer);
                     break;
                 case 23:
-                    // The list; a longer request (a filter and a flag) also starts the watch. With
-                    // false first it asks for the statuses a user may have.
-                    if (!reader.ReadBoolean())
-                    {
-                        AnswerAllowedStatuses(reader.ReadString(), writer);
-                        break;
-                    }
-                    if (reader.BaseStream.Position != reader.BaseStream.Length)
-                    {
-                        reader.ReadString();
-                        connection.WatchingStatusMessages = reader.ReadBoolean();
-                    }
+                    // The list, with a filter and whether to start the watch.
+                    reader.ReadBoolean();
+                    reader.ReadString();
+                    connection.WatchingStatusMessages = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     lock (_PeopleLock)
                     {
@@ -237,9 +229,6 @@ namespace PELMEDEX.StandIn
                     break;
                 case 22:
                     AnswerSetUserStatus(connection, reader, writer);
-                    break;
-                case 28:
-                    AnswerAllowedStatusesWatch(connection, reader, writer);
                     break;
                 case 472:
                     {
@@ -382,12 +371,6 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                     }
                     break;
-                case 313:
-                    reader.ReadInt32();
-                    reader.ReadString();
-                    connection.WatchingOwnActivations = reader.ReadBoolean();
-                    Error.Success.SendTo(null, writer);
-                    break;
                 case 315:
                     AnswerActivateAgents(connection, reader, writer);
                     break;
@@ -488,15 +471,25 @@ namespace PELMEDEX.StandIn
                     break;
                 case 832:
                     {
+                        // Users to add to the watch, each with the keys of the statuses they may
+                        // have, and users to remove (none of either stops the watch).
                         var watch = new GetStatusMessageIdsRequest();
                         watch.ReadFrom(null, reader);
                         var response = new GetStatusMessageIdsResponse();
                         lock (_PeopleLock)
                         {
-                            ChangeAllowedStatusesWatch(connection, watch.UsersToAdd, watch.UsersToRemove);
-                            foreach (string userId in watch.UsersToAdd)
+                            string unknown = watch.UsersToAdd.FirstOrDefault(u => !_Statuses.ContainsKey(u));
+                            if (unknown != null)
                             {
-                                response.StatusMessageDetails.Add(new UserStatusMessageDetails { StatusMessageKeys = AllowedStatusesOf(userId) });
+                                response.Error = Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + unknown);
+                            }
+                            else
+                            {
+                                ChangeAllowedStatusesWatch(connection, watch.UsersToAdd, watch.UsersToRemove);
+                                foreach (string userId in watch.UsersToAdd)
+                                {
+                                    response.StatusMessageDetails.Add(new UserStatusMessageDetails { StatusMessageKeys = AllowedStatusesOf(userId) });
+                                }
                             }
                         }
                         response.SendTo(null, writer);
@@ -1460,46 +1453,6 @@ namespace PELMEDEX.StandIn
         {
             List<string> keys;
             return _AllowedStatuses.TryGetValue(userId, out keys) ? keys.ToList() : _StatusMessages.Select(m => m.Key).ToList();
-        }
-
-        /// <summary>A count and the status keys that the user may have.</summary>
-        private void AnswerAllowedStatuses(string userId, NotifierWriter writer)
-        {
-            lock (_PeopleLock)
-            {
-                if (!_Statuses.ContainsKey(userId))
-                {
-                    Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server: " + userId).SendTo(null, writer);
-                    return;
-                }
-                Error.Success.SendTo(null, writer);
-                var keys = AllowedStatusesOf(userId);
-                writer.Write(keys.Count);
-                foreach (string key in keys)
-                {
-                    writer.Write(key);
-                }
-            }
-        }
-
-        /// <summary>Users whose allowed statuses to watch and users to stop watching (none of either stops the watch).</summary>
-        private void AnswerAllowedStatusesWatch(Connection connection, NotifierReader reader, NotifierWriter writer)
-        {
-            var added = new List<string>();
-            for (int i = reader.ReadInt32(); i > 0; i--)
-            {
-                added.Add(reader.ReadString());
-            }
-            var removed = new List<string>();
-            for (int i = reader.ReadInt32(); i > 0; i--)
-            {
-                removed.Add(reader.ReadString());
-            }
-            lock (_PeopleLock)
-            {
-                ChangeAllowedStatusesWatch(connection, added, removed);
-            }
-            Error.Success.SendTo(null, writer);
         }
 
         private static void ChangeAllowedStatusesWatch(Connection connection, List<string> added, List<string> removed)

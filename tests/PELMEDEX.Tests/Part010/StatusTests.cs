@@ -70,6 +70,7 @@ namespace PELMEDEX.Tests.Part010
                 watched.WatchedObjectsChanged += (s, e) => { lock (changedUsers) changedUsers.AddRange(e.Changed.Keys); };
                 watched.StartWatching(new[] { "dave" });
                 Assert.True(StandInFixture.WaitFor(() => watched["dave"].StatusMessageDetails.Id == "Gone home", Patience));
+                Assert.True(watched["dave"].StatusMessageDetails.IsPersistentStatus);
                 watched.ChangeWatchedUsers(new[] { "carol" }, new[] { "dave" }, false);
                 Assert.True(StandInFixture.WaitFor(() => watched.IsWatching("carol") && watched["carol"].StatusMessageDetails.Id == "Available", Patience));
                 Assert.False(watched.IsWatching("dave"));
@@ -143,7 +144,11 @@ namespace PELMEDEX.Tests.Part010
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "At lunch", "Gone home");
 
                 allowed.StopWatching();
-                Assert.ThrowsAny<IceLibException>(() => allowed.StartWatching(new[] { "nobody" }));
+
+                // The server refuses an unknown user, so nothing is cached for it.
+                allowed.StartWatching(new[] { "nobody" });
+                Assert.Throws<NotCachedException>(() => allowed["nobody"]);
+                allowed.StopWatching();
             }
         }
 
