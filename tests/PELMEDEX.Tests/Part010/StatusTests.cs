@@ -70,13 +70,15 @@ namespace PELMEDEX.Tests.Part010
                 watched.WatchedObjectsChanged += (s, e) => { lock (changedUsers) changedUsers.AddRange(e.Changed.Keys); };
                 watched.StartWatching(new[] { "dave" });
                 Assert.True(StandInFixture.WaitFor(() => watched["dave"].StatusMessageDetails.Id == "Gone home", Patience));
-                Assert.True(watched["dave"].StatusMessageDetails.IsPersistentStatus);
                 watched.ChangeWatchedUsers(new[] { "carol" }, new[] { "dave" }, false);
                 Assert.True(StandInFixture.WaitFor(() => watched.IsWatching("carol") && watched["carol"].StatusMessageDetails.Id == "Available", Patience));
                 Assert.False(watched.IsWatching("dave"));
                 Assert.Contains("7003", watched["carol"].Stations);
 
                 var people = PeopleManager.GetInstance(session);
+                // Before this session has the status message table, a status's details come one by one.
+                var own = new UserStatusList(people);
+                Assert.True(own.GetUserStatus("dave").StatusMessageDetails.IsPersistentStatus);
                 var list = new StatusMessageList(people);
                 list.StartWatching();
                 var update = new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Away from desk"], Notes = "dentist" };
@@ -85,7 +87,6 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal("dentist", watched["carol"].Notes);
                 Assert.True(StandInFixture.WaitFor(() => { lock (changedUsers) return changedUsers.Contains("carol"); }, Patience));
 
-                var own = new UserStatusList(people);
                 Assert.Equal("Away from desk", own.GetUserStatus("carol").StatusMessageDetails.Id);
                 GetUserStatusCompletedEventArgs done = null;
                 own.GetUserStatusAsync("bob", (s, e) => done = e, null);
