@@ -76,6 +76,9 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Contains("7003", watched["carol"].Stations);
 
                 var people = PeopleManager.GetInstance(session);
+                // Before this session has the status message table, a status's details come one by one.
+                var own = new UserStatusList(people);
+                Assert.True(own.GetUserStatus("dave").StatusMessageDetails.IsPersistentStatus);
                 var list = new StatusMessageList(people);
                 list.StartWatching();
                 var update = new UserStatusUpdate(people, "carol") { StatusMessageDetails = list["Away from desk"], Notes = "dentist" };
@@ -84,7 +87,6 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal("dentist", watched["carol"].Notes);
                 Assert.True(StandInFixture.WaitFor(() => { lock (changedUsers) return changedUsers.Contains("carol"); }, Patience));
 
-                var own = new UserStatusList(people);
                 Assert.Equal("Away from desk", own.GetUserStatus("carol").StatusMessageDetails.Id);
                 GetUserStatusCompletedEventArgs done = null;
                 own.GetUserStatusAsync("bob", (s, e) => done = e, null);
@@ -143,7 +145,11 @@ namespace PELMEDEX.Tests.Part010
                 _Fixture.Server.SetAllowedStatuses("bob", "Available", "At lunch", "Gone home");
 
                 allowed.StopWatching();
-                Assert.ThrowsAny<IceLibException>(() => allowed.StartWatching(new[] { "nobody" }));
+
+                // The server refuses an unknown user, so nothing is cached for it.
+                allowed.StartWatching(new[] { "nobody" });
+                Assert.Throws<NotCachedException>(() => allowed["nobody"]);
+                allowed.StopWatching();
             }
         }
 
