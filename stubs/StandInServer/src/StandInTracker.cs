@@ -1,0 +1,918 @@
+// Part of the stand-in for the Interaction Center server: the tracker database behind the data
+// source that data.txt names ("Stand-In Tracker"). It runs the stored procedures (request 350,
+// through StandInData.cs's codec) that TrackerUser, TrackerAdmin and TrackerSearch call:
+// individuals, organizations and locations with their addresses, interaction addresses
+// ("connections") and attributes, the inherited defaults, the admin type tables and titles,
+// interactions with their segments and annotations, account codes, IC users and their security,
+// and the searches. Its tables come from tracker.txt beside server.txt, and the procedures change
+// them. Parameters and row sets are positional, in the order the library's callers use.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using PELMEDEX.IceLib.Data.TransactionBuilder;
+
+namespace PELMEDEX.StandIn
+{
+    public partial class StandInServer
+    {
+        /// <summary>
+        /// A tracker table: rows of field values (null for NULL) in the order the table's insert
+        /// procedure sends them, the id first and, in the record tables, the version last.
+        /// </summary>
+        private class TrackerTable
+        {
+            public readonly int Fields;
+            public readonly bool NumericIds;
+            public readonly List<string[]> Rows = new List<string[]>();
+
+            public TrackerTable(int fields, bool numericIds)
+            {
+                Fields = fields;
+                NumericIds = numericIds;
+            }
+
+            public string[] Find(string id)
+            {
+                return id == null ? null : Rows.FirstOrDefault(r => string.Equals(r[0], id, StringComparison.OrdinalIgnoreCase));
+            }
+
+            public string NewId()
+            {
+                return (Rows.Select(r => Number(r[0])).DefaultIfEmpty(0).Max() + 1).ToString(CultureInfo.InvariantCulture);
+            }
+        }
+
+        // Success codes of the out parameters (TrackerAdmin.CheckSuccessCodeAndThrowIfError).
+        private const string TrackerSuccess = "0";
+        private const string TrackerRecordNotFound = "1";
+        private const string TrackerRecordChanged = "2";
+        private const string TrackerRecordDeactivated = "3";
+
+        private readonly Dictionary<string, TrackerTable> _TrackerTables = new Dictionary<string, TrackerTable>
+        {
+            // name, field count, numeric ids
+            { "individual", new TrackerTable(26, false) },
+            { "organization", new TrackerTable(13, false) },
+            { "location", new TrackerTable(13, false) },
+            { "indivaddress", new TrackerTable(11, true) },
+            { "locaddress", new TrackerTable(12, true) },
+            { "orgaddress", new TrackerTable(13, true) },
+            { "indivconnection", new TrackerTable(8, true) },
+            { "locconnection", new TrackerTable(9, true) },
+            { "orgconnection", new TrackerTable(10, true) },
+            { "addresstype", new TrackerTable(5, true) },
+            { "attributetype", new TrackerTable(7, true) },
+            { "connectiontype", new TrackerTable(4, true) },
+            { "connectionsubtype", new TrackerTable(5, true) },
+            { "individualtype", new TrackerTable(4, true) },
+            { "organizationtype", new TrackerTable(4, true) },
+            { "title", new TrackerTable(4, true) },
+            { "annotation", new TrackerTable(6, true) },
+            // kind (indiv, loc, org, intx), entity id, attribute type id, value, version
+            { "attribute", new TrackerTable(5, false) },
+            // the segment fields that GetInteractionDetails returns, in its order
+            { "interaction", new TrackerTable(22, false) },
+            // interaction id, then the participant view's twenty columns
+            { "participant", new TrackerTable(21, false) },
+            // IC user id, security checksum, viewable users
+            { "icuser", new TrackerTable(3, false) },
+            // id (work item), account code, user codes 1-3, descriptions 1-3, disposition code and
+            // description, work item code id and description, internal and external individual ids
+            { "accountcode", new TrackerTable(14, true) },
+            // IC user id, account code id: each user's most recently used account codes, newest first
+            { "mru", new TrackerTable(2, false) },
+        };
+
+        // Fields of a participant row.
+        private const int SegmentIndividual = 7;
+        private const int SegmentCallIdKey = 11;
+
+        /// <summary>Who wrote each annotation (annotation id to IC user id), for its view and privacy.</summary>
+        private readonly Dictionary<string, string> _AnnotationAuthors = new Dictionary<string, string>();
+
+        private List<string[]> _TrackerSegments
+        {
+            get { return _TrackerTables["participant"].Rows; }
+        }
+
+        private readonly object _TrackerLock = new object();
+
+        partial void StartTracker(string folder)
+        {
+            LoadTracker(Path.Combine(folder, "tracker.txt"));
+
+            // Admin types: one table each, the same five procedures over it.
+            TrackerRecords("addresstype", "AddAddressType", "UpdateAddressType", "DeleteAddressType", "GetAddressTypeById", "GetAddressTypes");
+            TrackerRecords("connectiontype", "AddConnectionType", "UpdateConnectionType", "DeleteConnectionType", "GetConnectionTypeById", "GetConnectionTypes");
+            TrackerRecords("connectionsubtype", "AddConnectionSubType", "UpdateConnectionSubType", "DeleteConnectionSubType", "GetConnectionSubTypeById", "GetConnectionSubTypes");
+            TrackerRecords("individualtype", "AddIndividualType", "UpdateIndividualType", "DeleteIndividualType", "GetIndividualTypeById", "GetIndividualTypes");
+            TrackerRecords("organizationtype", "InsertOrganizationType", "UpdateOrganizationType", "DeleteOrganizationType", "GetOrganizationTypeById", "GetOrganizationTypes");
+            TrackerRecords("title", "AddTitle", "UpdateTitle", "DeleteTitle", "GetTitleById", "GetTitles");
+            TrackerRecords("attributetype", "AddAttributeType", "UpdateAttributeType", "DeleteAttributeType", "GetAttributeTypeById", null);
+            Procedure("GetAttributeTypes", GetAttributeTypes);
+
+            // Individuals, organizations and locations, and their addresses and connections.
+            TrackerRecords("individual", "AddIndividual", "UpdateIndividual", null, null, null);
+            TrackerRecords("organization", "InsertOrganization", "UpdateOrganization", null, "GetOrganizationByID", null);
+            TrackerRecords("location", "InsertLocation", "UpdateLocation", null, null, null);
+            Procedure("DeleteIndividual", call => DeleteEntity(call, "individual"));
+            Procedure("DeleteOrganization", call => DeleteEntity(call, "organization"));
+            Procedure("DeleteLocation", call => DeleteEntity(call, "location"));
+            TrackerRecords("indivaddress", "InsertIndivAddress", "UpdateIndivAddress", "DeleteIndivAddress", null, null);
+            TrackerRecords("locaddress", "InsertLocAddress", "UpdateLocAddress", "DeleteLocAddress", null, null);
+            TrackerRecords("orgaddress", "InsertOrganizationAddress", "UpdateOrganizationAddress", "DeleteOrganizationAddress", null, null);
+            TrackerRecords("indivconnection", "InsertIndivConnection", "UpdateIndivConnection", "DeleteIndivConnection", null, null);
+            TrackerRecords("locconnection", "InsertLocConnection", "UpdateLocConnection", "DeleteLocConnection", null, null);
+            TrackerRecords("orgconnection", "InsertOrgConnection", "UpdateOrgConnection", "DeleteOrgConnection", null, null);
+            Procedure("GetIndivDetails", call => GetDetails(call, "individual", "indiv", "indivaddress", 2, "indivconnection", 1));
+            Procedure("GetLocDetails", call => GetDetails(call, "location", "loc", "locaddress", 2, "locconnection", 1));
+            Procedure("GetOrgDetails", call => GetDetails(call, "organization", "org", "orgaddress", 2, "orgconnection", 1));
+
+            // Inherited defaults: the location's or organization's address or connection marked as
+            // the default for a new individual (or, of an organization, for a new location).
+            Procedure("GetInheritedIndivAddress", call => GetInherited(call, 2,
+                new[] { "locaddress", "9", "0,1,-,3,4,5,6,7,8,10,11" }, new[] { "orgaddress", "10", "0,1,-,3,4,5,6,7,8,11,12" }));
+            Procedure("GetInheritedIndivConnection", call => GetInherited(call, 2,
+                new[] { "locconnection", "6", "0,-,2,3,4,5,7,8" }, new[] { "orgconnection", "7", "0,-,2,3,4,5,8,9" }));
+            Procedure("GetInheritedLocAddress", call => GetInherited(call, 1, null, new[] { "orgaddress", "9", "0,1,-,3,4,5,6,7,8,10,11,12" }));
+            Procedure("GetInheritedLocConnection", call => GetInherited(call, 1, null, new[] { "orgconnection", "6", "0,-,2,3,4,5,7,8,9" }));
+
+            // Attributes of individuals, locations, organizations and interactions.
+            foreach (var kind in new[] { new[] { "indiv", "Indiv" }, new[] { "loc", "Loc" }, new[] { "org", "Org" }, new[] { "intx", "Interaction" } })
+            {
+                string attributeKind = kind[0];
+                Procedure("InsertUpdate" + kind[1] + "Attribute", call => InsertUpdateAttribute(call, attributeKind));
+                Procedure("Delete" + kind[1] + "Attribute", call => DeleteAttribute(call, attributeKind));
+            }
+
+            // Individuals: duplicates, unknown or system individuals, images and URLs, names.
+            Procedure("GetPossibleDupIndiv", GetPossibleDuplicateIndividual);
+            Procedure("IsUnknownOrSystemIndiv", IsUnknownOrSystemIndividual);
+            Procedure("SetIndivImages", call => SetOwnIndividualField(call, 10));
+            Procedure("SetIndivUrls", call => SetOwnIndividualField(call, 11));
+            Procedure("QueryOrgNamesByName", call => QueryNames(call, "organization", 1, -1, call.Parameters[2].Value, null));
+            Procedure("QueryLocNamesByName", call => QueryNames(call, "location", 2, 1, call.Parameters[3].Value, call.Parameters[2].Value));
+            Procedure("QueryLocNamesByOrgID", call => QueryNames(call, "location", 2, 1, null, call.Parameters[0].Value));
+
+            // Interactions, their annotations and who may view them.
+            Procedure("GetInteractionDetails", GetInteractionDetails);
+            Procedure("GetCurSegOrgIndiv", GetCurrentSegmentOrganizationIndividual);
+            Procedure("CanViewInteraction", CanViewInteraction);
+            Procedure("QueryUsersCanViewIntxOn", QueryUsersCanViewInteractionsOn);
+            Procedure("UpdateAppIncidentID", UpdateApplicationIncidentId);
+            TrackerRecords("annotation", null, "UpdateAnnotation", "DeleteAnnotation", null, null);
+            Procedure("InsertAnnotation", call =>
+            {
+                ProcedureResult result = InsertRecord(call, _TrackerTables["annotation"]);
+                lock (_TrackerLock)
+                {
+                    if (result.ReturnCode == 0)
+                    {
+                        _AnnotationAuthors[call.Parameters[6].Value] = call.User;
+                    }
+                }
+                return result;
+            });
+
+            // IC users and their security.
+            Procedure("GetICUserInfo", GetICUserInformation);
+            Procedure("ICUserModified", call => ImportUsers(new[] { call.Parameters[0].Value }, true));
+            Procedure("ImportICUsers", call => ImportUsers(_Users.Keys.ToList(), Stored(call.Parameters[0]) == "1"));
+            Procedure("UpdateUserSecurity", UpdateUserSecurity);
+
+            // Account codes.
+            Procedure("GetAccountCodeInfo", call => AccountCodes(call, r => IsIndividualOf(r, call.Parameters[0].Value)));
+            Procedure("GetICUserMultipartAccountCodeMRU", call => AccountCodes(call, null));
+            Procedure("GetFullAccountCodeInfo", GetFullAccountCodeInformation);
+        }
+
+        /// <summary>
+        /// Reads tracker.txt: one row a line, 'table|field|field...' in the table's field order;
+        /// an empty field is NULL.
+        /// </summary>
+        private void LoadTracker(string trackerFile)
+        {
+            if (!File.Exists(trackerFile))
+            {
+                return;
+            }
+            foreach (string line in File.ReadAllLines(trackerFile))
+            {
+                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                {
+                    continue;
+                }
+                string[] fields = line.Split('|');
+                TrackerTable table;
+                if (!_TrackerTables.TryGetValue(fields[0].Trim(), out table) || fields.Length - 1 != table.Fields)
+                {
+                    throw new InvalidDataException("Unknown line in " + trackerFile + ": " + line);
+                }
+                table.Rows.Add(fields.Skip(1).Select(f => f.Length == 0 ? null : f).ToArray());
+            }
+        }
+
+        private static long Number(string value)
+        {
+            long number;
+            return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? number : 0;
+        }
+
+        /// <summary>A parameter's value as the tables keep it: a boolean as "1" or "0".</summary>
+        private static string Stored(ProcedureParameter parameter)
+        {
+            if (parameter.DataType == ParameterDataType.Boolean && parameter.Value != null)
+            {
+                return parameter.Value == "1" || string.Equals(parameter.Value, "true", StringComparison.OrdinalIgnoreCase) ? "1" : "0";
+            }
+            return parameter.Value;
+        }
+
+        private static void SetOut(ProcedureCall call, int index, string value)
+        {
+            if (index < call.Parameters.Count)
+            {
+                call.Parameters[index].Value = value;
+            }
+        }
+
+        /// <summary>Writes a row's fields into the out parameters from the given index on.</summary>
+        private static void SetOuts(ProcedureCall call, int first, IList<string> values)
+        {
+            for (int i = 0; i < values.Count; i++)
+            {
+                SetOut(call, first + i, values[i]);
+            }
+        }
+
+        private static ProcedureRowSet RowSet(ProcedureResult result, int columns, IEnumerable<string[]> rows)
+        {
+            var rowSet = result.AddRowSet();
+            for (int i = 0; i < columns; i++)
+            {
+                rowSet.Column("Column" + i, ParameterDataType.String);
+            }
+            foreach (var row in rows)
+            {
+                rowSet.Row(row);
+            }
+            return rowSet;
+        }
+
+        /// <summary>
+        /// Registers the procedures of one record table (a null name is not registered): insert
+        /// (the fields, then the new id out), update (the fields, then the success code out;
+        /// refused with RecordChanged when the version is not the stored one), delete (the id,
+        /// then the success code out where the caller reads one), get by id (the id, then the
+        /// fields out) and list (a row set of the rows).
+        /// </summary>
+        private void TrackerRecords(string tableName, string insert, string update, string delete, string getById, string list)
+        {
+            TrackerTable table = _TrackerTables[tableName];
+            if (insert != null)
+            {
+                Procedure(insert, call => InsertRecord(call, table));
+            }
+            if (update != null)
+            {
+                Procedure(update, call => UpdateRecord(call, table));
+            }
+            if (delete != null)
+            {
+                Procedure(delete, call =>
+                {
+                    lock (_TrackerLock)
+                    {
+                        bool removed = table.Rows.Remove(table.Find(call.Parameters[0].Value));
+                        if (call.Parameters.Count > 1)
+                        {
+                            SetOut(call, call.Parameters.Count - 1, removed ? TrackerSuccess : TrackerRecordNotFound);
+                            return new ProcedureResult();
+                        }
+                        return removed ? new ProcedureResult() : ProcedureResult.Failed(-1, "No " + tableName + " has the id " + call.Parameters[0].Value + ".");
+                    }
+                });
+            }
+            if (getById != null)
+            {
+                Procedure(getById, call =>
+                {
+                    lock (_TrackerLock)
+                    {
+                        string[] row = table.Find(call.Parameters[0].Value);
+                        if (row == null)
+                        {
+                            return ProcedureResult.Failed(-1, "No " + tableName + " has the id " + call.Parameters[0].Value + ".");
+                        }
+                        SetOuts(call, 1, row);
+                        return new ProcedureResult();
+                    }
+                });
+            }
+            if (list != null)
+            {
+                Procedure(list, call =>
+                {
+                    var result = new ProcedureResult();
+                    lock (_TrackerLock)
+                    {
+                        RowSet(result, table.Fields, table.Rows.ToList());
+                    }
+                    return result;
+                });
+            }
+        }
+
+        private ProcedureResult InsertRecord(ProcedureCall call, TrackerTable table)
+        {
+            if (call.Parameters.Count < table.Fields)
+            {
+                return ProcedureResult.Failed(-2, call.Procedure + " takes " + table.Fields + " fields.");
+            }
+            string[] row = call.Parameters.Take(table.Fields).Select(Stored).ToArray();
+            lock (_TrackerLock)
+            {
+                if (table.NumericIds && Number(row[0]) <= 0)
+                {
+                    row[0] = table.NewId();
+                }
+                if (row[0] == null || table.Find(row[0]) != null)
+                {
+                    return ProcedureResult.Failed(-1, call.Procedure + ": the id '" + row[0] + "' is missing or taken.");
+                }
+                if (row[table.Fields - 1] == null)
+                {
+                    row[table.Fields - 1] = "0";
+                }
+                table.Rows.Add(row);
+                SetOut(call, table.Fields, row[0]);
+            }
+            return new ProcedureResult();
+        }
+
+        private ProcedureResult UpdateRecord(ProcedureCall call, TrackerTable table)
+        {
+            if (call.Parameters.Count < table.Fields + 1)
+            {
+                return ProcedureResult.Failed(-2, call.Procedure + " takes " + table.Fields + " fields and the success code.");
+            }
+            string[] row = call.Parameters.Take(table.Fields).Select(Stored).ToArray();
+            lock (_TrackerLock)
+            {
+                string[] stored = table.Find(row[0]);
+                string code = TrackerSuccess;
+                if (stored == null)
+                {
+                    code = TrackerRecordNotFound;
+                }
+                else if (row[table.Fields - 1] != null && Number(row[table.Fields - 1]) != Number(stored[table.Fields - 1]))
+                {
+                    code = TrackerRecordChanged;
+                }
+                else
+                {
+                    row[table.Fields - 1] = (Number(stored[table.Fields - 1]) + 1).ToString(CultureInfo.InvariantCulture);
+                    table.Rows[table.Rows.IndexOf(stored)] = row;
+                }
+                SetOut(call, table.Fields, code);
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// DeleteIndividual (id, deactivate if dependencies, success out) and DeleteLocation /
+        /// DeleteOrganization (id, delete individuals, deactivate if dependencies, success out).
+        /// An entity that individuals (or interactions) still name is deactivated, when asked,
+        /// and reported as RecordDeactivated; otherwise it goes with its addresses, connections
+        /// and attributes.
+        /// </summary>
+        private ProcedureResult DeleteEntity(ProcedureCall call, string tableName)
+        {
+            TrackerTable table = _TrackerTables[tableName];
+            TrackerTable individuals = _TrackerTables["individual"];
+            string id = call.Parameters[0].Value;
+            bool deleteIndividuals = call.Parameters.Count > 3 && Stored(call.Parameters[1]) == "1";
+            bool deactivate = Stored(call.Parameters[call.Parameters.Count - 2]) == "1";
+            int activeField = tableName == "individual" ? 16 : tableName == "organization" ? 3 : 3;
+            lock (_TrackerLock)
+            {
+                string[] row = table.Find(id);
+                if (row == null)
+                {
+                    SetOut(call, call.Parameters.Count - 1, TrackerRecordNotFound);
+                    return new ProcedureResult();
+                }
+                // An individual's dependants are the interactions' segments that name it.
+                int ownerField = tableName == "organization" ? 15 : 18;
+                List<string[]> dependants = tableName == "individual"
+                    ? _TrackerSegments.Where(s => string.Equals(s[SegmentIndividual], id, StringComparison.OrdinalIgnoreCase)).ToList()
+                    : individuals.Rows.Where(r => string.Equals(r[ownerField], id, StringComparison.OrdinalIgnoreCase)).ToList();
+                if (dependants.Count > 0 && tableName != "individual" && deleteIndividuals)
+                {
+                    foreach (var individual in dependants)
+                    {
+                        RemoveEntity("individual", "indiv", individual[0]);
+                    }
+                    dependants.Clear();
+                }
+                if (dependants.Count > 0)
+                {
+                    if (!deactivate)
+                    {
+                        SetOut(call, call.Parameters.Count - 1, "-1");
+                        return new ProcedureResult();
+                    }
+                    row[activeField] = "0";
+                    SetOut(call, call.Parameters.Count - 1, TrackerRecordDeactivated);
+                    return new ProcedureResult();
+                }
+                RemoveEntity(tableName, tableName == "individual" ? "indiv" : tableName == "location" ? "loc" : "org", id);
+                SetOut(call, call.Parameters.Count - 1, TrackerSuccess);
+            }
+            return new ProcedureResult();
+        }
+
+        private void RemoveEntity(string tableName, string kind, string id)
+        {
+            TrackerTable table = _TrackerTables[tableName];
+            table.Rows.Remove(table.Find(id));
+            _TrackerTables[kind + "address"].Rows.RemoveAll(r => string.Equals(r[2], id, StringComparison.OrdinalIgnoreCase));
+            _TrackerTables[kind + "connection"].Rows.RemoveAll(r => string.Equals(r[1], id, StringComparison.OrdinalIgnoreCase));
+            _TrackerTables["attribute"].Rows.RemoveAll(r => r[0] == kind && string.Equals(r[1], id, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The attribute views of an entity: type name, type id, value, version.</summary>
+        private List<string[]> AttributeViews(string kind, string id)
+        {
+            TrackerTable types = _TrackerTables["attributetype"];
+            return _TrackerTables["attribute"].Rows
+                .Where(r => r[0] == kind && string.Equals(r[1], id, StringComparison.OrdinalIgnoreCase))
+                .Select(r => new[] { (types.Find(r[2]) ?? new string[2])[1], r[2], r[3], r[4] }).ToList();
+        }
+
+        /// <summary>
+        /// GetIndivDetails / GetLocDetails / GetOrgDetails: the id, the entity's fields out, then
+        /// the names of its organization (and location); row sets of its addresses, connections
+        /// and attribute views.
+        /// </summary>
+        private ProcedureResult GetDetails(ProcedureCall call, string tableName, string kind, string addresses, int addressOwner, string connections, int connectionOwner)
+        {
+            TrackerTable table = _TrackerTables[tableName];
+            string id = call.Parameters[0].Value;
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                string[] row = table.Find(id);
+                if (row == null)
+                {
+                    return ProcedureResult.Failed(-1, "No " + tableName + " has the id " + id + ".");
+                }
+                SetOuts(call, 1, row);
+                int next = 1 + table.Fields;
+                if (tableName == "individual")
+                {
+                    SetOut(call, next++, (_TrackerTables["organization"].Find(row[15]) ?? new string[2])[1]);
+                    SetOut(call, next, (_TrackerTables["location"].Find(row[18]) ?? new string[3])[2]);
+                }
+                else if (tableName == "location")
+                {
+                    SetOut(call, next, (_TrackerTables["organization"].Find(row[1]) ?? new string[2])[1]);
+                }
+                TrackerTable addressTable = _TrackerTables[addresses];
+                TrackerTable connectionTable = _TrackerTables[connections];
+                RowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[addressOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                RowSet(result, connectionTable.Fields, connectionTable.Rows.Where(r => string.Equals(r[connectionOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                RowSet(result, 4, AttributeViews(kind, id));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The inherited address or connection: the inputs (location id and organization id, or
+        /// the organization id alone), then the fields out. Each source names its table, the
+        /// field that marks the default for the new entity, and which of its fields fill the
+        /// outs ('-' for NULL). The location comes before the organization; none leaves the
+        /// outs NULL.
+        /// </summary>
+        private ProcedureResult GetInherited(ProcedureCall call, int inputs, string[] fromLocation, string[] fromOrganization)
+        {
+            string locationId = inputs == 2 ? call.Parameters[0].Value : null;
+            string organizationId = call.Parameters[inputs - 1].Value;
+            lock (_TrackerLock)
+            {
+                foreach (var source in new[] { new { Spec = fromLocation, Owner = locationId }, new { Spec = fromOrganization, Owner = organizationId } })
+                {
+                    if (source.Spec == null || source.Owner == null)
+                    {
+                        continue;
+                    }
+                    int owner = source.Spec[0].EndsWith("address", StringComparison.Ordinal) ? 2 : 1;
+                    int marker = int.Parse(source.Spec[1], CultureInfo.InvariantCulture);
+                    string[] row = _TrackerTables[source.Spec[0]].Rows.FirstOrDefault(r => string.Equals(r[owner], source.Owner, StringComparison.OrdinalIgnoreCase) && r[marker] == "1");
+                    if (row != null)
+                    {
+                        SetOuts(call, inputs, source.Spec[2].Split(',').Select(f => f == "-" ? null : row[int.Parse(f, CultureInfo.InvariantCulture)]).ToList());
+                        break;
+                    }
+                }
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>InsertUpdate...Attribute: entity id, type id, value, version; was-added and success code out.</summary>
+        private ProcedureResult InsertUpdateAttribute(ProcedureCall call, string kind)
+        {
+            string entityId = call.Parameters[0].Value;
+            string typeId = call.Parameters[1].Value;
+            string version = call.Parameters[3].Value;
+            lock (_TrackerLock)
+            {
+                if (entityId == null || _TrackerTables["attributetype"].Find(typeId) == null)
+                {
+                    SetOut(call, 4, "0");
+                    SetOut(call, 5, TrackerRecordNotFound);
+                    return new ProcedureResult();
+                }
+                TrackerTable attributes = _TrackerTables["attribute"];
+                string[] row = attributes.Rows.FirstOrDefault(r => r[0] == kind && string.Equals(r[1], entityId, StringComparison.OrdinalIgnoreCase) && r[2] == typeId);
+                if (row == null)
+                {
+                    attributes.Rows.Add(new[] { kind, entityId, typeId, call.Parameters[2].Value, "0" });
+                    SetOut(call, 4, "1");
+                    SetOut(call, 5, TrackerSuccess);
+                }
+                else if (version != null && Number(version) != Number(row[4]))
+                {
+                    SetOut(call, 4, "0");
+                    SetOut(call, 5, TrackerRecordChanged);
+                }
+                else
+                {
+                    row[3] = call.Parameters[2].Value;
+                    row[4] = (Number(row[4]) + 1).ToString(CultureInfo.InvariantCulture);
+                    SetOut(call, 4, "0");
+                    SetOut(call, 5, TrackerSuccess);
+                }
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>Delete...Attribute: entity id, type id; success code out.</summary>
+        private ProcedureResult DeleteAttribute(ProcedureCall call, string kind)
+        {
+            string entityId = call.Parameters[0].Value;
+            string typeId = call.Parameters[1].Value;
+            lock (_TrackerLock)
+            {
+                int removed = _TrackerTables["attribute"].Rows.RemoveAll(r => r[0] == kind && string.Equals(r[1], entityId, StringComparison.OrdinalIgnoreCase) && r[2] == typeId);
+                SetOut(call, 2, removed > 0 ? TrackerSuccess : TrackerRecordNotFound);
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// GetAttributeTypes(applies to): the attribute types whose applies-to value (a product
+        /// of the primes 3, 5, 7 and 11, 0 for all) shares a prime with the one asked for.
+        /// </summary>
+        private ProcedureResult GetAttributeTypes(ProcedureCall call)
+        {
+            long asked = Number(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                TrackerTable table = _TrackerTables["attributetype"];
+                RowSet(result, table.Fields, table.Rows.Where(r =>
+                {
+                    long appliesTo = Number(r[4]);
+                    return asked == 0 || appliesTo == 0 || new long[] { 3, 5, 7, 11 }.Any(p => asked % p == 0 && appliesTo % p == 0);
+                }).ToList());
+            }
+            return result;
+        }
+    
+        private string[] OwnIndividual(string user)
+        {
+            return _TrackerTables["individual"].Rows.FirstOrDefault(r => string.Equals(r[20], user, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>GetPossibleDupIndiv(last name, first name, interaction address; individual id out).</summary>
+        private ProcedureResult GetPossibleDuplicateIndividual(ProcedureCall call)
+        {
+            string lastName = call.Parameters[0].Value;
+            string firstName = call.Parameters[1].Value;
+            string address = call.Parameters[2].Value;
+            lock (_TrackerLock)
+            {
+                string[] byName = _TrackerTables["individual"].Rows.FirstOrDefault(r => !string.IsNullOrEmpty(lastName)
+                    && string.Equals(r[3], lastName, StringComparison.OrdinalIgnoreCase) && string.Equals(r[4] ?? string.Empty, firstName ?? string.Empty, StringComparison.OrdinalIgnoreCase));
+                string[] byAddress = _TrackerTables["indivconnection"].Rows.FirstOrDefault(r => !string.IsNullOrEmpty(address) && string.Equals(r[4], address, StringComparison.OrdinalIgnoreCase));
+                SetOut(call, 3, byName != null ? byName[0] : byAddress != null ? byAddress[1] : null);
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>IsUnknownOrSystemIndiv(id; flag out): the individual that an organization or location keeps for unknown callers.</summary>
+        private ProcedureResult IsUnknownOrSystemIndividual(ProcedureCall call)
+        {
+            string id = call.Parameters[0].Value;
+            lock (_TrackerLock)
+            {
+                bool unknown = _TrackerTables["organization"].Rows.Concat(_TrackerTables["location"].Rows)
+                    .Any(r => id != null && string.Equals(r[10], id, StringComparison.OrdinalIgnoreCase));
+                SetOut(call, 1, unknown ? "1" : "0");
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>SetIndivImages / SetIndivUrls(value): sets a field of the logged-in user's own individual.</summary>
+        private ProcedureResult SetOwnIndividualField(ProcedureCall call, int field)
+        {
+            lock (_TrackerLock)
+            {
+                string[] individual = OwnIndividual(call.User);
+                if (individual == null)
+                {
+                    return ProcedureResult.Failed(-1, "The user " + call.User + " has no individual.");
+                }
+                individual[field] = call.Parameters[0].Value;
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// QueryOrgNamesByName(private, owner, name), QueryLocNamesByName(private, owner,
+        /// organization, name) and QueryLocNamesByOrgID(organization): a row set of name and id
+        /// of the entities whose name starts with the one given (all without one), in the
+        /// organization given. Private ones show only when asked for and only to their owner.
+        /// </summary>
+        private ProcedureResult QueryNames(ProcedureCall call, string tableName, int nameField, int organizationField, string name, string organizationId)
+        {
+            bool withPrivate = call.Parameters.Count > 1 && Number(call.Parameters[0].Value) != 0;
+            string owner = call.Parameters.Count > 1 ? call.Parameters[1].Value : null;
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                RowSet(result, 2, _TrackerTables[tableName].Rows
+                    .Where(r => string.IsNullOrEmpty(name) || (r[nameField] ?? string.Empty).StartsWith(name, StringComparison.OrdinalIgnoreCase))
+                    .Where(r => organizationField < 0 || string.IsNullOrEmpty(organizationId) || string.Equals(r[organizationField], organizationId, StringComparison.OrdinalIgnoreCase))
+                    .Where(r => r[4] != "1" || (withPrivate && string.Equals(r[5], owner, StringComparison.OrdinalIgnoreCase)))
+                    .Select(r => new[] { r[nameField], r[0] }).ToList());
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// GetInteractionDetails(interaction id, individual id; the segment's fields out): row sets
+        /// of its participants, the annotations the user may read (not private, or the user's
+        /// own) and its attribute views.
+        /// </summary>
+        private ProcedureResult GetInteractionDetails(ProcedureCall call)
+        {
+            string id = call.Parameters[0].Value;
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                string[] interaction = _TrackerTables["interaction"].Find(id);
+                if (interaction == null)
+                {
+                    return ProcedureResult.Failed(-1, "No interaction has the id " + id + ".");
+                }
+                SetOuts(call, 2, interaction);
+                RowSet(result, 20, _TrackerSegments.Where(s => string.Equals(s[0], id, StringComparison.OrdinalIgnoreCase)).Select(s => s.Skip(1).ToArray()).ToList());
+                RowSet(result, 6, _TrackerTables["annotation"].Rows
+                    .Where(a => string.Equals(a[1], id, StringComparison.OrdinalIgnoreCase))
+                    .Select(a => new { Row = a, Author = _AnnotationAuthors.ContainsKey(a[0]) ? _AnnotationAuthors[a[0]] : null })
+                    .Where(a => a.Row[3] != "1" || string.Equals(a.Author, call.User, StringComparison.OrdinalIgnoreCase))
+                    .Select(a => new[] { a.Row[0], a.Row[2], a.Row[4], a.Row[3], a.Author, a.Row[5] }).ToList());
+                RowSet(result, 4, AttributeViews("intx", id));
+            }
+            return result;
+        }
+
+        /// <summary>GetCurSegOrgIndiv(call id key, IC user; segment, organization and individual out).</summary>
+        private ProcedureResult GetCurrentSegmentOrganizationIndividual(ProcedureCall call)
+        {
+            lock (_TrackerLock)
+            {
+                string[] segment = _TrackerSegments.LastOrDefault(s => string.Equals(s[SegmentCallIdKey], call.Parameters[0].Value, StringComparison.OrdinalIgnoreCase));
+                if (segment != null)
+                {
+                    SetOuts(call, 2, new[] { segment[0], segment[5], segment[SegmentIndividual] });
+                }
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// CanViewInteraction(interaction id, can view others' private; flag out): an interaction
+        /// that is not private, or one that the user took part in, or any with the right to view
+        /// others' private ones.
+        /// </summary>
+        private ProcedureResult CanViewInteraction(ProcedureCall call)
+        {
+            string id = call.Parameters[0].Value;
+            lock (_TrackerLock)
+            {
+                string[] interaction = _TrackerTables["interaction"].Find(id);
+                string[] own = OwnIndividual(call.User);
+                bool canView = interaction != null && (interaction[5] != "1" || Stored(call.Parameters[1]) == "1"
+                    || (own != null && _TrackerSegments.Any(s => string.Equals(s[0], id, StringComparison.OrdinalIgnoreCase) && s[SegmentIndividual] == own[0])));
+                SetOut(call, 2, canView ? "1" : "0");
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// QueryUsersCanViewIntxOn(location, organization): a row set of the IC users (user id,
+        /// individual id) whose individual belongs to that location or organization.
+        /// </summary>
+        private ProcedureResult QueryUsersCanViewInteractionsOn(ProcedureCall call)
+        {
+            string locationId = call.Parameters[0].Value;
+            string organizationId = call.Parameters[1].Value;
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                RowSet(result, 2, _TrackerTables["individual"].Rows
+                    .Where(r => r[20] != null && ((!string.IsNullOrEmpty(locationId) && string.Equals(r[18], locationId, StringComparison.OrdinalIgnoreCase))
+                        || (!string.IsNullOrEmpty(organizationId) && string.Equals(r[15], organizationId, StringComparison.OrdinalIgnoreCase))))
+                    .Select(r => new[] { r[20], r[0] }).ToList());
+            }
+            return result;
+        }
+
+        /// <summary>UpdateAppIncidentID(interaction id, application incident id).</summary>
+        private ProcedureResult UpdateApplicationIncidentId(ProcedureCall call)
+        {
+            lock (_TrackerLock)
+            {
+                string[] interaction = _TrackerTables["interaction"].Find(call.Parameters[0].Value);
+                if (interaction == null)
+                {
+                    return ProcedureResult.Failed(-1, "No interaction has the id " + call.Parameters[0].Value + ".");
+                }
+                interaction[19] = call.Parameters[1].Value;
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>GetICUserInfo(IC user; individual, location, organization and security checksum out).</summary>
+        private ProcedureResult GetICUserInformation(ProcedureCall call)
+        {
+            string user = call.Parameters[0].Value;
+            lock (_TrackerLock)
+            {
+                string[] individual = OwnIndividual(user);
+                string[] security = _TrackerTables["icuser"].Find(user);
+                if (individual == null && security == null)
+                {
+                    return ProcedureResult.Failed(-1, "The IC user " + user + " is not known to the tracker.");
+                }
+                SetOuts(call, 1, new[] { individual == null ? null : individual[0], individual == null ? null : individual[18],
+                    individual == null ? null : individual[15], security == null ? "0" : security[1] });
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// ICUserModified(user) and ImportICUsers(update existing, sites): gives each IC user of
+        /// the server an individual (named after the user's display name) and a security row;
+        /// an existing individual's name is brought up to date when asked.
+        /// </summary>
+        private ProcedureResult ImportUsers(IList<string> userIds, bool updateExisting)
+        {
+            lock (_TrackerLock)
+            {
+                foreach (string userId in userIds)
+                {
+                    StandInUser user;
+                    if (userId == null || !_Users.TryGetValue(userId, out user))
+                    {
+                        return ProcedureResult.Failed(-1, "The IC user " + userId + " is not known.");
+                    }
+                    string[] names = (user.DisplayName ?? user.Id).Split(new[] { ' ' }, 2);
+                    string firstName = names.Length > 1 ? names[0] : null;
+                    string lastName = names[names.Length - 1];
+                    string[] individual = OwnIndividual(user.Id);
+                    if (individual == null)
+                    {
+                        individual = new string[26];
+                        individual[0] = Guid.NewGuid().ToString("N").ToUpperInvariant();
+                        individual[16] = "1";
+                        individual[17] = "0";
+                        individual[20] = user.Id;
+                        individual[25] = "0";
+                        _TrackerTables["individual"].Rows.Add(individual);
+                        updateExisting = true;
+                    }
+                    if (updateExisting)
+                    {
+                        individual[3] = lastName;
+                        individual[4] = firstName;
+                    }
+                    if (_TrackerTables["icuser"].Find(user.Id) == null)
+                    {
+                        _TrackerTables["icuser"].Rows.Add(new[] { user.Id, "0", null });
+                    }
+                }
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>UpdateUserSecurity(IC user, security checksum, viewable users).</summary>
+        private ProcedureResult UpdateUserSecurity(ProcedureCall call)
+        {
+            string user = call.Parameters[0].Value;
+            lock (_TrackerLock)
+            {
+                string[] security = _TrackerTables["icuser"].Find(user);
+                if (security == null)
+                {
+                    return ProcedureResult.Failed(-1, "The IC user " + user + " is not known to the tracker.");
+                }
+                security[1] = call.Parameters[1].Value;
+                security[2] = call.Parameters[2].Value;
+            }
+            return new ProcedureResult();
+        }
+
+        private static bool IsIndividualOf(string[] accountCode, string individualId)
+        {
+            return individualId != null && (string.Equals(accountCode[12], individualId, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(accountCode[13], individualId, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// GetAccountCodeInfo(individual) and GetICUserMultipartAccountCodeMRU (the logged-in
+        /// user's most recent, newest first): a row set of work item id, account code,
+        /// disposition description and the external individual's last name, first name and
+        /// organization name.
+        /// </summary>
+        private ProcedureResult AccountCodes(ProcedureCall call, Func<string[], bool> filter)
+        {
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                TrackerTable codes = _TrackerTables["accountcode"];
+                IEnumerable<string[]> rows = filter != null ? codes.Rows.Where(filter)
+                    : _TrackerTables["mru"].Rows.Where(m => string.Equals(m[0], call.User, StringComparison.OrdinalIgnoreCase)).Select(m => codes.Find(m[1])).Where(r => r != null);
+                RowSet(result, 6, rows.Select(r =>
+                {
+                    string[] external = IndividualBlock(r[13]);
+                    return new[] { r[0], r[1], r[9], external[3], external[1], external[9] };
+                }).ToList());
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// An individual as the account code rows show one: id, first, middle and last name,
+        /// street, city, state, zip and country of its default address, then its organization's
+        /// name, default address and default interaction address.
+        /// </summary>
+        private string[] IndividualBlock(string individualId)
+        {
+            var block = new string[16];
+            string[] individual = _TrackerTables["individual"].Find(individualId);
+            if (individual == null)
+            {
+                return block;
+            }
+            block[0] = individual[0];
+            block[1] = individual[4];
+            block[2] = individual[5];
+            block[3] = individual[3];
+            string[] address = _TrackerTables["indivaddress"].Rows.Where(a => a[2] == individual[0]).OrderByDescending(a => a[8]).FirstOrDefault();
+            if (address != null)
+            {
+                Array.Copy(address, 3, block, 4, 5);
+            }
+            string[] organization = _TrackerTables["organization"].Find(individual[15]);
+            if (organization != null)
+            {
+                block[9] = organization[1];
+                string[] organizationAddress = _TrackerTables["orgaddress"].Rows.Where(a => a[2] == organization[0]).OrderByDescending(a => a[8]).FirstOrDefault();
+                if (organizationAddress != null)
+                {
+                    Array.Copy(organizationAddress, 3, block, 10, 5);
+                }
+                string[] connection = _TrackerTables["orgconnection"].Rows.Where(c => c[1] == organization[0]).OrderByDescending(c => c[5]).FirstOrDefault();
+                block[15] = connection == null ? null : connection[4];
+            }
+            return block;
+        }
+
+        /// <summary>GetFullAccountCodeInfo: a row set of each account code with its internal and external individuals.</summary>
+        private ProcedureResult GetFullAccountCodeInformation(ProcedureCall call)
+        {
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                RowSet(result, 44, _TrackerTables["accountcode"].Rows.Select(r => r.Take(12).Concat(IndividualBlock(r[12])).Concat(IndividualBlock(r[13])).ToArray()).ToList());
+            }
+            return result;
+        }
+    }
+}
