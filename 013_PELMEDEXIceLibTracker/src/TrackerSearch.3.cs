@@ -157,7 +157,8 @@ public partial class TrackerSearch
 			// Find the first result set that isn't a row count
 			TraceTopics.Tracker.note("Result Sets: ");
 			int curResultSet = 0;
-			// Only table 0 is checked, and only once: if it has at least one row, exactly one
+			curResultSet++; // Skip Parameters result set
+			// Only table 1 is checked, and only once: if it has at least one row, exactly one
 			// column, and a first cell equal to ResultSetTypes.RowCount, it is treated as a row
 			// count and the next table is used. A first cell that does not parse as a long makes
 			// long.Parse throw FormatException, not IceLibException.
@@ -167,8 +168,8 @@ public partial class TrackerSearch
 				curResultSet++;
 			}
 			
-			// Reached when table 0 was a row count and no second table exists, for example
-			// Tables.Count of 1 with curResultSet moved to 1. The message reports Count - 1, which
+			// Reached when table 1 was a row count and no third table exists, for example
+			// Tables.Count of 2 with curResultSet moved to 2. The message reports Count - 1, which
 			// is the highest valid index, not the count.
 			if(curResultSet >= transactionData.ResultSet.Tables.Count)
 			{

@@ -489,6 +489,7 @@ namespace PELMEDEX.IceLib.Tracker
                 Internal.TraceTopics.Tracker.note("Result Sets: ");
                 int curRow = 0;
                 int curResultSet = 0;
+                curResultSet++; // Skip Parameters result set
 
                 //  Discard row count
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)

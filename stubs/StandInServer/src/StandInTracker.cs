@@ -25,12 +25,20 @@ namespace PELMEDEX.StandIn
         {
             public readonly int Fields;
             public readonly bool NumericIds;
+            public readonly int Stamp;
+            public readonly bool StampUpdates;
             public readonly List<string[]> Rows = new List<string[]>();
 
-            public TrackerTable(int fields, bool numericIds)
+            /// <summary>
+            /// A table; stamp is the field that takes the time of an insert left without one (-1
+            /// for none), and of each update too where stampUpdates is set (a modified time).
+            /// </summary>
+            public TrackerTable(int fields, bool numericIds, int stamp = -1, bool stampUpdates = false)
             {
                 Fields = fields;
                 NumericIds = numericIds;
+                Stamp = stamp;
+                StampUpdates = stampUpdates;
             }
 
             public string[] Find(string id)
@@ -53,15 +61,15 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, TrackerTable> _TrackerTables = new Dictionary<string, TrackerTable>
         {
             // name, field count, numeric ids
-            { "individual", new TrackerTable(26, false) },
-            { "organization", new TrackerTable(13, false) },
-            { "location", new TrackerTable(13, false) },
-            { "indivaddress", new TrackerTable(11, true) },
-            { "locaddress", new TrackerTable(12, true) },
-            { "orgaddress", new TrackerTable(13, true) },
-            { "indivconnection", new TrackerTable(8, true) },
-            { "locconnection", new TrackerTable(9, true) },
-            { "orgconnection", new TrackerTable(10, true) },
+            { "individual", new TrackerTable(26, false, 14, true) },
+            { "organization", new TrackerTable(13, false, 11, true) },
+            { "location", new TrackerTable(13, false, 11, true) },
+            { "indivaddress", new TrackerTable(11, true, 9) },
+            { "locaddress", new TrackerTable(12, true, 10) },
+            { "orgaddress", new TrackerTable(13, true, 11) },
+            { "indivconnection", new TrackerTable(8, true, 6) },
+            { "locconnection", new TrackerTable(9, true, 7) },
+            { "orgconnection", new TrackerTable(10, true, 8) },
             { "addresstype", new TrackerTable(5, true) },
             { "attributetype", new TrackerTable(7, true) },
             { "connectiontype", new TrackerTable(4, true) },
@@ -220,6 +228,11 @@ namespace PELMEDEX.StandIn
             return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? number : 0;
         }
 
+        private static string TrackerNow()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+        }
+
         /// <summary>A parameter's value as the tables keep it: a boolean as "1" or "0".</summary>
         private static string Stored(ProcedureParameter parameter)
         {
@@ -346,6 +359,10 @@ namespace PELMEDEX.StandIn
                 {
                     row[table.Fields - 1] = "0";
                 }
+                if (table.Stamp >= 0 && row[table.Stamp] == null)
+                {
+                    row[table.Stamp] = TrackerNow();
+                }
                 table.Rows.Add(row);
                 SetOut(call, table.Fields, row[0]);
             }
@@ -374,6 +391,10 @@ namespace PELMEDEX.StandIn
                 else
                 {
                     row[table.Fields - 1] = (Number(stored[table.Fields - 1]) + 1).ToString(CultureInfo.InvariantCulture);
+                    if (table.StampUpdates || (table.Stamp >= 0 && row[table.Stamp] == null))
+                    {
+                        row[table.Stamp] = TrackerNow();
+                    }
                     table.Rows[table.Rows.IndexOf(stored)] = row;
                 }
                 SetOut(call, table.Fields, code);
@@ -454,8 +475,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// GetIndivDetails / GetLocDetails / GetOrgDetails: the id, the entity's fields out, then
-        /// the names of its organization (and location); row sets of its addresses, connections
-        /// and attribute views.
+        /// the names of its organization (and location); row sets of its locations' views (of an
+        /// organization), its addresses, connections and attribute views.
         /// </summary>
         private ProcedureResult GetDetails(ProcedureCall call, string tableName, string kind, string addresses, int addressOwner, string connections, int connectionOwner)
         {
@@ -480,6 +501,10 @@ namespace PELMEDEX.StandIn
                 {
                     SetOut(call, next, (_TrackerTables["organization"].Find(row[1]) ?? new string[2])[1]);
                 }
+                if (tableName == "organization")
+                {
+                    RowSet(result, 5, _TrackerTables["location"].Rows.Where(l => string.Equals(l[1], id, StringComparison.OrdinalIgnoreCase)).Select(LocationView).ToList());
+                }
                 TrackerTable addressTable = _TrackerTables[addresses];
                 TrackerTable connectionTable = _TrackerTables[connections];
                 RowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[addressOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
@@ -487,6 +512,13 @@ namespace PELMEDEX.StandIn
                 RowSet(result, 4, AttributeViews(kind, id));
             }
             return result;
+        }
+
+        /// <summary>A location view: id, name, and the city, state and country of its default address.</summary>
+        private string[] LocationView(string[] location)
+        {
+            string[] address = _TrackerTables["locaddress"].Rows.Where(a => a[2] == location[0]).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[12];
+            return new[] { location[0], location[2], address[4], address[5], address[7] };
         }
 
         /// <summary>
