@@ -1652,6 +1652,11 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                                                 _DefaultTrackerDataSourceDefault);
                                         }
                                     }
+                                    else
+                                    {
+                                        // Another thread cached it while this one waited for the writer lock.
+                                        result = dataSourceName;
+                                    }
                                 }
                                 finally
                                 {
