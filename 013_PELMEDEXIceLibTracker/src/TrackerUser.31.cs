@@ -73,7 +73,8 @@ namespace PELMEDEX.IceLib.Tracker
                 TraceTopics.Tracker.note("Result Sets: ");
 
                 curResultSet = 0;
-                // A first table with exactly one column whose first cell parses to 2 is taken as a
+                curResultSet++; // Skip Parameters result set
+                // A first data table with exactly one column whose first cell parses to 2 is taken as a
                 // row-count table and skipped, so the data table is the next one. long.Parse
                 // throws a FormatException if that cell is not numeric, which escapes as that
                 // exception rather than an IceLibException.
@@ -299,7 +300,8 @@ namespace PELMEDEX.IceLib.Tracker
                 TraceTopics.Tracker.note("Result Sets: ");
 
                 curResultSet = 0;
-                // Same row-count detection as the users query: a single-column first table whose
+                curResultSet++; // Skip Parameters result set
+                // Same row-count detection as the users query: a single-column first data table whose
                 // first cell is 2 is skipped, and a non-numeric first cell makes long.Parse throw.
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
                 {

@@ -1,0 +1,96 @@
+using System.Linq;
+using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Tracker;
+using PELMEDEX.Tests.Session;
+using Xunit;
+
+namespace PELMEDEX.Tests.Part013
+{
+    /// <summary>TrackerUser's interactions, annotations and account codes against the stand-in's tracker database.</summary>
+    public class TrackerInteractionTests : IClassFixture<StandInFixture>
+    {
+        private readonly StandInFixture _Fixture;
+
+        public TrackerInteractionTests(StandInFixture fixture)
+        {
+            _Fixture = fixture;
+        }
+
+        [Fact]
+        public void InteractionDetailsAndAnnotationsAreReadAndWritten()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var tracker = new TrackerUser(session);
+                InteractionDetails details = tracker.GetInteractionDetails("INTX1", "INDJOHN");
+                Assert.Equal("Support", details.InteractionSegment.Workgroup);
+                Assert.Equal(120, details.InteractionSegment.Duration);
+                Assert.Equal(new[] { "INDJOHN", "INDALICE" }, details.ParticipantViews.Select(p => p.IndividualId));
+                Assert.Equal("Asked for a refund", details.AnnotationViews.Single().Text);
+
+                long noteId = tracker.AddAnnotation(new Annotation { InteractionId = "INTX1", IndividualId = "INDJOHN", IsPrivate = true, Text = "Refund sent" });
+                AnnotationView view = tracker.GetInteractionDetails("INTX1", "INDJOHN").AnnotationViews.Single(a => a.AnnotationId == noteId);
+                Assert.Equal("alice", view.ICUserId);
+                tracker.UpdateAnnotation(new Annotation { Id = noteId, InteractionId = "INTX1", IndividualId = "INDJOHN", IsPrivate = true, Text = "Refund sent twice", Version = view.Version });
+                Assert.Throws<IceLibException>(() => tracker.UpdateAnnotation(new Annotation { Id = noteId, InteractionId = "INTX1", IndividualId = "INDJOHN", IsPrivate = true, Text = "Stale", Version = view.Version }));
+                Assert.Equal("Refund sent twice", tracker.GetInteractionDetails("INTX1", "INDJOHN").AnnotationViews.Single(a => a.AnnotationId == noteId).Text);
+                using (var bob = _Fixture.Connect("bob", "bob-secret"))
+                {
+                    // Alice's private annotation is hers alone.
+                    Assert.Single(new TrackerUser(bob).GetInteractionDetails("INTX1", "INDJOHN").AnnotationViews);
+                }
+                tracker.DeleteAnnotation(noteId);
+                Assert.Throws<IceLibException>(() => tracker.DeleteAnnotation(noteId));
+
+                tracker.UpdateApplicationIncidentId("INTX1", "INC-7");
+                Assert.Equal("INC-7", tracker.GetInteractionDetails("INTX1", "INDJOHN").InteractionSegment.ApplicationIncidentId);
+                Assert.Throws<IceLibException>(() => tracker.GetInteractionDetails("NOSUCH", "INDJOHN"));
+            }
+        }
+
+        [Fact]
+        public void WhoMayViewAnInteractionAndItsCurrentSegment()
+        {
+            using (var alice = _Fixture.Connect("alice", "alice-secret"))
+            using (var bob = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var aliceTracker = new TrackerUser(alice);
+                Assert.True(aliceTracker.CanViewInteraction("INTX1", false));
+                // INTX2 is Bob's private interaction.
+                Assert.False(aliceTracker.CanViewInteraction("INTX2", false));
+                Assert.True(aliceTracker.CanViewInteraction("INTX2", true));
+                Assert.True(new TrackerUser(bob).CanViewInteraction("INTX2", false));
+
+                SegmentOrganizationIndividualDetails segment = aliceTracker.GetCurrentSegmentOrganizationIndividual("CALLKEY2", "bob");
+                Assert.Equal("INTX2", segment.SegmentId);
+                Assert.Equal("INDBOB", segment.IndividualId);
+                Assert.Equal("ORGACME", segment.OrganizationId);
+
+                Assert.Equal(new[] { "alice" }, aliceTracker.GetUsersCanViewInteractionOn("LOCACMEHQ", "").Select(u => u.UserId));
+                Assert.Equal(new[] { "alice", "bob" }, aliceTracker.GetUsersCanViewInteractionOn("", "ORGACME").Select(u => u.UserId).OrderBy(u => u));
+            }
+        }
+
+        [Fact]
+        public void AccountCodesOfAnIndividualTheMostRecentAndAll()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var tracker = new TrackerUser(session);
+                MultipartAccountCode code = tracker.GetIndividualMultipartAccountCodes("INDBOB").Single();
+                Assert.Equal("AC-200", code.AccountCode);
+                Assert.Equal("Doe", code.ExternalIndividualLastName);
+                Assert.Equal("Globex Agency", code.ExternalIndividualOrganizationName);
+                Assert.Empty(tracker.GetIndividualMultipartAccountCodes("INDACMEUNKNOWN"));
+                Assert.Equal(2, tracker.GetIndividualMultipartAccountCodeMRUList("INDALICE").Count);
+
+                MultipartAccountCodeExtended full = tracker.GetAllMultipartAccountCodes().Single(c => c.AccountCode == "AC-100");
+                Assert.Equal("Archer", full.InternalIndividualLastName);
+                Assert.Equal("Springfield", full.InternalIndividualOrganizationCity);
+                Assert.Equal("+1 217 555 0100", full.InternalIndividualOrganizationDefaultInteractionAddress);
+                Assert.Equal("Shelbyville", full.ExternalIndividualCity);
+                Assert.Equal(7, full.WorkItemCodeId);
+            }
+        }
+    }
+}
