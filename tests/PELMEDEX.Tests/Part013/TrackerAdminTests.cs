@@ -67,5 +67,39 @@ namespace PELMEDEX.Tests.Part013
                 Assert.Contains("Shoe size", admin.GetTrackerAttributeTypes(AppliesToTypes.Individuals).Select(t => t.Name));
             }
         }
+
+        [Fact]
+        public void IcUsersAreImportedWithTheirSecurityAndImages()
+        {
+            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var admin = new TrackerAdmin(session);
+                var tracker = new TrackerUser(session);
+                // Carol has no individual until the IC users are imported.
+                Assert.Throws<IceLibException>(() => tracker.SetIndividualImages("carol.png"));
+                admin.ImportICUsers(false, "1");
+                ICUserIndividualInformation carol = tracker.GetICUserIndividualInformation("carol");
+                Assert.NotNull(carol.IndividualId);
+
+                admin.UpdateUserSecurity("carol", 42, "alice bob");
+                Assert.Equal(42, tracker.GetICUserIndividualInformation("carol").SecurityChecksum);
+                tracker.UpdateUserSecurity("carol", 43, "alice");
+                Assert.Equal(43, tracker.GetICUserIndividualInformation("carol").SecurityChecksum);
+                Assert.Throws<IceLibException>(() => admin.UpdateUserSecurity("nobody", 1, ""));
+
+                tracker.SetIndividualImages("carol.png");
+                tracker.SetIndividualUrls("http://example.com/carol");
+                Individual individual = tracker.GetIndividualDetails(carol.IndividualId).Individual;
+                Assert.Equal("carol.png", individual.IndividualImage);
+                Assert.Equal("http://example.com/carol", individual.IndividualUrl);
+
+                admin.ICUserModified("dave");
+                tracker.ICUserModified("dave");
+                Assert.Equal("ORGACME", tracker.GetICUserIndividualInformation("alice").OrganizationId);
+                Assert.NotNull(tracker.GetICUserIndividualInformation("dave").IndividualId);
+                Assert.True(admin.IsUnknownOrSystemIndividual("INDACMEUNKNOWN"));
+                Assert.Throws<IceLibException>(() => tracker.GetICUserIndividualInformation("nobody"));
+            }
+        }
     }
 }
