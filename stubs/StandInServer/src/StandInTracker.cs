@@ -194,6 +194,12 @@ namespace PELMEDEX.StandIn
             Procedure("GetAccountCodeInfo", call => AccountCodes(call, r => IsIndividualOf(r, call.Parameters[0].Value)));
             Procedure("GetICUserMultipartAccountCodeMRU", call => AccountCodes(call, null));
             Procedure("GetFullAccountCodeInfo", GetFullAccountCodeInformation);
+
+            // Searches: a filter string of 'Key=value' conditions separated by ';'.
+            Procedure("SearchIndivs", SearchIndividuals);
+            Procedure("SearchOrgs", SearchOrganizations);
+            Procedure("SearchLocs", SearchLocations);
+            Procedure("SearchInteractions", SearchInteractions);
         }
 
         /// <summary>
@@ -945,6 +951,324 @@ namespace PELMEDEX.StandIn
                 RowSet(result, 44, _TrackerTables["accountcode"].Rows.Select(r => r.Take(12).Concat(IndividualBlock(r[12])).Concat(IndividualBlock(r[13])).ToArray()).ToList());
             }
             return result;
+        }
+    
+        /// <summary>
+        /// The conditions of a search filter: 'Key=value' pairs separated by ';' (a value may be
+        /// quoted, or a range '[low,high]' whose comma does not separate).
+        /// </summary>
+        private static List<KeyValuePair<string, string>> ParseFilter(string filter)
+        {
+            var conditions = new List<KeyValuePair<string, string>>();
+            foreach (string part in (filter ?? string.Empty).Split(';'))
+            {
+                int equals = part.IndexOf('=');
+                if (part.Trim().Length == 0)
+                {
+                    continue;
+                }
+                if (equals <= 0)
+                {
+                    throw new ArgumentException("The filter condition '" + part + "' has no value.");
+                }
+                string value = part.Substring(equals + 1).Trim();
+                if (value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"')
+                {
+                    value = value.Substring(1, value.Length - 2);
+                }
+                conditions.Add(new KeyValuePair<string, string>(part.Substring(0, equals).Trim(), value));
+            }
+            return conditions;
+        }
+
+        /// <summary>A text condition: the field starts with the value, in any case (an empty value matches all).</summary>
+        private static bool Like(string field, string value)
+        {
+            return value.Length == 0 || (field ?? string.Empty).StartsWith(value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static bool Same(string field, string value)
+        {
+            return string.Equals(field ?? string.Empty, value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>A flag condition: 0 the flag is off, 1 on, 2 either.</summary>
+        private static bool Flag(string field, string value)
+        {
+            return value == "2" || (value == "1") == (field == "1");
+        }
+
+        /// <summary>A range condition '[low,high]', of numbers or of times.</summary>
+        private static bool InRange(string field, string range)
+        {
+            string[] bounds = range.Trim('[', ']').Split(',');
+            if (field == null || bounds.Length != 2)
+            {
+                return false;
+            }
+            double number, low, high;
+            if (double.TryParse(field, NumberStyles.Float, CultureInfo.InvariantCulture, out number)
+                && double.TryParse(bounds[0], NumberStyles.Float, CultureInfo.InvariantCulture, out low)
+                && double.TryParse(bounds[1], NumberStyles.Float, CultureInfo.InvariantCulture, out high))
+            {
+                return number >= low && number <= high;
+            }
+            DateTime time, from, to;
+            return DateTime.TryParse(field, CultureInfo.InvariantCulture, DateTimeStyles.None, out time)
+                && DateTime.TryParse(bounds[0], CultureInfo.InvariantCulture, DateTimeStyles.None, out from)
+                && DateTime.TryParse(bounds[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out to)
+                && time >= from && time <= to;
+        }
+
+        /// <summary>Whether an entity has an attribute of the named type whose value starts with the one given.</summary>
+        private bool HasAttribute(string kind, string id, string typeName, string value)
+        {
+            return AttributeViews(kind, id).Any(a => Same(a[0], typeName) && Like(a[2], value));
+        }
+
+        /// <summary>Whether an address (street, city, state, zip, country: fields 3 to 7) of the owner matches.</summary>
+        private bool AddressMatches(string table, string ownerId, int field, string value)
+        {
+            return _TrackerTables[table].Rows.Any(a => Same(a[2], ownerId) && Like(a[field], value));
+        }
+
+        private static readonly string[] AddressKeys = { "Address", "City", "State", "Zip", "Country" };
+
+        /// <summary>
+        /// An individual condition (Indiv..., and Org... / Loc... of its organization and
+        /// location); null for a key that is not one of an individual.
+        /// </summary>
+        private bool? IndividualMatches(string[] r, string key, string value)
+        {
+            if (key.StartsWith("Org", StringComparison.Ordinal))
+            {
+                return OrganizationMatches(_TrackerTables["organization"].Find(r[15]), key, value);
+            }
+            if (key.StartsWith("Loc", StringComparison.Ordinal))
+            {
+                return LocationMatches(_TrackerTables["location"].Find(r[18]), key, value);
+            }
+            if (key.StartsWith("IndivAttr_", StringComparison.Ordinal))
+            {
+                return HasAttribute("indiv", r[0], key.Substring(10), value);
+            }
+            int address = Array.IndexOf(AddressKeys, key.StartsWith("Indiv", StringComparison.Ordinal) ? key.Substring(5) : key);
+            if (address >= 0)
+            {
+                return AddressMatches("indivaddress", r[0], 3 + address, value);
+            }
+            switch (key)
+            {
+                case "IndivFirstName": return Like(r[4], value);
+                case "IndivMiddleName": return Like(r[5], value);
+                case "IndivLastName": return Like(r[3], value);
+                case "IndivDepartment": return Like(r[6], value);
+                case "IndivConnection": return _TrackerTables["indivconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
+                case "IndivICUserId": return Same(r[20], value);
+                case "IndivAppIndivId": return Same(r[24], value);
+                case "IndivOwnerId": return Same(r[21], value);
+                case "IndivSiteId": return Same(r[19], value);
+                case "IndivType": return Same(r[1], value);
+                case "IndivActive": return Flag(r[16], value);
+                case "IndivIsPrivate": return Flag(r[17], value);
+                // The stand-in keeps no tracker administrators among its individuals.
+                case "IndivIsTrackerAdmin": return value != "1";
+                default: return null;
+            }
+        }
+
+        /// <summary>An organization condition (Org...); an individual without one matches none.</summary>
+        private bool? OrganizationMatches(string[] r, string key, string value)
+        {
+            int address = key.StartsWith("Org", StringComparison.Ordinal) ? Array.IndexOf(AddressKeys, key.Substring(3)) : -1;
+            switch (key)
+            {
+                case "OrgName": case "OrgAppOrgId": case "OrgConnection": case "OrgOwnerId": case "OrgType": case "OrgActive":
+                    break;
+                default:
+                    if (address < 0 && !key.StartsWith("OrgAttr_", StringComparison.Ordinal))
+                    {
+                        return null;
+                    }
+                    break;
+            }
+            if (r == null)
+            {
+                return false;
+            }
+            if (key.StartsWith("OrgAttr_", StringComparison.Ordinal))
+            {
+                return HasAttribute("org", r[0], key.Substring(8), value);
+            }
+            if (address >= 0)
+            {
+                return AddressMatches("orgaddress", r[0], 3 + address, value);
+            }
+            switch (key)
+            {
+                case "OrgName": return Like(r[1], value);
+                case "OrgAppOrgId": return Same(r[9], value);
+                case "OrgConnection": return _TrackerTables["orgconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
+                case "OrgOwnerId": return Same(r[5], value);
+                case "OrgType": return Same(r[2], value);
+                default: return Flag(r[3], value);
+            }
+        }
+
+        /// <summary>A location condition (Loc...); an individual without one matches none.</summary>
+        private bool? LocationMatches(string[] r, string key, string value)
+        {
+            int address = key.StartsWith("Loc", StringComparison.Ordinal) ? Array.IndexOf(AddressKeys, key.Substring(3)) : -1;
+            if (address < 0 && key != "LocName" && key != "LocAppOrgId" && key != "LocAppLocId" && key != "LocConnection")
+            {
+                return null;
+            }
+            if (r == null)
+            {
+                return false;
+            }
+            if (address >= 0)
+            {
+                return AddressMatches("locaddress", r[0], 3 + address, value);
+            }
+            switch (key)
+            {
+                case "LocName": return Like(r[2], value);
+                case "LocConnection": return _TrackerTables["locconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
+                default: return Same(r[9], value);
+            }
+        }
+
+        /// <summary>Runs a search: the rows that every condition matches; a key the search does not know refuses it.</summary>
+        private ProcedureResult Search(ProcedureCall call, IEnumerable<string[]> rows, Func<string[], string, string, bool?> matches, int columns, Func<string[], string[]> view)
+        {
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                var conditions = ParseFilter(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
+                var found = new List<string[]>();
+                foreach (var row in rows.ToList())
+                {
+                    bool all = true;
+                    foreach (var condition in conditions)
+                    {
+                        bool? match = matches(row, condition.Key, condition.Value);
+                        if (match == null)
+                        {
+                            return ProcedureResult.Failed(-1, "The search does not know the filter key '" + condition.Key + "'.");
+                        }
+                        all &= match.Value;
+                    }
+                    if (all)
+                    {
+                        found.Add(view(row));
+                    }
+                }
+                RowSet(result, columns, found);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// SearchIndivs(filter): a row set of id, last and first name, the default interaction
+        /// address (id, type, value), the type's name, the organization's and the location's name.
+        /// </summary>
+        private ProcedureResult SearchIndividuals(ProcedureCall call)
+        {
+            return Search(call, _TrackerTables["individual"].Rows, IndividualMatches, 9, r =>
+            {
+                string[] connection = _TrackerTables["indivconnection"].Rows.Where(c => Same(c[1], r[0])).OrderByDescending(c => c[5]).FirstOrDefault() ?? new string[8];
+                return new[] { r[0], r[3], r[4], connection[0], connection[2], connection[4], (_TrackerTables["individualtype"].Find(r[1]) ?? new string[2])[1],
+                    (_TrackerTables["organization"].Find(r[15]) ?? new string[2])[1], (_TrackerTables["location"].Find(r[18]) ?? new string[3])[2] };
+            });
+        }
+
+        /// <summary>SearchOrgs(filter): a row set of id, name, the type's name, and city, state and country of the default address.</summary>
+        private ProcedureResult SearchOrganizations(ProcedureCall call)
+        {
+            return Search(call, _TrackerTables["organization"].Rows, OrganizationMatches, 6, r =>
+            {
+                string[] address = _TrackerTables["orgaddress"].Rows.Where(a => Same(a[2], r[0])).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
+                return new[] { r[0], r[1], (_TrackerTables["organizationtype"].Find(r[2]) ?? new string[2])[1], address[4], address[5], address[7] };
+            });
+        }
+
+        /// <summary>SearchLocs(filter): a row set of location views.</summary>
+        private ProcedureResult SearchLocations(ProcedureCall call)
+        {
+            return Search(call, _TrackerTables["location"].Rows, LocationMatches, 5, LocationView);
+        }
+
+        private static readonly string[] InteractionTypeNames = { "Unknown", "Call", "Chat", "Email", "Fax", "WebCollaboration", "InstantQuestion", "GenericObject", "WorkflowItem" };
+
+        /// <summary>
+        /// An interaction condition: My...ID (a participant is that individual, or of that
+        /// organization or location), IntxSeg... of the segment, and the others of any participant
+        /// (IntxPart... of its row, Indiv..., Org... and Loc... of its individual).
+        /// </summary>
+        private bool? InteractionMatches(string[] r, string key, string value)
+        {
+            var participants = _TrackerSegments.Where(s => Same(s[0], r[0])).ToList();
+            if (key.StartsWith("IntxSegAttr_", StringComparison.Ordinal))
+            {
+                return HasAttribute("intx", r[0], key.Substring(12), value);
+            }
+            switch (key)
+            {
+                case "IntxSegWorkgroup": return Like(r[12], value);
+                case "IntxSegAppIncidentId": return Same(r[19], value);
+                case "IntxSegAccountCode": return Same(r[16], value);
+                case "IntxSegSiteId": return Same(r[18], value);
+                case "INTXSEGIntxTypeID": return Same(r[1], value);
+                case "IntxSegType": return (Number(r[7]) & Number(value)) != 0;
+                case "IntxSegStartDateTime": return InRange(r[9], value);
+                case "IntxSegDuration": return InRange(r[10], value);
+                case "IntxPartConnection": return participants.Any(p => Like(p[15], value));
+                case "IntxPartStation": return participants.Any(p => Like(p[17], value));
+                case "IntxPartWrapUpCode": return participants.Any(p => Same(p[20], value));
+                case "IntxPartDisplayName": return participants.Any(p => Like(p[16], value));
+                case "IntxPartRole": return participants.Any(p => Same(p[8], value));
+                case "IntxPartCallIDKey": return participants.Any(p => Same(p[11], value));
+                case "MyIndivID": return participants.Any(p => Same(p[SegmentIndividual], value));
+                case "MyOrgID": return participants.Any(p => Same(p[5], value));
+                case "MyLocID": return participants.Any(p => Same((_TrackerTables["individual"].Find(p[SegmentIndividual]) ?? new string[26])[18], value));
+            }
+            bool known = false;
+            foreach (var participant in participants)
+            {
+                string[] individual = _TrackerTables["individual"].Find(participant[SegmentIndividual]);
+                bool? match = key.StartsWith("Org", StringComparison.Ordinal) ? OrganizationMatches(_TrackerTables["organization"].Find(participant[5]), key, value)
+                    : individual != null ? IndividualMatches(individual, key, value) : IndividualMatches(new string[26], key, value);
+                if (match == null)
+                {
+                    return null;
+                }
+                known = true;
+                if (match.Value)
+                {
+                    return true;
+                }
+            }
+            return known ? false : IndividualMatches(new string[26], key, value) == null ? (bool?)null : false;
+        }
+
+        /// <summary>
+        /// SearchInteractions(filter): a row set of id, conference, type id and name, segment
+        /// types, start, duration, date offset, then of the first two participants last and first
+        /// name, IC user, station, organization name, display name and interaction address.
+        /// </summary>
+        private ProcedureResult SearchInteractions(ProcedureCall call)
+        {
+            return Search(call, _TrackerTables["interaction"].Rows, InteractionMatches, 22, r =>
+            {
+                var row = new List<string> { r[0], r[4], r[1], InteractionTypeNames[Math.Max(0, Math.Min(InteractionTypeNames.Length - 1, (int)Number(r[1])))], r[7] ?? "0", r[9], r[10], r[17] };
+                foreach (var participant in _TrackerSegments.Where(s => Same(s[0], r[0])).Concat(new[] { new string[21], new string[21] }).Take(2))
+                {
+                    string[] individual = _TrackerTables["individual"].Find(participant[SegmentIndividual]) ?? new string[26];
+                    row.AddRange(new[] { participant[1], participant[2], individual[20], participant[17], participant[4], participant[16], participant[15] });
+                }
+                return row.ToArray();
+            });
         }
     }
 }
