@@ -11,7 +11,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
+using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.StandIn
 {
@@ -96,6 +99,9 @@ namespace PELMEDEX.StandIn
         // Fields of a participant row.
         private const int SegmentIndividual = 7;
         private const int SegmentCallIdKey = 11;
+
+        /// <summary>The live interactions resolved to an individual: interaction id to individual, organization, location.</summary>
+        private readonly Dictionary<string, string[]> _TrackerResolutions = new Dictionary<string, string[]>();
 
         /// <summary>Who wrote each annotation (annotation id to IC user id), for its view and privacy.</summary>
         private readonly Dictionary<string, string> _AnnotationAuthors = new Dictionary<string, string>();
@@ -200,6 +206,11 @@ namespace PELMEDEX.StandIn
             Procedure("SearchOrgs", SearchOrganizations);
             Procedure("SearchLocs", SearchLocations);
             Procedure("SearchInteractions", SearchInteractions);
+
+            // Reverse lookups and the resolution of a live interaction to an individual.
+            Procedure("ReverseAddressLookup", ReverseAddressLookup);
+            Procedure("SearchForResolutionCandidates", SearchForResolutionCandidates);
+            Procedure("CompleteRwp", CompleteResolution);
         }
 
         /// <summary>
@@ -729,13 +740,22 @@ namespace PELMEDEX.StandIn
             return result;
         }
 
-        /// <summary>GetCurSegOrgIndiv(call id key, IC user; segment, organization and individual out).</summary>
+        /// <summary>
+        /// GetCurSegOrgIndiv(call id key, IC user; segment, organization and individual out): the
+        /// tracker segment with that call id key, or the resolution of the live interaction.
+        /// </summary>
         private ProcedureResult GetCurrentSegmentOrganizationIndividual(ProcedureCall call)
         {
             lock (_TrackerLock)
             {
                 string[] segment = _TrackerSegments.LastOrDefault(s => string.Equals(s[SegmentCallIdKey], call.Parameters[0].Value, StringComparison.OrdinalIgnoreCase));
-                if (segment != null)
+                string[] resolution;
+                if (call.Parameters[0].Value != null && _TrackerResolutions.TryGetValue(call.Parameters[0].Value, out resolution))
+                {
+                    // A live interaction resolved by CompleteRwp: its individual and organization.
+                    SetOuts(call, 2, new[] { segment == null ? null : segment[0], resolution[1], resolution[0] });
+                }
+                else if (segment != null)
                 {
                     SetOuts(call, 2, new[] { segment[0], segment[5], segment[SegmentIndividual] });
                 }
@@ -1269,6 +1289,117 @@ namespace PELMEDEX.StandIn
                 }
                 return row.ToArray();
             });
+        }
+    
+        /// <summary>The value of an individual's first interaction address of the named type.</summary>
+        private string ConnectionOfType(string individualId, string typeName)
+        {
+            string[] type = _TrackerTables["connectiontype"].Rows.FirstOrDefault(t => Same(t[1], typeName));
+            string[] connection = type == null ? null : _TrackerTables["indivconnection"].Rows.FirstOrDefault(c => Same(c[1], individualId) && c[2] == type[0]);
+            return connection == null ? null : connection[4];
+        }
+
+        private string[] DefaultAddress(string table, string ownerId)
+        {
+            return _TrackerTables[table].Rows.Where(a => Same(a[2], ownerId)).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
+        }
+
+        /// <summary>
+        /// ReverseAddressLookup(value, interaction type, IC user): a row set of the individuals
+        /// with that interaction address (private ones only for their owner): id, first, middle
+        /// and last name, IC user, department, company, private, location id and name,
+        /// organization id and name, default address, phone, fax, e-mail and web address.
+        /// </summary>
+        private ProcedureResult ReverseAddressLookup(ProcedureCall call)
+        {
+            string value = call.Parameters[0].Value;
+            string user = call.Parameters[2].Value;
+            var result = new ProcedureResult();
+            lock (_TrackerLock)
+            {
+                var individuals = _TrackerTables["indivconnection"].Rows.Where(c => value != null && Same(c[4], value)).Select(c => _TrackerTables["individual"].Find(c[1]))
+                    .Where(r => r != null && (r[17] != "1" || Same(r[21], user))).Distinct().ToList();
+                RowSet(result, 21, individuals.Select(r =>
+                {
+                    string[] location = _TrackerTables["location"].Find(r[18]) ?? new string[13];
+                    string[] organization = _TrackerTables["organization"].Find(r[15]) ?? new string[13];
+                    string[] address = DefaultAddress("indivaddress", r[0]);
+                    return new[] { r[0], r[4], r[5], r[3], r[20], r[6], r[7], r[17], location[0], location[2], organization[0], organization[1],
+                        address[3], address[4], address[5], address[6], address[7],
+                        ConnectionOfType(r[0], "Phone"), ConnectionOfType(r[0], "Fax"), ConnectionOfType(r[0], "E-mail"), ConnectionOfType(r[0], "Web") };
+                }).ToList());
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// SearchForResolutionCandidates(interaction address, interaction type, first name, last
+        /// name, organization id and name, location id and name; the candidates out, as the
+        /// library's RWPResultSet XML): the individuals with that interaction address (definitive
+        /// results) or, without one, those whose names, organization and location match.
+        /// </summary>
+        private ProcedureResult SearchForResolutionCandidates(ProcedureCall call)
+        {
+            string[] given = call.Parameters.Take(8).Select(p => p.Value ?? string.Empty).ToArray();
+            var rows = new List<RWPResultXML>();
+            lock (_TrackerLock)
+            {
+                foreach (string[] r in _TrackerTables["individual"].Rows)
+                {
+                    bool byAddress = given[0].Length > 0 && _TrackerTables["indivconnection"].Rows.Any(c => Same(c[1], r[0]) && Same(c[4], given[0]));
+                    string[] organization = _TrackerTables["organization"].Find(r[15]) ?? new string[13];
+                    string[] location = _TrackerTables["location"].Find(r[18]) ?? new string[13];
+                    bool byName = given[0].Length == 0 && Like(r[4], given[2]) && Like(r[3], given[3]) && (given[4].Length == 0 || Same(r[15], given[4]))
+                        && Like(organization[1], given[5]) && (given[6].Length == 0 || Same(r[18], given[6])) && Like(location[2], given[7]);
+                    if (!byAddress && !byName)
+                    {
+                        continue;
+                    }
+                    string[] address = DefaultAddress("indivaddress", r[0]);
+                    rows.Add(new RWPResultXML
+                    {
+                        IndivIndividualId = r[0], IndivFirstName = r[4], IndivMiddleName = r[5], IndivLastName = r[3], IndivICUserId = r[20],
+                        IndivCompany = r[7], IndivDepartment = r[6], IndivJobTitle = r[8], IndivIndividualTypeId = r[1], IndivTitleId = r[2],
+                        IndivBusinessStreetAddress = address[3], IndivBusinessCity = address[4], IndivBusinessState = address[5], IndivBusinessZip = address[6], IndivBusinessCountry = address[7],
+                        IndivBusinessPhone = ConnectionOfType(r[0], "Phone"), IndivBusinessEmail = ConnectionOfType(r[0], "E-mail"),
+                        OrgOrganizationId = organization[0], OrgName = organization[1], LocLocationId = location[0], LocName = location[2],
+                        GeneralInteractionAddress = given[0], GeneralSource = "Tracker",
+                        GeneralIsPrivate = r[17] == "1" ? "1" : "0", GeneralIsDefinitiveResult = byAddress ? "1" : "0"
+                    });
+                }
+            }
+            using (var writer = new StringWriter(CultureInfo.InvariantCulture))
+            {
+                new XmlSerializer(typeof(RWPResultSet)).Serialize(writer, new RWPResultSet { Results = rows.ToArray() });
+                SetOut(call, 8, writer.ToString());
+            }
+            return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// CompleteRwp(RWPResultSet XML, definitive): resolves each row's live interaction
+        /// (ICInteractionID) to its individual, which GetCurSegOrgIndiv then reports for it.
+        /// </summary>
+        private ProcedureResult CompleteResolution(ProcedureCall call)
+        {
+            RWPResultSet resultSet;
+            using (var reader = new StringReader(call.Parameters[0].Value ?? string.Empty))
+            {
+                resultSet = (RWPResultSet)new XmlSerializer(typeof(RWPResultSet)).Deserialize(reader);
+            }
+            lock (_TrackerLock)
+            {
+                foreach (RWPResultXML row in resultSet.Results ?? new RWPResultXML[0])
+                {
+                    string[] individual = _TrackerTables["individual"].Find(row.IndivIndividualId);
+                    if (string.IsNullOrEmpty(row.SpecialICInteractionId) || individual == null)
+                    {
+                        return ProcedureResult.Failed(-1, "A resolution needs a live interaction and a known individual.");
+                    }
+                    _TrackerResolutions[row.SpecialICInteractionId] = new[] { individual[0], individual[15], individual[18], Stored(call.Parameters[1]) };
+                }
+            }
+            return new ProcedureResult();
         }
     }
 }

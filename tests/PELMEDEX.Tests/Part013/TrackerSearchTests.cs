@@ -67,5 +67,32 @@ namespace PELMEDEX.Tests.Part013
                 Assert.Throws<ArgumentOutOfRangeException>(() => search.SearchInteractions(new SearchInteractionsFilter { StartDateTime = new DateTime(2026, 3, 3), EndDateTime = new DateTime(2026, 3, 1) }));
             }
         }
+
+        [Fact]
+        public void InteractionAddressesAreLookedUpAndAnInteractionResolved()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var search = new TrackerSearch(session);
+                ReverseInteractionAddressLookupInformation john = search.ReverseInteractionAddressLookup("+1 217 555 0199", InteractionType.Call, "alice").Single();
+                Assert.Equal("INDJOHN", john.IndividualId);
+                Assert.Equal("Globex Agency", john.OrganizationName);
+                Assert.Equal("Shelbyville", john.City);
+                Assert.Equal("john.doe@example.com", john.Email);
+                Assert.Empty(search.ReverseInteractionAddressLookup("+1 217 555 0000", InteractionType.Call, "alice"));
+
+                ReverseWhitepagesInfo candidate = search.SearchForResolutionCandidates("+1 217 555 0199", InteractionType.Call, "", "", null, "", "", "").Single();
+                Assert.Equal("INDJOHN", candidate.IndividualInfo.IndividualId);
+                Assert.True(candidate.GeneralInfo.IsDefinitiveResult);
+                Assert.Equal("INDALICE", search.SearchForResolutionCandidates("", InteractionType.Call, "", "Arch", null, "Acme", "", "").Single().IndividualInfo.IndividualId);
+
+                search.ResolveInteraction(new PELMEDEX.IceLib.Interactions.InteractionId(1001), candidate, true);
+                SegmentOrganizationIndividualDetails resolved = new TrackerUser(session).GetCurrentSegmentOrganizationIndividual("1001", "alice");
+                Assert.Equal("INDJOHN", resolved.IndividualId);
+                Assert.Equal("ORGGLOBEX", resolved.OrganizationId);
+                // A candidate that names no individual is refused.
+                Assert.Throws<IceLibException>(() => search.ResolveInteraction(new PELMEDEX.IceLib.Interactions.InteractionId(1002), new ReverseWhitepagesInfo(), false));
+            }
+        }
     }
 }
