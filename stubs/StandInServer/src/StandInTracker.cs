@@ -5,7 +5,9 @@
 // ("connections") and attributes, the inherited defaults, the admin type tables and titles,
 // interactions with their segments and annotations, account codes, IC users and their security,
 // and the searches. Its tables come from tracker.txt beside server.txt, and the procedures change
-// them. Parameters and row sets are positional, in the order the library's callers use.
+// them. Parameters and row sets are positional, in the order the library's callers use. It also
+// answers TrackerInteraction's request 431, which sets the multipart account code of an interaction
+// of part 002's store (Eic_MultipartAccountCode) and puts it first in the user's most recent ones.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,9 +17,13 @@ using System.Xml;
 using System.Xml.Serialization;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;
+using PELMEDEX.ThinBridge;
+using Message = PELMEDEX.ThinBridge.Message;
 
 namespace PELMEDEX.StandIn
 {
+    using Error = PELMEDEX.IceLib.Internal.Messages.Error;
+
     public partial class StandInServer
     {
         /// <summary>
@@ -113,9 +119,12 @@ namespace PELMEDEX.StandIn
 
         private readonly object _TrackerLock = new object();
 
+        private const int SetMultipartAccountCodeRequest = 431;
+
         partial void StartTracker(string folder)
         {
             LoadTracker(Path.Combine(folder, "tracker.txt"));
+            Answers(AnswerTracker, SetMultipartAccountCodeRequest);
 
             // Admin types: one table each, the same five procedures over it.
             TrackerRecords("addresstype", "AddAddressType", "UpdateAddressType", "DeleteAddressType", "GetAddressTypeById", "GetAddressTypes");
@@ -211,6 +220,39 @@ namespace PELMEDEX.StandIn
             Procedure("ReverseAddressLookup", ReverseAddressLookup);
             Procedure("SearchForResolutionCandidates", SearchForResolutionCandidates);
             Procedure("CompleteRwp", CompleteResolution);
+        }
+
+        /// <summary>
+        /// Request 431 (SendMessageAndThrowIfError): the interaction's wire id and the id of an
+        /// account code; the interaction's Eic_MultipartAccountCode becomes that account code.
+        /// </summary>
+        private void AnswerTracker(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
+        {
+            uint interactionId = reader.ReadUInt32();
+            string accountCodeId = reader.ReadString();
+            string[] accountCode;
+            lock (_TrackerLock)
+            {
+                accountCode = _TrackerTables["accountcode"].Find(accountCodeId);
+                if (accountCode != null && FindInteraction(interactionId) != null)
+                {
+                    TrackerTable mru = _TrackerTables["mru"];
+                    mru.Rows.RemoveAll(m => Same(m[0], connection.User.Id) && m[1] == accountCode[0]);
+                    mru.Rows.Insert(0, new[] { connection.User.Id, accountCode[0] });
+                }
+            }
+            if (FindInteraction(interactionId) == null)
+            {
+                Failure(InternalHRESULTs.E_I3ERR_BAD_INTERACTION_ID, "The interaction " + interactionId + " is not known to this server.").SendTo(null, writer);
+                return;
+            }
+            if (accountCode == null)
+            {
+                Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "No account code has the id " + accountCodeId + ".").SendTo(null, writer);
+                return;
+            }
+            SetAttributes(interactionId, new Dictionary<string, string> { { "Eic_MultipartAccountCode", accountCode[1] } });
+            Error.Success.SendTo(null, writer);
         }
 
         /// <summary>

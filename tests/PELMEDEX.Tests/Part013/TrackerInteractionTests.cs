@@ -1,5 +1,7 @@
 using System.Linq;
 using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Tracker;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -90,6 +92,24 @@ namespace PELMEDEX.Tests.Part013
                 Assert.Equal("+1 217 555 0100", full.InternalIndividualOrganizationDefaultInteractionAddress);
                 Assert.Equal("Shelbyville", full.ExternalIndividualCity);
                 Assert.Equal(7, full.WorkItemCodeId);
+            }
+        }
+
+        [Fact]
+        public void AnInteractionTakesAMultipartAccountCode()
+        {
+            using (var session = _Fixture.Connect("bob", "bob-secret", new WorkstationSettings("7002", SupportedMedia.Call)))
+            {
+                var manager = InteractionsManager.GetInstance(session);
+                var call = manager.MakeCall(new CallInteractionParameters("317 555 0100", CallMadeStage.Completed));
+                var interaction = new TrackerInteraction(manager, call.InteractionId);
+                interaction.StartWatching(new[] { "Eic_MultipartAccountCode" });
+
+                interaction.SetMultiPartAccountCodeId("1");
+                Assert.True(StandInFixture.WaitFor(() => interaction.MultiPartAccountCode == "AC-100"));
+                // Bob had no recent account codes: the one just used is his first.
+                Assert.Single(new TrackerUser(session).GetIndividualMultipartAccountCodeMRUList("INDBOB"));
+                Assert.Throws<IceLibException>(() => interaction.SetMultiPartAccountCodeId("99"));
             }
         }
     }
