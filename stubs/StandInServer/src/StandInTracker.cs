@@ -465,8 +465,8 @@ namespace PELMEDEX.StandIn
         /// DeleteIndividual (id, deactivate if dependencies, success out) and DeleteLocation /
         /// DeleteOrganization (id, delete individuals, deactivate if dependencies, success out).
         /// An entity that individuals (or interactions) still name is deactivated, when asked,
-        /// and reported as RecordDeactivated; otherwise it goes with its addresses, connections
-        /// and attributes.
+        /// and reported as RecordDeactivated, else refused (-1); otherwise it goes with its
+        /// addresses, connections and attributes (and an organization with its locations).
         /// </summary>
         private ProcedureResult DeleteEntity(ProcedureCall call, string tableName)
         {
@@ -475,7 +475,7 @@ namespace PELMEDEX.StandIn
             string id = call.Parameters[0].Value;
             bool deleteIndividuals = call.Parameters.Count > 3 && Stored(call.Parameters[1]) == "1";
             bool deactivate = Stored(call.Parameters[call.Parameters.Count - 2]) == "1";
-            int activeField = tableName == "individual" ? 16 : tableName == "organization" ? 3 : 3;
+            int activeField = tableName == "individual" ? 16 : 3;
             lock (_TrackerLock)
             {
                 string[] row = table.Find(id);
@@ -507,6 +507,13 @@ namespace PELMEDEX.StandIn
                     row[activeField] = "0";
                     SetOut(call, call.Parameters.Count - 1, TrackerRecordDeactivated);
                     return new ProcedureResult();
+                }
+                if (tableName == "organization")
+                {
+                    foreach (var location in _TrackerTables["location"].Rows.Where(l => Same(l[1], id)).ToList())
+                    {
+                        RemoveEntity("location", "loc", location[0]);
+                    }
                 }
                 RemoveEntity(tableName, tableName == "individual" ? "indiv" : tableName == "location" ? "loc" : "org", id);
                 SetOut(call, call.Parameters.Count - 1, TrackerSuccess);
