@@ -65,7 +65,6 @@ namespace PELMEDEX.StandIn
         private const string TrackerSuccess = "0";
         private const string TrackerRecordNotFound = "1";
         private const string TrackerRecordChanged = "2";
-        private const string TrackerRecordDeactivated = "3";
 
         private readonly Dictionary<string, TrackerTable> _TrackerTables = new Dictionary<string, TrackerTable>
         {
@@ -464,9 +463,9 @@ namespace PELMEDEX.StandIn
         /// <summary>
         /// DeleteIndividual (id, deactivate if dependencies, success out) and DeleteLocation /
         /// DeleteOrganization (id, delete individuals, deactivate if dependencies, success out).
-        /// An entity that individuals (or interactions) still name is deactivated, when asked,
-        /// and reported as RecordDeactivated, else refused (-1); otherwise it goes with its
-        /// addresses, connections and attributes (and an organization with its locations).
+        /// An entity that individuals (or interactions) still name is deactivated instead, when
+        /// asked, else the delete is refused (-1); otherwise it goes with its addresses,
+        /// connections and attributes (and an organization with its locations).
         /// </summary>
         private ProcedureResult DeleteEntity(ProcedureCall call, string tableName)
         {
@@ -505,7 +504,7 @@ namespace PELMEDEX.StandIn
                         return new ProcedureResult();
                     }
                     row[activeField] = "0";
-                    SetOut(call, call.Parameters.Count - 1, TrackerRecordDeactivated);
+                    SetOut(call, call.Parameters.Count - 1, TrackerSuccess);
                     return new ProcedureResult();
                 }
                 if (tableName == "organization")

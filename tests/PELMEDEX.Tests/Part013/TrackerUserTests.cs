@@ -43,8 +43,9 @@ namespace PELMEDEX.Tests.Part013
 
                 tracker.DeleteIndividual(id, false);
                 Assert.Throws<IceLibException>(() => tracker.GetIndividualDetails(id));
-                // John Doe took part in an interaction: asked to, the stand-in deactivates him instead.
-                Assert.Throws<IceLibException>(() => tracker.DeleteIndividual("INDJOHN", true));
+                // John Doe took part in an interaction: the delete is refused or, when asked, he is deactivated instead.
+                Assert.Throws<IceLibException>(() => tracker.DeleteIndividual("INDJOHN", false));
+                tracker.DeleteIndividual("INDJOHN", true);
                 Assert.False(tracker.GetIndividualDetails("INDJOHN").Individual.IsActive);
             }
         }
