@@ -57,7 +57,7 @@ namespace PELMEDEX.StandIn
 
             public string NewId()
             {
-                return (Rows.Select(r => Number(r[0])).DefaultIfEmpty(0).Max() + 1).ToString(CultureInfo.InvariantCulture);
+                return (Rows.Select(r => TrackerNumber(r[0])).DefaultIfEmpty(0).Max() + 1).ToString(CultureInfo.InvariantCulture);
             }
         }
 
@@ -133,61 +133,61 @@ namespace PELMEDEX.StandIn
             TrackerRecords("organizationtype", "InsertOrganizationType", "UpdateOrganizationType", "DeleteOrganizationType", "GetOrganizationTypeById", "GetOrganizationTypes");
             TrackerRecords("title", "AddTitle", "UpdateTitle", "DeleteTitle", "GetTitleById", "GetTitles");
             TrackerRecords("attributetype", "AddAttributeType", "UpdateAttributeType", "DeleteAttributeType", "GetAttributeTypeById", null);
-            Procedure("GetAttributeTypes", GetAttributeTypes);
+            Procedure("GetAttributeTypes", GetTrackerAttributeTypes);
 
             // Individuals, organizations and locations, and their addresses and connections.
             TrackerRecords("individual", "AddIndividual", "UpdateIndividual", null, null, null);
             TrackerRecords("organization", "InsertOrganization", "UpdateOrganization", null, "GetOrganizationByID", null);
             TrackerRecords("location", "InsertLocation", "UpdateLocation", null, null, null);
-            Procedure("DeleteIndividual", call => DeleteEntity(call, "individual"));
-            Procedure("DeleteOrganization", call => DeleteEntity(call, "organization"));
-            Procedure("DeleteLocation", call => DeleteEntity(call, "location"));
+            Procedure("DeleteIndividual", call => DeleteTrackerEntity(call, "individual"));
+            Procedure("DeleteOrganization", call => DeleteTrackerEntity(call, "organization"));
+            Procedure("DeleteLocation", call => DeleteTrackerEntity(call, "location"));
             TrackerRecords("indivaddress", "InsertIndivAddress", "UpdateIndivAddress", "DeleteIndivAddress", null, null);
             TrackerRecords("locaddress", "InsertLocAddress", "UpdateLocAddress", "DeleteLocAddress", null, null);
             TrackerRecords("orgaddress", "InsertOrganizationAddress", "UpdateOrganizationAddress", "DeleteOrganizationAddress", null, null);
             TrackerRecords("indivconnection", "InsertIndivConnection", "UpdateIndivConnection", "DeleteIndivConnection", null, null);
             TrackerRecords("locconnection", "InsertLocConnection", "UpdateLocConnection", "DeleteLocConnection", null, null);
             TrackerRecords("orgconnection", "InsertOrgConnection", "UpdateOrgConnection", "DeleteOrgConnection", null, null);
-            Procedure("GetIndivDetails", call => GetDetails(call, "individual", "indiv", "indivaddress", 2, "indivconnection", 1));
-            Procedure("GetLocDetails", call => GetDetails(call, "location", "loc", "locaddress", 2, "locconnection", 1));
-            Procedure("GetOrgDetails", call => GetDetails(call, "organization", "org", "orgaddress", 2, "orgconnection", 1));
+            Procedure("GetIndivDetails", call => GetTrackerDetails(call, "individual", "indiv", "indivaddress", 2, "indivconnection", 1));
+            Procedure("GetLocDetails", call => GetTrackerDetails(call, "location", "loc", "locaddress", 2, "locconnection", 1));
+            Procedure("GetOrgDetails", call => GetTrackerDetails(call, "organization", "org", "orgaddress", 2, "orgconnection", 1));
 
             // Inherited defaults: the location's or organization's address or connection marked as
             // the default for a new individual (or, of an organization, for a new location).
-            Procedure("GetInheritedIndivAddress", call => GetInherited(call, 2,
+            Procedure("GetInheritedIndivAddress", call => GetTrackerInherited(call, 2,
                 new[] { "locaddress", "9", "0,1,-,3,4,5,6,7,8,10,11" }, new[] { "orgaddress", "10", "0,1,-,3,4,5,6,7,8,11,12" }));
-            Procedure("GetInheritedIndivConnection", call => GetInherited(call, 2,
+            Procedure("GetInheritedIndivConnection", call => GetTrackerInherited(call, 2,
                 new[] { "locconnection", "6", "0,-,2,3,4,5,7,8" }, new[] { "orgconnection", "7", "0,-,2,3,4,5,8,9" }));
-            Procedure("GetInheritedLocAddress", call => GetInherited(call, 1, null, new[] { "orgaddress", "9", "0,1,-,3,4,5,6,7,8,10,11,12" }));
-            Procedure("GetInheritedLocConnection", call => GetInherited(call, 1, null, new[] { "orgconnection", "6", "0,-,2,3,4,5,7,8,9" }));
+            Procedure("GetInheritedLocAddress", call => GetTrackerInherited(call, 1, null, new[] { "orgaddress", "9", "0,1,-,3,4,5,6,7,8,10,11,12" }));
+            Procedure("GetInheritedLocConnection", call => GetTrackerInherited(call, 1, null, new[] { "orgconnection", "6", "0,-,2,3,4,5,7,8,9" }));
 
             // Attributes of individuals, locations, organizations and interactions.
             foreach (var kind in new[] { new[] { "indiv", "Indiv" }, new[] { "loc", "Loc" }, new[] { "org", "Org" }, new[] { "intx", "Interaction" } })
             {
                 string attributeKind = kind[0];
-                Procedure("InsertUpdate" + kind[1] + "Attribute", call => InsertUpdateAttribute(call, attributeKind));
-                Procedure("Delete" + kind[1] + "Attribute", call => DeleteAttribute(call, attributeKind));
+                Procedure("InsertUpdate" + kind[1] + "Attribute", call => InsertUpdateTrackerAttribute(call, attributeKind));
+                Procedure("Delete" + kind[1] + "Attribute", call => DeleteTrackerAttribute(call, attributeKind));
             }
 
             // Individuals: duplicates, unknown or system individuals, images and URLs, names.
-            Procedure("GetPossibleDupIndiv", GetPossibleDuplicateIndividual);
-            Procedure("IsUnknownOrSystemIndiv", IsUnknownOrSystemIndividual);
-            Procedure("SetIndivImages", call => SetOwnIndividualField(call, 10));
-            Procedure("SetIndivUrls", call => SetOwnIndividualField(call, 11));
-            Procedure("QueryOrgNamesByName", call => QueryNames(call, "organization", 1, -1, call.Parameters[2].Value, null));
-            Procedure("QueryLocNamesByName", call => QueryNames(call, "location", 2, 1, call.Parameters[3].Value, call.Parameters[2].Value));
-            Procedure("QueryLocNamesByOrgID", call => QueryNames(call, "location", 2, 1, null, call.Parameters[0].Value));
+            Procedure("GetPossibleDupIndiv", GetPossibleDuplicateTrackerIndividual);
+            Procedure("IsUnknownOrSystemIndiv", IsUnknownOrSystemTrackerIndividual);
+            Procedure("SetIndivImages", call => SetOwnTrackerIndividualField(call, 10));
+            Procedure("SetIndivUrls", call => SetOwnTrackerIndividualField(call, 11));
+            Procedure("QueryOrgNamesByName", call => QueryTrackerNames(call, "organization", 1, -1, call.Parameters[2].Value, null));
+            Procedure("QueryLocNamesByName", call => QueryTrackerNames(call, "location", 2, 1, call.Parameters[3].Value, call.Parameters[2].Value));
+            Procedure("QueryLocNamesByOrgID", call => QueryTrackerNames(call, "location", 2, 1, null, call.Parameters[0].Value));
 
             // Interactions, their annotations and who may view them.
-            Procedure("GetInteractionDetails", GetInteractionDetails);
-            Procedure("GetCurSegOrgIndiv", GetCurrentSegmentOrganizationIndividual);
-            Procedure("CanViewInteraction", CanViewInteraction);
-            Procedure("QueryUsersCanViewIntxOn", QueryUsersCanViewInteractionsOn);
-            Procedure("UpdateAppIncidentID", UpdateApplicationIncidentId);
+            Procedure("GetInteractionDetails", GetTrackerInteractionDetails);
+            Procedure("GetCurSegOrgIndiv", GetTrackerCurrentSegment);
+            Procedure("CanViewInteraction", CanViewTrackerInteraction);
+            Procedure("QueryUsersCanViewIntxOn", QueryTrackerUsersCanViewInteractionsOn);
+            Procedure("UpdateAppIncidentID", UpdateTrackerApplicationIncidentId);
             TrackerRecords("annotation", null, "UpdateAnnotation", "DeleteAnnotation", null, null);
             Procedure("InsertAnnotation", call =>
             {
-                ProcedureResult result = InsertRecord(call, _TrackerTables["annotation"]);
+                ProcedureResult result = InsertTrackerRecord(call, _TrackerTables["annotation"]);
                 lock (_TrackerLock)
                 {
                     if (result.ReturnCode == 0)
@@ -199,26 +199,26 @@ namespace PELMEDEX.StandIn
             });
 
             // IC users and their security.
-            Procedure("GetICUserInfo", GetICUserInformation);
-            Procedure("ICUserModified", call => ImportUsers(new[] { call.Parameters[0].Value }, true));
-            Procedure("ImportICUsers", call => ImportUsers(_Users.Keys.ToList(), Stored(call.Parameters[0]) == "1"));
-            Procedure("UpdateUserSecurity", UpdateUserSecurity);
+            Procedure("GetICUserInfo", GetTrackerICUserInformation);
+            Procedure("ICUserModified", call => ImportTrackerUsers(new[] { call.Parameters[0].Value }, true));
+            Procedure("ImportICUsers", call => ImportTrackerUsers(_Users.Keys.ToList(), TrackerStored(call.Parameters[0]) == "1"));
+            Procedure("UpdateUserSecurity", UpdateTrackerUserSecurity);
 
             // Account codes.
-            Procedure("GetAccountCodeInfo", call => AccountCodes(call, r => IsIndividualOf(r, call.Parameters[0].Value)));
-            Procedure("GetICUserMultipartAccountCodeMRU", call => AccountCodes(call, null));
-            Procedure("GetFullAccountCodeInfo", GetFullAccountCodeInformation);
+            Procedure("GetAccountCodeInfo", call => TrackerAccountCodes(call, r => IsTrackerIndividualOf(r, call.Parameters[0].Value)));
+            Procedure("GetICUserMultipartAccountCodeMRU", call => TrackerAccountCodes(call, null));
+            Procedure("GetFullAccountCodeInfo", GetFullTrackerAccountCodeInformation);
 
             // Searches: a filter string of 'Key=value' conditions separated by ';'.
-            Procedure("SearchIndivs", SearchIndividuals);
-            Procedure("SearchOrgs", SearchOrganizations);
-            Procedure("SearchLocs", SearchLocations);
-            Procedure("SearchInteractions", SearchInteractions);
+            Procedure("SearchIndivs", SearchTrackerIndividuals);
+            Procedure("SearchOrgs", SearchTrackerOrganizations);
+            Procedure("SearchLocs", SearchTrackerLocations);
+            Procedure("SearchInteractions", SearchTrackerInteractions);
 
             // Reverse lookups and the resolution of a live interaction to an individual.
-            Procedure("ReverseAddressLookup", ReverseAddressLookup);
-            Procedure("SearchForResolutionCandidates", SearchForResolutionCandidates);
-            Procedure("CompleteRwp", CompleteResolution);
+            Procedure("ReverseAddressLookup", TrackerReverseAddressLookup);
+            Procedure("SearchForResolutionCandidates", SearchTrackerResolutionCandidates);
+            Procedure("CompleteRwp", CompleteTrackerResolution);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace PELMEDEX.StandIn
                 if (accountCode != null && FindInteraction(interactionId) != null)
                 {
                     TrackerTable mru = _TrackerTables["mru"];
-                    mru.Rows.RemoveAll(m => Same(m[0], connection.User.Id) && m[1] == accountCode[0]);
+                    mru.Rows.RemoveAll(m => TrackerSame(m[0], connection.User.Id) && m[1] == accountCode[0]);
                     mru.Rows.Insert(0, new[] { connection.User.Id, accountCode[0] });
                 }
             }
@@ -280,7 +280,7 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        private static long Number(string value)
+        private static long TrackerNumber(string value)
         {
             long number;
             return long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) ? number : 0;
@@ -292,7 +292,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>A parameter's value as the tables keep it: a boolean as "1" or "0".</summary>
-        private static string Stored(ProcedureParameter parameter)
+        private static string TrackerStored(ProcedureParameter parameter)
         {
             if (parameter.DataType == ParameterDataType.Boolean && parameter.Value != null)
             {
@@ -301,7 +301,7 @@ namespace PELMEDEX.StandIn
             return parameter.Value;
         }
 
-        private static void SetOut(ProcedureCall call, int index, string value)
+        private static void TrackerOut(ProcedureCall call, int index, string value)
         {
             if (index < call.Parameters.Count)
             {
@@ -310,15 +310,15 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>Writes a row's fields into the out parameters from the given index on.</summary>
-        private static void SetOuts(ProcedureCall call, int first, IList<string> values)
+        private static void TrackerOuts(ProcedureCall call, int first, IList<string> values)
         {
             for (int i = 0; i < values.Count; i++)
             {
-                SetOut(call, first + i, values[i]);
+                TrackerOut(call, first + i, values[i]);
             }
         }
 
-        private static ProcedureRowSet RowSet(ProcedureResult result, int columns, IEnumerable<string[]> rows)
+        private static ProcedureRowSet TrackerRowSet(ProcedureResult result, int columns, IEnumerable<string[]> rows)
         {
             var rowSet = result.AddRowSet();
             for (int i = 0; i < columns; i++)
@@ -344,11 +344,11 @@ namespace PELMEDEX.StandIn
             TrackerTable table = _TrackerTables[tableName];
             if (insert != null)
             {
-                Procedure(insert, call => InsertRecord(call, table));
+                Procedure(insert, call => InsertTrackerRecord(call, table));
             }
             if (update != null)
             {
-                Procedure(update, call => UpdateRecord(call, table));
+                Procedure(update, call => UpdateTrackerRecord(call, table));
             }
             if (delete != null)
             {
@@ -359,7 +359,7 @@ namespace PELMEDEX.StandIn
                         bool removed = table.Rows.Remove(table.Find(call.Parameters[0].Value));
                         if (call.Parameters.Count > 1)
                         {
-                            SetOut(call, call.Parameters.Count - 1, removed ? TrackerSuccess : TrackerRecordNotFound);
+                            TrackerOut(call, call.Parameters.Count - 1, removed ? TrackerSuccess : TrackerRecordNotFound);
                             return new ProcedureResult();
                         }
                         return removed ? new ProcedureResult() : ProcedureResult.Failed(-1, "No " + tableName + " has the id " + call.Parameters[0].Value + ".");
@@ -377,7 +377,7 @@ namespace PELMEDEX.StandIn
                         {
                             return ProcedureResult.Failed(-1, "No " + tableName + " has the id " + call.Parameters[0].Value + ".");
                         }
-                        SetOuts(call, 1, row);
+                        TrackerOuts(call, 1, row);
                         return new ProcedureResult();
                     }
                 });
@@ -389,23 +389,23 @@ namespace PELMEDEX.StandIn
                     var result = new ProcedureResult();
                     lock (_TrackerLock)
                     {
-                        RowSet(result, table.Fields, table.Rows.ToList());
+                        TrackerRowSet(result, table.Fields, table.Rows.ToList());
                     }
                     return result;
                 });
             }
         }
 
-        private ProcedureResult InsertRecord(ProcedureCall call, TrackerTable table)
+        private ProcedureResult InsertTrackerRecord(ProcedureCall call, TrackerTable table)
         {
             if (call.Parameters.Count < table.Fields)
             {
                 return ProcedureResult.Failed(-2, call.Procedure + " takes " + table.Fields + " fields.");
             }
-            string[] row = call.Parameters.Take(table.Fields).Select(Stored).ToArray();
+            string[] row = call.Parameters.Take(table.Fields).Select(TrackerStored).ToArray();
             lock (_TrackerLock)
             {
-                if (table.NumericIds && Number(row[0]) <= 0)
+                if (table.NumericIds && TrackerNumber(row[0]) <= 0)
                 {
                     row[0] = table.NewId();
                 }
@@ -422,18 +422,18 @@ namespace PELMEDEX.StandIn
                     row[table.Stamp] = TrackerNow();
                 }
                 table.Rows.Add(row);
-                SetOut(call, table.Fields, row[0]);
+                TrackerOut(call, table.Fields, row[0]);
             }
             return new ProcedureResult();
         }
 
-        private ProcedureResult UpdateRecord(ProcedureCall call, TrackerTable table)
+        private ProcedureResult UpdateTrackerRecord(ProcedureCall call, TrackerTable table)
         {
             if (call.Parameters.Count < table.Fields + 1)
             {
                 return ProcedureResult.Failed(-2, call.Procedure + " takes " + table.Fields + " fields and the success code.");
             }
-            string[] row = call.Parameters.Take(table.Fields).Select(Stored).ToArray();
+            string[] row = call.Parameters.Take(table.Fields).Select(TrackerStored).ToArray();
             lock (_TrackerLock)
             {
                 string[] stored = table.Find(row[0]);
@@ -442,20 +442,20 @@ namespace PELMEDEX.StandIn
                 {
                     code = TrackerRecordNotFound;
                 }
-                else if (row[table.Fields - 1] != null && Number(row[table.Fields - 1]) != Number(stored[table.Fields - 1]))
+                else if (row[table.Fields - 1] != null && TrackerNumber(row[table.Fields - 1]) != TrackerNumber(stored[table.Fields - 1]))
                 {
                     code = TrackerRecordChanged;
                 }
                 else
                 {
-                    row[table.Fields - 1] = (Number(stored[table.Fields - 1]) + 1).ToString(CultureInfo.InvariantCulture);
+                    row[table.Fields - 1] = (TrackerNumber(stored[table.Fields - 1]) + 1).ToString(CultureInfo.InvariantCulture);
                     if (table.StampUpdates || (table.Stamp >= 0 && row[table.Stamp] == null))
                     {
                         row[table.Stamp] = TrackerNow();
                     }
                     table.Rows[table.Rows.IndexOf(stored)] = row;
                 }
-                SetOut(call, table.Fields, code);
+                TrackerOut(call, table.Fields, code);
             }
             return new ProcedureResult();
         }
@@ -467,20 +467,20 @@ namespace PELMEDEX.StandIn
         /// asked, else the delete is refused (-1); otherwise it goes with its addresses,
         /// connections and attributes (and an organization with its locations).
         /// </summary>
-        private ProcedureResult DeleteEntity(ProcedureCall call, string tableName)
+        private ProcedureResult DeleteTrackerEntity(ProcedureCall call, string tableName)
         {
             TrackerTable table = _TrackerTables[tableName];
             TrackerTable individuals = _TrackerTables["individual"];
             string id = call.Parameters[0].Value;
-            bool deleteIndividuals = call.Parameters.Count > 3 && Stored(call.Parameters[1]) == "1";
-            bool deactivate = Stored(call.Parameters[call.Parameters.Count - 2]) == "1";
+            bool deleteIndividuals = call.Parameters.Count > 3 && TrackerStored(call.Parameters[1]) == "1";
+            bool deactivate = TrackerStored(call.Parameters[call.Parameters.Count - 2]) == "1";
             int activeField = tableName == "individual" ? 16 : 3;
             lock (_TrackerLock)
             {
                 string[] row = table.Find(id);
                 if (row == null)
                 {
-                    SetOut(call, call.Parameters.Count - 1, TrackerRecordNotFound);
+                    TrackerOut(call, call.Parameters.Count - 1, TrackerRecordNotFound);
                     return new ProcedureResult();
                 }
                 // An individual's dependants are the interactions' segments that name it.
@@ -492,7 +492,7 @@ namespace PELMEDEX.StandIn
                 {
                     foreach (var individual in dependants)
                     {
-                        RemoveEntity("individual", "indiv", individual[0]);
+                        RemoveTrackerEntity("individual", "indiv", individual[0]);
                     }
                     dependants.Clear();
                 }
@@ -500,27 +500,27 @@ namespace PELMEDEX.StandIn
                 {
                     if (!deactivate)
                     {
-                        SetOut(call, call.Parameters.Count - 1, "-1");
+                        TrackerOut(call, call.Parameters.Count - 1, "-1");
                         return new ProcedureResult();
                     }
                     row[activeField] = "0";
-                    SetOut(call, call.Parameters.Count - 1, TrackerSuccess);
+                    TrackerOut(call, call.Parameters.Count - 1, TrackerSuccess);
                     return new ProcedureResult();
                 }
                 if (tableName == "organization")
                 {
-                    foreach (var location in _TrackerTables["location"].Rows.Where(l => Same(l[1], id)).ToList())
+                    foreach (var location in _TrackerTables["location"].Rows.Where(l => TrackerSame(l[1], id)).ToList())
                     {
-                        RemoveEntity("location", "loc", location[0]);
+                        RemoveTrackerEntity("location", "loc", location[0]);
                     }
                 }
-                RemoveEntity(tableName, tableName == "individual" ? "indiv" : tableName == "location" ? "loc" : "org", id);
-                SetOut(call, call.Parameters.Count - 1, TrackerSuccess);
+                RemoveTrackerEntity(tableName, tableName == "individual" ? "indiv" : tableName == "location" ? "loc" : "org", id);
+                TrackerOut(call, call.Parameters.Count - 1, TrackerSuccess);
             }
             return new ProcedureResult();
         }
 
-        private void RemoveEntity(string tableName, string kind, string id)
+        private void RemoveTrackerEntity(string tableName, string kind, string id)
         {
             TrackerTable table = _TrackerTables[tableName];
             table.Rows.Remove(table.Find(id));
@@ -530,7 +530,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>The attribute views of an entity: type name, type id, value, version.</summary>
-        private List<string[]> AttributeViews(string kind, string id)
+        private List<string[]> TrackerAttributeViews(string kind, string id)
         {
             TrackerTable types = _TrackerTables["attributetype"];
             return _TrackerTables["attribute"].Rows
@@ -543,7 +543,7 @@ namespace PELMEDEX.StandIn
         /// the names of its organization (and location); row sets of its locations' views (of an
         /// organization), its addresses, connections and attribute views.
         /// </summary>
-        private ProcedureResult GetDetails(ProcedureCall call, string tableName, string kind, string addresses, int addressOwner, string connections, int connectionOwner)
+        private ProcedureResult GetTrackerDetails(ProcedureCall call, string tableName, string kind, string addresses, int addressOwner, string connections, int connectionOwner)
         {
             TrackerTable table = _TrackerTables[tableName];
             string id = call.Parameters[0].Value;
@@ -555,32 +555,32 @@ namespace PELMEDEX.StandIn
                 {
                     return ProcedureResult.Failed(-1, "No " + tableName + " has the id " + id + ".");
                 }
-                SetOuts(call, 1, row);
+                TrackerOuts(call, 1, row);
                 int next = 1 + table.Fields;
                 if (tableName == "individual")
                 {
-                    SetOut(call, next++, (_TrackerTables["organization"].Find(row[15]) ?? new string[2])[1]);
-                    SetOut(call, next, (_TrackerTables["location"].Find(row[18]) ?? new string[3])[2]);
+                    TrackerOut(call, next++, (_TrackerTables["organization"].Find(row[15]) ?? new string[2])[1]);
+                    TrackerOut(call, next, (_TrackerTables["location"].Find(row[18]) ?? new string[3])[2]);
                 }
                 else if (tableName == "location")
                 {
-                    SetOut(call, next, (_TrackerTables["organization"].Find(row[1]) ?? new string[2])[1]);
+                    TrackerOut(call, next, (_TrackerTables["organization"].Find(row[1]) ?? new string[2])[1]);
                 }
                 if (tableName == "organization")
                 {
-                    RowSet(result, 5, _TrackerTables["location"].Rows.Where(l => string.Equals(l[1], id, StringComparison.OrdinalIgnoreCase)).Select(LocationView).ToList());
+                    TrackerRowSet(result, 5, _TrackerTables["location"].Rows.Where(l => string.Equals(l[1], id, StringComparison.OrdinalIgnoreCase)).Select(TrackerLocationView).ToList());
                 }
                 TrackerTable addressTable = _TrackerTables[addresses];
                 TrackerTable connectionTable = _TrackerTables[connections];
-                RowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[addressOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
-                RowSet(result, connectionTable.Fields, connectionTable.Rows.Where(r => string.Equals(r[connectionOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
-                RowSet(result, 4, AttributeViews(kind, id));
+                TrackerRowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[addressOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                TrackerRowSet(result, connectionTable.Fields, connectionTable.Rows.Where(r => string.Equals(r[connectionOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                TrackerRowSet(result, 4, TrackerAttributeViews(kind, id));
             }
             return result;
         }
 
         /// <summary>A location view: id, name, and the city, state and country of its default address.</summary>
-        private string[] LocationView(string[] location)
+        private string[] TrackerLocationView(string[] location)
         {
             string[] address = _TrackerTables["locaddress"].Rows.Where(a => a[2] == location[0]).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[12];
             return new[] { location[0], location[2], address[4], address[5], address[7] };
@@ -593,7 +593,7 @@ namespace PELMEDEX.StandIn
         /// outs ('-' for NULL). The location comes before the organization; none leaves the
         /// outs NULL.
         /// </summary>
-        private ProcedureResult GetInherited(ProcedureCall call, int inputs, string[] fromLocation, string[] fromOrganization)
+        private ProcedureResult GetTrackerInherited(ProcedureCall call, int inputs, string[] fromLocation, string[] fromOrganization)
         {
             string locationId = inputs == 2 ? call.Parameters[0].Value : null;
             string organizationId = call.Parameters[inputs - 1].Value;
@@ -610,7 +610,7 @@ namespace PELMEDEX.StandIn
                     string[] row = _TrackerTables[source.Spec[0]].Rows.FirstOrDefault(r => string.Equals(r[owner], source.Owner, StringComparison.OrdinalIgnoreCase) && r[marker] == "1");
                     if (row != null)
                     {
-                        SetOuts(call, inputs, source.Spec[2].Split(',').Select(f => f == "-" ? null : row[int.Parse(f, CultureInfo.InvariantCulture)]).ToList());
+                        TrackerOuts(call, inputs, source.Spec[2].Split(',').Select(f => f == "-" ? null : row[int.Parse(f, CultureInfo.InvariantCulture)]).ToList());
                         break;
                     }
                 }
@@ -619,7 +619,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>InsertUpdate...Attribute: entity id, type id, value, version; was-added and success code out.</summary>
-        private ProcedureResult InsertUpdateAttribute(ProcedureCall call, string kind)
+        private ProcedureResult InsertUpdateTrackerAttribute(ProcedureCall call, string kind)
         {
             string entityId = call.Parameters[0].Value;
             string typeId = call.Parameters[1].Value;
@@ -628,8 +628,8 @@ namespace PELMEDEX.StandIn
             {
                 if (entityId == null || _TrackerTables["attributetype"].Find(typeId) == null)
                 {
-                    SetOut(call, 4, "0");
-                    SetOut(call, 5, TrackerRecordNotFound);
+                    TrackerOut(call, 4, "0");
+                    TrackerOut(call, 5, TrackerRecordNotFound);
                     return new ProcedureResult();
                 }
                 TrackerTable attributes = _TrackerTables["attribute"];
@@ -637,34 +637,34 @@ namespace PELMEDEX.StandIn
                 if (row == null)
                 {
                     attributes.Rows.Add(new[] { kind, entityId, typeId, call.Parameters[2].Value, "0" });
-                    SetOut(call, 4, "1");
-                    SetOut(call, 5, TrackerSuccess);
+                    TrackerOut(call, 4, "1");
+                    TrackerOut(call, 5, TrackerSuccess);
                 }
-                else if (version != null && Number(version) != Number(row[4]))
+                else if (version != null && TrackerNumber(version) != TrackerNumber(row[4]))
                 {
-                    SetOut(call, 4, "0");
-                    SetOut(call, 5, TrackerRecordChanged);
+                    TrackerOut(call, 4, "0");
+                    TrackerOut(call, 5, TrackerRecordChanged);
                 }
                 else
                 {
                     row[3] = call.Parameters[2].Value;
-                    row[4] = (Number(row[4]) + 1).ToString(CultureInfo.InvariantCulture);
-                    SetOut(call, 4, "0");
-                    SetOut(call, 5, TrackerSuccess);
+                    row[4] = (TrackerNumber(row[4]) + 1).ToString(CultureInfo.InvariantCulture);
+                    TrackerOut(call, 4, "0");
+                    TrackerOut(call, 5, TrackerSuccess);
                 }
             }
             return new ProcedureResult();
         }
 
         /// <summary>Delete...Attribute: entity id, type id; success code out.</summary>
-        private ProcedureResult DeleteAttribute(ProcedureCall call, string kind)
+        private ProcedureResult DeleteTrackerAttribute(ProcedureCall call, string kind)
         {
             string entityId = call.Parameters[0].Value;
             string typeId = call.Parameters[1].Value;
             lock (_TrackerLock)
             {
                 int removed = _TrackerTables["attribute"].Rows.RemoveAll(r => r[0] == kind && string.Equals(r[1], entityId, StringComparison.OrdinalIgnoreCase) && r[2] == typeId);
-                SetOut(call, 2, removed > 0 ? TrackerSuccess : TrackerRecordNotFound);
+                TrackerOut(call, 2, removed > 0 ? TrackerSuccess : TrackerRecordNotFound);
             }
             return new ProcedureResult();
         }
@@ -673,29 +673,29 @@ namespace PELMEDEX.StandIn
         /// GetAttributeTypes(applies to): the attribute types whose applies-to value (a product
         /// of the primes 3, 5, 7 and 11, 0 for all) shares a prime with the one asked for.
         /// </summary>
-        private ProcedureResult GetAttributeTypes(ProcedureCall call)
+        private ProcedureResult GetTrackerAttributeTypes(ProcedureCall call)
         {
-            long asked = Number(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
+            long asked = TrackerNumber(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
                 TrackerTable table = _TrackerTables["attributetype"];
-                RowSet(result, table.Fields, table.Rows.Where(r =>
+                TrackerRowSet(result, table.Fields, table.Rows.Where(r =>
                 {
-                    long appliesTo = Number(r[4]);
+                    long appliesTo = TrackerNumber(r[4]);
                     return asked == 0 || appliesTo == 0 || new long[] { 3, 5, 7, 11 }.Any(p => asked % p == 0 && appliesTo % p == 0);
                 }).ToList());
             }
             return result;
         }
     
-        private string[] OwnIndividual(string user)
+        private string[] TrackerOwnIndividual(string user)
         {
             return _TrackerTables["individual"].Rows.FirstOrDefault(r => string.Equals(r[20], user, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>GetPossibleDupIndiv(last name, first name, interaction address; individual id out).</summary>
-        private ProcedureResult GetPossibleDuplicateIndividual(ProcedureCall call)
+        private ProcedureResult GetPossibleDuplicateTrackerIndividual(ProcedureCall call)
         {
             string lastName = call.Parameters[0].Value;
             string firstName = call.Parameters[1].Value;
@@ -705,30 +705,30 @@ namespace PELMEDEX.StandIn
                 string[] byName = _TrackerTables["individual"].Rows.FirstOrDefault(r => !string.IsNullOrEmpty(lastName)
                     && string.Equals(r[3], lastName, StringComparison.OrdinalIgnoreCase) && string.Equals(r[4] ?? string.Empty, firstName ?? string.Empty, StringComparison.OrdinalIgnoreCase));
                 string[] byAddress = _TrackerTables["indivconnection"].Rows.FirstOrDefault(r => !string.IsNullOrEmpty(address) && string.Equals(r[4], address, StringComparison.OrdinalIgnoreCase));
-                SetOut(call, 3, byName != null ? byName[0] : byAddress != null ? byAddress[1] : null);
+                TrackerOut(call, 3, byName != null ? byName[0] : byAddress != null ? byAddress[1] : null);
             }
             return new ProcedureResult();
         }
 
         /// <summary>IsUnknownOrSystemIndiv(id; flag out): the individual that an organization or location keeps for unknown callers.</summary>
-        private ProcedureResult IsUnknownOrSystemIndividual(ProcedureCall call)
+        private ProcedureResult IsUnknownOrSystemTrackerIndividual(ProcedureCall call)
         {
             string id = call.Parameters[0].Value;
             lock (_TrackerLock)
             {
                 bool unknown = _TrackerTables["organization"].Rows.Concat(_TrackerTables["location"].Rows)
                     .Any(r => id != null && string.Equals(r[10], id, StringComparison.OrdinalIgnoreCase));
-                SetOut(call, 1, unknown ? "1" : "0");
+                TrackerOut(call, 1, unknown ? "1" : "0");
             }
             return new ProcedureResult();
         }
 
         /// <summary>SetIndivImages / SetIndivUrls(value): sets a field of the logged-in user's own individual.</summary>
-        private ProcedureResult SetOwnIndividualField(ProcedureCall call, int field)
+        private ProcedureResult SetOwnTrackerIndividualField(ProcedureCall call, int field)
         {
             lock (_TrackerLock)
             {
-                string[] individual = OwnIndividual(call.User);
+                string[] individual = TrackerOwnIndividual(call.User);
                 if (individual == null)
                 {
                     return ProcedureResult.Failed(-1, "The user " + call.User + " has no individual.");
@@ -744,14 +744,14 @@ namespace PELMEDEX.StandIn
         /// of the entities whose name starts with the one given (all without one), in the
         /// organization given. Private ones show only when asked for and only to their owner.
         /// </summary>
-        private ProcedureResult QueryNames(ProcedureCall call, string tableName, int nameField, int organizationField, string name, string organizationId)
+        private ProcedureResult QueryTrackerNames(ProcedureCall call, string tableName, int nameField, int organizationField, string name, string organizationId)
         {
-            bool withPrivate = call.Parameters.Count > 1 && Number(call.Parameters[0].Value) != 0;
+            bool withPrivate = call.Parameters.Count > 1 && TrackerNumber(call.Parameters[0].Value) != 0;
             string owner = call.Parameters.Count > 1 ? call.Parameters[1].Value : null;
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
-                RowSet(result, 2, _TrackerTables[tableName].Rows
+                TrackerRowSet(result, 2, _TrackerTables[tableName].Rows
                     .Where(r => string.IsNullOrEmpty(name) || (r[nameField] ?? string.Empty).StartsWith(name, StringComparison.OrdinalIgnoreCase))
                     .Where(r => organizationField < 0 || string.IsNullOrEmpty(organizationId) || string.Equals(r[organizationField], organizationId, StringComparison.OrdinalIgnoreCase))
                     .Where(r => r[4] != "1" || (withPrivate && string.Equals(r[5], owner, StringComparison.OrdinalIgnoreCase)))
@@ -765,7 +765,7 @@ namespace PELMEDEX.StandIn
         /// of its participants, the annotations the user may read (not private, or the user's
         /// own) and its attribute views.
         /// </summary>
-        private ProcedureResult GetInteractionDetails(ProcedureCall call)
+        private ProcedureResult GetTrackerInteractionDetails(ProcedureCall call)
         {
             string id = call.Parameters[0].Value;
             var result = new ProcedureResult();
@@ -776,14 +776,14 @@ namespace PELMEDEX.StandIn
                 {
                     return ProcedureResult.Failed(-1, "No interaction has the id " + id + ".");
                 }
-                SetOuts(call, 2, interaction);
-                RowSet(result, 20, _TrackerSegments.Where(s => string.Equals(s[0], id, StringComparison.OrdinalIgnoreCase)).Select(s => s.Skip(1).ToArray()).ToList());
-                RowSet(result, 6, _TrackerTables["annotation"].Rows
+                TrackerOuts(call, 2, interaction);
+                TrackerRowSet(result, 20, _TrackerSegments.Where(s => string.Equals(s[0], id, StringComparison.OrdinalIgnoreCase)).Select(s => s.Skip(1).ToArray()).ToList());
+                TrackerRowSet(result, 6, _TrackerTables["annotation"].Rows
                     .Where(a => string.Equals(a[1], id, StringComparison.OrdinalIgnoreCase))
                     .Select(a => new { Row = a, Author = _AnnotationAuthors.ContainsKey(a[0]) ? _AnnotationAuthors[a[0]] : null })
                     .Where(a => a.Row[3] != "1" || string.Equals(a.Author, call.User, StringComparison.OrdinalIgnoreCase))
                     .Select(a => new[] { a.Row[0], a.Row[2], a.Row[4], a.Row[3], a.Author, a.Row[5] }).ToList());
-                RowSet(result, 4, AttributeViews("intx", id));
+                TrackerRowSet(result, 4, TrackerAttributeViews("intx", id));
             }
             return result;
         }
@@ -792,7 +792,7 @@ namespace PELMEDEX.StandIn
         /// GetCurSegOrgIndiv(call id key, IC user; segment, organization and individual out): the
         /// tracker segment with that call id key, or the resolution of the live interaction.
         /// </summary>
-        private ProcedureResult GetCurrentSegmentOrganizationIndividual(ProcedureCall call)
+        private ProcedureResult GetTrackerCurrentSegment(ProcedureCall call)
         {
             lock (_TrackerLock)
             {
@@ -801,11 +801,11 @@ namespace PELMEDEX.StandIn
                 if (call.Parameters[0].Value != null && _TrackerResolutions.TryGetValue(call.Parameters[0].Value, out resolution))
                 {
                     // A live interaction resolved by CompleteRwp: its individual and organization.
-                    SetOuts(call, 2, new[] { segment == null ? null : segment[0], resolution[1], resolution[0] });
+                    TrackerOuts(call, 2, new[] { segment == null ? null : segment[0], resolution[1], resolution[0] });
                 }
                 else if (segment != null)
                 {
-                    SetOuts(call, 2, new[] { segment[0], segment[5], segment[SegmentIndividual] });
+                    TrackerOuts(call, 2, new[] { segment[0], segment[5], segment[SegmentIndividual] });
                 }
             }
             return new ProcedureResult();
@@ -816,16 +816,16 @@ namespace PELMEDEX.StandIn
         /// that is not private, or one that the user took part in, or any with the right to view
         /// others' private ones.
         /// </summary>
-        private ProcedureResult CanViewInteraction(ProcedureCall call)
+        private ProcedureResult CanViewTrackerInteraction(ProcedureCall call)
         {
             string id = call.Parameters[0].Value;
             lock (_TrackerLock)
             {
                 string[] interaction = _TrackerTables["interaction"].Find(id);
-                string[] own = OwnIndividual(call.User);
-                bool canView = interaction != null && (interaction[5] != "1" || Stored(call.Parameters[1]) == "1"
+                string[] own = TrackerOwnIndividual(call.User);
+                bool canView = interaction != null && (interaction[5] != "1" || TrackerStored(call.Parameters[1]) == "1"
                     || (own != null && _TrackerSegments.Any(s => string.Equals(s[0], id, StringComparison.OrdinalIgnoreCase) && s[SegmentIndividual] == own[0])));
-                SetOut(call, 2, canView ? "1" : "0");
+                TrackerOut(call, 2, canView ? "1" : "0");
             }
             return new ProcedureResult();
         }
@@ -834,14 +834,14 @@ namespace PELMEDEX.StandIn
         /// QueryUsersCanViewIntxOn(location, organization): a row set of the IC users (user id,
         /// individual id) whose individual belongs to that location or organization.
         /// </summary>
-        private ProcedureResult QueryUsersCanViewInteractionsOn(ProcedureCall call)
+        private ProcedureResult QueryTrackerUsersCanViewInteractionsOn(ProcedureCall call)
         {
             string locationId = call.Parameters[0].Value;
             string organizationId = call.Parameters[1].Value;
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
-                RowSet(result, 2, _TrackerTables["individual"].Rows
+                TrackerRowSet(result, 2, _TrackerTables["individual"].Rows
                     .Where(r => r[20] != null && ((!string.IsNullOrEmpty(locationId) && string.Equals(r[18], locationId, StringComparison.OrdinalIgnoreCase))
                         || (!string.IsNullOrEmpty(organizationId) && string.Equals(r[15], organizationId, StringComparison.OrdinalIgnoreCase))))
                     .Select(r => new[] { r[20], r[0] }).ToList());
@@ -850,7 +850,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>UpdateAppIncidentID(interaction id, application incident id).</summary>
-        private ProcedureResult UpdateApplicationIncidentId(ProcedureCall call)
+        private ProcedureResult UpdateTrackerApplicationIncidentId(ProcedureCall call)
         {
             lock (_TrackerLock)
             {
@@ -865,18 +865,18 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>GetICUserInfo(IC user; individual, location, organization and security checksum out).</summary>
-        private ProcedureResult GetICUserInformation(ProcedureCall call)
+        private ProcedureResult GetTrackerICUserInformation(ProcedureCall call)
         {
             string user = call.Parameters[0].Value;
             lock (_TrackerLock)
             {
-                string[] individual = OwnIndividual(user);
+                string[] individual = TrackerOwnIndividual(user);
                 string[] security = _TrackerTables["icuser"].Find(user);
                 if (individual == null && security == null)
                 {
                     return ProcedureResult.Failed(-1, "The IC user " + user + " is not known to the tracker.");
                 }
-                SetOuts(call, 1, new[] { individual == null ? null : individual[0], individual == null ? null : individual[18],
+                TrackerOuts(call, 1, new[] { individual == null ? null : individual[0], individual == null ? null : individual[18],
                     individual == null ? null : individual[15], security == null ? "0" : security[1] });
             }
             return new ProcedureResult();
@@ -887,7 +887,7 @@ namespace PELMEDEX.StandIn
         /// the server an individual (named after the user's display name) and a security row;
         /// an existing individual's name is brought up to date when asked.
         /// </summary>
-        private ProcedureResult ImportUsers(IList<string> userIds, bool updateExisting)
+        private ProcedureResult ImportTrackerUsers(IList<string> userIds, bool updateExisting)
         {
             lock (_TrackerLock)
             {
@@ -901,7 +901,7 @@ namespace PELMEDEX.StandIn
                     string[] names = (user.DisplayName ?? user.Id).Split(new[] { ' ' }, 2);
                     string firstName = names.Length > 1 ? names[0] : null;
                     string lastName = names[names.Length - 1];
-                    string[] individual = OwnIndividual(user.Id);
+                    string[] individual = TrackerOwnIndividual(user.Id);
                     if (individual == null)
                     {
                         individual = new string[26];
@@ -928,7 +928,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>UpdateUserSecurity(IC user, security checksum, viewable users).</summary>
-        private ProcedureResult UpdateUserSecurity(ProcedureCall call)
+        private ProcedureResult UpdateTrackerUserSecurity(ProcedureCall call)
         {
             string user = call.Parameters[0].Value;
             lock (_TrackerLock)
@@ -944,7 +944,7 @@ namespace PELMEDEX.StandIn
             return new ProcedureResult();
         }
 
-        private static bool IsIndividualOf(string[] accountCode, string individualId)
+        private static bool IsTrackerIndividualOf(string[] accountCode, string individualId)
         {
             return individualId != null && (string.Equals(accountCode[12], individualId, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(accountCode[13], individualId, StringComparison.OrdinalIgnoreCase));
@@ -956,7 +956,7 @@ namespace PELMEDEX.StandIn
         /// disposition description and the external individual's last name, first name and
         /// organization name.
         /// </summary>
-        private ProcedureResult AccountCodes(ProcedureCall call, Func<string[], bool> filter)
+        private ProcedureResult TrackerAccountCodes(ProcedureCall call, Func<string[], bool> filter)
         {
             var result = new ProcedureResult();
             lock (_TrackerLock)
@@ -964,9 +964,9 @@ namespace PELMEDEX.StandIn
                 TrackerTable codes = _TrackerTables["accountcode"];
                 IEnumerable<string[]> rows = filter != null ? codes.Rows.Where(filter)
                     : _TrackerTables["mru"].Rows.Where(m => string.Equals(m[0], call.User, StringComparison.OrdinalIgnoreCase)).Select(m => codes.Find(m[1])).Where(r => r != null);
-                RowSet(result, 6, rows.Select(r =>
+                TrackerRowSet(result, 6, rows.Select(r =>
                 {
-                    string[] external = IndividualBlock(r[13]);
+                    string[] external = TrackerIndividualBlock(r[13]);
                     return new[] { r[0], r[1], r[9], external[3], external[1], external[9] };
                 }).ToList());
             }
@@ -978,7 +978,7 @@ namespace PELMEDEX.StandIn
         /// street, city, state, zip and country of its default address, then its organization's
         /// name, default address and default interaction address.
         /// </summary>
-        private string[] IndividualBlock(string individualId)
+        private string[] TrackerIndividualBlock(string individualId)
         {
             var block = new string[16];
             string[] individual = _TrackerTables["individual"].Find(individualId);
@@ -1011,12 +1011,12 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>GetFullAccountCodeInfo: a row set of each account code with its internal and external individuals.</summary>
-        private ProcedureResult GetFullAccountCodeInformation(ProcedureCall call)
+        private ProcedureResult GetFullTrackerAccountCodeInformation(ProcedureCall call)
         {
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
-                RowSet(result, 44, _TrackerTables["accountcode"].Rows.Select(r => r.Take(12).Concat(IndividualBlock(r[12])).Concat(IndividualBlock(r[13])).ToArray()).ToList());
+                TrackerRowSet(result, 44, _TrackerTables["accountcode"].Rows.Select(r => r.Take(12).Concat(TrackerIndividualBlock(r[12])).Concat(TrackerIndividualBlock(r[13])).ToArray()).ToList());
             }
             return result;
         }
@@ -1025,7 +1025,7 @@ namespace PELMEDEX.StandIn
         /// The conditions of a search filter: 'Key=value' pairs separated by ';' (a value may be
         /// quoted, or a range '[low,high]' whose comma does not separate).
         /// </summary>
-        private static List<KeyValuePair<string, string>> ParseFilter(string filter)
+        private static List<KeyValuePair<string, string>> ParseTrackerFilter(string filter)
         {
             var conditions = new List<KeyValuePair<string, string>>();
             foreach (string part in (filter ?? string.Empty).Split(';'))
@@ -1050,24 +1050,24 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>A text condition: the field starts with the value, in any case (an empty value matches all).</summary>
-        private static bool Like(string field, string value)
+        private static bool TrackerLike(string field, string value)
         {
             return value.Length == 0 || (field ?? string.Empty).StartsWith(value, StringComparison.OrdinalIgnoreCase);
         }
 
-        private static bool Same(string field, string value)
+        private static bool TrackerSame(string field, string value)
         {
             return string.Equals(field ?? string.Empty, value, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>A flag condition: 0 the flag is off, 1 on, 2 either.</summary>
-        private static bool Flag(string field, string value)
+        private static bool TrackerFlag(string field, string value)
         {
             return value == "2" || (value == "1") == (field == "1");
         }
 
         /// <summary>A range condition '[low,high]', of numbers or of times.</summary>
-        private static bool InRange(string field, string range)
+        private static bool TrackerInRange(string field, string range)
         {
             string[] bounds = range.Trim('[', ']').Split(',');
             if (field == null || bounds.Length != 2)
@@ -1089,56 +1089,56 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>Whether an entity has an attribute of the named type whose value starts with the one given.</summary>
-        private bool HasAttribute(string kind, string id, string typeName, string value)
+        private bool TrackerHasAttribute(string kind, string id, string typeName, string value)
         {
-            return AttributeViews(kind, id).Any(a => Same(a[0], typeName) && Like(a[2], value));
+            return TrackerAttributeViews(kind, id).Any(a => TrackerSame(a[0], typeName) && TrackerLike(a[2], value));
         }
 
         /// <summary>Whether an address (street, city, state, zip, country: fields 3 to 7) of the owner matches.</summary>
-        private bool AddressMatches(string table, string ownerId, int field, string value)
+        private bool TrackerAddressMatches(string table, string ownerId, int field, string value)
         {
-            return _TrackerTables[table].Rows.Any(a => Same(a[2], ownerId) && Like(a[field], value));
+            return _TrackerTables[table].Rows.Any(a => TrackerSame(a[2], ownerId) && TrackerLike(a[field], value));
         }
 
-        private static readonly string[] AddressKeys = { "Address", "City", "State", "Zip", "Country" };
+        private static readonly string[] TrackerAddressKeys = { "Address", "City", "State", "Zip", "Country" };
 
         /// <summary>
         /// An individual condition (Indiv..., and Org... / Loc... of its organization and
         /// location); null for a key that is not one of an individual.
         /// </summary>
-        private bool? IndividualMatches(string[] r, string key, string value)
+        private bool? TrackerIndividualMatches(string[] r, string key, string value)
         {
             if (key.StartsWith("Org", StringComparison.Ordinal))
             {
-                return OrganizationMatches(_TrackerTables["organization"].Find(r[15]), key, value);
+                return TrackerOrganizationMatches(_TrackerTables["organization"].Find(r[15]), key, value);
             }
             if (key.StartsWith("Loc", StringComparison.Ordinal))
             {
-                return LocationMatches(_TrackerTables["location"].Find(r[18]), key, value);
+                return TrackerLocationMatches(_TrackerTables["location"].Find(r[18]), key, value);
             }
             if (key.StartsWith("IndivAttr_", StringComparison.Ordinal))
             {
-                return HasAttribute("indiv", r[0], key.Substring(10), value);
+                return TrackerHasAttribute("indiv", r[0], key.Substring(10), value);
             }
-            int address = Array.IndexOf(AddressKeys, key.StartsWith("Indiv", StringComparison.Ordinal) ? key.Substring(5) : key);
+            int address = Array.IndexOf(TrackerAddressKeys, key.StartsWith("Indiv", StringComparison.Ordinal) ? key.Substring(5) : key);
             if (address >= 0)
             {
-                return AddressMatches("indivaddress", r[0], 3 + address, value);
+                return TrackerAddressMatches("indivaddress", r[0], 3 + address, value);
             }
             switch (key)
             {
-                case "IndivFirstName": return Like(r[4], value);
-                case "IndivMiddleName": return Like(r[5], value);
-                case "IndivLastName": return Like(r[3], value);
-                case "IndivDepartment": return Like(r[6], value);
-                case "IndivConnection": return _TrackerTables["indivconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
-                case "IndivICUserId": return Same(r[20], value);
-                case "IndivAppIndivId": return Same(r[24], value);
-                case "IndivOwnerId": return Same(r[21], value);
-                case "IndivSiteId": return Same(r[19], value);
-                case "IndivType": return Same(r[1], value);
-                case "IndivActive": return Flag(r[16], value);
-                case "IndivIsPrivate": return Flag(r[17], value);
+                case "IndivFirstName": return TrackerLike(r[4], value);
+                case "IndivMiddleName": return TrackerLike(r[5], value);
+                case "IndivLastName": return TrackerLike(r[3], value);
+                case "IndivDepartment": return TrackerLike(r[6], value);
+                case "IndivConnection": return _TrackerTables["indivconnection"].Rows.Any(c => TrackerSame(c[1], r[0]) && TrackerLike(c[4], value));
+                case "IndivICUserId": return TrackerSame(r[20], value);
+                case "IndivAppIndivId": return TrackerSame(r[24], value);
+                case "IndivOwnerId": return TrackerSame(r[21], value);
+                case "IndivSiteId": return TrackerSame(r[19], value);
+                case "IndivType": return TrackerSame(r[1], value);
+                case "IndivActive": return TrackerFlag(r[16], value);
+                case "IndivIsPrivate": return TrackerFlag(r[17], value);
                 // The stand-in keeps no tracker administrators among its individuals.
                 case "IndivIsTrackerAdmin": return value != "1";
                 default: return null;
@@ -1146,9 +1146,9 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>An organization condition (Org...); an individual without one matches none.</summary>
-        private bool? OrganizationMatches(string[] r, string key, string value)
+        private bool? TrackerOrganizationMatches(string[] r, string key, string value)
         {
-            int address = key.StartsWith("Org", StringComparison.Ordinal) ? Array.IndexOf(AddressKeys, key.Substring(3)) : -1;
+            int address = key.StartsWith("Org", StringComparison.Ordinal) ? Array.IndexOf(TrackerAddressKeys, key.Substring(3)) : -1;
             switch (key)
             {
                 case "OrgName": case "OrgAppOrgId": case "OrgConnection": case "OrgOwnerId": case "OrgType": case "OrgActive":
@@ -1166,27 +1166,27 @@ namespace PELMEDEX.StandIn
             }
             if (key.StartsWith("OrgAttr_", StringComparison.Ordinal))
             {
-                return HasAttribute("org", r[0], key.Substring(8), value);
+                return TrackerHasAttribute("org", r[0], key.Substring(8), value);
             }
             if (address >= 0)
             {
-                return AddressMatches("orgaddress", r[0], 3 + address, value);
+                return TrackerAddressMatches("orgaddress", r[0], 3 + address, value);
             }
             switch (key)
             {
-                case "OrgName": return Like(r[1], value);
-                case "OrgAppOrgId": return Same(r[9], value);
-                case "OrgConnection": return _TrackerTables["orgconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
-                case "OrgOwnerId": return Same(r[5], value);
-                case "OrgType": return Same(r[2], value);
-                default: return Flag(r[3], value);
+                case "OrgName": return TrackerLike(r[1], value);
+                case "OrgAppOrgId": return TrackerSame(r[9], value);
+                case "OrgConnection": return _TrackerTables["orgconnection"].Rows.Any(c => TrackerSame(c[1], r[0]) && TrackerLike(c[4], value));
+                case "OrgOwnerId": return TrackerSame(r[5], value);
+                case "OrgType": return TrackerSame(r[2], value);
+                default: return TrackerFlag(r[3], value);
             }
         }
 
         /// <summary>A location condition (Loc...); an individual without one matches none.</summary>
-        private bool? LocationMatches(string[] r, string key, string value)
+        private bool? TrackerLocationMatches(string[] r, string key, string value)
         {
-            int address = key.StartsWith("Loc", StringComparison.Ordinal) ? Array.IndexOf(AddressKeys, key.Substring(3)) : -1;
+            int address = key.StartsWith("Loc", StringComparison.Ordinal) ? Array.IndexOf(TrackerAddressKeys, key.Substring(3)) : -1;
             if (address < 0 && key != "LocName" && key != "LocAppOrgId" && key != "LocAppLocId" && key != "LocConnection")
             {
                 return null;
@@ -1197,23 +1197,23 @@ namespace PELMEDEX.StandIn
             }
             if (address >= 0)
             {
-                return AddressMatches("locaddress", r[0], 3 + address, value);
+                return TrackerAddressMatches("locaddress", r[0], 3 + address, value);
             }
             switch (key)
             {
-                case "LocName": return Like(r[2], value);
-                case "LocConnection": return _TrackerTables["locconnection"].Rows.Any(c => Same(c[1], r[0]) && Like(c[4], value));
-                default: return Same(r[9], value);
+                case "LocName": return TrackerLike(r[2], value);
+                case "LocConnection": return _TrackerTables["locconnection"].Rows.Any(c => TrackerSame(c[1], r[0]) && TrackerLike(c[4], value));
+                default: return TrackerSame(r[9], value);
             }
         }
 
         /// <summary>Runs a search: the rows that every condition matches; a key the search does not know refuses it.</summary>
-        private ProcedureResult Search(ProcedureCall call, IEnumerable<string[]> rows, Func<string[], string, string, bool?> matches, int columns, Func<string[], string[]> view)
+        private ProcedureResult RunTrackerSearch(ProcedureCall call, IEnumerable<string[]> rows, Func<string[], string, string, bool?> matches, int columns, Func<string[], string[]> view)
         {
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
-                var conditions = ParseFilter(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
+                var conditions = ParseTrackerFilter(call.Parameters.Count > 0 ? call.Parameters[0].Value : null);
                 var found = new List<string[]>();
                 foreach (var row in rows.ToList())
                 {
@@ -1232,7 +1232,7 @@ namespace PELMEDEX.StandIn
                         found.Add(view(row));
                     }
                 }
-                RowSet(result, columns, found);
+                TrackerRowSet(result, columns, found);
             }
             return result;
         }
@@ -1241,72 +1241,72 @@ namespace PELMEDEX.StandIn
         /// SearchIndivs(filter): a row set of id, last and first name, the default interaction
         /// address (id, type, value), the type's name, the organization's and the location's name.
         /// </summary>
-        private ProcedureResult SearchIndividuals(ProcedureCall call)
+        private ProcedureResult SearchTrackerIndividuals(ProcedureCall call)
         {
-            return Search(call, _TrackerTables["individual"].Rows, IndividualMatches, 9, r =>
+            return RunTrackerSearch(call, _TrackerTables["individual"].Rows, TrackerIndividualMatches, 9, r =>
             {
-                string[] connection = _TrackerTables["indivconnection"].Rows.Where(c => Same(c[1], r[0])).OrderByDescending(c => c[5]).FirstOrDefault() ?? new string[8];
+                string[] connection = _TrackerTables["indivconnection"].Rows.Where(c => TrackerSame(c[1], r[0])).OrderByDescending(c => c[5]).FirstOrDefault() ?? new string[8];
                 return new[] { r[0], r[3], r[4], connection[0], connection[2], connection[4], (_TrackerTables["individualtype"].Find(r[1]) ?? new string[2])[1],
                     (_TrackerTables["organization"].Find(r[15]) ?? new string[2])[1], (_TrackerTables["location"].Find(r[18]) ?? new string[3])[2] };
             });
         }
 
         /// <summary>SearchOrgs(filter): a row set of id, name, the type's name, and city, state and country of the default address.</summary>
-        private ProcedureResult SearchOrganizations(ProcedureCall call)
+        private ProcedureResult SearchTrackerOrganizations(ProcedureCall call)
         {
-            return Search(call, _TrackerTables["organization"].Rows, OrganizationMatches, 6, r =>
+            return RunTrackerSearch(call, _TrackerTables["organization"].Rows, TrackerOrganizationMatches, 6, r =>
             {
-                string[] address = _TrackerTables["orgaddress"].Rows.Where(a => Same(a[2], r[0])).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
+                string[] address = _TrackerTables["orgaddress"].Rows.Where(a => TrackerSame(a[2], r[0])).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
                 return new[] { r[0], r[1], (_TrackerTables["organizationtype"].Find(r[2]) ?? new string[2])[1], address[4], address[5], address[7] };
             });
         }
 
         /// <summary>SearchLocs(filter): a row set of location views.</summary>
-        private ProcedureResult SearchLocations(ProcedureCall call)
+        private ProcedureResult SearchTrackerLocations(ProcedureCall call)
         {
-            return Search(call, _TrackerTables["location"].Rows, LocationMatches, 5, LocationView);
+            return RunTrackerSearch(call, _TrackerTables["location"].Rows, TrackerLocationMatches, 5, TrackerLocationView);
         }
 
-        private static readonly string[] InteractionTypeNames = { "Unknown", "Call", "Chat", "Email", "Fax", "WebCollaboration", "InstantQuestion", "GenericObject", "WorkflowItem" };
+        private static readonly string[] TrackerInteractionTypeNames = { "Unknown", "Call", "Chat", "Email", "Fax", "WebCollaboration", "InstantQuestion", "GenericObject", "WorkflowItem" };
 
         /// <summary>
         /// An interaction condition: My...ID (a participant is that individual, or of that
         /// organization or location), IntxSeg... of the segment, and the others of any participant
         /// (IntxPart... of its row, Indiv..., Org... and Loc... of its individual).
         /// </summary>
-        private bool? InteractionMatches(string[] r, string key, string value)
+        private bool? TrackerInteractionMatches(string[] r, string key, string value)
         {
-            var participants = _TrackerSegments.Where(s => Same(s[0], r[0])).ToList();
+            var participants = _TrackerSegments.Where(s => TrackerSame(s[0], r[0])).ToList();
             if (key.StartsWith("IntxSegAttr_", StringComparison.Ordinal))
             {
-                return HasAttribute("intx", r[0], key.Substring(12), value);
+                return TrackerHasAttribute("intx", r[0], key.Substring(12), value);
             }
             switch (key)
             {
-                case "IntxSegWorkgroup": return Like(r[12], value);
-                case "IntxSegAppIncidentId": return Same(r[19], value);
-                case "IntxSegAccountCode": return Same(r[16], value);
-                case "IntxSegSiteId": return Same(r[18], value);
-                case "INTXSEGIntxTypeID": return Same(r[1], value);
-                case "IntxSegType": return (Number(r[7]) & Number(value)) != 0;
-                case "IntxSegStartDateTime": return InRange(r[9], value);
-                case "IntxSegDuration": return InRange(r[10], value);
-                case "IntxPartConnection": return participants.Any(p => Like(p[15], value));
-                case "IntxPartStation": return participants.Any(p => Like(p[17], value));
-                case "IntxPartWrapUpCode": return participants.Any(p => Same(p[20], value));
-                case "IntxPartDisplayName": return participants.Any(p => Like(p[16], value));
-                case "IntxPartRole": return participants.Any(p => Same(p[8], value));
-                case "IntxPartCallIDKey": return participants.Any(p => Same(p[11], value));
-                case "MyIndivID": return participants.Any(p => Same(p[SegmentIndividual], value));
-                case "MyOrgID": return participants.Any(p => Same(p[5], value));
-                case "MyLocID": return participants.Any(p => Same((_TrackerTables["individual"].Find(p[SegmentIndividual]) ?? new string[26])[18], value));
+                case "IntxSegWorkgroup": return TrackerLike(r[12], value);
+                case "IntxSegAppIncidentId": return TrackerSame(r[19], value);
+                case "IntxSegAccountCode": return TrackerSame(r[16], value);
+                case "IntxSegSiteId": return TrackerSame(r[18], value);
+                case "INTXSEGIntxTypeID": return TrackerSame(r[1], value);
+                case "IntxSegType": return (TrackerNumber(r[7]) & TrackerNumber(value)) != 0;
+                case "IntxSegStartDateTime": return TrackerInRange(r[9], value);
+                case "IntxSegDuration": return TrackerInRange(r[10], value);
+                case "IntxPartConnection": return participants.Any(p => TrackerLike(p[15], value));
+                case "IntxPartStation": return participants.Any(p => TrackerLike(p[17], value));
+                case "IntxPartWrapUpCode": return participants.Any(p => TrackerSame(p[20], value));
+                case "IntxPartDisplayName": return participants.Any(p => TrackerLike(p[16], value));
+                case "IntxPartRole": return participants.Any(p => TrackerSame(p[8], value));
+                case "IntxPartCallIDKey": return participants.Any(p => TrackerSame(p[11], value));
+                case "MyIndivID": return participants.Any(p => TrackerSame(p[SegmentIndividual], value));
+                case "MyOrgID": return participants.Any(p => TrackerSame(p[5], value));
+                case "MyLocID": return participants.Any(p => TrackerSame((_TrackerTables["individual"].Find(p[SegmentIndividual]) ?? new string[26])[18], value));
             }
             bool known = false;
             foreach (var participant in participants)
             {
                 string[] individual = _TrackerTables["individual"].Find(participant[SegmentIndividual]);
-                bool? match = key.StartsWith("Org", StringComparison.Ordinal) ? OrganizationMatches(_TrackerTables["organization"].Find(participant[5]), key, value)
-                    : individual != null ? IndividualMatches(individual, key, value) : IndividualMatches(new string[26], key, value);
+                bool? match = key.StartsWith("Org", StringComparison.Ordinal) ? TrackerOrganizationMatches(_TrackerTables["organization"].Find(participant[5]), key, value)
+                    : individual != null ? TrackerIndividualMatches(individual, key, value) : TrackerIndividualMatches(new string[26], key, value);
                 if (match == null)
                 {
                     return null;
@@ -1317,7 +1317,7 @@ namespace PELMEDEX.StandIn
                     return true;
                 }
             }
-            return known ? false : IndividualMatches(new string[26], key, value) == null ? (bool?)null : false;
+            return known ? false : TrackerIndividualMatches(new string[26], key, value) == null ? (bool?)null : false;
         }
 
         /// <summary>
@@ -1325,12 +1325,12 @@ namespace PELMEDEX.StandIn
         /// types, start, duration, date offset, then of the first two participants last and first
         /// name, IC user, station, organization name, display name and interaction address.
         /// </summary>
-        private ProcedureResult SearchInteractions(ProcedureCall call)
+        private ProcedureResult SearchTrackerInteractions(ProcedureCall call)
         {
-            return Search(call, _TrackerTables["interaction"].Rows, InteractionMatches, 22, r =>
+            return RunTrackerSearch(call, _TrackerTables["interaction"].Rows, TrackerInteractionMatches, 22, r =>
             {
-                var row = new List<string> { r[0], r[4], r[1], InteractionTypeNames[Math.Max(0, Math.Min(InteractionTypeNames.Length - 1, (int)Number(r[1])))], r[7] ?? "0", r[9], r[10], r[17] };
-                foreach (var participant in _TrackerSegments.Where(s => Same(s[0], r[0])).Concat(new[] { new string[21], new string[21] }).Take(2))
+                var row = new List<string> { r[0], r[4], r[1], TrackerInteractionTypeNames[Math.Max(0, Math.Min(TrackerInteractionTypeNames.Length - 1, (int)TrackerNumber(r[1])))], r[7] ?? "0", r[9], r[10], r[17] };
+                foreach (var participant in _TrackerSegments.Where(s => TrackerSame(s[0], r[0])).Concat(new[] { new string[21], new string[21] }).Take(2))
                 {
                     string[] individual = _TrackerTables["individual"].Find(participant[SegmentIndividual]) ?? new string[26];
                     row.AddRange(new[] { participant[1], participant[2], individual[20], participant[17], participant[4], participant[16], participant[15] });
@@ -1340,16 +1340,16 @@ namespace PELMEDEX.StandIn
         }
     
         /// <summary>The value of an individual's first interaction address of the named type.</summary>
-        private string ConnectionOfType(string individualId, string typeName)
+        private string TrackerConnectionOfType(string individualId, string typeName)
         {
-            string[] type = _TrackerTables["connectiontype"].Rows.FirstOrDefault(t => Same(t[1], typeName));
-            string[] connection = type == null ? null : _TrackerTables["indivconnection"].Rows.FirstOrDefault(c => Same(c[1], individualId) && c[2] == type[0]);
+            string[] type = _TrackerTables["connectiontype"].Rows.FirstOrDefault(t => TrackerSame(t[1], typeName));
+            string[] connection = type == null ? null : _TrackerTables["indivconnection"].Rows.FirstOrDefault(c => TrackerSame(c[1], individualId) && c[2] == type[0]);
             return connection == null ? null : connection[4];
         }
 
-        private string[] DefaultAddress(string table, string ownerId)
+        private string[] TrackerDefaultAddress(string table, string ownerId)
         {
-            return _TrackerTables[table].Rows.Where(a => Same(a[2], ownerId)).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
+            return _TrackerTables[table].Rows.Where(a => TrackerSame(a[2], ownerId)).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
         }
 
         /// <summary>
@@ -1358,23 +1358,23 @@ namespace PELMEDEX.StandIn
         /// and last name, IC user, department, company, private, location id and name,
         /// organization id and name, default address, phone, fax, e-mail and web address.
         /// </summary>
-        private ProcedureResult ReverseAddressLookup(ProcedureCall call)
+        private ProcedureResult TrackerReverseAddressLookup(ProcedureCall call)
         {
             string value = call.Parameters[0].Value;
             string user = call.Parameters[2].Value;
             var result = new ProcedureResult();
             lock (_TrackerLock)
             {
-                var individuals = _TrackerTables["indivconnection"].Rows.Where(c => value != null && Same(c[4], value)).Select(c => _TrackerTables["individual"].Find(c[1]))
-                    .Where(r => r != null && (r[17] != "1" || Same(r[21], user))).Distinct().ToList();
-                RowSet(result, 21, individuals.Select(r =>
+                var individuals = _TrackerTables["indivconnection"].Rows.Where(c => value != null && TrackerSame(c[4], value)).Select(c => _TrackerTables["individual"].Find(c[1]))
+                    .Where(r => r != null && (r[17] != "1" || TrackerSame(r[21], user))).Distinct().ToList();
+                TrackerRowSet(result, 21, individuals.Select(r =>
                 {
                     string[] location = _TrackerTables["location"].Find(r[18]) ?? new string[13];
                     string[] organization = _TrackerTables["organization"].Find(r[15]) ?? new string[13];
-                    string[] address = DefaultAddress("indivaddress", r[0]);
+                    string[] address = TrackerDefaultAddress("indivaddress", r[0]);
                     return new[] { r[0], r[4], r[5], r[3], r[20], r[6], r[7], r[17], location[0], location[2], organization[0], organization[1],
                         address[3], address[4], address[5], address[6], address[7],
-                        ConnectionOfType(r[0], "Phone"), ConnectionOfType(r[0], "Fax"), ConnectionOfType(r[0], "E-mail"), ConnectionOfType(r[0], "Web") };
+                        TrackerConnectionOfType(r[0], "Phone"), TrackerConnectionOfType(r[0], "Fax"), TrackerConnectionOfType(r[0], "E-mail"), TrackerConnectionOfType(r[0], "Web") };
                 }).ToList());
             }
             return result;
@@ -1386,7 +1386,7 @@ namespace PELMEDEX.StandIn
         /// library's RWPResultSet XML): the individuals with that interaction address (definitive
         /// results) or, without one, those whose names, organization and location match.
         /// </summary>
-        private ProcedureResult SearchForResolutionCandidates(ProcedureCall call)
+        private ProcedureResult SearchTrackerResolutionCandidates(ProcedureCall call)
         {
             string[] given = call.Parameters.Take(8).Select(p => p.Value ?? string.Empty).ToArray();
             var rows = new List<RWPResultXML>();
@@ -1394,22 +1394,22 @@ namespace PELMEDEX.StandIn
             {
                 foreach (string[] r in _TrackerTables["individual"].Rows)
                 {
-                    bool byAddress = given[0].Length > 0 && _TrackerTables["indivconnection"].Rows.Any(c => Same(c[1], r[0]) && Same(c[4], given[0]));
+                    bool byAddress = given[0].Length > 0 && _TrackerTables["indivconnection"].Rows.Any(c => TrackerSame(c[1], r[0]) && TrackerSame(c[4], given[0]));
                     string[] organization = _TrackerTables["organization"].Find(r[15]) ?? new string[13];
                     string[] location = _TrackerTables["location"].Find(r[18]) ?? new string[13];
-                    bool byName = given[0].Length == 0 && Like(r[4], given[2]) && Like(r[3], given[3]) && (given[4].Length == 0 || Same(r[15], given[4]))
-                        && Like(organization[1], given[5]) && (given[6].Length == 0 || Same(r[18], given[6])) && Like(location[2], given[7]);
+                    bool byName = given[0].Length == 0 && TrackerLike(r[4], given[2]) && TrackerLike(r[3], given[3]) && (given[4].Length == 0 || TrackerSame(r[15], given[4]))
+                        && TrackerLike(organization[1], given[5]) && (given[6].Length == 0 || TrackerSame(r[18], given[6])) && TrackerLike(location[2], given[7]);
                     if (!byAddress && !byName)
                     {
                         continue;
                     }
-                    string[] address = DefaultAddress("indivaddress", r[0]);
+                    string[] address = TrackerDefaultAddress("indivaddress", r[0]);
                     rows.Add(new RWPResultXML
                     {
                         IndivIndividualId = r[0], IndivFirstName = r[4], IndivMiddleName = r[5], IndivLastName = r[3], IndivICUserId = r[20],
                         IndivCompany = r[7], IndivDepartment = r[6], IndivJobTitle = r[8], IndivIndividualTypeId = r[1], IndivTitleId = r[2],
                         IndivBusinessStreetAddress = address[3], IndivBusinessCity = address[4], IndivBusinessState = address[5], IndivBusinessZip = address[6], IndivBusinessCountry = address[7],
-                        IndivBusinessPhone = ConnectionOfType(r[0], "Phone"), IndivBusinessEmail = ConnectionOfType(r[0], "E-mail"),
+                        IndivBusinessPhone = TrackerConnectionOfType(r[0], "Phone"), IndivBusinessEmail = TrackerConnectionOfType(r[0], "E-mail"),
                         OrgOrganizationId = organization[0], OrgName = organization[1], LocLocationId = location[0], LocName = location[2],
                         GeneralInteractionAddress = given[0], GeneralSource = "Tracker",
                         GeneralIsPrivate = r[17] == "1" ? "1" : "0", GeneralIsDefinitiveResult = byAddress ? "1" : "0"
@@ -1419,7 +1419,7 @@ namespace PELMEDEX.StandIn
             using (var writer = new StringWriter(CultureInfo.InvariantCulture))
             {
                 new XmlSerializer(typeof(RWPResultSet)).Serialize(writer, new RWPResultSet { Results = rows.ToArray() });
-                SetOut(call, 8, writer.ToString());
+                TrackerOut(call, 8, writer.ToString());
             }
             return new ProcedureResult();
         }
@@ -1428,7 +1428,7 @@ namespace PELMEDEX.StandIn
         /// CompleteRwp(RWPResultSet XML, definitive): resolves each row's live interaction
         /// (ICInteractionID) to its individual, which GetCurSegOrgIndiv then reports for it.
         /// </summary>
-        private ProcedureResult CompleteResolution(ProcedureCall call)
+        private ProcedureResult CompleteTrackerResolution(ProcedureCall call)
         {
             RWPResultSet resultSet;
             using (var reader = new StringReader(call.Parameters[0].Value ?? string.Empty))
@@ -1444,7 +1444,7 @@ namespace PELMEDEX.StandIn
                     {
                         return ProcedureResult.Failed(-1, "A resolution needs a live interaction and a known individual.");
                     }
-                    _TrackerResolutions[row.SpecialICInteractionId] = new[] { individual[0], individual[15], individual[18], Stored(call.Parameters[1]) };
+                    _TrackerResolutions[row.SpecialICInteractionId] = new[] { individual[0], individual[15], individual[18], TrackerStored(call.Parameters[1]) };
                 }
             }
             return new ProcedureResult();
