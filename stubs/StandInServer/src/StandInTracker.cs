@@ -229,28 +229,26 @@ namespace PELMEDEX.StandIn
         {
             uint interactionId = reader.ReadUInt32();
             string accountCodeId = reader.ReadString();
-            string[] accountCode;
-            lock (_TrackerLock)
-            {
-                accountCode = _TrackerTables["accountcode"].Find(accountCodeId);
-                if (accountCode != null && FindInteraction(interactionId) != null)
-                {
-                    TrackerTable mru = _TrackerTables["mru"];
-                    mru.Rows.RemoveAll(m => TrackerSame(m[0], connection.User.Id) && m[1] == accountCode[0]);
-                    mru.Rows.Insert(0, new[] { connection.User.Id, accountCode[0] });
-                }
-            }
             if (FindInteraction(interactionId) == null)
             {
                 Failure(InternalHRESULTs.E_I3ERR_BAD_INTERACTION_ID, "The interaction " + interactionId + " is not known to this server.").SendTo(null, writer);
                 return;
             }
-            if (accountCode == null)
+            string accountCode;
+            lock (_TrackerLock)
             {
-                Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "No account code has the id " + accountCodeId + ".").SendTo(null, writer);
-                return;
+                string[] row = _TrackerTables["accountcode"].Find(accountCodeId);
+                if (row == null)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_REQUEST_REJECTED, "No account code has the id " + accountCodeId + ".").SendTo(null, writer);
+                    return;
+                }
+                accountCode = row[1];
+                TrackerTable mru = _TrackerTables["mru"];
+                mru.Rows.RemoveAll(m => TrackerSame(m[0], connection.User.Id) && m[1] == row[0]);
+                mru.Rows.Insert(0, new[] { connection.User.Id, row[0] });
             }
-            SetAttributes(interactionId, new Dictionary<string, string> { { "Eic_MultipartAccountCode", accountCode[1] } });
+            SetAttributes(interactionId, new Dictionary<string, string> { { "Eic_MultipartAccountCode", accountCode } });
             Error.Success.SendTo(null, writer);
         }
 
