@@ -580,7 +580,7 @@ namespace PELMEDEX.StandIn
         /// <summary>A location view: id, name, and the city, state and country of its default address.</summary>
         private string[] TrackerLocationView(string[] location)
         {
-            string[] address = _TrackerTables["locaddress"].Rows.Where(a => a[2] == location[0]).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[12];
+            string[] address = TrackerDefaultAddress("locaddress", location[0]);
             return new[] { location[0], location[2], address[4], address[5], address[7] };
         }
 
@@ -988,20 +988,12 @@ namespace PELMEDEX.StandIn
             block[1] = individual[4];
             block[2] = individual[5];
             block[3] = individual[3];
-            string[] address = _TrackerTables["indivaddress"].Rows.Where(a => a[2] == individual[0]).OrderByDescending(a => a[8]).FirstOrDefault();
-            if (address != null)
-            {
-                Array.Copy(address, 3, block, 4, 5);
-            }
+            Array.Copy(TrackerDefaultAddress("indivaddress", individual[0]), 3, block, 4, 5);
             string[] organization = _TrackerTables["organization"].Find(individual[15]);
             if (organization != null)
             {
                 block[9] = organization[1];
-                string[] organizationAddress = _TrackerTables["orgaddress"].Rows.Where(a => a[2] == organization[0]).OrderByDescending(a => a[8]).FirstOrDefault();
-                if (organizationAddress != null)
-                {
-                    Array.Copy(organizationAddress, 3, block, 10, 5);
-                }
+                Array.Copy(TrackerDefaultAddress("orgaddress", organization[0]), 3, block, 10, 5);
                 string[] connection = _TrackerTables["orgconnection"].Rows.Where(c => c[1] == organization[0]).OrderByDescending(c => c[5]).FirstOrDefault();
                 block[15] = connection == null ? null : connection[4];
             }
@@ -1254,7 +1246,7 @@ namespace PELMEDEX.StandIn
         {
             return RunTrackerSearch(call, _TrackerTables["organization"].Rows, TrackerOrganizationMatches, 6, r =>
             {
-                string[] address = _TrackerTables["orgaddress"].Rows.Where(a => TrackerSame(a[2], r[0])).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
+                string[] address = TrackerDefaultAddress("orgaddress", r[0]);
                 return new[] { r[0], r[1], (_TrackerTables["organizationtype"].Find(r[2]) ?? new string[2])[1], address[4], address[5], address[7] };
             });
         }
@@ -1345,6 +1337,7 @@ namespace PELMEDEX.StandIn
             return connection == null ? null : connection[4];
         }
 
+        /// <summary>An owner's default address (else its first, else an empty one).</summary>
         private string[] TrackerDefaultAddress(string table, string ownerId)
         {
             return _TrackerTables[table].Rows.Where(a => TrackerSame(a[2], ownerId)).OrderByDescending(a => a[8]).FirstOrDefault() ?? new string[13];
