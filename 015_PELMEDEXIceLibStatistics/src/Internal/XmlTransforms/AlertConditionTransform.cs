@@ -176,15 +176,14 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                 AlertConditionComparisonMode = MapPublicComparisonToInternalComparison(fromCondition.Comparison);
 
                 // IsTrue, IsFalse and EqualTo all serialize as the EqualTo comparison. For a Bool,
-                // the boolean value is kept only in Minimum.
+                // the boolean value is kept only in Minimum, as "1" or "0", the text read back above.
                 if (fromCondition.Comparison == AlertConditionComparison.IsFalse)
                 {
-                    // bool.ToString writes "False" or "True".
-                    Minimum = false.ToString();
+                    Minimum = "0";
                 }
                 else
                 {
-                    Minimum = true.ToString();
+                    Minimum = "1";
                 }
 
                 return;
