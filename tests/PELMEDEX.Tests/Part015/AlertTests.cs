@@ -107,6 +107,27 @@ namespace PELMEDEX.Tests.Part015
         }
 
         [Fact]
+        public void ABoolRuleComesBackAsItWasSaved()
+        {
+            using (var carol = _Fixture.Connect("carol", "carol-secret1"))
+            {
+                var catalog = new AlertCatalog(StatisticsManager.GetInstance(carol));
+                catalog.StartWatching(AlertSetCategories.Owned | AlertSetCategories.Shared, AllProperties);
+                var created = new EditableAlertSet { DisplayString = "Server down", AccessMode = AlertSetAccessMode.Shared };
+                var definition = new AlertDefinition(created, StatisticsTests.Key("standin.system:Running"));
+                var rule = new AlertRule(definition, AlertSeverity.Critical) { Condition = BoolCondition.CreateIsTrueCondition() };
+                rule.AddAlertAction(new ClientMemoAlertAction());
+                definition.AddAlertRule(rule);
+                created.AddAlertDefinition(definition);
+                catalog.CreateAlertSet(created);
+                Assert.True(StandInFixture.WaitFor(() => catalog.GetWatchedAlertSets().Any(s => s.Id == created.Id)));
+                Assert.Equal(AlertConditionComparison.IsTrue, catalog.GetAlertSet(created.Id).AlertDefinitions.Single().AlertRules.Single().Condition.Comparison);
+                catalog.RemoveAlertSet(created.Id);
+                catalog.StopWatching();
+            }
+        }
+
+        [Fact]
         public void ValuesThatCrossARuleTripAndClearItsAlert()
         {
             using (var alice = _Fixture.Connect("alice", "alice-secret"))
