@@ -295,7 +295,7 @@ namespace PELMEDEX.IceLib.Directories
 
                     // Columns are identified by the numeric id of the contact property, not by its
                     // name.
-                    writer.WriteElementString("COL_ID", Convert.ToString((int)ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(filterMatch.Property)));
+                    writer.WriteElementString("COL_ID", Convert.ToString(ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(filterMatch.Property)));
 
                     // Each wire expression becomes its own TARGET element, in order. An empty list
                     // produces a condition with no TARGET.
@@ -396,7 +396,7 @@ namespace PELMEDEX.IceLib.Directories
                             {
                                 writer.WriteStartElement("SORT_ITEM");
 
-                                writer.WriteElementString("COL_ID", Convert.ToString((int)ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(item.Property)));
+                                writer.WriteElementString("COL_ID", Convert.ToString(ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(item.Property)));
                                 // Any direction other than Ascending is sent as DESCENDING.
                                 writer.WriteElementString("SORT_TYPE", (System.ComponentModel.ListSortDirection.Ascending == item.SortDirection) ? "ASCENDING" : "DESCENDING");
 

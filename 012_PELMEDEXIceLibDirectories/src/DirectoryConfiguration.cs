@@ -769,10 +769,10 @@ namespace PELMEDEX.IceLib.Directories
 
 					// Create the request
 					var msg = DirectoriesManager.Session.CreateMessage(119L);
-					// The access mask is sent as its integer value, so combined flags travel as
-					// one number. An empty mask is sent as 0.
+					// The access mask travels as one number in the server's bits, where PrimaryNumber
+					// is 16384 (the directory list's reader maps it back). An empty mask is sent as 0.
 					msg.Payload.Writer.Write(speedDialName)
-						.Write((int)accessMask);
+						.Write((int)(accessMask & ~DirectoryMetadataAccessRights.PrimaryNumber) | ((accessMask & DirectoryMetadataAccessRights.PrimaryNumber) != 0 ? 16384 : 0));
 
 					// Send the message
 					var response = DirectoriesManager.Session.SendMessageAndThrowIfError(msg);

@@ -145,7 +145,7 @@ namespace PELMEDEX.StandIn
                             DisplayType = _DirDisplayTypes[fields[4].Trim()],
                             IsPrivate = fields[5].Trim() == "1",
                             Owner = fields[6].Trim(),
-                            Rights = fields[7].Split(',').Where(r => r.Trim().Length > 0).Aggregate(0u, (all, r) => all | _DirRights[r.Trim()]),
+                            Rights = DirParseRights(fields[7]),
                             SchemaId = fields[8].Trim(),
                             CanRefresh = fields[9].Trim() == "1"
                         });
@@ -156,7 +156,10 @@ namespace PELMEDEX.StandIn
                         foreach (string pair in fields.Skip(3))
                         {
                             int equals = pair.IndexOf('=');
-                            contact.Fields[ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(DirProperty(pair.Substring(0, equals)))] = pair.Substring(equals + 1);
+                            var property = DirProperty(pair.Substring(0, equals));
+                            string value = pair.Substring(equals + 1);
+                            contact.Fields[ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(property)] = property == ContactProperty.AccessRights
+                                ? DirParseRights(value).ToString(CultureInfo.InvariantCulture) : value;
                         }
                         DirFind(fields[1].Trim()).Contacts.Add(contact);
                         break;
@@ -175,6 +178,12 @@ namespace PELMEDEX.StandIn
                         throw new InvalidDataException("Unknown line in " + file + ": " + line);
                 }
             }
+        }
+
+        /// <summary>A comma list of right names as the server's bits.</summary>
+        private static uint DirParseRights(string names)
+        {
+            return names.Split(',').Where(r => r.Trim().Length > 0).Aggregate(0u, (all, r) => all | _DirRights[r.Trim()]);
         }
 
         private static ContactProperty DirProperty(string name)
@@ -266,7 +275,6 @@ namespace PELMEDEX.StandIn
                     {
                         return Failure(InternalHRESULTs.E_I3ERR_DIRECTORY_UPDATE_FAILED, "A speed dial needs a name.");
                     }
-                    // The client sends its DirectoryMetadataAccessRights, whose PrimaryNumber is 64.
                     var directory = new StandInDirectory
                     {
                         Id = "speed-" + (++_DirLastId).ToString(CultureInfo.InvariantCulture),
@@ -275,7 +283,7 @@ namespace PELMEDEX.StandIn
                         DisplayType = _DirDisplayTypes["Speed"],
                         IsPrivate = true,
                         Owner = connection.User.Id,
-                        Rights = (mask & 31u) | ((mask & 64u) != 0 ? _DirRights["PrimaryNumber"] : 0u),
+                        Rights = mask,
                         SchemaId = _DirSchemas.Any(s => s.Key == "SpeedDial") ? "SpeedDial" : _DirSchemas.Select(s => s.Key).FirstOrDefault(),
                         CanRefresh = true
                     };
@@ -379,6 +387,11 @@ namespace PELMEDEX.StandIn
                     if (removed.Count == 0)
                     {
                         return Failure(InternalHRESULTs.E_I3ERR_DIRECTORY_UPDATE_FAILED, "No such contact in " + directory.Id + ": " + string.Join(", ", ids));
+                    }
+                    refused = removed.Select(c => DirCheckRecord(connection, directory, c, "Delete")).FirstOrDefault(e => e != null);
+                    if (refused != null)
+                    {
+                        return refused;
                     }
                     var before = directory.Contacts.ToList();
                     directory.Contacts.RemoveAll(removed.Contains);
@@ -494,17 +507,39 @@ namespace PELMEDEX.StandIn
             return null;
         }
 
+        /// <summary>
+        /// The server lists per-record privileges: the owner of a directory reads its contacts,
+        /// but edits them by the directory's rights like anyone else, except in a speed dial.
+        /// </summary>
         private static Error DirCheckContacts(Connection connection, StandInDirectory directory, string right)
         {
             if (directory == null || !DirVisible(connection, directory))
             {
                 return Failure(InternalHRESULTs.E_I3ERR_INVALID_CLIENT_DIRECTORY, "No such directory.");
             }
-            if (!DirAllowed(connection, directory, right))
+            if (right == "Read" || directory.Category == DirCategorySpeedDial ? !DirAllowed(connection, directory, right) : (directory.Rights & _DirRights[right]) == 0)
             {
                 return Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "No right to " + right.ToLowerInvariant() + " the contacts of " + directory.Id + ".");
             }
             return null;
+        }
+
+        /// <summary>
+        /// Per-record privileges: a contact is changed or removed by its owner, where its own
+        /// rights allow, or by a directory admin; a speed dial's entries are removed, but changed
+        /// only through their links.
+        /// </summary>
+        private static Error DirCheckRecord(Connection connection, StandInDirectory directory, StandInContact contact, string right)
+        {
+            string owner, rights;
+            uint recordRights;
+            contact.Fields.TryGetValue(ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(ContactProperty.OwnerId), out owner);
+            contact.Fields.TryGetValue(ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(ContactProperty.AccessRights), out rights);
+            uint.TryParse(rights, NumberStyles.None, CultureInfo.InvariantCulture, out recordRights);
+            bool allowed = directory.Category == DirCategorySpeedDial
+                ? right == "Delete"
+                : string.Equals(owner, connection.User.Id, StringComparison.OrdinalIgnoreCase) || (recordRights & _DirRights[right]) != 0 || (directory.Rights & _DirRights["Admin"]) != 0;
+            return allowed ? null : Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "No right to " + right.ToLowerInvariant() + " " + contact.Id + " in " + directory.Id + ".");
         }
 
         private void DirWriteSchemas(NotifierWriter writer)
@@ -673,6 +708,12 @@ namespace PELMEDEX.StandIn
             }
             bool creates = updates.Any(u => u.Key.Length == 0);
             Error refused = DirCheckContacts(connection, directory, creates ? "Create" : "Update");
+            if (refused != null)
+            {
+                return refused;
+            }
+            refused = directory.Contacts.Where(c => updates.Any(u => string.Equals(u.Key, c.Id, StringComparison.OrdinalIgnoreCase)))
+                .Select(c => DirCheckRecord(connection, directory, c, "Update")).FirstOrDefault(e => e != null);
             if (refused != null)
             {
                 return refused;
@@ -864,7 +905,7 @@ namespace PELMEDEX.StandIn
                 {
                     connection.DirectoryFilters.Remove(eraseFilter);
                 }
-                filter = new StandInDirectoryFilter { FilterId = (uint)++_DirLastId, SortId = (uint)++_DirLastId, DirectoryId = directory.Id, Filter = DirParseConditions(XElement.Parse(filterXml).Element("CONDITIONS")), Sort = DirParseSort(sortXml) };
+                filter = new StandInDirectoryFilter { FilterId = (uint)++_DirLastId, SortId = (uint)++_DirLastId, DirectoryId = directory.Id, Filter = DirParseConditions(XElement.Parse(filterXml).Element("CONDITIONS"), DirCategory(directory)), Sort = DirParseSort(sortXml, DirCategory(directory)) };
                 connection.DirectoryFilters[filter.FilterId] = filter;
                 Error.Success.SendTo(null, writer);
                 writer.Write(filter.FilterId).Write(filter.SortId);
@@ -878,7 +919,7 @@ namespace PELMEDEX.StandIn
                 {
                     return Failure(InternalHRESULTs.E_I3ERR_INVALID_CLIENT_DIRECTORY, "No such directory filter.");
                 }
-                filter.Sort = DirParseSort(sortXml);
+                filter.Sort = DirParseSort(sortXml, DirCategory(directory));
                 filter.SortId = (uint)++_DirLastId;
                 Error.Success.SendTo(null, writer);
                 writer.Write(filter.SortId);
@@ -923,22 +964,20 @@ namespace PELMEDEX.StandIn
             return new ContactEntryImpl(contact.Id, fields, -1);
         }
 
-        /// <summary>The column ids of the filter and sort XML are the field ids cast to int.</summary>
-        private static ContactProperty DirColumn(XElement element)
+        /// <summary>The column ids of the filter and sort XML are the field ids.</summary>
+        private static ContactProperty DirColumn(XElement element, DirectoryMetadataCategory category)
         {
-            int column = int.Parse(element.Element("COL_ID").Value, CultureInfo.InvariantCulture);
-            return Enum.GetValues(typeof(ContactProperty)).Cast<ContactProperty>()
-                .FirstOrDefault(p => p != ContactProperty.None && (int)ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(p) == column);
+            return ContactDirectoryCacheImpl.IntToDirectoryContactProperty(category, long.Parse(element.Element("COL_ID").Value, CultureInfo.InvariantCulture));
         }
 
-        private static ContactFilterItem DirParseConditions(XElement conditions)
+        private static ContactFilterItem DirParseConditions(XElement conditions, DirectoryMetadataCategory category)
         {
             var items = new List<ContactFilterItem>();
             foreach (var element in conditions.Elements())
             {
                 if (element.Name == "CONDITIONS")
                 {
-                    items.Add(DirParseConditions(element));
+                    items.Add(DirParseConditions(element, category));
                     continue;
                 }
                 ContactFilterType type;
@@ -950,15 +989,15 @@ namespace PELMEDEX.StandIn
                     case "WILDCARDS": type = ContactFilterType.Wildcards; break;
                     default: type = ContactFilterType.Exact; break;
                 }
-                items.Add(new ContactFilterMatch(DirColumn(element), type, element.Elements("TARGET").Select(t => t.Value).ToList()));
+                items.Add(new ContactFilterMatch(DirColumn(element, category), type, element.Elements("TARGET").Select(t => t.Value).ToList()));
             }
             return new ContactFilterGroup(items, (string)conditions.Attribute("TYPE") == "ANY");
         }
 
-        private static List<ContactSortItem> DirParseSort(string sortXml)
+        private static List<ContactSortItem> DirParseSort(string sortXml, DirectoryMetadataCategory category)
         {
             return XElement.Parse(sortXml).Elements("SORT_ITEM")
-                .Select(s => new ContactSortItem(DirColumn(s), s.Element("SORT_TYPE").Value == "ASCENDING" ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending))
+                .Select(s => new ContactSortItem(DirColumn(s, category), s.Element("SORT_TYPE").Value == "ASCENDING" ? System.ComponentModel.ListSortDirection.Ascending : System.ComponentModel.ListSortDirection.Descending))
                 .ToList();
         }
 

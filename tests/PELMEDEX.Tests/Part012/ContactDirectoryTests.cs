@@ -96,6 +96,13 @@ namespace PELMEDEX.Tests.Part012
                 Assert.True(StandInFixture.WaitFor(() => Saw(seen, "added Moss")));
                 var added = watched.GetList().Single(c => c.LastName == "Moss");
                 Assert.Equal("alice", added.OwnerId);
+                // The server lists per-record privileges: carol may change a contact that grants
+                // her Update, but not alice's, which grants nothing to others.
+                Assert.True(watched.CanUpdateEntry(watched.GetEntry("s-1")));
+                Assert.False(watched.CanUpdateEntry(added));
+                Assert.False(watched.CanDeleteEntry(added));
+                Assert.True(editor.CanDeleteEntry(added));
+                Assert.ThrowsAny<IceLibException>(() => watched.UpdateContactEntry(new EditableContactEntry(added) { Title = "Mine" }));
 
                 var change = new EditableContactEntry(added) { Title = "Buyer" };
                 editor.UpdateContactEntry(change);
@@ -186,6 +193,9 @@ namespace PELMEDEX.Tests.Part012
                 Assert.True(StandInFixture.WaitFor(() => Saw(seen, "added Cole", "removed Cole")));
                 Assert.Equal(4, sales.FilteredCount);
                 Assert.Equal(6, sales.TotalCount);
+                // The owner's field id lies above 2^31.
+                sales.ChangeWatched(new ContactDirectoryWatchSettings(0, 10, new ContactFilterMatch(ContactProperty.OwnerId, ContactFilterType.Exact, "bob"), byLastName));
+                Assert.Equal(new[] { "Cole" }, sales.GetList().Select(c => c.LastName).ToArray());
 
                 sales.StopWatching();
                 Assert.False(sales.IsWatching());

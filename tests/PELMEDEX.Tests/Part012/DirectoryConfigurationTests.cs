@@ -77,10 +77,12 @@ namespace PELMEDEX.Tests.Part012
                 watcher.StartWatching();
                 Assert.True(StandInFixture.WaitFor(() => Count(seen) == 1));
 
-                string speedDialId = configuration.CreateSpeedDialDirectory("Friends", DirectoryMetadataAccessRights.Read | DirectoryMetadataAccessRights.Create);
+                var rights = DirectoryMetadataAccessRights.Read | DirectoryMetadataAccessRights.Create | DirectoryMetadataAccessRights.PrimaryNumber;
+                string speedDialId = configuration.CreateSpeedDialDirectory("Friends", rights);
                 Assert.True(StandInFixture.WaitFor(() => Count(seen) == 2));
                 var speedDial = watcher.GetEntry(speedDialId);
                 Assert.Equal(DirectoryMetadataCategory.SpeedDial, speedDial.Category);
+                Assert.Equal(rights, speedDial.AccessRights);
                 Assert.Equal("alice", speedDial.OwnerId);
                 configuration.RenameDirectory(speedDial, "Close friends");
                 Assert.True(StandInFixture.WaitFor(() => Count(seen) == 3));
@@ -93,6 +95,8 @@ namespace PELMEDEX.Tests.Part012
                 string trackerId = configuration.CreateTrackerDirectory("Sales people", settings);
                 Assert.True(StandInFixture.WaitFor(() => Count(seen) == 5));
                 Assert.Equal(DirectoryMetadataCategory.Tracker, watcher.GetEntry(trackerId).Category);
+                // With per-record privileges, owning a directory other than a speed dial grants no creation.
+                Assert.False(new ContactDirectory(DirectoriesManager.GetInstance(alice), watcher.GetEntry(trackerId)).CanCreateEntry());
                 configuration.ModifyTrackerDirectory(trackerId, "Support people", new TrackerFilterSettings { Department = "Support" });
                 Assert.True(StandInFixture.WaitFor(() => Count(seen) == 6));
                 Assert.Equal("Support people", watcher.GetEntry(trackerId).DisplayName);
