@@ -1,9 +1,10 @@
 // Part of the stand-in for the Interaction Center server: the directories of a session's
 // DirectoriesManager. It answers the directory list with its schemas (and the groups still
 // loading), the speed dial and tracker directory requests, the row queries of a whole directory
-// (with the hash check against the client's local cache), the contact edits, speed dial links and
-// refreshes, and the filtered, sorted and paged views. Its state comes from directories.txt; the
-// requests change it, and the sessions that watch the list, a directory or a view are told by event.
+// (with the hash check against the client's local cache), the contact edits (by each contact's
+// rights), speed dial links and refreshes, and the filtered, sorted and paged views. Its state comes
+// from directories.txt; the requests change it, and the sessions that watch the list, a directory
+// or a view are told by event.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -508,16 +509,18 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// The server lists per-record privileges: the owner of a directory reads its contacts,
-        /// but edits them by the directory's rights like anyone else, except in a speed dial.
+        /// Where server.txt lists per-record privileges, the owner of a directory reads its
+        /// contacts, but edits them by the directory's rights like anyone else, except in a speed dial.
         /// </summary>
-        private static Error DirCheckContacts(Connection connection, StandInDirectory directory, string right)
+        private Error DirCheckContacts(Connection connection, StandInDirectory directory, string right)
         {
             if (directory == null || !DirVisible(connection, directory))
             {
                 return Failure(InternalHRESULTs.E_I3ERR_INVALID_CLIENT_DIRECTORY, "No such directory.");
             }
-            if (right == "Read" || directory.Category == DirCategorySpeedDial ? !DirAllowed(connection, directory, right) : (directory.Rights & _DirRights[right]) == 0)
+            int perRecord;
+            _Features.TryGetValue(InternalSupportedServerFeature.DirectoriesPerRecordPrivileges, out perRecord);
+            if (right == "Read" || directory.Category == DirCategorySpeedDial || perRecord < 1 ? !DirAllowed(connection, directory, right) : (directory.Rights & _DirRights[right]) == 0)
             {
                 return Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "No right to " + right.ToLowerInvariant() + " the contacts of " + directory.Id + ".");
             }
@@ -525,8 +528,8 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Per-record privileges: a contact is changed or removed by its owner, where its own
-        /// rights allow, or by a directory admin; a speed dial's entries are removed, but changed
+        /// A contact is changed or removed by its owner, where its own rights allow, or by a
+        /// directory admin; a speed dial's entries are removed, but changed
         /// only through their links.
         /// </summary>
         private static Error DirCheckRecord(Connection connection, StandInDirectory directory, StandInContact contact, string right)
