@@ -178,17 +178,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadData(string dataFile)
         {
-            if (!File.Exists(dataFile))
+            foreach (string[] fields in DataLines(dataFile))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(dataFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 switch (fields[0].Trim())
                 {
                     case "source":
@@ -201,7 +192,7 @@ namespace PELMEDEX.StandIn
                         _Notes.Add(new[] { fields[1].Trim(), fields[2].Trim(), fields[3] });
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + dataFile + ": " + string.Join("|", fields));
                 }
             }
         }

@@ -42,17 +42,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadState(string stateFile)
         {
-            if (!File.Exists(stateFile))
+            foreach (string[] fields in DataLines(stateFile))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(stateFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 switch (fields[0].Trim())
                 {
                     case "param":
@@ -80,7 +71,7 @@ namespace PELMEDEX.StandIn
                         ProfileOf(fields[1].Trim())[fields[2].Trim()] = new List<string> { fields[3] };
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + string.Join("|", fields));
                 }
             }
         }

@@ -95,17 +95,8 @@ namespace PELMEDEX.StandIn
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
         private void LoadPeople(string file)
         {
-            if (!File.Exists(file))
+            foreach (string[] f in DataLines(file))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(file))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] f = line.Split('|');
                 switch (f[0].Trim())
                 {
                     case "format":
@@ -156,7 +147,7 @@ namespace PELMEDEX.StandIn
                         _LookupEntries.Add(f.Skip(1).ToArray());
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", f));
                 }
             }
         }

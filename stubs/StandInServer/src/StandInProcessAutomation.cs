@@ -91,17 +91,8 @@ namespace PELMEDEX.StandIn
         /// <summary>Reads processautomation.txt (its header says what each line means); a missing file leaves the state empty.</summary>
         private void LoadProcessAutomationState(string stateFile)
         {
-            if (!File.Exists(stateFile))
+            foreach (string[] fields in DataLines(stateFile).Select(line => line.Select(f => f.Trim()).ToArray()))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(stateFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|').Select(f => f.Trim()).ToArray();
                 switch (fields[0])
                 {
                     case "definition":
@@ -122,7 +113,7 @@ namespace PELMEDEX.StandIn
                         };
                         if (!_FlowStatusCodes.ContainsKey(instance.Status))
                         {
-                            throw new InvalidDataException("Unknown process status in " + stateFile + ": " + line);
+                            throw new InvalidDataException("Unknown process status in " + stateFile + ": " + string.Join("|", fields));
                         }
                         _ProcessInstances.Add(instance);
                         _LastProcessNumericId = Math.Max(_LastProcessNumericId, instance.NumericId);
@@ -132,7 +123,7 @@ namespace PELMEDEX.StandIn
                             DateTime.ParseExact(fields[5], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), fields[6] == "1");
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + string.Join("|", fields));
                 }
             }
         }

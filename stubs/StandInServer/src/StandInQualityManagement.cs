@@ -73,17 +73,8 @@ namespace PELMEDEX.StandIn
         /// <summary>Reads qualitymanagement.txt (its header says what each line means); a missing file leaves the state empty.</summary>
         private void LoadRecorderState(string stateFile)
         {
-            if (!File.Exists(stateFile))
+            foreach (string[] fields in DataLines(stateFile).Select(line => line.Select(f => f.Trim()).ToArray()))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(stateFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|').Select(f => f.Trim()).ToArray();
                 switch (fields[0])
                 {
                     case "recording":
@@ -110,7 +101,7 @@ namespace PELMEDEX.StandIn
                         _RecorderUsers[fields[1]] = new StandInRecorderUser { IndividualId = fields[2], IsIRAdmin = fields[3] == "1", CanSearch = fields[4] == "1", CanUseQuestionnaires = fields[5] == "1" };
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + stateFile + ": " + string.Join("|", fields));
                 }
             }
         }

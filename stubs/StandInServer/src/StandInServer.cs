@@ -410,6 +410,22 @@ namespace PELMEDEX.StandIn
             StartPeople(folder);
         }
 
+        /// <summary>The fields of each line of a data file ('kind|field|...'), less blank and '#' lines; none when it is missing.</summary>
+        private static IEnumerable<string[]> DataLines(string file)
+        {
+            if (!File.Exists(file))
+            {
+                yield break;
+            }
+            foreach (string line in File.ReadAllLines(file))
+            {
+                if (line.Trim().Length != 0 && !line.TrimStart().StartsWith("#"))
+                {
+                    yield return line.Split('|');
+                }
+            }
+        }
+
         private void Answers(PartAnswer answer, params int[] requestIds)
         {
             foreach (int id in requestIds)

@@ -76,17 +76,8 @@ namespace PELMEDEX.StandIn
 
         private void LoadStatistics(string dataFile)
         {
-            if (!File.Exists(dataFile))
+            foreach (string[] fields in DataLines(dataFile).Select(line => line.Select(f => f.Trim()).ToArray()))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(dataFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|').Select(f => f.Trim()).ToArray();
                 switch (fields[0])
                 {
                     case "category":
@@ -183,7 +174,7 @@ namespace PELMEDEX.StandIn
                         break;
                     }
                     default:
-                        throw new InvalidDataException("Unknown line in " + dataFile + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + dataFile + ": " + string.Join("|", fields));
                 }
             }
         }

@@ -78,17 +78,8 @@ namespace PELMEDEX.StandIn
         /// <summary>Reads unifiedmessaging.txt (its header says what each line means); a missing file leaves no messages.</summary>
         private void LoadUnifiedMessaging(string file)
         {
-            if (!File.Exists(file))
+            foreach (string[] f in DataLines(file))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(file))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] f = line.Split('|');
                 switch (f[0].Trim())
                 {
                     case "voicemail":
@@ -121,7 +112,7 @@ namespace PELMEDEX.StandIn
                         break;
                     }
                     default:
-                        throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", f));
                 }
             }
         }
