@@ -42,6 +42,21 @@ namespace PELMEDEX.StandIn
         public DateTime Time;
     }
 
+    /// <summary>A supervisor assistance request: who asked, about what, who took part and what was said.</summary>
+    internal class StandInAssistance
+    {
+        public string Id;
+        public DateTime Initiated;
+        public string Workgroup;
+        public string Station;
+        public StandInUser Initiator;
+        public uint InteractionId;
+        public int State;
+        /// <summary>The participants: user, and what they did (1 initiated, 2 ignored, 3 accepted).</summary>
+        public readonly List<KeyValuePair<StandInUser, int>> Participants = new List<KeyValuePair<StandInUser, int>>();
+        public readonly List<Tuple<DateTime, StandInUser, string>> History = new List<Tuple<DateTime, StandInUser, string>>();
+    }
+
     public partial class StandInServer
     {
         private const string TypeChat = "Chat";
@@ -52,6 +67,10 @@ namespace PELMEDEX.StandIn
         private readonly object _MediaLock = new object();
         /// <summary>The chats by the interaction id of each member.</summary>
         private readonly Dictionary<uint, StandInChat> _Chats = new Dictionary<uint, StandInChat>();
+        /// <summary>The workgroups that each supervisor helps in.</summary>
+        private readonly Dictionary<string, HashSet<string>> _Supervisors = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, StandInAssistance> _Assistance = new Dictionary<string, StandInAssistance>(StringComparer.OrdinalIgnoreCase);
+        private int _LastAssistanceId;
 
         partial void StartInteractionMedia(string folder)
         {
@@ -63,7 +82,13 @@ namespace PELMEDEX.StandIn
                 InternalThinManagerEventIds.eThinManagerReq_ChatSetTypingIndicator, InternalThinManagerEventIds.eThinManagerReq_ChatModifyMembers,
                 InternalThinManagerEventIds.eThinManagerReq_ChatModifyUsers,
                 InternalThinManagerEventIds.eThinManagerReq_GenericObjectCreate, InternalThinManagerEventIds.eThinManagerReq_CreateCallbackInteraction,
-                InternalThinManagerEventIds.eThinManagerReq_CallbackCompletion);
+                InternalThinManagerEventIds.eThinManagerReq_CallbackCompletion,
+                InternalThinManagerEventIds.eThinManagerReq_AgentHelpResponse,
+                InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceList, InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceList,
+                InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem, InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceItem,
+                InternalThinManagerEventIds.eThinManagerReq_CreateAgentAssistanceRequest, InternalThinManagerEventIds.eThinManagerReq_CompleteAgentAssistanceRequest,
+                InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest, InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest,
+                InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage);
         }
 
         /// <summary>
@@ -85,6 +110,9 @@ namespace PELMEDEX.StandIn
                 string[] fields = line.Split('|');
                 switch (fields[0].Trim())
                 {
+                    case "supervisor":
+                        _Supervisors[fields[1].Trim()] = new HashSet<string>(fields[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(w => w.Trim()), StringComparer.OrdinalIgnoreCase);
+                        break;
                     default:
                         throw new InvalidDataException("Unknown line in " + file + ": " + line);
                 }
@@ -130,6 +158,12 @@ namespace PELMEDEX.StandIn
                         break;
                     case InternalThinManagerEventIds.eThinManagerReq_CallbackCompletion:
                         SetCallbackCompletion(reader, writer);
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_AgentHelpResponse:
+                        AnswerHelpRequest(connection, reader, writer);
+                        break;
+                    default:
+                        AnswerAssistance(connection, (int)request.EventID, reader, writer);
                         break;
                 }
             }
@@ -577,8 +611,351 @@ namespace PELMEDEX.StandIn
 
         #endregion
 
+        #region Assistance
+
+        private const string AssistanceTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
+        private const int ParticipantInitiated = 1;
+        private const int ParticipantIgnored = 2;
+        private const int ParticipantAccepted = 3;
+        private const int AssistanceAccepted = 1;
+        private const int AssistanceCompleted = 2;
+
+        private static string AssistanceTime(DateTime utc)
+        {
+            return utc.ToString(AssistanceTimeFormat, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Whether a user supervises the workgroup of a request.</summary>
+        private bool Supervises(string userId, StandInAssistance item)
+        {
+            HashSet<string> workgroups;
+            return _Supervisors.TryGetValue(userId, out workgroups) && workgroups.Contains(item.Workgroup);
+        }
+
+        /// <summary>The requests in a user's list: those the user sent, and open ones the user supervises and has not ignored.</summary>
+        private bool InList(string userId, StandInAssistance item)
+        {
+            if (string.Equals(item.Initiator.Id, userId, StringComparison.OrdinalIgnoreCase))
+            {
+                return item.State != AssistanceCompleted;
+            }
+            return item.State != AssistanceCompleted && Supervises(userId, item)
+                && !item.Participants.Any(p => p.Value == ParticipantIgnored && string.Equals(p.Key.Id, userId, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private IceLib.Interactions.Internal.Messages.AssistanceRequestItem ToMessage(StandInAssistance item)
+        {
+            var message = new IceLib.Interactions.Internal.Messages.AssistanceRequestItem
+            {
+                AssistanceRequestId = item.Id, InitiationTime = AssistanceTime(item.Initiated), Workgroup = item.Workgroup, Station = item.Station,
+                Extension = item.Station, InitiatingUser = item.Initiator.Id, InteractionId = item.InteractionId, State = item.State
+            };
+            message.Participants.AddRange(item.Participants.Select(p => new IceLib.Interactions.Internal.Messages.AssistanceRequestParticipant { UserName = p.Key.Id, DisplayName = p.Key.DisplayName, Action = p.Value }));
+            message.History.AddRange(item.History.Select(h => new IceLib.Interactions.Internal.Messages.AssistanceRequestTextSnippet { Timestamp = AssistanceTime(h.Item1), UserName = h.Item2.Id, DisplayName = h.Item2.DisplayName, Text = h.Item3 }));
+            return message;
+        }
+
+        /// <summary>A request id known here, or null with the refusal written.</summary>
+        private StandInAssistance FindAssistance(string id, NotifierWriter writer)
+        {
+            lock (_MediaLock)
+            {
+                StandInAssistance item;
+                if (id != null && _Assistance.TryGetValue(id, out item))
+                {
+                    return item;
+                }
+            }
+            Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_PARAMETER, string.Format(CultureInfo.InvariantCulture, "The assistance request '{0}' is not known to this server.", id)).SendTo(null, writer);
+            return null;
+        }
+
+        private void AnswerAssistance(Connection connection, int requestId, NotifierReader reader, NotifierWriter writer)
+        {
+            var user = connection.User;
+            switch (requestId)
+            {
+                case InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceList:
+                {
+                    var response = new IceLib.Interactions.Internal.Messages.StartWatchAgentAssistanceListResponse();
+                    lock (_MediaLock)
+                    {
+                        connection.AssistanceListWatch = true;
+                        response.AssistanceRequests.AddRange(_Assistance.Values.Where(a => InList(user.Id, a)).Select(ToMessage));
+                    }
+                    response.SendTo(null, writer);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceList:
+                    connection.AssistanceListWatch = false;
+                    Error.Success.SendTo(null, writer);
+                    break;
+                case InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem:
+                case InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceItem:
+                {
+                    bool start = requestId == InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem;
+                    string id = start ? new IceLib.Interactions.Internal.Messages.StartWatchAgentAssistanceItemRequest().ReadFromAfterRequest(null, reader).AssistanceItemToWatch.AssistanceRequestId
+                        : new IceLib.Interactions.Internal.Messages.StopWatchAgentAssistanceItemRequest().ReadFromAfterRequest(null, reader).AssistanceItemToWatch.AssistanceRequestId;
+                    var item = FindAssistance(id, writer);
+                    if (item == null)
+                    {
+                        return;
+                    }
+                    lock (_MediaLock)
+                    {
+                        if (start && !InList(user.Id, item) && !item.Participants.Any(p => p.Key == user))
+                        {
+                            Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "The user takes no part in this assistance request.").SendTo(null, writer);
+                            return;
+                        }
+                        if (start)
+                        {
+                            connection.AssistanceWatches.Add(item.Id);
+                            new IceLib.Interactions.Internal.Messages.StartWatchAgentAssistanceItemResponse { AssistanceRequestItem = ToMessage(item) }.SendTo(null, writer);
+                        }
+                        else
+                        {
+                            connection.AssistanceWatches.Remove(item.Id);
+                            Error.Success.SendTo(null, writer);
+                        }
+                    }
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_CreateAgentAssistanceRequest:
+                    CreateAssistance(connection, reader, writer);
+                    break;
+                case InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest:
+                case InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest:
+                {
+                    bool accept = requestId == InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest;
+                    string id = reader.ReadString();
+                    string text = reader.ReadString();
+                    var item = FindAssistance(id, writer);
+                    if (item == null)
+                    {
+                        return;
+                    }
+                    if (!Supervises(user.Id, item) || item.State == AssistanceCompleted)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a supervisor of the workgroup may answer an open assistance request.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    Participate(item, user, accept ? ParticipantAccepted : ParticipantIgnored);
+                    if (accept)
+                    {
+                        if (item.State != AssistanceAccepted)
+                        {
+                            lock (_MediaLock)
+                            {
+                                item.State = AssistanceAccepted;
+                            }
+                            TellAssistanceState(item);
+                        }
+                        AddAssistanceMessage(item, user, text);
+                    }
+                    else
+                    {
+                        TellAssistanceList(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemRemoved, w => { }, c => string.Equals(c.User.Id, user.Id, StringComparison.OrdinalIgnoreCase));
+                    }
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage:
+                {
+                    string id = reader.ReadString();
+                    string text = reader.ReadString();
+                    var item = FindAssistance(id, writer);
+                    if (item == null)
+                    {
+                        return;
+                    }
+                    if (!item.Participants.Any(p => p.Key == user && p.Value != ParticipantIgnored) || item.State == AssistanceCompleted)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a participant may write to an open assistance request.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    AddAssistanceMessage(item, user, text);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_CompleteAgentAssistanceRequest:
+                {
+                    var item = FindAssistance(reader.ReadString(), writer);
+                    if (item == null)
+                    {
+                        return;
+                    }
+                    if (!item.Participants.Any(p => p.Key == user && p.Value != ParticipantIgnored))
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a participant may complete an assistance request.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    List<Connection> listed = LoggedIn().Where(c => c.AssistanceListWatch && InList(c.User.Id, item)).ToList();
+                    lock (_MediaLock)
+                    {
+                        item.State = AssistanceCompleted;
+                    }
+                    TellAssistanceState(item);
+                    foreach (var watcher in listed)
+                    {
+                        Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemRemoved, w => w.Write(watcher.User.Id).Write(item.Id));
+                    }
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A request from an agent about an interaction (or none): it goes to the workgroup's
+        /// supervisors, as a list item and as the agent help request event.
+        /// </summary>
+        private void CreateAssistance(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            var request = new IceLib.Interactions.Internal.Messages.CreateAgentAssistanceRequestRequest();
+            request.ReadFromAfterRequest(null, reader);
+            var user = connection.User;
+            if (request.InteractionId != 0 && FindInteraction(request.InteractionId) == null)
+            {
+                UnknownInteraction(request.InteractionId).SendTo(null, writer);
+                return;
+            }
+            string workgroup = request.InteractionId == 0 ? string.Empty : Attribute(request.InteractionId, "Eic_WorkgroupName");
+            if (workgroup.Length == 0)
+            {
+                workgroup = _Workgroups.Where(w => w.Value.Contains(user.Id, StringComparer.OrdinalIgnoreCase)).Select(w => w.Key).FirstOrDefault(w => _Supervisors.Values.Any(s => s.Contains(w))) ?? string.Empty;
+            }
+            if (!_Supervisors.Values.Any(s => s.Contains(workgroup)))
+            {
+                Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "The user is in no workgroup with a supervisor.").SendTo(null, writer);
+                return;
+            }
+            var item = new StandInAssistance { Initiated = DateTime.UtcNow, Workgroup = workgroup, Station = connection.Station ?? string.Empty, Initiator = user, InteractionId = request.InteractionId };
+            item.Participants.Add(new KeyValuePair<StandInUser, int>(user, ParticipantInitiated));
+            item.History.Add(Tuple.Create(item.Initiated, user, request.ProblemDescription ?? string.Empty));
+            lock (_MediaLock)
+            {
+                item.Id = "AR" + (++_LastAssistanceId).ToString(CultureInfo.InvariantCulture);
+                _Assistance[item.Id] = item;
+            }
+            new IceLib.Interactions.Internal.Messages.CreateAgentAssistanceRequestResponse { AssistanceRequestId = item.Id }.SendTo(null, writer);
+
+            TellAssistanceList(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemAdded, w =>
+                w.Write(AssistanceTime(item.Initiated)).Write(item.Workgroup).Write(item.Station).Write(item.Station).Write((uint)item.State)
+                 .Write(item.InteractionId).Write(user.Id).Write(user.DisplayName).Write(AssistanceTime(item.Initiated)).Write(item.History[0].Item3), null);
+            foreach (var supervisor in LoggedIn().Where(c => Supervises(c.User.Id, item)))
+            {
+                Tell(supervisor, InternalThinSessionEventIds.eThinSessionEvt_AgentHelpRequest, w => WriteHelpRequest(w, item.Workgroup, user.Id, item.Station, item.History[0].Item3, item.InteractionId));
+            }
+        }
+
+        private static void WriteHelpRequest(NotifierWriter writer, string workgroup, string agent, string station, string description, uint interactionId)
+        {
+            writer.Write(workgroup).Write(agent).Write(station).Write(station).Write(description).Write(interactionId);
+        }
+
+        /// <summary>A supervisor's answer to an agent's help request reaches the agent's sessions.</summary>
+        private void AnswerHelpRequest(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string workgroup = reader.ReadString();
+            string agent = reader.ReadString();
+            string station = reader.ReadString();
+            reader.ReadString();
+            string description = reader.ReadString();
+            uint interactionId = reader.ReadUInt32();
+            bool willHelp = reader.ReadBoolean();
+            string response = reader.ReadString();
+            HashSet<string> workgroups;
+            if (!_Supervisors.TryGetValue(connection.User.Id, out workgroups) || !workgroups.Contains(workgroup))
+            {
+                Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a supervisor of the workgroup may answer a help request.").SendTo(null, writer);
+                return;
+            }
+            if (UserOf(agent) == null)
+            {
+                Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, string.Format(CultureInfo.InvariantCulture, "The user '{0}' is not known to this server.", agent)).SendTo(null, writer);
+                return;
+            }
+            Error.Success.SendTo(null, writer);
+            string responder = connection.User.Id;
+            foreach (var session in LoggedIn().Where(c => string.Equals(c.User.Id, agent, StringComparison.OrdinalIgnoreCase)))
+            {
+                Tell(session, InternalThinSessionEventIds.eThinSessionEvt_AgentHelpSupvResponse, w =>
+                {
+                    WriteHelpRequest(w, workgroup, agent, station, description, interactionId);
+                    w.Write(willHelp).Write(responder).Write(response);
+                });
+            }
+        }
+
+        /// <summary>Adds or updates a participant and tells the request's watchers.</summary>
+        private void Participate(StandInAssistance item, StandInUser user, int action)
+        {
+            bool known;
+            lock (_MediaLock)
+            {
+                int index = item.Participants.FindIndex(p => p.Key == user);
+                known = index >= 0;
+                if (known)
+                {
+                    item.Participants[index] = new KeyValuePair<StandInUser, int>(user, action);
+                }
+                else
+                {
+                    item.Participants.Add(new KeyValuePair<StandInUser, int>(user, action));
+                }
+            }
+            TellAssistanceItem(item, known ? InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestItemParticipantUpdated : InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestItemParticipantAdded,
+                w => w.Write(user.Id).Write(user.DisplayName).Write((uint)action));
+        }
+
+        private void AddAssistanceMessage(StandInAssistance item, StandInUser user, string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            var line = Tuple.Create(DateTime.UtcNow, user, text);
+            lock (_MediaLock)
+            {
+                item.History.Add(line);
+            }
+            TellAssistanceItem(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestItemMessageAdded, w => w.Write(AssistanceTime(line.Item1)).Write(user.Id).Write(text));
+        }
+
+        private void TellAssistanceState(StandInAssistance item)
+        {
+            TellAssistanceItem(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestItemStateChanged, w => w.Write((uint)item.State));
+            TellAssistanceList(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemStateChanged, w => w.Write((uint)item.State), null);
+        }
+
+        /// <summary>An item event to the sessions that watch the request: its id, then what the writer writes.</summary>
+        private void TellAssistanceItem(StandInAssistance item, int eventId, Action<NotifierWriter> write)
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.AssistanceWatches.Contains(item.Id)))
+            {
+                Tell(watcher, eventId, w => { w.Write(item.Id); write(w); });
+            }
+        }
+
+        /// <summary>A list event to the sessions whose watched list holds the request: the user, the id, then what the writer writes.</summary>
+        private void TellAssistanceList(StandInAssistance item, int eventId, Action<NotifierWriter> write, Func<Connection, bool> which)
+        {
+            foreach (var watcher in LoggedIn().Where(c => c.AssistanceListWatch && (which == null ? InList(c.User.Id, item) : which(c))))
+            {
+                var session = watcher;
+                Tell(session, eventId, w => { w.Write(session.User.Id).Write(item.Id); write(w); });
+            }
+        }
+
+        #endregion
+
         private partial class Connection
         {
+            /// <summary>Whether this session watches its assistance list.</summary>
+            public bool AssistanceListWatch;
+            /// <summary>The assistance requests this session watches.</summary>
+            public readonly HashSet<string> AssistanceWatches = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             /// <summary>The chat member interactions whose conversation this session watches.</summary>
             public readonly HashSet<uint> ChatWatches = new HashSet<uint>();
         }
