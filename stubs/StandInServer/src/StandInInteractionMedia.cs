@@ -57,6 +57,23 @@ namespace PELMEDEX.StandIn
         public readonly List<Tuple<DateTime, StandInUser, string>> History = new List<Tuple<DateTime, StandInUser, string>>();
     }
 
+    /// <summary>An eFAQ server: its topics (name and description) and entries.</summary>
+    internal class StandInEFaqServer
+    {
+        public string Name;
+        public readonly List<KeyValuePair<string, string>> Topics = new List<KeyValuePair<string, string>>();
+        public readonly List<StandInEFaqEntry> Entries = new List<StandInEFaqEntry>();
+    }
+
+    internal class StandInEFaqEntry
+    {
+        public string Id;
+        public string Topic;
+        public string Question;
+        public string Answer;
+        public int Used;
+    }
+
     public partial class StandInServer
     {
         private const string TypeChat = "Chat";
@@ -71,6 +88,10 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, HashSet<string>> _Supervisors = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, StandInAssistance> _Assistance = new Dictionary<string, StandInAssistance>(StringComparer.OrdinalIgnoreCase);
         private int _LastAssistanceId;
+        private readonly List<StandInEFaqServer> _EFaqServers = new List<StandInEFaqServer>();
+        /// <summary>The entries that each eFAQ query (by its id) returned.</summary>
+        private readonly Dictionary<long, List<StandInEFaqEntry>> _EFaqQueries = new Dictionary<long, List<StandInEFaqEntry>>();
+        private long _LastEFaqQuery;
 
         partial void StartInteractionMedia(string folder)
         {
@@ -88,7 +109,9 @@ namespace PELMEDEX.StandIn
                 InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem, InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceItem,
                 InternalThinManagerEventIds.eThinManagerReq_CreateAgentAssistanceRequest, InternalThinManagerEventIds.eThinManagerReq_CompleteAgentAssistanceRequest,
                 InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest, InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest,
-                InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage);
+                InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage,
+                InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch, InternalThinManagerEventIds.eThinManagerReq_EFaqQuery,
+                InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed);
         }
 
         /// <summary>
@@ -112,6 +135,20 @@ namespace PELMEDEX.StandIn
                 {
                     case "supervisor":
                         _Supervisors[fields[1].Trim()] = new HashSet<string>(fields[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(w => w.Trim()), StringComparer.OrdinalIgnoreCase);
+                        break;
+                    case "efaqserver":
+                    {
+                        var server = new StandInEFaqServer { Name = fields[1].Trim() };
+                        foreach (string topic in fields.Skip(2))
+                        {
+                            int colon = topic.IndexOf(':');
+                            server.Topics.Add(new KeyValuePair<string, string>(topic.Substring(0, colon).Trim(), topic.Substring(colon + 1).Trim()));
+                        }
+                        _EFaqServers.Add(server);
+                        break;
+                    }
+                    case "efaqentry":
+                        _EFaqServers.First(e => e.Name == fields[1].Trim()).Entries.Add(new StandInEFaqEntry { Topic = fields[2].Trim(), Id = fields[3].Trim(), Question = fields[4], Answer = fields[5] });
                         break;
                     default:
                         throw new InvalidDataException("Unknown line in " + file + ": " + line);
@@ -161,6 +198,21 @@ namespace PELMEDEX.StandIn
                         break;
                     case InternalThinManagerEventIds.eThinManagerReq_AgentHelpResponse:
                         AnswerHelpRequest(connection, reader, writer);
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch:
+                        reader.ReadUInt16();
+                        connection.EFaqWatch = reader.ReadBoolean();
+                        Error.Success.SendTo(null, writer);
+                        if (connection.EFaqWatch)
+                        {
+                            WriteEFaqServers(writer);
+                        }
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_EFaqQuery:
+                        QueryEFaq(reader, writer);
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed:
+                        MarkEFaqUsed(reader, writer);
                         break;
                     default:
                         AnswerAssistance(connection, (int)request.EventID, reader, writer);
@@ -611,6 +663,146 @@ namespace PELMEDEX.StandIn
 
         #endregion
 
+        #region eFAQ
+
+        /// <summary>
+        /// Adds an eFAQ server with its topics (name:description), or replaces the topics of one
+        /// known, and tells the sessions that watch the server list.
+        /// </summary>
+        public void SetEFaqServer(string name, params string[] topics)
+        {
+            lock (_MediaLock)
+            {
+                var server = _EFaqServers.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+                if (server == null)
+                {
+                    server = new StandInEFaqServer { Name = name };
+                    _EFaqServers.Add(server);
+                }
+                server.Topics.Clear();
+                server.Topics.AddRange(topics.Select(t => new KeyValuePair<string, string>(t.Split(':')[0], t.Substring(t.IndexOf(':') + 1))));
+            }
+            foreach (var watcher in LoggedIn().Where(c => c.EFaqWatch))
+            {
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_EFaqListChanged, WriteEFaqServers);
+            }
+        }
+
+        /// <summary>The count of servers, then each one's name, a zero, and its topics (name, description, no attributes).</summary>
+        private void WriteEFaqServers(NotifierWriter writer)
+        {
+            lock (_MediaLock)
+            {
+                writer.Write(_EFaqServers.Count);
+                foreach (var server in _EFaqServers)
+                {
+                    writer.Write(server.Name).Write(0u).Write((uint)server.Topics.Count);
+                    foreach (var topic in server.Topics)
+                    {
+                        writer.Write(topic.Key).Write(topic.Value).Write(0u);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Grades each entry of the topics asked for (all when none) by the share of the query's
+        /// words found in its question and answer (up to 10); fetching entries takes the ids
+        /// listed in the query. The answer is the results' XML.
+        /// </summary>
+        private void QueryEFaq(NotifierReader reader, NotifierWriter writer)
+        {
+            reader.ReadUInt16();
+            string query = reader.ReadString();
+            string serverName = reader.ReadString();
+            reader.ReadString();
+            double minimumGrade = reader.ReadDouble();
+            reader.ReadDouble();
+            int mode = reader.ReadInt32();
+            int maximum = reader.ReadInt32();
+            var topics = new List<string>();
+            for (int count = reader.ReadInt32(); count > 0; --count)
+            {
+                topics.Add(reader.ReadString());
+                reader.ReadInt32();
+            }
+            var words = query.Split(new[] { ' ', ',', ';', '?', '.', '*', '"' }, StringSplitOptions.RemoveEmptyEntries).Select(w => w.ToLowerInvariant()).Where(w => w != "and" && w != "or" && w != "not").ToList();
+            List<KeyValuePair<StandInEFaqEntry, double>> results;
+            long queryId;
+            lock (_MediaLock)
+            {
+                var server = _EFaqServers.FirstOrDefault(e => string.Equals(e.Name, serverName, StringComparison.OrdinalIgnoreCase));
+                if (server == null)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The eFAQ server '{0}' is not known to this server.", serverName)).SendTo(null, writer);
+                    return;
+                }
+                var entries = server.Entries.Where(e => topics.Count == 0 || topics.Contains(e.Topic, StringComparer.OrdinalIgnoreCase));
+                if (mode == 4)
+                {
+                    results = entries.Where(e => words.Contains(e.Id.ToLowerInvariant())).Select(e => new KeyValuePair<StandInEFaqEntry, double>(e, 10)).ToList();
+                }
+                else
+                {
+                    results = entries.Select(e =>
+                    {
+                        var text = (e.Question + " " + e.Answer).ToLowerInvariant();
+                        double grade = words.Count == 0 ? 0 : 10.0 * words.Count(text.Contains) / words.Count;
+                        return new KeyValuePair<StandInEFaqEntry, double>(e, grade);
+                    }).Where(r => r.Value > 0 && r.Value >= minimumGrade).OrderByDescending(r => r.Value).ThenByDescending(r => r.Key.Used).ToList();
+                }
+                if (maximum > 0)
+                {
+                    results = results.Take(maximum).ToList();
+                }
+                queryId = ++_LastEFaqQuery;
+                _EFaqQueries[queryId] = results.Select(r => r.Key).ToList();
+            }
+            var xml = new System.Text.StringBuilder();
+            using (var xmlWriter = System.Xml.XmlWriter.Create(xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                xmlWriter.WriteStartElement("RESULTS");
+                xmlWriter.WriteAttributeString("query-id", queryId.ToString(CultureInfo.InvariantCulture));
+                foreach (var result in results)
+                {
+                    xmlWriter.WriteStartElement("RESULT");
+                    xmlWriter.WriteAttributeString("grade", result.Value.ToString(CultureInfo.CurrentCulture));
+                    xmlWriter.WriteStartElement("ENTRY");
+                    xmlWriter.WriteAttributeString("id", result.Key.Id);
+                    xmlWriter.WriteElementString("QUESTION", result.Key.Question);
+                    xmlWriter.WriteElementString("ANSWER", result.Key.Answer);
+                    xmlWriter.WriteEndElement();
+                    xmlWriter.WriteEndElement();
+                }
+                xmlWriter.WriteEndElement();
+            }
+            Error.Success.SendTo(null, writer);
+            writer.Write(xml.ToString());
+        }
+
+        /// <summary>Counts an entry that a query returned as used; later queries rank it higher among equals.</summary>
+        private void MarkEFaqUsed(NotifierReader reader, NotifierWriter writer)
+        {
+            reader.ReadUInt16();
+            string serverName = reader.ReadString();
+            string id = reader.ReadString();
+            long queryId = reader.ReadInt64();
+            lock (_MediaLock)
+            {
+                List<StandInEFaqEntry> returned;
+                var entry = _EFaqQueries.TryGetValue(queryId, out returned) ? returned.FirstOrDefault(e => e.Id == id) : null;
+                if (entry == null || !_EFaqServers.Any(s => string.Equals(s.Name, serverName, StringComparison.OrdinalIgnoreCase) && s.Entries.Contains(entry)))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The entry '{0}' was not returned by eFAQ query {1}.", id, queryId)).SendTo(null, writer);
+                    return;
+                }
+                entry.Used++;
+            }
+            Error.Success.SendTo(null, writer);
+        }
+
+        #endregion
+
         #region Assistance
 
         private const string AssistanceTimeFormat = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
@@ -952,6 +1144,8 @@ namespace PELMEDEX.StandIn
 
         private partial class Connection
         {
+            /// <summary>Whether this session watches the eFAQ server list.</summary>
+            public bool EFaqWatch;
             /// <summary>Whether this session watches its assistance list.</summary>
             public bool AssistanceListWatch;
             /// <summary>The assistance requests this session watches.</summary>
