@@ -254,7 +254,7 @@ namespace PELMEDEX.IceLib.Interactions
 					// the next record.
 					reader.ReadString();
 					
-					EmailAddress result = new EmailAddress(displayName, address);
+					EmailAddress result = new EmailAddress(address, displayName);
 					results[i] = result;
 				}
 

@@ -74,6 +74,13 @@ namespace PELMEDEX.StandIn
         public int Used;
     }
 
+    /// <summary>An e-mail message: its XML (in the library's own classes) and its bodies by content type.</summary>
+    internal class StandInEmail
+    {
+        public PELMEDEX.IceLib.Internal.XmlEmailMessage Xml;
+        public readonly List<KeyValuePair<string, string>> Bodies = new List<KeyValuePair<string, string>>();
+    }
+
     public partial class StandInServer
     {
         private const string TypeChat = "Chat";
@@ -92,6 +99,13 @@ namespace PELMEDEX.StandIn
         /// <summary>The entries that each eFAQ query (by its id) returned.</summary>
         private readonly Dictionary<long, List<StandInEFaqEntry>> _EFaqQueries = new Dictionary<long, List<StandInEFaqEntry>>();
         private long _LastEFaqQuery;
+        private const string TypeEmail = "Email Interaction";
+        /// <summary>The e-mail messages by interaction id, and the attached messages by cookie.</summary>
+        private readonly Dictionary<uint, StandInEmail> _Emails = new Dictionary<uint, StandInEmail>();
+        private readonly Dictionary<string, StandInEmail> _AttachedMessages = new Dictionary<string, StandInEmail>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The address book that name resolution searches: address and display name.</summary>
+        private readonly List<KeyValuePair<string, string>> _EmailAddresses = new List<KeyValuePair<string, string>>();
+        private int _LastAttachment;
 
         partial void StartInteractionMedia(string folder)
         {
@@ -111,7 +125,12 @@ namespace PELMEDEX.StandIn
                 InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest, InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest,
                 InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage,
                 InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch, InternalThinManagerEventIds.eThinManagerReq_EFaqQuery,
-                InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed);
+                InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed,
+                InternalThinManagerEventIds.eThinManagerReq_EmailResolveName, InternalThinManagerEventIds.eThinManagerReq_EmailGetContents,
+                InternalThinManagerEventIds.eThinManagerReq_EmailCreate2, InternalThinManagerEventIds.eThinManagerReq_EmailSave,
+                InternalThinManagerEventIds.eThinManagerReq_EmailSend2, InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachedMessage,
+                InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachment, InternalThinManagerEventIds.eThinManagerReq_EmailUploadAttachment,
+                InternalThinManagerEventIds.eThinManagerReq_EmailRemoveAttachment, InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachmentHttp);
         }
 
         /// <summary>
@@ -149,6 +168,40 @@ namespace PELMEDEX.StandIn
                     }
                     case "efaqentry":
                         _EFaqServers.First(e => e.Name == fields[1].Trim()).Entries.Add(new StandInEFaqEntry { Topic = fields[2].Trim(), Id = fields[3].Trim(), Question = fields[4], Answer = fields[5] });
+                        break;
+                    case "email":
+                    {
+                        var interaction = new StandInInteraction { Id = uint.Parse(fields[1], CultureInfo.InvariantCulture) };
+                        interaction.Attributes["Eic_ObjectType"] = TypeEmail;
+                        interaction.Attributes["Eic_CallDirection"] = "I";
+                        interaction.Attributes["Eic_RemoteName"] = fields[3];
+                        interaction.Attributes["Eic_RemoteAddress"] = fields[4];
+                        interaction.Attributes["Eic_Subject"] = fields[5];
+                        interaction.Queues.Add(fields[2].Contains(":") ? fields[2].Trim() : UserQueue(fields[2].Trim()));
+                        Complete(interaction);
+                        interaction.Attributes["Eic_Capabilities"] = EmailCapabilities(interaction.Get("Eic_Capabilities"), false);
+                        _Interactions[interaction.Id] = interaction;
+                        _LastInteractionId = Math.Max(_LastInteractionId, interaction.Id);
+                        _Emails[interaction.Id] = NewEmail(fields[3], fields[4], fields[5], fields[6]);
+                        break;
+                    }
+                    case "emailfile":
+                    {
+                        string cookie = "attachment-" + (++_LastAttachment).ToString(CultureInfo.InvariantCulture);
+                        PutFile(cookie, System.Text.Encoding.UTF8.GetBytes(fields[3]));
+                        var files = _Emails[uint.Parse(fields[1], CultureInfo.InvariantCulture)].Xml.FileAttachmentList;
+                        files.Add(new PELMEDEX.IceLib.Internal.XmlEmailFileAttachment { Name = fields[2], Id = (files.Count + 1).ToString(CultureInfo.InvariantCulture), Cookie = cookie });
+                        break;
+                    }
+                    case "emailmessage":
+                    {
+                        string cookie = "message-" + (++_LastAttachment).ToString(CultureInfo.InvariantCulture);
+                        _AttachedMessages[cookie] = NewEmail(fields[3], fields[4], fields[2], fields[5]);
+                        _Emails[uint.Parse(fields[1], CultureInfo.InvariantCulture)].Xml.MessageAttachmentList.Add(new PELMEDEX.IceLib.Internal.XmlEmailMessageAttachment { Subject = fields[2], Cookie = cookie });
+                        break;
+                    }
+                    case "emailaddress":
+                        _EmailAddresses.Add(new KeyValuePair<string, string>(fields[1].Trim(), fields[2].Trim()));
                         break;
                     default:
                         throw new InvalidDataException("Unknown line in " + file + ": " + line);
@@ -213,6 +266,20 @@ namespace PELMEDEX.StandIn
                         break;
                     case InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed:
                         MarkEFaqUsed(reader, writer);
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailResolveName:
+                        ResolveEmailName(connection, reader, writer);
+                        break;
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailGetContents:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailCreate2:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailSave:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailSend2:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachedMessage:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachment:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailUploadAttachment:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailRemoveAttachment:
+                    case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachmentHttp:
+                        AnswerEmail(connection, (int)request.EventID, reader, writer);
                         break;
                     default:
                         AnswerAssistance(connection, (int)request.EventID, reader, writer);
@@ -659,6 +726,329 @@ namespace PELMEDEX.StandIn
                 pairs[key] = reader.ReadString();
             }
             return pairs;
+        }
+
+        #endregion
+
+        #region E-mail
+
+        /// <summary>
+        /// The interaction's capabilities with the e-mail ones: a draft that the user writes may
+        /// be edited, a received message answered (reply, reply to all, forward).
+        /// </summary>
+        private static string EmailCapabilities(string capabilities, bool draft)
+        {
+            const long Edit = 1048576L, Reply = 2097152L, ReplyAll = 4194304L, Forward = 8388608L;
+            long value;
+            long.TryParse(capabilities, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+            return (value | (draft ? Edit : Reply | ReplyAll | Forward)).ToString(CultureInfo.InvariantCulture);
+        }
+
+        private static StandInEmail NewEmail(string senderName, string senderAddress, string subject, string body)
+        {
+            var email = new StandInEmail
+            {
+                Xml = new PELMEDEX.IceLib.Internal.XmlEmailMessage
+                {
+                    Subject = new PELMEDEX.IceLib.Internal.XmlEmailSubject { Subject = subject },
+                    Sender = new PELMEDEX.IceLib.Internal.XmlEmailRecipient { Name = senderName, Address = senderAddress },
+                    DateReceived = new PELMEDEX.IceLib.Internal.XmlEmailReceiveTime { ReceiveTime = AttributeTime(DateTime.UtcNow) }
+                }
+            };
+            email.Bodies.Add(new KeyValuePair<string, string>("text/plain", body));
+            return email;
+        }
+
+        /// <summary>The message's XML and bodies, as the library writes them: XML, a count, then content type and content.</summary>
+        private static StandInEmail ReadEmail(NotifierReader reader)
+        {
+            string xml = reader.ReadString();
+            var email = new StandInEmail();
+            using (var text = new StringReader(xml))
+            {
+                email.Xml = (PELMEDEX.IceLib.Internal.XmlEmailMessage)new PELMEDEX.IceLib.Internal.XmlEmailMessageSerializer().Deserialize(text);
+            }
+            for (int count = reader.ReadInt32(); count > 0; --count)
+            {
+                string type = reader.ReadString();
+                email.Bodies.Add(new KeyValuePair<string, string>(type, reader.ReadString()));
+            }
+            return email;
+        }
+
+        private void WriteEmail(NotifierWriter writer, uint id, StandInEmail email)
+        {
+            string xml;
+            lock (_MediaLock)
+            {
+                email.Xml.Id = id.ToString(CultureInfo.InvariantCulture);
+                email.Xml.EntityId = id.ToString(CultureInfo.InvariantCulture);
+                using (var text = new StringWriter(CultureInfo.InvariantCulture))
+                {
+                    new PELMEDEX.IceLib.Internal.XmlEmailMessageSerializer().Serialize(text, email.Xml);
+                    xml = text.ToString();
+                }
+                writer.Write(xml).Write(email.Bodies.Count);
+                foreach (var body in email.Bodies)
+                {
+                    writer.Write(body.Key).Write(body.Value);
+                }
+            }
+        }
+
+        /// <summary>Tells the sessions that watch a message its new content (event 397: id, error block, content).</summary>
+        private void TellEmailContent(uint id, StandInEmail email, Connection only)
+        {
+            foreach (var watcher in only == null ? LoggedIn().Where(c => c.EmailWatches.Contains(id)) : new[] { only })
+            {
+                Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_EmailContentUpdated, w =>
+                {
+                    w.Write(id);
+                    Error.Success.SendTo(null, w);
+                    WriteEmail(w, id, email);
+                });
+            }
+        }
+
+        private StandInEmail FindEmail(uint id)
+        {
+            lock (_MediaLock)
+            {
+                StandInEmail email;
+                return _Emails.TryGetValue(id, out email) ? email : null;
+            }
+        }
+
+        private void AnswerEmail(Connection connection, int requestId, NotifierReader reader, NotifierWriter writer)
+        {
+            if (requestId == InternalThinManagerEventIds.eThinManagerReq_EmailCreate2)
+            {
+                MakeEmail(connection, reader, writer);
+                return;
+            }
+            uint id = reader.ReadUInt32();
+            var email = FindEmail(id);
+            if (email == null)
+            {
+                (FindInteraction(id) == null ? UnknownInteraction(id)
+                    : Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_INTERACTION, string.Format(CultureInfo.InvariantCulture, "The interaction {0} is not an e-mail.", id))).SendTo(null, writer);
+                return;
+            }
+            switch (requestId)
+            {
+                case InternalThinManagerEventIds.eThinManagerReq_EmailGetContents:
+                {
+                    bool start = reader.ReadBoolean();
+                    bool byEvent = start && reader.BaseStream.Position < reader.BaseStream.Length && reader.ReadBoolean();
+                    lock (connection.EmailWatches)
+                    {
+                        if (start)
+                        {
+                            connection.EmailWatches.Add(id);
+                        }
+                        else
+                        {
+                            connection.EmailWatches.Remove(id);
+                        }
+                    }
+                    Error.Success.SendTo(null, writer);
+                    if (start)
+                    {
+                        WriteEmail(writer, id, email);
+                    }
+                    if (byEvent)
+                    {
+                        TellEmailContent(id, email, connection);
+                    }
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailSave:
+                {
+                    var saved = ReadEmail(reader);
+                    lock (_MediaLock)
+                    {
+                        email.Xml = saved.Xml;
+                        email.Bodies.Clear();
+                        email.Bodies.AddRange(saved.Bodies);
+                    }
+                    Error.Success.SendTo(null, writer);
+                    SetAttributes(id, new Dictionary<string, string> { { "Eic_Subject", saved.Xml.Subject == null ? string.Empty : saved.Xml.Subject.Subject } });
+                    TellEmailContent(id, email, null);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailSend2:
+                {
+                    int recipients;
+                    lock (_MediaLock)
+                    {
+                        recipients = email.Xml.ToRecipientList.Count + email.Xml.CcRecipientList.Count + email.Xml.BccRecipientList.Count;
+                    }
+                    if (recipients == 0)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_MSG, "The e-mail has no recipient.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    SetAttributes(id, new Dictionary<string, string> { { "Eic_EmailSent", "1" } });
+                    EndInteraction(id, false);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachedMessage:
+                {
+                    reader.ReadString();
+                    string cookie = reader.ReadString();
+                    StandInEmail attached;
+                    lock (_MediaLock)
+                    {
+                        attached = email.Xml.MessageAttachmentList.Any(m => m.Cookie == cookie) && _AttachedMessages.TryGetValue(cookie, out attached) ? attached : null;
+                    }
+                    if (attached == null)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_ATTACHMENT, "The e-mail has no such attached message.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    WriteEmail(writer, 0, attached);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachment:
+                case InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachmentHttp:
+                {
+                    bool http = requestId == InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachmentHttp;
+                    string name = http ? null : reader.ReadString();
+                    string cookie = reader.ReadString();
+                    bool known;
+                    lock (_MediaLock)
+                    {
+                        known = email.Xml.FileAttachmentList.Any(f => f.Cookie == cookie && (name == null || f.Name == name));
+                    }
+                    byte[] content = known ? GetFile(cookie) : null;
+                    if (content == null)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_ATTACHMENT, "The e-mail has no such attachment.").SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    if (http)
+                    {
+                        writer.Write(_HttpPrefix + Uri.EscapeDataString(cookie));
+                    }
+                    else
+                    {
+                        // A copy in the user's personal storage, which the library then downloads.
+                        string copy = "PersonalStorage/" + connection.User.Id + "/" + name;
+                        PutFile(copy, content);
+                        writer.Write(copy);
+                    }
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailUploadAttachment:
+                {
+                    string name = reader.ReadString();
+                    string serverName = reader.ReadString();
+                    string contentId = reader.ReadString();
+                    int files = serverName.IndexOf("/files/", StringComparison.Ordinal);
+                    string stored = files >= 0 ? Uri.UnescapeDataString(serverName.Substring(files + "/files/".Length)) : serverName;
+                    if (GetFile(stored) == null)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The file '{0}' was not uploaded.", serverName)).SendTo(null, writer);
+                        return;
+                    }
+                    lock (_MediaLock)
+                    {
+                        var list = email.Xml.FileAttachmentList;
+                        int index = list.Select(f => { int i; return int.TryParse(f.Id, out i) ? i : 0; }).DefaultIfEmpty(0).Max() + 1;
+                        list.Add(new PELMEDEX.IceLib.Internal.XmlEmailFileAttachment { Name = name, Id = index.ToString(CultureInfo.InvariantCulture), ContentId = contentId, Cookie = stored });
+                    }
+                    Error.Success.SendTo(null, writer);
+                    TellEmailContent(id, email, null);
+                    break;
+                }
+                case InternalThinManagerEventIds.eThinManagerReq_EmailRemoveAttachment:
+                {
+                    string name = reader.ReadString();
+                    int removed;
+                    lock (_MediaLock)
+                    {
+                        removed = email.Xml.FileAttachmentList.RemoveAll(f => f.Name == name);
+                    }
+                    if (removed == 0)
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_ATTACHMENT, string.Format(CultureInfo.InvariantCulture, "The e-mail has no attachment '{0}'.", name)).SendTo(null, writer);
+                        return;
+                    }
+                    Error.Success.SendTo(null, writer);
+                    TellEmailContent(id, email, null);
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new e-mail (or a response to one) in the user's queue, on behalf of a workgroup when
+        /// one is named, with the attributes and content given.
+        /// </summary>
+        private void MakeEmail(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string workgroup = reader.ReadString();
+            var attributes = ReadPairs(reader);
+            uint parent = reader.ReadUInt32();
+            int responseType = reader.ReadInt32();
+            var email = ReadEmail(reader);
+            if (workgroup.Length > 0 && !_Workgroups.ContainsKey(workgroup))
+            {
+                Failure(InternalHRESULTs.E_I3ERR_TS_QUEUE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The workgroup '{0}' is not known to this server.", workgroup)).SendTo(null, writer);
+                return;
+            }
+            if (parent != 0 && FindEmail(parent) == null)
+            {
+                Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_INTERACTION, string.Format(CultureInfo.InvariantCulture, "The interaction {0} is not an e-mail.", parent)).SendTo(null, writer);
+                return;
+            }
+            attributes["Eic_State"] = StateConnected;
+            attributes["Eic_CallDirection"] = "O";
+            attributes["Eic_EmailType"] = responseType.ToString(CultureInfo.InvariantCulture);
+            attributes["Eic_Subject"] = email.Xml.Subject == null ? string.Empty : email.Xml.Subject.Subject;
+            attributes["Eic_LocalUserId"] = connection.User.Id;
+            if (workgroup.Length > 0)
+            {
+                attributes["Eic_WorkgroupName"] = workgroup;
+            }
+            if (parent != 0)
+            {
+                attributes["Eic_ParentEmailId"] = parent.ToString(CultureInfo.InvariantCulture);
+            }
+            var interaction = NewInteraction(TypeEmail, attributes, UserQueue(connection.User.Id));
+            lock (_MediaLock)
+            {
+                _Emails[interaction.Id] = email;
+            }
+            SetAttributes(interaction.Id, new Dictionary<string, string> { { "Eic_Capabilities", EmailCapabilities(interaction.Get("Eic_Capabilities"), true) } });
+            Error.Success.SendTo(null, writer);
+            writer.Write(interaction.Id);
+        }
+
+        /// <summary>Searches the address book (address or name); the results follow as event 390.</summary>
+        private void ResolveEmailName(Connection connection, NotifierReader reader, NotifierWriter writer)
+        {
+            string search = reader.ReadString();
+            uint correlationId = reader.ReadUInt32();
+            reader.ReadInt32();
+            List<KeyValuePair<string, string>> found;
+            lock (_MediaLock)
+            {
+                found = _EmailAddresses.Where(a => a.Key.IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0 || a.Value.IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            }
+            Error.Success.SendTo(null, writer);
+            Tell(connection, InternalThinSessionEventIds.eThinSessionEvt_EmailResolveResult, w =>
+            {
+                w.Write(search).Write(correlationId).Write(found.Count);
+                foreach (var address in found)
+                {
+                    w.Write(address.Key).Write(address.Value).Write(string.Empty);
+                }
+                w.Write(false);
+            });
         }
 
         #endregion
@@ -1144,6 +1534,8 @@ namespace PELMEDEX.StandIn
 
         private partial class Connection
         {
+            /// <summary>The e-mail messages whose content this session watches.</summary>
+            public readonly HashSet<uint> EmailWatches = new HashSet<uint>();
             /// <summary>Whether this session watches the eFAQ server list.</summary>
             public bool EFaqWatch;
             /// <summary>Whether this session watches its assistance list.</summary>
