@@ -36,9 +36,12 @@ namespace PELMEDEX.Tests.Part002
                 var agentList = new AgentAssistanceList(carolManager);
                 agentList.StartWatching();
                 var helpRequests = new List<AgentHelpRequest>();
-                new AgentHelpResponse(InteractionsManager.GetInstance(bob)).AgentHelpRequested += (s, e) => { lock (helpRequests) helpRequests.Add(e.AgentHelpRequest); };
+                // The manager holds help responses weakly: the test keeps its own.
+                var supervisorHelp = new AgentHelpResponse(InteractionsManager.GetInstance(bob));
+                supervisorHelp.AgentHelpRequested += (s, e) => { lock (helpRequests) helpRequests.Add(e.AgentHelpRequest); };
                 var answers = new List<string>();
-                new AgentHelpResponse(carolManager).AgentHelpResponseReceived += (s, e) => { lock (answers) answers.Add(e.Responder + ": " + e.Response); };
+                var agentHelp = new AgentHelpResponse(carolManager);
+                agentHelp.AgentHelpResponseReceived += (s, e) => { lock (answers) answers.Add(e.Responder + ": " + e.Response); };
 
                 var item = carolManager.SendAssistanceRequest(new SendAssistanceRequestParameters(new InteractionId(900001), "The customer wants a refund"));
                 Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 1; }));
@@ -70,7 +73,7 @@ namespace PELMEDEX.Tests.Part002
 
                 Assert.True(StandInFixture.WaitFor(() => { lock (helpRequests) return helpRequests.Count == 1; }));
                 Assert.Equal("carol", helpRequests[0].Agent);
-                new AgentHelpResponse(InteractionsManager.GetInstance(bob)).SendResponse(helpRequests[0], true, "Coming");
+                supervisorHelp.SendResponse(helpRequests[0], true, "Coming");
                 Assert.True(StandInFixture.WaitFor(() => { lock (answers) return answers.Contains("bob: Coming"); }));
 
                 item.Complete();
@@ -88,6 +91,7 @@ namespace PELMEDEX.Tests.Part002
                 agentList.StopWatching();
                 supervisorList.StopWatching();
                 Assert.False(supervisorList.IsWatching());
+                GC.KeepAlive(agentHelp);
             }
         }
 

@@ -49,6 +49,7 @@ namespace PELMEDEX.Tests.Part002
                 Assert.True(StandInFixture.WaitFor(() => { lock (found) return found.Count == 1; }));
                 Assert.Equal("Pat Customer", found[0].DisplayName);
                 email.EmailStopWatching();
+                GC.KeepAlive(resolver);
             }
         }
 
