@@ -345,7 +345,7 @@ namespace PELMEDEX.StandIn
             uint id = reader.ReadUInt32();
             bool start = reader.ReadBoolean();
             var chat = ChatOf(id);
-            if (chat == null)
+            if (chat == null && (start || FindInteraction(id) == null))
             {
                 NotAChat(id).SendTo(null, writer);
                 return;
@@ -621,10 +621,35 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        /// <summary>Called by EndInteraction (StandInInteractions.cs) when an interaction ends.</summary>
+        partial void InteractionEnded(uint id);
+
+        /// <summary>A chat member whose interaction ends leaves the chat; the other members' watchers are told.</summary>
+        partial void InteractionEnded(uint id)
+        {
+            var chat = ChatOf(id);
+            StandInChatMember member;
+            lock (_MediaLock)
+            {
+                member = chat == null ? null : chat.Members.FirstOrDefault(m => m.InteractionId == id);
+                if (member == null)
+                {
+                    return;
+                }
+                chat.Members.Remove(member);
+                _Chats.Remove(id);
+            }
+            TellChat(chat, InternalThinSessionEventIds.eThinSessionEvt_ChatPartyRemoved, w =>
+            {
+                w.Write(member.InteractionId);
+                WriteChatProperties(w, member);
+            }, 0);
+        }
+
         private Error NotAChat(uint id)
         {
             return FindInteraction(id) == null ? UnknownInteraction(id)
-                : Failure(InternalHRESULTs.E_I3ERR_BAD_INTERACTION_ID, string.Format(CultureInfo.InvariantCulture, "The interaction {0} is not a chat.", id));
+                : Failure(InternalHRESULTs.E_I3ERR_BAD_INTERACTION_ID, string.Format(CultureInfo.InvariantCulture, "The interaction {0} is not in a chat.", id));
         }
 
         #endregion

@@ -266,6 +266,7 @@ namespace PELMEDEX.StandIn
             {
                 Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_InteractionDeallocated, w => w.Write(id));
             }
+            InteractionEnded(id);
         }
 
         /// <summary>Fills in the type's state, capabilities and times where the attributes have none.</summary>

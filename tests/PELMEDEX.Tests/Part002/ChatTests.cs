@@ -75,6 +75,12 @@ namespace PELMEDEX.Tests.Part002
                 Assert.Equal(4, bobChat.GetMembers().Count);
                 Assert.Throws<IceLibException>(() => chat.AddUsers(new[] { "nobody" }));
 
+                var left = new List<string>();
+                chat.ChatMemberRemoved += (s, e) => { lock (left) left.Add(e.ChatMember.UserId); };
+                bobChat.Disconnect();
+                Assert.True(StandInFixture.WaitFor(() => { lock (left) return left.Contains("bob"); }));
+                Assert.DoesNotContain("bob", chat.GetMembers().Select(m => m.UserId));
+
                 chat.ChatStopWatching();
                 bobChat.ChatStopWatching();
                 Assert.False(chat.ChatIsWatching());
