@@ -1,11 +1,13 @@
 // Part of the stand-in for the Interaction Center server: the interaction media beside calls. It
 // keeps chats (their member interactions, one in each member's user queue, and the transcript),
-// e-mail messages (their XML in the file store, with their attachments), eFAQ servers and
-// entries, and supervisor assistance requests, and answers part 002's requests for them: chats
-// (370 to 372, 375 to 380), e-mail (390, 399 to 407), generic objects (360), callbacks (681, 431),
-// eFAQ (270, 271, 482), agent help (410) and assistance (778 to 786). The interactions themselves
-// live in the store of StandInInteractions.cs; changes reach the watching sessions as the part's
-// events (chat 370 to 378, e-mail 390 and 397, eFAQ 460, agent help 410 and 411, assistance 732 to 740).
+// e-mail messages (their XML, in the library's own serialized form, and bodies; attachments in the
+// file store), an e-mail address book, eFAQ servers and entries, and supervisor assistance
+// requests, and answers part 002's requests for them: chats (370 to 372, 375 to 380), e-mail
+// (390, 399 to 407), generic objects (360), callbacks (681, 431), eFAQ (270, 271, 482), agent help
+// (410) and assistance (778 to 786). The interactions themselves live in the store of
+// StandInInteractions.cs, which tells this file when one ends. Changes reach the watching sessions
+// as the part's events: chat 370, 371, 372, 376, 377, 378; e-mail 390 and 397; eFAQ 460; agent
+// help 410 and 411; assistance 732 to 737 and 740. Its starting state is interactionmedia.txt.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
