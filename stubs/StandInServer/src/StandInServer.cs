@@ -438,6 +438,31 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        /// <summary>
+        /// Registers a second answer for a request id that another part sends in a layout of its own:
+        /// the request goes to it when its layout test holds, else to the answer registered before.
+        /// </summary>
+        private void AnswersWhen(int requestId, Func<NotifierReader, bool> isItsLayout, PartAnswer answer)
+        {
+            PartAnswer other;
+            _PartAnswers.TryGetValue(requestId, out other);
+            _PartAnswers[requestId] = (connection, request, reader, writer) =>
+            {
+                long start = reader.BaseStream.Position;
+                bool its;
+                try
+                {
+                    its = isItsLayout(reader);
+                }
+                catch (Exception)
+                {
+                    its = false;
+                }
+                reader.BaseStream.Position = start;
+                (its || other == null ? answer : other)(connection, request, reader, writer);
+            };
+        }
+
         /// <summary>Hands a request to the part that answers it; false when none does.</summary>
         private bool AnswerPart(Connection connection, Message request, Message reply)
         {

@@ -123,7 +123,14 @@ namespace PELMEDEX.StandIn
         partial void StartTracker(string folder)
         {
             LoadTracker(Path.Combine(folder, "tracker.txt"));
-            Answers(AnswerTracker, SetMultipartAccountCodeRequest);
+            // 431 is also the callback's completion (StandInInteractionMedia.cs), which sends a flag
+            // where this one sends the account code's id.
+            AnswersWhen(SetMultipartAccountCodeRequest, reader =>
+            {
+                reader.ReadUInt32();
+                reader.ReadString();
+                return reader.BaseStream.Position == reader.BaseStream.Length;
+            }, AnswerTracker);
 
             // Admin types: one table each, the same five procedures over it.
             TrackerRecords("addresstype", "AddAddressType", "UpdateAddressType", "DeleteAddressType", "GetAddressTypeById", "GetAddressTypes");
