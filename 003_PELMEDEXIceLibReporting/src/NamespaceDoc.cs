@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PELMEDEX.IceLib.Configuration")]
 [assembly: InternalsVisibleTo("PELMEDEX.Tests")]
+[assembly: InternalsVisibleTo("StandInServer")]
 
 namespace PELMEDEX.IceLib.Reporting
 {

@@ -4,7 +4,8 @@
 // more results), the defaults, the add/modify XML, deletes (with the objects that still refer to
 // one), validators, server functions, a user's password set by an administrator and the error
 // information of skills and wrap-up codes; a change that a session commits reaches the sessions
-// that watch the object as an admin objects event.
+// that watch the object as an admin objects event, and so does a change that part 003's reporting
+// procedures make to the report metadata that 001's reporting lists show (StandInReporting.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -541,6 +542,45 @@ namespace PELMEDEX.StandIn
                 int adminType = (int)Enum.Parse(typeof(InternalAdminObjectType), char.ToUpperInvariant(type[0]) + type.Substring(1));
                 var target = watcher;
                 events.Add(() => Push(target, eventId, w => w.Write(1).Write(adminType).Write(xml)));
+            }
+            return events;
+        }
+
+        /// <summary>
+        /// The events for the sessions that watch one of part 003's report metadata lists
+        /// (ReportCategory, ...) when a reporting procedure adds, changes or removes a row: an added
+        /// row goes to each of them, a changed or removed one to those that watch its id. The
+        /// object's element is named as its admin type, as ConfigurationRegistry registers these
+        /// types, and holds each watched property that value gives (null for none).
+        /// </summary>
+        private List<Action> TellReportingWatchers(InternalAdminObjectType adminType, string id, string displayName, Func<string, string> value, int eventId)
+        {
+            var events = new List<Action>();
+            string type = ConfigurationWireType((int)adminType);
+            foreach (var watcher in LoggedIn())
+            {
+                List<string> attributes;
+                lock (watcher.ConfigurationWatches)
+                {
+                    ConfigurationWatch watch;
+                    if (!watcher.ConfigurationWatches.TryGetValue(type, out watch) || (eventId != InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded && !watch.Ids.Contains(id)))
+                    {
+                        continue;
+                    }
+                    attributes = eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new List<string>() : watch.Attributes.ToList();
+                }
+                var element = new XElement(adminType.ToString(), new XAttribute("id", id), new XAttribute("display_name", displayName));
+                foreach (string attribute in attributes)
+                {
+                    string text = value(attribute);
+                    if (text != null)
+                    {
+                        element.Add(new XElement(attribute, new XElement("value", text)));
+                    }
+                }
+                string xml = new XElement("results", element).ToString(SaveOptions.DisableFormatting);
+                var target = watcher;
+                events.Add(() => Push(target, eventId, w => w.Write(1).Write((int)adminType).Write(xml)));
             }
             return events;
         }

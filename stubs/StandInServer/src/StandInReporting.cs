@@ -3,7 +3,9 @@
 // interaction's snapshot (GetIntxSumDetail) and the interaction search with its filter string
 // (SearchIntxSummary), and the report metadata procedures (sprpt_*): for each kind of metadata
 // (categories, reports, parameters, tables, sections, custom data, flexible columns, system
-// settings) one table, listed, inserted into, updated and deleted by one shared handler a shape.
+// settings) one table, listed, inserted into, updated and deleted by one shared handler a shape;
+// a row that changes reaches the sessions that watch part 001's reporting list of its kind as an
+// admin objects event (StandInConfiguration.cs).
 // Its tables, interactions, site id and reporting data source come from reporting.txt beside
 // server.txt, and the procedures change them.
 using System;
@@ -11,7 +13,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using PELMEDEX.IceLib.Configuration.Internal.Messages;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
+using PELMEDEX.IceLib.Internal;
 
 namespace PELMEDEX.StandIn
 {
@@ -25,6 +29,9 @@ namespace PELMEDEX.StandIn
         {
             public string Name;
             public string List, Insert, Update, Delete;
+
+            /// <summary>The type of part 001's reporting configuration list that shows the rows.</summary>
+            public InternalAdminObjectType AdminType;
 
             /// <summary>The columns in order (the first is the id); a type suffix :int, :bit or :date, else text.</summary>
             public string[] Columns;
@@ -79,11 +86,11 @@ namespace PELMEDEX.StandIn
 
         partial void StartReporting(string folder)
         {
-            AddReportingKind("category", "sprpt_query_all_categories_2", "sprpt_insert_category", "sprpt_update_category_by_id", "sprpt_delete_category_by_id",
+            AddReportingKind("category", InternalAdminObjectType.ReportCategory, "sprpt_query_all_categories_2", "sprpt_insert_category", "sprpt_update_category_by_id", "sprpt_delete_category_by_id",
                 "category_id name name_resource description description_resource friendly_key is_visible:bit license seqno:int" + ReportingCommon,
                 "category_id name name_resource description description_resource friendly_key is_visible license >seqno last_modified_user >date >result",
                 "category_id name name_resource description description_resource friendly_key is_visible license seqno version last_modified_user >date >result", null);
-            AddReportingKind("report", "sprpt_query_released_reports_3", "sprpt_insert_report_2", "sprpt_update_report_by_id_2", "sprpt_delete_report_by_id",
+            AddReportingKind("report", InternalAdminObjectType.ReportMaster, "sprpt_query_released_reports_3", "sprpt_insert_report_2", "sprpt_update_report_by_id_2", "sprpt_delete_report_by_id",
                 "report_id category_id ds_key:int name name_resource description description_resource subtitle subtitle_resource friendly_key linked_report_fk "
                 + "assembly_name class_name report_filename report_xml logo_file orientation:int maximum_rows:int last_run_date_time_UTC:date last_run_user_id run_count:int "
                 + "is_locked:bit is_visible:bit ic_datasource stored_procedure stored_procedure_count stored_procedure_samp report_type:int license param_page_help_id "
@@ -96,7 +103,7 @@ namespace PELMEDEX.StandIn
                 + "class_name report_filename report_xml logo_file orientation maximum_rows is_locked is_visible ic_datasource stored_procedure stored_procedure_count "
                 + "stored_procedure_samp report_type license param_page_help_id report_page_help_id allow_parameter_edit allow_count require_acl seqno notes "
                 + "timeout_period is_released version last_modified_user >date >result", "category_id");
-            AddReportingKind("parameter", "sprpt_query_all_parameters_2", "sprpt_insert_parameter", "sprpt_update_parameter_by_id", "sprpt_delete_parameter_by_id",
+            AddReportingKind("parameter", InternalAdminObjectType.ReportParameter, "sprpt_query_all_parameters_2", "sprpt_insert_parameter", "sprpt_update_parameter_by_id", "sprpt_delete_parameter_by_id",
                 "parameter_id report_id seqno:int name name_resource description description_resource friendly_key assembly_name class_name user_control_assembly_name "
                 + "user_control_class_name source:int data_type:int default_value is_visible:bit is_required:bit display_by_default:bit column_name column_name2 "
                 + "convert_date_to_utc:bit parameter_type:int license custom_data_1 custom_data_2 custom_data_3 allow_sample:bit allow_or:bit allow_and:bit max_used:int" + ReportingCommon,
@@ -106,24 +113,24 @@ namespace PELMEDEX.StandIn
                 "parameter_id report_id seqno name name_resource description description_resource friendly_key assembly_name class_name user_control_assembly_name "
                 + "user_control_class_name source data_type default_value is_visible is_required display_by_default column_name column_name2 convert_date_to_utc "
                 + "parameter_type license custom_data_1 custom_data_2 custom_data_3 allow_sample allow_or allow_and version last_modified_user >date >result", "report_id");
-            AddReportingKind("table", "sprpt_query_all_tables", "sprpt_insert_table", "sprpt_update_table_by_id", "sprpt_delete_table_by_id",
+            AddReportingKind("table", InternalAdminObjectType.ReportTable, "sprpt_query_all_tables", "sprpt_insert_table", "sprpt_update_table_by_id", "sprpt_delete_table_by_id",
                 "table_id report_id table_name ic_datasource seqno:int" + ReportingCommon,
                 "table_id report_id table_name ic_datasource seqno last_modified_user >date >result",
                 "table_id report_id table_name ic_datasource seqno version last_modified_user >date >result", null);
-            AddReportingKind("section", "sprpt_query_all_sections_2", "sprpt_insert_section", "sprpt_update_section_by_id", "sprpt_delete_section_by_id",
+            AddReportingKind("section", InternalAdminObjectType.ReportSection, "sprpt_query_all_sections_2", "sprpt_insert_section", "sprpt_update_section_by_id", "sprpt_delete_section_by_id",
                 "section_id report_id section_name is_visible:bit" + ReportingCommon,
                 "section_id report_id section_name is_visible last_modified_user >date >result",
                 "section_id report_id section_name is_visible version last_modified_user >date >result", null);
-            AddReportingKind("customdata", "sprpt_query_all_customdata_2", "sprpt_insert_customdata", "sprpt_update_customdata_by_id", "sprpt_delete_customdata_by_id",
+            AddReportingKind("customdata", InternalAdminObjectType.ReportCustomData, "sprpt_query_all_customdata_2", "sprpt_insert_customdata", "sprpt_update_customdata_by_id", "sprpt_delete_customdata_by_id",
                 "custom_data_id report_id name description encrypted:bit custom_data" + ReportingCommon,
                 "custom_data_id report_id name description encrypted custom_data last_modified_user >date >result",
                 "custom_data_id report_id name description encrypted custom_data version last_modified_user >date >result", null);
-            AddReportingKind("flexcolumn", "sprpt_query_all_flexcolumns_2", "sprpt_insert_flexcolumn", "sprpt_update_flexcolumn_by_id", "sprpt_delete_flexcolumn_by_id",
+            AddReportingKind("flexcolumn", InternalAdminObjectType.ReportFlexibleColumn, "sprpt_query_all_flexcolumns_2", "sprpt_insert_flexcolumn", "sprpt_update_flexcolumn_by_id", "sprpt_delete_flexcolumn_by_id",
                 "flexible_columns_id report_id name name_resource description description_resource column_name" + ReportingCommon,
                 "flexible_columns_id report_id name name_resource description description_resource column_name last_modified_user >date >result",
                 "flexible_columns_id report_id name name_resource description description_resource column_name version last_modified_user >date >result", null);
             // The system settings are one row, listed and updated only.
-            AddReportingKind("systemsetting", "sprpt_query_system_setting_2", null, "sprpt_update_system_set_by_id", null,
+            AddReportingKind("systemsetting", InternalAdminObjectType.ReportSystemSetting, "sprpt_query_system_setting_2", null, "sprpt_update_system_set_by_id", null,
                 "system_settings_id system_logo_file first_day_of_week:int timeout_period:int" + ReportingCommon, string.Empty,
                 "system_settings_id system_logo_file first_day_of_week timeout_period version last_modified_user >date >result", null);
 
@@ -144,11 +151,12 @@ namespace PELMEDEX.StandIn
             Procedure("SearchIntxSummary", SearchInteractions);
         }
 
-        private void AddReportingKind(string name, string list, string insert, string update, string delete, string columns, string insertParameters, string updateParameters, string sequenceScope)
+        private void AddReportingKind(string name, InternalAdminObjectType adminType, string list, string insert, string update, string delete, string columns, string insertParameters, string updateParameters, string sequenceScope)
         {
             _ReportingKinds[name] = new StandInReportingKind
             {
                 Name = name,
+                AdminType = adminType,
                 List = list,
                 Insert = insert,
                 Update = update,
@@ -277,6 +285,7 @@ namespace PELMEDEX.StandIn
         /// <summary>The insert procedures: a new row from the parameters; an id that is taken is refused.</summary>
         private ProcedureResult InsertReportingRow(StandInReportingKind kind, ProcedureCall call)
         {
+            List<Action> events;
             lock (_ReportingLock)
             {
                 string id = (call.Parameters[0].Value ?? string.Empty).ToLowerInvariant();
@@ -289,13 +298,16 @@ namespace PELMEDEX.StandIn
                 FillReportingRow(kind, kind.InsertParameters, call, row);
                 row[kind.Id] = id;
                 kind.Rows.Add(row);
+                events = TellReportingWatchers(kind, row, InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded);
             }
+            events.ForEach(tell => tell());
             return new ProcedureResult();
         }
 
         /// <summary>The update procedures: the row's columns from the parameters, or result 1 when the row is gone.</summary>
         private ProcedureResult UpdateReportingRow(StandInReportingKind kind, ProcedureCall call)
         {
+            List<Action> events;
             lock (_ReportingLock)
             {
                 var row = FindReportingRow(kind, call.Parameters[0].Value);
@@ -307,26 +319,114 @@ namespace PELMEDEX.StandIn
                 string id = row[kind.Id];
                 FillReportingRow(kind, kind.UpdateParameters, call, row);
                 row[kind.Id] = id;
+                events = TellReportingWatchers(kind, row, InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsUpdated);
             }
+            events.ForEach(tell => tell());
             return new ProcedureResult();
         }
 
         /// <summary>The delete procedures (id, result): result 0 when the row was deleted, 1 when there was none.</summary>
         private ProcedureResult DeleteReportingRow(StandInReportingKind kind, ProcedureCall call)
         {
+            var events = new List<Action>();
             lock (_ReportingLock)
             {
                 var row = FindReportingRow(kind, call.Parameters[0].Value);
                 if (row != null)
                 {
                     kind.Rows.Remove(row);
+                    events = TellReportingWatchers(kind, row, InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved);
                 }
                 if (call.Parameters.Count > 1)
                 {
                     call.Parameters[call.Parameters.Count - 1].Value = row != null ? "0" : "1";
                 }
             }
+            events.ForEach(tell => tell());
             return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// The properties of part 001's reporting lists that columns fill where the property is
+        /// not the column's name without its underscores (the id column fills Id).
+        /// </summary>
+        private static readonly Dictionary<string, string[]> ReportingPropertyColumns = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "Sequence", new[] { "seqno" } },
+            { "LastModifiedDateTimeUtc", new[] { ReportingDateColumn } },
+            { "LastModifiedDateTime", new[] { ReportingDateColumn } },
+            { "Name", new[] { "name", "section_name" } },
+            { "IsEncrypted", new[] { "encrypted" } },
+            { "Data", new[] { "custom_data" } },
+            { "LinkedReportFriendlyKey", new[] { "linked_report_fk" } },
+            { "FileName", new[] { "report_filename" } },
+            { "MaxRows", new[] { "maximum_rows" } },
+            { "StoredProcedureSample", new[] { "stored_procedure_samp" } },
+            { "ParameterPageHelpId", new[] { "param_page_help_id" } },
+            { "ConvertDateToGmt", new[] { "convert_date_to_utc" } }
+        };
+
+        /// <summary>
+        /// Tells the watchers of the kind's reporting list of a row that changed: its id, its name
+        /// (the table's name for a table, the id for the system settings) and each watched
+        /// property as that list reads it.
+        /// </summary>
+        private List<Action> TellReportingWatchers(StandInReportingKind kind, Dictionary<string, string> row, int eventId)
+        {
+            string id = row[kind.Id];
+            string displayName = ReportingCell(row, "name") ?? ReportingCell(row, "section_name") ?? ReportingCell(row, "table_name") ?? id;
+            return TellReportingWatchers(kind.AdminType, id, displayName ?? string.Empty, property =>
+            {
+                string[] aliases;
+                string column = string.Equals(property, "Id", StringComparison.OrdinalIgnoreCase) ? kind.Columns[0]
+                    : kind.Columns.FirstOrDefault(c => ReportingPropertyColumns.TryGetValue(property, out aliases)
+                        ? aliases.Contains(StandInReportingKind.ColumnName(c), StringComparer.OrdinalIgnoreCase)
+                        : string.Equals(StandInReportingKind.ColumnName(c).Replace("_", string.Empty), property, StringComparison.OrdinalIgnoreCase));
+                return column == null ? null : ReportingPropertyValue(column, ReportingCell(row, StandInReportingKind.ColumnName(column)));
+            }, eventId);
+        }
+
+        /// <summary>
+        /// A cell as part 001's reporting lists write the property: a bit as True or False, a time
+        /// in seconds since 1970 (0 before), a coded column by the name of its code.
+        /// </summary>
+        private static string ReportingPropertyValue(string column, string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            int code;
+            int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out code);
+            switch (StandInReportingKind.ColumnType(column))
+            {
+                case "bit":
+                    return (value == "1").ToString();
+                case "date":
+                {
+                    DateTime time;
+                    var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                    bool parsed = DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out time);
+                    return (parsed && time > epoch ? (int)(time - epoch).TotalSeconds : 0).ToString(CultureInfo.InvariantCulture);
+                }
+            }
+            switch (StandInReportingKind.ColumnName(column))
+            {
+                case "orientation":
+                    return PELMEDEX.IceLib.Reporting.Metadata.Utilities.ConvertToOrientation(code).ToString();
+                case "report_type":
+                    return PELMEDEX.IceLib.Reporting.Metadata.Utilities.ConvertToReportType(code).ToString();
+                case "source":
+                    return PELMEDEX.IceLib.Reporting.Metadata.Utilities.ConvertToParameterSource(code).ToString();
+                case "data_type":
+                    return PELMEDEX.IceLib.Reporting.Metadata.Utilities.ConvertToReportingParameterDataType(code).ToString();
+                case "parameter_type":
+                    return ((PELMEDEX.IceLib.Reporting.Metadata.ReportingParameterTypes)code).ToString();
+                case "first_day_of_week":
+                    return ((DayOfWeek)code).ToString();
+                default:
+                    return value;
+            }
         }
 
         private static Dictionary<string, string> FindReportingRow(StandInReportingKind kind, string id)

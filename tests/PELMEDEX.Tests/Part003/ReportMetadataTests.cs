@@ -99,6 +99,42 @@ namespace PELMEDEX.Tests.Part003
         }
 
         [Fact]
+        public void AWatchedCategoryListHearsAnotherSessionsChanges()
+        {
+            using (var watching = _Fixture.Connect("alice", "alice-secret"))
+            using (var editing = _Fixture.Connect("bob", "bob-secret"))
+            {
+                var categories = new ReportCategoryConfigurationList(ConfigurationManager.GetInstance(editing));
+                var created = New(categories);
+                created.Name.Value = "Surveys";
+                created.License.Value = "_NO_LICENSE_REQUIRED_";
+                created.Commit();
+
+                var watched = new ReportCategoryConfigurationList(ConfigurationManager.GetInstance(watching));
+                ConfigurationObjectChangesEventArgs<ReportCategoryConfiguration, ReportCategoryConfiguration.Property> changes = null;
+                ConfigurationWatchEventArgs<ReportCategoryConfiguration> removed = null;
+                watched.ConfigurationObjectsChanged += (s, e) => changes = e;
+                watched.ConfigurationObjectsRemoved += (s, e) => removed = e;
+                watched.StartWatching(watched.CreateQuerySettings().SetPropertiesToRetrieve(ReportCategoryConfiguration.Property.Name, ReportCategoryConfiguration.Property.Description));
+                Assert.True(_Fixture.Server.WatchesConfiguration("alice", "reportCategory"));
+
+                var surveys = Listed(categories).Single(c => c.Name.Value == "Surveys");
+                surveys.PrepareForEdit();
+                surveys.Description.Value = "Customer surveys";
+                surveys.Commit();
+                Assert.True(StandInFixture.WaitFor(() => changes != null));
+                Assert.Equal(ReportCategoryConfiguration.Property.Description, changes.ObjectsChanged.Single().Value.Single());
+                Assert.Equal("Customer surveys", watched.GetConfigurationList().Single(c => c.Name.Value == "Surveys").Description.Value);
+
+                surveys.Delete();
+                Assert.True(StandInFixture.WaitFor(() => removed != null));
+                Assert.DoesNotContain(watched.GetConfigurationList(), c => c.Name.Value == "Surveys");
+                watched.StopWatching();
+                Assert.False(_Fixture.Server.WatchesConfiguration("alice", "reportCategory"));
+            }
+        }
+
+        [Fact]
         public void AReportsPartsListCreateCommitAndDelete()
         {
             using (var session = _Fixture.Connect("bob", "bob-secret"))
