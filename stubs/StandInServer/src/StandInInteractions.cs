@@ -664,6 +664,13 @@ namespace PELMEDEX.StandIn
             return _Users.Values.FirstOrDefault(u => string.Equals(u.Station, name, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>The workgroup that a target names (its name or its queue), or null.</summary>
+        private string WorkgroupOf(string target)
+        {
+            string name = target.StartsWith("Workgroup Queue:", StringComparison.OrdinalIgnoreCase) ? target.Substring("Workgroup Queue:".Length) : target;
+            return _Workgroups.Keys.FirstOrDefault(w => string.Equals(w, name, StringComparison.OrdinalIgnoreCase));
+        }
+
         private static bool IsDialable(string target)
         {
             return target.Length > 0 && target.Any(char.IsDigit) && target.All(c => char.IsDigit(c) || " +-().*#".IndexOf(c) >= 0);
@@ -671,8 +678,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Places a call from a session's user to a target: another user's call alerts in that
-        /// user's queue (or is answered at once for an auto-answer user) and this side proceeds
-        /// until then; an outside number answers at once. Returns null with the error written when
+        /// user's queue (or is answered at once for an auto-answer user), a workgroup's in the
+        /// workgroup's queue, and this side proceeds until then; an outside number answers at once. Returns null with the error written when
         /// the call cannot be placed.
         /// </summary>
         private StandInInteraction PlaceCall(Connection connection, string target, IDictionary<string, string> attributes, out Error error)
@@ -684,7 +691,8 @@ namespace PELMEDEX.StandIn
                 return null;
             }
             var callee = UserOf(target);
-            if (callee == null && !IsDialable(target))
+            string workgroup = WorkgroupOf(target);
+            if (callee == null && workgroup == null && !IsDialable(target))
             {
                 error = Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_STATION, "The target cannot be dialed: " + target);
                 return null;
@@ -692,16 +700,30 @@ namespace PELMEDEX.StandIn
             var user = connection.User;
             var mine = new Dictionary<string, string>(attributes, StringComparer.OrdinalIgnoreCase);
             mine["Eic_CallDirection"] = "O";
-            mine["Eic_CallType"] = callee == null ? "E" : "I";
+            mine["Eic_CallType"] = callee == null && workgroup == null ? "E" : "I";
             mine["Eic_RemoteAddress"] = callee == null ? target : callee.Station;
-            mine["Eic_RemoteName"] = callee == null ? target : callee.DisplayName;
+            mine["Eic_RemoteName"] = callee == null ? workgroup ?? target : callee.DisplayName;
             mine["Eic_RemoteId"] = callee == null ? string.Empty : callee.Id;
             mine["Eic_LocalAddress"] = connection.Station;
             mine["Eic_LocalName"] = user.DisplayName;
             mine["Eic_LocalUserId"] = user.Id;
             mine["Eic_UserName"] = user.Id;
-            mine["Eic_State"] = callee == null ? StateConnected : StateProceeding;
+            mine["Eic_State"] = callee == null && workgroup == null ? StateConnected : StateProceeding;
             var call = NewInteraction(TypeCall, mine, UserQueue(user.Id));
+            if (workgroup != null)
+            {
+                // It alerts in the workgroup's queue until a member picks it up.
+                var queued = NewInteraction(TypeCall, new Dictionary<string, string>
+                {
+                    { "Eic_CallDirection", "I" }, { "Eic_CallType", "I" }, { "Eic_RemoteAddress", connection.Station }, { "Eic_RemoteName", user.DisplayName },
+                    { "Eic_RemoteId", user.Id }, { "Eic_WorkgroupName", workgroup }, { "Eic_State", StateAlerting }
+                }, "Workgroup Queue:" + workgroup);
+                lock (_InteractionLock)
+                {
+                    call.Peer = queued.Id;
+                    queued.Peer = call.Id;
+                }
+            }
             if (callee != null)
             {
                 bool autoAnswer = _AutoAnswer.Contains(callee.Id);
@@ -1332,13 +1354,14 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Sends an interaction on to a target: another user's queue, where it alerts, or an outside
-        /// number, which takes it off this server's users. A consult call given with it ends.
+        /// Sends an interaction on to a target: another user's or a workgroup's queue, where it
+        /// alerts, or an outside number, which takes it off this server's users. A consult call given with it ends.
         /// </summary>
         private Error Transfer(StandInInteraction interaction, string target, StandInInteraction consult = null)
         {
             var to = UserOf(target);
-            if (to == null && !IsDialable(target))
+            string workgroup = to == null ? WorkgroupOf(target) : null;
+            if (to == null && workgroup == null && !IsDialable(target))
             {
                 return Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_STATION, "The target cannot be reached: " + target);
             }
@@ -1351,6 +1374,18 @@ namespace PELMEDEX.StandIn
                 }
             }
             var from = UsersOf(interaction).ToList();
+            if (workgroup != null)
+            {
+                Update(interaction, i =>
+                {
+                    i.Users.UnionWith(from);
+                    i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
+                    i.Queues.Add("Workgroup Queue:" + workgroup);
+                    i.Attributes["Eic_WorkgroupName"] = workgroup;
+                    SetState(i, StateAlerting);
+                });
+                return Error.Success;
+            }
             if (to == null)
             {
                 Update(interaction, i => i.Users.UnionWith(from));
@@ -1735,7 +1770,12 @@ namespace PELMEDEX.StandIn
                 Error.Success.SendTo(null, writer);
                 return;
             }
+            // The interactions' type goes with them, as the client makes each one from it.
             var names = ((AttributeMonitorStartWatchRequest)monitor).WatchedAttributes.Select(NameOf).ToList();
+            if (!names.Contains("Eic_ObjectType", StringComparer.OrdinalIgnoreCase))
+            {
+                names.Add("Eic_ObjectType");
+            }
             lock (connection.AttributeMonitors)
             {
                 connection.AttributeMonitors[key] = new KeyValuePair<AttributeKeyMsg, List<string>>(monitor.MonitorAttributeName, names);
@@ -1779,7 +1819,7 @@ namespace PELMEDEX.StandIn
                 }
                 else if (now && names.Any(changed.Contains))
                 {
-                    item[0].Attributes = Pairs(names.Where(changed.Contains), after);
+                    item[0].Attributes = Pairs(names.Where(n => changed.Contains(n) || n == "Eic_ObjectType"), after);
                     var updated = new AttributeMonitorUpdateEvent { MonitorId = monitorId, Interactions = item };
                     Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_AttributeMonitorUpdate, w => updated.SendTo(null, w));
                 }

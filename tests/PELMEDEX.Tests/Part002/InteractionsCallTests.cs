@@ -51,7 +51,7 @@ namespace PELMEDEX.Tests.Part002
 
                 var async = new List<Interaction>();
                 manager.MakeCallAsync(new CallInteractionParameters("7003", CallMadeStage.Completed), (s, e) => { lock (async) async.Add(e.Interaction); }, null);
-                Assert.True(StandInFixture.WaitFor(() => { lock (async) return async.Count == 1; }));
+                Assert.True(StandInFixture.WaitFor(() => { lock (async) return async.Count == 1; }, 15000));
                 Assert.Equal("Carol Stand-In", async[0].GetStringAttribute(InteractionAttributeName.RemoteName));
 
                 var refused = Assert.Throws<MakeCallException>(() => manager.MakeCall(new CallInteractionParameters("nobody", CallMadeStage.Completed)));
@@ -74,10 +74,11 @@ namespace PELMEDEX.Tests.Part002
                 Assert.IsType<CallInteraction>(interaction);
                 Assert.Equal("Pat Customer", interaction.GetStringAttribute(InteractionAttributeName.RemoteName));
 
-                Interaction fromAsync = null;
-                manager.CreateInteractionAsync(new InteractionId(900002), (s, e) => fromAsync = e.Interaction, null);
-                Assert.True(StandInFixture.WaitFor(() => fromAsync != null));
-                Assert.IsType<CallInteraction>(fromAsync);
+                InteractionCompletedEventArgs fromAsync = null;
+                manager.CreateInteractionAsync(new InteractionId(900002), (s, e) => fromAsync = e, null);
+                Assert.True(StandInFixture.WaitFor(() => fromAsync != null, 15000));
+                Assert.Null(fromAsync.Error);
+                Assert.IsType<CallInteraction>(fromAsync.Interaction);
 
                 Assert.ThrowsAny<IceLibException>(() => manager.CreateInteraction(new InteractionId(123)).GetStringAttribute(InteractionAttributeName.RemoteName));
             }

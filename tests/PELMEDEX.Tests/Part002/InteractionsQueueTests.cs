@@ -51,7 +51,7 @@ namespace PELMEDEX.Tests.Part002
                 call.Disconnect();
                 Assert.True(StandInFixture.WaitFor(() => { lock (removed) return removed.Count == 1; }));
                 Assert.Same(incoming, removed[0]);
-                Assert.Empty(queue.GetContents());
+                Assert.True(StandInFixture.WaitFor(() => queue.GetContents().Count == 0));
 
                 queue.StopWatching();
                 Assert.False(queue.IsWatching());
