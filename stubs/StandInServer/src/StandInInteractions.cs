@@ -6,7 +6,10 @@
 // (94, 99, 102), secure input (812), consult transfer (800 to 803), conferences (44, 46, 804),
 // phone number details (134), wrap-up (810), queue watches and contents (40 to 43), attribute
 // monitors (56), alerting (54, 55), screen pops (53) and call history (51, 52). Each change reaches
-// the sessions that watch it as the part's events (39 to 58, 95, 759).
+// the sessions that watch it as the part's events: queue contents as event 39, interactions as 47,
+// 48 and 50, auto-answer 51, history 52, screen pops 53, alerting 54, attribute monitors 55 to 57,
+// wave play 95 and recording snippets 759. It keeps no rights, so it sends no lost-rights events
+// (43, 49, 58), and conferences do not show in queues as conference items (44 to 46).
 //
 // The store, for the other part files (chat, e-mail, callbacks, work items, voicemail, tracker):
 //   StandInInteraction NewInteraction(string type, IDictionary<string, string> attributes, params string[] queues)
@@ -23,7 +26,9 @@
 //       queues, writes the users' call history and tells the watchers that it was deallocated.
 //   static string UserQueue(string userId)           "User Queue:<user>".
 // All of them take the store's lock (_InteractionLock) themselves; events to the session whose
-// request is being answered here go out after the reply.
+// request is being answered in this file go out after the reply. A call to a user's id, station or
+// queue alerts in that user's queue (peer of the caller's call), to a workgroup in its queue;
+// request 429 (a callback's call) is answered here too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

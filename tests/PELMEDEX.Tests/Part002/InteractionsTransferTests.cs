@@ -48,8 +48,14 @@ namespace PELMEDEX.Tests.Part002
                 consult.ChangeSpeakers(ConsultTransferParticipants.Agent | ConsultTransferParticipants.Caller);
                 Assert.True(StandInFixture.WaitFor(() => caller.State == InteractionState.Connected));
                 Assert.Equal(1, speakersChanged);
+                var consultShown = manager.CreateInteraction(consult.ConsultInteractionId);
+                Interaction morphedTo = null;
+                consultShown.Morphed += (s, e) => morphedTo = e.Interaction;
+                consultShown.StartWatching(new[] { InteractionAttributeName.State });
                 consult.Conclude();
                 Assert.True(StandInFixture.WaitFor(() => caller.UserQueueNames.SequenceEqual(new[] { "bob" }) && caller.State == InteractionState.Alerting));
+                Assert.True(StandInFixture.WaitFor(() => morphedTo != null && consultShown.IsDisconnected));
+                Assert.Equal(caller.InteractionId, morphedTo.InteractionId);
 
                 var second = Outside(manager, "3175550112");
                 var cancelled = manager.MakeConsultTransfer(new ConsultTransferParameters("carol", second.InteractionId));
