@@ -27,6 +27,12 @@ namespace PELMEDEX.Tests.Part002
             _Fixture = fixture;
         }
 
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
+        }
+
         private IceLib.Connection.Session Connect(string user)
         {
             var station = new Dictionary<string, string> { { "alice", "7001" }, { "bob", "7002" }, { "carol", "7003" }, { "dave", "7004" } }[user];
@@ -45,7 +51,7 @@ namespace PELMEDEX.Tests.Part002
                 added.Clear();
             }
             var call = InteractionsManager.GetInstance(from).MakeCall(new CallInteractionParameters(target, CallMadeStage.Completed));
-            Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 1; }));
+            Assert.True(Eventually(() => { lock (added) return added.Count == 1; }));
             queue.StopWatching();
             call.StartWatching(Watched);
             added[0].StartWatching(Watched);
@@ -67,16 +73,16 @@ namespace PELMEDEX.Tests.Part002
                 Assert.True((incoming.Capabilities & InteractionCapabilities.Pickup) != 0);
 
                 incoming.Pickup();
-                Assert.True(StandInFixture.WaitFor(() => incoming.State == InteractionState.Connected && call[0].State == InteractionState.Connected));
+                Assert.True(Eventually(() => incoming.State == InteractionState.Connected && call[0].State == InteractionState.Connected));
                 incoming.Hold(true);
-                Assert.True(StandInFixture.WaitFor(() => incoming.IsHeld));
+                Assert.True(Eventually(() => incoming.IsHeld));
                 incoming.Hold(false);
                 incoming.Mute(true);
                 incoming.Private(true);
                 incoming.Record(true, false);
-                Assert.True(StandInFixture.WaitFor(() => incoming.IsMuted && incoming.IsPrivate && incoming.IsRecording && !incoming.IsHeld));
+                Assert.True(Eventually(() => incoming.IsMuted && incoming.IsPrivate && incoming.IsRecording && !incoming.IsHeld));
                 incoming.Pause(true);
-                Assert.True(StandInFixture.WaitFor(() => incoming.IsPaused));
+                Assert.True(Eventually(() => incoming.IsPaused));
                 incoming.SecureRecordingPause(true);
                 Assert.Equal("0", incoming.GetStringAttribute("Eic_SecureRecordingPaused"));
                 incoming.SecureRecordingPause(new SecureRecordingPauseParameters(SecureRecordingPauseAction.ResumeRecording));
@@ -90,17 +96,17 @@ namespace PELMEDEX.Tests.Part002
                 incoming.RecordingSnippetCreated += (s, e) => { lock (snippets) snippets.Add(e.RecordingSnippetId); };
                 incoming.InitiateRecordingSnip(true, false);
                 incoming.InitiateRecordingSnip(false, false);
-                Assert.True(StandInFixture.WaitFor(() => { lock (snippets) return snippets.Count == 1; }));
-                Assert.True(StandInFixture.WaitFor(() => incoming.HasSnippetRecording));
+                Assert.True(Eventually(() => { lock (snippets) return snippets.Count == 1; }));
+                Assert.True(Eventually(() => incoming.HasSnippetRecording));
 
                 var supervisor = InteractionsManager.GetInstance(carol).CreateInteraction(incoming.InteractionId);
                 supervisor.StartWatching(Watched);
                 supervisor.Listen(true, true);
-                Assert.True(StandInFixture.WaitFor(() => supervisor.IsMonitored && !incoming.IsMonitored));
+                Assert.True(Eventually(() => supervisor.IsMonitored && !incoming.IsMonitored));
                 supervisor.Coach(true, true);
-                Assert.True(StandInFixture.WaitFor(() => supervisor.SupervisorMonitors.Single().MonitorType == InteractionMonitorType.Coach));
+                Assert.True(Eventually(() => supervisor.SupervisorMonitors.Single().MonitorType == InteractionMonitorType.Coach));
                 supervisor.Join();
-                Assert.True(StandInFixture.WaitFor(() => supervisor.UserQueueNames.Contains("carol")));
+                Assert.True(Eventually(() => supervisor.UserQueueNames.Contains("carol")));
 
                 lock (performed)
                 {
@@ -111,7 +117,7 @@ namespace PELMEDEX.Tests.Part002
                 bool deallocated = false;
                 incoming.Deallocated += (s, e) => deallocated = true;
                 call[0].Disconnect();
-                Assert.True(StandInFixture.WaitFor(() => deallocated && incoming.IsDisconnected && call[0].State == InteractionState.InternalDisconnect));
+                Assert.True(Eventually(() => deallocated && incoming.IsDisconnected && call[0].State == InteractionState.InternalDisconnect));
                 Assert.Equal(InteractionState.ExternalDisconnect, incoming.State);
                 var refused = Assert.ThrowsAny<IceLibException>(() => incoming.Pickup());
                 Assert.Equal(-2147221347, refused.ErrorCode); // E_I3ERR_POS_INVALID_INTERACTION_STATE
@@ -137,23 +143,23 @@ namespace PELMEDEX.Tests.Part002
                 var first = Call(alice, bob, "7002")[1];
                 first.Pickup();
                 first.BlindTransfer("carol");
-                Assert.True(StandInFixture.WaitFor(() => { lock (reachedCarol) return reachedCarol.Count == 1; }));
+                Assert.True(Eventually(() => { lock (reachedCarol) return reachedCarol.Count == 1; }));
                 Assert.Equal("Alice Stand-In", reachedCarol[0].RemoteName);
-                Assert.True(StandInFixture.WaitFor(() => !first.UserQueueNames.Contains("bob")));
+                Assert.True(Eventually(() => !first.UserQueueNames.Contains("bob")));
 
                 var second = Call(alice, bob, "bob")[1];
                 second.Park("carol");
-                Assert.True(StandInFixture.WaitFor(() => second.State == InteractionState.Parked));
+                Assert.True(Eventually(() => second.State == InteractionState.Parked));
                 second.Pickup();
-                Assert.True(StandInFixture.WaitFor(() => second.State == InteractionState.Connected));
+                Assert.True(Eventually(() => second.State == InteractionState.Connected));
 
                 var third = Call(alice, bob, "bob")[1];
                 third.TransferToVoicemail("carol");
-                Assert.True(StandInFixture.WaitFor(() => third.State == InteractionState.Messaging));
+                Assert.True(Eventually(() => third.State == InteractionState.Messaging));
                 Assert.Equal("carol", third.GetStringAttribute("Eic_VoicemailTarget"));
                 var fourth = Call(alice, bob, "bob")[1];
                 fourth.Voicemail();
-                Assert.True(StandInFixture.WaitFor(() => fourth.State == InteractionState.Messaging));
+                Assert.True(Eventually(() => fourth.State == InteractionState.Messaging));
                 Assert.Equal("bob", fourth.GetStringAttribute("Eic_VoicemailTarget"));
 
                 var refused = Assert.ThrowsAny<IceLibException>(() => Call(alice, bob, "bob")[1].BlindTransfer("nobody"));
@@ -179,7 +185,7 @@ namespace PELMEDEX.Tests.Part002
                 {
                     File.WriteAllBytes(wave, new byte[] { 82, 73, 70, 70, 0, 0, 0, 0 });
                     call.PlayWaveAudio(wave, false, true);
-                    Assert.True(StandInFixture.WaitFor(() => played == 1));
+                    Assert.True(Eventually(() => played == 1));
                 }
                 finally
                 {

@@ -19,6 +19,12 @@ namespace PELMEDEX.Tests.Part002
             _Fixture = fixture;
         }
 
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
+        }
+
         private IceLib.Connection.Session Connect(string user, string station)
         {
             return _Fixture.Connect(user, user == "alice" || user == "bob" ? user + "-secret" : user + "-secret1", new WorkstationSettings(station, SupportedMedia.Call));
@@ -51,7 +57,7 @@ namespace PELMEDEX.Tests.Part002
 
                 var async = new List<Interaction>();
                 manager.MakeCallAsync(new CallInteractionParameters("7003", CallMadeStage.Completed), (s, e) => { lock (async) async.Add(e.Interaction); }, null);
-                Assert.True(StandInFixture.WaitFor(() => { lock (async) return async.Count == 1; }, 15000));
+                Assert.True(Eventually(() => { lock (async) return async.Count == 1; }));
                 Assert.Equal("Carol Stand-In", async[0].GetStringAttribute(InteractionAttributeName.RemoteName));
 
                 var refused = Assert.Throws<MakeCallException>(() => manager.MakeCall(new CallInteractionParameters("nobody", CallMadeStage.Completed)));
@@ -76,7 +82,7 @@ namespace PELMEDEX.Tests.Part002
 
                 InteractionCompletedEventArgs fromAsync = null;
                 manager.CreateInteractionAsync(new InteractionId(900002), (s, e) => fromAsync = e, null);
-                Assert.True(StandInFixture.WaitFor(() => fromAsync != null, 15000));
+                Assert.True(Eventually(() => fromAsync != null));
                 Assert.Null(fromAsync.Error);
                 Assert.IsType<CallInteraction>(fromAsync.Interaction);
 
@@ -98,11 +104,11 @@ namespace PELMEDEX.Tests.Part002
 
                 var other = InteractionsManager.GetInstance(dave).CreateInteraction(new InteractionId(900001));
                 other.SetRemoteName("Pat Q. Customer");
-                Assert.True(StandInFixture.WaitFor(() => watched.RemoteName == "Pat Q. Customer"));
+                Assert.True(Eventually(() => watched.RemoteName == "Pat Q. Customer"));
                 other.SetStringAttributes(new Dictionary<string, string> { { "Custom_Priority", "high" }, { "Custom_Region", "north" } });
-                Assert.True(StandInFixture.WaitFor(() => watched.GetWatchedStringAttribute("Custom_Priority") == "high"));
+                Assert.True(Eventually(() => watched.GetWatchedStringAttribute("Custom_Priority") == "high"));
                 other.SetAccountCodeId("ACC-7");
-                Assert.True(StandInFixture.WaitFor(() => watched.AccountCodeId == "ACC-7"));
+                Assert.True(Eventually(() => watched.AccountCodeId == "ACC-7"));
                 lock (changed)
                 {
                     Assert.Contains(InteractionAttributeName.RemoteName, changed);

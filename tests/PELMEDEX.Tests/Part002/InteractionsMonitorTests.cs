@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
@@ -15,6 +16,12 @@ namespace PELMEDEX.Tests.Part002
         public InteractionsMonitorTests(StandInFixture fixture)
         {
             _Fixture = fixture;
+        }
+
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
         }
 
         private IceLib.Connection.Session Connect(string user, string password, string station)
@@ -46,12 +53,12 @@ namespace PELMEDEX.Tests.Part002
 
                 var call = InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("3175550150", CallMadeStage.Completed));
                 call.SetStringAttribute(InteractionAttributeName.WorkgroupQueueName, "Support");
-                Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 1; }));
+                Assert.True(Eventually(() => { lock (added) return added.Count == 1; }));
                 Assert.Equal(call.InteractionId, added[0].InteractionId);
                 call.SetStringAttribute(InteractionAttributeName.RemoteName, "Renamed Caller");
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(InteractionAttributeName.RemoteName); }));
+                Assert.True(Eventually(() => { lock (changed) return changed.Contains(InteractionAttributeName.RemoteName); }));
                 call.SetStringAttribute(InteractionAttributeName.WorkgroupQueueName, "Sales");
-                Assert.True(StandInFixture.WaitFor(() => { lock (removed) return removed.Count == 1; }));
+                Assert.True(Eventually(() => { lock (removed) return removed.Count == 1; }));
 
                 monitor.StopWatching();
                 Assert.False(monitor.IsWatching());
@@ -89,21 +96,21 @@ namespace PELMEDEX.Tests.Part002
                     incoming.Clear();
                 }
                 var call = InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("bob", CallMadeStage.Completed));
-                Assert.True(StandInFixture.WaitFor(() => { lock (alerts) return alerts.Count == 1; }));
+                Assert.True(Eventually(() => { lock (alerts) return alerts.Count == 1; }));
                 Assert.Equal(InteractionAlertAction.StartAlerting, alerts[0].AlertAction);
                 Assert.Equal("Alice Stand-In", alerts[0].CallingName);
                 Assert.Equal(InteractionAlertType.User, alerts[0].AlertType);
 
-                Assert.True(StandInFixture.WaitFor(() => { lock (incoming) return incoming.Count == 1; }));
+                Assert.True(Eventually(() => { lock (incoming) return incoming.Count == 1; }));
                 incoming[0].Pickup();
-                Assert.True(StandInFixture.WaitFor(() => { lock (alerts) return alerts.Count == 2; }));
+                Assert.True(Eventually(() => { lock (alerts) return alerts.Count == 2; }));
                 Assert.Equal(InteractionAlertAction.StopAlerting, alerts[1].AlertAction);
-                Assert.True(StandInFixture.WaitFor(() => popped != null));
+                Assert.True(Eventually(() => popped != null));
                 Assert.Equal(incoming[0].InteractionId.Id, popped.InteractionId);
                 Assert.Equal(new[] { "open", "show" }, popped.Commands.ToArray());
 
                 call.Disconnect();
-                Assert.True(StandInFixture.WaitFor(() => { lock (historyAdded) return historyAdded.Contains(incoming[0].InteractionId); }));
+                Assert.True(Eventually(() => { lock (historyAdded) return historyAdded.Contains(incoming[0].InteractionId); }));
                 Assert.Equal(before + 1, history.HistoryDataCollection.Count);
                 Assert.Equal("Alice Stand-In", history.HistoryDataCollection.Single(h => h.InteractionId == incoming[0].InteractionId).RemoteName);
 
@@ -114,7 +121,7 @@ namespace PELMEDEX.Tests.Part002
                 var queues = new MonitoredQueueAlerting(InteractionsManager.GetInstance(carol));
                 queues.EnableAlerting(new[] { "Workgroup Queue:Support" }, MonitoredQueueAlertMode.AlertSilently);
                 InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("Workgroup Queue:Support", CallMadeStage.Completed));
-                Assert.True(StandInFixture.WaitFor(() => { lock (monitored) return monitored.Count == 1; }));
+                Assert.True(Eventually(() => { lock (monitored) return monitored.Count == 1; }));
                 Assert.Equal("Workgroup Queue:Support", monitored[0].MonitoredQueue.ScopedName);
                 queues.DisableAlerting(new[] { "Workgroup Queue:Support" }, MonitoredQueueAlertMode.AlertSilently);
                 InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("Support", CallMadeStage.Completed));

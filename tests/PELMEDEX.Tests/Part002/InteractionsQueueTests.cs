@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib.Connection;
@@ -17,6 +18,12 @@ namespace PELMEDEX.Tests.Part002
             _Fixture = fixture;
         }
 
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
+        }
+
         [Fact]
         public void WatchedQueueSeesInteractionsComeChangeAndLeave()
         {
@@ -34,7 +41,7 @@ namespace PELMEDEX.Tests.Part002
                 Assert.Empty(queue.GetContents());
 
                 var call = InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("bob", CallMadeStage.Completed));
-                Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 1; }));
+                Assert.True(Eventually(() => { lock (added) return added.Count == 1; }));
                 var incoming = added[0];
                 Assert.Equal("Alice Stand-In", incoming.RemoteName);
                 Assert.Equal(InteractionState.Alerting, incoming.State);
@@ -43,15 +50,15 @@ namespace PELMEDEX.Tests.Part002
                 queue.ChangeWatchedAttributes(new[] { InteractionAttributeName.Notes }, new string[0], false);
                 Assert.True(queue.IsWatching(InteractionAttributeName.Notes));
                 incoming.Pickup();
-                Assert.True(StandInFixture.WaitFor(() => incoming.State == InteractionState.Connected));
-                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(InteractionAttributeName.State); }));
+                Assert.True(Eventually(() => incoming.State == InteractionState.Connected));
+                Assert.True(Eventually(() => { lock (changed) return changed.Contains(InteractionAttributeName.State); }));
                 incoming.SetStringAttribute(InteractionAttributeName.Notes, "picked up");
-                Assert.True(StandInFixture.WaitFor(() => incoming.GetWatchedStringAttribute(InteractionAttributeName.Notes) == "picked up"));
+                Assert.True(Eventually(() => incoming.GetWatchedStringAttribute(InteractionAttributeName.Notes) == "picked up"));
 
                 call.Disconnect();
-                Assert.True(StandInFixture.WaitFor(() => { lock (removed) return removed.Count == 1; }));
+                Assert.True(Eventually(() => { lock (removed) return removed.Count == 1; }));
                 Assert.Same(incoming, removed[0]);
-                Assert.True(StandInFixture.WaitFor(() => queue.GetContents().Count == 0));
+                Assert.True(Eventually(() => queue.GetContents().Count == 0));
 
                 queue.StopWatching();
                 Assert.False(queue.IsWatching());

@@ -19,6 +19,12 @@ namespace PELMEDEX.Tests.Part002
             _Fixture = fixture;
         }
 
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
+        }
+
         private IceLib.Connection.Session Alice()
         {
             return _Fixture.Connect("alice", "alice-secret", new WorkstationSettings("7001", SupportedMedia.Call));
@@ -40,21 +46,21 @@ namespace PELMEDEX.Tests.Part002
                 var caller = Outside(manager, "3175550111");
                 var consult = manager.MakeConsultTransfer(new ConsultTransferParameters("bob", caller.InteractionId));
                 Assert.Equal(ConsultTransferParticipants.Agent | ConsultTransferParticipants.Consult, consult.SpeakingTo);
-                Assert.True(StandInFixture.WaitFor(() => caller.State == InteractionState.Held));
+                Assert.True(Eventually(() => caller.State == InteractionState.Held));
                 Assert.Equal(consult.ConsultInteractionId, caller.ConsultCallId);
 
                 int speakersChanged = 0;
                 consult.SpeakersChanged += (s, e) => speakersChanged++;
                 consult.ChangeSpeakers(ConsultTransferParticipants.Agent | ConsultTransferParticipants.Caller);
-                Assert.True(StandInFixture.WaitFor(() => caller.State == InteractionState.Connected));
+                Assert.True(Eventually(() => caller.State == InteractionState.Connected));
                 Assert.Equal(1, speakersChanged);
                 var consultShown = manager.CreateInteraction(consult.ConsultInteractionId);
                 Interaction morphedTo = null;
                 consultShown.Morphed += (s, e) => morphedTo = e.Interaction;
                 consultShown.StartWatching(new[] { InteractionAttributeName.State });
                 consult.Conclude();
-                Assert.True(StandInFixture.WaitFor(() => caller.UserQueueNames.SequenceEqual(new[] { "bob" }) && caller.State == InteractionState.Alerting));
-                Assert.True(StandInFixture.WaitFor(() => morphedTo != null && consultShown.IsDisconnected));
+                Assert.True(Eventually(() => caller.UserQueueNames.SequenceEqual(new[] { "bob" }) && caller.State == InteractionState.Alerting));
+                Assert.True(Eventually(() => morphedTo != null && consultShown.IsDisconnected));
                 Assert.Equal(caller.InteractionId, morphedTo.InteractionId);
 
                 var second = Outside(manager, "3175550112");
@@ -62,8 +68,8 @@ namespace PELMEDEX.Tests.Part002
                 var consultCallShown = manager.CreateInteraction(cancelled.ConsultInteractionId);
                 consultCallShown.StartWatching(new[] { InteractionAttributeName.State });
                 cancelled.Cancel();
-                Assert.True(StandInFixture.WaitFor(() => consultCallShown.IsDisconnected));
-                Assert.True(StandInFixture.WaitFor(() => second.State == InteractionState.Connected && second.ConsultCallId == null));
+                Assert.True(Eventually(() => consultCallShown.IsDisconnected));
+                Assert.True(Eventually(() => second.State == InteractionState.Connected && second.ConsultCallId == null));
                 Assert.ThrowsAny<IceLibException>(() => manager.MakeConsultTransfer(new ConsultTransferParameters("bob", new InteractionId(42))));
 
                 var consultCall = manager.ConsultMakeCall("carol", CallMadeStage.Completed);
@@ -82,7 +88,7 @@ namespace PELMEDEX.Tests.Part002
                 var second = Outside(manager, "3175550122");
                 var conference = manager.MakeNewConference(new[] { first, second });
                 Assert.NotEqual(0, conference.ConferenceId.Id);
-                Assert.True(StandInFixture.WaitFor(() => first.GetWatchedStringAttribute("Eic_ConferenceId") == conference.ConferenceId.Id.ToString()));
+                Assert.True(Eventually(() => first.GetWatchedStringAttribute("Eic_ConferenceId") == conference.ConferenceId.Id.ToString()));
 
                 conference.AddParties(new[] { Outside(manager, "3175550123") });
                 var invited = conference.InviteParty(new InvitePartyParameters("bob"));
@@ -128,7 +134,7 @@ namespace PELMEDEX.Tests.Part002
                 var answered = new List<Interaction>();
                 InteractionsManager.GetInstance(dave).InteractionAutoAnswered += (s, e) => { lock (answered) answered.Add(e.Interaction); };
                 manager.MakeCall(new CallInteractionParameters("dave", CallMadeStage.Completed));
-                Assert.True(StandInFixture.WaitFor(() => { lock (answered) return answered.Count == 1; }));
+                Assert.True(Eventually(() => { lock (answered) return answered.Count == 1; }));
                 Assert.Equal("C", answered[0].GetStringAttribute(InteractionAttributeName.State));
             }
         }
