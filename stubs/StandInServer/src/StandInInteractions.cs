@@ -8,8 +8,10 @@
 // monitors (56), alerting (54, 55), screen pops (53) and call history (51, 52). Each change reaches
 // the sessions that watch it as the part's events: queue contents as event 39, interactions as 47,
 // 48 and 50, auto-answer 51, history 52, screen pops 53, alerting 54, attribute monitors 55 to 57,
-// wave play 95 and recording snippets 759. It keeps no rights, so it sends no lost-rights events
-// (43, 49, 58), and conferences do not show in queues as conference items (44 to 46).
+// wave play 95 and recording snippets 759; a session that watches an interaction that is routed
+// out of its user's queue gets event 49 (lost rights). It keeps no rights of queues or monitors,
+// so it sends no events 43 and 58, and conferences do not show in queues as conference items
+// (44 to 46).
 //
 // The store, for the other part files (chat, e-mail, callbacks, work items, voicemail, tracker):
 //   StandInInteraction NewInteraction(string type, IDictionary<string, string> attributes, params string[] queues)
@@ -399,6 +401,12 @@ namespace PELMEDEX.StandIn
                 }
                 TellQueueWatcher(watcher, id, before, after, changed, queuesBefore, queuesAfter);
                 TellMonitorWatcher(watcher, id, before, after, changed);
+                // Routed out of the user's own queue while it goes on elsewhere: the user's watch loses its rights.
+                string own = UserQueue(watcher.User.Id);
+                if (watched != null && !interaction.Ended && queuesBefore.Contains(own) && !queuesAfter.Contains(own))
+                {
+                    Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_InteractionLostRights, w => w.Write(id));
+                }
             }
             TellAlerting(interaction, before, after, queuesBefore, queuesAfter);
         }

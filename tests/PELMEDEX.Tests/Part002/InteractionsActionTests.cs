@@ -141,8 +141,11 @@ namespace PELMEDEX.Tests.Part002
                 }
 
                 var first = Call(alice, bob, "7002")[1];
+                bool lostRights = false;
+                first.LostRights += (s, e) => lostRights = true;
                 first.Pickup();
                 first.BlindTransfer("carol");
+                Assert.True(Eventually(() => lostRights));
                 Assert.True(Eventually(() => { lock (reachedCarol) return reachedCarol.Count == 1; }));
                 Assert.Equal("Alice Stand-In", reachedCarol[0].RemoteName);
                 Assert.True(Eventually(() => !first.UserQueueNames.Contains("bob")));
