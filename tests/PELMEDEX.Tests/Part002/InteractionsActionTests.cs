@@ -11,6 +11,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Actions on interactions, call audio and secure input against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsActionTests : IClassFixture<StandInFixture>
     {
         private static readonly string[] Watched =

@@ -10,6 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Making calls, interactions by id and their attributes against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsCallTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

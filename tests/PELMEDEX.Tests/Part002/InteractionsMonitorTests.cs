@@ -9,6 +9,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Attribute monitors, alerting, screen pops and call history against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsMonitorTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

@@ -9,6 +9,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Queue watches and contents against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsQueueTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

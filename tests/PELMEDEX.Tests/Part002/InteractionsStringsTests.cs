@@ -7,6 +7,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>The part's own messages come from its string table.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsStringsTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

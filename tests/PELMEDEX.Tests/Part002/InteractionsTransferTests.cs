@@ -10,6 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Consult transfers, conferences, connections, number details, wrap-up and auto-answer against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsTransferTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;
