@@ -6,7 +6,12 @@
 // (94, 99, 102), secure input (812), consult transfer (800 to 803), conferences (44, 46, 804),
 // phone number details (134), wrap-up (810), queue watches and contents (40 to 43), attribute
 // monitors (56), alerting (54, 55), screen pops (53) and call history (51, 52). Each change reaches
-// the sessions that watch it as the part's events (39 to 58, 95, 759).
+// the sessions that watch it as the part's events: queue contents as event 39, interactions as 47,
+// 48 and 50, auto-answer 51, history 52, screen pops 53, alerting 54, attribute monitors 55 to 57,
+// wave play 95 and recording snippets 759; a session that watches an interaction that is routed
+// out of its user's queue gets event 49 (lost rights). It keeps no rights of queues or monitors,
+// so it sends no events 43 and 58, and conferences do not show in queues as conference items
+// (44 to 46).
 //
 // The store, for the other part files (chat, e-mail, callbacks, work items, voicemail, tracker):
 //   StandInInteraction NewInteraction(string type, IDictionary<string, string> attributes, params string[] queues)
@@ -23,7 +28,9 @@
 //       queues, writes the users' call history and tells the watchers that it was deallocated.
 //   static string UserQueue(string userId)           "User Queue:<user>".
 // All of them take the store's lock (_InteractionLock) themselves; events to the session whose
-// request is being answered here go out after the reply.
+// request is being answered in this file go out after the reply. A call to a user's id, station or
+// queue alerts in that user's queue (peer of the caller's call), to a workgroup in its queue;
+// request 429 (a callback's call) is answered here too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -395,6 +402,12 @@ namespace PELMEDEX.StandIn
                 }
                 TellQueueWatcher(watcher, id, before, after, changed, queuesBefore, queuesAfter);
                 TellMonitorWatcher(watcher, id, before, after, changed);
+                // Routed out of the user's own queue while it goes on elsewhere: the user's watch loses its rights.
+                string own = UserQueue(watcher.User.Id);
+                if (watched != null && !interaction.Ended && queuesBefore.Contains(own) && !queuesAfter.Contains(own))
+                {
+                    Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_InteractionLostRights, w => w.Write(id));
+                }
             }
             TellAlerting(interaction, before, after, queuesBefore, queuesAfter);
         }
@@ -665,6 +678,13 @@ namespace PELMEDEX.StandIn
             return _Users.Values.FirstOrDefault(u => string.Equals(u.Station, name, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>The workgroup that a target names (its name or its queue), or null.</summary>
+        private string WorkgroupOf(string target)
+        {
+            string name = target.StartsWith("Workgroup Queue:", StringComparison.OrdinalIgnoreCase) ? target.Substring("Workgroup Queue:".Length) : target;
+            return _Workgroups.Keys.FirstOrDefault(w => string.Equals(w, name, StringComparison.OrdinalIgnoreCase));
+        }
+
         private static bool IsDialable(string target)
         {
             return target.Length > 0 && target.Any(char.IsDigit) && target.All(c => char.IsDigit(c) || " +-().*#".IndexOf(c) >= 0);
@@ -672,8 +692,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Places a call from a session's user to a target: another user's call alerts in that
-        /// user's queue (or is answered at once for an auto-answer user) and this side proceeds
-        /// until then; an outside number answers at once. Returns null with the error written when
+        /// user's queue (or is answered at once for an auto-answer user), a workgroup's in the
+        /// workgroup's queue, and this side proceeds until then; an outside number answers at once. Returns null with the error written when
         /// the call cannot be placed.
         /// </summary>
         private StandInInteraction PlaceCall(Connection connection, string target, IDictionary<string, string> attributes, out Error error)
@@ -685,7 +705,8 @@ namespace PELMEDEX.StandIn
                 return null;
             }
             var callee = UserOf(target);
-            if (callee == null && !IsDialable(target))
+            string workgroup = WorkgroupOf(target);
+            if (callee == null && workgroup == null && !IsDialable(target))
             {
                 error = Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_STATION, "The target cannot be dialed: " + target);
                 return null;
@@ -693,16 +714,30 @@ namespace PELMEDEX.StandIn
             var user = connection.User;
             var mine = new Dictionary<string, string>(attributes, StringComparer.OrdinalIgnoreCase);
             mine["Eic_CallDirection"] = "O";
-            mine["Eic_CallType"] = callee == null ? "E" : "I";
+            mine["Eic_CallType"] = callee == null && workgroup == null ? "E" : "I";
             mine["Eic_RemoteAddress"] = callee == null ? target : callee.Station;
-            mine["Eic_RemoteName"] = callee == null ? target : callee.DisplayName;
+            mine["Eic_RemoteName"] = callee == null ? workgroup ?? target : callee.DisplayName;
             mine["Eic_RemoteId"] = callee == null ? string.Empty : callee.Id;
             mine["Eic_LocalAddress"] = connection.Station;
             mine["Eic_LocalName"] = user.DisplayName;
             mine["Eic_LocalUserId"] = user.Id;
             mine["Eic_UserName"] = user.Id;
-            mine["Eic_State"] = callee == null ? StateConnected : StateProceeding;
+            mine["Eic_State"] = callee == null && workgroup == null ? StateConnected : StateProceeding;
             var call = NewInteraction(TypeCall, mine, UserQueue(user.Id));
+            if (workgroup != null)
+            {
+                // It alerts in the workgroup's queue until a member picks it up.
+                var queued = NewInteraction(TypeCall, new Dictionary<string, string>
+                {
+                    { "Eic_CallDirection", "I" }, { "Eic_CallType", "I" }, { "Eic_RemoteAddress", connection.Station }, { "Eic_RemoteName", user.DisplayName },
+                    { "Eic_RemoteId", user.Id }, { "Eic_WorkgroupName", workgroup }, { "Eic_State", StateAlerting }
+                }, "Workgroup Queue:" + workgroup);
+                lock (_InteractionLock)
+                {
+                    call.Peer = queued.Id;
+                    queued.Peer = call.Id;
+                }
+            }
             if (callee != null)
             {
                 bool autoAnswer = _AutoAnswer.Contains(callee.Id);
@@ -1333,13 +1368,14 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Sends an interaction on to a target: another user's queue, where it alerts, or an outside
-        /// number, which takes it off this server's users. A consult call given with it ends.
+        /// Sends an interaction on to a target: another user's or a workgroup's queue, where it
+        /// alerts, or an outside number, which takes it off this server's users. A consult call given with it ends.
         /// </summary>
         private Error Transfer(StandInInteraction interaction, string target, StandInInteraction consult = null)
         {
             var to = UserOf(target);
-            if (to == null && !IsDialable(target))
+            string workgroup = to == null ? WorkgroupOf(target) : null;
+            if (to == null && workgroup == null && !IsDialable(target))
             {
                 return Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_STATION, "The target cannot be reached: " + target);
             }
@@ -1352,6 +1388,18 @@ namespace PELMEDEX.StandIn
                 }
             }
             var from = UsersOf(interaction).ToList();
+            if (workgroup != null)
+            {
+                Update(interaction, i =>
+                {
+                    i.Users.UnionWith(from);
+                    i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
+                    i.Queues.Add("Workgroup Queue:" + workgroup);
+                    i.Attributes["Eic_WorkgroupName"] = workgroup;
+                    SetState(i, StateAlerting);
+                });
+                return Error.Success;
+            }
             if (to == null)
             {
                 Update(interaction, i => i.Users.UnionWith(from));
@@ -1736,7 +1784,12 @@ namespace PELMEDEX.StandIn
                 Error.Success.SendTo(null, writer);
                 return;
             }
+            // The interactions' type goes with them, as the client makes each one from it.
             var names = ((AttributeMonitorStartWatchRequest)monitor).WatchedAttributes.Select(NameOf).ToList();
+            if (!names.Contains("Eic_ObjectType", StringComparer.OrdinalIgnoreCase))
+            {
+                names.Add("Eic_ObjectType");
+            }
             lock (connection.AttributeMonitors)
             {
                 connection.AttributeMonitors[key] = new KeyValuePair<AttributeKeyMsg, List<string>>(monitor.MonitorAttributeName, names);
@@ -1780,7 +1833,7 @@ namespace PELMEDEX.StandIn
                 }
                 else if (now && names.Any(changed.Contains))
                 {
-                    item[0].Attributes = Pairs(names.Where(changed.Contains), after);
+                    item[0].Attributes = Pairs(names.Where(n => changed.Contains(n) || n == "Eic_ObjectType"), after);
                     var updated = new AttributeMonitorUpdateEvent { MonitorId = monitorId, Interactions = item };
                     Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_AttributeMonitorUpdate, w => updated.SendTo(null, w));
                 }

@@ -10,6 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Making calls, interactions by id and their attributes against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsCallTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;
@@ -17,6 +18,12 @@ namespace PELMEDEX.Tests.Part002
         public InteractionsCallTests(StandInFixture fixture)
         {
             _Fixture = fixture;
+        }
+
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
         }
 
         private IceLib.Connection.Session Connect(string user, string station)
@@ -51,7 +58,7 @@ namespace PELMEDEX.Tests.Part002
 
                 var async = new List<Interaction>();
                 manager.MakeCallAsync(new CallInteractionParameters("7003", CallMadeStage.Completed), (s, e) => { lock (async) async.Add(e.Interaction); }, null);
-                Assert.True(StandInFixture.WaitFor(() => { lock (async) return async.Count == 1; }));
+                Assert.True(Eventually(() => { lock (async) return async.Count == 1; }));
                 Assert.Equal("Carol Stand-In", async[0].GetStringAttribute(InteractionAttributeName.RemoteName));
 
                 var refused = Assert.Throws<MakeCallException>(() => manager.MakeCall(new CallInteractionParameters("nobody", CallMadeStage.Completed)));
@@ -74,10 +81,11 @@ namespace PELMEDEX.Tests.Part002
                 Assert.IsType<CallInteraction>(interaction);
                 Assert.Equal("Pat Customer", interaction.GetStringAttribute(InteractionAttributeName.RemoteName));
 
-                Interaction fromAsync = null;
-                manager.CreateInteractionAsync(new InteractionId(900002), (s, e) => fromAsync = e.Interaction, null);
-                Assert.True(StandInFixture.WaitFor(() => fromAsync != null));
-                Assert.IsType<CallInteraction>(fromAsync);
+                InteractionCompletedEventArgs fromAsync = null;
+                manager.CreateInteractionAsync(new InteractionId(900002), (s, e) => fromAsync = e, null);
+                Assert.True(Eventually(() => fromAsync != null));
+                Assert.Null(fromAsync.Error);
+                Assert.IsType<CallInteraction>(fromAsync.Interaction);
 
                 Assert.ThrowsAny<IceLibException>(() => manager.CreateInteraction(new InteractionId(123)).GetStringAttribute(InteractionAttributeName.RemoteName));
             }
@@ -97,11 +105,11 @@ namespace PELMEDEX.Tests.Part002
 
                 var other = InteractionsManager.GetInstance(dave).CreateInteraction(new InteractionId(900001));
                 other.SetRemoteName("Pat Q. Customer");
-                Assert.True(StandInFixture.WaitFor(() => watched.RemoteName == "Pat Q. Customer"));
+                Assert.True(Eventually(() => watched.RemoteName == "Pat Q. Customer"));
                 other.SetStringAttributes(new Dictionary<string, string> { { "Custom_Priority", "high" }, { "Custom_Region", "north" } });
-                Assert.True(StandInFixture.WaitFor(() => watched.GetWatchedStringAttribute("Custom_Priority") == "high"));
+                Assert.True(Eventually(() => watched.GetWatchedStringAttribute("Custom_Priority") == "high"));
                 other.SetAccountCodeId("ACC-7");
-                Assert.True(StandInFixture.WaitFor(() => watched.AccountCodeId == "ACC-7"));
+                Assert.True(Eventually(() => watched.AccountCodeId == "ACC-7"));
                 lock (changed)
                 {
                     Assert.Contains(InteractionAttributeName.RemoteName, changed);

@@ -10,6 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Part002
 {
     /// <summary>Consult transfers, conferences, connections, number details, wrap-up and auto-answer against the stand-in.</summary>
+    [Collection("Part002 interactions")]
     public class InteractionsTransferTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;
@@ -17,6 +18,12 @@ namespace PELMEDEX.Tests.Part002
         public InteractionsTransferTests(StandInFixture fixture)
         {
             _Fixture = fixture;
+        }
+
+        /// <summary>Events come on other threads; a loaded machine may take a while.</summary>
+        private static bool Eventually(Func<bool> condition)
+        {
+            return StandInFixture.WaitFor(condition, 15000);
         }
 
         private IceLib.Connection.Session Alice()
@@ -40,24 +47,30 @@ namespace PELMEDEX.Tests.Part002
                 var caller = Outside(manager, "3175550111");
                 var consult = manager.MakeConsultTransfer(new ConsultTransferParameters("bob", caller.InteractionId));
                 Assert.Equal(ConsultTransferParticipants.Agent | ConsultTransferParticipants.Consult, consult.SpeakingTo);
-                Assert.True(StandInFixture.WaitFor(() => caller.State == InteractionState.Held));
+                Assert.True(Eventually(() => caller.State == InteractionState.Held));
                 Assert.Equal(consult.ConsultInteractionId, caller.ConsultCallId);
 
                 int speakersChanged = 0;
                 consult.SpeakersChanged += (s, e) => speakersChanged++;
                 consult.ChangeSpeakers(ConsultTransferParticipants.Agent | ConsultTransferParticipants.Caller);
-                Assert.True(StandInFixture.WaitFor(() => caller.State == InteractionState.Connected));
+                Assert.True(Eventually(() => caller.State == InteractionState.Connected));
                 Assert.Equal(1, speakersChanged);
+                var consultShown = manager.CreateInteraction(consult.ConsultInteractionId);
+                Interaction morphedTo = null;
+                consultShown.Morphed += (s, e) => morphedTo = e.Interaction;
+                consultShown.StartWatching(new[] { InteractionAttributeName.State });
                 consult.Conclude();
-                Assert.True(StandInFixture.WaitFor(() => caller.UserQueueNames.SequenceEqual(new[] { "bob" }) && caller.State == InteractionState.Alerting));
+                Assert.True(Eventually(() => caller.UserQueueNames.SequenceEqual(new[] { "bob" }) && caller.State == InteractionState.Alerting));
+                Assert.True(Eventually(() => morphedTo != null && consultShown.IsDisconnected));
+                Assert.Equal(caller.InteractionId, morphedTo.InteractionId);
 
                 var second = Outside(manager, "3175550112");
                 var cancelled = manager.MakeConsultTransfer(new ConsultTransferParameters("carol", second.InteractionId));
                 var consultCallShown = manager.CreateInteraction(cancelled.ConsultInteractionId);
                 consultCallShown.StartWatching(new[] { InteractionAttributeName.State });
                 cancelled.Cancel();
-                Assert.True(StandInFixture.WaitFor(() => consultCallShown.IsDisconnected));
-                Assert.True(StandInFixture.WaitFor(() => second.State == InteractionState.Connected && second.ConsultCallId == null));
+                Assert.True(Eventually(() => consultCallShown.IsDisconnected));
+                Assert.True(Eventually(() => second.State == InteractionState.Connected && second.ConsultCallId == null));
                 Assert.ThrowsAny<IceLibException>(() => manager.MakeConsultTransfer(new ConsultTransferParameters("bob", new InteractionId(42))));
 
                 var consultCall = manager.ConsultMakeCall("carol", CallMadeStage.Completed);
@@ -76,7 +89,7 @@ namespace PELMEDEX.Tests.Part002
                 var second = Outside(manager, "3175550122");
                 var conference = manager.MakeNewConference(new[] { first, second });
                 Assert.NotEqual(0, conference.ConferenceId.Id);
-                Assert.True(StandInFixture.WaitFor(() => first.GetWatchedStringAttribute("Eic_ConferenceId") == conference.ConferenceId.Id.ToString()));
+                Assert.True(Eventually(() => first.GetWatchedStringAttribute("Eic_ConferenceId") == conference.ConferenceId.Id.ToString()));
 
                 conference.AddParties(new[] { Outside(manager, "3175550123") });
                 var invited = conference.InviteParty(new InvitePartyParameters("bob"));
@@ -122,7 +135,7 @@ namespace PELMEDEX.Tests.Part002
                 var answered = new List<Interaction>();
                 InteractionsManager.GetInstance(dave).InteractionAutoAnswered += (s, e) => { lock (answered) answered.Add(e.Interaction); };
                 manager.MakeCall(new CallInteractionParameters("dave", CallMadeStage.Completed));
-                Assert.True(StandInFixture.WaitFor(() => { lock (answered) return answered.Count == 1; }));
+                Assert.True(Eventually(() => { lock (answered) return answered.Count == 1; }));
                 Assert.Equal("C", answered[0].GetStringAttribute(InteractionAttributeName.State));
             }
         }
