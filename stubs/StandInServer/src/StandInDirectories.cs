@@ -1,6 +1,7 @@
 // Part of the stand-in for the Interaction Center server: the directories of a session's
 // DirectoriesManager. It answers the directory list with its schemas (and the groups still
-// loading), the speed dial and tracker directory requests, the row queries of a whole directory
+// loading), the speed dial and tracker directory requests (a tracker directory lists the tracker's
+// individuals of StandInTracker.cs that pass its filter), the row queries of a whole directory
 // (with the hash check against the client's local cache), the contact edits (by each contact's
 // rights), speed dial links and refreshes, and the filtered, sorted and paged views. Its state comes
 // from directories.txt; the requests change it, and the sessions that watch the list, a directory
@@ -153,16 +154,8 @@ namespace PELMEDEX.StandIn
                         break;
                     case "contact":
                     {
-                        var contact = new StandInContact { Id = fields[2].Trim() };
-                        foreach (string pair in fields.Skip(3))
-                        {
-                            int equals = pair.IndexOf('=');
-                            var property = DirProperty(pair.Substring(0, equals));
-                            string value = pair.Substring(equals + 1);
-                            contact.Fields[ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(property)] = property == ContactProperty.AccessRights
-                                ? DirParseRights(value).ToString(CultureInfo.InvariantCulture) : value;
-                        }
-                        DirFind(fields[1].Trim()).Contacts.Add(contact);
+                        var pairs = fields.Skip(3).Select(pair => new KeyValuePair<string, string>(pair.Substring(0, pair.IndexOf('=')), pair.Substring(pair.IndexOf('=') + 1)));
+                        DirFind(fields[1].Trim()).Contacts.Add(DirContact(fields[2].Trim(), pairs));
                         break;
                     }
                     case "link":
@@ -178,6 +171,37 @@ namespace PELMEDEX.StandIn
                     default:
                         throw new InvalidDataException("Unknown line in " + file + ": " + line);
                 }
+            }
+        }
+
+        /// <summary>A contact from its fields by property name (AccessRights a comma list of right names).</summary>
+        private static StandInContact DirContact(string id, IEnumerable<KeyValuePair<string, string>> pairs)
+        {
+            var contact = new StandInContact { Id = id };
+            foreach (var pair in pairs)
+            {
+                var property = DirProperty(pair.Key);
+                contact.Fields[ContactDirectoryCacheImpl.DirectoryContactPropertyToInt(property)] = property == ContactProperty.AccessRights
+                    ? DirParseRights(pair.Value).ToString(CultureInfo.InvariantCulture) : pair.Value;
+            }
+            return contact;
+        }
+
+        /// <summary>
+        /// A tracker directory lists the tracker's individuals that pass its settings and
+        /// attributes (StandInTracker.cs), each with its TrackerData; the changes since the last
+        /// draw are queued for the directory's watchers (none when events is null).
+        /// </summary>
+        private void DirDrawTracker(StandInDirectory directory, List<Action> events, bool refresh)
+        {
+            var before = directory.Contacts.Select(c => c.Copy()).ToList();
+            directory.Contacts = TrackerDirectoryIndividuals(directory.TrackerSettings, directory.TrackerAttributes, directory.Owner).Select(i => DirContact(i.Key, i.Value)).ToList();
+            if (events != null)
+            {
+                var added = directory.Contacts.Where(c => !before.Any(b => b.Id == c.Id)).ToList();
+                var changed = directory.Contacts.Where(c => before.Any(b => b.Id == c.Id && !b.Fields.SequenceEqual(c.Fields))).ToList();
+                var removed = before.Where(b => !directory.Contacts.Any(c => c.Id == b.Id)).ToList();
+                DirTellContacts(events, directory, before, added, changed, removed, refresh);
             }
         }
 
@@ -306,10 +330,11 @@ namespace PELMEDEX.StandIn
                         IsPrivate = true,
                         Owner = connection.User.Id,
                         Rights = _DirRights["Read"],
-                        SchemaId = _DirSchemas.Select(s => s.Key).FirstOrDefault(),
+                        SchemaId = _DirSchemas.Any(s => s.Key == "Tracker") ? "Tracker" : _DirSchemas.Select(s => s.Key).FirstOrDefault(),
                         TrackerSettings = DirReadPairs(reader),
                         TrackerAttributes = DirReadPairs(reader)
                     };
+                    DirDrawTracker(directory, null, false);
                     _Directories.Add(directory);
                     Error.Success.SendTo(null, writer);
                     writer.Write(directory.Id);
@@ -331,6 +356,7 @@ namespace PELMEDEX.StandIn
                     {
                         directory.TrackerSettings = DirReadPairs(reader);
                         directory.TrackerAttributes = DirReadPairs(reader);
+                        DirDrawTracker(directory, events, false);
                     }
                     if (name.Length > 0)
                     {
@@ -408,8 +434,15 @@ namespace PELMEDEX.StandIn
                     {
                         return refused;
                     }
-                    // A speed dial entry takes up the current fields of the contact it links; one
-                    // whose contact is gone leaves. Other directories are their own source.
+                    // A tracker directory is drawn anew from the tracker. A speed dial entry takes up
+                    // the current fields of the contact it links; one whose contact is gone leaves.
+                    // Other directories are their own source.
+                    if (directory.Category == DirCategoryTracker)
+                    {
+                        DirDrawTracker(directory, events, true);
+                        Error.Success.SendTo(null, writer);
+                        return null;
+                    }
                     var before = directory.Contacts.Select(c => c.Copy()).ToList();
                     var changed = new List<StandInContact>();
                     var removed = new List<StandInContact>();

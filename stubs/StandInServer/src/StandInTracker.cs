@@ -7,13 +7,15 @@
 // and the searches. Its tables come from tracker.txt beside server.txt, and the procedures change
 // them. Parameters and row sets are positional, in the order the library's callers use. It also
 // answers TrackerInteraction's request 431, which sets the multipart account code of an interaction
-// of part 002's store (Eic_MultipartAccountCode) and puts it first in the user's most recent ones.
+// of part 002's store (Eic_MultipartAccountCode) and puts it first in the user's most recent ones,
+// and gives the tracker directories of StandInDirectories.cs their individuals with their TrackerData.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Internal;
@@ -1439,6 +1441,105 @@ namespace PELMEDEX.StandIn
                 }
             }
             return new ProcedureResult();
+        }
+
+        /// <summary>
+        /// The individuals that a tracker directory lists (StandInDirectories.cs), in table order:
+        /// the active ones, other than an organization's or location's unknown individual, that
+        /// pass its settings (OrganizationID, LocationID, Department, TypeID, and
+        /// Address{address type id}City, State, Zip or Country) and its attributes (attribute type
+        /// id to value); private ones only for the directory's owner. Each comes as its id and its
+        /// contact fields by property name, TrackerData the XML that TrackerContactEntry reads.
+        /// </summary>
+        private List<KeyValuePair<string, Dictionary<string, string>>> TrackerDirectoryIndividuals(IDictionary<string, string> settings, IDictionary<string, string> attributes, string owner)
+        {
+            var listed = new List<KeyValuePair<string, Dictionary<string, string>>>();
+            lock (_TrackerLock)
+            {
+                foreach (string[] r in _TrackerTables["individual"].Rows)
+                {
+                    bool unknown = _TrackerTables["organization"].Rows.Concat(_TrackerTables["location"].Rows).Any(o => TrackerSame(o[10], r[0]));
+                    if (r[16] != "1" || unknown || (r[17] == "1" && !TrackerSame(r[21], owner))
+                        || !settings.All(s => TrackerDirectorySettingMatches(r, s.Key, s.Value))
+                        || !attributes.All(a => _TrackerTables["attribute"].Rows.Any(t => t[0] == "indiv" && TrackerSame(t[1], r[0]) && TrackerSame(t[2], a.Key) && TrackerSame(t[3], a.Value))))
+                    {
+                        continue;
+                    }
+                    var fields = new Dictionary<string, string>
+                    {
+                        { "FirstName", r[4] }, { "LastName", r[3] }, { "Department", r[6] }, { "Company", r[7] }, { "Title", r[8] }, { "UserId", r[20] },
+                        { "BusinessPhone", TrackerConnectionOfType(r[0], "Phone") }, { "BusinessEmail", TrackerConnectionOfType(r[0], "E-mail") },
+                        { "AccessRights", "Read" }, { "TrackerData", TrackerDataXml(r[0]) }
+                    };
+                    listed.Add(new KeyValuePair<string, Dictionary<string, string>>(r[0], fields.Where(f => !string.IsNullOrEmpty(f.Value)).ToDictionary(f => f.Key, f => f.Value)));
+                }
+            }
+            return listed;
+        }
+
+        private bool TrackerDirectorySettingMatches(string[] r, string key, string value)
+        {
+            switch (key)
+            {
+                case "OrganizationID": return TrackerSame(r[15], value);
+                case "LocationID": return TrackerSame(r[18], value);
+                case "Department": return TrackerSame(r[6], value);
+                case "TypeID": return TrackerSame(r[1], value);
+            }
+            // Address{address type id}City, State, Zip or Country: an address of that type with that value.
+            int field = key.StartsWith("Address", StringComparison.Ordinal)
+                ? Array.FindIndex(TrackerAddressKeys, k => k != "Address" && key.EndsWith(k, StringComparison.Ordinal) && key.Length > 7 + k.Length) : -1;
+            if (field < 0)
+            {
+                return false;
+            }
+            string type = key.Substring(7, key.Length - 7 - TrackerAddressKeys[field].Length);
+            return _TrackerTables["indivaddress"].Rows.Any(a => TrackerSame(a[2], r[0]) && TrackerSame(a[1], type) && TrackerSame(a[3 + field], value));
+        }
+
+        /// <summary>
+        /// An individual's TrackerData: a row for each address (Type Address), interaction
+        /// address (Type Connection, its insert time in UTC as yyyyMMddHHmmssZ) and attribute
+        /// (Type Attribute), Type first; NULL fields are left out.
+        /// </summary>
+        private string TrackerDataXml(string individualId)
+        {
+            var data = new XElement("TrackerData");
+            foreach (string[] a in _TrackerTables["indivaddress"].Rows.Where(a => TrackerSame(a[2], individualId)))
+            {
+                data.Add(TrackerDataRow("Address", "IndivID", a[2], "StreetAddress", a[3], "City", a[4], "State", a[5], "Zip", a[6], "Country", a[7],
+                    "TypeID", a[1], "IsDefault", TrackerDataFlag(a[8]), "AddrInstID", a[0], "Version", a[10]));
+            }
+            foreach (string[] c in _TrackerTables["indivconnection"].Rows.Where(c => TrackerSame(c[1], individualId)))
+            {
+                DateTime inserted;
+                data.Add(TrackerDataRow("Connection", "IndivID", c[1], "Value", c[4], "TypeID", c[2], "SubTypeID", c[3], "IsDefault", TrackerDataFlag(c[5]),
+                    "InsertDate", DateTime.TryParse(c[6], CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out inserted) ? inserted.ToUniversalTime().ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "Z" : null,
+                    "Version", c[7]));
+            }
+            foreach (string[] t in _TrackerTables["attribute"].Rows.Where(t => t[0] == "indiv" && TrackerSame(t[1], individualId)))
+            {
+                data.Add(TrackerDataRow("Attribute", "TypeID", t[2], "FldVal", t[3], "Version", t[4]));
+            }
+            return data.ToString(SaveOptions.DisableFormatting);
+        }
+
+        private static XElement TrackerDataRow(string type, params string[] pairs)
+        {
+            var row = new XElement("row", new XAttribute("Type", type));
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                if (pairs[i + 1] != null)
+                {
+                    row.Add(new XAttribute(pairs[i], pairs[i + 1]));
+                }
+            }
+            return row;
+        }
+
+        private static string TrackerDataFlag(string flag)
+        {
+            return flag == null ? null : flag == "1" ? "True" : "False";
         }
     }
 }
