@@ -689,7 +689,8 @@ namespace PELMEDEX.StandIn
         /// <summary>
         /// The MD5 of the rows as the client hashes its cached rows: for each row "key:" and its id,
         /// then "/f:bit=value" for each field set (by bit number; the index field and empty values
-        /// left out), in UTF-16; as hex.
+        /// left out), in UTF-16; as hex. A row's TrackerData counts too: the client keeps it out of
+        /// its fields and its file, so cached tracker rows never match and come anew.
         /// </summary>
         private static string DirHash(StandInDirectory directory, List<StandInContact> rows)
         {
@@ -706,7 +707,7 @@ namespace PELMEDEX.StandIn
                     foreach (var field in row.Fields)
                     {
                         var property = ContactDirectoryCacheImpl.IntToDirectoryContactProperty(DirCategory(directory), field.Key);
-                        if (field.Key != DirIndexField && field.Value.Length > 0 && property != ContactProperty.None && property != ContactProperty.TrackerData)
+                        if (field.Key != DirIndexField && field.Value.Length > 0 && property != ContactProperty.None)
                         {
                             line.AppendFormat(CultureInfo.InvariantCulture, "/f:{0}={1}", BitHelper.GetMSB(field.Key), field.Value);
                         }
