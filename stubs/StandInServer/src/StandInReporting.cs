@@ -175,17 +175,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadReporting(string file)
         {
-            if (!File.Exists(file))
+            foreach (string[] fields in DataLines(file))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(file))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 string kindName = fields[0].Trim();
                 StandInReportingKind kind;
                 if (kindName == "source")
@@ -211,7 +202,7 @@ namespace PELMEDEX.StandIn
                 }
                 else
                 {
-                    throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                    throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", fields));
                 }
             }
         }

@@ -267,21 +267,12 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadTracker(string trackerFile)
         {
-            if (!File.Exists(trackerFile))
+            foreach (string[] fields in DataLines(trackerFile))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(trackerFile))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 TrackerTable table;
                 if (!_TrackerTables.TryGetValue(fields[0].Trim(), out table) || fields.Length - 1 != table.Fields)
                 {
-                    throw new InvalidDataException("Unknown line in " + trackerFile + ": " + line);
+                    throw new InvalidDataException("Unknown line in " + trackerFile + ": " + string.Join("|", fields));
                 }
                 table.Rows.Add(fields.Skip(1).Select(f => f.Length == 0 ? null : f).ToArray());
             }
