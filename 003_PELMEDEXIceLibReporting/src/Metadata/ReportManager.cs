@@ -875,12 +875,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             if (transactionData.ResultSet.Tables[0].Rows.Count > 0)
                             {
                                 // After a successful add, the last modified date is read from row
-                                // 33, column 3 of the first result table, and the version from row
-                                // 31, column 3. When the date cell is empty, the local time taken
-                                // just before is kept.
-                                if (transactionData.ResultSet.Tables[0].Rows[33][3].ToString().Length > 0)
+                                // 36 (its output parameter), column 3 of the first result table, and
+                                // the version from row 31, column 3. When the date cell is empty, the
+                                // local time taken just before is kept.
+                                if (transactionData.ResultSet.Tables[0].Rows[36][3].ToString().Length > 0)
                                 {
-                                    lastModifiedDate = Utilities.ExtractDateTime(transactionData, 0, 33, 3, String.Empty, _TransactionClient, TraceTopics.Reporting);
+                                    lastModifiedDate = Utilities.ExtractDateTime(transactionData, 0, 36, 3, String.Empty, _TransactionClient, TraceTopics.Reporting);
                                 }
                                 version = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[31][3]);
                             }
