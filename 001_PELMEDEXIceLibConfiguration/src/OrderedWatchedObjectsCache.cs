@@ -726,12 +726,24 @@ namespace PELMEDEX.IceLib.Configuration
 			Guard.ArgumentNotNull(updated, "updated");
 			Guard.ArgumentNotNull(removed, "removed");
 			var localUpdatedObjects = new Dictionary<TObjectEntry, ReadOnlyCollection<TPropertyEnum>>();
+			var notifyAdds = new Dictionary<IConfigurationWatcher<TObjectEntry, TPropertyEnum>, ReadOnlyCollection<TObjectEntry>>();
 			var notifyUpdates = new Dictionary<IConfigurationWatcher<TObjectEntry, TPropertyEnum>, IDictionary<TObjectEntry, ReadOnlyCollection<TPropertyEnum>>>();
 			var notifyRemoves = new Dictionary<IConfigurationWatcher<TObjectEntry, TPropertyEnum>, ReadOnlyCollection<TObjectEntry>>();
 			lock (_SyncRoot)
 			{
 				foreach (var watchDetails in _Watchers)
 				{
+					// Objects new to the cache join every watcher's list, as the server sends them
+					// to each session that watches their type.
+					foreach (TObjectEntry addedObject in added)
+					{
+						TObjectHelper addedHelper;
+						if (_CachedObjects.TryGet(addedObject.CacheData.Id.Id, out addedHelper))
+						{
+							watchDetails.Value.AddMatchingObject(addedObject.CacheData.Id.Id, addedHelper);
+						}
+					}
+
 					localUpdatedObjects.Clear();
 					// Selects only objects this watcher already holds. A changed object the
 					// watcher never matched produces no notification for it.
@@ -757,6 +769,10 @@ namespace PELMEDEX.IceLib.Configuration
 															 select removedObject;
 
 					var key = watchDetails.Key;
+					if (added.Any())
+					{
+						notifyAdds[key] = added.ToList().AsReadOnly();
+					}
 					if (localUpdatedObjects.Count > 0)
 					{
 						// Copied because localUpdatedObjects is cleared and reused for the next
@@ -776,8 +792,12 @@ namespace PELMEDEX.IceLib.Configuration
 			}
 
 			// Callbacks are raised after the lock is released, so a watcher that calls back into
-			// this cache from its handler cannot deadlock on _SyncRoot. Change notifications all
-			// go out before any removal notifications.
+			// this cache from its handler cannot deadlock on _SyncRoot. Additions go out first,
+			// then changes, then removals.
+			foreach (var add in notifyAdds)
+			{
+				add.Key.OnConfigurationObjectsAdded(add.Value);
+			}
 			foreach (var update in notifyUpdates)
 			{
 				update.Key.OnConfigurationObjectsChanged(update.Value);

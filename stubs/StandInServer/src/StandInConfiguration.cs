@@ -522,7 +522,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// The events for the sessions that watch an object's type: an added object goes to each
-        /// of them, a changed or removed one to those that watch its id, with the watched properties.
+        /// of them and joins their watched ids, a changed or removed one goes to those that watch
+        /// its id, with the watched properties.
         /// </summary>
         private List<Action> TellConfigurationWatchers(string type, StandInConfigurationObject item, int eventId)
         {
@@ -535,6 +536,10 @@ namespace PELMEDEX.StandIn
                     if (!watcher.ConfigurationWatches.TryGetValue(type, out watch) || (eventId != InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded && !watch.Ids.Contains(item.Id)))
                     {
                         continue;
+                    }
+                    if (eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded)
+                    {
+                        watch.Ids.Add(item.Id);
                     }
                 }
                 var element = ConfigurationObjectXml(type, item, eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new string[0] : (ICollection<string>)watch.Attributes.ToList(), null);
@@ -549,9 +554,10 @@ namespace PELMEDEX.StandIn
         /// <summary>
         /// The events for the sessions that watch one of part 003's report metadata lists
         /// (ReportCategory, ...) when a reporting procedure adds, changes or removes a row: an added
-        /// row goes to each of them, a changed or removed one to those that watch its id. The
-        /// object's element is named as its admin type, as ConfigurationRegistry registers these
-        /// types, and holds each watched property that value gives (null for none).
+        /// row goes to each of them and joins their watched ids, a changed or removed one to those
+        /// that watch its id. The object's element is named as its admin type, as
+        /// ConfigurationRegistry registers these types, and holds each watched property that value
+        /// gives (null for none).
         /// </summary>
         private List<Action> TellReportingWatchers(InternalAdminObjectType adminType, string id, string displayName, Func<string, string> value, int eventId)
         {
@@ -566,6 +572,10 @@ namespace PELMEDEX.StandIn
                     if (!watcher.ConfigurationWatches.TryGetValue(type, out watch) || (eventId != InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded && !watch.Ids.Contains(id)))
                     {
                         continue;
+                    }
+                    if (eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded)
+                    {
+                        watch.Ids.Add(id);
                     }
                     attributes = eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new List<string>() : watch.Attributes.ToList();
                 }

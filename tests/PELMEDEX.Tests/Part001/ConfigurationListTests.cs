@@ -80,6 +80,25 @@ namespace PELMEDEX.Tests.Part001
                 Assert.True(StandInFixture.WaitFor(() => changes != null));
                 Assert.Equal("8102", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Support").Extension.Value);
 
+                // A workgroup that bob creates joins alice's list, and its later edits reach her too.
+                ConfigurationWatchEventArgs<WorkgroupConfiguration> added = null;
+                watched.ConfigurationObjectsAdded += (s, e) => added = e;
+                var training = editable.CreateObject();
+                training.PrepareForEdit();
+                training.SetConfigurationId("Training");
+                training.Extension.Value = "8103";
+                training.Commit();
+                Assert.True(StandInFixture.WaitFor(() => added != null));
+                Assert.Equal("Training", added.ObjectsAffected.Single().ConfigurationId.Id);
+                Assert.Equal("8103", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Training").Extension.Value);
+                changes = null;
+                training.PrepareForEdit();
+                training.Extension.Value = "8104";
+                training.Commit();
+                Assert.True(StandInFixture.WaitFor(() => changes != null));
+                Assert.Equal("8104", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Training").Extension.Value);
+                training.Delete();
+
                 watched.ChangeWatchQuerySettings(watched.CreateQuerySettings().SetFilterDefinition(WorkgroupConfiguration.Property.Id, "Support", FilterMatchType.Exact));
                 Assert.Equal("Support", watched.GetConfigurationList().Single().ConfigurationId.Id);
                 watched.RefreshWatch();

@@ -104,19 +104,23 @@ namespace PELMEDEX.Tests.Part003
             using (var watching = _Fixture.Connect("alice", "alice-secret"))
             using (var editing = _Fixture.Connect("bob", "bob-secret"))
             {
+                var watched = new ReportCategoryConfigurationList(ConfigurationManager.GetInstance(watching));
+                ConfigurationWatchEventArgs<ReportCategoryConfiguration> added = null;
+                ConfigurationObjectChangesEventArgs<ReportCategoryConfiguration, ReportCategoryConfiguration.Property> changes = null;
+                ConfigurationWatchEventArgs<ReportCategoryConfiguration> removed = null;
+                watched.ConfigurationObjectsAdded += (s, e) => added = e;
+                watched.ConfigurationObjectsChanged += (s, e) => changes = e;
+                watched.ConfigurationObjectsRemoved += (s, e) => removed = e;
+                watched.StartWatching(watched.CreateQuerySettings().SetPropertiesToRetrieve(ReportCategoryConfiguration.Property.Name, ReportCategoryConfiguration.Property.Description));
+                Assert.True(_Fixture.Server.WatchesConfiguration("alice", "reportCategory"));
+
                 var categories = new ReportCategoryConfigurationList(ConfigurationManager.GetInstance(editing));
                 var created = New(categories);
                 created.Name.Value = "Surveys";
                 created.License.Value = "_NO_LICENSE_REQUIRED_";
                 created.Commit();
-
-                var watched = new ReportCategoryConfigurationList(ConfigurationManager.GetInstance(watching));
-                ConfigurationObjectChangesEventArgs<ReportCategoryConfiguration, ReportCategoryConfiguration.Property> changes = null;
-                ConfigurationWatchEventArgs<ReportCategoryConfiguration> removed = null;
-                watched.ConfigurationObjectsChanged += (s, e) => changes = e;
-                watched.ConfigurationObjectsRemoved += (s, e) => removed = e;
-                watched.StartWatching(watched.CreateQuerySettings().SetPropertiesToRetrieve(ReportCategoryConfiguration.Property.Name, ReportCategoryConfiguration.Property.Description));
-                Assert.True(_Fixture.Server.WatchesConfiguration("alice", "reportCategory"));
+                Assert.True(StandInFixture.WaitFor(() => added != null));
+                Assert.Equal("Surveys", added.ObjectsAffected.Single().Name.Value);
 
                 var surveys = Listed(categories).Single(c => c.Name.Value == "Surveys");
                 surveys.PrepareForEdit();
