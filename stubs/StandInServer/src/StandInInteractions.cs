@@ -30,7 +30,9 @@
 // All of them take the store's lock (_InteractionLock) themselves; events to the session whose
 // request is being answered in this file go out after the reply. A call to a user's id, station or
 // queue alerts in that user's queue (peer of the caller's call), to a workgroup in its queue;
-// request 429 (a callback's call) is answered here too.
+// request 429 (a callback's call) is answered here too. It lists the features of a current server
+// (server.txt): a call made for a callback is linked to it (Eic_CallbackAssociatedCallId) here,
+// and a change of a queue's columns that adds none lists no contents.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -804,6 +806,11 @@ namespace PELMEDEX.StandIn
                 WriteCallFailure(writer, error);
                 return;
             }
+            if (callbackId != 0)
+            {
+                // The server lists CallbackImprovements: it links the callback to its call itself.
+                SetAttributes(callbackId, new Dictionary<string, string> { { "Eic_CallbackAssociatedCallId", call.Id.ToString(CultureInfo.InvariantCulture) } });
+            }
             Error.Success.SendTo(null, writer);
             writer.Write(call.Id);
         }
@@ -888,13 +895,14 @@ namespace PELMEDEX.StandIn
             response.SendTo(null, writer);
         }
 
-        /// <summary>Request 42: the queue's new columns; the reply lists its interactions with them.</summary>
+        /// <summary>Request 42: the queue's new columns; the reply lists its interactions with them when a column is added.</summary>
         private void ChangeQueueColumns(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
             var change = new QueueChangeColsRequest();
             change.ReadFrom(null, reader);
             string queue = change.QueueToChangeColumns.Name;
             var names = QueueColumns(change.QueueToChangeColumns);
+            bool added;
             lock (connection.QueueWatches)
             {
                 if (!connection.QueueWatches.ContainsKey(queue))
@@ -902,9 +910,16 @@ namespace PELMEDEX.StandIn
                     new QueueChangeColsResponse { Error = Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_QUEUE, "The queue is not watched: " + queue) }.SendTo(null, writer);
                     return;
                 }
+                added = names.Except(connection.QueueWatches[queue], StringComparer.OrdinalIgnoreCase).Any();
                 connection.QueueWatches[queue] = names;
             }
-            new QueueChangeColsResponse { Interactions = Contents(queue, names), ConferenceItems = new List<QueueContentsConferenceItemAttributes>() }.SendTo(null, writer);
+            // The server lists CategorizedQueueContentsChangedMessaging: when no column is added,
+            // the session has every value it watches and the reply lists nothing.
+            new QueueChangeColsResponse
+            {
+                Interactions = added ? Contents(queue, names) : new List<InteractionContent>(),
+                ConferenceItems = new List<QueueContentsConferenceItemAttributes>()
+            }.SendTo(null, writer);
         }
 
         /// <summary>Request 43: queue and keys; the reply is a count, then each interaction's type, id and attributes.</summary>

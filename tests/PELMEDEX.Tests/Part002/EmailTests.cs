@@ -40,6 +40,7 @@ namespace PELMEDEX.Tests.Part002
                 var photo = new MemoryStream();
                 email.DownloadFileAttachment(content.FileAttachments.Single(), photo);
                 Assert.Equal("A photo of the damaged box.", Encoding.UTF8.GetString(photo.ToArray()));
+                Assert.Null(_Fixture.Server.GetFile("PersonalStorage/carol/photo.txt")); // over HTTP, with no copy in personal storage
                 Assert.Equal("The first box was late.", email.DownloadMessageAttachment(content.MessageAttachments.Single()).Body);
 
                 var resolver = new EmailResolver(manager);

@@ -40,12 +40,13 @@ namespace PELMEDEX.Tests.Part002
             {
                 var manager = InteractionsManager.GetInstance(alice);
                 var callback = manager.MakeCallbackInteraction(new CallbackInteractionParameters("User Queue:alice", "3175550100", "Call me back", new Dictionary<string, string>()));
-                callback.StartWatching(new[] { CallbackInteractionAttributeName.CallbackPhone, CallbackInteractionAttributeName.CallbackCompletion });
+                callback.StartWatching(new[] { CallbackInteractionAttributeName.CallbackPhone, CallbackInteractionAttributeName.CallbackCompletion, CallbackInteractionAttributeName.CallbackAssociatedCallId });
                 Assert.Equal("3175550100", callback.CallbackPhone);
                 Assert.Equal(CallbackCompletion.None, callback.CallbackCompletion);
 
                 var call = callback.MakeCallbackCall(new CallInteractionParameters("3175550100"));
                 Assert.IsType<CallInteraction>(call);
+                Assert.True(StandInFixture.WaitFor(() => callback.CallbackAssociatedCallId != null && callback.CallbackAssociatedCallId.Id == call.InteractionId.Id));
                 callback.SetCompletion(true);
                 Assert.True(StandInFixture.WaitFor(() => callback.CallbackCompletion == CallbackCompletion.Success));
 

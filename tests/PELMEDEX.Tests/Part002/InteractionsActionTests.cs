@@ -158,6 +158,7 @@ namespace PELMEDEX.Tests.Part002
                 Assert.True(Eventually(() => second.State == InteractionState.Connected));
 
                 var third = Call(alice, bob, "bob")[1];
+                Assert.True((third.Capabilities & InteractionCapabilities.TransferToVoicemail) != 0);
                 third.TransferToVoicemail("carol");
                 Assert.True(Eventually(() => third.State == InteractionState.Messaging));
                 Assert.Equal("carol", third.GetStringAttribute("Eic_VoicemailTarget"));

@@ -50,6 +50,10 @@ namespace PELMEDEX.Tests.Part002
 
                 queue.ChangeWatchedAttributes(new[] { InteractionAttributeName.Notes }, new string[0], false);
                 Assert.True(queue.IsWatching(InteractionAttributeName.Notes));
+                // Dropping a column brings no values: the reply lists nothing and the contents stay.
+                queue.ChangeWatchedAttributes(new string[0], new[] { InteractionAttributeName.RemoteName }, false);
+                Assert.Same(incoming, queue.GetContents().Single());
+                lock (removed) Assert.Empty(removed);
                 incoming.Pickup();
                 Assert.True(Eventually(() => incoming.State == InteractionState.Connected));
                 Assert.True(Eventually(() => { lock (changed) return changed.Contains(InteractionAttributeName.State); }));
