@@ -10,8 +10,8 @@
 // 48 and 50, auto-answer 51, history 52, screen pops 53, alerting 54, attribute monitors 55 to 57,
 // wave play 95 and recording snippets 759; a session that watches an interaction that is routed
 // out of its user's queue gets event 49 (lost rights). It keeps no rights of queues or monitors,
-// so it sends no events 43 and 58, and conferences do not show in queues as conference items
-// (44 to 46).
+// so it sends no events 43 and 58. A conference's parties show in the queues that hold them as
+// conference items (44 to 46, and in a queue's contents), under the conference's lowest party there.
 //
 // The store, for the other part files (chat, e-mail, callbacks, work items, voicemail, tracker):
 //   StandInInteraction NewInteraction(string type, IDictionary<string, string> attributes, params string[] queues)
@@ -868,11 +868,56 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        private List<InteractionContent> Contents(string scopedName, List<string> names)
+        /// <summary>
+        /// The queue's interactions with the columns named: the parties of a conference (Eic_ConferenceId)
+        /// as conference items, the others as plain items.
+        /// </summary>
+        private List<InteractionContent> Contents(string scopedName, List<string> names, out List<QueueContentsConferenceItemAttributes> conferenceItems)
         {
+            var contents = new List<InteractionContent>();
+            conferenceItems = new List<QueueContentsConferenceItemAttributes>();
             lock (_InteractionLock)
             {
-                return InQueue(scopedName).Select(i => new InteractionContent { InteractionType = i.Type, WireId = i.Id, Attributes = Pairs(names, i.Attributes) }).ToList();
+                foreach (var i in InQueue(scopedName))
+                {
+                    uint conferenceId;
+                    uint parent = ConferenceParent(i.Id, i.Attributes, scopedName, out conferenceId);
+                    if (parent == 0)
+                    {
+                        contents.Add(new InteractionContent { InteractionType = i.Type, WireId = i.Id, Attributes = Pairs(names, i.Attributes) });
+                    }
+                    else
+                    {
+                        conferenceItems.Add(new QueueContentsConferenceItemAttributes { WireId = parent, ConferenceItemWireId = i.Id, ConferenceWireId = conferenceId, Attributes = Pairs(names, i.Attributes) });
+                    }
+                }
+            }
+            return contents;
+        }
+
+        /// <summary>
+        /// The parent in a queue of an interaction that is a conference's party (its lowest party
+        /// in the queue, counting the interaction as in it), with the conference's id; 0 when it is
+        /// in no conference.
+        /// </summary>
+        private uint ConferenceParent(uint id, IDictionary<string, string> attributes, string queue, out uint conferenceId)
+        {
+            conferenceId = 0;
+            string value;
+            uint conference;
+            if (!attributes.TryGetValue("Eic_ConferenceId", out value) || !uint.TryParse(value, NumberStyles.None, CultureInfo.InvariantCulture, out conference))
+            {
+                return 0;
+            }
+            lock (_InteractionLock)
+            {
+                KeyValuePair<string, List<uint>> parties;
+                if (!_Conferences.TryGetValue(conference, out parties))
+                {
+                    return 0;
+                }
+                conferenceId = conference;
+                return parties.Value.Concat(new[] { id }).Where(p => p == id || (_Interactions.ContainsKey(p) && _Interactions[p].Queues.Contains(queue))).Min();
             }
         }
 
@@ -889,8 +934,9 @@ namespace PELMEDEX.StandIn
             var response = new QueueStartWatchResponse { StartWatchResult = new QueueWatchResult { ResultCode = 0, ResultText = string.Empty } };
             if (start.GetContents)
             {
-                response.Interactions = Contents(start.Queue.Name, names);
-                response.ConferenceItems = new List<QueueContentsConferenceItemAttributes>();
+                List<QueueContentsConferenceItemAttributes> conferenceItems;
+                response.Interactions = Contents(start.Queue.Name, names, out conferenceItems);
+                response.ConferenceItems = conferenceItems;
             }
             response.SendTo(null, writer);
         }
@@ -915,14 +961,18 @@ namespace PELMEDEX.StandIn
             }
             // The server lists CategorizedQueueContentsChangedMessaging: when no column is added,
             // the session has every value it watches and the reply lists nothing.
+            var conferenceItems = new List<QueueContentsConferenceItemAttributes>();
             new QueueChangeColsResponse
             {
-                Interactions = added ? Contents(queue, names) : new List<InteractionContent>(),
-                ConferenceItems = new List<QueueContentsConferenceItemAttributes>()
+                Interactions = added ? Contents(queue, names, out conferenceItems) : new List<InteractionContent>(),
+                ConferenceItems = conferenceItems
             }.SendTo(null, writer);
         }
 
-        /// <summary>Request 43: queue and keys; the reply is a count, then each interaction's type, id and attributes.</summary>
+        /// <summary>
+        /// Request 43: queue and keys; the reply is a count, then each interaction's type, id and
+        /// attributes (the plain items: a conference's parties are its conference items).
+        /// </summary>
         private void GetQueueContents(NotifierReader reader, NotifierWriter writer)
         {
             string queue = reader.ReadString();
@@ -930,7 +980,8 @@ namespace PELMEDEX.StandIn
             Error.Success.SendTo(null, writer);
             lock (_InteractionLock)
             {
-                var contents = InQueue(queue);
+                uint conferenceId;
+                var contents = InQueue(queue).Where(i => ConferenceParent(i.Id, i.Attributes, queue, out conferenceId) == 0).ToList();
                 writer.Write((uint)contents.Count);
                 foreach (var interaction in contents)
                 {
@@ -940,7 +991,11 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        /// <summary>Tells a session's queue watches what an interaction's change did to them (event 39).</summary>
+        /// <summary>
+        /// Tells a session's queue watches what an interaction's change did to them: event 39 for
+        /// plain items, and for a conference's parties conference items added (46), updated (44)
+        /// and removed (45).
+        /// </summary>
         private void TellQueueWatcher(Connection watcher, uint id, Dictionary<string, string> before, Dictionary<string, string> after,
             HashSet<string> changed, HashSet<string> queuesBefore, HashSet<string> queuesAfter)
         {
@@ -954,6 +1009,36 @@ namespace PELMEDEX.StandIn
                 bool was = queuesBefore.Contains(watch.Key);
                 bool now = queuesAfter.Contains(watch.Key);
                 var names = watch.Value;
+                string queue = watch.Key;
+                uint conferenceBefore = 0, conferenceAfter = 0;
+                uint parentBefore = was ? ConferenceParent(id, before, queue, out conferenceBefore) : 0;
+                uint parentAfter = now ? ConferenceParent(id, after, queue, out conferenceAfter) : 0;
+                if (parentBefore != 0 || parentAfter != 0)
+                {
+                    if (parentBefore == 0)
+                    {
+                        // The library moves a plain item that becomes a conference item itself.
+                        Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemAdded,
+                            w => { w.Write(queue).Write(parentAfter).Write(id).Write(conferenceAfter); WriteAttributes(w, names, after); });
+                    }
+                    else if (parentAfter == 0)
+                    {
+                        Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemRemoved,
+                            w => w.Write(queue).Write(parentBefore).Write(id).Write(conferenceBefore));
+                    }
+                    else if (names.Any(changed.Contains))
+                    {
+                        var changedNames = names.Where(changed.Contains).ToList();
+                        Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemUpdated,
+                            w => { w.Write(queue).Write(parentAfter).Write(id).Write(conferenceAfter); WriteAttributes(w, changedNames, after); });
+                    }
+                    if (parentAfter != 0 || !now)
+                    {
+                        continue;
+                    }
+                    // Out of its conference but still in the queue: a plain item again.
+                    was = false;
+                }
                 var update = new QueueContentsChangedEvent { QueueName = watch.Key };
                 if (!was && now)
                 {

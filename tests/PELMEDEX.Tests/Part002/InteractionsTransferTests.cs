@@ -85,16 +85,39 @@ namespace PELMEDEX.Tests.Part002
             using (var alice = Alice())
             {
                 var manager = InteractionsManager.GetInstance(alice);
+                var queue = new InteractionQueue(manager, new QueueId(QueueType.User, "alice"));
+                var changed = new List<ConferenceInteractionAttributesEventArgs>();
+                var left = new List<Interaction>();
+                queue.ConferenceInteractionChanged += (s, e) => { lock (changed) changed.Add(e); };
+                queue.ConferenceInteractionRemoved += (s, e) => { lock (left) left.Add(e.ConferenceItem); };
+                queue.StartWatching(new[] { InteractionAttributeName.State });
                 var first = Outside(manager, "3175550121");
                 var second = Outside(manager, "3175550122");
                 var conference = manager.MakeNewConference(new[] { first, second });
                 Assert.NotEqual(0, conference.ConferenceId.Id);
                 Assert.True(Eventually(() => first.GetWatchedStringAttribute("Eic_ConferenceId") == conference.ConferenceId.Id.ToString()));
 
+                // The parties leave the queue's plain items and show as the conference's items, under the first.
+                Assert.True(Eventually(() => queue.GetConferenceContents(conference.ConferenceId).Count == 2));
+                Assert.All(queue.GetConferenceContents(conference.ConferenceId), item => Assert.Same(first, item.ParentInteraction));
+                Assert.True(Eventually(() => !queue.GetContents().Contains(second)));
+                second.Hold(true);
+                Assert.True(Eventually(() => { lock (changed) return changed.Any(e => e.ConferenceItem == second && e.InteractionAttributeNames.Contains(InteractionAttributeName.State)); }));
+                using (var again = Alice())
+                {
+                    var seen = new InteractionQueue(InteractionsManager.GetInstance(again), new QueueId(QueueType.User, "alice"));
+                    seen.StartWatching(new[] { InteractionAttributeName.State });
+                    Assert.Equal(2, seen.GetConferenceContents(conference.ConferenceId).Count);
+                }
+
                 conference.AddParties(new[] { Outside(manager, "3175550123") });
                 var invited = conference.InviteParty(new InvitePartyParameters("bob"));
                 Assert.Equal(4, conference.GetParties().Count);
                 Assert.Contains(invited, conference.GetParties());
+                Assert.True(Eventually(() => queue.GetConferenceContents(conference.ConferenceId).Count == 4));
+                second.Disconnect();
+                Assert.True(Eventually(() => { lock (left) return left.Contains(second); }));
+                Assert.True(Eventually(() => queue.GetConferenceContents(conference.ConferenceId).Count == 3));
 
                 var pair = manager.InviteParty(Outside(manager, "3175550124").InteractionId, new InvitePartyParameters("3175550125"));
                 Assert.Equal("3175550125", pair.GetStringAttribute(InteractionAttributeName.RemoteAddress));
