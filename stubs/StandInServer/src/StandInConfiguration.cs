@@ -83,44 +83,36 @@ namespace PELMEDEX.StandIn
         partial void StartConfiguration(string folder)
         {
             string file = Path.Combine(folder, "configuration.txt");
-            if (File.Exists(file))
+            foreach (string[] fields in DataLines(file))
             {
-                foreach (string line in File.ReadAllLines(file))
+                switch (fields[0].Trim())
                 {
-                    if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+                    case "object":
                     {
-                        continue;
+                        var item = new StandInConfigurationObject { Id = fields[2].Trim(), DisplayName = fields[3].Trim() };
+                        foreach (var property in ParseConfigurationProperties(fields.Length > 4 ? fields[4] : string.Empty))
+                        {
+                            item.Properties[property.Name.LocalName] = property;
+                        }
+                        ConfigurationObjectsOf(fields[1].Trim()).Add(item);
+                        break;
                     }
-                    string[] fields = line.Split('|');
-                    switch (fields[0].Trim())
+                    case "default":
+                        _ConfigurationDefaults[fields[1].Trim()] = ParseConfigurationProperties(fields[2]);
+                        break;
+                    case "validator":
                     {
-                        case "object":
+                        List<XElement> validators;
+                        string key = fields[1].Trim() + "|" + fields[2].Trim();
+                        if (!_ConfigurationValidators.TryGetValue(key, out validators))
                         {
-                            var item = new StandInConfigurationObject { Id = fields[2].Trim(), DisplayName = fields[3].Trim() };
-                            foreach (var property in ParseConfigurationProperties(fields.Length > 4 ? fields[4] : string.Empty))
-                            {
-                                item.Properties[property.Name.LocalName] = property;
-                            }
-                            ConfigurationObjectsOf(fields[1].Trim()).Add(item);
-                            break;
+                            validators = _ConfigurationValidators[key] = new List<XElement>();
                         }
-                        case "default":
-                            _ConfigurationDefaults[fields[1].Trim()] = ParseConfigurationProperties(fields[2]);
-                            break;
-                        case "validator":
-                        {
-                            List<XElement> validators;
-                            string key = fields[1].Trim() + "|" + fields[2].Trim();
-                            if (!_ConfigurationValidators.TryGetValue(key, out validators))
-                            {
-                                validators = _ConfigurationValidators[key] = new List<XElement>();
-                            }
-                            validators.Add(XElement.Parse(string.Join("|", fields.Skip(3))));
-                            break;
-                        }
-                        default:
-                            throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                        validators.Add(XElement.Parse(string.Join("|", fields.Skip(3))));
+                        break;
                     }
+                    default:
+                        throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", fields));
                 }
             }
             Answers(AnswerConfiguration, ConfigurationGetObjectList, ConfigurationModifyObjects, ConfigurationDeleteObjects, ConfigurationGetObjectDefaults,

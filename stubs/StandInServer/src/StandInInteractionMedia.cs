@@ -141,17 +141,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadInteractionMedia(string file)
         {
-            if (!File.Exists(file))
+            foreach (string[] fields in DataLines(file))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(file))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 switch (fields[0].Trim())
                 {
                     case "supervisor":
@@ -206,7 +197,7 @@ namespace PELMEDEX.StandIn
                         _EmailAddresses.Add(new KeyValuePair<string, string>(fields[1].Trim(), fields[2].Trim()));
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", fields));
                 }
             }
         }

@@ -136,17 +136,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void LoadInteractions(string file)
         {
-            if (!File.Exists(file))
+            foreach (string[] fields in DataLines(file))
             {
-                return;
-            }
-            foreach (string line in File.ReadAllLines(file))
-            {
-                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
-                {
-                    continue;
-                }
-                string[] fields = line.Split('|');
                 switch (fields[0].Trim())
                 {
                     case "interaction":
@@ -181,7 +172,7 @@ namespace PELMEDEX.StandIn
                         };
                         break;
                     default:
-                        throw new InvalidDataException("Unknown line in " + file + ": " + line);
+                        throw new InvalidDataException("Unknown line in " + file + ": " + string.Join("|", fields));
                 }
             }
         }
