@@ -93,8 +93,6 @@ namespace PELMEDEX.StandIn
         private readonly object _MediaLock = new object();
         /// <summary>The chats by the interaction id of each member.</summary>
         private readonly Dictionary<uint, StandInChat> _Chats = new Dictionary<uint, StandInChat>();
-        /// <summary>The workgroups that each supervisor helps in.</summary>
-        private readonly Dictionary<string, HashSet<string>> _Supervisors = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, StandInAssistance> _Assistance = new Dictionary<string, StandInAssistance>(StringComparer.OrdinalIgnoreCase);
         private int _LastAssistanceId;
         private readonly List<StandInEFaqServer> _EFaqServers = new List<StandInEFaqServer>();
@@ -145,9 +143,6 @@ namespace PELMEDEX.StandIn
             {
                 switch (fields[0].Trim())
                 {
-                    case "supervisor":
-                        _Supervisors[fields[1].Trim()] = new HashSet<string>(fields[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(w => w.Trim()), StringComparer.OrdinalIgnoreCase);
-                        break;
                     case "efaqserver":
                     {
                         var server = new StandInEFaqServer { Name = fields[1].Trim() };
@@ -731,7 +726,7 @@ namespace PELMEDEX.StandIn
             string type = scopedName.Substring(0, colon);
             string name = scopedName.Substring(colon + 1);
             return type.Equals("User Queue", StringComparison.OrdinalIgnoreCase) ? _Users.ContainsKey(name)
-                : type.Equals("Workgroup Queue", StringComparison.OrdinalIgnoreCase) && _Workgroups.ContainsKey(name);
+                : type.Equals("Workgroup Queue", StringComparison.OrdinalIgnoreCase) && KnownWorkgroup(name, true) != null;
         }
 
         /// <summary>A count, then key and value pairs.</summary>
@@ -1013,7 +1008,7 @@ namespace PELMEDEX.StandIn
             uint parent = reader.ReadUInt32();
             int responseType = reader.ReadInt32();
             var email = ReadEmail(reader);
-            if (workgroup.Length > 0 && !_Workgroups.ContainsKey(workgroup))
+            if (workgroup.Length > 0 && KnownWorkgroup(workgroup, false) == null)
             {
                 Failure(InternalHRESULTs.E_I3ERR_TS_QUEUE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The workgroup '{0}' is not known to this server.", workgroup)).SendTo(null, writer);
                 return;
@@ -1228,8 +1223,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Whether a user supervises the workgroup of a request.</summary>
         private bool Supervises(string userId, StandInAssistance item)
         {
-            HashSet<string> workgroups;
-            return _Supervisors.TryGetValue(userId, out workgroups) && workgroups.Contains(item.Workgroup);
+            return WorkgroupSupervisors(item.Workgroup).Contains(userId, StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>The requests in a user's list: those the user sent, and open ones the user supervises and has not ignored.</summary>
@@ -1408,7 +1402,8 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// A request from an agent about an interaction (or none): it goes to the workgroup's
-        /// supervisors, as a list item and as the agent help request event.
+        /// supervisors, as a list item and as the agent help request event. Without an interaction
+        /// the workgroup is the agent's first one with a supervisor; the agent is not their own helper.
         /// </summary>
         private void CreateAssistance(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
@@ -1421,13 +1416,14 @@ namespace PELMEDEX.StandIn
                 return;
             }
             string workgroup = request.InteractionId == 0 ? string.Empty : Attribute(request.InteractionId, "Eic_WorkgroupName");
+            Func<string, bool> helped = w => WorkgroupSupervisors(w).Any(s => !string.Equals(s, user.Id, StringComparison.OrdinalIgnoreCase));
             if (workgroup.Length == 0)
             {
-                workgroup = _Workgroups.Where(w => w.Value.Contains(user.Id, StringComparer.OrdinalIgnoreCase)).Select(w => w.Key).FirstOrDefault(w => _Supervisors.Values.Any(s => s.Contains(w))) ?? string.Empty;
+                workgroup = WorkgroupsOfMember(user.Id).FirstOrDefault(helped) ?? string.Empty;
             }
-            if (!_Supervisors.Values.Any(s => s.Contains(workgroup)))
+            if (!helped(workgroup))
             {
-                Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "The user is in no workgroup with a supervisor.").SendTo(null, writer);
+                Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "The user is in no workgroup with a supervisor other than the user.").SendTo(null, writer);
                 return;
             }
             var item = new StandInAssistance { Initiated = DateTime.UtcNow, Workgroup = workgroup, Station = connection.Station ?? string.Empty, Initiator = user, InteractionId = request.InteractionId };
@@ -1465,8 +1461,7 @@ namespace PELMEDEX.StandIn
             uint interactionId = reader.ReadUInt32();
             bool willHelp = reader.ReadBoolean();
             string response = reader.ReadString();
-            HashSet<string> workgroups;
-            if (!_Supervisors.TryGetValue(connection.User.Id, out workgroups) || !workgroups.Contains(workgroup))
+            if (!WorkgroupSupervisors(workgroup).Contains(connection.User.Id, StringComparer.OrdinalIgnoreCase))
             {
                 Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a supervisor of the workgroup may answer a help request.").SendTo(null, writer);
                 return;

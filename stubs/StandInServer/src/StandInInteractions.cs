@@ -97,7 +97,6 @@ namespace PELMEDEX.StandIn
         /// <summary>Each user's call history: the ended interactions, newest last.</summary>
         private readonly Dictionary<string, List<StandInInteraction>> _History = new Dictionary<string, List<StandInInteraction>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> _AutoAnswer = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, List<string>> _Workgroups = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         private ScreenPopEvent _ScreenPop;
         private uint _LastInteractionId = 1000000;
 
@@ -129,8 +128,7 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Reads interactions.txt: 'interaction|id|type|queue,queue|name=value|...' lines are
-        /// interactions in the queues named (a bare user name means that user's queue),
-        /// 'workgroup|name|user,user' lines workgroups and their members, 'autoanswer|user' lines
+        /// interactions in the queues named (a bare user name means that user's queue), 'autoanswer|user' lines
         /// the users whose calls are answered at once, and a 'screenpop|action|executable|application|topic|command,command'
         /// line the screen pop that a pickup raises. A missing file leaves the store empty.
         /// </summary>
@@ -158,9 +156,6 @@ namespace PELMEDEX.StandIn
                         _LastInteractionId = Math.Max(_LastInteractionId, interaction.Id);
                         break;
                     }
-                    case "workgroup":
-                        _Workgroups[fields[1].Trim()] = fields[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(u => u.Trim()).ToList();
-                        break;
                     case "autoanswer":
                         _AutoAnswer.Add(fields[1].Trim());
                         break;
@@ -671,11 +666,11 @@ namespace PELMEDEX.StandIn
             return _Users.Values.FirstOrDefault(u => string.Equals(u.Station, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>The workgroup that a target names (its name or its queue), or null.</summary>
+        /// <summary>The workgroup with a queue that a target names (its name or its queue), or null.</summary>
         private string WorkgroupOf(string target)
         {
             string name = target.StartsWith("Workgroup Queue:", StringComparison.OrdinalIgnoreCase) ? target.Substring("Workgroup Queue:".Length) : target;
-            return _Workgroups.Keys.FirstOrDefault(w => string.Equals(w, name, StringComparison.OrdinalIgnoreCase));
+            return KnownWorkgroup(name, true);
         }
 
         private static bool IsDialable(string target)

@@ -3,8 +3,9 @@
 // statuses they may have, user entries, custom buttons, workgroups with their activations and
 // details, user settings, licences, response management and voice prompts). Each is answered
 // from the state loaded from people.txt and changed as the requests ask; the changes reach the
-// sessions that watch them as the part's events. Standing in for a licence server, it grants no
-// licence.
+// sessions that watch them as the part's events. Its workgroups are the stand-in's one workgroup
+// table: the other parts ask it for their queues, supervisors and members. Standing in for a
+// licence server, it grants no licence.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -1058,6 +1059,39 @@ namespace PELMEDEX.StandIn
         private PeopleWorkgroup WorkgroupNamed(string name)
         {
             return _PeopleWorkgroups.FirstOrDefault(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The workgroup table's name of a workgroup, or null where the table has none (or, asked for
+        /// a queue, the workgroup has none). The stand-in's other parts take their workgroups from
+        /// this one table.
+        /// </summary>
+        private string KnownWorkgroup(string name, bool withQueue)
+        {
+            lock (_PeopleLock)
+            {
+                var workgroup = WorkgroupNamed(name);
+                return workgroup == null || (withQueue && !workgroup.Flags.Contains('Q')) ? null : workgroup.Name;
+            }
+        }
+
+        /// <summary>The workgroups that a user is a member of, in the table's order.</summary>
+        private string[] WorkgroupsOfMember(string userId)
+        {
+            lock (_PeopleLock)
+            {
+                return _PeopleWorkgroups.Where(w => w.IsMember(userId)).Select(w => w.Name).ToArray();
+            }
+        }
+
+        /// <summary>The supervisors of a workgroup (none where the table has no such workgroup).</summary>
+        private string[] WorkgroupSupervisors(string name)
+        {
+            lock (_PeopleLock)
+            {
+                var workgroup = WorkgroupNamed(name);
+                return workgroup == null ? new string[0] : workgroup.Supervisors;
+            }
         }
 
         private string DisplayNameOf(string userId)

@@ -53,7 +53,6 @@ namespace PELMEDEX.StandIn
         private readonly Dictionary<string, List<StatDrillRow>> _StatDrillRows = new Dictionary<string, List<StatDrillRow>>(StringComparer.OrdinalIgnoreCase);
         private readonly List<string[]> _ParamValues = new List<string[]>();
         private readonly List<Dictionary<string, string>> _ParamSets = new List<Dictionary<string, string>>();
-        private readonly Dictionary<string, string[]> _StatisticsWorkgroups = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<KeyValuePair<MemoData, bool>> _Memos = new List<KeyValuePair<MemoData, bool>>();
         private readonly List<AlertSetTransform> _AlertSets = new List<AlertSetTransform>();
         private readonly HashSet<string> _TrippedAlerts = new HashSet<string>();
@@ -112,9 +111,6 @@ namespace PELMEDEX.StandIn
                         break;
                     case "paramset":
                         _ParamSets.Add(fields.Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]));
-                        break;
-                    case "workgroup":
-                        _StatisticsWorkgroups[fields[1]] = fields[2].Split(',');
                         break;
                     case "memo":
                         _Memos.Add(new KeyValuePair<MemoData, bool>(new MemoData
@@ -780,8 +776,7 @@ namespace PELMEDEX.StandIn
                 default:
                     return string.IsNullOrEmpty(memo.AlertSetId) && memo.MemoRecipients.Any(r =>
                         (r.RecipientType == MemoRecipientTypeEnum.User && string.Equals(r.RecipientId, userId, StringComparison.OrdinalIgnoreCase))
-                        || (r.RecipientType == MemoRecipientTypeEnum.Workgroup && _StatisticsWorkgroups.ContainsKey(r.RecipientId)
-                            && _StatisticsWorkgroups[r.RecipientId].Contains(userId, StringComparer.OrdinalIgnoreCase)));
+                        || (r.RecipientType == MemoRecipientTypeEnum.Workgroup && WorkgroupsOfMember(userId).Contains(r.RecipientId, StringComparer.OrdinalIgnoreCase)));
             }
         }
 
@@ -1004,7 +999,7 @@ namespace PELMEDEX.StandIn
         {
             return alertSet.Subscribers.Any(s => s.IsSubscribed &&
                 ((s.Type == IceLib.Statistics.Alerts.AlertSetSubscriberType.User && string.Equals(s.Id, userId, StringComparison.OrdinalIgnoreCase))
-                 || (s.Type == IceLib.Statistics.Alerts.AlertSetSubscriberType.Workgroup && _StatisticsWorkgroups.ContainsKey(s.Id) && _StatisticsWorkgroups[s.Id].Contains(userId, StringComparer.OrdinalIgnoreCase))));
+                 || (s.Type == IceLib.Statistics.Alerts.AlertSetSubscriberType.Workgroup && WorkgroupsOfMember(userId).Contains(s.Id, StringComparer.OrdinalIgnoreCase))));
         }
 
         /// <summary>Whether an alert set falls in a category that the session watches, as seen by its user.</summary>

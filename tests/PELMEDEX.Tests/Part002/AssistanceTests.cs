@@ -98,10 +98,10 @@ namespace PELMEDEX.Tests.Part002
         [Fact]
         public void RequestsOutsideAWorkgroupOrUnknownAreRefused()
         {
-            using (var alice = _Fixture.Connect("alice", "alice-secret"))
             using (var bob = _Fixture.Connect("bob", "bob-secret"))
             {
-                Assert.Throws<IceLibException>(() => InteractionsManager.GetInstance(alice).SendAssistanceRequest(new SendAssistanceRequestParameters(new InteractionId(0), "Help")));
+                // Bob's one workgroup has no supervisor but bob.
+                Assert.Throws<IceLibException>(() => InteractionsManager.GetInstance(bob).SendAssistanceRequest(new SendAssistanceRequestParameters(new InteractionId(0), "Help")));
                 var list = new SupervisorAssistanceList(InteractionsManager.GetInstance(bob));
                 Assert.Throws<IceLibException>(() => list.Accept("AR999", "Sure"));
                 Assert.Throws<ArgumentException>(() => list.Accept("AR999", string.Empty));

@@ -40,7 +40,7 @@ namespace PELMEDEX.Tests.Part015
                 var daveDefault = daves.GetWatchedOwnerDefaultAlertSet();
                 Assert.Equal("dave-default", daveDefault.Id);
                 daves.ChangeWatch(AlertSetCategories.Shared, AllProperties);
-                Assert.Empty(daves.GetWatchedAlertSets());
+                Assert.Equal("queue-alerts", daves.GetWatchedAlertSets().Single().Id);
                 daves.StopWatching();
 
                 var byId = new AlertCatalog(StatisticsManager.GetInstance(dave));
