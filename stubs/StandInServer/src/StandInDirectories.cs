@@ -322,8 +322,8 @@ namespace PELMEDEX.StandIn
                         Owner = connection.User.Id,
                         Rights = _DirRights["Read"],
                         SchemaId = _DirSchemas.Any(s => s.Key == "Tracker") ? "Tracker" : _DirSchemas.Select(s => s.Key).FirstOrDefault(),
-                        TrackerSettings = DirReadPairs(reader),
-                        TrackerAttributes = DirReadPairs(reader)
+                        TrackerSettings = ReadDictionary(reader),
+                        TrackerAttributes = ReadDictionary(reader)
                     };
                     DirDrawTracker(directory, null, false);
                     _Directories.Add(directory);
@@ -345,8 +345,8 @@ namespace PELMEDEX.StandIn
                     }
                     if (tracker)
                     {
-                        directory.TrackerSettings = DirReadPairs(reader);
-                        directory.TrackerAttributes = DirReadPairs(reader);
+                        directory.TrackerSettings = ReadDictionary(reader);
+                        directory.TrackerAttributes = ReadDictionary(reader);
                         DirDrawTracker(directory, events, false);
                     }
                     if (name.Length > 0)
@@ -506,17 +506,6 @@ namespace PELMEDEX.StandIn
                 }
             }
             return Failure(InternalHRESULTs.E_I3ERR_UNEXPECTED_MESSAGE_FORMAT, "Unknown directory request " + requestId);
-        }
-
-        private static Dictionary<string, string> DirReadPairs(NotifierReader reader)
-        {
-            var pairs = new Dictionary<string, string>();
-            for (int count = reader.ReadInt32(); count > 0; --count)
-            {
-                string key = reader.ReadString();
-                pairs[key] = reader.ReadString();
-            }
-            return pairs;
         }
 
         private static Error DirCheckManaged(Connection connection, StandInDirectory directory, uint category, string right)

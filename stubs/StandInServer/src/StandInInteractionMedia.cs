@@ -657,7 +657,7 @@ namespace PELMEDEX.StandIn
             int remoteType = reader.ReadInt32();
             string remoteName = reader.ReadString();
             string remoteId = reader.ReadString();
-            var attributes = ReadPairs(reader);
+            var attributes = ReadDictionary(reader);
             if (!KnownQueue(queue))
             {
                 Failure(InternalHRESULTs.E_I3ERR_TS_QUEUE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The queue '{0}' is not known to this server.", queue)).SendTo(null, writer);
@@ -679,7 +679,7 @@ namespace PELMEDEX.StandIn
         private void MakeCallback(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
             string queue = reader.ReadString();
-            var attributes = ReadPairs(reader);
+            var attributes = ReadDictionary(reader);
             if (!KnownQueue(queue))
             {
                 Failure(InternalHRESULTs.E_I3ERR_TS_QUEUE_NOT_FOUND, string.Format(CultureInfo.InvariantCulture, "The queue '{0}' is not known to this server.", queue)).SendTo(null, writer);
@@ -701,7 +701,7 @@ namespace PELMEDEX.StandIn
             uint id = reader.ReadUInt32();
             reader.ReadBoolean();
             int completion = reader.ReadInt32();
-            var custom = ReadPairs(reader);
+            var custom = ReadDictionary(reader);
             var interaction = FindInteraction(id);
             if (interaction == null || interaction.Type != TypeCallback)
             {
@@ -727,18 +727,6 @@ namespace PELMEDEX.StandIn
             string name = scopedName.Substring(colon + 1);
             return type.Equals("User Queue", StringComparison.OrdinalIgnoreCase) ? _Users.ContainsKey(name)
                 : type.Equals("Workgroup Queue", StringComparison.OrdinalIgnoreCase) && KnownWorkgroup(name, true) != null;
-        }
-
-        /// <summary>A count, then key and value pairs.</summary>
-        private static Dictionary<string, string> ReadPairs(NotifierReader reader)
-        {
-            var pairs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            for (int count = reader.ReadInt32(); count > 0; --count)
-            {
-                string key = reader.ReadString();
-                pairs[key] = reader.ReadString();
-            }
-            return pairs;
         }
 
         #endregion
@@ -1004,7 +992,7 @@ namespace PELMEDEX.StandIn
         private void MakeEmail(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
             string workgroup = reader.ReadString();
-            var attributes = ReadPairs(reader);
+            var attributes = ReadDictionary(reader);
             uint parent = reader.ReadUInt32();
             int responseType = reader.ReadInt32();
             var email = ReadEmail(reader);

@@ -1176,7 +1176,7 @@ namespace PELMEDEX.StandIn
             }
             if (condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.String || condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.Bool)
             {
-                string wanted = condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.Bool ? (condition.Minimum == "1" || string.Equals(condition.Minimum, "true", StringComparison.OrdinalIgnoreCase)).ToString() : condition.Minimum;
+                string wanted = condition.ConditionType == IceLib.Statistics.Alerts.AlertConditionType.Bool ? (condition.Minimum == "1").ToString() : condition.Minimum;
                 switch (condition.AlertConditionComparisonMode)
                 {
                     case AlertConditionComparisonType.EqualTo:
