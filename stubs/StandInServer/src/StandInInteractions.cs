@@ -398,7 +398,15 @@ namespace PELMEDEX.StandIn
                 }
             }
             TellAlerting(interaction, before, after, queuesBefore, queuesAfter);
+            QueueStatisticsFollow(queuesBefore, queuesAfter);
+            OnPhoneFollows(interaction, queuesBefore, queuesAfter);
         }
+
+        /// <summary>Called by Update when an interaction has changed: the queue statistics follow the store (StandInStatistics.cs).</summary>
+        partial void QueueStatisticsFollow(HashSet<string> queuesBefore, HashSet<string> queuesAfter);
+
+        /// <summary>Called by Update when an interaction has changed: the users' on-the-phone statuses follow it (StandInPeople.cs).</summary>
+        partial void OnPhoneFollows(StandInInteraction interaction, HashSet<string> queuesBefore, HashSet<string> queuesAfter);
 
         /// <summary>Sends an event now, or after the reply when it goes to the session being answered.</summary>
         private void Tell(Connection connection, int eventId, Action<NotifierWriter> write)

@@ -404,6 +404,7 @@ namespace PELMEDEX.StandIn
             {
                 Push(other, InternalThinSessionEventIds.eThinSessionEvt_UserEffectiveStationChange, w => w.Write(connection.User.Id).Write(station));
             }
+            StatusFollowsSessions(connection.User);
         }
 
         private static Dictionary<string, string> ReadDictionary(NotifierReader reader)
@@ -432,7 +433,11 @@ namespace PELMEDEX.StandIn
             connection.ClassOfService = int.TryParse(get("serviceclass"), out number) ? number : 0;
             connection.DeviceType = int.TryParse(get("devicetype"), out number) ? number : 0;
             TellSessionWatchers(connection, true);
+            StatusFollowsSessions(connection.User);
         }
+
+        /// <summary>Called when a user's session starts, changes station or ends: the user's status follows (StandInPeople.cs).</summary>
+        partial void StatusFollowsSessions(StandInUser user);
 
         /// <summary>Ends the session of a connection (logout, forced logout or lost connection) once.</summary>
         private void SessionEnded(Connection connection)
@@ -442,7 +447,9 @@ namespace PELMEDEX.StandIn
                 return;
             }
             TellSessionWatchers(connection, false);
+            var user = connection.User;
             connection.User = null;
+            StatusFollowsSessions(user);
         }
 
         private void TellSessionWatchers(Connection session, bool added)
