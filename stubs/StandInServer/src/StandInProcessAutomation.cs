@@ -2,17 +2,20 @@
 // answers the process manager's requests: the processes a user may launch (652) and the watch on
 // them (653, answered with event 605 and again whenever they change), launching a process (654),
 // cancelling process instances by instance id (659) or by numeric id (697), whether a process
-// runs (703) and the watch on the saved process definitions (667, with event 621 when the list
-// is replaced and 622 when definitions change). Its process definitions (each with the users
-// that may launch it), process instances and their work items come from processautomation.txt
-// beside server.txt, and requests change them. A work item is a "Work Item" interaction in its
-// user's queue in the interaction store (StandInInteractions.cs); it ends when its instance is
-// cancelled.
+// runs (703) and the watch on the saved process definitions that a user sees (667, with event 621
+// when the list is replaced and 622 when definitions change: a process designer sees them all,
+// another user those he may launch). Its process definitions (each with the users that may launch
+// it and the older versions that may still be launched), its process designers, process instances
+// and their work items come from processautomation.txt beside server.txt, and requests change them.
+// A work item is a "Work Item" interaction in its user's queue in the interaction store
+// (StandInInteractions.cs); it ends when its instance is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.ProcessAutomation;
 using PELMEDEX.ThinBridge;
@@ -29,6 +32,10 @@ namespace PELMEDEX.StandIn
         private const int ProcessDefinitionsListChangedEvent = 621;
         private const int ProcessDefinitionChangedEvent = 622;
 
+        // The wire codes of a user's launch and of a user's debug launch (ProcessMonitor.ConvertToLaunchType).
+        private const int UserLaunchType = 1;
+        private const int UserTestLaunchType = 5;
+
         // The wire codes of the instance statuses (ProcessMonitor.ConvertToFlowStatus).
         private static readonly Dictionary<string, int> _FlowStatusCodes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
         {
@@ -42,6 +49,8 @@ namespace PELMEDEX.StandIn
             public string Name;
             public string Description;
             public string Version;
+            /// <summary>The older versions that may still be launched.</summary>
+            public List<string> OlderVersions = new List<string>();
             public HashSet<string> Launchers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             public bool LaunchableBy(string userId)
@@ -56,6 +65,10 @@ namespace PELMEDEX.StandIn
             public string Id;
             public long NumericId;
             public StandInProcessDefinition Definition;
+            /// <summary>The version launched, the launch mode (1 regular, 2 debug) and whether it is a debug launch.</summary>
+            public string Version;
+            public int LaunchMode = 1;
+            public bool Debug;
             public string Status;
             public string LaunchedBy;
             public string StartTime = string.Empty;
@@ -72,6 +85,7 @@ namespace PELMEDEX.StandIn
 
         private readonly List<StandInProcessDefinition> _ProcessDefinitions = new List<StandInProcessDefinition>();
         private readonly List<StandInProcessInstance> _ProcessInstances = new List<StandInProcessInstance>();
+        private readonly HashSet<string> _ProcessDesigners = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private readonly object _ProcessLock = new object();
         private long _LastProcessNumericId = 1000;
 
@@ -100,12 +114,20 @@ namespace PELMEDEX.StandIn
                         definition.Launchers.UnionWith(fields[5].Split(',').Select(u => u.Trim()).Where(u => u.Length > 0));
                         _ProcessDefinitions.Add(definition);
                         break;
+                    case "version":
+                        _ProcessDefinitions.First(d => d.Id == fields[1]).OlderVersions.Add(fields[2]);
+                        break;
+                    case "designer":
+                        _ProcessDesigners.Add(fields[1]);
+                        break;
                     case "instance":
+                        var launched = _ProcessDefinitions.First(d => d.Id == fields[3]);
                         var instance = new StandInProcessInstance
                         {
                             Id = fields[1],
                             NumericId = long.Parse(fields[2], CultureInfo.InvariantCulture),
-                            Definition = _ProcessDefinitions.First(d => d.Id == fields[3]),
+                            Definition = launched,
+                            Version = launched.Version,
                             Status = fields[4].ToLowerInvariant(),
                             LaunchedBy = fields[5],
                             StartTime = fields[6],
@@ -148,12 +170,15 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Saves a process definition (as a designer publishing it would): a new one is added, a
-        /// known one changed. Sessions watching the saved definitions get it in event 622, and the
+        /// known one changed. Sessions watching the saved definitions that see it get it in event
+        /// 622, those that saw it and no longer do their new list in event 621, and the
         /// launchable-process watchers whose list it changes get their new list in event 605.
         /// </summary>
         public void SaveProcessDefinition(string id, string name, string description, string version, params string[] launchers)
         {
             StandInProcessDefinition saved;
+            var watchers = LoggedIn().Where(c => c.ProcessDefinitionsWatchUser != null).ToList();
+            List<Connection> sawIt;
             lock (_ProcessLock)
             {
                 saved = _ProcessDefinitions.FirstOrDefault(d => d.Id == id);
@@ -162,37 +187,50 @@ namespace PELMEDEX.StandIn
                     saved = new StandInProcessDefinition { Id = id };
                     _ProcessDefinitions.Add(saved);
                 }
+                sawIt = watchers.Where(c => SeesProcessDefinition(c.ProcessDefinitionsWatchUser, saved)).ToList();
                 saved.Name = name;
                 saved.Description = description;
                 saved.Version = version;
                 saved.Launchers.UnionWith(launchers);
                 saved.Launchers.IntersectWith(launchers);
             }
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingProcessDefinitions))
+            foreach (var watcher in watchers)
             {
-                Push(watcher, ProcessDefinitionChangedEvent, w => WriteProcessDefinitions(w, new[] { saved }));
+                string userId = watcher.ProcessDefinitionsWatchUser;
+                if (SeesProcessDefinition(userId, saved))
+                {
+                    Push(watcher, ProcessDefinitionChangedEvent, w => WriteProcessDefinitions(w, new[] { saved }));
+                }
+                else if (sawIt.Contains(watcher))
+                {
+                    PushSavedProcessDefinitions(watcher, userId);
+                }
             }
             TellLaunchableProcessWatchers();
         }
 
         /// <summary>
-        /// Deletes a saved process definition; its watchers get the remaining list in event 621 and
-        /// the launchable-process watchers their new list in event 605. False when it is not known.
+        /// Deletes a saved process definition; the watchers that saw it get their remaining list in
+        /// event 621 and the launchable-process watchers their new list in event 605. False when it
+        /// is not known.
         /// </summary>
         public bool DeleteProcessDefinition(string id)
         {
-            List<StandInProcessDefinition> remaining;
+            var watchers = LoggedIn().Where(c => c.ProcessDefinitionsWatchUser != null).ToList();
+            List<Connection> sawIt;
             lock (_ProcessLock)
             {
-                if (_ProcessDefinitions.RemoveAll(d => d.Id == id) == 0)
+                var deleted = _ProcessDefinitions.FirstOrDefault(d => d.Id == id);
+                if (deleted == null)
                 {
                     return false;
                 }
-                remaining = new List<StandInProcessDefinition>(_ProcessDefinitions);
+                sawIt = watchers.Where(c => SeesProcessDefinition(c.ProcessDefinitionsWatchUser, deleted)).ToList();
+                _ProcessDefinitions.Remove(deleted);
             }
-            foreach (var watcher in LoggedIn().Where(c => c.WatchingProcessDefinitions))
+            foreach (var watcher in sawIt)
             {
-                Push(watcher, ProcessDefinitionsListChangedEvent, w => WriteProcessDefinitions(w, remaining));
+                PushSavedProcessDefinitions(watcher, watcher.ProcessDefinitionsWatchUser);
             }
             TellLaunchableProcessWatchers();
             return true;
@@ -239,16 +277,18 @@ namespace PELMEDEX.StandIn
                 }
                 case WatchProcessDefinitionsRequest:
                 {
-                    reader.ReadString();
+                    string userId = reader.ReadString();
                     bool watch = reader.ReadBoolean();
-                    connection.WatchingProcessDefinitions = watch;
+                    if (!_Users.ContainsKey(userId))
+                    {
+                        Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server.").SendTo(null, writer);
+                        return;
+                    }
+                    connection.ProcessDefinitionsWatchUser = watch ? userId : null;
                     Error.Success.SendTo(null, writer);
                     if (watch)
                     {
-                        lock (_ProcessLock)
-                        {
-                            WriteProcessDefinitions(writer, _ProcessDefinitions);
-                        }
+                        WriteProcessDefinitions(writer, SavedProcessDefinitions(userId));
                     }
                     break;
                 }
@@ -282,6 +322,27 @@ namespace PELMEDEX.StandIn
                     break;
                 }
             }
+        }
+
+        /// <summary>Whether the user sees the saved definition: a process designer sees each, another user those he may launch.</summary>
+        private bool SeesProcessDefinition(string userId, StandInProcessDefinition definition)
+        {
+            return _ProcessDesigners.Contains(userId) || definition.LaunchableBy(userId);
+        }
+
+        private List<StandInProcessDefinition> SavedProcessDefinitions(string userId)
+        {
+            lock (_ProcessLock)
+            {
+                return _ProcessDefinitions.Where(d => SeesProcessDefinition(userId, d)).ToList();
+            }
+        }
+
+        /// <summary>Event 621: the saved definitions the user sees.</summary>
+        private void PushSavedProcessDefinitions(Connection connection, string userId)
+        {
+            var saved = SavedProcessDefinitions(userId);
+            Push(connection, ProcessDefinitionsListChangedEvent, w => WriteProcessDefinitions(w, saved));
         }
 
         private List<StandInProcessDefinition> LaunchableProcesses(string userId)
@@ -324,17 +385,31 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// Launches a process the user may launch, found by definition id or else by name (as
-        /// WriteLaunchParametersToMessage writes them), and answers with the new running instance.
+        /// WriteLaunchParametersToMessage writes them), in the version asked for (the published one
+        /// when none is) and the launch mode asked for, and answers with the new running instance.
+        /// An input document that is not XML or a version the definition does not have is refused.
         /// </summary>
         private void LaunchProcess(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
             string definitionId = reader.ReadString();
             string name = reader.ReadString();
-            reader.ReadString();    // the input document
+            string input = reader.ReadString();
             reader.ReadUInt32();    // the associated interaction
-            reader.ReadString();    // the version asked for
-            reader.ReadInt32();     // the launch mode
-            reader.ReadBoolean();   // debug
+            string version = reader.ReadString();
+            int launchMode = reader.ReadInt32();
+            bool debug = reader.ReadBoolean();
+            if (input.Length > 0)
+            {
+                try
+                {
+                    new XmlDocument().LoadXml(input);
+                }
+                catch (XmlException e)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_IPA_INVALID_INPUT, "The input document is not XML: " + e.Message).SendTo(null, writer);
+                    return;
+                }
+            }
 
             StandInProcessInstance instance;
             lock (_ProcessLock)
@@ -346,11 +421,21 @@ namespace PELMEDEX.StandIn
                     Failure(InternalHRESULTs.E_I3ERR_IPA_ERROR, string.Format(CultureInfo.InvariantCulture, "No process '{0}' may be launched by {1}.", definitionId.Length > 0 ? definitionId : name, connection.User.Id)).SendTo(null, writer);
                     return;
                 }
+                string launched = version.Length == 0 ? definition.Version
+                    : new[] { definition.Version }.Concat(definition.OlderVersions).FirstOrDefault(v => SameVersion(v, version));
+                if (launched == null)
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_IPA_FLOW_VERSION, string.Format(CultureInfo.InvariantCulture, "The process '{0}' has no version {1}.", definition.Name, version)).SendTo(null, writer);
+                    return;
+                }
                 instance = new StandInProcessInstance
                 {
                     Id = Guid.NewGuid().ToString(),
                     NumericId = ++_LastProcessNumericId,
                     Definition = definition,
+                    Version = launched,
+                    LaunchMode = launchMode,
+                    Debug = debug,
                     Status = "running",
                     LaunchedBy = connection.User.Id,
                     StartTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
@@ -362,15 +447,22 @@ namespace PELMEDEX.StandIn
             WriteProcessInstance(writer, instance);
         }
 
+        /// <summary>Whether two versions are the same, one perhaps with more fields ("2.1.0.0" and "2.1").</summary>
+        private static bool SameVersion(string first, string second)
+        {
+            const string trailingZeros = @"(\.0)+$";
+            return Regex.Replace(first, trailingZeros, string.Empty) == Regex.Replace(second, trailingZeros, string.Empty);
+        }
+
         /// <summary>An instance as DecodeProcessInstanceNotification reads it, with no notes, interactions or attributes.</summary>
         private void WriteProcessInstance(NotifierWriter writer, StandInProcessInstance instance)
         {
             StandInUser launcher;
             _Users.TryGetValue(instance.LaunchedBy, out launcher);
             writer.Write(_FlowStatusCodes[instance.Status]).Write(CultureInfo.InvariantCulture.TextInfo.ToTitleCase(instance.Status));
-            writer.Write(instance.Id).Write(instance.Definition.Id).Write(1).Write(instance.NumericId);
-            writer.Write(instance.Definition.Name).Write(instance.Definition.Description).Write(instance.Definition.Version);
-            writer.Write(string.Empty).Write(instance.LaunchedBy).Write(1).Write(launcher == null ? instance.LaunchedBy : launcher.DisplayName);
+            writer.Write(instance.Id).Write(instance.Definition.Id).Write(instance.LaunchMode).Write(instance.NumericId);
+            writer.Write(instance.Definition.Name).Write(instance.Definition.Description).Write(instance.Version);
+            writer.Write(string.Empty).Write(instance.LaunchedBy).Write(instance.Debug ? UserTestLaunchType : UserLaunchType).Write(launcher == null ? instance.LaunchedBy : launcher.DisplayName);
             writer.Write(instance.StartTime).Write(instance.EndTime).Write(instance.CancelReason).Write(string.Empty);
             writer.Write(0u).Write(0u).Write(0u);
         }
@@ -440,7 +532,7 @@ namespace PELMEDEX.StandIn
         private partial class Connection
         {
             public volatile string LaunchableProcessesWatchUser;
-            public volatile bool WatchingProcessDefinitions;
+            public volatile string ProcessDefinitionsWatchUser;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Part of the stand-in for the Interaction Center server: its recorder (quality management). It
 // answers the recordings manager's requests: the recorder e-mail settings (628, answered with event
-// 542 and again whenever they change), export URIs (621), recordings sent by e-mail (626, kept in an
+// 542 and again whenever they change), export URIs of a recording's media (621: the recording itself, a
+// participant's screen recording or an e-mail attachment), recordings sent by e-mail (626, kept in an
 // outbox), tags (847 to 849) and attributes (850 to 853) of recordings, audio playback on a station
 // (806, 807) and the registration of recorder users (629). Its recordings, e-mail settings,
 // playbacks and recorder users come from qualitymanagement.txt beside server.txt, and requests
@@ -23,10 +24,14 @@ namespace PELMEDEX.StandIn
 
     public partial class StandInServer
     {
-        /// <summary>A recording: the URI it is exported from, its tags and its attributes.</summary>
+        /// <summary>A recording: the URIs its media are exported from, its tags and its attributes.</summary>
         private class StandInRecording
         {
             public Uri ExportUri;
+            /// <summary>The screen recordings, by the participant whose screen was recorded.</summary>
+            public Dictionary<string, Uri> Screens = new Dictionary<string, Uri>(StringComparer.OrdinalIgnoreCase);
+            /// <summary>The e-mail attachments, by attachment id.</summary>
+            public Dictionary<int, Uri> Attachments = new Dictionary<int, Uri>();
             public List<string> Tags = new List<string>();
             public Dictionary<string, string> Attributes = new Dictionary<string, string>();
         }
@@ -79,6 +84,12 @@ namespace PELMEDEX.StandIn
                 {
                     case "recording":
                         _Recordings[fields[1]] = new StandInRecording { ExportUri = new Uri(fields[2], UriKind.Absolute) };
+                        break;
+                    case "screen":
+                        _Recordings[fields[1]].Screens[fields[2]] = new Uri(fields[3], UriKind.Absolute);
+                        break;
+                    case "emailattachment":
+                        _Recordings[fields[1]].Attachments[int.Parse(fields[2], CultureInfo.InvariantCulture)] = new Uri(fields[3], UriKind.Absolute);
                         break;
                     case "tag":
                         _Recordings[fields[1]].Tags.Add(fields[2]);
@@ -214,13 +225,17 @@ namespace PELMEDEX.StandIn
             Push(connection, InternalThinSessionEventIds.eThinSessionEvt_RecorderEmailSettingsChanged, w => w.Write(system).Write(useSystem).Write(address));
         }
 
-        /// <summary>A status of 0 and the URI (https for a secure export), or 1 and the error.</summary>
+        /// <summary>
+        /// A status of 0 and the URI of the media asked for (the recording itself, the screen
+        /// recording of a participant or an e-mail attachment; https for a secure export), or 1 and
+        /// the error.
+        /// </summary>
         private void ExportUri(NotifierReader reader, NotifierWriter writer)
         {
             string recordingId = reader.ReadString();
-            reader.ReadUInt32();    // media type
-            reader.ReadString();    // screen recording participant
-            reader.ReadInt32();     // attachment
+            var mediaType = (RecordingMediaType)reader.ReadUInt32();
+            string participant = reader.ReadString();
+            int attachmentId = reader.ReadInt32();
             bool https = reader.ReadBoolean();
             lock (_RecorderLock)
             {
@@ -230,7 +245,25 @@ namespace PELMEDEX.StandIn
                     writer.Write(1).Write(UnknownRecording(recordingId));
                     return;
                 }
-                var uri = new UriBuilder(recording.ExportUri);
+                Uri export = null;
+                switch (mediaType)
+                {
+                    case RecordingMediaType.PrimaryMedia:
+                        export = recording.ExportUri;
+                        break;
+                    case RecordingMediaType.ScreenRecording:
+                        recording.Screens.TryGetValue(participant ?? string.Empty, out export);
+                        break;
+                    case RecordingMediaType.EmailAttachment:
+                        recording.Attachments.TryGetValue(attachmentId, out export);
+                        break;
+                }
+                if (export == null)
+                {
+                    writer.Write(1).Write(string.Format(CultureInfo.InvariantCulture, "The recording {0} has no {1} media for participant '{2}' and attachment {3}.", recordingId, mediaType, participant, attachmentId));
+                    return;
+                }
+                var uri = new UriBuilder(export);
                 if (https)
                 {
                     uri.Scheme = Uri.UriSchemeHttps;
