@@ -73,13 +73,17 @@ namespace PELMEDEX.IceLib.Directories
         }
 
         /// <summary>
-        /// Get the EntryId
+        /// Get or set the EntryId
         /// </summary>
         internal string EntryId
         {
             get
             {
                 return _EntryId;
+            }
+            set
+            {
+                _EntryId = value;
             }
         }
 
@@ -1042,7 +1046,7 @@ namespace PELMEDEX.IceLib.Directories
         /// <summary>
         /// Represents the Id of the contact entry, e.g., "user.217".
         /// </summary>
-        private readonly string _EntryId;
+        private string _EntryId;
 
         /// <summary>
         /// Represents the fields of information that this contact contains.

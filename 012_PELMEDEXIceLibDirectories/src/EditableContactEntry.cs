@@ -69,7 +69,7 @@ namespace PELMEDEX.IceLib.Directories
             get { return base.EntryId; }
             // Setters write straight into the copied impl. Values are not checked here, except for
             // PrimaryNumberDesignation.
-            set { _ContactEntryImpl.SetValue(ContactProperty.EntryId, value); }
+            set { _ContactEntryImpl.EntryId = value; }
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace PELMEDEX.StandIn
                         _StatusMessages.Add(new PeopleStatusMessage { Key = f[1], Text = f[2], IconFile = f[3], Group = f[4], Flags = f[5], Id = int.Parse(f[6], CultureInfo.InvariantCulture) });
                         break;
                     case "status":
-                        _Statuses[f[1].Trim()] = new PeopleUserStatus { UserId = f[1].Trim(), Key = f[2], Notes = f[3], Forward = f[4], PresenceServer = f[5].Trim(), SetFlags = (f[3].Length > 0 ? 4 : 0) | (f[4].Length > 0 ? 8 : 0) };
+                        _Statuses[f[1].Trim()] = new PeopleUserStatus { UserId = f[1].Trim(), Key = f[2], Notes = f[3], Forward = f[4], PresenceServer = f[5].Trim(), SetFlags = (f[3].Length > 0 ? 4 : 0) | (f[4].Length > 0 ? 8 : 0), OnPhone = OnThePhone(f[1].Trim()) };
                         break;
                     case "allowed":
                         _AllowedStatuses[f[1].Trim()] = f[2].Split(',').Select(k => k.Trim()).ToList();
@@ -827,6 +827,11 @@ namespace PELMEDEX.StandIn
                     Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_STATUS, "The status message is not known to this server: " + key).SendTo(null, writer);
                     return;
                 }
+                if (!AllowedStatusesOf(userId).Contains(key, StringComparer.OrdinalIgnoreCase))
+                {
+                    Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "The user may not have the status: " + key).SendTo(null, writer);
+                    return;
+                }
                 status.PreviousNotes = status.Notes;
                 status.PreviousForward = status.Forward;
                 if (!string.Equals(status.Key, key, StringComparison.OrdinalIgnoreCase))
@@ -840,13 +845,57 @@ namespace PELMEDEX.StandIn
                 status.SetFlags = flags;
             }
             Error.Success.SendTo(null, writer);
-            AfterReply(connection, () =>
+            AfterReply(connection, () => PushUserStatusToWatchers(userId));
+        }
+
+        /// <summary>Sends a user's status to the sessions watching the user (event 21).</summary>
+        private void PushUserStatusToWatchers(string userId)
+        {
+            foreach (var watcher in PeopleWatchers(c => c.WatchedStatuses.Contains(userId)))
             {
-                foreach (var watcher in PeopleWatchers(c => c.WatchedStatuses.Contains(userId)))
+                PushUserStatuses(watcher, new[] { userId });
+            }
+        }
+
+        /// <summary>A user's session started, changed station or ended: the stations and servers of the user's status follow (event 21).</summary>
+        partial void StatusFollowsSessions(StandInUser user)
+        {
+            PushUserStatusToWatchers(user.Id);
+        }
+
+        /// <summary>Whether a connected call sits in the user's queue of the interaction store.</summary>
+        private bool OnThePhone(string userId)
+        {
+            lock (_InteractionLock)
+            {
+                return _Interactions.Values.Any(i => i.Type == TypeCall && i.Get("Eic_State") == StateConnected && i.Queues.Contains(UserQueue(userId)));
+            }
+        }
+
+        /// <summary>A call changed: the users whose queues held or hold it are on the phone while a connected call sits there; a change reaches their watchers (event 21).</summary>
+        partial void OnPhoneFollows(StandInInteraction interaction, HashSet<string> queuesBefore, HashSet<string> queuesAfter)
+        {
+            if (interaction.Type != TypeCall)
+            {
+                return;
+            }
+            string prefix = UserQueue(string.Empty);
+            foreach (string queue in queuesBefore.Union(queuesAfter).Where(q => q.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)))
+            {
+                string userId = queue.Substring(prefix.Length);
+                bool onPhone = OnThePhone(userId);
+                PeopleUserStatus status;
+                lock (_PeopleLock)
                 {
-                    PushUserStatuses(watcher, new[] { userId });
+                    if (!_Statuses.TryGetValue(userId, out status) || status.OnPhone == onPhone)
+                    {
+                        continue;
+                    }
+                    status.OnPhone = onPhone;
+                    status.OnPhoneChanged = DateTime.Now;
                 }
-            });
+                PushUserStatusToWatchers(userId);
+            }
         }
 
         /// <summary>

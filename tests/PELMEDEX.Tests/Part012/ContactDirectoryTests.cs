@@ -104,7 +104,8 @@ namespace PELMEDEX.Tests.Part012
                 Assert.True(editor.CanDeleteEntry(added));
                 Assert.ThrowsAny<IceLibException>(() => watched.UpdateContactEntry(new EditableContactEntry(added) { Title = "Mine" }));
 
-                var change = new EditableContactEntry(added) { Title = "Buyer" };
+                // An entry given the contact's id changes that contact.
+                var change = new EditableContactEntry { EntryId = added.EntryId, Title = "Buyer" };
                 editor.UpdateContactEntry(change);
                 Assert.True(StandInFixture.WaitFor(() => Saw(seen, "added Moss", "changed Moss")));
                 Assert.Equal("Buyer", watched.GetEntry(added.EntryId).Title);
