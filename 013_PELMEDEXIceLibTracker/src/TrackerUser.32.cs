@@ -60,6 +60,12 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionData transactionData = new TransactionData();
             transactionData.ProcedureName = "GetICUserMultipartAccountCodeMRU";
             transactionData.TransactionName = "spintx_GetICUserMultipartAccountCodeMRU";
+            TransactionParameter parameter = new TransactionParameter();
+            parameter.Type = ParameterType.Input;
+            if (individualId != null)
+                parameter.Value = individualId;
+            parameter.DataType = ParameterDataType.CharNonUnicode;
+            transactionData.Parameters.Add(parameter);
 
             // Forces the read-only setting only while it still holds its default value, so a value
             // the caller set beforehand stays in effect. Every path that returns or throws
@@ -118,12 +124,22 @@ namespace PELMEDEX.IceLib.Tracker
 
                 var mostRecentList = new Collection<MultipartAccountCode>();
                 // Starts at row 1, so row 0 of the result set is never turned into an entry. Each
-                // later row adds one MultipartAccountCode built with the default constructor; no
-                // column values are read here. With 4 rows the list holds 3 entries, and 0 or 1
-                // rows give an empty list.
+                // later row adds one MultipartAccountCode read from the columns in the order of
+                // GetIndividualMultipartAccountCodes: work item, account code, disposition,
+                // external last name, first name and organization. With 4 rows the list holds 3
+                // entries, and 0 or 1 rows give an empty list.
                 for (var i = 1; i < transactionData.ResultSet.Tables[resultSetIndex].Rows.Count; i++)
                 {
-                    var multipartAccountCode = new MultipartAccountCode();
+                    var row = transactionData.ResultSet.Tables[resultSetIndex].Rows[i];
+                    var multipartAccountCode = new MultipartAccountCode
+                    {
+                        WorkItemId = row[0].ToString(),
+                        AccountCode = row[1].ToString(),
+                        DispositionDescription = row[2].ToString(),
+                        ExternalIndividualLastName = row[3].ToString(),
+                        ExternalIndividualFirstName = row[4].ToString(),
+                        ExternalIndividualOrganizationName = row[5].ToString()
+                    };
                     mostRecentList.Add(multipartAccountCode);
                 }
 

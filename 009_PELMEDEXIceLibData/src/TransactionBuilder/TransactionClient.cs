@@ -940,6 +940,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                             {
                                 _TransactionManager.RemoveTransactionData(data.TransactionToken);
                                 data = gotData;
+                                success = data.ReturnCode == 0;
                             }
                             else
                             {

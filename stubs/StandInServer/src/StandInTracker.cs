@@ -289,14 +289,18 @@ namespace PELMEDEX.StandIn
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
         }
 
-        /// <summary>A parameter's value as the tables keep it: a boolean as "1" or "0".</summary>
+        /// <summary>
+        /// A parameter's value as the tables keep it: a boolean as "1" or "0", and so the text
+        /// "True" or "False" that the library sends for some flags, as a bit column takes it.
+        /// </summary>
         private static string TrackerStored(ProcedureParameter parameter)
         {
+            bool flag;
             if (parameter.DataType == ParameterDataType.Boolean && parameter.Value != null)
             {
                 return parameter.Value == "1" || string.Equals(parameter.Value, "true", StringComparison.OrdinalIgnoreCase) ? "1" : "0";
             }
-            return parameter.Value;
+            return parameter.DataType == ParameterDataType.String && bool.TryParse(parameter.Value, out flag) ? (flag ? "1" : "0") : parameter.Value;
         }
 
         private static void TrackerOut(ProcedureCall call, int index, string value)
@@ -411,11 +415,11 @@ namespace PELMEDEX.StandIn
                 {
                     return ProcedureResult.Failed(-1, call.Procedure + ": the id '" + row[0] + "' is missing or taken.");
                 }
-                if (row[table.Fields - 1] == null)
+                if (string.IsNullOrEmpty(row[table.Fields - 1]))
                 {
                     row[table.Fields - 1] = "0";
                 }
-                if (table.Stamp >= 0 && row[table.Stamp] == null)
+                if (table.Stamp >= 0 && (table.StampUpdates || row[table.Stamp] == null))
                 {
                     row[table.Stamp] = TrackerNow();
                 }
@@ -788,13 +792,15 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// GetCurSegOrgIndiv(call id key, IC user; segment, organization and individual out): the
-        /// tracker segment with that call id key, or the resolution of the live interaction.
+        /// IC user's tracker segment with that call id key, or the resolution of the live interaction.
         /// </summary>
         private ProcedureResult GetTrackerCurrentSegment(ProcedureCall call)
         {
             lock (_TrackerLock)
             {
-                string[] segment = _TrackerSegments.LastOrDefault(s => string.Equals(s[SegmentCallIdKey], call.Parameters[0].Value, StringComparison.OrdinalIgnoreCase));
+                string[] own = TrackerOwnIndividual(call.Parameters[1].Value);
+                string[] segment = _TrackerSegments.LastOrDefault(s => string.Equals(s[SegmentCallIdKey], call.Parameters[0].Value, StringComparison.OrdinalIgnoreCase)
+                    && own != null && TrackerSame(s[SegmentIndividual], own[0]));
                 string[] resolution;
                 if (call.Parameters[0].Value != null && _TrackerResolutions.TryGetValue(call.Parameters[0].Value, out resolution))
                 {
@@ -949,8 +955,8 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// GetAccountCodeInfo(individual) and GetICUserMultipartAccountCodeMRU (the logged-in
-        /// user's most recent, newest first): a row set of work item id, account code,
+        /// GetAccountCodeInfo(individual) and GetICUserMultipartAccountCodeMRU(individual; the most
+        /// recent of its IC user, newest first): a row set of work item id, account code,
         /// disposition description and the external individual's last name, first name and
         /// organization name.
         /// </summary>
@@ -960,8 +966,9 @@ namespace PELMEDEX.StandIn
             lock (_TrackerLock)
             {
                 TrackerTable codes = _TrackerTables["accountcode"];
+                string user = (_TrackerTables["individual"].Find(call.Parameters[0].Value) ?? new string[26])[20];
                 IEnumerable<string[]> rows = filter != null ? codes.Rows.Where(filter)
-                    : _TrackerTables["mru"].Rows.Where(m => string.Equals(m[0], call.User, StringComparison.OrdinalIgnoreCase)).Select(m => codes.Find(m[1])).Where(r => r != null);
+                    : _TrackerTables["mru"].Rows.Where(m => string.Equals(m[0], user, StringComparison.OrdinalIgnoreCase)).Select(m => codes.Find(m[1])).Where(r => r != null);
                 TrackerRowSet(result, 6, rows.Select(r =>
                 {
                     string[] external = TrackerIndividualBlock(r[13]);

@@ -115,6 +115,10 @@ namespace PELMEDEX.Tests.Part009
                 Assert.True(client.Execute(ref read));
                 Assert.False(string.IsNullOrEmpty(read.TransactionToken));
                 Assert.Equal("Order toner", read.ResultSet.Tables[1].Rows[1][2]);
+                var empty = Call("AddNote", In("carol"), In(string.Empty), Out());
+                empty.ForceOutOfBand = true;
+                Assert.False(client.Execute(ref empty));
+                Assert.Equal("A note needs a text.", empty.WarningMessage);
 
                 client.TransactionSettingsTransactionScope.IncludeParameterMetadata = true;
                 ExecuteCompletedEventArgs completed = null;

@@ -84,7 +84,11 @@ namespace PELMEDEX.Tests.Part013
                 Assert.Equal("Doe", code.ExternalIndividualLastName);
                 Assert.Equal("Globex Agency", code.ExternalIndividualOrganizationName);
                 Assert.Empty(tracker.GetIndividualMultipartAccountCodes("INDACMEUNKNOWN"));
-                Assert.Equal(2, tracker.GetIndividualMultipartAccountCodeMRUList("INDALICE").Count);
+                var recent = tracker.GetIndividualMultipartAccountCodeMRUList("INDALICE");
+                Assert.Equal(new[] { "AC-200", "AC-100" }, recent.Select(c => c.AccountCode));
+                Assert.Equal(new[] { "2", "Escalated", "Doe", "John", "Globex Agency" }, new[] { recent[0].WorkItemId, recent[0].DispositionDescription,
+                    recent[0].ExternalIndividualLastName, recent[0].ExternalIndividualFirstName, recent[0].ExternalIndividualOrganizationName });
+                Assert.Empty(tracker.GetIndividualMultipartAccountCodeMRUList("INDJOHN"));
 
                 MultipartAccountCodeExtended full = tracker.GetAllMultipartAccountCodes().Single(c => c.AccountCode == "AC-100");
                 Assert.Equal("Archer", full.InternalIndividualLastName);
