@@ -24,8 +24,27 @@ namespace PELMEDEX.IceLib
         private static IEnumerable<FileSystemData> GetInternal(string path, string searchPattern, bool getDirectoriesOnly)
         {
             NativeMethods.WIN32_FIND_DATA findData = new NativeMethods.WIN32_FIND_DATA();
-            IntPtr handle = NativeMethods.FindFirstFile(Path.Combine(path, searchPattern), findData); // see http://stackoverflow.com/questions/917238/platform-invoke-for-findfirstfile-cant-handle-remote-files
-            if (handle != _InvalidHandleValue)
+            IntPtr handle;
+            bool noKernel32 = false;
+            try
+            {
+                handle = NativeMethods.FindFirstFile(Path.Combine(path, searchPattern), findData); // see http://stackoverflow.com/questions/917238/platform-invoke-for-findfirstfile-cant-handle-remote-files
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // No kernel32 (Mono): System.IO lists the same entries instead.
+                handle = _InvalidHandleValue;
+                noKernel32 = true;
+            }
+            if (noKernel32)
+            {
+                var directory = new DirectoryInfo(path);
+                foreach (var info in getDirectoriesOnly ? (FileSystemInfo[])directory.GetDirectories(searchPattern) : directory.GetFiles(searchPattern))
+                {
+                    yield return getDirectoriesOnly ? new DirectoryData(info.FullName) : (FileSystemData)new FileData(info.FullName, info.CreationTime, ((FileInfo)info).Length);
+                }
+            }
+            else if (handle != _InvalidHandleValue)
             {
                 try
                 {
