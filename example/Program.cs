@@ -44,7 +44,7 @@ namespace PELMEDEX.Example
 
                 Console.WriteLine("State: {0}", session.ConnectionState);
                 Console.WriteLine("User: {0} ({1})", session.UserId, session.DisplayName);
-                Console.WriteLine("Station: {0}", session.EffectiveStation);
+                Console.WriteLine("Station: {0}", session.EffectiveStation.Length > 0 ? session.EffectiveStation : "none");
                 Console.WriteLine("Server: {0} on {1}", session.ICServer, session.SessionManagerNameFQDN);
                 Console.WriteLine("Versions: session manager {0}, release {1}; server release {2}",
                     session.SessionManagerVersion, session.SessionManagerReleaseVersion, session.InteractionCenterReleaseVersion);

@@ -274,7 +274,7 @@ namespace PELMEDEX.StandIn
                 }
 
                 connection.User = user;
-                SessionStarted(connection, login.Parameters, string.IsNullOrEmpty(station) ? user.Station : station);
+                SessionStarted(connection, login.Parameters, station ?? string.Empty);
                 return new CreateSessionResponse
                 {
                     SessionId = connection.SessionId,
@@ -282,7 +282,7 @@ namespace PELMEDEX.StandIn
                     SessionManagerFqdn = "standin.localhost",
                     ICServer = "standin",
                     VendorSupport = "stand-in",
-                    StationInfo = new StationInfo { Extension = user.Station, StationType = 0, CanBeDialed = true, RingAlways = false, SipAddress = string.Empty, SipUser = string.Empty, SipPassword = string.Empty },
+                    StationInfo = new StationInfo { Extension = connection.Station, StationType = 0, CanBeDialed = true, RingAlways = false, SipAddress = string.Empty, SipUser = string.Empty, SipPassword = string.Empty },
                     UserId = user.Id,
                     SessionManagerVersion = _Version,
                     DndStatusSyncAvailable = false,
@@ -292,7 +292,7 @@ namespace PELMEDEX.StandIn
                     SessionManagerReleaseVersion = _Version,
                     NtlmResponseData = serverProof,
                     KerberosResponseData = string.Empty,
-                    EffectiveStation = string.IsNullOrEmpty(station) ? user.Station : station,
+                    EffectiveStation = connection.Station,
                     UserAgreement = string.Empty,
                     DisplayName = user.DisplayName,
                     // The media that the session asked for are granted; the features follow them.

@@ -88,7 +88,7 @@ namespace PELMEDEX.Tests.Part010
         [Fact]
         public void VoicePromptsAreRecordedCommittedAndCleared()
         {
-            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            using (var session = _Fixture.Connect("carol", "carol-secret1", new WorkstationSettings("7003", SupportedMedia.Call)))
             using (var stationless = _Fixture.Connect("dave", "dave-secret1"))
             {
                 var prompts = new VoicePrompts(PeopleManager.GetInstance(session));
@@ -105,7 +105,6 @@ namespace PELMEDEX.Tests.Part010
                 prompts.ManageVoicePrompts(VoicePromptActionTypes.Clear, VoicePromptType.All);
                 Assert.Equal(string.Empty, _Fixture.Server.VoicePromptState("carol", 23));
 
-                stationless.ChangeStation(new StationlessSettings());
                 Assert.ThrowsAny<IceLibException>(() => new VoicePrompts(PeopleManager.GetInstance(stationless)).ManageVoicePrompts(VoicePromptActionTypes.Record, VoicePromptType.Name));
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.People;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -63,7 +64,7 @@ namespace PELMEDEX.Tests.Part010
         public void StatusUpdatesReachTheSessionsWatchingTheUser()
         {
             using (var watcherSession = _Fixture.Connect("bob", "bob-secret"))
-            using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            using (var session = _Fixture.Connect("carol", "carol-secret1", new WorkstationSettings("7003", SupportedMedia.Call)))
             {
                 var watched = new UserStatusList(PeopleManager.GetInstance(watcherSession));
                 var changedUsers = new List<string>();

@@ -32,7 +32,7 @@ namespace PELMEDEX.Tests.Session
                 Connect(session, "alice", "alice-secret");
                 Assert.Equal(ConnectionState.Up, session.ConnectionState);
                 Assert.Equal("alice", session.UserId);
-                Assert.Equal("7001", session.EffectiveStation);
+                Assert.Equal(string.Empty, session.EffectiveStation);
                 // The versions come from the version line of the stand-in's server.txt.
                 Assert.Equal(new System.Version(16, 1, 0, 0), session.SessionManagerVersion);
                 Assert.Equal(new System.Version(16, 1, 0, 0), session.InteractionCenterReleaseVersion);
