@@ -233,12 +233,12 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             var returnList = new List<AlertNotification>();
             var watchedKeys = _Cache.GetWatchedKeys(watcher);
             // Every cached notification is scanned, and a notification is kept only if this
-            // watcher watches its alert set by reference and its statistic key matches. An
-            // unwatched set gives an empty list, never null.
+            // watcher watches its alert set (the same set, by Id, whichever instance holds it) and
+            // its statistic key matches. An unwatched set gives an empty list, never null.
             var allNotifications = GetAllNotificationsForAllWatchers();
             foreach (var anItem in allNotifications)
             {
-                var foundNotification = watchedKeys.Find(k => ReferenceEquals(k.AlertSet, anItem.Alert.AlertSet) &&
+                var foundNotification = watchedKeys.Find(k => k.AlertSet.Equals(anItem.Alert.AlertSet) &&
                     anItem.Alert.StatisticKey == statisticKey);
                 if (foundNotification != null)
                 {

@@ -460,6 +460,10 @@ namespace PELMEDEX.StandIn
                         item.Properties[name] = new XElement(property);
                     }
                 }
+                if (add)
+                {
+                    WorkgroupTableFollows(type, item, true);
+                }
                 resultList.Add(ConfigurationObjectXml(type, item, null, id));
                 responseList.Add(new XElement("response", new XAttribute("object_type", type), new XAttribute("object_id", id), new XAttribute("success", "true")));
                 events.AddRange(TellConfigurationWatchers(type, item, add ? InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded : InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsUpdated));
@@ -468,6 +472,9 @@ namespace PELMEDEX.StandIn
             results = resultList.ToString(SaveOptions.DisableFormatting);
             return events;
         }
+
+        /// <summary>Called when a session adds or deletes an object: a workgroup's reaches the workgroup table (StandInStatistics.cs).</summary>
+        partial void WorkgroupTableFollows(string type, StandInConfigurationObject item, bool added);
 
         /// <summary>
         /// Deletes an object unless others refer to it (a property value naming its id): then the
@@ -493,6 +500,7 @@ namespace PELMEDEX.StandIn
                 if (references.Count == 0)
                 {
                     ConfigurationObjectsOf(type).Remove(item);
+                    WorkgroupTableFollows(type, item, false);
                 }
             }
             Error.Success.SendTo(null, writer);

@@ -1075,6 +1075,19 @@ namespace PELMEDEX.StandIn
             }
         }
 
+        /// <summary>Adds a workgroup, with no members yet, to the table or removes it, as the configuration store's workgroups come and go.</summary>
+        private void ChangeWorkgroupTable(string name, string extension, bool hasQueue, bool add)
+        {
+            lock (_PeopleLock)
+            {
+                _PeopleWorkgroups.RemoveAll(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
+                if (add)
+                {
+                    _PeopleWorkgroups.Add(new PeopleWorkgroup { Name = name, Extension = extension, QueueType = "ACD", Flags = hasQueue ? "QI" : "I", Supervisors = new string[0], WrapUpCodes = new string[0][] });
+                }
+            }
+        }
+
         /// <summary>The workgroups that a user is a member of, in the table's order.</summary>
         private string[] WorkgroupsOfMember(string userId)
         {

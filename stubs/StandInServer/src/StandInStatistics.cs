@@ -4,6 +4,9 @@
 // keys that sessions watch, parameter value queries and their watches, alert sets with their
 // rules and subscribers, the alerts that values trip, memos and drill-down rows. Its state comes
 // from statistics.txt; requests change it, and the changes reach the watching sessions as events.
+// The workgroup queues' statistics follow the interaction store (StandInInteractions.cs), and the
+// Workgroup parameter values are the workgroup table's (StandInPeople.cs), which the workgroups
+// that sessions add to or delete from the configuration store (StandInConfiguration.cs) join or leave.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,6 +59,12 @@ namespace PELMEDEX.StandIn
         private readonly List<KeyValuePair<MemoData, bool>> _Memos = new List<KeyValuePair<MemoData, bool>>();
         private readonly List<AlertSetTransform> _AlertSets = new List<AlertSetTransform>();
         private readonly HashSet<string> _TrippedAlerts = new HashSet<string>();
+
+        // The queue statistics that follow the interaction store, and their parameter type, whose values are the workgroup table's.
+        private const string WaitingStatistic = "standin.queue:InteractionsWaiting";
+        private const string LongestWaitStatistic = "standin.queue:LongestWait";
+        private const string WorkgroupParameter = "standin.Workgroup";
+        private const string WorkgroupQueue = "Workgroup Queue:";
 
         /// <summary>
         /// Reads statistics.txt (its kinds of line are told at its top) and registers the
@@ -320,8 +329,8 @@ namespace PELMEDEX.StandIn
                 {
                     string normal = NormalStatKey(key);
                     connection.WatchedStatistics[normal] = key;
-                    string text;
-                    if (_StatValues.TryGetValue(normal, out text))
+                    string text = StatValue(normal);
+                    if (text != null)
                     {
                         known.Add(new KeyValuePair<string, string>(key, text));
                     }
@@ -340,17 +349,60 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Sets the value of a statistic key (an empty text makes it null), as the server's
-        /// statistic providers would, sends it to the sessions that watch the key and trips or
-        /// clears the alerts on it.
+        /// The value of a statistic key (null: none). A workgroup queue's InteractionsWaiting and
+        /// LongestWait are worked out from the interaction store: the interactions in the queue
+        /// that no user's queue holds, and the seconds that the first of them has waited.
+        /// The other keys have the values of statistics.txt.
         /// </summary>
-        public void SetStatisticValue(string keyUri, string text)
+        private string StatValue(string normalKey)
         {
-            string normal = NormalStatKey(keyUri);
+            string statisticId = StatisticIdOfKey(normalKey);
+            ParameterValue workgroup;
+            string name = (statisticId == WaitingStatistic || statisticId == LongestWaitStatistic)
+                && StatisticKeyTemplate.CreateTemplate(normalKey).Parameters.TryGetValue(new ParameterTypeId(WorkgroupParameter), out workgroup)
+                ? KnownWorkgroup(workgroup.Value, true) : null;
+            if (name != null)
+            {
+                string queue = WorkgroupQueue + name;
+                List<DateTime> waiting;
+                lock (_InteractionLock)
+                {
+                    waiting = _Interactions.Values.Where(i => !i.Ended && i.Queues.Contains(queue) && !i.Queues.Any(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase)))
+                        .Select(i => i.Begin).ToList();
+                }
+                return (statisticId == WaitingStatistic ? waiting.Count : waiting.Count == 0 ? 0 : (int)(DateTime.UtcNow - waiting.Min()).TotalSeconds).ToString(CultureInfo.InvariantCulture);
+            }
+            string text;
+            _StatValues.TryGetValue(normalKey, out text);
+            return text;
+        }
+
+        /// <summary>
+        /// Called by StandInInteractions.cs' Update when an interaction has changed: the queue
+        /// statistics of the workgroup queues that it was or is in go to the sessions that watch
+        /// them and trip or clear the alerts on them.
+        /// </summary>
+        partial void QueueStatisticsFollow(HashSet<string> queuesBefore, HashSet<string> queuesAfter)
+        {
+            foreach (string queue in queuesBefore.Union(queuesAfter, StringComparer.OrdinalIgnoreCase).Where(q => q.StartsWith(WorkgroupQueue, StringComparison.OrdinalIgnoreCase)))
+            {
+                string parameter = "?" + WorkgroupParameter + "=" + queue.Substring(WorkgroupQueue.Length);
+                TellStatisticValue(NormalStatKey(WaitingStatistic + parameter));
+                TellStatisticValue(NormalStatKey(LongestWaitStatistic + parameter));
+            }
+        }
+
+        /// <summary>
+        /// Sends the value of a statistic key, as it stands now, to the sessions that watch the key
+        /// and trips or clears the alerts on it.
+        /// </summary>
+        private void TellStatisticValue(string normal)
+        {
+            string text;
             List<KeyValuePair<Connection, string>> watchers;
             lock (_StatLock)
             {
-                _StatValues[normal] = text;
+                text = StatValue(normal);
                 watchers = LoggedIn().Where(c => c.WatchedStatistics.ContainsKey(normal))
                     .Select(c => new KeyValuePair<Connection, string>(c, c.WatchedStatistics[normal])).ToList();
             }
@@ -497,7 +549,7 @@ namespace PELMEDEX.StandIn
                         }
                         else
                         {
-                            var found = _ParamValues.Where(v => v[0] == query.Type)
+                            var found = ParamValues().Where(v => v[0] == query.Type)
                                 .Where(v => query.Filter == FilteredParameterQuery.NoFilter || string.IsNullOrEmpty(query.Filter)
                                             || v[1].IndexOf(query.Filter, StringComparison.OrdinalIgnoreCase) >= 0
                                             || v[2].IndexOf(query.Filter, StringComparison.OrdinalIgnoreCase) >= 0)
@@ -516,7 +568,7 @@ namespace PELMEDEX.StandIn
                         var response = new StatisticParameterValuesValidateResponse();
                         foreach (var item in validate.Query.ParameterValues)
                         {
-                            var matching = _ParamValues.Where(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase)).ToList();
+                            var matching = ParamValues().Where(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase)).ToList();
                             bool valid = matching.Count > 0 && (validate.Query.ParameterValues.Count == 1
                                 || _ParamSets.Any(set => validate.Query.ParameterValues.All(other => InSet(set, other.Type, other.Value))));
                             response.ValidatedValues.Add(new ValidatedParameterValue
@@ -536,7 +588,7 @@ namespace PELMEDEX.StandIn
                         var response = new ParameterValuesResponse();
                         foreach (var item in details.Parameters)
                         {
-                            var known = _ParamValues.FirstOrDefault(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase));
+                            var known = ParamValues().FirstOrDefault(v => v[0] == item.Type && string.Equals(v[1], item.Value, StringComparison.OrdinalIgnoreCase));
                             if (known != null)
                             {
                                 response.ParameterValues.Add(QueryItem(known));
@@ -566,30 +618,28 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Adds a parameter value (or, with a null display string, removes it), as a
-        /// configuration change on the server would, and tells the sessions whose watched queries
-        /// it matches.
+        /// Called by StandInConfiguration.cs when a session adds or deletes a configuration object:
+        /// a workgroup joins or leaves the workgroup table, and so the Workgroup parameter values,
+        /// and the sessions whose watched queries it matches are told.
         /// </summary>
-        public void SetParameterValue(string type, string value, string displayString)
+        partial void WorkgroupTableFollows(string type, StandInConfigurationObject item, bool added)
         {
+            if (!string.Equals(type, "workgroup", StringComparison.OrdinalIgnoreCase))
+            {
+                return;
+            }
             var events = new List<KeyValuePair<Connection, ParameterQueryResultsChangeEvent>>();
             lock (_StatLock)
             {
-                var old = _ParamValues.FirstOrDefault(v => v[0] == type && v[1] == value);
                 var before = LoggedIn().SelectMany(c => c.WatchedParameterQueries.Select(q => new { Connection = c, Query = q, Paths = MatchingPaths(q) })).ToList();
-                _ParamValues.Remove(old);
-                if (displayString != null)
-                {
-                    _ParamValues.Add(new[] { type, value, displayString, string.Empty });
-                }
+                ChangeWorkgroupTable(item.Id, item.FirstValue("Extension"), item.FirstValue("HasQueue") == "true", added);
                 foreach (var watch in before)
                 {
                     var after = MatchingPaths(watch.Query);
                     var change = new ParameterQueryResultsChangeEvent { Query = watch.Query };
                     change.PathsAdded = after.Where(p => !watch.Paths.Any(b => SamePath(b, p))).Select(ParameterPath).ToList();
-                    change.PathsChanged = after.Where(p => old != null && displayString != null && p.Contains(old) && watch.Paths.Any(b => SamePath(b, p))).Select(ParameterPath).ToList();
                     change.PathsRemoved = watch.Paths.Where(b => !after.Any(p => SamePath(b, p))).Select(ParameterPath).ToList();
-                    if (change.PathsAdded.Count + change.PathsChanged.Count + change.PathsRemoved.Count > 0)
+                    if (change.PathsAdded.Count + change.PathsRemoved.Count > 0)
                     {
                         events.Add(new KeyValuePair<Connection, ParameterQueryResultsChangeEvent>(watch.Connection, change));
                     }
@@ -598,6 +648,15 @@ namespace PELMEDEX.StandIn
             foreach (var entry in events)
             {
                 Push(entry.Key, InternalThinSessionEventIds.eThinSessionEvt_ParameterQueryResultsChange, w => entry.Value.SendTo(null, w));
+            }
+        }
+
+        /// <summary>The parameter values: statistics.txt's, and a Workgroup value for each workgroup of the workgroup table.</summary>
+        private List<string[]> ParamValues()
+        {
+            lock (_PeopleLock)
+            {
+                return _ParamValues.Concat(_PeopleWorkgroups.Select(w => new[] { WorkgroupParameter, w.Name, w.Name, string.Empty })).ToList();
             }
         }
 
@@ -618,7 +677,7 @@ namespace PELMEDEX.StandIn
             var types = query.ParameterValues;
             if (types.Count == 1)
             {
-                foreach (var value in _ParamValues.Where(v => v[0] == types[0].Type && (string.IsNullOrEmpty(types[0].Value) || string.Equals(v[1], types[0].Value, StringComparison.OrdinalIgnoreCase))))
+                foreach (var value in ParamValues().Where(v => v[0] == types[0].Type && (string.IsNullOrEmpty(types[0].Value) || string.Equals(v[1], types[0].Value, StringComparison.OrdinalIgnoreCase))))
                 {
                     paths.Add(new List<string[]> { value });
                 }
@@ -633,7 +692,7 @@ namespace PELMEDEX.StandIn
                     {
                         return null;
                     }
-                    return _ParamValues.FirstOrDefault(v => v[0] == t.Type && string.Equals(v[1], inSet, StringComparison.OrdinalIgnoreCase));
+                    return ParamValues().FirstOrDefault(v => v[0] == t.Type && string.Equals(v[1], inSet, StringComparison.OrdinalIgnoreCase));
                 }).ToList();
                 if (path.All(v => v != null))
                 {
@@ -1092,8 +1151,7 @@ namespace PELMEDEX.StandIn
             var updates = new Dictionary<Connection, List<string[]>>();
             lock (_StatLock)
             {
-                string text;
-                _StatValues.TryGetValue(normalKey, out text);
+                string text = StatValue(normalKey);
                 foreach (var rule in AlertRules().Where(r => string.Equals(NormalStatKey(r.Item2.StatisticKey), normalKey, StringComparison.OrdinalIgnoreCase)).ToList())
                 {
                     bool holds = ConditionHolds(rule.Item3.Condition, text);
@@ -1147,7 +1205,7 @@ namespace PELMEDEX.StandIn
                 string text;
                 lock (_StatLock)
                 {
-                    _StatValues.TryGetValue(update[5], out text);
+                    text = StatValue(update[5]);
                 }
                 WriteStatValue(ion, update[5], text);
                 ion.WriteMarkerEnd();

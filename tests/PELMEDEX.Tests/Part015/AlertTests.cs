@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.IceLib.Statistics.Alerts;
 using PELMEDEX.Tests.Session;
@@ -83,6 +85,8 @@ namespace PELMEDEX.Tests.Part015
                 Assert.True(StandInFixture.WaitFor(() => owned.GetWatchedAlertSets().Any(s => s.Id == created.Id)));
                 var longWaits = owned.GetAlertSet(created.Id);
                 Assert.Equal("carol", longWaits.Owner);
+                var longWait = (NumericTimeSpanCondition)longWaits.AlertDefinitions.Single().AlertRules.Single().Condition;
+                Assert.Equal(new[] { TimeSpan.FromHours(1), TimeSpan.MaxValue }, new[] { longWait.Minimum, longWait.Maximum });
 
                 var changed = new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, longWaits) { DisplayString = "Very long waits" };
                 owned.UpdateAlertSet(changed);
@@ -130,26 +134,24 @@ namespace PELMEDEX.Tests.Part015
         [Fact]
         public void ValuesThatCrossARuleTripAndClearItsAlert()
         {
-            using (var alice = _Fixture.Connect("alice", "alice-secret"))
+            using (var alice = _Fixture.Connect("alice", "alice-secret", new WorkstationSettings("7001", SupportedMedia.Call)))
             {
                 var catalog = new AlertCatalog(StatisticsManager.GetInstance(alice));
                 catalog.StartWatching(AlertSetCategories.Subscribed, AllProperties);
                 var queue = catalog.GetAlertSet("queue-alerts");
-                _Fixture.Server.SetStatisticValue(WaitingKey, "9");
 
                 var listener = new AlertListener(StatisticsManager.GetInstance(alice));
                 var received = new List<AlertNotification>();
                 listener.AlertReceived += (sender, e) => { lock (received) received.AddRange(e.AlertNotifications); };
                 listener.StartWatching(new[] { new AlertFilterKey(queue, AlertActionTargets.ClientMemo) }, AlertListenerFilter.Severity | AlertListenerFilter.Condition);
-                Assert.True(StandInFixture.WaitFor(() => listener.GetAlertNotifications(queue).Any(n => !n.Cleared)));
-                Assert.Equal(9, ((StatisticIntValue)listener.GetAlertNotifications(queue).Single().Value).Value);
 
-                _Fixture.Server.SetStatisticValue(WaitingKey, "3");
-                Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Any(n => n.Cleared && ((StatisticIntValue)n.Value).Value == 3); }));
+                // A second call waiting in Support's queue trips the rule (more than one), its hang-up clears it.
+                var call = InteractionsManager.GetInstance(alice).MakeCall(new CallInteractionParameters("Workgroup Queue:Support", CallMadeStage.Completed));
+                Assert.True(StandInFixture.WaitFor(() => listener.GetAlertNotifications(queue).Any(n => !n.Cleared)));
+                Assert.Equal(2, ((StatisticIntValue)listener.GetAlertNotifications(StatisticsTests.Key(WaitingKey)).Single().Value).Value);
+                call.Disconnect();
+                Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Any(n => n.Cleared && ((StatisticIntValue)n.Value).Value == 1); }));
                 Assert.True(listener.GetAlertNotifications(queue).Single().Cleared);
-                _Fixture.Server.SetStatisticValue(WaitingKey, "6");
-                Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Any(n => !n.Cleared && ((StatisticIntValue)n.Value).Value == 6); }));
-                _Fixture.Server.SetStatisticValue(WaitingKey, "3");
 
                 listener.ChangeWatchedAlerts(new AlertFilterKey[0], new[] { new AlertFilterKey(queue, AlertActionTargets.ClientMemo) }, false, AlertListenerFilter.Severity);
                 Assert.Empty(listener.GetFilterKeys());

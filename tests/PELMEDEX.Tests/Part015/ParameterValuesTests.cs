@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -28,8 +29,8 @@ namespace PELMEDEX.Tests.Part015
                 var depot = new ParameterValuesDepot(StatisticsManager.GetInstance(session));
                 var all = depot.ExecuteQuery(new ParameterQuery(Workgroup));
                 Assert.Equal(ParameterQueryResultStatus.Success, all.ResultStatus);
-                Assert.Equal(new[] { "Billing", "Sales", "Support" }, all.Values.Select(v => v.Value).OrderBy(v => v));
-                Assert.Equal("Support desk", all.Values.Single(v => v.Value == "Support").DisplayString);
+                Assert.Equal(new[] { "Sales", "Support" }, all.Values.Select(v => v.Value).OrderBy(v => v));
+                Assert.Equal("Support", all.Values.Single(v => v.Value == "Support").DisplayString);
 
                 ParameterQueryResult filtered = null;
                 var done = new ManualResetEventSlim();
@@ -57,7 +58,7 @@ namespace PELMEDEX.Tests.Part015
                 query.SetValueForParameterType(Interval, "Current");
                 var validated = depot.ValidateAssociatedParameterSet(query).ToList();
                 Assert.All(validated, v => Assert.True(v.IsValid));
-                Assert.Equal("Sales team", validated[0].DisplayString);
+                Assert.Equal("Sales", validated[0].DisplayString);
 
                 query.SetValueForParameterType(Interval, "Previous");
                 Assert.All(depot.ValidateAssociatedParameterSet(query), v => Assert.False(v.IsValid));
@@ -87,14 +88,19 @@ namespace PELMEDEX.Tests.Part015
                 var query = new AssociatedParameterSetQuery(new AssociatedParameterSetDefinition(new[] { Workgroup }));
                 query.SetValueForParameterType(Workgroup, string.Empty);
                 depot.StartWatchingQuery(query);
-                Assert.Equal(3, depot.GetWatchedResults().Count);
+                Assert.Equal(2, depot.GetWatchedResults().Count);
                 Assert.Throws<InvalidOperationException>(() => depot.StartWatchingQuery(query));
 
-                _Fixture.Server.SetParameterValue("standin.Workgroup", "Returns", "Returns desk");
+                // A workgroup created and deleted through the configuration lists joins and leaves the values.
+                var returns = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(session)).CreateObject();
+                returns.PrepareForEdit();
+                returns.SetConfigurationId("Returns");
+                returns.Extension.Value = "8010";
+                returns.Commit();
                 Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Contains("Returns"); }));
-                _Fixture.Server.SetParameterValue("standin.Workgroup", "Returns", null);
+                returns.Delete();
                 Assert.True(StandInFixture.WaitFor(() => { lock (added) return removed.Contains("Returns"); }));
-                Assert.Equal(3, depot.GetWatchedResults().Count);
+                Assert.Equal(2, depot.GetWatchedResults().Count);
 
                 depot.StopWatchingQuery();
                 Assert.False(depot.IsWatching());

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -84,7 +85,7 @@ namespace PELMEDEX.Tests.Part015
         [Fact]
         public void ValuesAreWatchedChangedAndShown()
         {
-            using (var session = _Fixture.Connect("bob", "bob-secret"))
+            using (var session = _Fixture.Connect("bob", "bob-secret", new WorkstationSettings("7002", SupportedMedia.Call)))
             {
                 var listener = new StatisticListener(StatisticsManager.GetInstance(session));
                 var updates = new List<StatisticValue>();
@@ -96,18 +97,20 @@ namespace PELMEDEX.Tests.Part015
 
                 listener.StartWatching(new[] { waiting, longest });
                 Assert.True(StandInFixture.WaitFor(() => !listener[waiting].IsNull));
-                Assert.Equal(3, ((StatisticIntValue)listener[waiting]).Value);
-                Assert.Equal("1d 02:23:20", listener[longest].GetDisplayString());
+                Assert.Equal(1, ((StatisticIntValue)listener[waiting]).Value);
+                Assert.StartsWith("00:", listener[longest].GetDisplayString()); // the seconds that the call of interactions.txt has waited
 
                 listener.ChangeWatchedKeys(new[] { running }, new[] { longest }, false);
                 Assert.True(StandInFixture.WaitFor(() => !listener[running].IsNull));
                 Assert.Equal("True", listener[running].GetDisplayString());
                 Assert.False(listener.IsWatching(longest));
 
-                _Fixture.Server.SetStatisticValue("standin.queue:InteractionsWaiting?standin.Workgroup=Support", "7");
-                Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 7); }));
-                Assert.Equal("7", listener[waiting].GetDisplayString());
-                _Fixture.Server.SetStatisticValue("standin.queue:InteractionsWaiting?standin.Workgroup=Support", "3");
+                // A call to Support waits in its queue until it hangs up.
+                var call = InteractionsManager.GetInstance(session).MakeCall(new CallInteractionParameters("Workgroup Queue:Support", CallMadeStage.Completed));
+                Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 2); }));
+                Assert.Equal("2", listener[waiting].GetDisplayString());
+                call.Disconnect();
+                Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 1); }));
 
                 listener.StopWatching();
                 Assert.False(listener.IsWatching());

@@ -120,8 +120,8 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                     // "90.5" becomes 1 minute 30.5 seconds.
                     newCondition = new NumericTimeSpanCondition(MapInternalComparisonToPublicComparison(
                                        AlertConditionComparisonMode),
-                                       TimeSpan.FromSeconds(double.Parse(Minimum, CultureInfo.InvariantCulture)),
-                                       TimeSpan.FromSeconds(double.Parse(Maximum, CultureInfo.InvariantCulture)));
+                                       SecondsToTimeSpan(Minimum),
+                                       SecondsToTimeSpan(Maximum));
                     
                     break;
                 }
@@ -235,6 +235,21 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                 Maximum = (stampCondition.Maximum - dt).TotalSeconds.ToString(CultureInfo.InvariantCulture);
                 Minimum = (stampCondition.Minimum - dt).TotalSeconds.ToString(CultureInfo.InvariantCulture);
             }
+        }
+
+        /// <summary>
+        /// Reads a TimeSpan boundary written as seconds. The open bound of a less-than,
+        /// greater-than or availability condition is TimeSpan.MinValue or MaxValue, whose seconds,
+        /// as written, lie just beyond what TimeSpan.FromSeconds takes: they read back as that bound.
+        /// </summary>
+        private static TimeSpan SecondsToTimeSpan(string seconds)
+        {
+            double value = double.Parse(seconds, CultureInfo.InvariantCulture);
+            if (value >= TimeSpan.MaxValue.TotalSeconds)
+            {
+                return TimeSpan.MaxValue;
+            }
+            return value <= TimeSpan.MinValue.TotalSeconds ? TimeSpan.MinValue : TimeSpan.FromSeconds(value);
         }
 
         /// <summary>
