@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.XPath;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
@@ -1163,6 +1165,37 @@ namespace PELMEDEX.IceLib.Configuration
          // Thrown when the property cannot be found or created, or when it is not of the requested
          // type.
          throw new KeyNotFoundException(string.Format(Localization.LoadString(_Cache.ConfigurationManager.Session, "PROPERTY_NOT_FOUND"), propertyRequested));
+      }
+
+      /// <summary>
+      /// A property's texts as the wire gives them: the id or display name, or the value elements
+      /// (or own text) of a property that the object holds; none for another.
+      /// </summary>
+      internal IEnumerable<string> WireValues(string propertyId)
+      {
+         if (string.Equals(propertyId, "id", StringComparison.OrdinalIgnoreCase))
+         {
+            return new[] { Id.Id };
+         }
+         if (string.Equals(propertyId, "display_name", StringComparison.OrdinalIgnoreCase))
+         {
+            return new[] { Id.DisplayName };
+         }
+         ConfigurationProperty<TPropertyEnum> property;
+         lock (_SyncRoot)
+         {
+            if (!_ConfigurationProperties.TryGetValue(propertyId, out property))
+            {
+               return new string[0];
+            }
+         }
+         var element = new XElement(propertyId);
+         using (var writer = element.CreateWriter())
+         {
+            property.AddValueToWire(writer);
+         }
+         var values = element.Descendants("value").Select(v => v.Value).ToList();
+         return values.Count > 0 ? values : new List<string> { element.Value };
       }
 
       internal void SetAttribute(string name, string value)

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Xml.Linq;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Configuration.Internal.Messages;
 using PELMEDEX.IceLib.Configuration.Internal;
@@ -149,7 +151,7 @@ namespace PELMEDEX.IceLib.Configuration
 			}
 
 			// Start Watching for notifications.
-			_ConfigurationCache.StartWatching(_ConfigurationWatcher, querySettings.PropertiesInQuery);
+			_ConfigurationCache.StartWatching(_ConfigurationWatcher, querySettings.PropertiesInQuery, QueryMatches);
 
 			// And save the new query settings.
 			_QuerySettings = querySettings;
@@ -161,6 +163,31 @@ namespace PELMEDEX.IceLib.Configuration
 			// Raises the Added/Changed/Removed notifications from the fetched objects. It comes
 			// last so handlers run with _QuerySettings already pointing at the new query.
 			_ConfigurationCache.HandleObjectsToWatch(_ConfigurationWatcher, xmlResult);
+		}
+
+		/// <summary>
+		/// Whether an object that another session added meets each condition of the query's filter,
+		/// as the server's search compares them: prefix, contains or exact, ignoring case, against
+		/// the object's id, display name or property values.
+		/// </summary>
+		private bool QueryMatches(TConfigurationObject configurationObject)
+		{
+			var filter = _QuerySettings == null ? null : _QuerySettings.FilterDefinition;
+			if (filter == null)
+			{
+				return true;
+			}
+			var where = new XElement("where");
+			using (var writer = where.CreateWriter())
+			{
+				filter.ConvertValueToWire(writer, default(TPropertyEnum), string.Empty);
+			}
+			var cacheData = (CacheData<TConfigurationObject, TPropertyEnum>)configurationObject.CacheData;
+			return where.Elements().All(condition =>
+			{
+				var wanted = (string)condition.Attribute("multi_value") == "true" ? condition.Elements("value").Select(v => v.Value).ToList() : new List<string> { condition.Value };
+				return cacheData.WireValues(condition.Name.LocalName).Any(value => wanted.Any(w => Reporting.ProviderUtilities.IsMatch(w, (string)condition.Attribute("filter_type"), value)));
+			});
 		}
 
 		/// <summary>

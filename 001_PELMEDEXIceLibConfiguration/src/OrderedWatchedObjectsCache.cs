@@ -86,6 +86,8 @@ namespace PELMEDEX.IceLib.Configuration
 		private class WatchDetails
 		{
 			public IEnumerable<TPropertyEnum> WatchedProperties;
+			/// <summary>Whether an object that another session adds belongs in the list (null: every one does).</summary>
+			public Func<TObjectEntry, bool> Matches;
 			private readonly List<TObjectHelper> _OrderedListOfMatchingObjects;
 			private readonly HashSet<string> _MatchingObjects;
 
@@ -342,7 +344,8 @@ namespace PELMEDEX.IceLib.Configuration
 
 		public void StartWatching(
 			IConfigurationWatcher<TObjectEntry, TPropertyEnum> watcher,
-			IEnumerable<TPropertyEnum> watchedProperties)
+			IEnumerable<TPropertyEnum> watchedProperties,
+			Func<TObjectEntry, bool> matches = null)
 		{
 			Guard.ArgumentNotNull(watcher, "watcher");
 			bool leaveWatcherRegistered = false;
@@ -361,7 +364,7 @@ namespace PELMEDEX.IceLib.Configuration
 						leaveWatcherRegistered = true;
 						throw new InvalidOperationException(CommonResourceStrings.ObjectAlreadyWatched());
 					}
-					_Watchers[watcher] = new WatchDetails {WatchedProperties = watchedProperties};
+					_Watchers[watcher] = new WatchDetails {WatchedProperties = watchedProperties, Matches = matches};
 				}
 			}
 			catch (Exception e)
@@ -404,7 +407,7 @@ namespace PELMEDEX.IceLib.Configuration
 					// Fresh details start with no matching objects. The old matches are trimmed
 					// from the shared cache unless another watcher or cacher still holds them, and
 					// the server repopulates them under the new property set.
-					_Watchers[watcher] = new WatchDetails { WatchedProperties = watchedProperties };
+					_Watchers[watcher] = new WatchDetails { WatchedProperties = watchedProperties, Matches = watchDetails.Matches };
 					TrimCache(watchDetails.OrderedListOfMatchingObjects);
 				}
 			}
@@ -733,14 +736,16 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				foreach (var watchDetails in _Watchers)
 				{
-					// Objects new to the cache join every watcher's list, as the server sends them
-					// to each session that watches their type.
+					// Objects new to the cache join the lists of the watchers whose query they
+					// match; the server sends them to each session that watches their type.
+					var joined = new List<TObjectEntry>();
 					foreach (TObjectEntry addedObject in added)
 					{
 						TObjectHelper addedHelper;
-						if (_CachedObjects.TryGet(addedObject.CacheData.Id.Id, out addedHelper))
+						if ((watchDetails.Value.Matches == null || watchDetails.Value.Matches(addedObject)) && _CachedObjects.TryGet(addedObject.CacheData.Id.Id, out addedHelper))
 						{
 							watchDetails.Value.AddMatchingObject(addedObject.CacheData.Id.Id, addedHelper);
+							joined.Add(addedObject);
 						}
 					}
 
@@ -769,9 +774,9 @@ namespace PELMEDEX.IceLib.Configuration
 															 select removedObject;
 
 					var key = watchDetails.Key;
-					if (added.Any())
+					if (joined.Count > 0)
 					{
-						notifyAdds[key] = added.ToList().AsReadOnly();
+						notifyAdds[key] = joined.AsReadOnly();
 					}
 					if (localUpdatedObjects.Count > 0)
 					{

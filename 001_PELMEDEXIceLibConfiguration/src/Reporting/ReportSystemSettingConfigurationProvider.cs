@@ -40,7 +40,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting {
 		public List<ReportingSystemSettings> GetReportSystemSettings(XmlNodeList list) {
 			// The where nodes are ignored. The result always holds exactly one entry, the single
 			// global settings object, so filtering has no effect.
-			return new List<ReportingSystemSettings> { _ReportSystemSettingManager.GetReportingSystemSettings(false) };
+			return new List<ReportingSystemSettings> { _ReportSystemSettingManager.GetReportingSystemSettings(ProviderUtilities.RefreshCache) };
 		}
 
 		/// <summary>
@@ -249,7 +249,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting {
 					return;
 				}
 
-				var oldSetting = _ReportSystemSettingManager.GetReportingSystemSettings(false);
+				var oldSetting = _ReportSystemSettingManager.GetReportingSystemSettings(ProviderUtilities.RefreshCache);
 				// Failures are traced and the method returns without throwing, so the caller is
 				// not told.
 				if (oldSetting == null) {

@@ -596,11 +596,9 @@ namespace PELMEDEX.StandIn
                     connection.ConfigurationWatches.Remove(type);
                     return;
                 }
-                ConfigurationWatch watch;
-                if (!connection.ConfigurationWatches.TryGetValue(type, out watch))
-                {
-                    watch = connection.ConfigurationWatches[type] = new ConfigurationWatch();
-                }
+                // A start or change carries every id that the session's lists of the type hold,
+                // so it replaces the watch before it.
+                var watch = connection.ConfigurationWatches[type] = new ConfigurationWatch();
                 foreach (var settings in add ?? new List<ConfigurationWatchSettings>())
                 {
                     watch.Ids.UnionWith(settings.WatchedObjectIds);
@@ -678,12 +676,13 @@ namespace PELMEDEX.StandIn
                     break;
                 case "GetACGListForClass":
                 {
-                    // Each top access control group with its children, as one XML value.
-                    var groups = ConfigurationObjectsOf("accessControlGroup");
+                    // Each access control group that lists the user among its Users, with the groups
+                    // under it, as one XML value; a group that names its Classes takes only those.
+                    var groups = ConfigurationObjectsOf("accessControlGroup").Where(g => !g.Values("Classes").Any() || g.Values("Classes").Contains(parameter("Class"), StringComparer.OrdinalIgnoreCase)).ToList();
                     Func<StandInConfigurationObject, XElement> tree = null;
                     tree = g => new XElement("ACG", new XAttribute("id", g.Id), new XAttribute("display_name", g.DisplayName),
                         groups.Where(c => string.Equals(c.FirstValue("Parent"), g.Id, StringComparison.OrdinalIgnoreCase)).Select(c => tree(c)));
-                    results.Add(FunctionResult(parameter("Class"), groups.Where(g => g.FirstValue("Parent").Length == 0).Select(g => tree(g).ToString(SaveOptions.DisableFormatting))));
+                    results.Add(FunctionResult(parameter("Class"), groups.Where(g => g.Values("Users").Contains(parameter("id"), StringComparer.OrdinalIgnoreCase)).Select(g => tree(g).ToString(SaveOptions.DisableFormatting))));
                     break;
                 }
                 case "AssignACGMembership":
@@ -710,11 +709,15 @@ namespace PELMEDEX.StandIn
                     results.Add(FunctionResult(system.FirstValue("DefaultLanguage"), system.Values("Languages")));
                     break;
                 case "GetTimeZones":
+                {
+                    // The name of the type asked for: 0 the display name, 1 the daylight saving time name, 2 the standard time name.
+                    string nameProperty = parameter("type") == "1" ? "DaylightName" : parameter("type") == "2" ? "StandardName" : "display_name";
                     foreach (var zone in ConfigurationObjectsOf("timeZone"))
                     {
-                        results.Add(FunctionResult(zone.Id, new[] { zone.DisplayName }));
+                        results.Add(FunctionResult(zone.Id, new[] { zone.FirstValue(nameProperty) }));
                     }
                     break;
+                }
                 case "CheckKeywordSupportedLanguages":
                     // The analyzer understands the languages the system has.
                     results.Add(FunctionResult("languages", system.Values("Languages")));
@@ -843,16 +846,19 @@ namespace PELMEDEX.StandIn
                 }
                 case "SearchDirectories":
                 {
-                    // Names or addresses of the mailboxes that hold the search term.
+                    // The entries of the directories named whose names or addresses hold the search
+                    // term, distribution lists (type 2) only when asked for.
                     string term = parameter("search_term");
                     bool byAddress = parameter("search_type") == "address";
-                    foreach (var mailbox in ConfigurationObjectsOf("mailbox").Where(m => (byAddress ? m.FirstValue("EmailAddress") : m.DisplayName).IndexOf(term, StringComparison.OrdinalIgnoreCase) >= 0))
+                    foreach (var entry in ConfigurationObjectsOf("directoryEntry").Where(e => e.Values("Directory").Intersect(all("directories"), StringComparer.OrdinalIgnoreCase).Any()
+                        && (e.FirstValue("Type") != "2" || parameter("show_distribution_lists") == "true")
+                        && (byAddress ? e.FirstValue("EmailAddress") : e.DisplayName).IndexOf(term, StringComparison.OrdinalIgnoreCase) >= 0))
                     {
-                        results.Add(GroupedResult(mailbox.Id, "displayName", mailbox.DisplayName));
-                        results.Add(GroupedResult(mailbox.Id, "emailAddress", mailbox.FirstValue("EmailAddress")));
-                        results.Add(GroupedResult(mailbox.Id, "Directory Entry", mailbox.Id));
-                        results.Add(GroupedResult(mailbox.Id, "Mailbox", mailbox.Id));
-                        results.Add(GroupedResult(mailbox.Id, "type", "1"));
+                        results.Add(GroupedResult(entry.Id, "displayName", entry.DisplayName));
+                        results.Add(GroupedResult(entry.Id, "emailAddress", entry.FirstValue("EmailAddress")));
+                        results.Add(GroupedResult(entry.Id, "Directory Entry", entry.Id));
+                        results.Add(GroupedResult(entry.Id, "Mailbox", entry.FirstValue("Mailbox")));
+                        results.Add(GroupedResult(entry.Id, "type", entry.FirstValue("Type")));
                     }
                     break;
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading;
@@ -99,10 +100,31 @@ namespace PELMEDEX.Tests.Part001
                 Assert.Equal("8104", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Training").Extension.Value);
                 training.Delete();
 
-                watched.ChangeWatchQuerySettings(watched.CreateQuerySettings().SetFilterDefinition(WorkgroupConfiguration.Property.Id, "Support", FilterMatchType.Exact));
-                Assert.Equal("Support", watched.GetConfigurationList().Single().ConfigurationId.Id);
+                // Narrowed to the ids that start with S, the list hears neither of bob's edit of
+                // Billing nor of his BarZeta, but his Sigma joins it.
+                var joined = new List<string>();
+                watched.ConfigurationObjectsAdded += (s, e) => joined.AddRange(e.ObjectsAffected.Select(w => w.ConfigurationId.Id));
+                watched.ChangeWatchQuerySettings(watched.CreateQuerySettings().SetFilterDefinition(WorkgroupConfiguration.Property.Id, "S", FilterMatchType.Prefix));
+                Assert.Equal(new[] { "Sales", "Support" }, watched.GetConfigurationList().Select(w => w.ConfigurationId.Id));
+                var billing = editable.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Billing");
+                billing.PrepareForEdit();
+                billing.Extension.Value = "8013";
+                billing.Commit();
+                var created = new[] { "BarZeta", "Sigma" }.Select(id =>
+                {
+                    var workgroup = editable.CreateObject();
+                    workgroup.PrepareForEdit();
+                    workgroup.SetConfigurationId(id);
+                    workgroup.Extension.Value = "8105";
+                    workgroup.Commit();
+                    return workgroup;
+                }).ToList();
+                Assert.True(StandInFixture.WaitFor(() => joined.Count > 0));
+                Assert.Equal(new[] { "Sigma" }, joined);
+                Assert.Equal(new[] { "Sales", "Support", "Sigma" }, watched.GetConfigurationList().Select(w => w.ConfigurationId.Id));
+                created.ForEach(w => w.Delete());
                 watched.RefreshWatch();
-                Assert.Single(watched.GetConfigurationList());
+                Assert.Equal(2, watched.GetConfigurationList().Count);
                 watched.StopWatching();
                 Assert.False(_Fixture.Server.WatchesConfiguration("alice", "workgroup"));
 

@@ -48,14 +48,6 @@ namespace PELMEDEX.Tests.Part003
             using (var session = _Fixture.Connect("alice", "alice-secret"))
             {
                 var manager = ConfigurationManager.GetInstance(session);
-                // The historical report registry that report keys (DSKey) come from.
-                var registry = new HistoricalReportConfigurationList(manager);
-                var agentSummary = registry.CreateObject();
-                agentSummary.PrepareForEdit();
-                agentSummary.SetConfigurationId("101");
-                agentSummary.SetDisplayName("Agent Summary");
-                agentSummary.Commit();
-
                 var categories = new ReportCategoryConfigurationList(manager);
                 Assert.Equal(new[] { "Agent Performance", "Queue Statistics" }, Listed(categories).Select(c => c.Name.Value));
                 var created = New(categories);
@@ -214,7 +206,10 @@ namespace PELMEDEX.Tests.Part003
         public void SystemSettingsCommit()
         {
             using (var session = _Fixture.Connect("carol", "carol-secret1"))
+            using (var other = _Fixture.Connect("dave", "dave-secret1"))
             {
+                var othersList = new ReportSystemSettingConfigurationList(ConfigurationManager.GetInstance(other));
+                Assert.Equal(600, Listed(othersList).Single().TimeoutPeriod.Value);
                 var settingsList = new ReportSystemSettingConfigurationList(ConfigurationManager.GetInstance(session));
                 var settings = Listed(settingsList).Single();
                 Assert.Equal(600, settings.TimeoutPeriod.Value);
@@ -225,6 +220,10 @@ namespace PELMEDEX.Tests.Part003
                 var changed = Listed(settingsList).Single();
                 Assert.Equal(900, changed.TimeoutPeriod.Value);
                 Assert.Equal(DayOfWeek.Sunday, changed.FirstDayOfWeek.Value);
+                // dave's session, which read the settings before, now reads carol's.
+                var seen = Listed(othersList).Single();
+                Assert.Equal(900, seen.TimeoutPeriod.Value);
+                Assert.Equal(DayOfWeek.Sunday, seen.FirstDayOfWeek.Value);
             }
         }
     }
