@@ -80,13 +80,18 @@ namespace PELMEDEX.Tests.Part015
                 var rule = new AlertRule(definition, AlertSeverity.Warning) { Condition = NumericTimeSpanCondition.CreateIsGreaterThanCondition(TimeSpan.FromHours(1)) };
                 rule.AddAlertAction(new ClientMemoAlertAction());
                 definition.AddAlertRule(rule);
+                var since = new DateTime(2026, 1, 1);
+                definition.AddAlertRule(new AlertRule(definition, AlertSeverity.Critical) { Condition = NumericTimeStampCondition.CreateIsGreaterThanCondition(since) });
                 created.AddAlertDefinition(definition);
                 owned.CreateAlertSet(created);
                 Assert.True(StandInFixture.WaitFor(() => owned.GetWatchedAlertSets().Any(s => s.Id == created.Id)));
                 var longWaits = owned.GetAlertSet(created.Id);
                 Assert.Equal("carol", longWaits.Owner);
-                var longWait = (NumericTimeSpanCondition)longWaits.AlertDefinitions.Single().AlertRules.Single().Condition;
+                var rules = longWaits.AlertDefinitions.Single().AlertRules;
+                var longWait = (NumericTimeSpanCondition)rules.Single(r => r.AlertSeverity == AlertSeverity.Warning).Condition;
                 Assert.Equal(new[] { TimeSpan.FromHours(1), TimeSpan.MaxValue }, new[] { longWait.Minimum, longWait.Maximum });
+                var stamp = (NumericTimeStampCondition)rules.Single(r => r.AlertSeverity == AlertSeverity.Critical).Condition;
+                Assert.Equal(new[] { since, DateTime.MaxValue }, new[] { stamp.Minimum, stamp.Maximum });
 
                 var changed = new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, longWaits) { DisplayString = "Very long waits" };
                 owned.UpdateAlertSet(changed);

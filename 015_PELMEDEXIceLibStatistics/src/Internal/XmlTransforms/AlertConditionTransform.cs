@@ -132,8 +132,8 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                     DateTime dt = new DateTime(1970, 1, 1);
 
                     newCondition = new NumericTimeStampCondition(MapInternalComparisonToPublicComparison(AlertConditionComparisonMode),
-                                       dt + TimeSpan.FromSeconds(double.Parse(Minimum, CultureInfo.InvariantCulture)),
-                                       dt + TimeSpan.FromSeconds(double.Parse(Maximum, CultureInfo.InvariantCulture)));
+                                       SecondsToDateTime(dt, Minimum),
+                                       SecondsToDateTime(dt, Maximum));
                     
                     break;
                 }
@@ -250,6 +250,21 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                 return TimeSpan.MaxValue;
             }
             return value <= TimeSpan.MinValue.TotalSeconds ? TimeSpan.MinValue : TimeSpan.FromSeconds(value);
+        }
+
+        /// <summary>
+        /// Reads a DateTime boundary written as seconds since the origin. The open bound of a
+        /// less-than, greater-than or availability condition is DateTime.MinValue or MaxValue, whose
+        /// seconds, as written, may lie just beyond the range: they read back as that bound.
+        /// </summary>
+        private static DateTime SecondsToDateTime(DateTime origin, string seconds)
+        {
+            double value = double.Parse(seconds, CultureInfo.InvariantCulture);
+            if (value >= (DateTime.MaxValue - origin).TotalSeconds)
+            {
+                return DateTime.MaxValue;
+            }
+            return value <= (DateTime.MinValue - origin).TotalSeconds ? DateTime.MinValue : origin + TimeSpan.FromSeconds(value);
         }
 
         /// <summary>
