@@ -448,10 +448,7 @@ namespace PELMEDEX.IceLib.Interactions
             foreach (AssistanceItem assistanceItem in interestedWatchers)
             {
                 ReadOnlyCollection<AssistanceParticipant> participants = assistanceItem.Participants;
-                // The lookup also requires the action to equal the new action. Because of this,
-                // setting Action below never changes its value, and a participant whose action
-                // differs is not found and gets no event.
-                AssistanceParticipant foundParticipant = participants.FirstOrDefault(p => String.Compare(p.UserId, userId, StringComparison.OrdinalIgnoreCase) == 0 && p.Action == participantAction);
+                AssistanceParticipant foundParticipant = participants.FirstOrDefault(p => String.Compare(p.UserId, userId, StringComparison.OrdinalIgnoreCase) == 0);
                 if (foundParticipant != null)
                 {
                     foundParticipant.Action = participantAction;

@@ -83,8 +83,16 @@ namespace PELMEDEX.Tests.Part002
 
                 var ignored = carolManager.SendAssistanceRequest(new SendAssistanceRequestParameters(new InteractionId(0), "Second question"));
                 Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 2; }));
+                var changed = new List<AssistanceParticipantAction>();
+                ignored.ParticipantChanged += (s, e) => { lock (changed) changed.Add(e.Participant.Action); };
+                ignored.StartWatching();
+                supervisorList.Accept(ignored.AssistanceItemId, "Looking");
+                Assert.True(StandInFixture.WaitFor(() => ignored.Participants.Any(p => p.UserId == "bob")));
                 supervisorList.Ignore(ignored.AssistanceItemId, "Busy");
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(AssistanceParticipantAction.Ignored); }));
+                Assert.Equal(AssistanceParticipantAction.Ignored, ignored.Participants.Single(p => p.UserId == "bob").Action);
                 Assert.True(StandInFixture.WaitFor(() => { lock (removed) return removed.Contains(ignored.AssistanceItemId); }));
+                ignored.StopWatching();
 
                 bobItem.StopWatching();
                 item.StopWatching();
