@@ -491,8 +491,8 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Interactions (by id) or users (each gets a chat interaction in the user queue) join the
-        /// chat; each join reaches the members' watchers.
+        /// Interactions (by id, leaving any chat they were in) or users (each gets a chat interaction
+        /// in the user queue) join the chat; each join reaches the members' watchers.
         /// </summary>
         private void AddChatMembers(NotifierReader reader, NotifierWriter writer, bool users)
         {
@@ -549,6 +549,10 @@ namespace PELMEDEX.StandIn
                     member.DisplayName = user.DisplayName;
                 }
                 member.IsExternal = user == null;
+                if (ChatOf(memberId) != chat)
+                {
+                    InteractionEnded(memberId);
+                }
                 lock (_MediaLock)
                 {
                     if (chat.Members.Any(m => m.InteractionId == memberId))
@@ -612,7 +616,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Called by EndInteraction (StandInInteractions.cs) when an interaction ends.</summary>
         partial void InteractionEnded(uint id);
 
-        /// <summary>A chat member whose interaction ends leaves the chat; the other members' watchers are told.</summary>
+        /// <summary>A chat member whose interaction ends, or joins another chat, leaves the chat; the other members' watchers are told.</summary>
         partial void InteractionEnded(uint id)
         {
             var chat = ChatOf(id);

@@ -1222,9 +1222,12 @@ namespace PELMEDEX.StandIn
             return Error.Success;
         }
 
+        /// <summary>How long a play of request 99 takes before event 95 goes out.</summary>
+        private const int PlayRunMilliseconds = 1000;
+
         /// <summary>
         /// Request 99: the call, a file in the server's store and whether digits stop it. The play
-        /// ends at once; event 95 tells the call's watchers.
+        /// takes its time; then event 95 tells the call's watchers.
         /// </summary>
         private Error PlayWave(NotifierReader reader)
         {
@@ -1240,10 +1243,14 @@ namespace PELMEDEX.StandIn
             {
                 return Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, "The file is not on this server: " + file);
             }
-            foreach (var watcher in LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(id); }))
+            System.Threading.ThreadPool.QueueUserWorkItem(state =>
             {
-                Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_PlayWavAudioResult, w => w.Write(id).Write(file));
-            }
+                System.Threading.Thread.Sleep(PlayRunMilliseconds);
+                foreach (var watcher in LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(id); }))
+                {
+                    Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_PlayWavAudioResult, w => w.Write(id).Write(file));
+                }
+            });
             return Error.Success;
         }
 
@@ -1325,11 +1332,13 @@ namespace PELMEDEX.StandIn
                 {
                     string target = reader.ReadString();
                     var parkedAt = UserOf(target);
+                    string orbit = parkedAt == null ? target : parkedAt.Id;
                     Update(interaction, i =>
                     {
                         i.Users.UnionWith(UsersOf(i));
                         i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
-                        i.Queues.Add("Orbit Queue:" + (parkedAt == null ? target : parkedAt.Id));
+                        i.Queues.Add("Orbit Queue:" + orbit);
+                        i.Attributes["Eic_OrbitName"] = orbit;
                         SetState(i, StateParked);
                     });
                     break;
@@ -1418,6 +1427,7 @@ namespace PELMEDEX.StandIn
                 i.Queues.RemoveWhere(q => q.StartsWith("Orbit Queue:", StringComparison.OrdinalIgnoreCase) || (q.StartsWith("Workgroup Queue:", StringComparison.OrdinalIgnoreCase)));
                 i.Queues.Add(UserQueue(user));
                 i.Attributes["Eic_LocalUserId"] = user;
+                i.Attributes["Eic_UserName"] = user;
                 SetState(i, StateConnected);
             });
             var peer = interaction.Peer == 0 ? null : FindInteraction(interaction.Peer);
@@ -1459,6 +1469,7 @@ namespace PELMEDEX.StandIn
                 SetState(i, StateMessaging);
                 i.Queues.Clear();
             });
+            LeaveVoicemail(mailbox, interaction);
         }
 
         /// <summary>

@@ -4,7 +4,8 @@
 // the message light watch (210), playing a voicemail to the handset or on a call of the
 // interaction store (212), downloading (215) and deleting (214) a voicemail, downloading (217) and
 // deleting (218) a fax, submitting a fax that was uploaded (330), the fax server settings (334)
-// and an envelope's properties (336). A session that watches the message light is told of new
+// and an envelope's properties (336). A call sent to a user's voicemail (part 002's actions)
+// leaves a voicemail in the user's mailbox. A session that watches the message light is told of new
 // voicemails (event 210), gets the voicemail list when it changes (event 211) and the fax list
 // when it starts watching and when it changes (event 216); the play result (event 212) and a
 // submitted fax's states (events 330 and 331) go to the session that asked.
@@ -138,18 +139,23 @@ namespace PELMEDEX.StandIn
             item.Xml.Attachments = item.Xml.AllAttachments.Concat(new[] { new XmlMessageAttachment { Id = attachmentId, Name = name, DownloadLocation = string.Empty } }).ToArray();
         }
 
-        /// <summary>A new voicemail for a user, as a caller would leave it: the user's watching sessions see the message light change.</summary>
-        public void LeaveVoicemail(string user, string id, string fromName, string subject, string attachmentId, byte[] content)
+        /// <summary>
+        /// The voicemail that a call sent to a user's voicemail (StandInInteractions.cs) leaves in the
+        /// user's mailbox, from its caller, at that time: the user's watching sessions see the message light change.
+        /// </summary>
+        private void LeaveVoicemail(string user, StandInInteraction call)
         {
+            string id = "vm-" + call.Id.ToString(CultureInfo.InvariantCulture);
             lock (_UmLock)
             {
-                var item = NewUmItem(user, false, id, subject, DateTime.UtcNow.ToString("yyyyMMddHHmmss'Z'", CultureInfo.InvariantCulture), 1, 0, false, fromName, string.Empty, string.Empty);
-                AddAttachment(item, attachmentId, "message.wav", content);
+                var item = NewUmItem(user, false, id, string.Empty, DateTime.UtcNow.ToString("yyyyMMddHHmmss'Z'", CultureInfo.InvariantCulture), 1, 0, false,
+                    call.Get("Eic_RemoteName"), call.Get("Eic_RemoteAddress"), string.Empty);
+                AddAttachment(item, "att-" + id, "message.wav", Encoding.UTF8.GetBytes("RIFF " + id));
                 _UmItems.Add(item);
             }
             foreach (var watcher in UmWatchers(user))
             {
-                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_MessageLightEvent, w => { });
+                Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_MessageLightEvent, w => { });
             }
         }
 
@@ -354,32 +360,100 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Takes an uploaded fax file, answers with its fax id, keeps its envelope and then moves it
-        /// through its states (queued, connecting, transmitting its one page, sent), each a status
+        /// Takes an uploaded fax file, answers with its fax id, keeps an envelope for each recipient
+        /// that the file's envelopes name (one with no recipient when it names none) and then moves
+        /// each through its states (queued, connecting, transmitting its one page, sent), each a status
         /// event to the sending session: the submit result (330), then the monitor updates (331).
         /// </summary>
         private void SubmitFax(Connection connection, string remoteFileName, NotifierWriter writer)
         {
-            if (GetFile(remoteFileName) == null)
+            byte[] file = GetFile(remoteFileName);
+            if (file == null)
             {
                 Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, "The fax file was not uploaded: " + remoteFileName).SendTo(null, writer);
                 return;
             }
-            FaxEnvelopeRecord envelope;
+            var envelopes = new List<FaxEnvelopeRecord>();
             lock (_UmLock)
             {
-                envelope = new FaxEnvelopeRecord { FaxId = ++_LastFaxId, EnvelopeId = ++_LastEnvelopeId, Sender = connection.User.Id, TimeSent = DateTime.Now, DeviceName = "standin-fax-1" };
-                _Envelopes[envelope.EnvelopeId] = envelope;
+                uint faxId = ++_LastFaxId;
+                foreach (var sent in EnvelopeData(file).Select(data => FaxEnvelope.FromStream(new MemoryStream(data))).DefaultIfEmpty(new FaxEnvelope()))
+                {
+                    var envelope = new FaxEnvelopeRecord
+                    {
+                        FaxId = faxId, EnvelopeId = ++_LastEnvelopeId, Sender = connection.User.Id, TimeSent = DateTime.Now, DeviceName = "standin-fax-1",
+                        ToFax = sent.Recipient.Fax, ToName = sent.Recipient.Name, ToCompany = sent.Recipient.Company, PageHeader = sent.Options.PageHeader
+                    };
+                    _Envelopes[envelope.EnvelopeId] = envelope;
+                    envelopes.Add(envelope);
+                }
             }
             Error.Success.SendTo(null, writer);
-            writer.Write(envelope.FaxId);
+            writer.Write(envelopes[0].FaxId);
             AfterReply(connection, () =>
             {
-                Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxSubmitResult, w => WriteFaxStatus(w, envelope, 2, "Queued for sending", 0));
-                Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 3, "Connecting", 0));
-                Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 4, "Transmitting", 1));
-                Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 5, "Sent", 1));
+                foreach (var envelope in envelopes)
+                {
+                    Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxSubmitResult, w => WriteFaxStatus(w, envelope, 2, "Queued for sending", 0));
+                    Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 3, "Connecting", 0));
+                    Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 4, "Transmitting", 1));
+                    Push(connection, InternalThinSessionEventIds.eThinSessionEvt_FaxMonitorUpdate, w => WriteFaxStatus(w, envelope, 5, "Sent", 1));
+                }
             });
+        }
+
+        /// <summary>
+        /// The contents of the "Envelope Data" streams of a fax file, which FaxFile saves as a compound
+        /// file (Envelopes\id\Envelope Data), read through its header, sector tables and
+        /// directory; none when the file is no compound file.
+        /// </summary>
+        private static List<byte[]> EnvelopeData(byte[] file)
+        {
+            // Sector numbers from this one on end a chain or mark free and table sectors.
+            const uint NoSector = 0xFFFFFFFA;
+            var found = new List<byte[]>();
+            if (file.Length < 512 || BitConverter.ToUInt64(file, 0) != 0xE11AB1A1E011CFD0)
+            {
+                return found;
+            }
+            Func<int, uint> at = offset => BitConverter.ToUInt32(file, offset);
+            int sector = 1 << BitConverter.ToUInt16(file, 0x1E);
+            var fatSectors = Enumerable.Range(0, 109).Select(i => at(0x4C + 4 * i)).ToList();
+            for (uint difat = at(0x44); difat < NoSector; difat = at((int)(difat + 2) * sector - 4))
+            {
+                fatSectors.AddRange(Enumerable.Range(0, sector / 4 - 1).Select(i => at((int)(difat + 1) * sector + 4 * i)));
+            }
+            var fat = new MemoryStream();
+            foreach (uint fatSector in fatSectors.Take((int)at(0x2C)))
+            {
+                fat.Write(file, (int)(fatSector + 1) * sector, sector);
+            }
+            Func<byte[], uint[]> table = bytes => Enumerable.Range(0, bytes.Length / 4).Select(i => BitConverter.ToUInt32(bytes, 4 * i)).ToArray();
+            uint[] fatTable = table(fat.ToArray());
+            Func<byte[], uint[], uint, int, int, byte[]> chain = (bytes, links, start, size, skip) =>
+            {
+                var read = new MemoryStream();
+                for (uint next = start; next < NoSector; next = links[next])
+                {
+                    read.Write(bytes, skip + (int)next * size, size);
+                }
+                return read.ToArray();
+            };
+            byte[] directory = chain(file, fatTable, at(0x30), sector, sector);
+            byte[] miniStream = chain(file, fatTable, BitConverter.ToUInt32(directory, 0x74), sector, sector);
+            uint[] miniTable = table(chain(file, fatTable, at(0x3C), sector, sector));
+            for (int entry = 0; entry + 128 <= directory.Length; entry += 128)
+            {
+                int nameLength = BitConverter.ToUInt16(directory, entry + 0x40);
+                if (directory[entry + 0x42] == 2 && nameLength > 2 && Encoding.Unicode.GetString(directory, entry, nameLength - 2) == "Envelope Data")
+                {
+                    uint start = BitConverter.ToUInt32(directory, entry + 0x74);
+                    int size = (int)BitConverter.ToUInt32(directory, entry + 0x78);
+                    byte[] data = size < at(0x38) ? chain(miniStream, miniTable, start, 1 << BitConverter.ToUInt16(file, 0x20), 0) : chain(file, fatTable, start, sector, sector);
+                    found.Add(data.Take(size).ToArray());
+                }
+            }
+            return found;
         }
 
         /// <summary>A fax status as FaxStatus.Read takes it; the detail is the page count in the states that count pages.</summary>

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.UnifiedMessaging;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -33,6 +33,7 @@ namespace PELMEDEX.Tests.Part008
         public void SummaryListsTheVoicemailsAndANewOneIsAdded()
         {
             using (var session = _Fixture.Connect("alice", "alice-secret"))
+            using (var dave = _Fixture.Connect("dave", "dave-secret1", new WorkstationSettings("7004", SupportedMedia.Call)))
             {
                 var manager = new UnifiedMessagingManager(session);
                 var added = new List<string>();
@@ -49,9 +50,15 @@ namespace PELMEDEX.Tests.Part008
                 Assert.False(first.HasBeenRead);
                 Assert.True(summary[1].HasBeenRead);
 
-                // A new voicemail lights the message light; the manager fetches the list again.
-                _Fixture.Server.LeaveVoicemail("alice", "vm-alice-3", "Dave Dale", "New one", "att-alice-3", Encoding.UTF8.GetBytes("RIFF"));
-                Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Contains("vm-alice-3"); }));
+                // A call that alice sends to her voicemail leaves one there: the message light lights and
+                // the manager fetches the list again.
+                var queue = new InteractionQueue(InteractionsManager.GetInstance(session), new QueueId(QueueType.User, "alice"));
+                queue.StartWatching(new[] { InteractionAttributeName.State });
+                InteractionsManager.GetInstance(dave).MakeCall(new CallInteractionParameters("alice", CallMadeStage.Completed));
+                Interaction call = null;
+                Assert.True(StandInFixture.WaitFor(() => (call = queue.GetContents().FirstOrDefault()) != null));
+                call.Voicemail();
+                Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 3; }));
 
                 GetVoicemailSummaryCompletedEventArgs done = null;
                 manager.GetVoicemailSummaryAsync((s, e) => done = e, null);
@@ -59,6 +66,7 @@ namespace PELMEDEX.Tests.Part008
                 Assert.Null(done.Error);
                 Assert.Same(first, done.VoicemailCollection[0]);
                 Assert.Equal(3, done.VoicemailCollection.Count);
+                Assert.Equal("Dave Stand-In", done.VoicemailCollection[2].From.Name);
             }
         }
 
