@@ -15,6 +15,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using OpenMcdf;
 using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.UnifiedMessaging;
 using PELMEDEX.ThinBridge;
@@ -404,54 +405,33 @@ namespace PELMEDEX.StandIn
 
         /// <summary>
         /// The contents of the "Envelope Data" streams of a fax file, which FaxFile saves as a compound
-        /// file (Envelopes\id\Envelope Data), read through its header, sector tables and
-        /// directory; none when the file is no compound file.
+        /// file (Envelopes\id\Envelope Data), read with OpenMcdf; none when the file is no compound file.
         /// </summary>
         private static List<byte[]> EnvelopeData(byte[] file)
         {
-            // Sector numbers from this one on end a chain or mark free and table sectors.
-            const uint NoSector = 0xFFFFFFFA;
             var found = new List<byte[]>();
-            if (file.Length < 512 || BitConverter.ToUInt64(file, 0) != 0xE11AB1A1E011CFD0)
+            try
             {
-                return found;
-            }
-            Func<int, uint> at = offset => BitConverter.ToUInt32(file, offset);
-            int sector = 1 << BitConverter.ToUInt16(file, 0x1E);
-            var fatSectors = Enumerable.Range(0, 109).Select(i => at(0x4C + 4 * i)).ToList();
-            for (uint difat = at(0x44); difat < NoSector; difat = at((int)(difat + 2) * sector - 4))
-            {
-                fatSectors.AddRange(Enumerable.Range(0, sector / 4 - 1).Select(i => at((int)(difat + 1) * sector + 4 * i)));
-            }
-            var fat = new MemoryStream();
-            foreach (uint fatSector in fatSectors.Take((int)at(0x2C)))
-            {
-                fat.Write(file, (int)(fatSector + 1) * sector, sector);
-            }
-            Func<byte[], uint[]> table = bytes => Enumerable.Range(0, bytes.Length / 4).Select(i => BitConverter.ToUInt32(bytes, 4 * i)).ToArray();
-            uint[] fatTable = table(fat.ToArray());
-            Func<byte[], uint[], uint, int, int, byte[]> chain = (bytes, links, start, size, skip) =>
-            {
-                var read = new MemoryStream();
-                for (uint next = start; next < NoSector; next = links[next])
+                using (var root = RootStorage.Open(new MemoryStream(file)))
                 {
-                    read.Write(bytes, skip + (int)next * size, size);
+                    Storage envelopes;
+                    if (root.TryOpenStorage("Envelopes", out envelopes))
+                    {
+                        foreach (var entry in envelopes.EnumerateEntries().Where(e => e.Type == EntryType.Storage))
+                        {
+                            CfbStream data;
+                            if (envelopes.OpenStorage(entry.Name).TryOpenStream("Envelope Data", out data))
+                            {
+                                var copy = new MemoryStream();
+                                data.CopyTo(copy);
+                                found.Add(copy.ToArray());
+                            }
+                        }
+                    }
                 }
-                return read.ToArray();
-            };
-            byte[] directory = chain(file, fatTable, at(0x30), sector, sector);
-            byte[] miniStream = chain(file, fatTable, BitConverter.ToUInt32(directory, 0x74), sector, sector);
-            uint[] miniTable = table(chain(file, fatTable, at(0x3C), sector, sector));
-            for (int entry = 0; entry + 128 <= directory.Length; entry += 128)
+            }
+            catch (FileFormatException)
             {
-                int nameLength = BitConverter.ToUInt16(directory, entry + 0x40);
-                if (directory[entry + 0x42] == 2 && nameLength > 2 && Encoding.Unicode.GetString(directory, entry, nameLength - 2) == "Envelope Data")
-                {
-                    uint start = BitConverter.ToUInt32(directory, entry + 0x74);
-                    int size = (int)BitConverter.ToUInt32(directory, entry + 0x78);
-                    byte[] data = size < at(0x38) ? chain(miniStream, miniTable, start, 1 << BitConverter.ToUInt16(file, 0x20), 0) : chain(file, fatTable, start, sector, sector);
-                    found.Add(data.Take(size).ToArray());
-                }
             }
             return found;
         }
