@@ -823,7 +823,7 @@ namespace PELMEDEX.StandIn
         {
             string target = reader.ReadString();
             reader.ReadBoolean();
-            bool known = station ? _Stations.Contains(target) || _Users.Values.Any(u => string.Equals(u.Station, target, StringComparison.OrdinalIgnoreCase)) : IsDialable(target);
+            bool known = station ? StationKnown(target) : IsDialable(target);
             if (!known)
             {
                 WriteCallFailure(writer, Failure(InternalHRESULTs.E_I3ERR_TS_INVALID_STATION, (station ? "The station is not known to this server: " : "The number cannot be dialed: ") + target));

@@ -381,7 +381,7 @@ namespace PELMEDEX.StandIn
             }
             else if (parameters.TryGetValue("station", out value) && value.Length > 0)
             {
-                if (!_Stations.Contains(value) && !_Users.Values.Any(u => string.Equals(u.Station, value, StringComparison.OrdinalIgnoreCase)))
+                if (!StationKnown(value))
                 {
                     Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_STATION, "The station is not known to this server: " + value).SendTo(null, writer);
                     return;
@@ -419,6 +419,12 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>Notes the session's settings from its login and tells the watchers that it came.</summary>
+        /// <summary>Whether a station is one of the server's stations or a user's own.</summary>
+        private bool StationKnown(string station)
+        {
+            return _Stations.Contains(station) || _Users.Values.Any(u => string.Equals(u.Station, station, StringComparison.OrdinalIgnoreCase));
+        }
+
         private void SessionStarted(Connection connection, Dictionary<string, string> parameters, string station)
         {
             Func<string, string> get = key => { string v; return parameters.TryGetValue(key, out v) ? v : string.Empty; };

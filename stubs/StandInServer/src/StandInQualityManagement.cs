@@ -342,7 +342,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Starts a playback on a known station: a status of 0 and its call id, or 1 and the error.</summary>
         private void StartPlayback(string uri, string station, NotifierWriter writer)
         {
-            if (!_Stations.Contains(station) && !_Users.Values.Any(u => string.Equals(u.Station, station, StringComparison.OrdinalIgnoreCase)))
+            if (!StationKnown(station))
             {
                 writer.Write(1).Write("The station is not known to this server: " + station);
                 return;

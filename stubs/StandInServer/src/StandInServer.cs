@@ -273,6 +273,11 @@ namespace PELMEDEX.StandIn
                     return Refuse(InternalHRESULTs.E_I3ERR_AUTHENTICATION, "The user name or password is not correct.");
                 }
 
+                if (!string.IsNullOrEmpty(station) && !StationKnown(station))
+                {
+                    return Refuse(InternalHRESULTs.E_I3ERR_UNKNOWN_STATION, "The station is not known to this server: " + station);
+                }
+
                 connection.User = user;
                 SessionStarted(connection, login.Parameters, station ?? string.Empty);
                 return new CreateSessionResponse

@@ -72,6 +72,10 @@ namespace PELMEDEX.Tests.Part003
                 Assert.Equal(1, limited.TotalCount);
 
                 Assert.Empty(browser.GetInteractionSnapshots(new InteractionSnapshotFilter[0]).InteractionSnapshots);
+
+                // The docs allow a limit of zero; a negative one is refused.
+                Assert.Equal(0, new MaxRowsFilter(0).FilterValue);
+                Assert.Throws<System.ArgumentOutOfRangeException>(() => new MaxRowsFilter(-1));
             }
         }
     }

@@ -90,5 +90,17 @@ namespace PELMEDEX.Tests.Session
                 Assert.NotEqual(ConnectionState.Up, session.ConnectionState);
             }
         }
+
+        [Fact]
+        public void LoginAtUnknownStationIsRefused()
+        {
+            using (var session = new IceLib.Connection.Session())
+            {
+                var ex = Assert.Throws<IceLibConnectionException>(() => session.Connect(new SessionSettings(), new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
+                    new ICAuthSettings("bob", "bob-secret"), new WorkstationSettings("9999", SupportedMedia.Call)));
+                Assert.Equal(-2147221496, ex.ErrorCode); // E_I3ERR_UNKNOWN_STATION
+                Assert.NotEqual(ConnectionState.Up, session.ConnectionState);
+            }
+        }
     }
 }

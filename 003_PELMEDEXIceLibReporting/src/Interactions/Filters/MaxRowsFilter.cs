@@ -127,10 +127,9 @@ namespace PELMEDEX.IceLib.Reporting.Interactions.Filters
         public MaxRowsFilter(int maxRows)
             : base(_FilterName, maxRows)
         {
-            // The base constructor has already stored the value when this guard runs. The
-            // parameter docs allow zero, so if zero must keep working, the guard and the docs have
-            // to keep agreeing.
-            Guard.ArgumentIsPositive(maxRows, "maxRows");
+            // The base constructor has already stored the value when this guard runs. Zero is
+            // taken, as the parameter docs say.
+            Guard.ArgumentIsNonNegative(maxRows, "maxRows");
         }
     }
 }
