@@ -418,13 +418,13 @@ namespace PELMEDEX.StandIn
             return dictionary;
         }
 
-        /// <summary>Notes the session's settings from its login and tells the watchers that it came.</summary>
         /// <summary>Whether a station is one of the server's stations or a user's own.</summary>
         private bool StationKnown(string station)
         {
             return _Stations.Contains(station) || _Users.Values.Any(u => string.Equals(u.Station, station, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Notes the session's settings from its login and tells the watchers that it came.</summary>
         private void SessionStarted(Connection connection, Dictionary<string, string> parameters, string station)
         {
             Func<string, string> get = key => { string v; return parameters.TryGetValue(key, out v) ? v : string.Empty; };
