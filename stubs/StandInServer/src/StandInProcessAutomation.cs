@@ -191,8 +191,8 @@ namespace PELMEDEX.StandIn
                 saved.Name = name;
                 saved.Description = description;
                 saved.Version = version;
+                saved.Launchers.Clear();
                 saved.Launchers.UnionWith(launchers);
-                saved.Launchers.IntersectWith(launchers);
             }
             foreach (var watcher in watchers)
             {
@@ -438,7 +438,7 @@ namespace PELMEDEX.StandIn
                     Debug = debug,
                     Status = "running",
                     LaunchedBy = connection.User.Id,
-                    StartTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
+                    StartTime = ReportingNow()
                 };
                 _ProcessInstances.Add(instance);
             }
@@ -507,7 +507,7 @@ namespace PELMEDEX.StandIn
                     {
                         instance.Status = "cancelled";
                         instance.CancelReason = reason;
-                        instance.EndTime = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                        instance.EndTime = ReportingNow();
                         results.Add(new KeyValuePair<int, string>(0, string.Empty));
                         endedWorkItems.AddRange(instance.WorkItems);
                     }

@@ -239,16 +239,18 @@ namespace PELMEDEX.StandIn
                     bool onCall = reader.BaseStream.Position < reader.BaseStream.Length;
                     uint interactionId = onCall ? reader.ReadUInt32() : 0;
                     string file;
-                    if (!AttachmentFile(connection, false, id, attachmentId, writer, out file))
+                    var item = AttachmentFile(connection, false, id, attachmentId, writer, out file);
+                    if (item == null)
                     {
                         break;
                     }
-                    if (onCall && ConnectedCall(interactionId).IsInError)
+                    var callError = onCall ? ConnectedCall(interactionId) : Error.Success;
+                    if (callError.IsInError)
                     {
-                        ConnectedCall(interactionId).SendTo(null, writer);
+                        callError.SendTo(null, writer);
                         break;
                     }
-                    MarkAsRead(connection, false, id, markAsRead);
+                    MarkAsRead(connection, item, markAsRead);
                     Error.Success.SendTo(null, writer);
                     string result = onCall ? "Played on call " + interactionId.ToString(CultureInfo.InvariantCulture) + "." : "Played to station " + connection.Station + ".";
                     AfterReply(connection, () => Push(connection, InternalThinSessionEventIds.eThinSessionEvt_VoiceMessagePlayResult, w => w.Write(id).Write(attachmentId).Write(0).Write(result)));
@@ -263,11 +265,12 @@ namespace PELMEDEX.StandIn
                     string attachmentId = reader.ReadString();
                     bool markAsRead = reader.ReadBoolean();
                     string file;
-                    if (!AttachmentFile(connection, fax, id, attachmentId, writer, out file))
+                    var item = AttachmentFile(connection, fax, id, attachmentId, writer, out file);
+                    if (item == null)
                     {
                         break;
                     }
-                    MarkAsRead(connection, fax, id, markAsRead);
+                    MarkAsRead(connection, item, markAsRead);
                     Error.Success.SendTo(null, writer);
                     writer.Write(file);
                     break;
@@ -326,28 +329,27 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        /// <summary>The file store name of a message's attachment; false, with the refusal written, when there is none.</summary>
-        private bool AttachmentFile(Connection connection, bool fax, string id, string attachmentId, NotifierWriter writer, out string file)
+        /// <summary>The message and the file store name of its attachment; null, with the refusal written, when there is none.</summary>
+        private UmItem AttachmentFile(Connection connection, bool fax, string id, string attachmentId, NotifierWriter writer, out string file)
         {
             file = null;
             var item = FindUmItem(connection, fax, id);
             if (item == null)
             {
                 Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_MSG, "The message is not in this user's mailbox.").SendTo(null, writer);
-                return false;
+                return null;
             }
             if (!item.Files.TryGetValue(attachmentId, out file))
             {
                 Failure(InternalHRESULTs.E_I3ERR_POS_INVALID_ATTACHMENT, "The message has no such attachment.").SendTo(null, writer);
-                return false;
+                return null;
             }
-            return true;
+            return item;
         }
 
         /// <summary>Marks a message read when asked to; the user's other watching sessions get the changed list.</summary>
-        private void MarkAsRead(Connection connection, bool fax, string id, bool markAsRead)
+        private void MarkAsRead(Connection connection, UmItem item, bool markAsRead)
         {
-            var item = FindUmItem(connection, fax, id);
             if (!markAsRead || item.Xml.ReadFlag != 0)
             {
                 return;
@@ -357,7 +359,7 @@ namespace PELMEDEX.StandIn
                 item.Xml.ReadFlag = 1;
             }
             string user = connection.User.Id;
-            AfterReply(connection, () => TellUmWatchers(user, fax, connection));
+            AfterReply(connection, () => TellUmWatchers(user, item.IsFax, connection));
         }
 
         /// <summary>
