@@ -183,11 +183,7 @@ namespace PELMEDEX.StandIn
                     Error.Success.SendTo(null, writer);
                     lock (_PeopleLock)
                     {
-                        writer.Write((uint)_StatusMessages.Count);
-                        foreach (var message in _StatusMessages)
-                        {
-                            WriteStatusMessage(writer, message);
-                        }
+                        WriteStatusMessages(writer);
                     }
                     break;
                 case 24:
@@ -392,11 +388,7 @@ namespace PELMEDEX.StandIn
                     break;
                 case 312:
                     {
-                        var names = new List<string>();
-                        for (int i = reader.ReadInt32(); i > 0; i--)
-                        {
-                            names.Add(reader.ReadString());
-                        }
+                        string[] names = reader.ReadStrings();
                         bool start = reader.ReadBoolean();
                         lock (_PeopleLock)
                         {
@@ -477,7 +469,7 @@ namespace PELMEDEX.StandIn
                             }
                             else
                             {
-                                ChangeAllowedStatusesWatch(connection, watch.UsersToAdd, watch.UsersToRemove);
+                                ChangeWatch(connection.WatchedAllowedStatuses, watch.UsersToAdd, watch.UsersToRemove);
                                 foreach (string userId in watch.UsersToAdd)
                                 {
                                     response.StatusMessageDetails.Add(new UserStatusMessageDetails { StatusMessageKeys = AllowedStatusesOf(userId) });
@@ -503,6 +495,16 @@ namespace PELMEDEX.StandIn
                 writer.Write(message.Flags.IndexOf(flag) >= 0);
             }
             writer.Write(false).Write(message.Id);
+        }
+
+        /// <summary>The status message table: a count, then each message.</summary>
+        private void WriteStatusMessages(NotifierWriter writer)
+        {
+            writer.Write((uint)_StatusMessages.Count);
+            foreach (var message in _StatusMessages)
+            {
+                WriteStatusMessage(writer, message);
+            }
         }
 
         /// <summary>Adds a status message to the table (as an administrator would) and tells the watching sessions (event 25).</summary>
@@ -558,11 +560,7 @@ namespace PELMEDEX.StandIn
                 {
                     lock (_PeopleLock)
                     {
-                        w.Write((uint)_StatusMessages.Count);
-                        foreach (var message in _StatusMessages)
-                        {
-                            WriteStatusMessage(w, message);
-                        }
+                        WriteStatusMessages(w);
                         foreach (var message in _StatusMessages)
                         {
                             w.Write(message == changed);
@@ -703,17 +701,12 @@ namespace PELMEDEX.StandIn
         /// <summary>A count and user ids; the reply counts the users found and those not, then the status or the error.</summary>
         private void AnswerUserStatusQuery(NotifierReader reader, NotifierWriter writer)
         {
-            int count = reader.ReadInt32();
-            var userIds = new List<string>();
-            for (int i = 0; i < count; i++)
-            {
-                userIds.Add(reader.ReadString());
-            }
+            string[] userIds = reader.ReadStrings();
             Error.Success.SendTo(null, writer);
             lock (_PeopleLock)
             {
                 var known = userIds.Where(u => _Statuses.ContainsKey(u)).ToList();
-                writer.Write((uint)known.Count).Write((uint)(userIds.Count - known.Count));
+                writer.Write((uint)known.Count).Write((uint)(userIds.Length - known.Count));
                 foreach (string userId in known)
                 {
                     WriteUserStatus(writer, _Statuses[userId]);
@@ -728,24 +721,11 @@ namespace PELMEDEX.StandIn
         /// <summary>Users to watch and users to stop watching (none of either stops the watch); the statuses of the added users follow as event 21.</summary>
         private void AnswerUserStatusWatch(Connection connection, NotifierReader reader, NotifierWriter writer)
         {
-            var added = new List<string>();
-            for (int i = reader.ReadInt32(); i > 0; i--)
-            {
-                added.Add(reader.ReadString());
-            }
-            var removed = new List<string>();
-            for (int i = reader.ReadInt32(); i > 0; i--)
-            {
-                removed.Add(reader.ReadString());
-            }
+            string[] added = reader.ReadStrings();
+            string[] removed = reader.ReadStrings();
             lock (_PeopleLock)
             {
-                if (added.Count == 0 && removed.Count == 0)
-                {
-                    connection.WatchedStatuses.Clear();
-                }
-                connection.WatchedStatuses.ExceptWith(removed);
-                connection.WatchedStatuses.UnionWith(added);
+                ChangeWatch(connection.WatchedStatuses, added, removed);
             }
             Error.Success.SendTo(null, writer);
             AfterReply(connection, () => PushUserStatuses(connection, added));
@@ -1038,7 +1018,7 @@ namespace PELMEDEX.StandIn
         {
             if (string.Equals(name, "Workgroups", StringComparison.OrdinalIgnoreCase))
             {
-                return _PeopleWorkgroups.Where(w => w.IsMember(userId)).Select(w => w.Name).ToArray();
+                return WorkgroupsOfMember(userId);
             }
             if (string.Equals(name, "Supervisors", StringComparison.OrdinalIgnoreCase))
             {
@@ -1542,14 +1522,15 @@ namespace PELMEDEX.StandIn
             return _AllowedStatuses.TryGetValue(userId, out keys) ? keys.ToList() : _StatusMessages.Select(m => m.Key).ToList();
         }
 
-        private static void ChangeAllowedStatusesWatch(Connection connection, List<string> added, List<string> removed)
+        /// <summary>Adds users to a watch of users and removes others; none of either stops the watch.</summary>
+        private static void ChangeWatch(HashSet<string> watched, ICollection<string> added, ICollection<string> removed)
         {
             if (added.Count == 0 && removed.Count == 0)
             {
-                connection.WatchedAllowedStatuses.Clear();
+                watched.Clear();
             }
-            connection.WatchedAllowedStatuses.ExceptWith(removed);
-            connection.WatchedAllowedStatuses.UnionWith(added);
+            watched.ExceptWith(removed);
+            watched.UnionWith(added);
         }
 
         /// <summary>Changes the statuses a user may have (as an administrator would) and tells the sessions watching them (event 23).</summary>
