@@ -1212,10 +1212,10 @@ namespace PELMEDEX.StandIn
             return utc.ToString(AssistanceTimeFormat, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Whether a user supervises the workgroup of a request.</summary>
-        private bool Supervises(string userId, StandInAssistance item)
+        /// <summary>Whether a user supervises a workgroup (that of a request, say).</summary>
+        private bool Supervises(string userId, string workgroup)
         {
-            return WorkgroupSupervisors(item.Workgroup).Contains(userId, StringComparer.OrdinalIgnoreCase);
+            return WorkgroupSupervisors(workgroup).Contains(userId, StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>The requests in a user's list: those the user sent, and open ones the user supervises and has not ignored.</summary>
@@ -1225,7 +1225,7 @@ namespace PELMEDEX.StandIn
             {
                 return item.State != AssistanceCompleted;
             }
-            return item.State != AssistanceCompleted && Supervises(userId, item)
+            return item.State != AssistanceCompleted && Supervises(userId, item.Workgroup)
                 && !item.Participants.Any(p => p.Value == ParticipantIgnored && string.Equals(p.Key.Id, userId, StringComparison.OrdinalIgnoreCase));
         }
 
@@ -1321,7 +1321,7 @@ namespace PELMEDEX.StandIn
                     {
                         return;
                     }
-                    if (!Supervises(user.Id, item) || item.State == AssistanceCompleted)
+                    if (!Supervises(user.Id, item.Workgroup) || item.State == AssistanceCompleted)
                     {
                         Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a supervisor of the workgroup may answer an open assistance request.").SendTo(null, writer);
                         return;
@@ -1383,10 +1383,8 @@ namespace PELMEDEX.StandIn
                         item.State = AssistanceCompleted;
                     }
                     TellAssistanceState(item);
-                    foreach (var watcher in listed)
-                    {
-                        Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemRemoved, w => w.Write(watcher.User.Id).Write(item.Id));
-                    }
+                    // The lists that held the request before it completed lose it.
+                    TellAssistanceList(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemRemoved, w => { }, listed.Contains);
                     break;
                 }
             }
@@ -1431,7 +1429,7 @@ namespace PELMEDEX.StandIn
             TellAssistanceList(item, InternalThinSessionEventIds.eThinSessionEvt_AssistanceRequestListItemAdded, w =>
                 w.Write(AssistanceTime(item.Initiated)).Write(item.Workgroup).Write(item.Station).Write(item.Station).Write((uint)item.State)
                  .Write(item.InteractionId).Write(user.Id).Write(user.DisplayName).Write(AssistanceTime(item.Initiated)).Write(item.History[0].Item3), null);
-            foreach (var supervisor in LoggedIn().Where(c => Supervises(c.User.Id, item)))
+            foreach (var supervisor in LoggedIn().Where(c => Supervises(c.User.Id, item.Workgroup)))
             {
                 Tell(supervisor, InternalThinSessionEventIds.eThinSessionEvt_AgentHelpRequest, w => WriteHelpRequest(w, item.Workgroup, user.Id, item.Station, item.History[0].Item3, item.InteractionId));
             }
@@ -1453,7 +1451,7 @@ namespace PELMEDEX.StandIn
             uint interactionId = reader.ReadUInt32();
             bool willHelp = reader.ReadBoolean();
             string response = reader.ReadString();
-            if (!WorkgroupSupervisors(workgroup).Contains(connection.User.Id, StringComparer.OrdinalIgnoreCase))
+            if (!Supervises(connection.User.Id, workgroup))
             {
                 Failure(InternalHRESULTs.E_I3ERR_SUPERVISOR_ASSISTANCE_INVALID_USER, "Only a supervisor of the workgroup may answer a help request.").SendTo(null, writer);
                 return;
