@@ -424,6 +424,12 @@ namespace PELMEDEX.StandIn
             return value + "|";
         }
 
+        /// <summary>The notes of an owner, all of them for NULL or an empty owner; read under _DataLock.</summary>
+        private IEnumerable<string[]> NotesOf(string owner)
+        {
+            return _Notes.Where(n => string.IsNullOrEmpty(owner) || string.Equals(n[1], owner, StringComparison.OrdinalIgnoreCase));
+        }
+
         /// <summary>GetNotes(owner In, NULL for all): the notes as a row set NoteId, Owner, Text.</summary>
         private ProcedureResult GetNotes(ProcedureCall call)
         {
@@ -432,7 +438,7 @@ namespace PELMEDEX.StandIn
             var rowSet = result.AddRowSet().Column("NoteId", ParameterDataType.Integer).Column("Owner", ParameterDataType.String).Column("Text", ParameterDataType.String);
             lock (_DataLock)
             {
-                foreach (var note in _Notes.Where(n => string.IsNullOrEmpty(owner) || string.Equals(n[1], owner, StringComparison.OrdinalIgnoreCase)))
+                foreach (var note in NotesOf(owner))
                 {
                     rowSet.Row(note);
                 }
@@ -472,7 +478,7 @@ namespace PELMEDEX.StandIn
             string owner = call.Parameters[0].Value;
             lock (_DataLock)
             {
-                call.Parameters[1].Value = _Notes.Count(n => string.IsNullOrEmpty(owner) || string.Equals(n[1], owner, StringComparison.OrdinalIgnoreCase)).ToString(CultureInfo.InvariantCulture);
+                call.Parameters[1].Value = NotesOf(owner).Count().ToString(CultureInfo.InvariantCulture);
             }
             return new ProcedureResult();
         }

@@ -157,9 +157,9 @@ namespace PELMEDEX.StandIn
             TrackerRecords("indivconnection", "InsertIndivConnection", "UpdateIndivConnection", "DeleteIndivConnection", null, null);
             TrackerRecords("locconnection", "InsertLocConnection", "UpdateLocConnection", "DeleteLocConnection", null, null);
             TrackerRecords("orgconnection", "InsertOrgConnection", "UpdateOrgConnection", "DeleteOrgConnection", null, null);
-            Procedure("GetIndivDetails", call => GetTrackerDetails(call, "individual", "indiv", "indivaddress", 2, "indivconnection", 1));
-            Procedure("GetLocDetails", call => GetTrackerDetails(call, "location", "loc", "locaddress", 2, "locconnection", 1));
-            Procedure("GetOrgDetails", call => GetTrackerDetails(call, "organization", "org", "orgaddress", 2, "orgconnection", 1));
+            Procedure("GetIndivDetails", call => GetTrackerDetails(call, "individual", "indiv"));
+            Procedure("GetLocDetails", call => GetTrackerDetails(call, "location", "loc"));
+            Procedure("GetOrgDetails", call => GetTrackerDetails(call, "organization", "org"));
 
             // Inherited defaults: the location's or organization's address or connection marked as
             // the default for a new individual (or, of an organization, for a new location).
@@ -545,7 +545,7 @@ namespace PELMEDEX.StandIn
         /// the names of its organization (and location); row sets of its locations' views (of an
         /// organization), its addresses, connections and attribute views.
         /// </summary>
-        private ProcedureResult GetTrackerDetails(ProcedureCall call, string tableName, string kind, string addresses, int addressOwner, string connections, int connectionOwner)
+        private ProcedureResult GetTrackerDetails(ProcedureCall call, string tableName, string kind)
         {
             TrackerTable table = _TrackerTables[tableName];
             string id = call.Parameters[0].Value;
@@ -572,10 +572,10 @@ namespace PELMEDEX.StandIn
                 {
                     TrackerRowSet(result, 5, _TrackerTables["location"].Rows.Where(l => string.Equals(l[1], id, StringComparison.OrdinalIgnoreCase)).Select(TrackerLocationView).ToList());
                 }
-                TrackerTable addressTable = _TrackerTables[addresses];
-                TrackerTable connectionTable = _TrackerTables[connections];
-                TrackerRowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[addressOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
-                TrackerRowSet(result, connectionTable.Fields, connectionTable.Rows.Where(r => string.Equals(r[connectionOwner], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                TrackerTable addressTable = _TrackerTables[kind + "address"];
+                TrackerTable connectionTable = _TrackerTables[kind + "connection"];
+                TrackerRowSet(result, addressTable.Fields, addressTable.Rows.Where(r => string.Equals(r[2], id, StringComparison.OrdinalIgnoreCase)).ToList());
+                TrackerRowSet(result, connectionTable.Fields, connectionTable.Rows.Where(r => string.Equals(r[1], id, StringComparison.OrdinalIgnoreCase)).ToList());
                 TrackerRowSet(result, 4, TrackerAttributeViews(kind, id));
             }
             return result;
@@ -1301,9 +1301,8 @@ namespace PELMEDEX.StandIn
             bool known = false;
             foreach (var participant in participants)
             {
-                string[] individual = _TrackerTables["individual"].Find(participant[SegmentIndividual]);
                 bool? match = key.StartsWith("Org", StringComparison.Ordinal) ? TrackerOrganizationMatches(_TrackerTables["organization"].Find(participant[5]), key, value)
-                    : individual != null ? TrackerIndividualMatches(individual, key, value) : TrackerIndividualMatches(new string[26], key, value);
+                    : TrackerIndividualMatches(_TrackerTables["individual"].Find(participant[SegmentIndividual]) ?? new string[26], key, value);
                 if (match == null)
                 {
                     return null;
