@@ -23,7 +23,6 @@
 //   void SetAttributes(uint id, IDictionary<string, string> changes)
 //       stores the values and tells the watchers of the interaction, of its queues and of the
 //       attribute monitors it enters, leaves or changes in.
-//   void ChangeQueues(uint id, IEnumerable<string> add, IEnumerable<string> remove)  moves it between queues.
 //   void EndInteraction(uint id, bool external)      disconnects it (state I, or E), takes it out of its
 //       queues, writes the users' call history and tells the watchers that it was deallocated.
 //   static string UserQueue(string userId)           "User Queue:<user>".
@@ -76,8 +75,6 @@ namespace PELMEDEX.StandIn
     public partial class StandInServer
     {
         private const string TypeCall = "Call";
-        /// <summary>The station type that StandInJobs.cs gives a session with no station.</summary>
-        private const int StationlessType = 160;
         private const string StateAlerting = "A";
         private const string StateConnected = "C";
         private const string StateHeld = "H";
@@ -90,8 +87,8 @@ namespace PELMEDEX.StandIn
 
         private readonly object _InteractionLock = new object();
         private readonly Dictionary<uint, StandInInteraction> _Interactions = new Dictionary<uint, StandInInteraction>();
-        /// <summary>Conferences by id: their type and parties.</summary>
-        private readonly Dictionary<uint, KeyValuePair<string, List<uint>>> _Conferences = new Dictionary<uint, KeyValuePair<string, List<uint>>>();
+        /// <summary>Conferences by id: their parties.</summary>
+        private readonly Dictionary<uint, List<uint>> _Conferences = new Dictionary<uint, List<uint>>();
         /// <summary>Consult transfers: the caller's interaction id to the consult call's.</summary>
         private readonly Dictionary<uint, uint> _Consults = new Dictionary<uint, uint>();
         /// <summary>Each user's call history: the ended interactions, newest last.</summary>
@@ -224,19 +221,6 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        internal void ChangeQueues(uint id, IEnumerable<string> add, IEnumerable<string> remove)
-        {
-            var interaction = FindInteraction(id);
-            if (interaction != null)
-            {
-                Update(interaction, i =>
-                {
-                    i.Queues.ExceptWith(remove ?? new string[0]);
-                    i.Queues.UnionWith(add ?? new string[0]);
-                });
-            }
-        }
-
         internal void EndInteraction(uint id, bool external)
         {
             var interaction = FindInteraction(id);
@@ -245,7 +229,7 @@ namespace PELMEDEX.StandIn
                 return;
             }
             var users = new HashSet<string>(interaction.Users, StringComparer.OrdinalIgnoreCase);
-            users.UnionWith(interaction.Queues.Where(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase)).Select(q => q.Substring("User Queue:".Length)));
+            users.UnionWith(UsersOf(interaction));
             Update(interaction, i =>
             {
                 i.Ended = true;
@@ -257,7 +241,7 @@ namespace PELMEDEX.StandIn
             {
                 AddHistory(user, interaction);
             }
-            foreach (var watcher in LoggedIn().Where(c => c.InteractionWatches.ContainsKey(id)))
+            foreach (var watcher in InteractionWatchers(id))
             {
                 Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_InteractionDeallocated, w => w.Write(id));
             }
@@ -389,7 +373,7 @@ namespace PELMEDEX.StandIn
                     }
                 }
                 TellQueueWatcher(watcher, id, before, after, changed, queuesBefore, queuesAfter);
-                TellMonitorWatcher(watcher, id, before, after, changed);
+                TellMonitorWatcher(watcher, id, interaction.Ended, before, after, changed);
                 // Routed out of the user's own queue while it goes on elsewhere: the user's watch loses its rights.
                 string own = UserQueue(watcher.User.Id);
                 if (watched != null && !interaction.Ended && queuesBefore.Contains(own) && !queuesAfter.Contains(own))
@@ -419,6 +403,12 @@ namespace PELMEDEX.StandIn
             {
                 Push(connection, eventId, write);
             }
+        }
+
+        /// <summary>The sessions that watch an interaction.</summary>
+        private IEnumerable<Connection> InteractionWatchers(uint id)
+        {
+            return LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(id); });
         }
 
         private static string NameOf(AttributeKey key, int id)
@@ -695,7 +685,7 @@ namespace PELMEDEX.StandIn
         private StandInInteraction PlaceCall(Connection connection, string target, IDictionary<string, string> attributes, out Error error)
         {
             error = Error.Success;
-            if (connection.StationType == StationlessType || string.IsNullOrEmpty(connection.Station))
+            if (string.IsNullOrEmpty(connection.Station))
             {
                 error = Failure(InternalHRESULTs.E_I3ERR_TS_STATION_NOT_ACTIVE, "The session has no station to place the call from.");
                 return null;
@@ -844,9 +834,10 @@ namespace PELMEDEX.StandIn
 
         #region Queues
 
-        private static List<string> QueueColumns(QueueToWatch queue)
+        /// <summary>The names of the keys watched, with the interactions' type, as the client makes each one from it.</summary>
+        private static List<string> WatchedNames(IEnumerable<AttributeKeyMsg> keys)
         {
-            var names = queue.Attributes.Select(NameOf).ToList();
+            var names = keys.Select(NameOf).ToList();
             if (!names.Contains("Eic_ObjectType", StringComparer.OrdinalIgnoreCase))
             {
                 names.Add("Eic_ObjectType");
@@ -905,13 +896,13 @@ namespace PELMEDEX.StandIn
             }
             lock (_InteractionLock)
             {
-                KeyValuePair<string, List<uint>> parties;
+                List<uint> parties;
                 if (!_Conferences.TryGetValue(conference, out parties))
                 {
                     return 0;
                 }
                 conferenceId = conference;
-                return parties.Value.Concat(new[] { id }).Where(p => p == id || (_Interactions.ContainsKey(p) && _Interactions[p].Queues.Contains(queue))).Min();
+                return parties.Concat(new[] { id }).Where(p => p == id || (_Interactions.ContainsKey(p) && _Interactions[p].Queues.Contains(queue))).Min();
             }
         }
 
@@ -920,7 +911,7 @@ namespace PELMEDEX.StandIn
         {
             var start = new QueueStartWatchRequest();
             start.ReadFrom(null, reader);
-            var names = QueueColumns(start.Queue);
+            var names = WatchedNames(start.Queue.Attributes);
             lock (connection.QueueWatches)
             {
                 connection.QueueWatches[start.Queue.Name] = names;
@@ -941,7 +932,7 @@ namespace PELMEDEX.StandIn
             var change = new QueueChangeColsRequest();
             change.ReadFrom(null, reader);
             string queue = change.QueueToChangeColumns.Name;
-            var names = QueueColumns(change.QueueToChangeColumns);
+            var names = WatchedNames(change.QueueToChangeColumns.Attributes);
             bool added;
             lock (connection.QueueWatches)
             {
@@ -1101,13 +1092,13 @@ namespace PELMEDEX.StandIn
                     get.ReadFrom(null, reader);
                     lock (_InteractionLock)
                     {
-                        KeyValuePair<string, List<uint>> conference;
+                        List<uint> conference;
                         if (!_Conferences.TryGetValue(get.ConferenceId, out conference))
                         {
                             new ConfGetPartiesResponse { Error = Failure(InternalHRESULTs.E_I3ERR_TS_CONF_DOESNT_EXIST, "The conference is not known to this server.") }.SendTo(null, writer);
                             break;
                         }
-                        new ConfGetPartiesResponse { Interactions = conference.Value.Where(p => !_Interactions[p].Ended).ToList() }.SendTo(null, writer);
+                        new ConfGetPartiesResponse { Interactions = conference.Where(p => !_Interactions[p].Ended).ToList() }.SendTo(null, writer);
                     }
                     break;
                 }
@@ -1246,7 +1237,7 @@ namespace PELMEDEX.StandIn
             System.Threading.ThreadPool.QueueUserWorkItem(state =>
             {
                 System.Threading.Thread.Sleep(PlayRunMilliseconds);
-                foreach (var watcher in LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(id); }))
+                foreach (var watcher in InteractionWatchers(id))
                 {
                     Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_PlayWavAudioResult, w => w.Write(id).Write(file));
                 }
@@ -1353,7 +1344,7 @@ namespace PELMEDEX.StandIn
                     {
                         return UnknownInteraction(consultId);
                     }
-                    return Transfer(interaction, consult.Get("Eic_RemoteId").Length > 0 ? consult.Get("Eic_RemoteId") : consult.Get("Eic_RemoteAddress"), consult);
+                    return Transfer(interaction, PartyOf(consult), consult);
                 }
                 case InternalInteractionCapability.CAPABILITY_MESSAGING:
                 {
@@ -1413,7 +1404,7 @@ namespace PELMEDEX.StandIn
             return string.Join("|", members);
         }
 
-        private static IEnumerable<string> UsersOf(StandInInteraction interaction)
+        private static List<string> UsersOf(StandInInteraction interaction)
         {
             return interaction.Queues.Where(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase)).Select(q => q.Substring("User Queue:".Length)).ToList();
         }
@@ -1461,7 +1452,7 @@ namespace PELMEDEX.StandIn
 
         private void ToVoicemail(StandInInteraction interaction, string mailbox)
         {
-            var users = UsersOf(interaction).ToList();
+            var users = UsersOf(interaction);
             Update(interaction, i =>
             {
                 i.Users.UnionWith(users);
@@ -1492,7 +1483,7 @@ namespace PELMEDEX.StandIn
                     _Consults.Remove(interaction.Id);
                 }
             }
-            var from = UsersOf(interaction).ToList();
+            var from = UsersOf(interaction);
             if (workgroup != null)
             {
                 Update(interaction, i =>
@@ -1527,6 +1518,13 @@ namespace PELMEDEX.StandIn
             return Error.Success;
         }
 
+        /// <summary>The party at the other end of a call: its user, else its address.</summary>
+        private static string PartyOf(StandInInteraction call)
+        {
+            string user = call.Get("Eic_RemoteId");
+            return user.Length > 0 ? user : call.Get("Eic_RemoteAddress");
+        }
+
         /// <summary>
         /// Starts or ends a snippet of the interaction's recording; an ended snippet is listed in
         /// Eic_IRRelatedSnippetRecordings (id|user|time) and its id reaches the watchers (event 759).
@@ -1551,7 +1549,7 @@ namespace PELMEDEX.StandIn
                 i.Attributes["Eic_IRRelatedSnippetRecordings"] = list.Length == 0 ? entry : list + "|" + entry;
                 i.Attributes["Eic_IRSnippetRecording"] = string.Empty;
             });
-            foreach (var watcher in LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(interaction.Id); }))
+            foreach (var watcher in InteractionWatchers(interaction.Id))
             {
                 Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_RecordingSnippetCreated, w =>
                 {
@@ -1641,12 +1639,11 @@ namespace PELMEDEX.StandIn
                 }
                 case InternalThinManagerEventIds.eThinManagerReq_ConsultTransferConclude:
                 {
-                    string target = consult.Get("Eic_RemoteId").Length > 0 ? consult.Get("Eic_RemoteId") : consult.Get("Eic_RemoteAddress");
-                    var error = Transfer(caller, target, consult);
+                    var error = Transfer(caller, PartyOf(consult), consult);
                     if (!error.IsInError)
                     {
                         // The consult call has turned into the transferred one (event 50 to its watchers).
-                        foreach (var watcher in LoggedIn().Where(c => { lock (c.InteractionWatches) return c.InteractionWatches.ContainsKey(consultId); }))
+                        foreach (var watcher in InteractionWatchers(consultId))
                         {
                             Tell(watcher, InternalThinSessionEventIds.eThinSessionEvt_InteractionConsultMorphed, w => w.Write(consultId).Write(callerId));
                         }
@@ -1689,14 +1686,14 @@ namespace PELMEDEX.StandIn
                 if (conferenceId == 0)
                 {
                     conferenceId = ++_LastInteractionId;
-                    _Conferences[conferenceId] = new KeyValuePair<string, List<uint>>(add.ConferenceType, new List<uint>());
+                    _Conferences[conferenceId] = new List<uint>();
                 }
                 else if (!_Conferences.ContainsKey(conferenceId))
                 {
                     new ConfAddPartiesResponse { Error = Failure(InternalHRESULTs.E_I3ERR_TS_CONF_DOESNT_EXIST, "The conference is not known to this server.") }.SendTo(null, writer);
                     return;
                 }
-                _Conferences[conferenceId].Value.AddRange(add.Interactions.Except(_Conferences[conferenceId].Value));
+                _Conferences[conferenceId].AddRange(add.Interactions.Except(_Conferences[conferenceId]));
             }
             foreach (var party in parties)
             {
@@ -1730,7 +1727,7 @@ namespace PELMEDEX.StandIn
                 if (!isConference)
                 {
                     conferenceId = ++_LastInteractionId;
-                    _Conferences[conferenceId] = new KeyValuePair<string, List<uint>>(_Interactions[to].Type, new List<uint> { to });
+                    _Conferences[conferenceId] = new List<uint> { to };
                 }
             }
             Error error;
@@ -1742,7 +1739,7 @@ namespace PELMEDEX.StandIn
             }
             lock (_InteractionLock)
             {
-                _Conferences[conferenceId].Value.Add(call.Id);
+                _Conferences[conferenceId].Add(call.Id);
             }
             foreach (uint party in new[] { to, call.Id }.Where(p => p != conferenceId))
             {
@@ -1890,11 +1887,7 @@ namespace PELMEDEX.StandIn
                 return;
             }
             // The interactions' type goes with them, as the client makes each one from it.
-            var names = ((AttributeMonitorStartWatchRequest)monitor).WatchedAttributes.Select(NameOf).ToList();
-            if (!names.Contains("Eic_ObjectType", StringComparer.OrdinalIgnoreCase))
-            {
-                names.Add("Eic_ObjectType");
-            }
+            var names = WatchedNames(((AttributeMonitorStartWatchRequest)monitor).WatchedAttributes);
             lock (connection.AttributeMonitors)
             {
                 connection.AttributeMonitors[key] = new KeyValuePair<AttributeKeyMsg, List<string>>(monitor.MonitorAttributeName, names);
@@ -1911,18 +1904,17 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>Events 55 (now matches), 56 (no longer) and 57 (watched attributes changed) to a session's monitors.</summary>
-        private void TellMonitorWatcher(Connection watcher, uint id, Dictionary<string, string> before, Dictionary<string, string> after, HashSet<string> changed)
+        private void TellMonitorWatcher(Connection watcher, uint id, bool ended, Dictionary<string, string> before, Dictionary<string, string> after, HashSet<string> changed)
         {
             List<KeyValuePair<string, KeyValuePair<AttributeKeyMsg, List<string>>>> monitors;
             lock (watcher.AttributeMonitors)
             {
                 monitors = watcher.AttributeMonitors.ToList();
             }
-            var interaction = FindInteraction(id);
             foreach (var monitor in monitors)
             {
                 bool was = Matches(monitor.Key, before, false);
-                bool now = Matches(monitor.Key, after, interaction.Ended);
+                bool now = Matches(monitor.Key, after, ended);
                 var names = monitor.Value.Value;
                 var monitorId = new AttributeMonitorWireId { AttributeName = monitor.Value.Key, AttributeValue = monitor.Key.Substring(monitor.Key.IndexOf('\n') + 1) };
                 var item = new List<InteractionAttributes> { new InteractionAttributes { WireId = id, Attributes = Pairs(names, now ? after : before) } };
