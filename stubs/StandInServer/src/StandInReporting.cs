@@ -252,11 +252,7 @@ namespace PELMEDEX.StandIn
         private ProcedureResult ListReportingRows(StandInReportingKind kind)
         {
             var result = new ProcedureResult();
-            var rowSet = result.AddRowSet();
-            foreach (string column in kind.Columns)
-            {
-                rowSet.Column(StandInReportingKind.ColumnName(column), ReportingType(column));
-            }
+            var rowSet = ReportingRowSet(result, kind.Columns);
             lock (_ReportingLock)
             {
                 foreach (var row in kind.Rows)
@@ -465,10 +461,11 @@ namespace PELMEDEX.StandIn
             return new ProcedureResult();
         }
 
-        private ProcedureRowSet ReportingInteractionRows(ProcedureResult result)
+        /// <summary>A row set of the columns given, each named and typed by its :int, :bit or :date suffix (none: text).</summary>
+        private static ProcedureRowSet ReportingRowSet(ProcedureResult result, string[] columns)
         {
             var rowSet = result.AddRowSet();
-            foreach (string column in ReportingInteractionColumns)
+            foreach (string column in columns)
             {
                 rowSet.Column(StandInReportingKind.ColumnName(column), ReportingType(column));
             }
@@ -484,7 +481,7 @@ namespace PELMEDEX.StandIn
         private ProcedureResult GetInteractionDetail(ProcedureCall call)
         {
             var result = new ProcedureResult();
-            var rowSet = ReportingInteractionRows(result);
+            var rowSet = ReportingRowSet(result, ReportingInteractionColumns);
             lock (_ReportingLock)
             {
                 foreach (var interaction in _ReportingInteractions.Where(i => ReportingCell(i, "InteractionIDKey") == call.Parameters[0].Value
@@ -521,7 +518,7 @@ namespace PELMEDEX.StandIn
                 filters.Remove("MAXROWS");
             }
             var result = new ProcedureResult();
-            var rowSet = ReportingInteractionRows(result);
+            var rowSet = ReportingRowSet(result, ReportingInteractionColumns);
             List<Dictionary<string, string>> found;
             lock (_ReportingLock)
             {

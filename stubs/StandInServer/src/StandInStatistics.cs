@@ -308,16 +308,8 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private void AnswerStatisticWatch(Connection connection, Message request, NotifierReader reader, NotifierWriter writer)
         {
-            var added = new List<string>();
-            for (int count = reader.ReadInt32(); count > 0; --count)
-            {
-                added.Add(reader.ReadString());
-            }
-            var removed = new List<string>();
-            for (int count = reader.ReadInt32(); count > 0; --count)
-            {
-                removed.Add(reader.ReadString());
-            }
+            string[] added = reader.ReadStrings();
+            string[] removed = reader.ReadStrings();
             var known = new List<KeyValuePair<string, string>>();
             lock (_StatLock)
             {
@@ -675,9 +667,10 @@ namespace PELMEDEX.StandIn
         {
             var paths = new List<List<string[]>>();
             var types = query.ParameterValues;
+            var values = ParamValues();
             if (types.Count == 1)
             {
-                foreach (var value in ParamValues().Where(v => v[0] == types[0].Type && (string.IsNullOrEmpty(types[0].Value) || string.Equals(v[1], types[0].Value, StringComparison.OrdinalIgnoreCase))))
+                foreach (var value in values.Where(v => v[0] == types[0].Type && (string.IsNullOrEmpty(types[0].Value) || string.Equals(v[1], types[0].Value, StringComparison.OrdinalIgnoreCase))))
                 {
                     paths.Add(new List<string[]> { value });
                 }
@@ -692,7 +685,7 @@ namespace PELMEDEX.StandIn
                     {
                         return null;
                     }
-                    return ParamValues().FirstOrDefault(v => v[0] == t.Type && string.Equals(v[1], inSet, StringComparison.OrdinalIgnoreCase));
+                    return values.FirstOrDefault(v => v[0] == t.Type && string.Equals(v[1], inSet, StringComparison.OrdinalIgnoreCase));
                 }).ToList();
                 if (path.All(v => v != null))
                 {
@@ -928,7 +921,7 @@ namespace PELMEDEX.StandIn
                             return;
                         }
                         saved.Owner = string.IsNullOrEmpty(saved.Owner) ? userId : saved.Owner;
-                        saved.OwnerDisplayName = _Users.ContainsKey(saved.Owner) ? _Users[saved.Owner].DisplayName : saved.Owner;
+                        saved.OwnerDisplayName = DisplayNameOf(saved.Owner);
                         saved.Created = old != null ? old.Created : DateTime.Now;
                         saved.Modified = DateTime.Now;
                         saved.ModifiedBy = userId;
