@@ -520,49 +520,46 @@ namespace PELMEDEX.StandIn
             }
         }
 
-        /// <summary>
-        /// The events for the sessions that watch an object's type: an added object goes to each
-        /// of them and joins their watched ids, a changed or removed one goes to those that watch
-        /// its id, with the watched properties.
-        /// </summary>
+        /// <summary>The events for the sessions that watch an object's type (TellAdminWatchers), with the watched properties.</summary>
         private List<Action> TellConfigurationWatchers(string type, StandInConfigurationObject item, int eventId)
         {
-            var events = new List<Action>();
-            foreach (var watcher in LoggedIn())
-            {
-                ConfigurationWatch watch;
-                lock (watcher.ConfigurationWatches)
-                {
-                    if (!watcher.ConfigurationWatches.TryGetValue(type, out watch) || (eventId != InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded && !watch.Ids.Contains(item.Id)))
-                    {
-                        continue;
-                    }
-                    if (eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded)
-                    {
-                        watch.Ids.Add(item.Id);
-                    }
-                }
-                var element = ConfigurationObjectXml(type, item, eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new string[0] : (ICollection<string>)watch.Attributes.ToList(), null);
-                string xml = new XElement("results", element).ToString(SaveOptions.DisableFormatting);
-                int adminType = (int)Enum.Parse(typeof(InternalAdminObjectType), char.ToUpperInvariant(type[0]) + type.Substring(1));
-                var target = watcher;
-                events.Add(() => Push(target, eventId, w => w.Write(1).Write(adminType).Write(xml)));
-            }
-            return events;
+            var adminType = (InternalAdminObjectType)Enum.Parse(typeof(InternalAdminObjectType), char.ToUpperInvariant(type[0]) + type.Substring(1));
+            return TellAdminWatchers(type, adminType, item.Id, attributes => ConfigurationObjectXml(type, item, attributes, null), eventId);
         }
 
         /// <summary>
         /// The events for the sessions that watch one of part 003's report metadata lists
-        /// (ReportCategory, ...) when a reporting procedure adds, changes or removes a row: an added
-        /// row goes to each of them and joins their watched ids, a changed or removed one to those
-        /// that watch its id. The object's element is named as its admin type, as
+        /// (ReportCategory, ...) when a reporting procedure adds, changes or removes a row
+        /// (TellAdminWatchers). The object's element is named as its admin type, as
         /// ConfigurationRegistry registers these types, and holds each watched property that value
         /// gives (null for none).
         /// </summary>
         private List<Action> TellReportingWatchers(InternalAdminObjectType adminType, string id, string displayName, Func<string, string> value, int eventId)
         {
+            return TellAdminWatchers(ConfigurationWireType((int)adminType), adminType, id, attributes =>
+            {
+                var element = new XElement(adminType.ToString(), new XAttribute("id", id), new XAttribute("display_name", displayName));
+                foreach (string attribute in attributes)
+                {
+                    string text = value(attribute);
+                    if (text != null)
+                    {
+                        element.Add(new XElement(attribute, new XElement("value", text)));
+                    }
+                }
+                return element;
+            }, eventId);
+        }
+
+        /// <summary>
+        /// The events for the sessions that watch a type: an added object goes to each of them and
+        /// joins their watched ids, a changed or removed one goes to those that watch its id. The
+        /// object's element is made from the properties that the session watches (none for a
+        /// removed object).
+        /// </summary>
+        private List<Action> TellAdminWatchers(string type, InternalAdminObjectType adminType, string id, Func<List<string>, XElement> element, int eventId)
+        {
             var events = new List<Action>();
-            string type = ConfigurationWireType((int)adminType);
             foreach (var watcher in LoggedIn())
             {
                 List<string> attributes;
@@ -579,16 +576,7 @@ namespace PELMEDEX.StandIn
                     }
                     attributes = eventId == InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved ? new List<string>() : watch.Attributes.ToList();
                 }
-                var element = new XElement(adminType.ToString(), new XAttribute("id", id), new XAttribute("display_name", displayName));
-                foreach (string attribute in attributes)
-                {
-                    string text = value(attribute);
-                    if (text != null)
-                    {
-                        element.Add(new XElement(attribute, new XElement("value", text)));
-                    }
-                }
-                string xml = new XElement("results", element).ToString(SaveOptions.DisableFormatting);
+                string xml = new XElement("results", element(attributes)).ToString(SaveOptions.DisableFormatting);
                 var target = watcher;
                 events.Add(() => Push(target, eventId, w => w.Write(1).Write((int)adminType).Write(xml)));
             }

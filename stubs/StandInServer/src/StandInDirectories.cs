@@ -678,6 +678,7 @@ namespace PELMEDEX.StandIn
             {
                 return string.Empty;
             }
+            var category = DirCategory(directory);
             using (var md5 = MD5.Create())
             using (var text = new MemoryStream())
             {
@@ -686,7 +687,7 @@ namespace PELMEDEX.StandIn
                     var line = new StringBuilder("key:" + row.Id);
                     foreach (var field in row.Fields)
                     {
-                        var property = ContactDirectoryCacheImpl.IntToDirectoryContactProperty(DirCategory(directory), field.Key);
+                        var property = ContactDirectoryCacheImpl.IntToDirectoryContactProperty(category, field.Key);
                         if (field.Key != DirIndexField && field.Value.Length > 0 && property != ContactProperty.None)
                         {
                             line.AppendFormat(CultureInfo.InvariantCulture, "/f:{0}={1}", BitHelper.GetMSB(field.Key), field.Value);
