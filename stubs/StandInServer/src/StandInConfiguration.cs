@@ -610,7 +610,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Whether a session of the user watches configuration objects of a type.</summary>
         public bool WatchesConfiguration(string userId, string type)
         {
-            return LoggedIn().Any(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase) && c.ConfigurationWatches.ContainsKey(type));
+            return SessionsOf(userId).Any(c => c.ConfigurationWatches.ContainsKey(type));
         }
 
         /// <summary>

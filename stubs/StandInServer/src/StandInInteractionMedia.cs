@@ -165,11 +165,8 @@ namespace PELMEDEX.StandIn
                         interaction.Attributes["Eic_RemoteName"] = fields[3];
                         interaction.Attributes["Eic_RemoteAddress"] = fields[4];
                         interaction.Attributes["Eic_Subject"] = fields[5];
-                        interaction.Queues.Add(fields[2].Contains(":") ? fields[2].Trim() : UserQueue(fields[2].Trim()));
-                        Complete(interaction);
+                        StoreLoaded(interaction, fields[2]);
                         interaction.Attributes["Eic_Capabilities"] = EmailCapabilities(interaction.Get("Eic_Capabilities"), false);
-                        _Interactions[interaction.Id] = interaction;
-                        _LastInteractionId = Math.Max(_LastInteractionId, interaction.Id);
                         _Emails[interaction.Id] = NewEmail(fields[3], fields[4], fields[5], fields[6]);
                         break;
                     }
@@ -1463,7 +1460,7 @@ namespace PELMEDEX.StandIn
             }
             Error.Success.SendTo(null, writer);
             string responder = connection.User.Id;
-            foreach (var session in LoggedIn().Where(c => string.Equals(c.User.Id, agent, StringComparison.OrdinalIgnoreCase)))
+            foreach (var session in SessionsOf(agent))
             {
                 Tell(session, InternalThinSessionEventIds.eThinSessionEvt_AgentHelpSupvResponse, w =>
                 {

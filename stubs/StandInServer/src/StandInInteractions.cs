@@ -16,7 +16,7 @@
 // The store, for the other part files (chat, e-mail, callbacks, work items, voicemail, tracker):
 //   StandInInteraction NewInteraction(string type, IDictionary<string, string> attributes, params string[] queues)
 //       makes an interaction of a type ("Call", "Chat", "Email Interaction", "Work Item", ...) with
-//       the attributes given (Eic_ObjectType, Eic_State, Eic_Capabilities filled in where missing),
+//       the attributes given (Eic_ObjectType the type, Eic_State filled in where missing, Eic_Capabilities from them),
 //       puts it in the queues named (UserQueue(user) or any scoped name) and tells their watchers.
 //   StandInInteraction FindInteraction(uint id)      the interaction, or null.
 //   string Attribute(uint id, string name)           an attribute's value ("" when unset or unknown).
@@ -25,7 +25,7 @@
 //       attribute monitors it enters, leaves or changes in.
 //   void EndInteraction(uint id, bool external)      disconnects it (state I, or E), takes it out of its
 //       queues, writes the users' call history and tells the watchers that it was deallocated.
-//   static string UserQueue(string userId)           "User Queue:<user>".
+//   static string UserQueue(string userId)           "User Queue:<user>"; IsUserQueue(queue) tells one.
 // All of them take the store's lock (_InteractionLock) themselves; events to the session whose
 // request is being answered in this file go out after the reply. A call to a user's id, station or
 // queue alerts in that user's queue (peer of the caller's call), to a workgroup in its queue;
@@ -75,6 +75,7 @@ namespace PELMEDEX.StandIn
     public partial class StandInServer
     {
         private const string TypeCall = "Call";
+        private const string UserQueuePrefix = "User Queue:";
         private const string StateAlerting = "A";
         private const string StateConnected = "C";
         private const string StateHeld = "H";
@@ -144,13 +145,7 @@ namespace PELMEDEX.StandIn
                             int equals = field.IndexOf('=');
                             interaction.Attributes[field.Substring(0, equals).Trim()] = field.Substring(equals + 1);
                         }
-                        foreach (string queue in fields[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                        {
-                            interaction.Queues.Add(queue.Contains(":") ? queue.Trim() : UserQueue(queue.Trim()));
-                        }
-                        Complete(interaction);
-                        _Interactions[interaction.Id] = interaction;
-                        _LastInteractionId = Math.Max(_LastInteractionId, interaction.Id);
+                        StoreLoaded(interaction, fields[3]);
                         break;
                     }
                     case "autoanswer":
@@ -173,7 +168,13 @@ namespace PELMEDEX.StandIn
 
         internal static string UserQueue(string userId)
         {
-            return "User Queue:" + userId;
+            return UserQueuePrefix + userId;
+        }
+
+        /// <summary>Whether a queue is a user's own.</summary>
+        internal static bool IsUserQueue(string queue)
+        {
+            return queue.StartsWith(UserQueuePrefix, StringComparison.OrdinalIgnoreCase);
         }
 
         internal StandInInteraction FindInteraction(uint id)
@@ -248,7 +249,22 @@ namespace PELMEDEX.StandIn
             InteractionEnded(id);
         }
 
-        /// <summary>Fills in the type's state, capabilities and times where the attributes have none.</summary>
+        /// <summary>
+        /// Stores an interaction read from a data file in the queues named ('queue,queue'; a bare
+        /// user name means that user's queue), completed, without telling anyone.
+        /// </summary>
+        private void StoreLoaded(StandInInteraction interaction, string queues)
+        {
+            foreach (string queue in queues.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                interaction.Queues.Add(queue.Contains(":") ? queue.Trim() : UserQueue(queue.Trim()));
+            }
+            Complete(interaction);
+            _Interactions[interaction.Id] = interaction;
+            _LastInteractionId = Math.Max(_LastInteractionId, interaction.Id);
+        }
+
+        /// <summary>Fills in the state and times where the attributes have none, and the capabilities of the type in that state.</summary>
         private static void Complete(StandInInteraction interaction)
         {
             if (!interaction.Attributes.ContainsKey("Eic_State"))
@@ -655,7 +671,7 @@ namespace PELMEDEX.StandIn
         /// <summary>The user that a call target names (user id, station extension or user queue), or null.</summary>
         private StandInUser UserOf(string target)
         {
-            string name = target.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase) ? target.Substring("User Queue:".Length) : target;
+            string name = IsUserQueue(target) ? target.Substring(UserQueuePrefix.Length) : target;
             StandInUser user;
             if (_Users.TryGetValue(name, out user))
             {
@@ -744,7 +760,7 @@ namespace PELMEDEX.StandIn
                 if (autoAnswer)
                 {
                     SetAttributes(call.Id, new Dictionary<string, string> { { "Eic_State", StateConnected } });
-                    foreach (var session in LoggedIn().Where(c => string.Equals(c.User.Id, callee.Id, StringComparison.OrdinalIgnoreCase)))
+                    foreach (var session in SessionsOf(callee.Id))
                     {
                         Tell(session, InternalThinSessionEventIds.eThinSessionEvt_InteractionAutoAnswer, w => w.Write(incoming.Id));
                     }
@@ -1327,7 +1343,7 @@ namespace PELMEDEX.StandIn
                     Update(interaction, i =>
                     {
                         i.Users.UnionWith(UsersOf(i));
-                        i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
+                        i.Queues.RemoveWhere(IsUserQueue);
                         i.Queues.Add("Orbit Queue:" + orbit);
                         i.Attributes["Eic_OrbitName"] = orbit;
                         SetState(i, StateParked);
@@ -1406,7 +1422,7 @@ namespace PELMEDEX.StandIn
 
         private static List<string> UsersOf(StandInInteraction interaction)
         {
-            return interaction.Queues.Where(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase)).Select(q => q.Substring("User Queue:".Length)).ToList();
+            return interaction.Queues.Where(IsUserQueue).Select(q => q.Substring(UserQueuePrefix.Length)).ToList();
         }
 
         /// <summary>Answers an interaction: connected (and its caller with it), in the user's queue; a screen pop follows.</summary>
@@ -1433,7 +1449,7 @@ namespace PELMEDEX.StandIn
                     CallId = interaction.Id, ActionName = _ScreenPop.ActionName, ExecutableName = _ScreenPop.ExecutableName,
                     ApplicationName = _ScreenPop.ApplicationName, TopicName = _ScreenPop.TopicName, Commands = _ScreenPop.Commands
                 };
-                foreach (var session in LoggedIn().Where(c => c.ScreenPopWatch && string.Equals(c.User.Id, user, StringComparison.OrdinalIgnoreCase)))
+                foreach (var session in SessionsOf(user).Where(c => c.ScreenPopWatch))
                 {
                     Tell(session, InternalThinSessionEventIds.eThinSessionEvt_ScreenPop, w => pop.SendTo(null, w));
                 }
@@ -1489,7 +1505,7 @@ namespace PELMEDEX.StandIn
                 Update(interaction, i =>
                 {
                     i.Users.UnionWith(from);
-                    i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
+                    i.Queues.RemoveWhere(IsUserQueue);
                     i.Queues.Add("Workgroup Queue:" + workgroup);
                     i.Attributes["Eic_WorkgroupName"] = workgroup;
                     SetState(i, StateAlerting);
@@ -1505,7 +1521,7 @@ namespace PELMEDEX.StandIn
             Update(interaction, i =>
             {
                 i.Users.UnionWith(from);
-                i.Queues.RemoveWhere(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase));
+                i.Queues.RemoveWhere(IsUserQueue);
                 i.Queues.Add(UserQueue(to.Id));
                 i.Attributes["Eic_LocalUserId"] = to.Id;
                 i.Attributes["Eic_UserName"] = to.Id;
@@ -1820,8 +1836,8 @@ namespace PELMEDEX.StandIn
                 {
                     continue;
                 }
-                bool userQueue = queue.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase);
-                string owner = userQueue ? queue.Substring("User Queue:".Length) : null;
+                bool userQueue = IsUserQueue(queue);
+                string owner = userQueue ? queue.Substring(UserQueuePrefix.Length) : null;
                 foreach (var session in LoggedIn())
                 {
                     bool own = session.AlertingWatch && owner != null && string.Equals(session.User.Id, owner, StringComparison.OrdinalIgnoreCase);
@@ -1963,7 +1979,7 @@ namespace PELMEDEX.StandIn
                 }
                 history.Add(interaction);
             }
-            foreach (var session in LoggedIn().Where(c => c.HistoryWatch && string.Equals(c.User.Id, user, StringComparison.OrdinalIgnoreCase)))
+            foreach (var session in SessionsOf(user).Where(c => c.HistoryWatch))
             {
                 Tell(session, InternalThinSessionEventIds.eThinSessionEvt_HistNewCallHistoryItem, w => { lock (_InteractionLock) WriteHistoryItem(w, interaction); });
             }

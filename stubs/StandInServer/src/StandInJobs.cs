@@ -92,7 +92,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Drops every connection of a user without a word, as a failing network would.</summary>
         public void DropConnections(string userId)
         {
-            foreach (var connection in LoggedIn().Where(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+            foreach (var connection in SessionsOf(userId))
             {
                 connection.Client.Client.Close();
             }
@@ -101,13 +101,13 @@ namespace PELMEDEX.StandIn
         /// <summary>Whether a session of the user has said it is ready for interactions.</summary>
         public bool IsReadyForInteractions(string userId)
         {
-            return LoggedIn().Any(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase) && c.ReadyForInteractions);
+            return SessionsOf(userId).Any(c => c.ReadyForInteractions);
         }
 
         /// <summary>The number of sessions logged in for a user.</summary>
         public int SessionCount(string userId)
         {
-            return LoggedIn().Count(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase));
+            return SessionsOf(userId).Count();
         }
 
         private List<Connection> LoggedIn()
@@ -116,6 +116,12 @@ namespace PELMEDEX.StandIn
             {
                 return _Connections.Where(c => c.User != null).ToList();
             }
+        }
+
+        /// <summary>The logged-in sessions of a user.</summary>
+        private IEnumerable<Connection> SessionsOf(string userId)
+        {
+            return LoggedIn().Where(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase));
         }
 
         private SortedDictionary<string, List<string>> ProfileOf(string userId)
@@ -552,7 +558,7 @@ namespace PELMEDEX.StandIn
             {
                 return Failure(InternalHRESULTs.E_I3ERR_UNKNOWN_USER, "The user is not known to this server.");
             }
-            foreach (var session in LoggedIn().Where(c => string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+            foreach (var session in SessionsOf(userId))
             {
                 Push(session, InternalThinSessionEventIds.eThinSessionEvt_SessionForceLogout, w => w.Write((uint)InternalConnectionState.eConnectionDownAdminLogout).Write("An administrator logged this user off."));
                 SessionEnded(session);

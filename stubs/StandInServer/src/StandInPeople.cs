@@ -686,7 +686,7 @@ namespace PELMEDEX.StandIn
         /// <summary>A user's status as the library reads it: key, notes, until, forward, on the phone and when, when set, stations, servers, presence servers and the set-fields mask.</summary>
         private void WriteUserStatus(NotifierWriter writer, PeopleUserStatus status)
         {
-            var sessions = LoggedIn().Where(c => string.Equals(c.User.Id, status.UserId, StringComparison.OrdinalIgnoreCase)).ToList();
+            var sessions = SessionsOf(status.UserId).ToList();
             writer.Write(status.Key).Write(status.Notes);
             StreamDateTime.Write(null, writer, status.Until, false);
             writer.Write(status.Forward).Write(status.OnPhone);

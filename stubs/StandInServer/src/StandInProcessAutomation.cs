@@ -438,7 +438,7 @@ namespace PELMEDEX.StandIn
                     Debug = debug,
                     Status = "running",
                     LaunchedBy = connection.User.Id,
-                    StartTime = ReportingNow()
+                    StartTime = UtcNowText()
                 };
                 _ProcessInstances.Add(instance);
             }
@@ -507,7 +507,7 @@ namespace PELMEDEX.StandIn
                     {
                         instance.Status = "cancelled";
                         instance.CancelReason = reason;
-                        instance.EndTime = ReportingNow();
+                        instance.EndTime = UtcNowText();
                         results.Add(new KeyValuePair<int, string>(0, string.Empty));
                         endedWorkItems.AddRange(instance.WorkItems);
                     }

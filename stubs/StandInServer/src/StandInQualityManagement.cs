@@ -127,7 +127,7 @@ namespace PELMEDEX.StandIn
             {
                 _RecorderEmail[userId] = new KeyValuePair<string, bool>(address, useSystemAddress);
             }
-            foreach (var session in LoggedIn().Where(c => c.WatchesRecorderEmail && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
+            foreach (var session in SessionsOf(userId).Where(c => c.WatchesRecorderEmail))
             {
                 PushRecorderEmail(session);
             }

@@ -169,8 +169,7 @@ namespace PELMEDEX.StandIn
         }
 
         /// <summary>
-        /// Reads reporting.txt: 'source|name|1 or 0' a data source the reporting procedures run on,
-        /// 'site|id' the current site id, 'interaction|column=value|...' an interaction of the
+        /// Reads reporting.txt: 'site|id' the current site id, 'interaction|column=value|...' an interaction of the
         /// interaction summary and '&lt;kind&gt;|column=value|...' a row of a metadata table.
         /// </summary>
         private void LoadReporting(string file)
@@ -179,14 +178,7 @@ namespace PELMEDEX.StandIn
             {
                 string kindName = fields[0].Trim();
                 StandInReportingKind kind;
-                if (kindName == "source")
-                {
-                    lock (_DataLock)
-                    {
-                        _DataSources[fields[1].Trim()] = fields[2].Trim() == "1";
-                    }
-                }
-                else if (kindName == "site")
+                if (kindName == "site")
                 {
                     _ReportingSiteId = int.Parse(fields[1].Trim(), CultureInfo.InvariantCulture);
                 }
@@ -243,7 +235,8 @@ namespace PELMEDEX.StandIn
             return value;
         }
 
-        private static string ReportingNow()
+        /// <summary>The time now (UTC) as the server's rows and events write it.</summary>
+        private static string UtcNowText()
         {
             return DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
@@ -441,7 +434,7 @@ namespace PELMEDEX.StandIn
                         break;
                     }
                     case ">date":
-                        parameter.Value = row[ReportingDateColumn] = ReportingNow();
+                        parameter.Value = row[ReportingDateColumn] = UtcNowText();
                         break;
                     case ">result":
                         parameter.Value = "0";

@@ -359,7 +359,7 @@ namespace PELMEDEX.StandIn
                 List<DateTime> waiting;
                 lock (_InteractionLock)
                 {
-                    waiting = _Interactions.Values.Where(i => !i.Ended && i.Queues.Contains(queue) && !i.Queues.Any(q => q.StartsWith("User Queue:", StringComparison.OrdinalIgnoreCase)))
+                    waiting = _Interactions.Values.Where(i => !i.Ended && i.Queues.Contains(queue) && !i.Queues.Any(IsUserQueue))
                         .Select(i => i.Begin).ToList();
                 }
                 return (statisticId == WaitingStatistic ? waiting.Count : waiting.Count == 0 ? 0 : (int)(DateTime.UtcNow - waiting.Min()).TotalSeconds).ToString(CultureInfo.InvariantCulture);
@@ -1179,7 +1179,7 @@ namespace PELMEDEX.StandIn
         /// <summary>An alert's update: definition, rule, statistic, time, whether cleared, and the key it reads the value of.</summary>
         private string[] AlertUpdate(AlertDefinitionTransform definition, AlertRuleTransform rule, bool tripped)
         {
-            return new[] { definition.Id, rule.Id, StatisticIdOfKey(definition.StatisticKey), DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), tripped ? "0" : "1", NormalStatKey(definition.StatisticKey) };
+            return new[] { definition.Id, rule.Id, StatisticIdOfKey(definition.StatisticKey), UtcNowText(), tripped ? "0" : "1", NormalStatKey(definition.StatisticKey) };
         }
 
         private void WriteAlertUpdates(NotifierWriter writer, List<string[]> updates)

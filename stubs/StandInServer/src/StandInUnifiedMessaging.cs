@@ -174,7 +174,7 @@ namespace PELMEDEX.StandIn
 
         private List<Connection> UmWatchers(string user)
         {
-            return LoggedIn().Where(c => c.WatchesMessageLight && string.Equals(c.User.Id, user, StringComparison.OrdinalIgnoreCase)).ToList();
+            return SessionsOf(user).Where(c => c.WatchesMessageLight).ToList();
         }
 
         /// <summary>Sends the user's fax list (event 216) or voicemail list (event 211) to the watching sessions, but the one given.</summary>
