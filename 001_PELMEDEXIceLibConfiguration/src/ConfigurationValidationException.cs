@@ -90,6 +90,11 @@ namespace PELMEDEX.IceLib.Configuration
                 throw new InvalidOperationException();
             }
 
+            if (result == null)
+            {
+                result = new List<ConfigurationValidationIssue<TPropertyEnum>>();
+            }
+
             return result.AsReadOnly();
         }
 
@@ -109,6 +114,7 @@ namespace PELMEDEX.IceLib.Configuration
     /// <typeparam name="TPropertyEnum">The configuration object property that this issue is associated with.</typeparam>
     /// <seealso cref="ConfigurationValidationException"/>
     /// <seealso cref="ConfigurationValidationIssueType"/>
+    [Serializable]
     public class ConfigurationValidationIssue<TPropertyEnum> where TPropertyEnum : struct
     {
         private readonly TPropertyEnum _PropertyEnum;
@@ -118,6 +124,7 @@ namespace PELMEDEX.IceLib.Configuration
         /// be null if null is passed in.
         /// </summary>
         private readonly string _DisplayMessage = string.Empty;
+        [NonSerialized]
         private readonly Validators.Validator _Validator;   //NOTE: Null is OK.
         private readonly string _IssueKey;                  //NOTE: Null is OK.
 
