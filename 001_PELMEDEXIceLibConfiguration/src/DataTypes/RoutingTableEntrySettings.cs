@@ -136,11 +136,12 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         }
 
         /// <summary>
-        /// Extension is not copied, so a clone always has a null Extension.
+        /// Copies all settings, including Extension, from the given instance.
         /// </summary>
         private RoutingTableEntrySettings(RoutingTableEntrySettings copy)
         {
             _Dnis = copy._Dnis;
+            Extension = copy.Extension;
             // The destination ConfigurationId reference is shared with the source, not copied.
             _Destination = copy._Destination;
             _DestinationType = copy._DestinationType;
@@ -217,13 +218,15 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// <returns>Object's hash code</returns>
         public override int GetHashCode()
         {
-            // Throws NullReferenceException when Description is null, since the constructor
-            // accepts a null description.
-            return _Dnis.GetHashCode() ^
-                _Destination.GetHashCode() ^
-                _DestinationType.GetHashCode() ^
-                _Description.GetHashCode() ^
+            // Uses only the fields that Equals compares, so equal objects share a hash code.
+            int hash = _Dnis.GetHashCode() ^
                 _SubstitutionType.GetHashCode();
+            if (_SubstitutionType != RoutingTableSubstitutionType.Wait)
+            {
+                hash ^= _Destination.GetHashCode() ^
+                    _DestinationType.GetHashCode();
+            }
+            return hash;
         }
 
         /// <summary>
