@@ -232,15 +232,21 @@ namespace PELMEDEX.IceLib.Configuration
                     XPathNavigator navigator = document.CreateNavigator();
                     XPathNodeIterator iterator =
                         navigator.Select("//results/result");
+                    var valuesByKey = new Dictionary<string, Collection<string>>();
 
                     foreach (XPathNavigator node in iterator)
                     {
                         // A result without the grouping attribute gets the empty-string key, so
                         // all such results merge under one entry.
                         var resultKey = node.GetAttribute(attributeToGroupResultsBy, String.Empty);
-                        // This collection only becomes the entry's Values when the key is new; for
-                        // a repeated key, values added below go into a list that is then dropped.
-                        var currentResultObject = new Collection<string>();
+                        // This collection becomes the entry's Values when the key is new; for a
+                        // repeated key, the entry's existing collection is reused.
+                        Collection<string> currentResultObject;
+                        if (!valuesByKey.TryGetValue(resultKey, out currentResultObject))
+                        {
+                            currentResultObject = new Collection<string>();
+                            valuesByKey[resultKey] = currentResultObject;
+                        }
 
                         if (!results.ContainsKey(resultKey))
                         {
