@@ -305,15 +305,15 @@ namespace PELMEDEX.IceLib.Configuration
         /// <exception cref="InvalidOperationException">No values have been set for one or more require properties.</exception>
         public override void Commit()
         {
-            // An empty image is rejected before any upload or base commit, so nothing is sent to
-            // the server.
-            if (ImageResource.ImageBytes.Length == 0)
+            // A new object always uploads its image, even when the image itself reports no change.
+            bool resourceChange = _CacheData.IsNewObject || (ImageResource != null && ImageResource.HasChanged);
+
+            // An empty image that must be uploaded is rejected before any upload or base commit,
+            // so nothing is sent to the server.
+            if (resourceChange && (ImageResource == null || ImageResource.ImageBytes.Length == 0))
             {
                 throw new InvalidOperationException(Localization.LoadString(_CacheData.ConfigurationManager.Session.CultureInfo, "IMAGE_RESOURCE_INVALID_FILE_ERROR"));
             }
-            
-            // A new object always uploads its image, even when the image itself reports no change.
-            bool resourceChange = ImageResource.HasChanged || _CacheData.IsNewObject;
             var fileServerFileName = System.String.Empty;
             
             if (resourceChange)
@@ -373,7 +373,10 @@ namespace PELMEDEX.IceLib.Configuration
             base.Commit();
             
             _OriginalImageResource = ImageResource.Empty;
-            ImageResource.FlagAsUnchanged();
+            if (ImageResource != null)
+            {
+                ImageResource.FlagAsUnchanged();
+            }
             FlagEditable(false);
 
             if (resourceChange)
