@@ -49,6 +49,7 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
 		public CtiAttributeMapConfigurationCacheData(CtiAttributeMapConfigurationCacheData copy) : 
 				base(copy)
 		{
+			this.SetParentConfigurationIdForChildObject(copy.ParentConfigurationId);
 		}
 
 		public override object Clone()
