@@ -55,9 +55,9 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
 
         internal CtiQueryChildrenSettings(CtiQueryChildrenSettings source)
         {
-            // Copy constructor; it deep-copies the map settings through Clone. It throws if the
-            // source has no AttributeMappings set.
-            AttributeMappings = source.AttributeMappings.Clone();
+            // Copy constructor; it deep-copies the map settings through Clone. A source with no
+            // AttributeMappings set yields a copy with none.
+            AttributeMappings = source.AttributeMappings != null ? source.AttributeMappings.Clone() : null;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
 
         internal override QueryChildrenSettings<CtiConfiguration.Property> Clone()
         {
-            // Clone relies on the copy constructor, so a clone needs AttributeMappings to be set.
+            // Clone relies on the copy constructor.
             return new CtiQueryChildrenSettings(this);
         }
     }
@@ -305,9 +305,12 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
             
             // This loop runs even when _CacheData is null, and AttributeMappings reads through
             // _CacheData; when there are no entries the loop does nothing.
-            foreach (CtiAttributeMapConfiguration attributeMapping in AttributeMappings.Value)
+            if (AttributeMappings.Value != null)
             {
-                attributeMapping.PrepareForEdit();
+                foreach (CtiAttributeMapConfiguration attributeMapping in AttributeMappings.Value)
+                {
+                    attributeMapping.PrepareForEdit();
+                }
             }
         }
         
