@@ -140,9 +140,14 @@ namespace PELMEDEX.IceLib.Configuration
                             _Reports = added;
                         }
                         TraceTopics.Configuration.note("Calling event handler");
-                        // Enumerated without locking _Watchers, so a concurrent start or stop can
-                        // make the foreach throw.
-                        foreach (var watcher in _Watchers)
+                        // Enumerates a copy of _Watchers taken under its lock, so a concurrent
+                        // start or stop cannot make the foreach throw.
+                        LegacyReportList[] watchers;
+                        lock (_Watchers)
+                        {
+                            watchers = _Watchers.ToArray();
+                        }
+                        foreach (var watcher in watchers)
                         {
                             watcher.HandleLegacyReportsListChanged(sender, eventArgsForWatchers);
                         }
