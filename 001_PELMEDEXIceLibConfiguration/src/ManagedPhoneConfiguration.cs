@@ -402,7 +402,7 @@ namespace PELMEDEX.IceLib.Configuration
                         PhoneProperties.ExpansionModules.Value = managedPhoneTemplate.PhoneProperties.ExpansionModules.Value;
                         PhoneProperties.IsActive.Value = managedPhoneTemplate.PhoneProperties.IsActive.Value;
                         PhoneProperties.PhoneType.Value = managedPhoneTemplate.PhoneProperties.PhoneType.Value;
-                        if (!string.IsNullOrEmpty(PhoneProperties.PreferredLanguage.Value))
+                        if (!string.IsNullOrEmpty(managedPhoneTemplate.PhoneProperties.PreferredLanguage.Value))
                         {
                             PhoneProperties.PreferredLanguage.Value = managedPhoneTemplate.PhoneProperties.PreferredLanguage.Value;
                         }
