@@ -114,7 +114,7 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		public GeneralConfigurationProperty<Property, ConfigurationId> SharedStationId
 		{
-			// SharedStationId is left out of IsValid, so no check on it runs here.
+			// SharedStationId is checked in IsValid, so no check on it runs here.
 			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.SharedStationId); }
 		}
 
@@ -148,12 +148,13 @@ namespace PELMEDEX.IceLib.Configuration
 		internal override bool IsValid(out Validator validationIssue)
 		{
 			// The checks short-circuit in order, so validationIssue holds the first failure found.
-			// The base checks run first, then CallsPerLineKey, LineKeys, Order and RingSet.
+			// The base checks run first, then CallsPerLineKey, LineKeys, Order, RingSet and SharedStationId.
 			if ((base.IsValid(out validationIssue))
 				&& (CallsPerLineKey.IsValidImpl(out validationIssue))
 				&& (LineKeys.IsValidImpl(out validationIssue))
 				&& (Order.IsValidImpl(out validationIssue))
 				&& (RingSet.IsValidImpl(out validationIssue))
+				&& (SharedStationId.IsValidImpl(out validationIssue))
 				)
 			{
 				// Every check passed. validationIssue keeps whatever the last check set.
