@@ -171,11 +171,29 @@ namespace PELMEDEX.IceLib.Configuration.PropertyConverters
 
                 if (!_Converters.TryGetValue(type, out tempConverter))
                 {
-                    // Creates default converter and adds it to the registry
-                    tempConverter = new DefaultPropertyConverter<TValue>();
-                    // This writes to the dictionary while only a reader lock is held. Two threads
-                    // asking for the same unregistered type can both reach this line.
-                    _Converters[type] = tempConverter;
+                    LockCookie cookie = default(LockCookie);
+                    if (holdLock)
+                    {
+                        cookie = _ConverterLock.UpgradeToWriterLock(Timeout.Infinite);
+                    }
+                    try
+                    {
+                        // The upgrade may let another writer run first, so look again before adding.
+                        if (!_Converters.TryGetValue(type, out tempConverter))
+                        {
+                            // Creates default converter and adds it to the registry
+                            tempConverter = new DefaultPropertyConverter<TValue>();
+                            // This writes to the dictionary while the writer lock is held.
+                            _Converters[type] = tempConverter;
+                        }
+                    }
+                    finally
+                    {
+                        if (holdLock)
+                        {
+                            _ConverterLock.DowngradeFromWriterLock(ref cookie);
+                        }
+                    }
                 }
             }
             finally
