@@ -216,8 +216,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
 					sb.Append("</results>");
 					return sb.ToString();
 				}
-	            // Updates report success even when the id was missing or no section matched,
-	            // because UpdateReportSection only traces those cases.
+	            // Reached only after a successful update, because UpdateReportSection throws when
+	            // the id is missing or no section matched.
 	            return "<ErrCode>true</ErrCode>";
             }
             catch (Exception ex)
@@ -268,7 +268,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
 				if (modifyNode.Attributes == null || modifyNode.Attributes["id"] == null)
 				{
 					TraceTopics.Reporting.error("No valid id attribute provided in XmlDocument");
-					return;
+					throw new ArgumentException("No valid id attribute provided in XmlDocument");
 				}
 
 				//Get the section
@@ -278,7 +278,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
 				if (retrievedSection == null)
 				{
 					TraceTopics.Reporting.error("Could not find Section {} to update", modifyNode.Attributes["id"].Value);
-					return;
+					throw new ArgumentException("Could not find Section " + modifyNode.Attributes["id"].Value + " to update");
 				}
 
 				//Pull Var
