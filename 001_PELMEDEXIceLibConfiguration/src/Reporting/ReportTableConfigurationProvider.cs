@@ -191,8 +191,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 return results.ToString();
             }
 
-            // Updates report only this fixed answer, including when UpdateReportTable returned
-            // early after logging an error.
+            // Reached only after a successful update, because UpdateReportTable throws when the id
+            // is missing or no table matched.
             return "<ErrCode>true</ErrCode>";
         }
 
@@ -239,7 +239,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 if (modify.Attributes == null || modify.Attributes["id"] == null)
                 {
                     TraceTopics.Reporting.error("No valid id attribute provided in XmlDocument");
-                    return;
+                    throw new ArgumentException("No valid id attribute provided in XmlDocument");
                 }
 
                 // An id that is not a Guid throws here rather than taking the logged error path.
@@ -248,7 +248,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 if (table == null)
                 {
                     TraceTopics.Reporting.error("Could not find Table {} to update", modify.Attributes["id"].Value);
-                    return;
+                    throw new ArgumentException("Could not find Table " + modify.Attributes["id"].Value + " to update");
                 }
 
                 // Each field falls back to the stored value when its tag is absent, so a modify
