@@ -551,8 +551,12 @@ namespace PELMEDEX.IceLib.Configuration
         private void DownloadDocumentImpl()
         {
             TraceTopics.Configuration.status("Invoked. InstanceId={}", _InstanceId);
-            _Document = DownloadDocument(_CacheData.ConfigurationManager, ConfigurationId.Id);
-            _Document.SetParentResponseManagementDocument(this);
+            var document = DownloadDocument(_CacheData.ConfigurationManager, ConfigurationId.Id);
+            if (document != null)
+            {
+                _Document = document;
+                _Document.SetParentResponseManagementDocument(this);
+            }
         }
 
         /// <summary>
