@@ -22,11 +22,12 @@ namespace PELMEDEX.IceLib.Configuration
         }
 
         /// <summary>
-        /// Used by Clone; copying is left to the base CacheData copy constructor.
+        /// Used by Clone; copying is left to the base CacheData copy constructor, apart from the parent id.
         /// </summary>
         public ScheduleRecurrenceConfigurationCacheData(ScheduleRecurrenceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
 
         #endregion
@@ -78,7 +79,7 @@ namespace PELMEDEX.IceLib.Configuration
         }
 
         /// <summary>
-        /// Set only through SetParentConfigurationIdForChildObject; it stays null until a parent id
+        /// Set through SetParentConfigurationIdForChildObject or copied by the copy constructor; it stays null until a parent id
         /// is supplied.
         /// </summary>
         internal string ParentConfigurationId { get; private set; }
