@@ -57,9 +57,8 @@ namespace PELMEDEX.IceLib.Configuration
         /// </returns>
         public override int GetHashCode()
         {
-            // The hash mixes in the object type while equality compares ids only. Two equal
-            // references with different types can therefore hash differently.
-            return _Id.GetHashCode() ^ _ObjectType.GetHashCode();
+            // The hash uses the id only, matching equality, which compares ids only.
+            return _Id.GetHashCode();
         }
 
         /// <summary>
