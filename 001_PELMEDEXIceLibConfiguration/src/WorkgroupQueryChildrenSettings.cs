@@ -11,12 +11,13 @@ namespace PELMEDEX.IceLib.Configuration
 		readonly object _SyncRoot = new object();
 
 		/// <summary>
-		/// Copy used by Clone; throws NullReferenceException when the source has no
-		/// MonitoredMailbox query.
+		/// Copy used by Clone; when the source has no
+		/// MonitoredMailbox query, the copy has none either.
 		/// </summary>
 		internal WorkgroupQueryChildrenSettings(WorkgroupQueryChildrenSettings source)
 		{
-			MonitoredMailbox = source.MonitoredMailbox.Clone();
+			var sourceMailbox = source.MonitoredMailbox;
+			MonitoredMailbox = sourceMailbox != null ? sourceMailbox.Clone() : null;
 		}
 
         /// <summary>
