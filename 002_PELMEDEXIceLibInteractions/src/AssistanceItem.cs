@@ -62,9 +62,15 @@ namespace PELMEDEX.IceLib.Interactions
         /// </summary>
         public ReadOnlyCollection<AssistanceParticipant> Participants
         {
-            // The wrapper is a view over the live list, not a copy, so participants added or
-            // removed later show through it.
-            get { return _Participants.AsReadOnly(); }
+            // The wrapper is over a copy taken under the lock, so participants added or removed
+            // later do not show through it.
+            get
+            {
+                lock (_Participants)
+                {
+                    return new List<AssistanceParticipant>(_Participants).AsReadOnly();
+                }
+            }
         }
 
         /// <summary>
@@ -73,9 +79,15 @@ namespace PELMEDEX.IceLib.Interactions
         /// </summary>
         public ReadOnlyCollection<AssistanceMessage> Messages
         {
-            // The wrapper is a view over the live list, not a copy, so messages added later show
-            // through it.
-            get { return _Messages.AsReadOnly(); }
+            // The wrapper is over a copy taken under the lock, so messages added later do not
+            // show through it.
+            get
+            {
+                lock (_Messages)
+                {
+                    return new List<AssistanceMessage>(_Messages).AsReadOnly();
+                }
+            }
         }
 
         /// <summary>
