@@ -30,9 +30,15 @@ namespace PELMEDEX.IceLib.Interactions
         /// </summary>
         public ReadOnlyCollection<AssistanceItem> AssistanceItems
         {
-            // Wraps the live list rather than copying it, so later adds and removes show through
-            // the returned collection.
-            get { return _AssistanceItems.AsReadOnly(); }
+            // The wrapper is over a copy taken under the lock, so later adds and removes do not
+            // show through the returned collection.
+            get
+            {
+                lock (_AssistanceItems)
+                {
+                    return new List<AssistanceItem>(_AssistanceItems).AsReadOnly();
+                }
+            }
         }
 
         public AssistanceListCache(InteractionsManager interactionsManager)
@@ -106,8 +112,17 @@ namespace PELMEDEX.IceLib.Interactions
                     if (_WatchedObjects.Count != 1)
                         return;
                     //subscribe
-                    StartWatchAgentAssistanceListResponse response = _InteractionsManager.Session.SendMessageAndThrowIfError<StartWatchAgentAssistanceListRequest, StartWatchAgentAssistanceListResponse>(
-                        new StartWatchAgentAssistanceListRequest());
+                    StartWatchAgentAssistanceListResponse response;
+                    try
+                    {
+                        response = _InteractionsManager.Session.SendMessageAndThrowIfError<StartWatchAgentAssistanceListRequest, StartWatchAgentAssistanceListResponse>(
+                            new StartWatchAgentAssistanceListRequest());
+                    }
+                    catch
+                    {
+                        _WatchedObjects.Remove(objectToWatch);
+                        throw;
+                    }
 
                     //Process the results
                     if (null != response.AssistanceRequests)
@@ -137,9 +152,11 @@ namespace PELMEDEX.IceLib.Interactions
                                     .Where(message => item.Messages.FirstOrDefault(m => m.TimeAdded == message.TimeAdded && string.Compare(m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase) == 0) == null))
                                 item.AddMessage(message);
 
-                            // Added without locking _AssistanceItems, while the event handlers
-                            // lock it; only the _WatchedObjects lock is held here.
-                            _AssistanceItems.Add(item);
+                            // Added under the _AssistanceItems lock, as the event handlers use.
+                            lock (_AssistanceItems)
+                            {
+                                _AssistanceItems.Add(item);
+                            }
                         }
                     }
                 }
@@ -260,8 +277,11 @@ namespace PELMEDEX.IceLib.Interactions
             var assistanceItemId = message.Payload.Reader.ReadString();
             // Matched ignoring case; if no item matches, the removal is a no-op but watchers are
             // still notified.
-            var assistanceItem = _AssistanceItems.FirstOrDefault(item => string.Compare(item.AssistanceItemId, assistanceItemId, StringComparison.OrdinalIgnoreCase) == 0);
-            _AssistanceItems.Remove(assistanceItem);
+            lock (_AssistanceItems)
+            {
+                var assistanceItem = _AssistanceItems.FirstOrDefault(item => string.Compare(item.AssistanceItemId, assistanceItemId, StringComparison.OrdinalIgnoreCase) == 0);
+                _AssistanceItems.Remove(assistanceItem);
+            }
             lock (_WatchedObjects)
             {
                 foreach (AssistanceList assistanceList in _WatchedObjects)
@@ -283,9 +303,12 @@ namespace PELMEDEX.IceLib.Interactions
             var state = message.Payload.Reader.ReadUInt32();
             var assistanceRequestState = (InternalAssistanceRequestState) state;
             AssistanceItemState assistanceItemState = InteractionsManager.ToAssistanceItemState(assistanceRequestState);
-            var assistanceItem = _AssistanceItems.FirstOrDefault(item => string.Compare(item.AssistanceItemId, assistanceItemId, StringComparison.OrdinalIgnoreCase) == 0);
-            if (assistanceItem != null)
-                assistanceItem.State = assistanceItemState;
+            lock (_AssistanceItems)
+            {
+                var assistanceItem = _AssistanceItems.FirstOrDefault(item => string.Compare(item.AssistanceItemId, assistanceItemId, StringComparison.OrdinalIgnoreCase) == 0);
+                if (assistanceItem != null)
+                    assistanceItem.State = assistanceItemState;
+            }
             lock (_WatchedObjects)
             {
                 foreach (AssistanceList assistanceList in _WatchedObjects)
