@@ -43,9 +43,9 @@ namespace PELMEDEX.IceLib.Interactions
         /// <returns>A string that describes the current <see cref="AssistanceMessage"/> object.</returns>
         public override string ToString()
         {
-            // Throws if _Participant is null, since ToString is called on it directly.
+            // A null _Participant is formatted as an empty string.
             return string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                "AssistanceParticipant={0}, TimeAdded={1}, Message={2}", _Participant.ToString(), 
+                "AssistanceParticipant={0}, TimeAdded={1}, Message={2}", _Participant, 
                 _TimeAdded.ToString(), _Message);
         }
     }
