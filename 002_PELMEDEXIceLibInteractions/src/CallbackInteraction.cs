@@ -331,7 +331,7 @@ namespace PELMEDEX.IceLib.Interactions
                     callParameters.CallbackInteractionId = this.InteractionId;
 
                     var asyncState = new AsyncCallbackInteractionState(callParameters, completedCallback, taskId, userState);
-                    // Unlike the sync path, the worker never sets CallbackAssociatedCallId for
+                    // As in the sync path, the worker sets CallbackAssociatedCallId for
                     // older servers.
                     _AsyncTaskTracker.PerformTask(asyncState, MakeCallbackCallAsyncPerformTask, MakeCallbackCallAsyncCompleted);
                 }
@@ -355,6 +355,10 @@ namespace PELMEDEX.IceLib.Interactions
                     // The result is stored on the state so the completion step, running
                     // separately, can hand it to the caller.
                     asyncState._InteractionReturn = this.MakeCallbackCallImpl(asyncState._CallInteractionParameters);
+                    if (asyncState._InteractionReturn != null && !InteractionsManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.CallbackImprovements, 1))
+                    {
+                        SetStringAttribute(AttributeKey.CallbackAssociatedCallId.Name, asyncState._InteractionReturn.InteractionId.WireId.ToString());
+                    }
                 }
                 catch (Exception exc)
                 {
