@@ -119,7 +119,7 @@ namespace PELMEDEX.IceLib.Interactions {
 		/// </summary>
 		private void ConsultingInteractionMorphed(object sender, InteractionEventArgs e) {
 			using (TraceContext.SessionIdFromSession(_Session)) {
-				TraceTopics.Interactions.note("Consult Interaction Morphed new ID={}", e.Interaction.InteractionId.WireId);
+				TraceTopics.Interactions.note("Consult Interaction Morphed new ID={}", e.Interaction != null ? (object)e.Interaction.InteractionId.WireId : null);
 				StopWatchingConsultingMorph();
 				// A null replacement keeps the last known ConsultInteractionId.
 				// StartWatchingConsultingMorph then only logs that there is nothing to watch.
@@ -136,7 +136,7 @@ namespace PELMEDEX.IceLib.Interactions {
 		/// </summary>
 		private void CallerInteractionMorphed(object sender, InteractionEventArgs e) {
 			using (TraceContext.SessionIdFromSession(_Session)) {
-				TraceTopics.Interactions.note("Caller Interaction Morphed new ID={}", e.Interaction.InteractionId.WireId);
+				TraceTopics.Interactions.note("Caller Interaction Morphed new ID={}", e.Interaction != null ? (object)e.Interaction.InteractionId.WireId : null);
 				StopWatchingCallerMorph();
 				_CallerInteraction = e.Interaction;
 				if (_CallerInteraction != null)
