@@ -186,8 +186,8 @@ namespace PELMEDEX.IceLib.Interactions
 			}
 
 			// Counts are checked first so the element checks below can index the other side's
-			// lists by position. The encryption certificate and signature array are dereferenced
-			// on the other object, so both must be non-null there.
+			// lists by position. The encryption certificate and signature array may be null on
+			// either object; a null signature array counts as empty.
 			if (cmpTo._InteractionId != _InteractionId ||
 				cmpTo._Subject != _Subject ||
 				cmpTo._Body != _Body ||
@@ -198,8 +198,8 @@ namespace PELMEDEX.IceLib.Interactions
 				cmpTo._BccRecipients.Count != _BccRecipients.Count ||
 				cmpTo._ReplyToRecipients.Count != _ReplyToRecipients.Count ||
 				cmpTo._FileAttachments.Count != _FileAttachments.Count ||
-				!cmpTo._EncryptionCertificate.Equals(_EncryptionCertificate) ||
-				cmpTo._SignatureCertificates.Length != _SignatureCertificates.Length ||
+				!Equals(cmpTo._EncryptionCertificate, _EncryptionCertificate) ||
+				cmpTo.DigitalSignatures.Count != DigitalSignatures.Count ||
 				cmpTo._MessageAttachments.Count != _MessageAttachments.Count ||
 				cmpTo._DateReceived != _DateReceived)
 			{
@@ -236,7 +236,8 @@ namespace PELMEDEX.IceLib.Interactions
 			{
 				return false;
 			}
-			return !cmpTo._SignatureCertificates.Where((t, index) => !t.Equals(_SignatureCertificates[index])).Any();
+			var signatures = DigitalSignatures;
+			return !cmpTo.DigitalSignatures.Where((t, index) => !t.Equals(signatures[index])).Any();
 		}
 
 		/// <summary>Override of the <see cref="Object.GetHashCode"/> method.</summary>
@@ -530,7 +531,7 @@ namespace PELMEDEX.IceLib.Interactions
 				_ReplyToRecipients = replyColl,
 				_FileAttachments = fileCollection,
 				_EncryptionCertificate = _EncryptionCertificate,
-				_SignatureCertificates = _SignatureCertificates.Clone() as EmailSignatureCertificate[],
+				_SignatureCertificates = _SignatureCertificates == null ? null : _SignatureCertificates.Clone() as EmailSignatureCertificate[],
 				_MessageAttachments = new Collection<EmailMessageAttachment>(_MessageAttachments),
 				ReadOnly = false
 			};
