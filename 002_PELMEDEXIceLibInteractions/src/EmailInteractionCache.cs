@@ -291,9 +291,8 @@ namespace PELMEDEX.IceLib.Interactions
                     Guard.ArgumentNotNull(emailContent, "emailContent");
                     InteractionsManager.Session.CheckSession();
                     Message request = InteractionsManager.Session.CreateMessage(InteractionsRequestType.SetEmailContent);
-                    // The argument is only null-checked. What is written is the cached
-                    // EmailContent, so without a managed watch this throws NotCachedException.
-                    WriteEmailToStream(request.Payload.Writer);
+                    // The passed content is written to the request.
+                    WriteEmailToStream(request.Payload.Writer, emailContent);
                     InteractionsManager.Session.SendMessageAndThrowIfError(request);
                 }
                 catch (Exception exc)
@@ -304,10 +303,10 @@ namespace PELMEDEX.IceLib.Interactions
             }
         }
 
-        private void WriteEmailToStream(NotifierWriter writer)
+        private void WriteEmailToStream(NotifierWriter writer, EmailContent emailContent)
         {
             writer.Write(InteractionId.WireId);
-            EmailContent.WriteToStream(writer, InteractionsManager.Session);
+            emailContent.WriteToStream(writer, InteractionsManager.Session);
         }
 
         private void NotifyContentUpdated(EmailContentUpdateEventArgs e)
@@ -342,7 +341,7 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     // The new content keeps the ReadOnly flag set on the previously cached content
                     // instead of the server's value.
-                    if (_EmailContent != null)
+                    if (_EmailContent != null && content != null)
                     {
                         // if there is exist value, use it
                         content.ReadOnly = _EmailContent.ReadOnly;
