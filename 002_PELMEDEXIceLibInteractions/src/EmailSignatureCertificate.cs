@@ -118,8 +118,8 @@ namespace PELMEDEX.IceLib.Interactions
                 return _Certificate.GetHashCode();
             }
 
-            // base class
-            return base.GetHashCode();
+            // status only
+            return _Status.GetHashCode();
         }
 
         
