@@ -855,6 +855,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private void DownloadFileAttachmentImpl(EmailFileAttachment emailAttachment, Stream outputStream)
         {
+            long startPosition = outputStream.CanSeek ? outputStream.Position : -1;
             FileTransferDownloader customDownloader = delegate(FileTransfer fileTransfer, FileTransferSettings settings)
             {
                 // Here the results are returned unchanged; the stream belongs to the caller and is
@@ -866,6 +867,10 @@ namespace PELMEDEX.IceLib.Interactions
             if (!DownloadFileAttachmentOutOfBand(emailAttachment, customDownloader))
             {
                 // Failed, do a double copy as fallback procedure
+                if (startPosition >= 0)
+                {
+                    outputStream.Position = startPosition;
+                }
                 DownloadFileAttachmentInBand(emailAttachment, outputStream);
             } 
         }
@@ -1344,6 +1349,7 @@ namespace PELMEDEX.IceLib.Interactions
                 Trace.note("Uploading file with Https.");
 
                 bool success = false;
+                long startPosition = (inputStream != null && inputStream.CanSeek) ? inputStream.Position : -1;
                 using (FileTransfer fileTransfer = new FileTransfer(InteractionsManager.Session))
                 {
                     try
@@ -1378,10 +1384,14 @@ namespace PELMEDEX.IceLib.Interactions
                     }
 
                     // The fallback runs inside the using block, so the FileTransfer is disposed
-                    // only after both attempts. If a stream was partly read by the failed HTTPS
-                    // attempt, the fallback reads from its current position.
+                    // only after both attempts. If a seekable stream was partly read by the failed
+                    // HTTPS attempt, it is returned to its starting position for the fallback.
                     if (!success)
                     {
+                        if (startPosition >= 0)
+                        {
+                            inputStream.Position = startPosition;
+                        }
                         // Failed, fallback on old double copy over RemoteFileHelper
                         serverFileName = UploadWithRemoteFileHelper(localFileName, inputStream);
                     }
