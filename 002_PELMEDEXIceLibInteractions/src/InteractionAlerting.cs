@@ -84,6 +84,7 @@ namespace PELMEDEX.IceLib.Interactions
 		{
 			// Protect against something being around from an old user
 			string userId;
+			InteractionAlertingCache oldCache = null;
 			lock(_SyncRoot)
 			{
 				// The session's user can change after construction (for example after a re-login).
@@ -98,12 +99,16 @@ namespace PELMEDEX.IceLib.Interactions
 					{
 						TraceTopics.Interactions.note("InstanceId={} needs initialized. Initializing with {}.", _InstanceId, userId);
 						_WatchedUserId = userId;
-						// The old cache is replaced without stopping any watch on it. A watcher
-						// already registered there stays in that cache's list, and StopWatching
-						// will then go to the new cache.
+						// The old cache is replaced here; any watch this instance holds on it is
+						// stopped below, outside the lock.
+						oldCache = _Cache;
 						_Cache = _InteractionsManager.GetAlertingCache(userId);
 					}
 				}
+			}
+			if(oldCache != null && oldCache.IsWatching(this))
+			{
+				oldCache.StopWatchingImpl(this);
 			}
 			// This runs outside the lock, so a concurrent call that swaps _Cache may change which
 			// cache receives this watcher.
