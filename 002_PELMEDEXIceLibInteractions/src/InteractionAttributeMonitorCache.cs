@@ -241,7 +241,10 @@ namespace PELMEDEX.IceLib.Interactions
 					if (cache != null)
 					{
 						Interaction interaction = CreateInteraction(interactionWireId, attributes, cache);
-						interactions.Add(interaction);
+						if (interaction != null)
+						{
+							interactions.Add(interaction);
+						}
 					}
 				}
 			}
