@@ -34,15 +34,15 @@ namespace PELMEDEX.IceLib.Interactions
         /// </summary>
         internal ReadOnlyCollection<Interaction> Interactions
         {
-            get { return _Interactions.Values.ToList().AsReadOnly(); }
+            get { lock (_Interactions) return _Interactions.Values.ToList().AsReadOnly(); }
         }
 
         /// <summary>
-        /// This wraps the live list rather than copying it, so later changes show through it.
+        /// Returns a copy, so callers can enumerate it while the cache changes.
         /// </summary>
         internal ReadOnlyCollection<ConferenceItemData> ConferenceInteractions
         {
-            get { return _ConferenceInteractions.AsReadOnly(); }
+            get { lock (_ConferenceInteractions) return _ConferenceInteractions.ToList().AsReadOnly(); }
         }
 
         /// <summary>
