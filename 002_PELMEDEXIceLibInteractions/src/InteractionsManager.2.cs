@@ -531,7 +531,7 @@ namespace PELMEDEX.IceLib.Interactions
                         break;
                     case InteractionType.WorkItem:
                         // This interaction may overridden by the IInteractionProvider object.
-                        toReturn = GetInteractionFromInteractionProvider(interactionType, interactionId, false, cache);
+                        toReturn = GetInteractionFromInteractionProvider(interactionType, interactionId, cache != null, cache);
                         break;
                     default:
                         TraceTopics.Interactions.error("unsupported interaction type.");
