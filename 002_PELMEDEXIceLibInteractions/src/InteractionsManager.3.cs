@@ -388,9 +388,9 @@ namespace PELMEDEX.IceLib.Interactions
             using (TraceContext.SessionIdFromSession(_Session))
             using (TraceTopics.Interactions.scope())
             {
-                // This overload traces the parameters with their plain string form, not
-                // ToTraceValue, so attribute values are written to the trace as they stand.
-                TraceTopics.Interactions.status("Invoked. {}", callParameters);
+                // This overload traces the parameters through ToTraceValue with the
+                // sensitive-data context, so attribute values are masked in the trace.
+                TraceTopics.Interactions.status("Invoked. {}", callParameters != null ? callParameters.ToTraceValue(_SensitiveAttributeDataContext) : null);
                 try
                 {
                     Guard.ArgumentNotNull(callParameters, "callParameters");
@@ -520,8 +520,8 @@ namespace PELMEDEX.IceLib.Interactions
             using (TraceContext.SessionIdFromSession(_Session))
             using (TraceContext.IceLibTaskId.create(taskId))
             {
-                // As in the synchronous overload, the parameters are traced unmasked here.
-                TraceTopics.Interactions.status("Invoked. {}", callParameters);
+                // As in the synchronous overload, the parameters are traced masked here.
+                TraceTopics.Interactions.status("Invoked. {}", callParameters != null ? callParameters.ToTraceValue(_SensitiveAttributeDataContext) : null);
                 try
                 {
                     Guard.ArgumentNotNull(callParameters, "callParameters");
