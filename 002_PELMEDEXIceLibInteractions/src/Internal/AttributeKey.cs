@@ -1479,9 +1479,12 @@ namespace PELMEDEX.IceLib.Interactions.Internal
             foreach (var pair in source)
             {
                 // This is the message overload, so a name-only key can be created here. An unknown
-                // numeric id gives null, and using null as a dictionary key throws.
+                // numeric id gives null, and that pair is skipped.
                 var key = GetKey(pair.Key);
-                rc[key] = pair.Value;
+                if (key != null)
+                {
+                    rc[key] = pair.Value;
+                }
             }
 
             return rc;
@@ -1501,8 +1504,8 @@ namespace PELMEDEX.IceLib.Interactions.Internal
 
             lock (_SyncRoot)
             {
-                // Unknown ids resolve to null, and ToDictionary rejects a null key.
-                rc = source.ToDictionary(pair => GetKey(pair.Key), pair => pair.Value);
+                // Unknown ids resolve to null, and those pairs are skipped.
+                rc = source.Select(pair => new KeyValuePair<AttributeKey, string>(GetKey(pair.Key), pair.Value)).Where(pair => pair.Key != null).ToDictionary(pair => pair.Key, pair => pair.Value);
             }
 
             return rc;
@@ -1570,9 +1573,12 @@ namespace PELMEDEX.IceLib.Interactions.Internal
                 string value;
                 
                 ReadAttribute(reader, out key, out value);
-                // A key with an unknown id reads back as null, and using it as a dictionary key
-                // throws. ReadAttribute has still consumed the value, so the stream stays aligned.
-                rc[key] = value;
+                // A key with an unknown id reads back as null, and that entry is skipped.
+                // ReadAttribute has still consumed the value, so the stream stays aligned.
+                if (key != null)
+                {
+                    rc[key] = value;
+                }
             }
 
             return rc;
@@ -1612,7 +1618,11 @@ namespace PELMEDEX.IceLib.Interactions.Internal
                 // Pairs are appended to the caller's list, so existing entries stay in place. The
                 // key's id and name are copied into a fresh message.
                 ReadAttribute(reader, out k, out v);
-                // A key with an unknown id is null here, so reading its Id throws.
+                // A key with an unknown id is null here, and that pair is skipped.
+                if (k == null)
+                {
+                    continue;
+                }
                 pair.Key.KeyId = k.Id;
                 pair.Key.KeyName = k.Name;
                 pair.Value = v;
