@@ -266,10 +266,28 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 			List< InteractionAlertDetail > alertsTempValues = new List< InteractionAlertDetail >();
 			for(int iter=0;iter<alertsCount;iter++)
 			{
-				// Each entry is created as InteractionAlertDetail, so ReadFrom consumes only
-				// InteractionId and AlertAction for it.
+				// Each entry starts with InteractionId and AlertAction; AlertAction 1 and MoreData 1
+				// select the subclass whose remaining fields follow.
 				InteractionAlertDetail value = new InteractionAlertDetail();
 				value.ReadFrom(session, reader);
+				if(value.AlertAction == 1)
+				{
+					StartAlertingInteractionAlertDetail startValue = new StartAlertingInteractionAlertDetail();
+					startValue.InteractionId = value.InteractionId;
+					startValue.ReadFromAfterInteractionAlertDetail(session, reader);
+					value = startValue;
+					if(startValue.MoreData == 1)
+					{
+						MonitoredQueueStartAlertingInteractionAlertDetail queueValue = new MonitoredQueueStartAlertingInteractionAlertDetail();
+						queueValue.InteractionId = startValue.InteractionId;
+						queueValue.AlertType = startValue.AlertType;
+						queueValue.AutoAnswer = startValue.AutoAnswer;
+						queueValue.CallingName = startValue.CallingName;
+						queueValue.CallingAddress = startValue.CallingAddress;
+						queueValue.ReadFromAfterStartAlertingInteractionAlertDetail(session, reader);
+						value = queueValue;
+					}
+				}
 				alertsTempValues.Add(value);
 			}
 			Alerts = alertsTempValues;
