@@ -666,9 +666,9 @@ namespace PELMEDEX.IceLib.Internal
                     // First compare the non-collections since
                     // it's faster than comparing collections.
                     if ((message.Id != Id)
-                        || (message.Subject != Subject)
-                        || (message.DateReceived != DateReceived)
-                        || (message.Body != Body))
+                        || ((message.Subject == null ? null : message.Subject.Subject) != (Subject == null ? null : Subject.Subject))
+                        || ((message.DateReceived == null ? null : message.DateReceived.ReceiveTime) != (DateReceived == null ? null : DateReceived.ReceiveTime))
+                        || !object.Equals(message.Body, Body))
                     {
                         return false;
                     }
