@@ -333,8 +333,16 @@ namespace PELMEDEX.IceLib.Interactions
                     if (_Watchers.Count == 1)
                     {
                         // Only the transition from 0 to 1 contacts the server. If this request
-                        // fails, the watcher has already been added and stays in the list.
-                        _Session.SendMessageAndThrowIfError<ScreenPopWatchRequest, ScreenPopWatchResponse>(new ScreenPopWatchRequest { StartWatch = true });
+                        // fails, the watcher is removed from the list again.
+                        try
+                        {
+                            _Session.SendMessageAndThrowIfError<ScreenPopWatchRequest, ScreenPopWatchResponse>(new ScreenPopWatchRequest { StartWatch = true });
+                        }
+                        catch
+                        {
+                            _Watchers.Remove(screenPop);
+                            throw;
+                        }
                     }
                 }
             }
@@ -406,8 +414,8 @@ namespace PELMEDEX.IceLib.Interactions
                     {
                         // Iterating under the lock prevents concurrent Start and Stop calls from
                         // modifying the list mid-loop. A handler that calls StopWatching on this
-                        // thread re-enters the lock, and the List enumerator then throws.
-                        foreach (ScreenPop screenPop in _Watchers)
+                        // thread re-enters the lock, so the loop runs over a snapshot of the list.
+                        foreach (ScreenPop screenPop in _Watchers.ToArray())
                         {
                             screenPop.OnScreenPopReceived(new ScreenPopEventArgs(newItem));
                         }
