@@ -17,8 +17,8 @@ namespace PELMEDEX.IceLib.Reporting.Internal
         /// <returns>The milliseconds as a readable string.</returns>
         public static string ConvertMillisecondsToFormattedString(int value)
         {
-            // The value is in milliseconds; 90061001 ms becomes 1 day 1:01:01.001, but only the
-            // hour part of the day is formatted, so whole days are dropped.
+            // The value is in milliseconds; 90061001 ms becomes 1 day 1:01:01.001, and whole days
+            // are counted into the hours, giving "25:01:01.001".
             TimeSpan timeSpan = new TimeSpan(0, 0, 0, 0, value);
             return ConvertTimeSpanToString(timeSpan);
         }
@@ -53,11 +53,11 @@ namespace PELMEDEX.IceLib.Reporting.Internal
 
             // The largest non-zero unit picks the format: 3723004 ms gives "1:02:03.004", 65004 ms
             // gives "1:05.004" and 5004 ms gives "5.004s".
-            if (value.Hours > 0)
+            if ((int)value.TotalHours > 0)
             {
                 result = string.Format(CultureInfo.InvariantCulture,
                                        "{0}:{1}:{2}.{3}",
-                                       value.Hours,
+                                       (int)value.TotalHours,
                                        value.Minutes.ToString("00"),
                                        value.Seconds.ToString("00"),
                                        value.Milliseconds.ToString("000"));
