@@ -39,6 +39,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// </summary>
         private Dictionary<Guid, ReportCategory> _CategoryCache;
 
+        /// <summary>
+        /// Shared by every call on this manager, so cache and client changes run one at a time.
+        /// </summary>
+        private readonly object _RefreshLock = new object();
+
         #region Constructor
 
         /// <summary>
@@ -116,6 +121,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (var scope = TraceTopics.Reporting.scope())
             {
+                lock (_RefreshLock)
                 try
                 {
                     // ProcedureName and TransactionName are both the procedure constant, so trace
@@ -670,6 +676,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                lock (_RefreshLock)
                 try
                 {
                     var transactionData = new TransactionData
@@ -890,9 +897,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
-                // This lock object is created fresh on every call, so the lock below only covers
-                // this call's own clear-and-fill.
-                var refreshLock = new object();
+                // This lock object is shared by every call on this manager, so the lock below
+                // covers the whole query and refill.
+                var refreshLock = _RefreshLock;
+                lock (refreshLock)
                 try
                 {
                     // An empty cache always goes to the server, so a session with no categories
@@ -1160,7 +1168,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 {
                     // Report lists are attached again on the completion side before the event is
                     // raised.
-                    foreach (var reportCategory in asyncState.CategorysCollectionReturn)
+                    foreach (var reportCategory in asyncState.CategorysCollectionReturn ?? Enumerable.Empty<ReportCategory>())
                     {
                         reportCategory.SetReportList(
                                 _ReportManager.GetReportMastersByCategoryId(
@@ -1296,7 +1304,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 {
                     // Report lists are attached here, in the completion step, for the async
                     // shallow form as well, before the event is raised.
-                    foreach (var reportCategory in asyncState.CategorysCollectionReturn)
+                    foreach (var reportCategory in asyncState.CategorysCollectionReturn ?? Enumerable.Empty<ReportCategory>())
                     {
                         reportCategory.SetReportList(
                                 _ReportManager.GetReportMastersByCategoryId(
@@ -1596,6 +1604,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                lock (_RefreshLock)
                 try
                 {
                     var transactionData = new TransactionData
