@@ -99,6 +99,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 		/// _Session.UserId.
 		/// </summary>
 		private Dictionary<Guid, ReportCustomData> _CustomDataCache;
+		private readonly Object _CustomDataCacheLock = new Object();
 
 		/// <summary>
 		/// Private so that instances are only made through GetInstance and the per-session cache.
@@ -294,7 +295,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 								// after a full read that already returned it. In that case the
 								// insert has committed on the server but the call still reports an
 								// exception.
-								_CustomDataCache.Add(reportCustomDataAdded.Id, reportCustomDataAdded);
+								lock (_CustomDataCacheLock)
+									_CustomDataCache.Add(reportCustomDataAdded.Id, reportCustomDataAdded);
 								return reportCustomDataAdded;
 							}
 						}
@@ -418,15 +420,18 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 		{
 			using (TraceTopics.Reporting.scope())
 			{
-				Object reportCustomDataLock = new Object();
+				Object reportCustomDataLock = _CustomDataCacheLock;
 				try
 				{
 					// This test treats an empty cache as not loaded. Deleting the last record
 					// therefore makes the next read go to the server.
-					if (!refreshCache && _CustomDataCache.Values.Any())
+					lock (reportCustomDataLock)
 					{
-						var returnValue = new ReadOnlyCollection<ReportCustomData>(_CustomDataCache.Values.ToList());
-						return returnValue;
+						if (!refreshCache && _CustomDataCache.Values.Any())
+						{
+							var returnValue = new ReadOnlyCollection<ReportCustomData>(_CustomDataCache.Values.ToList());
+							return returnValue;
+						}
 					}
 
 					var transaction = new TransactionData { ProcedureName = ReportingDatabaseConstants.CustomDataTable.GetCustomDataSproc, TransactionName = ReportingDatabaseConstants.CustomDataTable.GetCustomDataSproc };
@@ -499,8 +504,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 						// A snapshot copy: later cache changes do not alter a collection already
 						// handed to a caller.
-						var returnValue = new ReadOnlyCollection<ReportCustomData>(_CustomDataCache.Values.ToList());
-						return returnValue;
+						lock (reportCustomDataLock)
+						{
+							var returnValue = new ReadOnlyCollection<ReportCustomData>(_CustomDataCache.Values.ToList());
+							return returnValue;
+						}
 					}
 
 					var iceLibExceptionDataExecution = new IceLibException(_TransactionClient.TransactionExecutionErrorString);
@@ -912,7 +920,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 																					  lastModifiedDate);
 								// The indexer adds the entry if it is missing, so an update also
 								// works when the cache has not been loaded.
-								_CustomDataCache[reportCustomDataUpdated.Id] = reportCustomDataUpdated;
+								lock (_CustomDataCacheLock)
+									_CustomDataCache[reportCustomDataUpdated.Id] = reportCustomDataUpdated;
 								return reportCustomDataUpdated;
 							}
 							// Status 1: the record no longer exists on the server. The cache entry
@@ -1061,7 +1070,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 						TraceTopics.Reporting.note("Result Condition: {}", transaction.ReturnCode);
 						if (transaction.ReturnCode == 0)
 						{
-							_CustomDataCache.Remove(reportCustomDataId);
+							lock (_CustomDataCacheLock)
+								_CustomDataCache.Remove(reportCustomDataId);
 							return true;
 						}
 						_TransactionClient.LastError = String.Format("The result Condition indicated an error.  Error Details:  Result Condition: {0}", transaction.ReturnCode);
