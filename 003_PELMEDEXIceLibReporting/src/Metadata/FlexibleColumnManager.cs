@@ -23,6 +23,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         readonly Session _Session;
         readonly TransactionClient _TransactionClient;
         Dictionary<Guid, ReportFlexibleColumn> _FlexibleColumnCache;
+        readonly object _Locker = new object();
 
         /// <summary>
         /// Builds the per-session state. The transaction client is created once here and shared by
@@ -84,6 +85,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                lock (_Locker)
                 try
                 {
                     //transaction setup 
@@ -356,7 +358,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
-                var locker = new object();
+                var locker = _Locker;
+                lock (locker)
                 try
                 {
                     // Serving from the cache means results reflect only this session's adds,
@@ -743,6 +746,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                lock (_Locker)
                 try
                 {
                     // The name given in the guard differs from the parameter's own name.
@@ -1028,6 +1032,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                lock (_Locker)
                 try
                 {
                     //transaction setup
