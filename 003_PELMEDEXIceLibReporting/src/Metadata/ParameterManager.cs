@@ -697,6 +697,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// read use the dictionary without it.
         /// </summary>
         private readonly object _ParameterCacheLock = new object();
+        /// <summary>
+        /// True once the cache has been filled from the database.
+        /// </summary>
+        private bool _ParameterCacheLoaded;
 
         /// <summary>
         /// Returns all parameters, from the cache when it has entries, otherwise from the get
@@ -709,7 +713,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 try
                 {
                     // If cache is populated, return them.  Otherwise, populate first.
-                    if (!refreshCache && _ParameterCache.Any())
+                    if (!refreshCache && _ParameterCacheLoaded)
                     {
                         // The cached path returns the dictionary's values in whatever order they
                         // sit. Only the fetch path below sorts by Sequence.
@@ -784,6 +788,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             // Cleared first, so entries that no longer exist in the database are
                             // dropped.
                             _ParameterCache.Clear();
+                            _ParameterCacheLoaded = false;
                             // Collects one message per row whose data type came back as None,
                             // reported together after the loop.
                             var invalidParameterDataTypesList = new List<string>();
@@ -840,6 +845,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 HandleInvalidParameterDataTypes(invalidParameterDataTypesList);
                                 _TransactionClient.LastError = transactionData.WarningMessage;
                             }
+
+                            _ParameterCacheLoaded = true;
                         }
 
                         // The fetch path returns the list sorted by Sequence, ascending.
@@ -1086,8 +1093,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 //Get the sequence of the deleted parameter
                                 var sequence = deletedReportParameter.Sequence;
 
-                                //Get the Ids of all the parameters which had a sequence greater than the deleted parameter.
-                                var subsequentReportParametersIdsList = new List<Guid>(_ParameterCache.Values.Where(r => r.Sequence > sequence)
+                                //Get the Ids of the parameters of the same report which had a sequence greater than the deleted parameter.
+                                var subsequentReportParametersIdsList = new List<Guid>(_ParameterCache.Values.Where(r => r.ReportId.Equals(deletedReportParameter.ReportId) && r.Sequence > sequence)
                                     .Select(parameter => parameter.Id)
                                     .ToList<Guid>());
 
@@ -1289,9 +1296,9 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // First throws InvalidOperationException when nothing matches, so a missing
                     // key surfaces as an exception, not a null. A parameter whose FriendlyKey is
-                    // null would throw when Equals is called on it.
+                    // null only matches a null key.
                     return parameters
-                        .Where(s => s.FriendlyKey.Equals(getReportParameterByFriendlyKeyParameters.FriendlyKey) &&
+                        .Where(s => string.Equals(s.FriendlyKey, getReportParameterByFriendlyKeyParameters.FriendlyKey) &&
                                     s.ReportId.Equals(getReportParameterByFriendlyKeyParameters.ParentId))
                         .ToList()
                         .First();
@@ -1345,7 +1352,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     asyncState.ParameterReturn =
                     GetReportParametersImpl(asyncState.GetReportParameterByFriendlyKeyParameters.RefreshCache).Where(
                         s =>
-                        s.FriendlyKey.Equals(asyncState.GetReportParameterByFriendlyKeyParameters.FriendlyKey) &&
+                        string.Equals(s.FriendlyKey, asyncState.GetReportParameterByFriendlyKeyParameters.FriendlyKey) &&
                         s.ReportId.Equals(asyncState
                             .GetReportParameterByFriendlyKeyParameters
                             .ParentId)).First();
