@@ -59,7 +59,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             public static readonly Int32 FriendlyKeyMaxLength = 50;
 
             // Table
-            public static readonly String TableName = "dbo.RPT_reports";
+            public static readonly String TableName = "dbo.RPT_categories";
             /// <summary>
             /// Stored procedure names must match the database exactly, including any numeric
             /// suffix.
