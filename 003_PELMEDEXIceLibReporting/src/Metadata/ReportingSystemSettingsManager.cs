@@ -116,6 +116,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                 }
 
+                System.Threading.Monitor.Enter(_TransactionClient);
                 try
                 {
                     TransactionData transactionData = new TransactionData
@@ -209,6 +210,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // starts clean. The global-scope settings set above are not reset and stay in
                     // place.
                     _TransactionClient.TransactionSettingsTransactionScope.Reset();
+                    System.Threading.Monitor.Exit(_TransactionClient);
                 }
             }
         }
@@ -338,6 +340,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
+                System.Threading.Monitor.Enter(_TransactionClient);
                 try
                 {
                     TransactionData transactionData = new TransactionData();
@@ -465,10 +468,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 }
 
                                 // After a successful update the cache is rebuilt from the caller's
-                                // values and not read back from the database. The version is
-                                // stored as sent, not as bumped by the procedure.
+                                // values and then refreshed from the database, so it carries the
+                                // version as stored by the procedure.
                                 _ReportingSystemSettingsCache = new ReportingSystemSettings(reportSystemSetting.Id, reportSystemSetting.FirstDayOfWeek, reportSystemSetting.SystemLogoFile, _Session.UserId, dateModified, reportSystemSetting.Version, reportSystemSetting.TimeoutPeriod);
-                                return _ReportingSystemSettingsCache;
+                                return GetReportingSystemSettingsImpl(true);
                             }
 
                             // Result condition 1 means the row was deleted by another entity. Any
@@ -506,6 +509,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 finally
                 {
                     _TransactionClient.TransactionSettingsTransactionScope.Reset();
+                    System.Threading.Monitor.Exit(_TransactionClient);
                 }
             }
         }
