@@ -46,6 +46,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private Dictionary<Guid, ReportSection> _SectionCache;
 
         /// <summary>
+        ///     Guards access to the _section cache
+        /// </summary>
+        private readonly object _SectionCacheLock = new object();
+
+        /// <summary>
         ///     Initializes a new instance of the <see cref="SectionManager" /> class.
         /// </summary>
         /// <param name="session">The session.</param>
@@ -240,7 +245,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             // Dictionary.Add throws if this id is already cached, for example
                             // after a listing that included it. The row is already written on the
                             // server at that point, yet the caller still receives the exception.
-                            _SectionCache.Add(insertedReportSection.Id, insertedReportSection);
+                            lock (_SectionCacheLock)
+                            {
+                                _SectionCache.Add(insertedReportSection.Id, insertedReportSection);
+                            }
                             return insertedReportSection;
                         }
                     }
@@ -343,7 +351,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 try
                 {
                     // Runs on the tracker's task. It shares _SectionCache with the blocking calls,
-                    // and the dictionary itself is not synchronized.
+                    // and access to the dictionary is guarded by the cache lock.
                     asyncState.SectionReturn = AddReportSectionImpl(asyncState.AddReportSectionParameters);
                 }
                 catch (Exception ex)
@@ -389,19 +397,22 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
-                // Created per call; see the lock below.
-                object syncObject = new object();
+                // Shared by all calls on this manager; see the lock below.
+                object syncObject = _SectionCacheLock;
 
                 try
                 {
                     // An empty cache always goes to the server, even when refreshCache is false.
                     // So when a listing returns no sections, every later call without refresh
                     // queries the server again.
-                    if (refreshCache == false && _SectionCache.Any())
+                    lock (syncObject)
                     {
-                        // The result is a copy of the values taken at this moment, so later cache
-                        // changes do not appear in a collection already handed out.
-                        return new ReadOnlyCollection<ReportSection>(_SectionCache.Values.ToList());
+                        if (refreshCache == false && _SectionCache.Any())
+                        {
+                            // The result is a copy of the values taken at this moment, so later cache
+                            // changes do not appear in a collection already handed out.
+                            return new ReadOnlyCollection<ReportSection>(_SectionCache.Values.ToList());
+                        }
                     }
 
                     TransactionData localTransactionData = new TransactionData
@@ -480,8 +491,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             throw iceLibException;
                         }
 
-                        // syncObject is a new local object on every call, so this lock does not
-                        // exclude other callers.
+                        // syncObject is the manager's cache lock, so this lock excludes other
+                        // callers that use the cache.
                         lock (syncObject)
                         {
                             // The cache is cleared only after the result shape has been checked. A
@@ -523,11 +534,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                     _SectionCache.Add(newReportSection.Id, newReportSection);
                                 }
                             }
-                        }
 
-                        // Returned from inside the success branch; a failed Execute falls through
-                        // to the exception below.
-                        return new ReadOnlyCollection<ReportSection>(_SectionCache.Values.ToList());
+                            // Returned from inside the success branch; a failed Execute falls through
+                            // to the exception below.
+                            return new ReadOnlyCollection<ReportSection>(_SectionCache.Values.ToList());
+                        }
                     }
 
                     var iceLibExecutionException =
@@ -1021,7 +1032,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                                 // The indexer overwrites or inserts, so an update of a section
                                 // that is not yet cached still caches it.
-                                _SectionCache[updatedReportSection.Id] = updatedReportSection;
+                                lock (_SectionCacheLock)
+                                {
+                                    _SectionCache[updatedReportSection.Id] = updatedReportSection;
+                                }
                                 return updatedReportSection;
                             }
                             // A parsed value of 1 is reported as a deleted item. Any other nonzero
@@ -1225,7 +1239,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             // Remove does nothing when the id is not cached, so a successful
                             // server delete always reports true here. Failures are thrown, not
                             // returned as false.
-                            _SectionCache.Remove(reportSectionId);
+                            lock (_SectionCacheLock)
+                            {
+                                _SectionCache.Remove(reportSectionId);
+                            }
 
                             return true;
                         }
