@@ -35,6 +35,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// </summary>
         private readonly Dictionary<Guid, ReportTable> _TableCache;
 
+        private readonly object _TableLock = new object();
+
         /// <summary>
         /// Gets the session.
         /// </summary>
@@ -101,6 +103,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private ReportTable AddReportTableImpl(AddReportTableParameters reportReportTableParameters)
         {
             using (TraceTopics.Reporting.scope())
+            lock (_TableLock)
             {
                 try
                 {
@@ -391,10 +394,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private ReadOnlyCollection<ReportTable> GetReportTablesImpl(bool refreshCache)
         {
             using (TraceTopics.Reporting.scope())
+            lock (_TableLock)
             {
-                // A new object on each call, so this lock only orders work inside this one call
-                // and does not coordinate separate calls.
-                object threadLock = new object();
+                // The manager's shared lock, so separate calls on this session are coordinated.
+                object threadLock = _TableLock;
                 // Establish data to handle the request
                 try
                 {
@@ -862,6 +865,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private ReportTable UpdateReportTableImpl(UpdateReportTableParameters reportTableParameters)
         {
             using (TraceTopics.Reporting.scope())
+            lock (_TableLock)
             {
                 try
                 {
@@ -1152,6 +1156,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private bool DeleteReportTableImpl(Guid reportTableId)
         {
             using (TraceTopics.Reporting.scope())
+            lock (_TableLock)
             {
                 try
                 {
