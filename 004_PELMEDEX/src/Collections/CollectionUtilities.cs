@@ -391,12 +391,12 @@ namespace PELMEDEX.Collections {
 					foundCount++;
 					// Enumeration stops as soon as the last requested value turns up. Example:
 					// values {2,3} against {1,2,2,3} return true at the 3, with foundCount 2.
-					if (foundCount == values.Length) {
+					if (foundCount == dict.Count) {
 						return true;
 					}
 				}
 			}
-			return false;
+			return (foundCount == dict.Count);
 		}
 
 		/// <summary>
