@@ -26,7 +26,7 @@ namespace PELMEDEX.Collections {
 			for (int j = 0; j < properties.Length; j++) {
 				// Columns come from the first item's type; every later item is read by these same
 				// property names.
-				tbl.Columns.Add(properties[j].Name, properties[j].PropertyType);
+				tbl.Columns.Add(properties[j].Name, Nullable.GetUnderlyingType(properties[j].PropertyType) ?? properties[j].PropertyType);
 			}
 			// Populate rows
 			for (int i = 0; i < list.Count; i++) {
@@ -36,7 +36,7 @@ namespace PELMEDEX.Collections {
 					Object res = obj.GetType().InvokeMember(properties[j].Name, BindingFlags.GetProperty, null, obj, new object[0]);
 					if (res != null) {
 						// Null values leave the cell as DBNull.
-						dr[j] = res.ToString();
+						dr[j] = res;
 					}
 				}
 				tbl.Rows.Add(dr);
