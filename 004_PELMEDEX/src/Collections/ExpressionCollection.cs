@@ -29,11 +29,11 @@ namespace PELMEDEX.Collections {
 
 			// Split the filter by each 'hole' (area within the filter
 			// between 'AND' and 'OR' keywords).
-			for (int p = 4; p <= holeFilterExpression.Length - 4; p++) {
+			for (int p = 4; p <= holeFilterExpression.Length - 1; p++) {
 				// p is the index just past a candidate keyword; these checks keep p - 5 inside the
 				// string and never before start. The match ignores case but needs spaces on both
 				// sides.
-				if (p >= 5 && p - 5 >= start && p <= holeFilterExpression.Length - 5
+				if (p >= 5 && p - 5 >= start
 					&& holeFilterExpression.Substring(p - 5, 5).ToUpper() == " AND ") {
 					// The piece excludes the keyword, and start moves past it. Example: for "a=1
 					// AND name='x'", p = 8 adds "a=1", and the final add takes "name='x'".
