@@ -30,8 +30,12 @@ namespace PELMEDEX.Collections
 			}
 			set
 			{
-				// The setter always appends. Assigning to an existing name adds a duplicate that
-				// Find will not return first.
+				// Entries with the same name are replaced, so the new value is the one Find returns.
+				int index;
+				while ((index = FindIndex(name)) >= 0)
+				{
+					RemoveAt(index);
+				}
 				Add(name, value);
 			}
 		}
@@ -106,8 +110,8 @@ namespace PELMEDEX.Collections
 
 			while (foundIndex >= 0)
 			{
-				// This compares names exactly, unlike Find(string), which ignores case and spaces.
-				if (this[foundIndex].Name == namedValue.Name)
+				// Like Find(string), this ignores case and surrounding spaces.
+				if (this[foundIndex].Name.ToLower().Trim().CompareTo(namedValue.Name.ToLower().Trim()) == 0)
 				{
 					break;
 				}
@@ -128,7 +132,7 @@ namespace PELMEDEX.Collections
 
 			while (foundIndex >= 0)
 			{
-				if (this[foundIndex].Name == name)
+				if (this[foundIndex].Name.ToLower().Trim().CompareTo(name.ToLower().Trim()) == 0)
 				{
 					break;
 				}
@@ -198,7 +202,7 @@ namespace PELMEDEX.Collections
 		public bool Remove(string name)
 		{
 
-			// The name is compared exactly here, while Contains(string) ignores case and spaces.
+			// The name is compared as in Contains(string), ignoring case and spaces.
 			int foundIndex = FindIndex(name);
 
 			if (foundIndex >= 0)
