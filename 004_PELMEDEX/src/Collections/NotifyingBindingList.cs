@@ -112,7 +112,9 @@ namespace PELMEDEX.Collections {
         {
             // Needs a public parameterless constructor on T. Otherwise GetConstructor returns null
             // and the Invoke call throws a NullReferenceException.
-            return m_FinalType.GetConstructor(new Type[] { }).Invoke(null);
+            T newItem = (T)m_FinalType.GetConstructor(new Type[] { }).Invoke(null);
+            Add(newItem);
+            return newItem;
         }
 
         bool IBindingList.IsSorted
@@ -162,6 +164,8 @@ namespace PELMEDEX.Collections {
             {
                 Reverse();
             }
+
+            OnListChanged(m_ResetEvent);
         }
 
         int IBindingList.Find(PropertyDescriptor property, object key)
