@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -28,6 +29,7 @@ namespace PELMEDEX.Collections
         #endregion
         #region Constructors
         public SerializableDictionary() { }
+        protected SerializableDictionary(SerializationInfo info, StreamingContext context) : base(info, context) { }
         #endregion
         #region IXmlSerializable Members
 
