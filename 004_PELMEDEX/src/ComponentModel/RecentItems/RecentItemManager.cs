@@ -24,6 +24,7 @@ namespace PELMEDEX.ComponentModel.RecentItems
             add { m_RecentItemAdded += value; }
             remove { m_RecentItemAdded -= value; }
         }
+        [NonSerialized]
         private EventHandler<RecentItemEventArgs> m_RecentItemAdded;
 
         /// <summary>
@@ -228,6 +229,7 @@ namespace PELMEDEX.ComponentModel.RecentItems
             get { return m_Site; }
             set { m_Site = value; }
         }
+        [NonSerialized]
         private ISite m_Site;
 
         #endregion
@@ -250,6 +252,7 @@ namespace PELMEDEX.ComponentModel.RecentItems
         }
         private bool m_IsDisposed;
 
+        [field: NonSerialized]
         private event EventHandler m_Disposed;
 
         /// <summary> 
