@@ -139,9 +139,8 @@ namespace PELMEDEX.Components
 				TryComponentRetrievalAction<TComponent> factoryAction = (out TComponent component) =>
 				{
 					object resolvedComponent;
-					// Resolves by TComponent's type, not by componentAlias, so the two must agree
-					// for the notifier to yield a component.
-					var result = ((IComponentResolver)this).TryResolve(new TypedComponentAlias(typeof(TComponent)), out resolvedComponent);
+					// Resolves by componentAlias, the alias the notifier was requested for.
+					var result = ((IComponentResolver)this).TryResolve(componentAlias, out resolvedComponent);
 					// The "as" cast gives null on a type mismatch, yet result can still be true.
 					component = resolvedComponent as TComponent;
 					return result;
