@@ -47,14 +47,13 @@ namespace PELMEDEX.Components
 		{
 			add
 			{
-				// A subscriber that attaches after availability is raised immediately. That raise
-				// sends the event to every current subscriber, so earlier subscribers are notified
-				// again.
+				// A subscriber that attaches after availability is notified immediately; only that
+				// subscriber receives the event.
 				_ComponentAvailableEventHandler += value;
 				// Volatile read, so a flag set on another thread is seen here.
-				if (_ComponentAvailable)
+				if (_ComponentAvailable && value != null)
 				{
-					RaiseComponentAvailableEvent();
+					value(this, new ComponentRegisteredEventArgs<TComponent>(new LazyComponent<TComponent>(_FactoryAction)));
 				}
 			}
 			remove { _ComponentAvailableEventHandler -= value; }
