@@ -31,7 +31,7 @@ namespace PELMEDEX.Data
 				// Create new data table
 				DataTable schemaTable = reader.GetSchemaTable();
 				// Columns are taken from the schema table's ColumnName and DataType; a duplicate
-				// column name in one result set makes Columns.Add throw.
+				// column name in one result set is given a numeric suffix.
 				DataTable dataTable = new DataTable();
 				if (schemaTable != null)
 				{
@@ -43,6 +43,11 @@ namespace PELMEDEX.Data
 						DataRow dataRow = schemaTable.Rows[i];
 						// Create a column name that is unique in the data table
 						string columnName = (string) dataRow["ColumnName"];
+						string baseColumnName = columnName;
+						for (int suffix = 1; dataTable.Columns.Contains(columnName); suffix++)
+						{
+							columnName = baseColumnName + suffix;
+						}
 						// Add the column definition to the data table
 						DataColumn column = new DataColumn(columnName, (Type) dataRow["DataType"]);
 						dataTable.Columns.Add(column);
@@ -283,7 +288,7 @@ namespace PELMEDEX.Data
 				case DbType.Decimal:
 					return Convert.ToDecimal(0);
 				case DbType.Double:
-					return Convert.ToSingle(0);
+					return Convert.ToDouble(0);
 				case DbType.Guid:
 					return Guid.Empty;
 				case DbType.Int16:
@@ -386,13 +391,22 @@ namespace PELMEDEX.Data
 		public static string NormalizeDatabaseString(string inputString, int maxLength)
 		{
 			// Quotes are doubled before truncating, so maxLength limits the escaped text. For
-			// example, "ab'c" with maxLength 3 becomes "ab'" and is cut between the doubled
-			// quotes.
+			// example, "ab'c" with maxLength 3 becomes "ab", so a doubled quote is never cut in
+			// half.
 			string toReturn = inputString.Replace("'", "''");
 			// A maxLength of zero or less means no truncation.
 			if (maxLength > 0 && toReturn.Length > maxLength)
 			{
 				toReturn = toReturn.Substring(0, maxLength);
+				int trailingQuotes = 0;
+				while (trailingQuotes < toReturn.Length && toReturn[toReturn.Length - 1 - trailingQuotes] == '\'')
+				{
+					trailingQuotes++;
+				}
+				if (trailingQuotes % 2 != 0)
+				{
+					toReturn = toReturn.Substring(0, toReturn.Length - 1);
+				}
 			}
 
 			return toReturn;
