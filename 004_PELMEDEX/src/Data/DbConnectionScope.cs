@@ -105,6 +105,7 @@ namespace PELMEDEX.Data
 					// Under Suppress, Current reads null until this scope is disposed, while this
 					// instance still works as its own scope.
 					_currentScope = null;
+					_suppressesActiveScopes = true;
 				}
 				else
 				{
@@ -166,8 +167,8 @@ namespace PELMEDEX.Data
 			if (!IsDisposed)
 			{
 				// Only the active scope restores the ambient scope. A suppressing scope is not
-				// Current, so disposing it leaves Current as it is.
-				if (_currentScope == this)
+				// Current, but restores it while the ambient scope is still suppressed.
+				if (_currentScope == this || (_suppressesActiveScopes && _currentScope == null))
 				{
 					// This is the active scope, get the prior scope and clean up our DbConnection objects
 
@@ -359,6 +360,11 @@ namespace PELMEDEX.Data
 		/// Keep track of the last deactivated DbConnectionScope.
 		/// </summary>
 		private DbConnectionScope _priorScope;
+
+		/// <summary>
+		/// Whether this scope suppresses the ambient scope.
+		/// </summary>
+		private bool _suppressesActiveScopes;
 
 		/// <summary>
 		/// Hold a collection of live DbConnection objects.
