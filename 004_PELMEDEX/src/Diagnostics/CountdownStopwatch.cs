@@ -196,7 +196,11 @@ namespace PELMEDEX.Diagnostics
             if (_Timer == null)
             { return; }
 
-            _Timer.Change(_Timeout, _Infinite);
+            var dueTime = _Timeout < TimeSpan.Zero ? _Timeout : Remaining;
+            if (_Timeout >= TimeSpan.Zero && dueTime < TimeSpan.Zero)
+            { dueTime = TimeSpan.Zero; }
+
+            _Timer.Change(dueTime, _Infinite);
         }
 
         private void StopTimer()
