@@ -15,6 +15,11 @@ namespace PELMEDEX
         private static SerializableDictionary<Type, SerializableDictionary<int, string>> m_EnumDictionaries;
 
         /// <summary>
+        /// Guards the enum dictionaries cache.
+        /// </summary>
+        private static readonly object m_EnumDictionariesLock = new object();
+
+        /// <summary>
         /// Parses the enum.
         /// </summary>
         /// <typeparam name="T"></typeparam>
@@ -65,10 +70,13 @@ namespace PELMEDEX
             {
                 // The cache is created on the first call that asks for it. That call always builds
                 // a fresh dictionary.
-                if (m_EnumDictionaries == null)
-                    m_EnumDictionaries = new SerializableDictionary<Type, SerializableDictionary<int, string>>();
-                else if (m_EnumDictionaries.ContainsKey(enumType))
-                    return m_EnumDictionaries[enumType];
+                lock (m_EnumDictionariesLock)
+                {
+                    if (m_EnumDictionaries == null)
+                        m_EnumDictionaries = new SerializableDictionary<Type, SerializableDictionary<int, string>>();
+                    else if (m_EnumDictionaries.ContainsKey(enumType))
+                        return m_EnumDictionaries[enumType];
+                }
             }
 
             var valueDictionary = new SerializableDictionary<int, string>();
@@ -85,7 +93,7 @@ namespace PELMEDEX
 
             if (useCache)
             {
-                Monitor.Enter(m_EnumDictionaries);
+                Monitor.Enter(m_EnumDictionariesLock);
                 try
                 {
                     // If another caller stored this type first, the stored dictionary stays. This
@@ -95,7 +103,7 @@ namespace PELMEDEX
                 }
                 finally
                 {
-                    Monitor.Exit(m_EnumDictionaries);
+                    Monitor.Exit(m_EnumDictionariesLock);
                 }
             }
 
