@@ -146,12 +146,14 @@ namespace PELMEDEX.Globalization
             // Embed everyting into an RLE
             builder.Append(RIGHT_TO_LEFT_EMBEDDING);
 
+            object[] markedArguments = new object[originalText.Arguments.Length];
+
             for (int i = 0; i < originalText.Arguments.Length; i++)
             {
-                originalText.Arguments[i] = String.Format("{0}{1}{2}", LTR_MARK, originalText.Arguments[i], RTL_MARK);
+                markedArguments[i] = String.Format("{0}{1}{2}", LTR_MARK, originalText.Arguments[i], RTL_MARK);
             }
 
-            builder.Append(String.Format(originalText.Format, originalText.Arguments));
+            builder.Append(String.Format(originalText.Format, markedArguments));
 
             return builder.ToString();
         }
