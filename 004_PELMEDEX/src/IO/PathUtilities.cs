@@ -274,6 +274,10 @@ namespace PELMEDEX.IO
         {
             var number = 0;
             var directoryName = Path.GetDirectoryName(path);
+            if (directoryName == string.Empty)
+            {
+                directoryName = Directory.GetCurrentDirectory();
+            }
             // Example: "report.txt" becomes the search pattern "report*.txt".
             var searchPattern = AppendFileSuffix(Path.GetFileName(path), "*");
             var suffixRegex = GetSuffixRegex(path, numericSeperator);
@@ -298,8 +302,8 @@ namespace PELMEDEX.IO
         private static Regex GetSuffixRegex(string path, string numericSeperator)
         {
             var escapedSeperator = Regex.Escape(GetSuffixSeperator(path, numericSeperator));
-            // Captures the digits right after the separator and before a dot.
-            var pattern = escapedSeperator + @"([0-9]*)\.";
+            // Captures the digits right after the separator and before a dot, or before the end when the path has no extension.
+            var pattern = escapedSeperator + @"([0-9]*)" + (Path.HasExtension(path) ? @"\." : "$");
             // Right-to-left matching finds the last dot, which is the one before the extension.
             return new Regex(pattern, RegexOptions.RightToLeft);
         }
