@@ -17,8 +17,14 @@ namespace PELMEDEX.IO
                 var buffer = new byte[(int)stream.Length];
 // ReSharper restore SuspiciousCastInImplicitlyTypedArrayCreation
 
-                stream.Read(buffer, 0, (int)stream.Length);
-                return Encoding.Default.GetString(buffer);
+                stream.Position = 0;
+                var offset = 0;
+                int read;
+                while (offset < buffer.Length && (read = stream.Read(buffer, offset, buffer.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
+                return Encoding.Default.GetString(buffer, 0, offset);
             }
 
             return string.Empty;
