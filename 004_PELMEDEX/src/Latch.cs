@@ -42,9 +42,15 @@ namespace PELMEDEX
             // The handler runs while the latch is held, so RunLatchedOperation calls made from
             // inside it are skipped.
             this.Increment();
-            if (handler != null)
-                handler();
-            this.Decrement();
+            try
+            {
+                if (handler != null)
+                    handler();
+            }
+            finally
+            {
+                this.Decrement();
+            }
         }
 
         public void RunLatchedOperation(VoidEventHandler handler)
