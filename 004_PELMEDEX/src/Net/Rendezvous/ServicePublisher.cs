@@ -99,7 +99,7 @@ namespace PELMEDEX.Net.Rendezvous {
 						}
 
 						byte[] gBytes = new byte[16];
-						request.CopyTo(gBytes, 0);
+						Array.Copy(request, gBytes, 16);
 						Guid g = new Guid(gBytes);
 						if (g == m_CurrentService.ServiceGuid) {
 							this.listener.Send(this.response, this.response.Length, remote);
