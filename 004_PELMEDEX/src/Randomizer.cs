@@ -194,7 +194,11 @@ namespace PELMEDEX
         /// <returns>A random date time between <paramref name="min"/> and now.</returns>
         public static DateTime GenerateRandomDateTime(DateTime min)
         {
-            return GenerateRandomDateTime(min, DateTime.Now);
+            DateTime now = DateTime.Now;
+            lock (m_Random)
+            {
+                return min.AddTicks((long)(m_Random.NextDouble() * (now - min).Ticks));
+            }
         }
 
         /// <summary>
@@ -206,20 +210,23 @@ namespace PELMEDEX
         /// <paramref name="min"/> and <paramref name="max"/>.</returns>
         public static DateTime GenerateRandomDateTime(DateTime min, DateTime max)
         {
-            // This method does not take the lock, unlike the other methods that share m_Random.
-            // Every Next upper bound is exclusive, so max.Year, December, the last day of each
+            // This method takes the lock, like the other methods that share m_Random.
+            // Every Next upper bound is exclusive, so max.Year, the last day of each
             // month and hour 23 are never produced.
-            int year = m_Random.Next(min.Year, max.Year);
-            int month = m_Random.Next(1, 12);
-            // Uses the drawn year and month, so the day is always valid for that month (for
-            // example, February 2020 gives days 1 to 28).
-            int day = m_Random.Next(1, DateTime.DaysInMonth(year, month));
-            int hour = m_Random.Next(0, 23);
-            int minute = m_Random.Next(0, 60);
-            int second = m_Random.Next(0, 60);
-            // Milliseconds are limited to 0 to 59.
-            int ms = m_Random.Next(0, 60);
-            return new DateTime(year, month, day, hour, minute, second, ms);
+            lock (m_Random)
+            {
+                int year = m_Random.Next(min.Year, max.Year);
+                int month = m_Random.Next(1, 13);
+                // Uses the drawn year and month, so the day is always valid for that month (for
+                // example, February 2020 gives days 1 to 28).
+                int day = m_Random.Next(1, DateTime.DaysInMonth(year, month));
+                int hour = m_Random.Next(0, 23);
+                int minute = m_Random.Next(0, 60);
+                int second = m_Random.Next(0, 60);
+                // Milliseconds are limited to 0 to 59.
+                int ms = m_Random.Next(0, 60);
+                return new DateTime(year, month, day, hour, minute, second, ms);
+            }
         }
 
         /// <summary>
