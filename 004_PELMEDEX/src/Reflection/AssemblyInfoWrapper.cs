@@ -39,9 +39,8 @@ namespace PELMEDEX.Reflection
 
 		public AssemblyInfoWrapper(string assemblyFile)
 		{
-			// The assembly is loaded in the reflection-only context; it can be inspected but not
-			// executed.
-			this.Assembly = Assembly.ReflectionOnlyLoadFrom(assemblyFile);
+			// The assembly is loaded in the load-from context so its custom attributes can be read.
+			this.Assembly = Assembly.LoadFrom(assemblyFile);
 		}
 
 		public AssemblyInfoWrapper(Assembly assembly)
