@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;
+using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 
@@ -197,13 +198,24 @@ namespace PELMEDEX.ResourcesCommon
         }
 
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(System.IntPtr hObject);
+
         private BitmapSource CreateBitmapSource(System.IntPtr Hbitmap)
         {
-            var result = Imaging.CreateBitmapSourceFromHBitmap(Hbitmap, System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            try
+            {
+                var result = Imaging.CreateBitmapSourceFromHBitmap(Hbitmap, System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 
-            result.Freeze();
+                result.Freeze();
 
-            return result;
+                return result;
+            }
+            finally
+            {
+                DeleteObject(Hbitmap);
+            }
         }
     }
 }
