@@ -60,6 +60,11 @@ namespace PELMEDEX.Runtime.InteropServices
 
 		public object MarshalNativeToManaged(IntPtr nativeData)
 		{
+			if (nativeData == IntPtr.Zero)
+			{
+				return null;
+			}
+
 			int count = -1;
 
 			byte readByte = 0x00;
