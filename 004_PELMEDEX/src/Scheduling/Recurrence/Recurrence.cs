@@ -224,12 +224,14 @@ namespace PELMEDEX.Scheduling.Recurrence
 			{
 				numberOfOccurrencesNeeded = maxOccurrences;
 			}
-			if ((_Range.Type == RecurrenceRangeType.EndAfterXOccurances) && (_Range.Occurrences < numberOfOccurrencesNeeded))
+			int numberOfOccurrencesAllowed = int.MaxValue;
+			if (_Range.Type == RecurrenceRangeType.EndAfterXOccurances)
 			{
-				numberOfOccurrencesNeeded = _Range.Occurrences;
+				numberOfOccurrencesAllowed = _Range.Occurrences;
 			}
 
 			DateTime lastDate = _RecurrencePattern.GetFirstDate(_Range.StartOn);
+			int occurrenceCount = 1;
 
 			//Get all occurrences
 			if ((rangeStart.Date <= lastDate.Date) && (lastDate.Date <= rangeEnd.Date))
@@ -237,9 +239,13 @@ namespace PELMEDEX.Scheduling.Recurrence
 				retVal.Add(lastDate.Date);
 			}
 
-			while ((retVal.Count < numberOfOccurrencesNeeded) && (lastDate < rangeEnd))
+			while ((retVal.Count < numberOfOccurrencesNeeded) && (occurrenceCount < numberOfOccurrencesAllowed) && (lastDate < rangeEnd))
 			{
 				lastDate = _RecurrencePattern.GetNextOccurrence(lastDate, rangeEnd);
+				if (lastDate != DateTime.MaxValue)
+				{
+					occurrenceCount++;
+				}
 				if (((rangeStart.Date <= lastDate.Date) && (lastDate.Date <= rangeEnd.Date)) && (lastDate != DateTime.MaxValue))
 				{
 					retVal.Add(lastDate);
