@@ -118,7 +118,7 @@ namespace PELMEDEX.Scheduling.Recurrence
                     else
                     {
                         lastOccurrenceDateTime = lastOccurrenceDateTime.AddDays(1);
-                        if (RecurrenceHelpers.IsWeekday(lastOccurrenceDateTime.DayOfWeek))
+                        if (RecurrenceHelpers.IsWeekday(lastOccurrenceDateTime.DayOfWeek) && lastOccurrenceDateTime <= endDateTime)
                         {
                             return lastOccurrenceDateTime;
                         }
