@@ -240,6 +240,7 @@ namespace PELMEDEX.Scheduling.Recurrence
                 // month, e.g. 31 in April, throws, and the next pass tries one interval later.
                 while (lastOccurrenceDate <= endDate)
                 {
+                    DateTime previousDate = lastOccurrenceDate;
                     try
                     {
                         // AddMonths clamps to the month's length, e.g. January 31 plus 1 month is
@@ -252,12 +253,14 @@ namespace PELMEDEX.Scheduling.Recurrence
                                 lastOccurrenceDate.Month, _SpecificDay,
                                 lastOccurrenceDate.Hour, lastOccurrenceDate.Minute, lastOccurrenceDate.Second);
                         }
-                        return lastOccurrenceDate;
+                        return lastOccurrenceDate <= endDate ? lastOccurrenceDate : DateTime.MaxValue;
                     }
                     catch
                     {
                         // An out-of-range day such as 0 or 32 throws every month, so the loop only
                         // ends when the date passes endDate or AddMonths overflows.
+                        if (lastOccurrenceDate == previousDate)
+                            return DateTime.MaxValue;
                         continue;
                     }
                 }
@@ -384,13 +387,18 @@ namespace PELMEDEX.Scheduling.Recurrence
                 {
                     try
                     {
-                        // Uses the reference month first, so a _SpecificDay before the reference
-                        // day still returns a date earlier than referenceTime.
+                        // Uses the reference month first; a _SpecificDay before the reference
+                        // day moves on one interval later.
                         if (lastOccurrenceDate.Day != _SpecificDay)
                         {
                             lastOccurrenceDate = new DateTime(lastOccurrenceDate.Year,
                                 lastOccurrenceDate.Month, _SpecificDay,
                                 lastOccurrenceDate.Hour, lastOccurrenceDate.Minute, lastOccurrenceDate.Second);
+                        }
+                        if (lastOccurrenceDate < referenceTime)
+                        {
+                            lastOccurrenceDate = lastOccurrenceDate.AddMonths(_IntervalMonths);
+                            continue;
                         }
                         return lastOccurrenceDate;
                     }
@@ -448,9 +456,9 @@ namespace PELMEDEX.Scheduling.Recurrence
                                 // Return the last one
                                 if (lastLast < referenceTime)
                                 {
-                                    // lastLast plus one month may land mid-month, not on day 1;
-                                    // counting then starts from that day.
-                                    lastOccurrenceDate = lastLast.AddMonths(1);
+                                    // Counting restarts at day 1 of the month after lastLast.
+                                    lastOccurrenceDate = new DateTime(lastLast.Year, lastLast.Month, 1,
+                                        lastLast.Hour, lastLast.Minute, lastLast.Second).AddMonths(1);
                                     iThisMonthCount = 0;
                                     iAccumulatedDays = 0;
                                     iCurrentMonth = lastOccurrenceDate.Month;
