@@ -144,7 +144,10 @@ namespace PELMEDEX.Scheduling.Recurrence
         /// <returns>If no occurrence is found, return value will be <see cref="DateTime.MaxValue"/></returns>
         public override DateTime GetNextOccurrence(DateTime lastOccurrenceDate, DateTime endDate)
         {
-            for (DateTime dtOccurrence = lastOccurrenceDate.AddDays(1.0d); dtOccurrence <= endDate; dtOccurrence = dtOccurrence.AddDays(1.0d))
+            DateTime dtStart = lastOccurrenceDate.AddDays(1.0d);
+            if (lastOccurrenceDate.DayOfWeek == DayOfWeek.Saturday)
+                dtStart = dtStart.AddDays((double)(7 * (this._Weeks - 1)));
+            for (DateTime dtOccurrence = dtStart; dtOccurrence <= endDate; dtOccurrence = dtOccurrence.AddDays(1.0d))
             {
                 if (this.IsDaySelected(dtOccurrence.DayOfWeek)) return dtOccurrence;
                 if (dtOccurrence.DayOfWeek == DayOfWeek.Saturday)
