@@ -208,7 +208,7 @@ namespace PELMEDEX.Scheduling.Recurrence
                 // relative date
                 dtOccurrence = new DateTime(dtOccurrence.Year, _iMonth, 1, dtOccurrence.Hour, dtOccurrence.Minute, dtOccurrence.Second);
 
-                if (dtOccurrence < referenceTime) dtOccurrence = dtOccurrence.AddYears(1);
+                if (dtOccurrence < referenceTime && GetFirstDate(dtOccurrence) < referenceTime) dtOccurrence = dtOccurrence.AddYears(1);
 
                 int month = dtOccurrence.Month;
                 int cal = 0, rel = 0;
@@ -297,7 +297,7 @@ namespace PELMEDEX.Scheduling.Recurrence
                 if (_SpecificDay < 1 || _SpecificDay > 31) return DateTime.MaxValue;
                 try
                 {
-                    lastOccurrenceDate = new DateTime(lastOccurrenceDate.Year, _iMonth, _SpecificDay);
+                    lastOccurrenceDate = new DateTime(lastOccurrenceDate.Year, _iMonth, _SpecificDay, lastOccurrenceDate.Hour, lastOccurrenceDate.Minute, lastOccurrenceDate.Second);
                     lastOccurrenceDate = lastOccurrenceDate.AddYears(1);
                     if (lastOccurrenceDate <= endDate) return lastOccurrenceDate;
                     return DateTime.MaxValue;
@@ -311,7 +311,7 @@ namespace PELMEDEX.Scheduling.Recurrence
             else if (_YearlyType == RecurrenceYearlyType.RelativeDate)
             {
                 // relative date
-                lastOccurrenceDate = new DateTime(lastOccurrenceDate.Year, _iMonth, 1).AddYears(1);
+                lastOccurrenceDate = new DateTime(lastOccurrenceDate.Year, _iMonth, 1, lastOccurrenceDate.Hour, lastOccurrenceDate.Minute, lastOccurrenceDate.Second).AddYears(1);
                 int month = lastOccurrenceDate.Month;
                 int cal = 0, rel = 0;
                 DateTime lastRel = DateTime.MinValue;
