@@ -29,7 +29,7 @@ namespace PELMEDEX.Security.Cryptography
         #endregion
 
         #region Internal Members and Constants
-        public const int DefaultKeySize = 1024;
+        public const int DefaultKeySize = 2048;
 
         private string m_PrivateKey = string.Empty;
         private string m_PublicKey = string.Empty;
@@ -49,7 +49,7 @@ namespace PELMEDEX.Security.Cryptography
 
         #region Public Methods
         /// <summary>
-        /// Generates a new KeyPair, with a default key size of 1024-bits
+        /// Generates a new KeyPair, with a default key size of 2048-bits
         /// </summary>
         /// <returns>A new KeyPair object</returns>
         public static KeyPair GenerateKeyPair()
