@@ -44,12 +44,17 @@ namespace PELMEDEX.Threading
 
         public void Dispose()
         {
-            // The exiting handler runs while the lock is still held. If it throws, Monitor.Exit is
-            // skipped and the lock stays held.
-            if (_LockExitingHandler != null)
-                _LockExitingHandler(_Target);
-
-            Monitor.Exit(_Target);
+            // The exiting handler runs while the lock is still held. If it throws, the lock is
+            // still released.
+            try
+            {
+                if (_LockExitingHandler != null)
+                    _LockExitingHandler(_Target);
+            }
+            finally
+            {
+                Monitor.Exit(_Target);
+            }
 
             // The exited handler runs after release, so other threads may already hold the lock.
             if (_LockExitedHandler != null)
