@@ -381,7 +381,7 @@ namespace PELMEDEX.Threading
 
                 success = WaitOnEvent(_readEvent, ref _numReadWaiters, millisecondsTimeout);
 
-                if (!success) break;
+                if (!success) return false;
             }
             ExitMyLock();
             return success;
@@ -438,7 +438,7 @@ namespace PELMEDEX.Threading
 
                 success = WaitOnEvent(_writeEvent, ref _numWriteWaiters, millisecondsTimeout);
 
-                if (!success) break;
+                if (!success) return false;
             }
             if (success) _writerSeqNum++;
             ExitMyLock();
