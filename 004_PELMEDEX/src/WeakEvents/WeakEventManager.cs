@@ -305,6 +305,8 @@ namespace PELMEDEX.WeakEvents
 				}
 			}
 
+			if (handlers == null) return;
+
 			List<WeakReference> bogusListeners = null;
 
 			foreach (var handler in handlers)
