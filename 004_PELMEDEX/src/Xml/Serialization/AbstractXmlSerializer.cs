@@ -103,10 +103,11 @@ namespace PELMEDEX.Xml.Serialization
             if (string.IsNullOrEmpty(type))
             {
                 this._Value = default(T);
+                reader.Skip();
                 return;
             }
 
-            Type t = Type.GetType(type);
+            Type t = Type.GetType(type, true);
             if (t != null)
             {
                 // A named type that is neither T nor derived from T is rejected before any content
