@@ -578,9 +578,14 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                             }
 
                             TraceTopics.ProcessAutomation.note("Calling event handler");
-                            // Enumerated without the _Watchers lock, so a Start or Stop during
-                            // notification can make the enumeration throw.
-                            foreach (var watcher in _Watchers)
+                            // Enumerated over a copy taken under the _Watchers lock, so a Start or
+                            // Stop during notification does not disturb the enumeration.
+                            ProcessDefinitionList[] watchers;
+                            lock (_Watchers)
+                            {
+                                watchers = _Watchers.ToArray();
+                            }
+                            foreach (var watcher in watchers)
                             {
                                 watcher.HandleProcessDefinitionsListChanged(sender, updatedProcessDefinitionList);
                             }
@@ -639,7 +644,12 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                     {
                         TraceTopics.ProcessAutomation.note("Calling event handler");
                         var processDefinitionListEventArgs = new ProcessDefinitionListEventArgs(cacheChanges);
-                        foreach (var watcher in _Watchers)
+                        ProcessDefinitionList[] watchers;
+                        lock (_Watchers)
+                        {
+                            watchers = _Watchers.ToArray();
+                        }
+                        foreach (var watcher in watchers)
                         {
                             watcher.HandleProcessDefinitionChanged(sender, processDefinitionListEventArgs);
                         }
