@@ -213,12 +213,12 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         }
 
         /// <summary>
-        /// This copy is made without _SyncRoot, which task notifications hold when they change the
+        /// This copy is made under _SyncRoot, which task notifications hold when they change the
         /// dictionary.
         /// </summary>
         public List<ProcessTask> CachedTasks
         { 
-            get { return new List<ProcessTask>(_CachedTasks.Values); }
+            get { lock (_SyncRoot) { return new List<ProcessTask>(_CachedTasks.Values); } }
         }
 
         /// <summary>
@@ -609,9 +609,8 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         }
 
         /// <summary>
-        /// Unlike StartWatchingImpl, this sends only the caller's own settings, not the combined
-        /// ones. _CurrentWatchSettings is also left unchanged, so later widening checks still
-        /// compare against the old value.
+        /// Like StartWatchingImpl, this widens _CurrentWatchSettings and sends the combined
+        /// settings.
         /// </summary>
         internal void ChangeWatchingImpl(ProcessInstance pi, ProcessInstanceWatchSettings watchSettings)
         {
@@ -639,10 +638,11 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 }
 
                 _Watchers[pi] = watchSettings;
+                _CurrentWatchSettings |= watchSettings;
 
                 {
                     Message message = session.CreateMessage(658L);
-                    message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(watchSettings));
+                    message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
                     session.SendMessageAndThrowIfError(message);
                 }
             }
@@ -1252,13 +1252,9 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         {
                             // One level has dropped
                             tempParentHierarchy.RemoveAt(0);
-                            // The new action is added to the process-level child list before it is
-                            // placed deeper, so this list holds every action ever placed, not only
-                            // direct children. ActionInProgress returns element 0 of this list.
-                            _ChildActions.Add(processAction);
                             // The first hierarchy entry has been consumed, so the matched action
-                            // resolves the rest. If that placement returns false, the action stays
-                            // in the child list anyway and the caller does not cache it.
+                            // resolves the rest. If that placement returns false, the caller does
+                            // not cache it.
                             return action.PlaceActionInHierarchy(this, tempParentHierarchy, processAction);
                         }
                     }
@@ -1299,9 +1295,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         {
                             // One level has dropped
                             parentInfo.RemoveAt(0);
-                            // Actions placed deeper were also added to the process-level list
-                            // during placement, but this path removes them only through the child
-                            // action. The process-level entry is not removed here.
+                            // Actions placed deeper are removed through the child action.
                             return action.RemoveActionFromHierarchy(parentInfo, processAction);
                         }
                     }
