@@ -154,8 +154,8 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                             writer.WriteElementString("PROCESS_INSTANCE_ID", _ProcessInstanceId);
                             // An unset bound becomes an empty element, not the formatted text of
                             // DateTime.MinValue.
-                            writer.WriteElementString("START_TIME", (_StartTime == DateTime.MinValue) ? "" : _StartTime.ToString(_IonUtcMinFormat));
-                            writer.WriteElementString("END_TIME", (_EndTime == DateTime.MinValue) ? "" : _EndTime.ToString(_IonUtcMinFormat));
+                            writer.WriteElementString("START_TIME", (_StartTime == DateTime.MinValue) ? "" : _StartTime.ToString(_IonUtcMinFormat, System.Globalization.CultureInfo.InvariantCulture));
+                            writer.WriteElementString("END_TIME", (_EndTime == DateTime.MinValue) ? "" : _EndTime.ToString(_IonUtcMinFormat, System.Globalization.CultureInfo.InvariantCulture));
                             writer.WriteElementString("EXCLUDE_TEST_PROCESSES", _ExcludeTestProcesses ? "yes" : "no");
                             writer.WriteEndElement();
 
