@@ -109,7 +109,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
         /// <summary>
         /// Runs a one-off search under a fresh filter id that is not stored, so the current watch's
-        /// id and filter are left alone, although its cache is still emptied.
+        /// id, filter and cache are left alone.
         /// </summary>
         internal ProcessInstanceSearchResults SearchForProcesses(ProcessInstanceSearchSettings searchSettings)
         {
@@ -119,7 +119,10 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 {
                     lock (_SyncRoot)
                     {
-                        _CachedInstances.Clear();
+                        if (_Filter == null)
+                        {
+                            _CachedInstances.Clear();
+                        }
 
                         uint filterId = _FilterIdGen.GetNextId();
                         var message = _Provider.SearchForWorkflows(searchSettings, filterId);
