@@ -380,9 +380,10 @@ namespace PELMEDEX.IceLib.ProcessAutomation
             public void Deserialize(XmlTextReader xml)
             {
                 var dataList = new List<ProcessMonitorFilterComparand>();
+                bool isEmpty = xml.IsEmptyElement;
                 // Reads consecutive Comparand elements. The first node with another name ends the
                 // list, and that node is then consumed by the caller's next Read.
-                while (xml.Read() && xml.Name == xml_Comparand)
+                while (!isEmpty && xml.Read() && xml.Name == xml_Comparand)
                 {
                     int ctInt;
                     if (!Int32.TryParse(xml.GetAttribute(xml_ComparisonType), out ctInt))
@@ -445,17 +446,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         continue;
                     }
 
-                    if (appended)
-                    {
-                        expression.Append(" OR ");
-                    }
-                    else
-                    {
-                        // Comparands for one element are ORed inside a single parenthesised group,
-                        // for example (ProcessName = "a" OR ProcessName = "b").
-                        expression.Append(begun ? " AND (" : "(");
-                        appended = true;
-                    }
+                    string clause = null;
 
                     // Only the verb bits select the case; the modifier flags are tested inside
                     // each case.
@@ -467,7 +458,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                                 {
                                     // Match strings are inserted between quotes exactly as given,
                                     // with no escaping.
-                                    expression.Append(String.Format("string_contains_nocase({0}, \"{1}\")", _name, comparand.MatchString));
+                                    clause = String.Format("string_contains_nocase({0}, \"{1}\")", _name, comparand.MatchString);
                                 }
                                 else
                                 {
@@ -483,15 +474,15 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                                 // flag when both are set.
                                 if ((comparand.ComparisonType & ProcessMonitorFilterComparisonType.VersionCompare) != 0)
                                 {
-                                    expression.Append(String.Format("version_compare({0}, \"{1}\") = 0", _name, comparand.MatchString));
+                                    clause = String.Format("version_compare({0}, \"{1}\") = 0", _name, comparand.MatchString);
                                 }
                                 else if ((comparand.ComparisonType & ProcessMonitorFilterComparisonType.CaseInsensitive) != 0)
                                 {
-                                    expression.Append(String.Format("string_equals_nocase({0}, \"{1}\")", _name, comparand.MatchString));
+                                    clause = String.Format("string_equals_nocase({0}, \"{1}\")", _name, comparand.MatchString);
                                 }
                                 else
                                 {
-                                    expression.Append(String.Format("{0} = \"{1}\"", _name, comparand.MatchString));
+                                    clause = String.Format("{0} = \"{1}\"", _name, comparand.MatchString);
                                 }
                             }
                             break;
@@ -499,6 +490,25 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         default:
                             break;
                     }
+
+                    if (clause == null)
+                    {
+                        continue;
+                    }
+
+                    if (appended)
+                    {
+                        expression.Append(" OR ");
+                    }
+                    else
+                    {
+                        // Comparands for one element are ORed inside a single parenthesised group,
+                        // for example (ProcessName = "a" OR ProcessName = "b").
+                        expression.Append(begun ? " AND (" : "(");
+                        appended = true;
+                    }
+
+                    expression.Append(clause);
                 }
 
                 if (appended)
