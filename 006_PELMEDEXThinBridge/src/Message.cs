@@ -353,8 +353,8 @@ namespace PELMEDEX.ThinBridge
         {
             byte[] temp = new byte[_Stream.Length];
             long lastPosition = _Stream.Position;
-            _Stream.Seek(0, SeekOrigin.Begin);
-            _Stream.Read(temp, start, length);
+            _Stream.Seek(start, SeekOrigin.Begin);
+            _Stream.Read(temp, 0, length);
             _Stream.Seek(lastPosition, SeekOrigin.Begin);
 
             return temp;
