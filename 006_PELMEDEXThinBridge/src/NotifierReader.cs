@@ -14,11 +14,18 @@ namespace PELMEDEX.ThinBridge
         //Some internal helper functions
         public void Extract(byte[] buffer, int length)
         {
-            BaseStream.Read(buffer, 0, length);
+            Extract(buffer, 0, length);
         }
         public void Extract(byte[] buffer, int offset, int length)
         {
-            BaseStream.Read(buffer, offset, length);
+            while (length > 0)
+            {
+                int read = BaseStream.Read(buffer, offset, length);
+                if (read <= 0)
+                    throw new EndOfStreamException();
+                offset += read;
+                length -= read;
+            }
         }
 
         // ------- Signed/unsigned int methods
