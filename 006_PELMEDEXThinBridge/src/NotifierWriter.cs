@@ -255,7 +255,7 @@ namespace PELMEDEX.ThinBridge
         public NotifierWriter Write(String val)
         {
             //Empty string special case
-            if (val.Length == 0)
+            if (val == null || val.Length == 0)
             {
                 Write(0);
             }
