@@ -66,8 +66,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		/// <returns>the unique hashcode for the instance.</returns>
 		public override int GetHashCode()
 		{
-			// Returns the reference-based hash rather than one derived from Id.
-			return base.GetHashCode();
+			// Returns a hash derived from Id, matching Equals.
+			return Id != null ? Id.GetHashCode() : 0;
 		}
 	}
 }
