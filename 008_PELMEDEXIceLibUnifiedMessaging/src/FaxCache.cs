@@ -70,18 +70,22 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
 		internal FaxMessage Get(string messageId)
 		{	
-			// The lookup happens after the lock taken by Contains is released, so a concurrent
-			// Remove between the two steps can make the indexer throw KeyNotFoundException.
+			// The lookup is repeated under the lock, so a concurrent Remove after Contains
+			// reports the fax as not found.
 			if (Contains(messageId))
 			{
-				return _faxes[messageId];
+				lock (_SyncRootReplacement)
+				{
+					if (_faxes.TryGetValue(messageId, out var fax))
+					{
+						return fax;
+					}
+				}
 			}
-			else
-			{
-				throw new ArgumentException(
-					Localization.LoadString(_UnifiedMessagingManager.Session, "FAX_NOT_FOUND_ERROR"),
-					"messageId");
-			}
+
+			throw new ArgumentException(
+				Localization.LoadString(_UnifiedMessagingManager.Session, "FAX_NOT_FOUND_ERROR"),
+				"messageId");
 		}
 
 		/// <summary>
@@ -130,7 +134,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		}
 
 		/// <summary>
-		/// Same as Add but reports whether the message was new. changed is never set true here.
+		/// Same as Add but reports whether the message was new or replaced an existing one.
 		/// </summary>
 		internal void Update(FaxMessage message, 
 			out bool changed, out bool added)
@@ -148,6 +152,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 				if (_faxes.ContainsKey(message.Id))
 				{
 					_faxes[message.Id] = message;
+					changed = true;
 				}
 				else
 				{
