@@ -69,10 +69,15 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         private const char _FaxAccountCodeDelimiter = '*';
 
         /// <summary>
-        /// Serialize always writes this version and FromStream gates optional blocks on it, so
+        /// Serialize always writes the current layout, so it writes this version number.
+        /// </summary>
+        private const int _CurrentVersion = 7;
+
+        /// <summary>
+        /// Serialize always writes the current version and FromStream gates optional blocks on it, so
         /// raising it needs a matching new block at the end of both.
         /// </summary>
-        private int _Version = 7;             //ICA Supports Fax v1.v7.  Old clients do not support new versions.
+        private int _Version = _CurrentVersion;             //ICA Supports Fax v1.v7.  Old clients do not support new versions.
         private string _PrinterName = String.Empty;
         private string _FromNumber = String.Empty;
         private string _T30SubAddress = String.Empty;
@@ -310,7 +315,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     // so the stream must be seekable.
                     binaryWriter.Seek(0, SeekOrigin.Begin);
 
-                    binaryWriter.Write(_Version);
+                    binaryWriter.Write(_CurrentVersion);
 
                     //handle fax account code
                     String faxNumber = this.Recipient.Fax;
@@ -397,10 +402,12 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 catch (ObjectDisposedException)
                 {
                     TraceTopics.UnifiedMessaging.error("Attempt to write to a closed stream");
+                    throw;
                 }
                 catch (IOException)
                 {
                     TraceTopics.UnifiedMessaging.error("Unknown IO write error");
+                    throw;
                 }
             }
         }
@@ -423,8 +430,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     FaxEnvelope rValue = new FaxEnvelope();
 
                     BinaryReader binaryReader = new BinaryReader(dataStream);
-                    // The read version replaces the default 7, and Clone and any later Serialize
-                    // keep it.
+                    // The read version replaces the default 7, and Clone keeps it; Serialize
+                    // always writes the current version.
                     rValue._Version = binaryReader.ReadInt32();
 
                     //handle fax account code
