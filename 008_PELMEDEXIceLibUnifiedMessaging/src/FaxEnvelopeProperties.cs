@@ -347,6 +347,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 catch (IOException e)
                 {
                     TraceTopics.UnifiedMessaging.exception(e, "Unknown IO Exception reading from stream.");
+                    throw;
                 }
                 catch (Exception e)
                 {
@@ -354,7 +355,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     throw;
                 }
 
-                // Null only if the constructor threw; otherwise the object, complete or not.
+                // Reached only when every field was read; the object is complete.
                 return rValue;
             }
         }
