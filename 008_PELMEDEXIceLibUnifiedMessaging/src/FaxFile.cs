@@ -64,7 +64,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					}
 					else // StorageFormat.Tiff
 					{
-						Image image = Image.FromFile(fileName, true);
+						using (Image image = Image.FromFile(fileName, true))
+						{
 						// Only 1bpp TIFF input is accepted, so frames can be re-encoded as CCITT4
 						// without dithering.
 						if (image.PixelFormat != PixelFormat.Format1bppIndexed || image.RawFormat.Guid != ImageFormat.Tiff.Guid)
@@ -102,6 +103,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 							{
 								TraceTopics.UnifiedMessaging.error("Flush() called on previously disposed object");
 							}
+						}
 						}
 					}
 				
@@ -375,8 +377,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					FaxAttributesTracker pageAttributes = entry.Value;
 
 					// Any tracker still dirty after CommitDirtyStreams has no stream in scratch
-					// yet, so a folder and stream are created for it here.
-					if (pageAttributes.Dirty)
+					// yet, so unless it is deleted a folder and stream are created for it here.
+					if (pageAttributes.Dirty && !pageAttributes.Deleted)
 					{
 						StringBuilder keyBuilder = new StringBuilder(@"FaxView\");
 						keyBuilder.Append(entry.Key);
@@ -404,7 +406,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 				{
 					FaxPageImageTracker pageImage = entry.Value;
 
-					if (pageImage.Dirty)
+					if (pageImage.Dirty && !pageImage.Deleted)
 					{
 						_scratchStorage.CreateStorage("Page Images");
 						FileObject imageObject = _scratchStorage.CreateStream(string.Format(@"Page Images\{0}", entry.Key));
@@ -536,6 +538,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					catch (Exception e)
 					{
 						TraceTopics.UnifiedMessaging.error("Failed to save fax to file: {}", e.ToString());
+						throw;
 					}
 				}
 				else if (_pages.Count > 1)
@@ -578,6 +581,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 						catch (Exception e)
 						{
 							TraceTopics.UnifiedMessaging.error("Failed to write new fax page image to file: {}", e.ToString());
+							throw;
 						}					
 					}
 				}
@@ -730,17 +734,21 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
 				// Don't fit to larger than page
 				if (image.Width > pageWidth)
-					dstImageWidth = pageWidth;
+					dstImageWidth = imageWidth = pageWidth;
 
 				// Don't fit to larger than page
 				if (image.Height > pageHeight)
-					dstImageHeight = pageHeight;
+					dstImageHeight = imageHeight = pageHeight;
 			}
 
-			// An image already at fax size, resolution and 1bpp is returned as-is, with no copy
-			// made.
+			// An image already at fax size, resolution and 1bpp is returned as a 1bpp copy of
+			// its current frame.
 			if (image.Width == pageWidth && image.Height == pageHeight && image.HorizontalResolution == hRes && image.VerticalResolution == vRes && image.PixelFormat == PixelFormat.Format1bppIndexed)
-				return image;
+			{
+				Bitmap frameCopy = ((Bitmap)image).Clone(new Rectangle(0, 0, image.Width, image.Height), PixelFormat.Format1bppIndexed);
+				frameCopy.SetResolution(hRes, vRes);
+				return frameCopy;
+			}
 
 			// The page is rendered in 24bpp on a white background. The page tracker then dithers
 			// it down to 1bpp.
@@ -933,8 +941,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					if ((faxPageSettings.FaxImageSettings & FaxImageSettings.AddAllFrames) == FaxImageSettings.AddAllFrames)
 						frameLimit = clonedPageImage.GetFrameCount(FrameDimension.Page) - 1;
 
-					// All frames share the same cloned attributes object. An edit to one page's
-					// attributes therefore marks every tracker built from this call dirty.
+					// Each frame gets its own copy of the attributes object, so an edit to one
+					// page's attributes affects only that page.
 					for (int currentFrame = 0; currentFrame <= frameLimit; ++currentFrame)
 					{
 						string pageId = NextPageId();
@@ -943,17 +951,17 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
 						FaxPageImageTracker pageImageTracker = new FaxPageImageTracker(scaledPageImage);
 						pageImageTracker.Dirty = true;
-						FaxAttributesTracker pageAttributesTracker = new FaxAttributesTracker(clonedPageAttributes);
+						FaxAttributesTracker pageAttributesTracker = new FaxAttributesTracker((FaxPageAttributes)pageAttributes.Clone());
 						pageAttributesTracker.Dirty = true;
 						_pageImages.Add(pageId, pageImageTracker);
 						_pageAttributes.Add(pageId, pageAttributesTracker);
 
-						// When inserting at a fixed index, each later frame is inserted at that
-						// same index. With several frames, this places them in reverse order.
+						// When inserting at a fixed index, each later frame is inserted right
+						// after the previous one, keeping the frame order.
 						if (pageIndex == -1 || pageIndex == _pages.Count)
 							_pages.Add(pageId);
 						else
-							_pages.Insert(pageIndex, pageId);
+							_pages.Insert(pageIndex + currentFrame, pageId);
 					}
 				}
 				catch (Exception e)
@@ -997,7 +1005,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					if (!_pageImages.ContainsKey(pageId))
 						throw new ArgumentException(string.Format(Localization.LoadStringWithThreadCulture("PAGE_NOT_FOUND_ERROR"), pageId));
 
-					UpdatePage(pageId, pageImage, faxPageAttributes, defaultFaxPageSettings);
+					UpdatePage(pageId, pageImage, faxPageAttributes, InferFaxPageSettingsFromImage(pageImage));
 				}
 				catch (Exception e)
 				{
@@ -1022,14 +1030,14 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					if (_pageImages.ContainsKey(pageId))
 					{
 						FaxPageImageTracker tracker = _pageImages[pageId];
+						Image clonedImage = (Image)pageImage.Clone();
 						tracker.Dispose();
 
-						Image clonedImage = (Image)pageImage.Clone();
-						// Only the first frame of the new image is kept. The replacement is not
+						// Only the first frame of the new image is kept. The replacement is
 						// passed through ApplyFaxPageSettings, and the tracker dithers it if it is
 						// not 1bpp.
 						clonedImage.SelectActiveFrame(FrameDimension.Page, 0);
-						tracker = new FaxPageImageTracker(clonedImage);
+						tracker = new FaxPageImageTracker(ApplyFaxPageSettings(clonedImage, faxPageSettings));
 						tracker.Dirty = true;
 						_pageImages[pageId] = tracker;
 
@@ -1058,6 +1066,9 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 		public void RemoveEnvelope(string envelopeId)
 		{
 			_envelopes.Remove(envelopeId);
+			FileObject foundObject = _scratchStorage.FindObject(string.Format(@"Envelopes\{0}\Envelope Data", envelopeId), StgElementType.Stream);
+			if (foundObject != null)
+				_scratchStorage.DestroyStream(foundObject);
 		}
 
 		public void RemoveEnvelope(int envelopeIndex)
