@@ -450,15 +450,13 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 			{
 				if (attachment != null)
 				{
-					// A slot left null by the constructor makes this Id read throw, so a message
-					// whose XML held a null attachment can fail validation with a
-					// NullReferenceException.
+					// A slot left null by the constructor is skipped.
 					for (var i = 0; i < _Attachments.Length; i++)
 					{
 						// Attachments are matched by Id, not by reference, so an equal-Id
 						// attachment from another FaxMessage instance passes this check. A null
 						// attachment, or a null array, leaves found false and throws.
-						if (String.Compare(attachment.Id, (_Attachments[i]).Id) == 0)
+						if (_Attachments[i] != null && String.Compare(attachment.Id, (_Attachments[i]).Id) == 0)
 						{
 							found = true;
 							break;
@@ -881,12 +879,12 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 						}
 					}
 
-					// Disposing the BinaryWriter also disposes the caller's stream, so the stream
-					// cannot be used after this method returns.
-					using (var writer = new BinaryWriter(stream))
-					{
-						return _RemoteFileHelper.DownloadFile(remoteName, writer, attachment);
-					}
+					// The BinaryWriter is flushed but not disposed, so the caller's stream stays
+					// open and usable after this method returns.
+					var writer = new BinaryWriter(stream);
+					var result = _RemoteFileHelper.DownloadFile(remoteName, writer, attachment);
+					writer.Flush();
+					return result;
 				}
 				catch (Exception e)
 				{
