@@ -24,6 +24,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 if (result != 0)
                 {
                     Internal.TraceTopics.UnifiedMessaging.error("StgOpenStorage result={}", result);
+                    System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(result);
                 }
             }
             else
@@ -32,6 +33,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 if (result != 0)
                 {
                     Internal.TraceTopics.UnifiedMessaging.error("StgCreateDocfile result={}", result);
+                    System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(result);
                 }
             }
 
