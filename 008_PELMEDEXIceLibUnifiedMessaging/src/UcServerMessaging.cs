@@ -61,9 +61,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Reference hash while Equals compares addresses, so equal recipients may hash
-            // differently.
-            return base.GetHashCode();
+            // Hash of the address, matching Equals, so equal recipients hash the same.
+            return _Address == null ? 0 : _Address.GetHashCode();
         }
     }
 
