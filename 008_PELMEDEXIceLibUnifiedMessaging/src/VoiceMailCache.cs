@@ -119,11 +119,19 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         /// <returns>The voicemail with the id if found in the cache.</returns>
         internal VoicemailMessage Get(string messageId)
         {
-            // The presence check takes the lock on its own; the lookup that follows does not take
-            // it again.
+            // The presence check takes the lock on its own; the lookup that follows takes it again
+            // and tolerates the entry having gone in between.
+            VoicemailMessage message = null;
             if (Contains(messageId))
             {
-                return _voicemails[messageId];
+                lock (_SyncRootReplacement)
+                {
+                    _voicemails.TryGetValue(messageId, out message);
+                }
+            }
+            if (message != null)
+            {
+                return message;
             }
             else
             {
@@ -203,6 +211,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 if (_voicemails.ContainsKey(message.Id))
                 {
                     _voicemails[message.Id] = message;
+                    changed = true;
                 }
                 else
                 {
