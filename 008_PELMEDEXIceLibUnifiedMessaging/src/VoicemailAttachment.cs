@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
 
         #endregion
