@@ -559,7 +559,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
             {
                 for (int i = 0; i < _Attachments.Length; i++)
                 {
-                    if (String.Compare(attachment.Id, _Attachments[i].Id) == 0)
+                    if (_Attachments[i] != null && String.Compare(attachment.Id, _Attachments[i].Id) == 0)
                     {
                         attachmentValid = true;
                         break;
