@@ -247,10 +247,10 @@ namespace PELMEDEX.IceLib.People
 
                             foreach (string objectName in watchedUserIDList)
                             {
-                                // The dictionary indexer throws KeyNotFoundException for a
-                                // followed user with no cached entry. Such a user is not skipped.
-                                // The null check only covers an entry that holds null.
-                                ReadOnlyCollection<StatusMessageDetails> visiblePresenceDetails = _WatchedObjects[objectName];
+                                // A followed user with no cached entry is skipped, as is an
+                                // entry that holds null.
+                                ReadOnlyCollection<StatusMessageDetails> visiblePresenceDetails;
+                                _WatchedObjects.TryGetValue(objectName, out visiblePresenceDetails);
                                 var clonedVisiblePresenceDetailsList = new Collection<StatusMessageDetails>();
                                 if (visiblePresenceDetails != null)
                                 {
@@ -427,9 +427,12 @@ namespace PELMEDEX.IceLib.People
                                     var objectName = newWatchedObjects[i];
                                     // used to cache the details
                                     var details = vis.StatusMessageKeys.Select(statusMessageKey => _StatusMessageListCache.GetStatusMessageDetailsAtAllCosts(statusMessageKey)).ToList();
-                                    // Written without taking the _WatchedObjects lock, unlike the
-                                    // other writers.
-                                    _WatchedObjects[objectName] = new ReadOnlyCollection<StatusMessageDetails>(details);
+                                    // Written under the _WatchedObjects lock, like the other
+                                    // writers.
+                                    lock (_WatchedObjects)
+                                    {
+                                        _WatchedObjects[objectName] = new ReadOnlyCollection<StatusMessageDetails>(details);
+                                    }
                                 }
                             }
                             else
@@ -965,9 +968,8 @@ namespace PELMEDEX.IceLib.People
                     {
                         string id = reader.ReadString();
                         var details = this._StatusMessageListCache.GetStatusMessageDetailsAtAllCosts(id);
-                        // An id with no details leaves a null slot in the cached array at that
-                        // position. The list sent to watchers skips it, so the two views can
-                        // differ in length.
+                        // An id with no details is skipped in both the cached list and the list
+                        // sent to watchers.
                         if (details != null)
                         {
                             listOfIdsToDispatch[i] = details;
@@ -977,12 +979,12 @@ namespace PELMEDEX.IceLib.People
                         TraceTopics.People.note("Got Details {}", details == null ? "null" : details.Id);
                     }
 
-                    var readOnlyCollection = Array.AsReadOnly(listOfIdsToDispatch);
+                    var readOnlyCollection = new ReadOnlyCollection<StatusMessageDetails>(visiblePresenceDetailsList);
 
                     lock (_WatchedObjects)
                     {
-                        // The cached array keeps the null slots and replaces the user's entry,
-                        // even if no current watcher follows that user.
+                        // The cached list replaces the user's entry, even if no current watcher
+                        // follows that user.
                         _WatchedObjects[changedUserId] = readOnlyCollection;
                     }
 
