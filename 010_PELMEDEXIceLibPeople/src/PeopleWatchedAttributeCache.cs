@@ -256,9 +256,8 @@ namespace PELMEDEX.IceLib.People
                     //  evaluate the situation from the perspective of how
                     //  the watch parameters need to be changed
                     watchAction = WatchAction.NoChangeNeeded;
-                    // Only the caller's names are reported, not the whole watched set. For
-                    // example, if A and B are watched and a watcher asks for B and C, the result
-                    // is B and C.
+                    // The caller's names are reported here. When the server watch must change,
+                    // this is replaced below by the whole watched set.
                     attributesToWatch = attributeNames;
 
                     //  if we have watchers already, the only potential issue is
@@ -276,6 +275,7 @@ namespace PELMEDEX.IceLib.People
                             // This takes a snapshot of the keys after the new entries were added,
                             // so the list is non-empty whenever createdOne is true.
                             existingWatchedAttributes.AddRange(_WatchedAttributes.Keys);
+                            attributesToWatch = existingWatchedAttributes.ToArray();
                         }
                     }
                 }
@@ -570,6 +570,7 @@ namespace PELMEDEX.IceLib.People
                 //  work out whether we need to have our watch details removed
                 string[] namesToRemove, attributesToWatch;
                 WatchAction watchAction;
+                WatchAction modifyAction;
                 bool noRemove;
                 lock (_Watchers)
                 {
@@ -580,13 +581,16 @@ namespace PELMEDEX.IceLib.People
                     }
 
                     // Replacing the set with null first clears this watcher's names and drops the
-                    // entries no one else uses. The out values from this call are overwritten or
-                    // used only as the new-watch list.
-                    ModifyWatchDetails(watcher, null, null, true, out watchAction, out namesToRemove, out noRemove, out attributesToWatch);
+                    // entries no one else uses. Its action records whether any entry was dropped.
+                    ModifyWatchDetails(watcher, null, null, true, out modifyAction, out namesToRemove, out noRemove, out attributesToWatch);
 
                     // TeardownWatchDetails then removes the watcher itself and decides between a
                     // change and a full stop.
                     TeardownWatchDetails(watcher, out watchAction, out namesToRemove);
+                    if (modifyAction == WatchAction.ChangeExistingWatch)
+                    {
+                        watchAction = WatchCount > 0 ? WatchAction.ChangeExistingWatch : WatchAction.StopWatching;
+                    }
 
                     //  complete the teardown
                     switch (watchAction)
@@ -964,9 +968,8 @@ namespace PELMEDEX.IceLib.People
                     //  the change.
                     if (entry != null)
                     {
-                        // A plain string is stored as-is, not wrapped in an array. Afterwards
-                        // GetAsString sees no string[] and returns an empty string.
-                        entry.Value = attributeValue;
+                        // A plain string is wrapped in a one-element array, as the readers expect.
+                        entry.Value = new string[] { attributeValue };
                     }
                     else
                     {
