@@ -534,12 +534,17 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 
 		/// <summary>
 		/// Each watcher gets its own clone, so one watcher changing the arguments cannot affect
-		/// another. This loop runs outside both locks, so subscribing or unsubscribing during
-		/// notification can break the enumeration.
+		/// another. The watcher list is copied under its lock, and the copy is notified outside
+		/// both locks.
 		/// </summary>
 		private void OnHandleRxDataChanges(ResponseChangedEventArgs e)
 		{
-			foreach (ResponseManager watcher in m_ManagedWatchers)
+			List<ResponseManager> watchers;
+			lock (m_ManagedWatchers)
+			{
+				watchers = new List<ResponseManager>(m_ManagedWatchers);
+			}
+			foreach (ResponseManager watcher in watchers)
 			{
 				watcher.HandleRxDataChanges(e.Clone());
 			}
