@@ -259,7 +259,27 @@ namespace PELMEDEX.IceLib.People
                     if (!alreadyWatching)
                     {
                         // We weren't watching before so start watching the list.
-                        StartWatchingImpl(workgroupName);
+                        try
+                        {
+                            StartWatchingImpl(workgroupName);
+                        }
+                        catch
+                        {
+                            lock (_Watchers)
+                            {
+                                List<WorkgroupActivationList> registered;
+                                if (_Watchers.TryGetValue(workgroupName, out registered))
+                                {
+                                    registered.Remove(watcher);
+                                    if (registered.Count == 0)
+                                    {
+                                        _Watchers.Remove(workgroupName);
+                                    }
+                                }
+                            }
+
+                            throw;
+                        }
                     }
                 }
                 catch (Exception e)
@@ -515,7 +535,7 @@ namespace PELMEDEX.IceLib.People
                                     // A workgroup with no current watchers still gets an empty
                                     // watcher list, so the notification step below runs without a
                                     // null check and simply notifies no one for it.
-                                    return new KeyValuePair<List<WorkgroupActivationList>, List<WorkgroupActivation>>(watchers ?? new List<WorkgroupActivationList>(), obj.Value);
+                                    return new KeyValuePair<List<WorkgroupActivationList>, List<WorkgroupActivation>>((watchers ?? new List<WorkgroupActivationList>()).ToList(), obj.Value);
                                 }).ToList();
                     }
 
