@@ -202,9 +202,12 @@ namespace PELMEDEX.IceLib.People
                         }
                     }
 
-                    // The list can be empty when there is nothing to add, and the query's guard
-                    // then rejects it.
-                    QueryWorkgroupDetails(peopleManager, workgroupsToQuery.ToArray(), attributesForQuery.ToArray());
+                    // The list can be empty when there is nothing to add, and then no query is
+                    // sent.
+                    if (attributesForQuery.Count > 0)
+                    {
+                        QueryWorkgroupDetails(peopleManager, workgroupsToQuery.ToArray(), attributesForQuery.ToArray());
+                    }
                 }
             }
             catch (Exception err)
@@ -725,8 +728,8 @@ namespace PELMEDEX.IceLib.People
                         PeopleManager.PeopleId,
                         enableWatch);
 
-                    // An empty workgroup list is sent when disabling from a single cache.
-                    string[] workgroupNames = new string[] { };
+                    // Only this cache's workgroup is named in the request.
+                    string[] workgroupNames = new string[] { _Name };
                     Message watchMessage = BuildWorkgroupDetailsWatchMessage(PeopleManager, workgroupNames, enableWatch);
                     Message response = PeopleManager.Session.SendMessage(watchMessage);
                     var responseReader = response.Payload.Reader;
