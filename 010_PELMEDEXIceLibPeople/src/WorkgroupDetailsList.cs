@@ -22,7 +22,7 @@ namespace PELMEDEX.IceLib.People
 		{
 			// The sync and async paths both end here, so any change to how watching starts must be
 			// made in this one place to keep them alike.
-			WorkgroupCache.StartWatching(peopleManager, details, attributeNames);
+			WorkgroupCache.StartWatching(peopleManager, RemoveDuplicateWorkgroups(details), RemoveDuplicateAttributes(attributeNames));
 		}
 
 		#endregion
