@@ -83,7 +83,10 @@ namespace PELMEDEX.ThinBridge
       TraceTopics.BridgeClient.verbose("Job completed, trying to enqueue next job in group.  JobGroup InstanceId={}.", _InstanceId);
       // A null job with decrement set only releases the finished job's slot and dispatches the
       // next waiting one, if any.
-      EnqueueToDWPNextJob(null, true);
+      lock (_Lock)
+      {
+        EnqueueToDWPNextJob(null, job.CanceledJobGroup == _CanceledJobGroup);
+      }
     }
 
     private void EnqueueToDWPNextJob(Job job)
@@ -102,8 +105,7 @@ namespace PELMEDEX.ThinBridge
 
           if (_JobsInDwpQueue < 0)
           {
-            // Clamped because a job completing after Cancel has reset the count to zero would
-            // otherwise drive it negative.
+            // Clamped so the count never goes negative.
             _JobsInDwpQueue = 0;
           }
         }
