@@ -31,6 +31,7 @@ namespace PELMEDEX.ThinBridge
         /// connect methods before performing any bridge actions.
         /// </summary>
         public PooledIPBridgeClient()
+            : this(GetNetworkLayerBasedOnProtocolType(0))
         {
         }
 
