@@ -117,6 +117,7 @@ namespace PELMEDEX.ThinBridge
             try
             {
                 // create the web socket and define our events
+                _WebSocketConnectException = null;
                 _WebSocket = new WebSocket(wsUrl, "tunnel-protocol");
                 _WebSocket.SslConfiguration.EnabledSslProtocols = SslProtocolVersion.GetAllowedSslProtocolVersion();
                 _WebSocket.SslConfiguration.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => HandleServerCertificateValidation(sender, certificate, chain, sslPolicyErrors);
