@@ -117,7 +117,7 @@ namespace PELMEDEX.ThinBridge
             {
                 valueToReturn = true;
             }
-            else
+            else if (!_WebSocketClosed)
             {
                 _IncomingDataEvent.WaitOne();
             }
