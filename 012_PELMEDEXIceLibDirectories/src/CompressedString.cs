@@ -111,7 +111,12 @@ namespace PELMEDEX.IceLib.Directories
                 ms.Position = 0;
                 var buffer = new byte[byteData.UncompressedLength];
                 var deflateStream = new DeflateStream(ms, CompressionMode.Decompress, true);
-                deflateStream.Read(buffer, 0, byteData.UncompressedLength);
+                int offset = 0;
+                int read;
+                while (offset < byteData.UncompressedLength && (read = deflateStream.Read(buffer, offset, byteData.UncompressedLength - offset)) > 0)
+                {
+                    offset += read;
+                }
                 deflateStream.Close();
                 ms.Close();
 
