@@ -191,6 +191,7 @@ namespace PELMEDEX.IceLib.Directories
 		internal ContactDirectory(DirectoriesManager manager, DirectoryMetadata metadata, ContactDirectoryPagedWatch24Impl pagedWatchImpl, bool enableCaching)
 		{
 			_AsyncTaskTracker = new AsyncTaskTracker<AsyncContactDirectoryState>(manager.Session);
+			_Metadata = metadata;
 
 			if (!manager.ContactDirectoryCaches.TryGetValue(metadata.Id, out _CacheImpl))
 			{
