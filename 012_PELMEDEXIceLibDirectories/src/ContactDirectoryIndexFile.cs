@@ -47,10 +47,10 @@ namespace PELMEDEX.IceLib.Directories
         {
             _FileName = baseName + _FileExtension;
             _FormatSpec = formatSpec;
-            _MigratedCacheFullPath = Path.Combine(ContactDirectoryFileHelper.BaseMigrationPath, _FileName);
 
             try
             {
+                _MigratedCacheFullPath = ContactDirectoryFileHelper.BaseMigrationPath == null ? null : Path.Combine(ContactDirectoryFileHelper.BaseMigrationPath, _FileName);
                 // Migration runs once per construction; an IOException is swallowed quietly and
                 // anything else is traced, so construction never fails because of migration.
                 TryPerformMigration();
