@@ -267,6 +267,16 @@ namespace PELMEDEX.IceLib.Directories
                             }
                         }
 
+                        // Tracker data is kept outside the field tables, so compare it directly.
+                        string newTrackerData = newData.GetStringField(ContactProperty.TrackerData);
+                        if (newTrackerData != GetStringField(ContactProperty.TrackerData))
+                        {
+                            _Fields[ContactProperty.TrackerData] = newTrackerData;
+
+                            // DATA CHANGE
+                            diffs.Add(ContactProperty.TrackerData);
+                        }
+
                         // need to refresh the tracker data encoding
                         if (diffs.Contains(ContactProperty.TrackerData))
                         {
@@ -328,27 +338,27 @@ namespace PELMEDEX.IceLib.Directories
         {
             try
             {
-                // The cache lookup runs without the lock, so two threads can miss together, and
-                // the second Add then throws for a duplicate key.
-                if (!this._PhoneNumberFields.TryGetValue(propertyId, out DirectoryPhoneNumber pn))
+                // The cache lookup and the add run under the lock.
+                DirectoryPhoneNumber pn;
+                lock (_SyncLock)
                 {
-                    // Not Found, create one now
-                    string stringPN = GetStringField(propertyId);
+                    if (!this._PhoneNumberFields.TryGetValue(propertyId, out pn))
+                    {
+                        // Not Found, create one now
+                        string stringPN = GetStringField(propertyId);
 
-                    if (stringPN.Length > 0)
-                    {
-                        pn = DecodePhoneNumber(propertyId, stringPN);
-                    }
-                    else
-                    {
-                        // The shared empty instance is cached, so every caller gets the same
-                        // object for every empty field.
-                        pn = _EmptyPhoneNumber;
-                    }
+                        if (stringPN.Length > 0)
+                        {
+                            pn = DecodePhoneNumber(propertyId, stringPN);
+                        }
+                        else
+                        {
+                            // The shared empty instance is cached, so every caller gets the same
+                            // object for every empty field.
+                            pn = _EmptyPhoneNumber;
+                        }
 
-                    // Add this to the dictionary, so we don't have to do this again.
-                    lock (_SyncLock)
-                    {
+                        // Add this to the dictionary, so we don't have to do this again.
                         _PhoneNumberFields.Add(propertyId, pn);
                     }
                 }
