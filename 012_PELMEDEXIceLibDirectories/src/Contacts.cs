@@ -174,12 +174,12 @@ namespace PELMEDEX.IceLib.Directories
         public List<ContactEntry> DeserializeContacts(DirectoryMetadataCategory directoryMetadataCategory)
         {
             var contacts = new List<ContactEntry>(Entries.Count);
-            // Declared outside the loop, so an entry with no nickname field keeps the previous
-            // entry's value; -1 applies only until one is seen.
+            // Reset for each entry, so an entry with no nickname field gets -1.
             var nickNameFieldId = -1;
 
             foreach (var xmlData in Entries)
             {
+                nickNameFieldId = -1;
                 var fields = new ContactFields();
                 foreach (var cData in xmlData.Fields)
                 {
