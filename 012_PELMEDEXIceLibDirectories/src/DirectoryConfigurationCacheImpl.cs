@@ -357,13 +357,12 @@ namespace PELMEDEX.IceLib.Directories
                             DirectoryMetadataCategory category = ConvertToCategory(intCategory);
                             PendingDirectoryGroup group = new PendingDirectoryGroup(category, isPrivate);
 
-                            // The predicate compares each stored group with this property's clone,
-                            // not with the group just read, so a group already in the list is
-                            // re-marked pending only when that comparison matches; otherwise the
+                            // The predicate matches a stored group by category and private flag,
+                            // so a group already in the list is re-marked pending; otherwise the
                             // group is appended.
                             int groupIndex =
                                 _PendingDirectories.EntriesList.FindIndex(
-                                    this.PendingDirectoryEntries.Equals);
+                                    x => x.DirectoryMetadataCategory == category && x.IsPrivate == isPrivate);
                             if (groupIndex >= 0)
                             {
                                 _PendingDirectories.Entries[groupIndex].IsPending = true;
