@@ -317,9 +317,12 @@ namespace PELMEDEX.IceLib.Directories
                             {
                                 if (!list.Contains(entry))
                                 {
-                                    // This Remove is not under the _SharedObjects lock that the
+                                    // This Remove is under the _SharedObjects lock that the
                                     // other cache methods take.
-                                    _SharedObjects.Remove(entry);
+                                    lock (_SharedObjects)
+                                    {
+                                        _SharedObjects.Remove(entry);
+                                    }
                                 }
                             }
                         }
