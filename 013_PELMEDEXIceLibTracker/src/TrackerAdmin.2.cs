@@ -286,8 +286,8 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
         
 /// <summary>
 /// Same flow as the subtype insert, but with four inputs (no insertion order), so the output sits
-/// at result row 4. Unlike the subtype path, the scope's provider, read-only, row limit and request
-/// type are not set here, so whatever the scope holds is used.
+/// at result row 4. As in the subtype path, the scope's provider, read-only, row limit and request
+/// type are set here only while they still equal the library defaults.
 /// </summary>
 private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAddressType)
         {
@@ -301,6 +301,26 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 
             transactionData.ProcedureName = "AddConnectionType";
             transactionData.TransactionName = "spintx_insert_ConnectionType";
+
+            if (this.TransactionClient.TransactionSettingsTransactionScope.Provider == Data.TransactionBuilder.TransactionSettingDefaults.Provider)
+			{
+				this.TransactionClient.TransactionSettingsTransactionScope.Provider = "PELMEDEX.I3DBTranSPProvider.1";
+            }
+
+            if (this.TransactionClient.TransactionSettingsTransactionScope.ReadOnly == Data.TransactionBuilder.TransactionSettingDefaults.ReadOnly)
+			{
+				this.TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
+            }
+
+            if (this.TransactionClient.TransactionSettingsTransactionScope.RowLimit == Data.TransactionBuilder.TransactionSettingDefaults.RowLimit)
+			{
+				this.TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
+            }
+
+            if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
+			{
+				this.TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Procedure;
+            }
 
             // Parameters
             parameter1 = new Data.TransactionBuilder.TransactionParameter();
