@@ -387,6 +387,22 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionData transactionData = new TransactionData();
             transactionData.ProcedureName = "AddAttributeType";
             transactionData.TransactionName = "spintx_insert_AttributeType";
+            if (this.TransactionClient.TransactionSettingsTransactionScope.Provider == TransactionSettingDefaults.Provider)
+            {
+                this.TransactionClient.TransactionSettingsTransactionScope.Provider = "PELMEDEX.I3DBTranSPProvider.1";
+            }
+            if (this.TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
+            {
+                this.TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
+            }
+            if (this.TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
+            {
+                this.TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
+            }
+            if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
+            {
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Procedure;
+            }
 
             // Format the data parameters
             // Parameter 0
