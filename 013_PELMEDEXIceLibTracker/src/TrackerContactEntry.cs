@@ -498,6 +498,10 @@ namespace PELMEDEX.IceLib.Tracker
     			{
                     TraceTopics.Tracker.exception(ex, "Caught IndexOutOfRangeException while processing an InteractionAddress attribute.");
     			}
+    			catch (ArgumentOutOfRangeException ex)
+    			{
+                    TraceTopics.Tracker.exception(ex, "Caught ArgumentOutOfRangeException while processing an InteractionAddress attribute.");
+    			}
             }
         }
 
