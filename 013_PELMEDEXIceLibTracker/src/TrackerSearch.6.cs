@@ -208,6 +208,8 @@ namespace PELMEDEX.IceLib.Tracker
                 catch ( Exception e )
                 {
                     TraceTopics.Tracker.exception( e, "Serializing" );
+                    TransactionClient.TransactionSettingsTransactionScope.Reset();
+                    throw;
                 }
             }
             // The RWP parameter is always added, so the procedure receives two parameters in a
