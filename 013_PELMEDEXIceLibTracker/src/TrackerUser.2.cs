@@ -100,7 +100,15 @@ namespace PELMEDEX.IceLib.Tracker
                         // Only a present, non-null success code reaches this check. It is the only
                         // path where a database-level failure becomes an exception after a
                         // transaction that executed.
-                        CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
+                        try
+                        {
+                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
+                        }
+                        catch
+                        {
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
+                            throw;
+                        }
                     }
                     else
                     {
@@ -137,7 +145,7 @@ namespace PELMEDEX.IceLib.Tracker
             } //outer if
             // Reached only on success or on a NULL or empty success code. Exceptions from
             // CheckSuccessCodeAndThrowIfError leave the method without passing here, so the scope
-            // is not reset on that path.
+            // is reset before they are rethrown.
             TransactionClient.TransactionSettingsTransactionScope.Reset();
         } // DeleteIndividualTrackerAttributeImpl
 
@@ -318,6 +326,7 @@ namespace PELMEDEX.IceLib.Tracker
                         long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][3]);
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", successCode);
 
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
@@ -528,6 +537,7 @@ namespace PELMEDEX.IceLib.Tracker
                         long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][3]);
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = {}", successCode);
 
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
