@@ -171,6 +171,8 @@ namespace PELMEDEX.IceLib.Tracker
           
             
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
+            try
+            {
             if (TransactionClient.Execute(ref transactionData))
             {
                 TraceTopics.Tracker.note("Output parameters: ");
@@ -217,10 +219,15 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionClient.TransactionSettingsTransactionScope.Reset();
                 return individualId;
             }	
+            }
+            catch
+            {
+                TransactionClient.TransactionSettingsTransactionScope.Reset();
+                throw;
+            }
           
 		
-			// Reached only when Execute returns false; exceptions thrown from Execute itself
-			// bypass this reset.
+			// Reached only when Execute returns false; exceptions are reset in the catch above.
 			TransactionClient.TransactionSettingsTransactionScope.Reset();
 						
 			
