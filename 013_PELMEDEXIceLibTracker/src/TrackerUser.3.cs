@@ -80,6 +80,7 @@ namespace PELMEDEX.IceLib.Tracker
 						// The returned code is handed to CheckSuccessCodeAndThrowIfError, which
 						// decides whether it means an error and throws if it does. The session
 						// culture is passed along with it.
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
@@ -230,13 +231,23 @@ namespace PELMEDEX.IceLib.Tracker
 		
 		/// <summary>
 		/// This runs the location-address delete procedure with the parameters (address id, output
-		/// success code). It does not change the provider or ReadOnly settings on the scope.
+		/// success code). It sets the provider and ReadOnly settings on the scope when they hold their defaults.
 		/// </summary>
 		private void DeleteLocationAddressImpl(long id)
 		{
 			TransactionData transactionData = new TransactionData();
 			transactionData.ProcedureName = "DeleteLocAddress";
 			transactionData.TransactionName = "spintx_delete_LocAddress";
+
+			if (TransactionClient.TransactionSettingsTransactionScope.Provider == TransactionSettingDefaults.Provider)
+			{
+				TransactionClient.TransactionSettingsTransactionScope.Provider = "PELMEDEX.I3DBTranSPProvider.1";
+			}
+
+			if (TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
+			{
+				TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
+			}
 
 			TransactionParameter inputParam1 = new TransactionParameter();
 			inputParam1.Type = ParameterType.Input;
@@ -265,6 +276,7 @@ namespace PELMEDEX.IceLib.Tracker
 					{
 						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][3]);
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", successCode);
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
@@ -449,6 +461,7 @@ namespace PELMEDEX.IceLib.Tracker
 					{
 						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][3]);
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = {}", successCode);
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
