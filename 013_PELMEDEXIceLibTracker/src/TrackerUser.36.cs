@@ -169,6 +169,7 @@ namespace PELMEDEX.IceLib.Tracker
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[8][3] = {}", successCode);
                         // Any non-success code is turned into an exception here, with messages in
                         // the session's culture.
+                        this.TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
