@@ -455,7 +455,15 @@ namespace PELMEDEX.IceLib.Tracker
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[26][3] = {}", (object)headerSuccessCode);
 						// This is where a failing status code turns into an exception. Any success
 						// path therefore depends on the procedure filling this output parameter.
-						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, headerSuccessCode);
+						try
+						{
+							CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, headerSuccessCode);
+						}
+						catch
+						{
+							TransactionClient.TransactionSettingsTransactionScope.Reset();
+							throw;
+						}
 					}
 					else
 					{
@@ -475,8 +483,8 @@ namespace PELMEDEX.IceLib.Tracker
 					TransactionClient.LastError = "Row index (26) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " + transactionData.ResultSet.Tables[0].Rows.Count + ".";
 					throw new IceLibException(TransactionClient.DataFormatErrorString);
 				}
-				// The reset runs only after the status check. If CheckSuccessCodeAndThrowIfError
-				// throws, this line is skipped and the scope overrides stay set.
+				// On the normal path the reset runs here, after the status check. If
+				// CheckSuccessCodeAndThrowIfError throws, the scope is reset before the rethrow.
 				TransactionClient.TransactionSettingsTransactionScope.Reset();
 			}
 			else
