@@ -74,8 +74,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.TransactionName = "spintx_update_Location";
             // The provider and read-only flag are changed only while they still equal the
             // defaults, so a value a caller set on the shared scope beforehand is kept for this
-            // call; every path that reaches Execute resets them afterwards except an error thrown
-            // from the success code check.
+            // call; every path that reaches Execute resets them afterwards.
             if (TransactionClient.TransactionSettingsTransactionScope.Provider == TransactionSettingDefaults.Provider)
                 TransactionClient.TransactionSettingsTransactionScope.Provider = "PELMEDEX.I3DBTranSPProvider.1";
             if (TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
@@ -267,12 +266,19 @@ namespace PELMEDEX.IceLib.Tracker
                         {
                             // Convert.ToInt64 throws if column 3 holds non-numeric text, so such a
                             // value escapes as a format exception rather than an IceLibException.
-                            Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][3]);
-                            TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = {}", successCode);
-                            // Any code judged an error here throws before the scope reset below
-                            // runs, so the altered provider and read-only settings stay in place
-                            // for the next call.
-                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
+                            try
+                            {
+                                Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][3]);
+                                TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = {}", successCode);
+                                // Any code judged an error here throws; the scope is reset before
+                                // the exception leaves so the next call gets the defaults.
+                                CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
+                            }
+                            catch
+                            {
+                                TransactionClient.TransactionSettingsTransactionScope.Reset();
+                                throw;
+                            }
                         }
                         else
                         {
