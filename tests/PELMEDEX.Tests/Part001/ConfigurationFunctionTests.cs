@@ -155,6 +155,16 @@ namespace PELMEDEX.Tests.Part001
                 Assert.True(done.WaitOne(5000));
                 Assert.Equal(picture, ((MemoryStream)stored.ImageResource.ImageStream).ToArray());
 
+                // An edit of a stored resource whose image was not downloaded keeps the image.
+                var relisted = new ImageResourceConfigurationList(manager);
+                relisted.StartCaching();
+                var described = relisted.GetConfigurationList().Single(i => i.ConfigurationId.Id == "CompanyLogo");
+                described.PrepareForEdit();
+                described.Description.Value = "Our logo";
+                described.Commit();
+                Assert.Equal("Our logo", _Fixture.Server.GetConfigurationValue("imageResource", "CompanyLogo", "Description"));
+                Assert.Equal(picture, _Fixture.Server.GetFile("CompanyLogo"));
+
                 var uncategorized = images.CreateObject();
                 Assert.Equal(0, uncategorized.ImageResource.ImageStream.Length);
                 uncategorized.PrepareForEdit();
