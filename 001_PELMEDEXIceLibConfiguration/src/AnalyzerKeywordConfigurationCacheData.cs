@@ -13,8 +13,8 @@ namespace PELMEDEX.IceLib.Configuration
     {
         #region Properties
         /// <summary>
-        /// Set only through SetParentConfigurationIdForChildObject; it stays null until that is
-        /// called.
+        /// Set through SetParentConfigurationIdForChildObject or copied by the copy constructor; it
+        /// stays null until a parent id is supplied.
         /// </summary>
         internal String ParentConfigurationId { get; private set; }
         #endregion
@@ -99,6 +99,7 @@ namespace PELMEDEX.IceLib.Configuration
         public AnalyzerKeywordConfigurationCacheData(AnalyzerKeywordConfigurationCacheData copy)
             : base(copy)
             {
+                ParentConfigurationId = copy.ParentConfigurationId;
             }
 
         #region Implementation of ICacheData
@@ -118,8 +119,7 @@ namespace PELMEDEX.IceLib.Configuration
         /// </summary>
         public override Object Clone()
         {
-            // The copy goes through the base copy constructor only; ParentConfigurationId is not
-            // copied there, so a clone starts with it null.
+            // The copy constructor also copies ParentConfigurationId, so a clone keeps its parent.
             return new AnalyzerKeywordConfigurationCacheData(this);
         }
 
