@@ -17,9 +17,9 @@ namespace PELMEDEX.IceLib.Configuration
     internal class ManagedExternalRegistrationAppearanceConfigurationCacheData : CacheData<ManagedExternalRegistrationAppearanceConfiguration, ManagedExternalRegistrationAppearanceConfiguration.Property>
     {
         /// <summary>
-        /// Stays null until SetParentConfigurationIdForChildObject runs, and nothing else in this
-        /// class assigns it, so code reading it must allow for a cache entry that was never
-        /// attached to a parent.
+        /// Stays null until SetParentConfigurationIdForChildObject runs or the copy constructor
+        /// copies it, so code reading it must allow for a cache entry that was never attached to
+        /// a parent.
         /// </summary>
         internal string ParentConfigurationId { get; private set; }
     
@@ -85,6 +85,7 @@ namespace PELMEDEX.IceLib.Configuration
         public ManagedExternalRegistrationAppearanceConfigurationCacheData(ManagedExternalRegistrationAppearanceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
         
         /// <summary>
@@ -98,8 +99,7 @@ namespace PELMEDEX.IceLib.Configuration
         
         /// <summary>
         /// Delegates to the copy constructor, so the base class decides how deep the copy goes.
-        /// ParentConfigurationId is not passed across here, so a clone starts with it unset unless
-        /// the base class restores it.
+        /// The copy constructor also copies ParentConfigurationId, so a clone keeps its parent.
         /// </summary>
         public override object Clone()
         {
