@@ -83,6 +83,7 @@ namespace PELMEDEX.IceLib.Configuration
         public ManagedSharedStationAppearanceConfigurationCacheData(ManagedSharedStationAppearanceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
         
         /// <summary>
@@ -95,8 +96,7 @@ namespace PELMEDEX.IceLib.Configuration
         }
         
         /// <summary>
-        /// Goes through the copy constructor, and the copy constructor leaves ParentConfigurationId
-        /// for the base class or a later call to set.
+        /// Goes through the copy constructor, which also copies ParentConfigurationId.
         /// </summary>
         public override object Clone()
         {
