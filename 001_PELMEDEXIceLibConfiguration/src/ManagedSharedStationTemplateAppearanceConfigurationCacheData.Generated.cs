@@ -76,6 +76,7 @@ namespace PELMEDEX.IceLib.Configuration
         public ManagedSharedStationTemplateAppearanceConfigurationCacheData(ManagedSharedStationTemplateAppearanceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
         
         /// <summary>
