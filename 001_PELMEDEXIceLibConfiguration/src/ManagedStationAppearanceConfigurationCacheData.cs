@@ -11,7 +11,7 @@ namespace PELMEDEX.IceLib.Configuration
     {
         /// <summary>
         /// Stays null until SetParentConfigurationIdForChildObject is called. The copy constructor
-        /// does not set it, so a clone starts with null here.
+        /// copies it, so a clone keeps its parent.
         /// </summary>
         internal string ParentConfigurationId { get; private set; }
 
@@ -70,12 +70,12 @@ namespace PELMEDEX.IceLib.Configuration
         }
 
         /// <summary>
-        /// Copies through the base class only. ParentConfigurationId is private-set on this class
-        /// and is not copied.
+        /// Copies through the base class, then copies ParentConfigurationId.
         /// </summary>
         public ManagedStationAppearanceConfigurationCacheData(ManagedStationAppearanceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace PELMEDEX.IceLib.Configuration
         }
 
         /// <summary>
-        /// Clone goes through the copy constructor, so it carries the base-class state but not
+        /// Clone goes through the copy constructor, so it carries the base-class state and
         /// ParentConfigurationId.
         /// </summary>
         public override object Clone()
