@@ -9,8 +9,8 @@ namespace PELMEDEX.IceLib.Configuration
     internal class ManagedStationTemplateAppearanceConfigurationCacheData : CacheData<ManagedStationTemplateAppearanceConfiguration, ManagedStationTemplateAppearanceConfiguration.Property>
     {
         /// <summary>
-        /// Null until SetParentConfigurationIdForChildObject is called. It is not copied by the
-        /// copy constructor, so clones have null here.
+        /// Null until SetParentConfigurationIdForChildObject is called. It is copied by the copy
+        /// constructor, so clones keep it.
         /// </summary>
         internal string ParentConfigurationId { get; private set; }
 
@@ -48,11 +48,12 @@ namespace PELMEDEX.IceLib.Configuration
         }
 
         /// <summary>
-        /// Copies the base state only; ParentConfigurationId is left null.
+        /// Copies the base state and ParentConfigurationId.
         /// </summary>
         public ManagedStationTemplateAppearanceConfigurationCacheData(ManagedStationTemplateAppearanceConfigurationCacheData copy)
             : base(copy)
         {
+            ParentConfigurationId = copy.ParentConfigurationId;
         }
 
         public override ManagedStationTemplateAppearanceConfiguration GetWrapperObject()
