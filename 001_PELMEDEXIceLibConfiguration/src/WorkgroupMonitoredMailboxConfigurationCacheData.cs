@@ -14,8 +14,8 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		internal string ParentConfigurationId
 		{
-			// Only SetParentConfigurationIdForChildObject can set this, because the setter is
-			// private. It stays null until that method runs.
+			// Only SetParentConfigurationIdForChildObject and the copy constructor set this,
+			// because the setter is private. It stays null until a parent id is supplied.
 			get;
 			private set;
 		}
@@ -82,11 +82,11 @@ namespace PELMEDEX.IceLib.Configuration
 		}
 
 		/// <summary>
-		/// This relies on the base copy constructor. This class sets nothing itself here, so
-		/// whether ParentConfigurationId is carried over depends on the base.
+		/// This relies on the base copy constructor and then copies ParentConfigurationId.
 		/// </summary>
 		public WorkgroupMonitoredMailboxConfigurationCacheData(WorkgroupMonitoredMailboxConfigurationCacheData copy) : base(copy)
 		{
+			ParentConfigurationId = copy.ParentConfigurationId;
 		}
 
 		public override WorkgroupMonitoredMailboxConfiguration GetWrapperObject()
