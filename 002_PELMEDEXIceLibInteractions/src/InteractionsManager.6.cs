@@ -384,7 +384,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             using (Topics.Interactions.scope())
             {
-                Topics.Interactions.status("Invoked. {}", callParameters);
+                Topics.Interactions.status("Invoked. {}", callParameters != null ? callParameters.ToTraceValue(_SensitiveAttributeDataContext) : null);
                 try
                 {
                     _Session.CheckSession();
