@@ -165,11 +165,20 @@ namespace PELMEDEX.IceLib.Interactions
                     }
 
                     // The session is checked here, after the object was added. If this check or
-                    // the request below throws, the object stays in the watch list.
-                    _InteractionsManager.Session.CheckSession();
+                    // the request below throws, the object is removed from the watch list again.
+                    StartWatchAgentAssistanceItemResponse response;
+                    try
+                    {
+                        _InteractionsManager.Session.CheckSession();
 
-                    // Send request to get the watched object through the session.
-                    StartWatchAgentAssistanceItemResponse response = _InteractionsManager.Session.SendMessageAndThrowIfError<StartWatchAgentAssistanceItemRequest, StartWatchAgentAssistanceItemResponse>(new StartWatchAgentAssistanceItemRequest { AssistanceItemToWatch = new WatchAgentAssistanceItem { AssistanceRequestId = objectToWatch.AssistanceItemId } });
+                        // Send request to get the watched object through the session.
+                        response = _InteractionsManager.Session.SendMessageAndThrowIfError<StartWatchAgentAssistanceItemRequest, StartWatchAgentAssistanceItemResponse>(new StartWatchAgentAssistanceItemRequest { AssistanceItemToWatch = new WatchAgentAssistanceItem { AssistanceRequestId = objectToWatch.AssistanceItemId } });
+                    }
+                    catch
+                    {
+                        _WatchedObjects.Remove( objectToWatch );
+                        throw;
+                    }
 
                     // Set the properties.
                     objectToWatch.Extension = response.AssistanceRequestItem.Extension;
