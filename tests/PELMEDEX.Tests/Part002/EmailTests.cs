@@ -87,6 +87,9 @@ namespace PELMEDEX.Tests.Part002
                 Assert.Equal("I", reply.GetStringAttribute(InteractionAttributeName.State));
 
                 Assert.Throws<IceLibException>(() => manager.MakeEmail(new EmailInteractionParameters(new EmailContent()) { OnBehalfOfWorkgroup = "Nobody" }));
+                var composed = new EmailContent { Subject = "Order 1234" };
+                Assert.True(composed.Equals(composed));
+                Assert.Equal("Order 1234", composed.CloneForResponse(EmailCloneAttachmentType.NoAttachments).Subject);
                 reply.EmailStopWatching();
                 email.EmailStopWatching();
                 email.StopWatching();
