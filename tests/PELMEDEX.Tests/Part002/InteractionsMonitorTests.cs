@@ -81,6 +81,9 @@ namespace PELMEDEX.Tests.Part002
                 var pop = new ScreenPop(bobs);
                 ScreenPopItem popped = null;
                 pop.ScreenPopCreated += (s, e) => popped = e.ScreenPopItem;
+                var once = new ScreenPop(bobs);
+                once.ScreenPopCreated += (s, e) => once.StopWatching();
+                once.StartWatching();
                 pop.StartWatching();
                 var history = new InteractionsHistory(bobs);
                 var historyAdded = new List<InteractionId>();
@@ -109,6 +112,7 @@ namespace PELMEDEX.Tests.Part002
                 Assert.True(Eventually(() => popped != null));
                 Assert.Equal(incoming[0].InteractionId.Id, popped.InteractionId);
                 Assert.Equal(new[] { "open", "show" }, popped.Commands.ToArray());
+                Assert.False(once.IsWatching());
 
                 call.Disconnect();
                 Assert.True(Eventually(() => { lock (historyAdded) return historyAdded.Contains(incoming[0].InteractionId); }));
