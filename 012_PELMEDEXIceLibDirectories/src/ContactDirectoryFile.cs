@@ -36,10 +36,10 @@ namespace PELMEDEX.IceLib.Directories
         {
             _Parameters              = parameters;
             _CacheFilename           = ContactDirectoryFileHelper.GetFileName( _Parameters );
-            _MigratedCacheFullPath   = Path.Combine( ContactDirectoryFileHelper.BaseMigrationPath, _CacheFilename );
 
             try
             {
+                _MigratedCacheFullPath   = Path.Combine( ContactDirectoryFileHelper.BaseMigrationPath, _CacheFilename );
                 // Runs once per instance, before any read or write, so that an older
                 // isolated-storage copy is moved to the shared cache folder before the first read
                 // looks there.
