@@ -95,8 +95,7 @@ namespace PELMEDEX.IceLib.Reporting.Interactions.Details
         public string DurationAsString { get { return ConvertMillisecondsToFormattedString(Duration); } }
 
         /// <summary>
-        /// A negative input or 24 hours or more loses information or throws in the conversion
-        /// below.
+        /// A negative input throws in the conversion below.
         /// </summary>
         internal static string ConvertMillisecondsToFormattedString(int durationInMs)
         {
@@ -117,14 +116,14 @@ namespace PELMEDEX.IceLib.Reporting.Interactions.Details
         }
 
         /// <summary>
-        /// Goes through DateTime, so days are dropped (25 hours shows as 01:00:00) and a negative
-        /// span throws.
+        /// Whole days are counted into the hours (25 hours shows as 25:00:00); a negative span
+        /// throws.
         /// </summary>
         internal static string ConvertTimeSpanToString(TimeSpan duration)
         {
             // Example: 00:02:28 (2 minutes, 28 seconds)
             var date = new DateTime(duration.Ticks);
-            return date.ToString("HH:mm:ss");
+            return string.Format("{0:00}:{1:mm:ss}", (int)duration.TotalHours, date);
         }
 
         /// <summary>
