@@ -152,6 +152,16 @@ namespace PELMEDEX.Tests.Part003
                 workgroup.DefaultValue.Value = "Sales";
                 workgroup.Commit();
                 Assert.Equal("Sales", Listed(parameters).Single(p => p.Name.Value == "Workgroup").DefaultValue.Value);
+                // Deleting another report's first parameter leaves this report's ones in place.
+                var region = New(parameters);
+                region.ReportId.Value = "9b1e5f32-6c73-4081-9d24-3e4f5a6b7c02";
+                region.Name.Value = "Region";
+                region.FriendlyKey.Value = "region";
+                region.AssemblyName.Value = "Reports.Parameters";
+                region.ClassName.Value = "Reports.Parameters.RegionParameter";
+                region.Commit();
+                Listed(parameters).Single(p => p.Name.Value == "Region").Delete();
+                Assert.Equal(2, Listed(parameters).Single(p => p.Name.Value == "Workgroup").Sequence.Value);
 
                 var tables = new ReportTableConfigurationList(manager);
                 Assert.Equal("AgentActivityLog", Listed(tables).Single().TableName.Value);
