@@ -148,6 +148,7 @@ namespace PELMEDEX.Tests.Part004
             Assert.True(CollectionUtilities.EqualSets(new[] { 1, 2, 3 }, 3, 1, 2));
             Assert.True(CollectionUtilities.EqualSets(new[] { 1, 2 }, 1, 2, 2));
             Assert.False(CollectionUtilities.EqualSets(new[] { 1, 2 }, 1, 2, 3));
+            Assert.True(CollectionUtilities.Contains(new[] { 1, 2, 3 }, 2, 2));
             Assert.Equal(new[] { 2, 4 }, CollectionUtilities.FindWhere(CollectionUtilities.Range(1, 4), n => n % 2 == 0).ToArray());
             Assert.Equal(new[] { 3, 2, 1 }, CollectionUtilities.Reverse(new[] { 1, 2, 3 }).ToArray());
         }
