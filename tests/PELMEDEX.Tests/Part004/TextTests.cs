@@ -27,6 +27,11 @@ namespace PELMEDEX.Tests.Part004
                 Assert.Equal(Path.Combine(dir, "report1.txt"), placeholder);
                 Assert.True(File.Exists(placeholder));
                 Assert.Equal(Path.Combine(dir, "report2.txt"), PathUtilities.GetUniquePath(path));
+
+                string bare = Path.Combine(dir, "notes");
+                File.WriteAllText(bare, "");
+                File.WriteAllText(bare + "1", "");
+                Assert.Equal(bare + "2", PathUtilities.GetUniquePath(bare));
             }
             finally
             {
