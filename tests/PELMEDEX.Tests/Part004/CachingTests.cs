@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using PELMEDEX.Caching;
 using PELMEDEX.Commands;
@@ -35,6 +37,12 @@ namespace PELMEDEX.Tests.Part004
 
             Assert.Equal(new[] { "1", "2", "1", "3" }, added);
             Assert.Equal(new[] { "1", "3" }, manager.GetSortedEnumerator(typeof(Uri).FullName).Select(i => i.ID).ToArray());
+
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, manager);
+            stream.Position = 0;
+            var copy = (RecentItemManager)new BinaryFormatter().Deserialize(stream);
+            Assert.Equal(new[] { "1", "3" }, copy.GetSortedEnumerator(typeof(Uri).FullName).Select(i => i.ID).ToArray());
         }
 
         [Fact]
