@@ -41,6 +41,16 @@ namespace PELMEDEX.Tests.Part004
                         result = DataUtilities.ConvertDataReaderToDataSet(reader);
                     }
                 }
+
+                using (DbCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT a.name, b.name FROM people a JOIN people b ON b.age < a.age ORDER BY a.name, b.name";
+                    using (IDataReader reader = command.ExecuteReader())
+                    {
+                        DataTable joined = DataUtilities.ConvertDataReaderToDataSet(reader).Tables[0];
+                        Assert.Equal("Ann Bob", joined.Rows[0][0] + " " + joined.Rows[0][1]);
+                    }
+                }
             }
 
             Assert.Null(DbConnectionScope.Current);
@@ -48,6 +58,22 @@ namespace PELMEDEX.Tests.Part004
             Assert.Equal(new[] { "Ann", "Cy" }, result.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["name"]).ToArray());
             Assert.Equal(3, Convert.ToInt32(result.Tables[1].Rows[0]["total"]));
             Assert.Equal("people above an age", StoredProcedureProvider.Current["OlderThan"].Comment);
+        }
+
+        [Fact]
+        public void DisposingASuppressScopeGivesTheOuterScopeBack()
+        {
+            using (var outer = new DbConnectionScope())
+            {
+                using (new DbConnectionScope(DbConnectionScopeOption.Suppress))
+                {
+                    Assert.Null(DbConnectionScope.Current);
+                }
+
+                Assert.Same(outer, DbConnectionScope.Current);
+            }
+
+            Assert.Null(DbConnectionScope.Current);
         }
 
         private static void Execute(DbConnection connection, string sql)
