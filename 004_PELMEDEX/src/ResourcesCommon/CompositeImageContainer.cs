@@ -258,6 +258,7 @@ namespace PELMEDEX.ResourcesCommon
             var result = Imaging.CreateBitmapSourceFromHBitmap(Hbitmap, System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 
             result.Freeze();
+            ImageContainerRes.DeleteObject(Hbitmap);
 
             return result;
         }
