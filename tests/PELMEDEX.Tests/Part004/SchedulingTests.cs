@@ -24,6 +24,7 @@ namespace PELMEDEX.Tests.Part004
 
             Assert.Equal("#3|D2", recurrence.PatternString);
             Assert.Equal(new[] { 1, 3, 5 }, recurrence.GetOccurrencesMaxOneYear(Jan1).Select(d => d.Day).ToArray());
+            Assert.Equal(new[] { 5 }, recurrence.GetOccurrencesMaxOneYear(Jan1.AddDays(3)).Select(d => d.Day).ToArray());
         }
 
         [Fact]
@@ -32,6 +33,7 @@ namespace PELMEDEX.Tests.Part004
             var recurrence = FromPattern("|W2 MO FR");
 
             Assert.Equal(new[] { 1, 5, 15, 19 }, recurrence.GetOccurrencesMaxOneYear(Jan1).Take(4).Select(d => d.Day).ToArray());
+            Assert.Equal(new[] { 6, 14, 20, 28 }, FromPattern("|W2 SU SA").GetOccurrencesMaxOneYear(Jan1).Take(4).Select(d => d.Day).ToArray());
         }
 
         [Fact]
@@ -49,6 +51,9 @@ namespace PELMEDEX.Tests.Part004
         public void YearlyPatternsGiveTheNextDate()
         {
             Assert.Equal(new DateTime(2024, 3, 11), FromPattern("|YD1 2+ MO 3").GetNextOccurrence(Jan1));
+            var inMarch = FromPattern("|YD1 2+ MO 3");
+            inMarch.Range.StartOn = new DateTime(2024, 3, 5);
+            Assert.Equal(new DateTime(2024, 3, 11), inMarch.GetNextOccurrence(inMarch.Range.StartOn));
             Assert.Equal(new DateTime(2025, 7, 4), FromPattern("|YM1 7 4").GetNextOccurrence(new DateTime(2024, 7, 5)));
         }
 
