@@ -62,5 +62,16 @@ namespace PELMEDEX.Tests.Session
             Assert.Equal(77u, serverEvent.EventID);
             Assert.Equal(text, Encoding.ASCII.GetString(serverEvent.Payload.GetBytes(0, serverEvent.GetPayloadSize())));
         }
+
+        [Fact]
+        public void ClientMadeWithoutAnAddressConnectsLater()
+        {
+            using (var client = new PooledIPBridgeClient())
+            {
+                client.Connect("127.0.0.1", _Fixture.Server.Port, 4);
+                var reply = client.Send(new Message(0xa8L, 0L, 9999L, MessageInstructions.None));
+                Assert.True(reply.Payload.Reader.ReadInt32() < 0);
+            }
+        }
     }
 }
