@@ -87,6 +87,7 @@ namespace PELMEDEX.Tests.Part008
 
                 var stream = new MemoryStream();
                 Assert.True(fax.SaveToStream(fax.Attachments[0], stream, false));
+                Assert.Equal(15, stream.Position); // the caller's stream is left open
                 Assert.Equal("II* price pages", Encoding.UTF8.GetString(stream.ToArray()));
                 Assert.Throws<ArgumentException>(() => fax.SaveAsFile(fax.Attachments[0], string.Empty, false));
             }
