@@ -104,6 +104,16 @@ namespace PELMEDEX.Tests.Part010
                 Assert.Equal(new[] { "A sale was made", "Nothing was sold" }, sales.WrapUpCodes.Select(c => c.Description).ToArray());
                 Assert.Equal(30, sales.WrapUpClientTimeout);
                 sales.StopWatching();
+
+                // Stopping one workgroup's details leaves the watch of another on.
+                details.StartWatching(new[] { WorkgroupAttributes.ActiveMembers });
+                sales.StartWatching(new[] { WorkgroupAttributes.Extension });
+                sales.StopWatching();
+                lock (changed) changed.Clear();
+                new WorkgroupActivationList(people).SetUserActivations(new[] { new WorkgroupActivation("dave", false) }, "Support");
+                Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(WorkgroupAttributes.ActiveMembers); }, Patience));
+                new WorkgroupActivationList(people).SetUserActivations(new[] { new WorkgroupActivation("dave", true) }, "Support");
+                details.StopWatching();
                 Assert.ThrowsAny<IceLibException>(() => new WorkgroupDetails(people, "Nowhere").StartWatching(new[] { WorkgroupAttributes.Extension }));
             }
         }
