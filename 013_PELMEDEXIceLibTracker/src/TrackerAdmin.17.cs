@@ -162,6 +162,7 @@ namespace PELMEDEX.IceLib.Tracker
                             // leaves this method before the scope reset below runs.
                             Int64 tmpSuccessCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][3]);
                             TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[7][3] = {}", tmpSuccessCode);
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, tmpSuccessCode);
                         }
                         else
@@ -428,6 +429,7 @@ namespace PELMEDEX.IceLib.Tracker
                         {
                             Int64 tmpSuccessCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]);
                             TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", tmpSuccessCode);
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, tmpSuccessCode);
                         }
                         else
