@@ -105,6 +105,7 @@ namespace PELMEDEX.IceLib.Tracker
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}", successCode);
 						// Throws when the server code marks a failure, after the value has been
 						// logged, so the trace always shows the code that caused the exception.
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
@@ -326,6 +327,7 @@ namespace PELMEDEX.IceLib.Tracker
 						// transaction scope.
 						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][3]);
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}", successCode);
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
@@ -533,6 +535,7 @@ namespace PELMEDEX.IceLib.Tracker
 						// transaction scope.
 						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][3]);
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}", successCode);
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					}
 					else
