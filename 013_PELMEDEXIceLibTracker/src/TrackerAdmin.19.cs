@@ -200,6 +200,7 @@ namespace PELMEDEX.IceLib.Tracker
 					{
 						long errorCode = Convert.ToInt64(td.ResultSet.Tables[0].Rows[4][3]);
 						Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}", errorCode);
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(this._Session.CultureInfo, errorCode);
 					}
 					else
