@@ -214,6 +214,7 @@ namespace PELMEDEX.IceLib.Tracker
                             // This is the only place a database-side failure turns into an
                             // exception. A NULL or empty code skips the check, so the call then
                             // returns wasAdded as if it had succeeded.
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                         
                         }
@@ -504,6 +505,7 @@ namespace PELMEDEX.IceLib.Tracker
                             // A failure code reported by the procedure becomes an exception here;
                             // the call returns normally only when this passes or no code came
                             // back.
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 
                         }
