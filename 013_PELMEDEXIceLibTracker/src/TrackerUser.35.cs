@@ -445,6 +445,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
                         // Convert.ToInt64 throws a FormatException before any check runs.
                         long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][3]);
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[11][3] = {}", successCode);
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
