@@ -297,6 +297,7 @@ namespace PELMEDEX.IceLib.Tracker
                         // A nonzero or unexpected status is turned into an exception here, using
                         // the session culture for the message. This is the only place the stored
                         // procedure's own result can fail the update.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else {
@@ -680,6 +681,7 @@ namespace PELMEDEX.IceLib.Tracker
                         TraceTopics.Tracker.note(@"successCode:  transactionData.ResultSet.Tables[0].Rows[9][3] = {}", successCode);
                         // The procedure's status is checked here. A failing code throws out of the
                         // Impl method.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else {
