@@ -83,6 +83,7 @@ namespace PELMEDEX.IceLib.Tracker {
                             TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", successCode);
                             // The server's code is turned into an exception here, using the
                             // session culture for the message text.
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                         }
                         else
@@ -312,6 +313,7 @@ namespace PELMEDEX.IceLib.Tracker {
                         {
                             Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][3]);
                             TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[3][3] = {}", successCode);
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                         }
                         else
@@ -508,6 +510,7 @@ namespace PELMEDEX.IceLib.Tracker {
                         {
                             Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][3]);
                             TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", successCode);
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
                             CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                         }
                         else
