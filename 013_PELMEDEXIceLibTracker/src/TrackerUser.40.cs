@@ -280,6 +280,7 @@ namespace PELMEDEX.IceLib.Tracker
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = {}", successCode);
                         // Throws when the returned code signals failure; the session culture is
                         // passed to CheckSuccessCodeAndThrowIfError.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
@@ -622,6 +623,7 @@ namespace PELMEDEX.IceLib.Tracker
                     {
                         Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][3]);
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[10][3] = {}", successCode);
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
