@@ -110,6 +110,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                         // The success code needs to be evaluated for an error.  This method will throw
                         // an IceLibException if the success code is an error.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
@@ -352,6 +353,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                         // The success code needs to be evaluated for an error.  This method will throw
                         // an IceLibException if the success code is an error.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
@@ -604,6 +606,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                         // The success code needs to be evaluated for an error.  This method will throw
                         // an IceLibException if the success code is an error.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
