@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Resources;
-using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 
@@ -198,10 +197,6 @@ namespace PELMEDEX.ResourcesCommon
         }
 
 
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(System.IntPtr hObject);
-
         private BitmapSource CreateBitmapSource(System.IntPtr Hbitmap)
         {
             try
@@ -214,7 +209,7 @@ namespace PELMEDEX.ResourcesCommon
             }
             finally
             {
-                DeleteObject(Hbitmap);
+                ImageContainerRes.DeleteObject(Hbitmap);
             }
         }
     }
