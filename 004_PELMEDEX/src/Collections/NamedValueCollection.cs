@@ -104,21 +104,9 @@ namespace PELMEDEX.Collections
 		/// <returns>Found NameValue index, or -1 if not found</returns>
 		public int FindIndex(NamedValue<T> namedValue)
 		{
-			// The search runs from the end, so it finds the last match and returns -1 when none is
-			// found.
-			int foundIndex = Count - 1;
-
-			while (foundIndex >= 0)
-			{
-				// Like Find(string), this ignores case and surrounding spaces.
-				if (this[foundIndex].Name.ToLower().Trim().CompareTo(namedValue.Name.ToLower().Trim()) == 0)
-				{
-					break;
-				}
-                foundIndex--;
-			}
-			
-			return foundIndex;
+			// Like Find(string), this ignores case and surrounding spaces, and it finds the last
+			// match.
+			return FindIndex(namedValue.Name);
 		}
 
 		/// <summary>
