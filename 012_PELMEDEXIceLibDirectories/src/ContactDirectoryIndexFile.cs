@@ -50,7 +50,7 @@ namespace PELMEDEX.IceLib.Directories
 
             try
             {
-                _MigratedCacheFullPath = ContactDirectoryFileHelper.BaseMigrationPath == null ? null : Path.Combine(ContactDirectoryFileHelper.BaseMigrationPath, _FileName);
+                _MigratedCacheFullPath = Path.Combine(ContactDirectoryFileHelper.BaseMigrationPath, _FileName);
                 // Migration runs once per construction; an IOException is swallowed quietly and
                 // anything else is traced, so construction never fails because of migration.
                 TryPerformMigration();
