@@ -429,15 +429,8 @@ namespace PELMEDEX.IceLib.Tracker
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", successCode);
                         // A non-success code from the procedure is turned into an exception here,
                         // using the session culture for the message.
-                        try
-                        {
-                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
-                        }
-                        catch
-                        {
-                            TransactionClient.TransactionSettingsTransactionScope.Reset();
-                            throw;
-                        }
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
+                        CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
                     {

@@ -562,17 +562,10 @@ namespace PELMEDEX.IceLib.Tracker
                             Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[6][3] = {}", new object[] { result });
                             // A non-null success code is handed to
                             // CheckSuccessCodeAndThrowIfError, which may throw in the session's
-                            // culture; when it does, the settings scope is reset before the
-                            // exception propagates.
-                            try
-                            {
-                                CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, result);
-                            }
-                            catch
-                            {
-                                TransactionClient.TransactionSettingsTransactionScope.Reset();
-                                throw;
-                            }
+                            // culture; the settings scope is reset first, so a throw leaves it
+                            // clean.
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
+                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, result);
                         }
                         else
                         {

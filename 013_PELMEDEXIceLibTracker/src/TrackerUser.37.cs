@@ -455,15 +455,8 @@ namespace PELMEDEX.IceLib.Tracker
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[26][3] = {}", (object)headerSuccessCode);
 						// This is where a failing status code turns into an exception. Any success
 						// path therefore depends on the procedure filling this output parameter.
-						try
-						{
-							CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, headerSuccessCode);
-						}
-						catch
-						{
-							TransactionClient.TransactionSettingsTransactionScope.Reset();
-							throw;
-						}
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
+						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, headerSuccessCode);
 					}
 					else
 					{
@@ -483,8 +476,8 @@ namespace PELMEDEX.IceLib.Tracker
 					TransactionClient.LastError = "Row index (26) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " + transactionData.ResultSet.Tables[0].Rows.Count + ".";
 					throw new IceLibException(TransactionClient.DataFormatErrorString);
 				}
-				// On the normal path the reset runs here, after the status check. If
-				// CheckSuccessCodeAndThrowIfError throws, the scope is reset before the rethrow.
+				// On the normal path the reset runs here as well. The status check resets the
+				// scope before it is made, so a throw from it leaves the scope clean.
 				TransactionClient.TransactionSettingsTransactionScope.Reset();
 			}
 			else
