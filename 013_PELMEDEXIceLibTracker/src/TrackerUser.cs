@@ -392,6 +392,7 @@ namespace PELMEDEX.IceLib.Tracker
                         // session culture for the message.
                         long successCode = Convert.ToInt64(tran.ResultSet.Tables[0].Rows[1][3]);
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", new object[] { successCode });
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError (_Session.CultureInfo, successCode);
                     }
                     else
@@ -583,6 +584,7 @@ namespace PELMEDEX.IceLib.Tracker
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}", new object[] { successCode });
                         // A non-empty code is handed to CheckSuccessCodeAndThrowIfError, which may
                         // throw with a session-culture message.
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
                         CheckSuccessCodeAndThrowIfError (_Session.CultureInfo, successCode);
                     }
                     else
