@@ -27,11 +27,11 @@ namespace PELMEDEX.IceLib.QualityManagement
         public ReadOnlyDictionary<string, string> GetRecorderPolicies()
         {
             ReadOnlyDictionary<string, string> recorderPolicies;
-            // A new read-only wrapper is created under the lock, but it is not a copy, so later
-            // updates to the local dictionary may show through it.
+            // A new read-only wrapper over a copy is created under the lock, so later updates
+            // to the local dictionary do not show through it.
             lock (_RecorderPolicies)
             {
-                recorderPolicies = new ReadOnlyDictionary<string, string>(_RecorderPolicies);
+                recorderPolicies = new ReadOnlyDictionary<string, string>(new Dictionary<string, string>(_RecorderPolicies));
             }
             return recorderPolicies;
         }
@@ -61,12 +61,21 @@ namespace PELMEDEX.IceLib.QualityManagement
                     // is opened once however many wrappers watch.
                     if (_Watchers.Count == 1)
                     {
-                        _Session.CheckSession();
-                        PELMEDEX.ThinBridge.Message requestMessage = _Session.CreateMessage((ushort) QualityManagementMessageId.RecorderPolicyRequest);
-                        PELMEDEX.ThinBridge.Message responseMessage = _Session.SendMessageAndThrowIfError(requestMessage);
-                        // If the request or the read throws, the wrapper stays in the list while
-                        // the local copy stays unfilled.
-                        Dictionary<string, string> recorderPolicies = ReadRecorderPoliciesFromMessage(responseMessage);
+                        Dictionary<string, string> recorderPolicies;
+                        try
+                        {
+                            _Session.CheckSession();
+                            PELMEDEX.ThinBridge.Message requestMessage = _Session.CreateMessage((ushort) QualityManagementMessageId.RecorderPolicyRequest);
+                            PELMEDEX.ThinBridge.Message responseMessage = _Session.SendMessageAndThrowIfError(requestMessage);
+                            // If the request or the read throws, the wrapper is taken back out
+                            // of the list so a later watcher sends the request again.
+                            recorderPolicies = ReadRecorderPoliciesFromMessage(responseMessage);
+                        }
+                        catch
+                        {
+                            _Watchers.Remove(recorderPolicy);
+                            throw;
+                        }
                         lock (_RecorderPolicies)
                         {
                             _RecorderPolicies.Clear();
@@ -171,8 +180,13 @@ namespace PELMEDEX.IceLib.QualityManagement
                             _RecorderPolicies.Add(entry);
                         }
                     }
-                    // Walks the watcher list without taking its lock.
-                    foreach (RecorderPolicy recorderPolicy in _Watchers)
+                    // Walks a copy of the watcher list taken under its lock.
+                    RecorderPolicy[] watchers;
+                    lock (_Watchers)
+                    {
+                        watchers = _Watchers.ToArray();
+                    }
+                    foreach (RecorderPolicy recorderPolicy in watchers)
                     {
                         // Every watcher is handed the same freshly read dictionary, not the cached
                         // one.
