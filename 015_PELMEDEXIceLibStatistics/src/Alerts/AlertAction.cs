@@ -318,9 +318,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
             foreach (var pair in NamedValues)
             {
-                // Names are hashed with the default case-sensitive hash although matching ignores
-                // case, and OR-ing only ever sets bits; e.g. 0b0101 | 0b0011 gives 0b0111.
-                hash |= pair.Key.GetHashCode() | pair.Value.GetHashCode();
+                // Names are hashed ignoring case, as matching does, and OR-ing only ever sets
+                // bits; e.g. 0b0101 | 0b0011 gives 0b0111.
+                hash |= StringComparer.InvariantCultureIgnoreCase.GetHashCode(pair.Key) | pair.Value.GetHashCode();
             }
 
             return hash;
