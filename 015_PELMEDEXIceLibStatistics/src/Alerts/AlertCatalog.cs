@@ -589,10 +589,15 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         public void TransferOwnershipAsync(string userId, AlertSet alertSet, AsyncCompletedEventHandler completedCallback,
             object userState)
         {
-            // TransferOwnershipAsync checks only the user id and the alert set for null or empty
-            // before queueing.
+            // TransferOwnershipAsync checks the user id and the alert set for null or empty, and
+            // rejects owner-default alert sets, before queueing.
             Guard.ArgumentNotNullOrEmptyString(userId, "userId");
             Guard.ArgumentNotNull(alertSet, "alertSet");
+
+            if (alertSet.AccessMode == AlertSetAccessMode.OwnerDefault)
+            {
+                throw new InvalidOperationException("Can not transfer ownership of a default alert set.");
+            }
 
             long taskId = _AsyncTaskTracker.CreateTaskId();
 
