@@ -451,6 +451,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     catch (Exception ex)
                     {
                         pelmedexLib.TraceTopics.Statistics.exception(ex, "Unable watch alert catalog.");
+                        _ManagedWatchers.Remove(watcher);
                         throw;
                     }
                 }
@@ -783,6 +784,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     catch (Exception ex)
                     {
                         pelmedexLib.TraceTopics.Statistics.exception(ex, "Unable watch alert catalog.");
+                        _ManagedWatchers.Remove(watcher);
                         throw;
                     }
                 }
@@ -1146,6 +1148,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     catch (Exception ex)
                     {
                         pelmedexLib.TraceTopics.Statistics.exception(ex, "Unable watch alert catalog.");
+                        _ManagedWatchers.Remove(watcher);
                         throw;
                     }
                 }
@@ -1180,6 +1183,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                             catch (Exception ex)
                             {
                                 pelmedexLib.TraceTopics.Statistics.exception(ex, "Serializing");
+                                throw;
                             }
 
                             // The stream is rewound so the reader starts from the first serialized
@@ -1233,6 +1237,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                             catch (Exception ex)
                             {
                                 pelmedexLib.TraceTopics.Statistics.exception(ex, "Serializing");
+                                throw;
                             }
 
                             strm.Seek(0, SeekOrigin.Begin);
