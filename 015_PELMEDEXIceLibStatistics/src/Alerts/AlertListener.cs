@@ -34,17 +34,16 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
             public void RaiseAlertNotification(AlertNotificationEventArgs alertNotificatonEventArgs)
             {
-                // The sender passed to AlertReceived handlers is this proxy, not the owning
-                // AlertListener. A handler that casts sender to AlertListener will get null or
-                // fail. The null-conditional skips the call when no handler is attached.
-                _Parent.AlertReceived?.Invoke(this, alertNotificatonEventArgs);
+                // The sender passed to AlertReceived handlers is the owning AlertListener, not
+                // this proxy. The null-conditional skips the call when no handler is attached.
+                _Parent.AlertReceived?.Invoke(_Parent, alertNotificatonEventArgs);
             }
 
             public void RaiseAlertChanged(AlertListenerChangedEventArgs alertChangedEventArgs)
             {
-                // As with AlertReceived, AlertChanged handlers receive the proxy as sender rather
-                // than the AlertListener.
-                _Parent.AlertChanged?.Invoke(this, alertChangedEventArgs);
+                // As with AlertReceived, AlertChanged handlers receive the AlertListener as sender
+                // rather than the proxy.
+                _Parent.AlertChanged?.Invoke(_Parent, alertChangedEventArgs);
             }
 
             private readonly AlertListener _Parent;
@@ -429,7 +428,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     // their request.
                     AsyncCompletedEventArgs completedEventArgs = new AsyncCompletedEventArgs(asyncState.Exception,
                         asyncState.Cancelled, asyncState.UserState);
-                    // The completion is raised with this AlertListener as sender, unlike
+                    // The completion is raised with this AlertListener as sender, as are
                     // AlertReceived and AlertChanged.
                     EventHelper.SafeRaise(asyncState.CompletedCallback, this, completedEventArgs,
                         TraceTopics.Statistics, _InstanceId);
