@@ -140,7 +140,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                         _WatchFilters.Remove(watcher);
                         // Once no filters remain, catalog events are unhooked and the catalog is
                         // dropped, so the next ChangeWatchedValues builds a new one.
-                        if (_WatchFilters.Count == 0)
+                        if (_WatchFilters.Count == 0 && _AlertCatalog != null)
                         {
                             // Stop watching for AlertCatalog events.
                             _AlertCatalog.AlertCatalogChanged -= HandleAlertCatalogChanged;
@@ -431,11 +431,15 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 lock (_WatchFilters)
                 {
                     // The filters are copied under the lock so watcher callbacks run without
-                    // holding it; a watcher missing from the copy makes the indexer below throw.
+                    // holding it; a watcher missing from the copy is skipped below.
                     watchFilter = new Dictionary<IAlertListenerWatcher, AlertListenerFilter>(_WatchFilters);
                 }
                 foreach (var w in theseWatchers)
                 {
+                    if (!watchFilter.ContainsKey(w))
+                    {
+                        continue;
+                    }
                     var filteredRules = new List<AlertRuleDelta>();
                     if ((watchFilter[w] & AlertListenerFilter.Severity) != 0)
                     {
