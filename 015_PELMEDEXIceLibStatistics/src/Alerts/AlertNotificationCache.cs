@@ -239,23 +239,25 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         internal void UpdateRules(IEnumerable<AlertRule> rulesToAdd, IEnumerable<AlertRule> rulesToRemove)
         {
             // Removals run before additions, so a rule in both lists ends up with one fresh
-            // cleared notification. This method takes no lock of its own; the locks inside Update
-            // cover only the additions.
-            foreach (AlertRule rule in rulesToRemove)
+            // cleared notification. Both removals and additions run under the cache lock.
+            lock (_SyncRoot)
             {
-                List<AlertNotification> notifications;
-                if (_AlertSetMap.TryGetValue(rule.AlertDefinition.AlertSet, out notifications))
+                foreach (AlertRule rule in rulesToRemove)
                 {
-                    AlertRule rule1 = rule;
-                    notifications.RemoveAll(notification => notification.Rule == rule1);
+                    List<AlertNotification> notifications;
+                    if (_AlertSetMap.TryGetValue(rule.AlertDefinition.AlertSet, out notifications))
+                    {
+                        AlertRule rule1 = rule;
+                        notifications.RemoveAll(notification => notification.Rule == rule1);
+                    }
                 }
-            }
 
-            // All added rules share one timestamp.
-            var notificationTime = DateTime.Now;
-            foreach (AlertRule rule in rulesToAdd)
-            {
-                Update(rule.AlertDefinition, rule, notificationTime, true, null, null, false);
+                // All added rules share one timestamp.
+                var notificationTime = DateTime.Now;
+                foreach (AlertRule rule in rulesToAdd)
+                {
+                    Update(rule.AlertDefinition, rule, notificationTime, true, null, null, false);
+                }
             }
         }
 
