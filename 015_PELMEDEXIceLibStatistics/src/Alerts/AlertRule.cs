@@ -215,9 +215,8 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// <returns></returns>
         public AlertRule CloneTo(AlertDefinition alertDefinition)
         {
-            // This throws if Condition is null; the copy constructor checks for a null condition,
-            // but CloneTo does not.
-            var rule = new AlertRule(alertDefinition, AlertSeverity) {Condition = Condition.Clone()};
+            // A null Condition is copied as null, as in the copy constructor.
+            var rule = new AlertRule(alertDefinition, AlertSeverity) {Condition = Condition?.Clone()};
             foreach (var action in AlertActions.Select(x => CloneAlertAction(x)))
                 rule.AddAlertAction(action);
             return rule;
@@ -277,9 +276,13 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             if (removedActions.Count > 0 || addedActions.Count > 0)
             {
                 // On any difference the whole list is replaced with the other rule's actions,
-                // which are shared and not cloned, and their back reference is not reset.
+                // and each is pointed back at this rule.
                 _Actions.Clear();
                 _Actions.AddRange(rule.AlertActions);
+                foreach (AlertAction action in _Actions)
+                {
+                    action.AlertRule = this;
+                }
                 changeFlags |= AlertRuleChange.ChangeAction;
             }
 
