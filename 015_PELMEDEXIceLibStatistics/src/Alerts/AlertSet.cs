@@ -138,8 +138,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// <param name="manager"></param>
         internal void SetDataForUpdate(StatisticsManager manager)
         {
-            // Modified is set back to Created, not to the current time.
-            Modified = Created;
+            // Modified is set to the current time and ModifiedBy to the session user.
+            Modified = DateTime.Now;
+            ModifiedBy = manager.Session.UserId;
         }
 
         /// <summary>
