@@ -151,8 +151,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// <summary>Set update information.</summary>
         public void SetDataForUpdate(StatisticsManager manager)
         {
-            // Modified is set back to Created rather than to the current time.
-            Modified = Created;
+            // Modified is set to the current time and ModifiedBy to the logged in user.
+            Modified = DateTime.Now;
+            ModifiedBy = manager.Session.UserId;
         }
 
         /// <summary> Add one subscriber to cache. </summary>
