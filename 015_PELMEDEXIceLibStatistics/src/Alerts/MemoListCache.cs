@@ -94,9 +94,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                                                 
                                     } );
                 
-                // The read-only wrapper is a view over the live list, not a copy, so later adds
-                // and removals by HandleMemo show through it after the lock is released.
-                roc = new ReadOnlyCollection<Memo>(_MemoList);
+                // The read-only wrapper is over a copy taken under the lock, so later adds
+                // and removals by HandleMemo do not show through it.
+                roc = new ReadOnlyCollection<Memo>(new List<Memo>(_MemoList));
             }
             return roc;
         }
@@ -122,9 +122,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                         throw new InvalidOperationException(CommonResourceStrings.ObjectAlreadyWatched());
                     }
 
-                    //Keep track that this request is watching us.
                     int watchCount = _Watchers.Count;
-                    _Watchers.Add(list);
 
                     //If this is the first one of us to be watched tell the server to start watching us.
                     if (watchCount == 0)
@@ -133,9 +131,8 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                         // reuse the server watch that is already running.
                         _Session.CheckSession();
 
-                        // If this request throws, the list has already been added to _Watchers and
-                        // stays there, so a retry of StartWatching for the same list will throw
-                        // ObjectAlreadyWatched.
+                        // If this request throws, the list is not added to _Watchers, so
+                        // StartWatching can be retried for the same list.
                         MemoStartWatchResponse response =
                             _Session.SendMessageAndThrowIfError<MemoStartWatchRequest, MemoStartWatchResponse>(
                                 new MemoStartWatchRequest() {WatchSettings = BuildWatchSettings()});
@@ -160,6 +157,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                             _MemoList.AddRange(workingList);
                         }
                     }
+
+                    //Keep track that this request is watching us.
+                    _Watchers.Add(list);
                 }
             }
             catch (Exception ex)
