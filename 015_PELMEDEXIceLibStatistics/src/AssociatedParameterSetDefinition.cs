@@ -259,9 +259,14 @@ namespace PELMEDEX.IceLib.Statistics
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // This hash comes from the ReadOnlyCollection instance and not from its contents. Two
-            // definitions that are equal under == can therefore hash differently.
-            return _OrderedTypes == null ? 0 : _OrderedTypes.GetHashCode();
+            // This hash comes from the ordered contents, so definitions that are equal under ==
+            // hash alike.
+            if (_OrderedTypes == null)
+                return 0;
+            int hash = 17;
+            foreach (ParameterTypeId type in _OrderedTypes)
+                hash = unchecked(hash * 31 + EqualityComparer<ParameterTypeId>.Default.GetHashCode(type));
+            return hash;
         }
 
         /// <summary>
