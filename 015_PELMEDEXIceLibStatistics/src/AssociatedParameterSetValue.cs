@@ -155,9 +155,8 @@ namespace PELMEDEX.IceLib.Statistics
                 return true;
             }
 
-            // The static Object.Equals falls back to Dictionary's reference equality here. So this
-            // method does not agree with == for two separate but equal instances.
-            return Equals(otherAction._Values, _Values) && Equals(otherAction.Definition, Definition);
+            // Compares definitions and values the same way as the == operator.
+            return this == otherAction;
         }
 
         /// <summary>
@@ -283,7 +282,7 @@ namespace PELMEDEX.IceLib.Statistics
         public override int GetHashCode()
         {
             // This may not be the ideal hashing method.
-            return (_Values != null ? _Values.GetHashCode() : 0) * 397 ^ (Definition != null ? Definition.GetHashCode() : 0);
+            return Definition != null ? Definition.GetHashCode() : 0;
         }
 
         /// <summary>
