@@ -68,8 +68,8 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
             }
 
             // A document with no NamedValues element leaves this array null, and the loop then
-            // throws.
-            foreach (NamedValuePairTransform nameValuePair in NamedValuePairs)
+            // applies no values.
+            foreach (NamedValuePairTransform nameValuePair in NamedValuePairs ?? Enumerable.Empty<NamedValuePairTransform>())
             {
                 action.SetValue(nameValuePair.Name, nameValuePair.Value);
             }
