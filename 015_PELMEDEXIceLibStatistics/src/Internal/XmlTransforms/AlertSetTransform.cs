@@ -200,9 +200,10 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                                              AccessMode, Description, DisplayString, 
                                              SubscribedByUser, SubscribedByOther);
 
-            // Definitions must not be null. Each definition is converted on its own, so one that
-            // fails is logged and skipped, and the rest are still loaded.
-            foreach (AlertDefinitionTransform definitionXml in Definitions)
+            // The Definitions element may be missing, in which case the set has no definitions.
+            // Each definition is converted on its own, so one that fails is logged and skipped,
+            // and the rest are still loaded.
+            foreach (AlertDefinitionTransform definitionXml in Definitions ?? new AlertDefinitionTransform[0])
             {
                 try
                 {
