@@ -147,9 +147,8 @@ namespace PELMEDEX.IceLib.Statistics
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash mixes in DisplayText although equality does not, so two equal types with
-            // different text can hash differently. A null DisplayText throws here.
-            return Id.GetHashCode() ^ DisplayText.GetHashCode();
+            // The hash uses Id only, matching equality.
+            return Id.GetHashCode();
         }
 
 
