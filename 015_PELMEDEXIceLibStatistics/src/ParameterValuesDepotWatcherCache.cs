@@ -53,7 +53,7 @@ namespace PELMEDEX.IceLib.Statistics
         }
 
         /// <summary>
-        /// Returns a read-only view over the live list, so later result changes show through it.
+        /// Returns a read-only copy of the current list, taken under the lock.
         /// Throws if the watcher has no query.
         /// </summary>
         internal ReadOnlyCollection<AssociatedParameterSetValue> GetWatchedResults(
@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Statistics
                 if (!_QueryCache.TryGetValue(watcher, out queryCache))
                     throw new InvalidOperationException(CommonResourceStrings.ObjectNotWatched());
 
-                return queryCache.MatchingValues.AsReadOnly();
+                return new List<AssociatedParameterSetValue>(queryCache.MatchingValues).AsReadOnly();
             }
         }
 
