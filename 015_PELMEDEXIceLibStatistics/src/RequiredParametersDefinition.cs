@@ -6,7 +6,7 @@ namespace PELMEDEX.IceLib.Statistics
 #pragma warning disable 1591
     /// <summary>
     /// An associated parameter set definition that also carries a suppression flag, which takes
-    /// part in equality and hashing.
+    /// part in equality.
     /// </summary>
     public class RequiredParametersDefinition : AssociatedParameterSetDefinition
 #pragma warning restore 1591
@@ -57,9 +57,8 @@ namespace PELMEDEX.IceLib.Statistics
 #pragma warning disable 1591
         public override int GetHashCode()
         {
-            // XOR with the flag's hash. Objects that are equal under the base-type branch can
-            // still get different hashes when the flag is true.
-            return base.GetHashCode() ^ _ShouldBeSuppressed.GetHashCode();
+            // The flag is left out so that objects equal under the base-type branch share a hash.
+            return base.GetHashCode();
         }
 #pragma warning restore 1591
     }
