@@ -297,11 +297,11 @@ namespace PELMEDEX.IceLib.Statistics
                     TraceTopics.Statistics.note("SimpleWatcherCacheStore.ChangedWatchedValues: no action required for change watched");
                 }
 
-                // partialKeysToFire is taken from keysToGrab, whose keys are created above. A key
-                // whose createFunc returned null has no value, and the indexer would throw.
+                // partialKeysToFire holds the added keys that already had a value. One that this
+                // call also removed may have been destroyed above, so only kept keys are read.
                 if (simulateUpdate != null && partialKeysToFire.Count > 0)
                 {
-                    var valuesToUpdate = (from key in partialKeysToFire select _WatchedValues[key]).ToList();
+                    var valuesToUpdate = (from key in partialKeysToFire where keysWillWatch.Contains(key) select _WatchedValues[key]).ToList();
                     if (valuesToUpdate.Count > 0)
                         simulateUpdate.Invoke(valuesToUpdate);
                 }
