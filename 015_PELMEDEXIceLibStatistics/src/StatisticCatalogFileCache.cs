@@ -377,6 +377,11 @@ namespace PELMEDEX.IceLib.Statistics
                         }
                         else
                         {
+                            if (_CachedCatalog.Exists(x => ((KeyedCachedCatalogCategory)x).Hash == statisticCategory.Key))
+                            {
+                                continue;
+                            }
+
                             catalog = ser.Deserialize(new StringReader(statisticCategory.Value)) as StatisticCatalogSchemaTransform;
                             if (catalog != null)
                             {
@@ -409,8 +414,7 @@ namespace PELMEDEX.IceLib.Statistics
                             }
 
                             // Only a category with no cached entry of the same id counts as added;
-                            // an incoming key already in the cache re-adds it without reporting a
-                            // change.
+                            // an incoming key already in the cache was skipped above.
                             if (string.IsNullOrEmpty(xml) && category == null)
                             {
                                 addedCategories.Add(catalog.Category.ConvertToCategory());
