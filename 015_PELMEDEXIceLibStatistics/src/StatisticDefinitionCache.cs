@@ -246,7 +246,7 @@ namespace PELMEDEX.IceLib.Statistics
                     {
                         _Definitions.Remove(definition.Id.Uri);
 
-                        // Parameter types are removed along with the definition, even if other
+                        // Parameter types are removed along with the definition, unless other
                         // cached definitions still use them.
                         foreach (var rpd in definition.RequiredParameters)
                         {
@@ -254,7 +254,8 @@ namespace PELMEDEX.IceLib.Statistics
                             {
                                 try
                                 {
-                                    if (_ParameterTypes.ContainsKey(parameterTypeId))
+                                    if (_ParameterTypes.ContainsKey(parameterTypeId) &&
+                                        !_Definitions.Values.Any(d => d.RequiredParameters.Any(r => r.Any(p => Comparer<ParameterTypeId>.Default.Compare(p, parameterTypeId) == 0))))
                                     {
                                         _ParameterTypes.Remove(parameterTypeId);
                                     }
