@@ -88,7 +88,7 @@ namespace PELMEDEX.IceLib.Statistics
                 if (_Ticking)
                 {
                     return DateTime.Now - _StartTickingTime 
-                        - (Definition != null ? Definition.ClockSkew : TimeSpan.Zero);                    
+                        + (Definition != null ? Definition.ClockSkew : TimeSpan.Zero);                    
                 }
                 else
                 {
