@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.Statistics
 		/// <returns>The string.</returns>
 		public static implicit operator string(StatisticIdentifier identifier)
 		{
-			return identifier.ToString();
+			return identifier.Uri;
 		}
 	}
 }
