@@ -133,7 +133,7 @@ namespace PELMEDEX.IceLib.Statistics
 		/// <returns>The hash.</returns>
 		public override int GetHashCode()
 		{
-			return InternalUriId.GetHashCode();
+			return StringComparer.CurrentCultureIgnoreCase.GetHashCode(InternalUriId);
 		}
 
 		/// <summary>
