@@ -17,7 +17,7 @@ namespace PELMEDEX.IceLib.Statistics
 																	{
                                                                         '<', '>', '"', '{', '}', '|', '\\', '^', '[', ']', '`', '#', '%'
 																	};
-		private static readonly char[] _Rfc2396ReservedCharacters = new[] { ';', '&', '=' };
+		private static readonly char[] _Rfc2396ReservedCharacters = new[] { ';', '&', '=', '+' };
 		private const char _ValueAmpSep = '&';
         private const char _ValueEqualsSep = '=';
         private const char _ValuePlusSep = '+';
