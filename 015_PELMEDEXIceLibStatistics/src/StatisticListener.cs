@@ -522,10 +522,10 @@ namespace PELMEDEX.IceLib.Statistics
 			public void StatisticUpdated(StatisticKey[] keysUpdated, StatisticValue[] valuesUpdated)
 			{
 				var eventArgs = new StatisticValueUpdatedEventArgs(keysUpdated, valuesUpdated);
-				// The event is raised with the proxy as sender, not the listener, so handlers that
-				// compare sender to their StatisticListener will not match. SafeRaiseAsync hands
+				// The event is raised with the owning listener as sender, not the proxy, so handlers
+				// can compare sender to their StatisticListener. SafeRaiseAsync hands
 				// the raise off rather than running handlers on the cache's notifying thread.
-				EventHelper.SafeRaiseAsync(_Parent.StatisticValueUpdated, this, eventArgs, TraceTopics.Statistics);
+				EventHelper.SafeRaiseAsync(_Parent.StatisticValueUpdated, _Parent, eventArgs, TraceTopics.Statistics);
 			}
 
 			private readonly StatisticListener _Parent;
