@@ -56,6 +56,7 @@ namespace PELMEDEX.IceLib.Statistics
                 // Cleared before the type is read so a reason from an earlier AlertError does not
                 // survive a later good or null value.
                 ErrorReason = StatisticErrorValueType.None;
+                IsError = false;
 
                 var receivedDataType = (StatType)reader.ReadInt32();
 
