@@ -228,7 +228,7 @@ namespace PELMEDEX.IceLib.Connection
                                     || (_CredentialsDictionary.TryGetValue(_DefaultCredentialsKey, out storedCredentials) == false))
                                 {
                                     if (((acceptedCreds & LoadFlags.OtherApplications) != LoadFlags.OtherApplications)
-                                        || (_CredentialsDictionary.TryGetValue(_DefaultCredentialsKey, out storedCredentials) == false))
+                                        || (TryGetOtherApplicationCredentials(applicationName, out storedCredentials) == false))
                                     {
                                         storedCredentials = null;
                                     }
@@ -265,6 +265,21 @@ namespace PELMEDEX.IceLib.Connection
             }
 
             return storedCredentials;
+        }
+
+        private static bool TryGetOtherApplicationCredentials(string applicationName, out StoredCredentials storedCredentials)
+        {
+            foreach (var kvp in _CredentialsDictionary)
+            {
+                if (kvp.Key != applicationName)
+                {
+                    storedCredentials = kvp.Value;
+                    return true;
+                }
+            }
+
+            storedCredentials = null;
+            return false;
         }
 
         #endregion
