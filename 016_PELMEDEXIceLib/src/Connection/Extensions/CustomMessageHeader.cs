@@ -77,9 +77,14 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		/// Returns the hash code of the custom message header object.
 		public override int GetHashCode()
 		{
-			// The hash is based on reference identity, while Equals compares by value, so equal
-			// headers can hash differently and hashed collections may fail to match them.
-			return base.GetHashCode();
+			// The hash is based on the same values as Equals, with ids hashed without regard to case.
+			unchecked
+			{
+				int hash = _Type.GetHashCode();
+				hash = (hash * 397) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(_ObjectId);
+				hash = (hash * 397) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(_EventId);
+				return hash;
+			}
 		}
 
 		internal CustomMessageHeader ToMessageType(CustomMessageType type)
