@@ -808,8 +808,8 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     // arrays.
                     Guard.ArgumentCollectionNotEmptyAndMembersNotNull(messageTypes, "messageTypes");
 
-                    // This takes the same SetWatcher path as StartWatching.
-                    WatchImpl(true, new List<CustomMessageHeader>(messageTypes));
+                    // This takes the same UpdateWatcher path as the two-array overload, with nothing removed.
+                    ChangeWatchImpl(new List<CustomMessageHeader>(messageTypes), new List<CustomMessageHeader>());
                 }
                 catch (Exception ex)
                 {
@@ -841,11 +841,10 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 {
                     Guard.ArgumentCollectionNotEmptyAndMembersNotNull(messageTypes, "messageTypes");
 
-                    // startWatch true routes this through the same start path as
-                    // StartWatchingAsync.
-                    asyncState = new AsyncCustomNotificationState(messageTypes, true, taskId, completedCallback,
-                        userState);
-                    _AsyncTaskTracker.PerformTask(asyncState, WatchingAsyncPerformTask, WatchingAsyncCompleted);
+                    // This takes the same UpdateWatcher path as the two-array overload, with nothing removed.
+                    asyncState = new AsyncCustomNotificationState(messageTypes, new CustomMessageHeader[0], taskId,
+                        completedCallback, userState);
+                    _AsyncTaskTracker.PerformTask(asyncState, ChangeWatchingAsyncPerformTask, WatchingAsyncCompleted);
                 }
                 catch (Exception ex)
                 {
@@ -980,7 +979,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             public readonly EventHandler<AsyncCompletedEventArgs> _AsyncCompletedCallback;
 
             /// <summary>
-            /// This defaults to true. Only the two CustomRequest constructors set it to false.
+            /// This defaults to true. Only the CustomRequest constructor with a send-completed callback sets it to false.
             /// </summary>
             public readonly bool _NoResponse =true;
 
@@ -1016,7 +1015,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             public AsyncCustomNotificationState(CustomRequest request, long taskId,
                 EventHandler<AsyncCompletedEventArgs> completedCallback, object userState) : base(taskId, userState)
             {
-                _NoResponse = false;
+                _NoResponse = true;
                 _ServerWaits = false;
                 _InputRequest = request;
                 _AsyncCompletedCallback = completedCallback;
