@@ -182,11 +182,11 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         {
             TraceTopics.Session.note("Invoked. InstanceId='{}'", _InstanceId);
 
-            // A count of exactly one marks the first watcher arriving, which is the moment to
-            // attach the message handler.
-            if (!stop && _ManagedWatchers.Count == 1)
+            // Any non-stop watch makes sure the message handler is attached; registering is
+            // idempotent.
+            if (!stop)
             {
-                // There's at least 1 watch and there were previously no watches. Register for notifications
+                // There's at least 1 watch. Register for notifications
                 RegisterForNotifications();
             }
 
@@ -262,10 +262,19 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     return;
                 }
 
+                List<CustomMessageHeader> previousHeaders = _WatchedHeaders;
                 _WatchedHeaders = uniqueHeaders;
-                // _WatchedHeaders is replaced before sending, so if the send throws, the next
-                // reconcile sees no difference and will not resend.
-                SendWatchMessage((_WatchedHeaders.Count == 0), isStopWatchingCall);
+                // _WatchedHeaders is replaced before sending and restored if the send throws, so
+                // the next reconcile sees the difference and resends.
+                try
+                {
+                    SendWatchMessage((_WatchedHeaders.Count == 0), isStopWatchingCall);
+                }
+                catch
+                {
+                    _WatchedHeaders = previousHeaders;
+                    throw;
+                }
             }
         }
 
