@@ -611,9 +611,9 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     Guard.ArgumentNotNullOrEmptyString(key, "key");
                     Guard.ArgumentNotNull(value, "value");
 
-                    // This overload always passes true for the extra flag, whatever the legacy
-                    // mode.
-                    ProfileItem profileItem = new ProfileItem(CustomProfileCache.NormalizeNamespacePath(namespacePath), key, value, true);
+                    // The string overload passes an extra flag that is true only when the profile
+                    // is not in legacy mode.
+                    ProfileItem profileItem = new ProfileItem(CustomProfileCache.NormalizeNamespacePath(namespacePath), key, value, !this.IsInLegacyMode);
 
                     AsyncCustomProfileState asyncState = new AsyncCustomProfileState(profileItem, taskId, completedCallback, userState);
 
