@@ -253,7 +253,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         {
                             var truncatedNamespace = proItem.Value.Key.Substring(0, lastIndexOfDelim);
                             var truncatedKey = proItem.Value.Key.Substring(lastIndexOfDelim + 1);
-                            truncatedNamespace = normalizedRootNamespace + NamespaceDelimiter + truncatedNamespace;
+                            truncatedNamespace = NormalizeNamespacePath(normalizedRootNamespace + NamespaceDelimiter + truncatedNamespace);
 
                             if (!CachedItems.ContainsKey(truncatedNamespace))
                                 CachedItems[truncatedNamespace] = new Dictionary<string, ProfileItem>();
@@ -510,7 +510,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // Only a Down state clears the cache. The pending edit and delete lists are kept.
             if (e.State != ConnectionState.Down) return;
 
-            lock (CachedItems)
+            lock (SyncRoot)
                 CachedItems.Clear();
         }
 
