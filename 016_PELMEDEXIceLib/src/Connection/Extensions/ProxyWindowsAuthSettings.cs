@@ -127,7 +127,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             {
                 // With no explicit type, a stored name that starts with "nt:" is taken as a
                 // Windows user, because SetParameters adds that prefix for Windows users.
-                TargetUserType = (TargetUserName.StartsWith(_WindowsUserPrefix)) ? ProxyTargetUserType.WindowsUser : ProxyTargetUserType.ICUser;
+                TargetUserType = (_TargetUserName.StartsWith(_WindowsUserPrefix)) ? ProxyTargetUserType.WindowsUser : ProxyTargetUserType.ICUser;
             }
             else
             {
