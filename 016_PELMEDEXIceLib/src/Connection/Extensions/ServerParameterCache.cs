@@ -492,9 +492,12 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             lock (_ManagedWatchers)
             {
                 // A snapshot is taken so callbacks run without the lock and may add or remove
-                // watchers while the loop goes on. The name lists themselves are shared, not
-                // copied.
-                targetWatchers = new Dictionary<IceLib.Connection.Extensions.ServerParameters, List<string>>(_ManagedWatchers);
+                // watchers while the loop goes on. The name lists are copied as well.
+                targetWatchers = new Dictionary<IceLib.Connection.Extensions.ServerParameters, List<string>>();
+                foreach (KeyValuePair<IceLib.Connection.Extensions.ServerParameters, List<string>> pair in _ManagedWatchers)
+                {
+                    targetWatchers.Add(pair.Key, new List<string>(pair.Value));
+                }
             }
 
             foreach (IceLib.Connection.Extensions.ServerParameters watcher in targetWatchers.Keys)
@@ -527,8 +530,9 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         public List<ServerParameter> GetCachedServerParameters(IceLib.Connection.Extensions.ServerParameters watcher)
         {
             List<string> targetParams;
-            // This takes only the _Params lock while reading _ManagedWatchers. Names a watcher
+            // This takes the _ManagedWatchers lock, then the _Params lock. Names a watcher
             // wants but the cache lacks are left out silently.
+            lock (_ManagedWatchers)
             lock (_Params)
             {
                 if (_ManagedWatchers.TryGetValue(watcher, out targetParams))
