@@ -588,8 +588,8 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         #endregion
 
         /// <summary>
-        /// This reads _WatchedObjects under the _Watchers lock only. Ids with no cached list
-        /// contribute nothing.
+        /// This reads _WatchedObjects under its own lock, taken inside the _Watchers lock. Ids
+        /// with no cached list contribute nothing.
         /// </summary>
         public ReadOnlyCollection<SessionWatchSettings> GetWatchedObjects(SessionWatch watcher)
         {
@@ -603,12 +603,15 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     throw new InvalidOperationException(CommonResourceStrings.ObjectNotWatched());
                 }
 
-                foreach (string objName in watchedObjects.Names)
+                lock (_WatchedObjects)
                 {
-                    List<SessionWatchSettings> thisSettings;
-                    if (_WatchedObjects.TryGetValue(objName, out thisSettings))
+                    foreach (string objName in watchedObjects.Names)
                     {
-                        sessionWatchSettings.AddRange(thisSettings);
+                        List<SessionWatchSettings> thisSettings;
+                        if (_WatchedObjects.TryGetValue(objName, out thisSettings))
+                        {
+                            sessionWatchSettings.AddRange(thisSettings);
+                        }
                     }
                 }
             }
