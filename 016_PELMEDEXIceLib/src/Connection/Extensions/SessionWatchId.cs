@@ -108,9 +108,8 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		/// </returns>
 		public override int GetHashCode()
 		{
-			// The hash is per instance, so ids that Equals calls equal can still hash differently
-			// in a dictionary or set.
-			return base.GetHashCode();
+			// The hash follows the same case-insensitive string form that Equals compares.
+			return System.StringComparer.CurrentCultureIgnoreCase.GetHashCode(ToString());
 		}
 	}
 }
