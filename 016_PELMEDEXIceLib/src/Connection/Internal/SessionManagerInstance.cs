@@ -174,8 +174,11 @@ namespace PELMEDEX.IceLib.Connection.Internal
 			if (_SwitchType != other._SwitchType)
 				return false;
 
-			// Throws NullReferenceException when either side has no QualifiedNames.
-			if (_QualifiedNames.Count != other._QualifiedNames.Count)
+			// Instances where only one side has QualifiedNames are not equal.
+			if ((_QualifiedNames == null) != (other._QualifiedNames == null))
+				return false;
+
+			if (_QualifiedNames != null && _QualifiedNames.Count != other._QualifiedNames.Count)
 				return false;
 
 			if (_AdditionalProperties.Count != other._AdditionalProperties.Count)
@@ -183,7 +186,7 @@ namespace PELMEDEX.IceLib.Connection.Internal
 
 			// Equal counts plus containment treat the lists as sets. Duplicates can make two lists
 			// with different contents compare equal, for example {a, a, b} and {a, b, b}.
-			foreach (string qualifiedName in _QualifiedNames)
+			foreach (string qualifiedName in _QualifiedNames ?? new List<string>())
 			{
 				if (!other._QualifiedNames.Contains(qualifiedName))
 					return false;
