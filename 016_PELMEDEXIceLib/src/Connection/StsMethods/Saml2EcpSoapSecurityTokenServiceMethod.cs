@@ -206,7 +206,7 @@ namespace PELMEDEX.IceLib.Connection.StsMethods
 
             using (var spResponseReader = new StringReader(spResponseString))
             {
-                var readerSettings = new XmlReaderSettings { ProhibitDtd = false, XmlResolver = null };
+                var readerSettings = new XmlReaderSettings { ProhibitDtd = true, XmlResolver = null };
                 using (var spParser = XmlReader.Create(spResponseReader, readerSettings))
                 {
                     using (var authnWriter = CreateXmlWriter(authnRequestXml))
