@@ -388,6 +388,10 @@ namespace PELMEDEX.IceLib.Connection.StsMethods
 					? "HTTP attempt {} of {} failed with a retry status code, '{}'. Retrying..."
 					: "HTTP attempt {} of {} failed with a retry status code, '{}'. Not Retrying.";
 				TraceTopics.Session.note(shouldRetryNote, i, attempts, statusCode);
+				if (i < attempts)
+				{
+					result.Close();
+				}
 			}
 			return result;
 		}
