@@ -324,7 +324,7 @@ namespace PELMEDEX.IceLib
                             xmlTextWriter.WriteAttributeString(_CacheAttributeName, element.Key.ToLower());
                             // Written in local time with the same format that GetCurrentEntries
                             // parses with AssumeLocal.
-                            xmlTextWriter.WriteAttributeString(_LastCleanupAttributeName, element.LastCleanup.ToString(_DateTimeFormat));
+                            xmlTextWriter.WriteAttributeString(_LastCleanupAttributeName, element.LastCleanup.ToString(_DateTimeFormat, CultureInfo.InvariantCulture));
                             xmlTextWriter.WriteEndElement();
                         }
 
