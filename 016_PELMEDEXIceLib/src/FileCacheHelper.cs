@@ -211,7 +211,7 @@ namespace PELMEDEX.IceLib
             // Two different names can then map to the same folder. A null value throws on Replace.
             string safeFolderValue = value;
 
-            foreach (char invalidChar in Path.GetInvalidPathChars())
+            foreach (char invalidChar in Path.GetInvalidFileNameChars())
             {
                 safeFolderValue = safeFolderValue.Replace(invalidChar.ToString(), string.Empty);
             }
