@@ -363,7 +363,7 @@ namespace PELMEDEX.IceLib
               }
 
               // The read chain is asynchronous. WaitForCompletion blocks until ReadCallback
-              // signals, which happens only on the zero-byte end-of-stream read.
+              // signals, which happens on the zero-byte end-of-stream read or after a read error.
               callback.DoAsyncRead();
               callback.WaitState.WaitForCompletion();
             }
@@ -895,8 +895,8 @@ namespace PELMEDEX.IceLib
       }
 
       /// <summary>
-      /// Runs on an I/O thread and keeps reading until EndRead returns 0. An exception here is only
-      /// logged, and then SignalCompletion is never called.
+      /// Runs on an I/O thread and keeps reading until EndRead returns 0. An exception here is
+      /// logged, marks the transfer as failed and signals completion.
       /// </summary>
       private static void ReadCallback(IAsyncResult result)
       {
@@ -968,6 +968,17 @@ namespace PELMEDEX.IceLib
         catch (Exception e)
         {
           TraceTopics.Session.exception(e,"Failed to read the file '{}'", transferCallback.FileName);
+          transferCallback.ErrorEncountered = true;
+          try
+          {
+            transferCallback.ResponseStream.Close();
+            transferCallback.Response.Close();
+          }
+          catch (Exception e3)
+          {
+            TraceTopics.Session.exception(e3, "Failed to close the response for '{}'", transferCallback.FileName);
+          }
+          transferCallback.WaitState.SignalCompletion();
         }
       }
 
