@@ -125,7 +125,7 @@ namespace PELMEDEX.IceLib.Internal
             // When the operation did not complete synchronously, this reads the intermediate
             // result directly without waiting for it to be assigned, so it is null until the
             // setter below has run.
-            get { return CompletedSynchronously || _IntermediateResult.IsCompleted; }
+            get { return CompletedSynchronously || (_IntermediateResult != null && _IntermediateResult.IsCompleted); }
         }
 
         /// <summary>
