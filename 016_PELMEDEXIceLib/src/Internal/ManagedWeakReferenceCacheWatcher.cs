@@ -114,7 +114,6 @@ namespace PELMEDEX.IceLib.Internal
 				catch (Exception ex)
 				{
 					TraceTopics.Session.exception(ex);
-					throw;
 				}
 			}
 		}
