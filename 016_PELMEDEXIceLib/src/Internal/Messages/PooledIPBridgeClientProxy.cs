@@ -41,6 +41,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         {
             // EndSend hands back the reply message; its payload is read into a fresh TResponse.
             PELMEDEX.ThinBridge.Message msg = this.EndSend(asyncResult);
+            msg.Instructions = ParentSession.Instructions;
             TResponse response = new TResponse();
             response.ReadFrom(ParentSession, msg.Payload.Reader);
             return response;
