@@ -298,8 +298,8 @@ namespace PELMEDEX.IceLib.Tracker
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
                 // Reset runs on every exit path, since the defaults applied at the top change
-                // shared scope state. It is not reached when CheckSuccessCodeAndThrowIfError
-                // throws, so that path leaves the scope unchanged.
+                // shared scope state. The success-code path resets before
+                // CheckSuccessCodeAndThrowIfError, since that call may throw.
                 TransactionClient.TransactionSettingsTransactionScope.Reset();
             }
             else
