@@ -1,6 +1,7 @@
 using System.Linq;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Data.TransactionBuilder;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.Tracker;
 using PELMEDEX.Tests.Session;
@@ -42,7 +43,10 @@ namespace PELMEDEX.Tests.Part013
                     Assert.Single(new TrackerUser(bob).GetInteractionDetails("INTX1", "INDJOHN").AnnotationViews);
                 }
                 tracker.DeleteAnnotation(noteId);
+                // A refused delete still resets the per-call settings.
+                tracker.TransactionClient.TransactionSettingsTransactionScope.RowLimit = 5;
                 Assert.Throws<IceLibException>(() => tracker.DeleteAnnotation(noteId));
+                Assert.Equal(TransactionSettingDefaults.RowLimit, tracker.TransactionClient.TransactionSettingsTransactionScope.RowLimit);
 
                 tracker.UpdateApplicationIncidentId("INTX1", "INC-7");
                 Assert.Equal("INC-7", tracker.GetInteractionDetails("INTX1", "INDJOHN").InteractionSegment.ApplicationIncidentId);
