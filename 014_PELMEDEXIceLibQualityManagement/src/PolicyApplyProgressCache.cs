@@ -62,18 +62,28 @@ namespace PELMEDEX.IceLib.QualityManagement
                     // the one subscription and the states already held.
                     if (m_watchers.Count == 1)
                     {
-                        //create request
-                        PELMEDEX.ThinBridge.Message requestMessage =
-                            m_session.CreateMessage(843);
-                        PolicyProgressStartWatchRequest request =
-                            new PolicyProgressStartWatchRequest();
-                        request.serialize(requestMessage.Payload.Writer);
+                        PolicyProgressStartWatchResponse response;
+                        try
+                        {
+                            //create request
+                            PELMEDEX.ThinBridge.Message requestMessage =
+                                m_session.CreateMessage(843);
+                            PolicyProgressStartWatchRequest request =
+                                new PolicyProgressStartWatchRequest();
+                            request.serialize(requestMessage.Payload.Writer);
 
-                        //get response
-                        PELMEDEX.ThinBridge.Message responseMessage =
-                            m_session.SendMessage(requestMessage);
-                        PolicyProgressStartWatchResponse response =
-                            new PolicyProgressStartWatchResponse(responseMessage.Payload.Reader);
+                            //get response
+                            PELMEDEX.ThinBridge.Message responseMessage =
+                                m_session.SendMessage(requestMessage);
+                            response =
+                                new PolicyProgressStartWatchResponse(responseMessage.Payload.Reader);
+                        }
+                        catch
+                        {
+                            //take the watcher back out so a later watcher sends the request again
+                            m_watchers.Remove(progress);
+                            throw;
+                        }
 
                         //record states while we prepare to start watching for events
                         m_states.Clear();
