@@ -38,13 +38,15 @@ namespace PELMEDEX.Tests.Part015
                 bobMine.MemoAdded += (sender, e) => { lock (added) added.Add(e.Memo); };
                 bobMine.MemoDeleted += (sender, e) => { lock (deleted) deleted.Add(e.Memo); };
                 bobMine.StartWatching();
-                Assert.Empty(bobMine.GetMemos());
+                var before = bobMine.GetMemos();
+                Assert.Empty(before);
 
                 var memo = Memo.CreateMemo(alice, "Lunch is on me.", "Lunch", string.Empty, false, null, false, DateTime.Now.AddDays(1), string.Empty);
                 aliceMine.CommitMemo(new[] { "bob" }, new string[0], memo);
                 Assert.True(StandInFixture.WaitFor(() => { lock (added) return added.Count == 1; }));
                 Assert.Equal("alice", added[0].SenderId);
                 Assert.Equal("Lunch is on me.", bobMine.GetMemos().Single().MessageText);
+                Assert.Empty(before);
                 Assert.Single(aliceMine.GetMemos());
 
                 aliceMine.DeleteMemo(memo.MessageId);
