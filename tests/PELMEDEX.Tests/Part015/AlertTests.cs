@@ -41,6 +41,7 @@ namespace PELMEDEX.Tests.Part015
                 daves.StartWatching(AlertSetCategories.OwnerDefault | AlertSetCategories.Owned, AllProperties);
                 var daveDefault = daves.GetWatchedOwnerDefaultAlertSet();
                 Assert.Equal("dave-default", daveDefault.Id);
+                Assert.Throws<InvalidOperationException>(() => daves.TransferOwnershipAsync("bob", daveDefault, null, null));
                 daves.ChangeWatch(AlertSetCategories.Shared, AllProperties);
                 Assert.Equal("queue-alerts", daves.GetWatchedAlertSets().Single().Id);
                 daves.StopWatching();
