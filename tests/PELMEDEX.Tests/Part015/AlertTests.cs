@@ -148,7 +148,7 @@ namespace PELMEDEX.Tests.Part015
 
                 var listener = new AlertListener(StatisticsManager.GetInstance(alice));
                 var received = new List<AlertNotification>();
-                listener.AlertReceived += (sender, e) => { lock (received) received.AddRange(e.AlertNotifications); };
+                listener.AlertReceived += (sender, e) => { lock (received) if (sender == listener) received.AddRange(e.AlertNotifications); };
                 listener.StartWatching(new[] { new AlertFilterKey(queue, AlertActionTargets.ClientMemo) }, AlertListenerFilter.Severity | AlertListenerFilter.Condition);
 
                 // A second call waiting in Support's queue trips the rule (more than one), its hang-up clears it.
