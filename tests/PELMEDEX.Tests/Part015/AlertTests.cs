@@ -184,8 +184,10 @@ namespace PELMEDEX.Tests.Part015
                 var original = owned.GetAlertSet("queue-alerts");
                 var changed = new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, original);
                 changed.AlertDefinitions.Single().AlertRules.Single().AlertSeverity = AlertSeverity.Critical;
+                changed.AlertDefinitions.Single().AlertRules.Single().AddAlertAction(new CustomHandlerAlertAction());
                 owned.UpdateAlertSet(changed);
                 Assert.True(StandInFixture.WaitFor(() => { lock (changes) return changes.Any(c => c.Rule.AlertSeverity == AlertSeverity.Critical); }));
+                lock (changes) Assert.All(changes, c => Assert.All(c.Rule.AlertActions, a => Assert.Same(c.Rule, a.AlertRule)));
 
                 owned.UpdateAlertSet(new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, original));
                 listener.StopWatching();
