@@ -41,11 +41,11 @@ namespace PELMEDEX.IceLib.Statistics
 
         /// <summary>
         /// Time elapsed since the stored moment, corrected by the definition's clock skew. For
-        /// example, a stamp of 10:00:00 with a 5 s skew, read at 10:01:00, gives 55 s.
+        /// example, a stamp of 10:00:00 with a 5 s skew, read at 10:01:00, gives 65 s.
         /// </summary>
         public TimeSpan Value
         {
-            get { return DateTime.Now - _Value - (Definition != null ? Definition.ClockSkew : TimeSpan.Zero); }
+            get { return DateTime.Now - _Value + (Definition != null ? Definition.ClockSkew : TimeSpan.Zero); }
         }
 
         internal override void SetValue(string text)
