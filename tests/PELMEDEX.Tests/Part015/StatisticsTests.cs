@@ -104,6 +104,8 @@ namespace PELMEDEX.Tests.Part015
                 Assert.True(StandInFixture.WaitFor(() => !listener[running].IsNull));
                 Assert.Equal("True", listener[running].GetDisplayString());
                 Assert.False(listener.IsWatching(longest));
+                listener.ChangeWatchedKeys(new[] { running }, new[] { running }, false); // added and removed at once: not watched
+                Assert.False(listener.IsWatching(running));
 
                 // A call to Support waits in its queue until it hangs up.
                 var call = InteractionsManager.GetInstance(session).MakeCall(new CallInteractionParameters("Workgroup Queue:Support", CallMadeStage.Completed));
