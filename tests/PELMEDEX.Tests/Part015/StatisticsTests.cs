@@ -89,7 +89,8 @@ namespace PELMEDEX.Tests.Part015
             {
                 var listener = new StatisticListener(StatisticsManager.GetInstance(session));
                 var updates = new List<StatisticValue>();
-                listener.StatisticValueUpdated += (sender, e) => { lock (updates) updates.AddRange(e.StatisticValues); };
+                object updateSender = null;
+                listener.StatisticValueUpdated += (sender, e) => { lock (updates) { updateSender = sender; updates.AddRange(e.StatisticValues); } };
                 var waiting = Key("standin.queue:InteractionsWaiting?standin.Workgroup=Support");
                 var longest = Key("standin.queue:LongestWait?standin.Workgroup=Support");
                 var running = Key("standin.system:Running");
@@ -111,6 +112,7 @@ namespace PELMEDEX.Tests.Part015
                 var call = InteractionsManager.GetInstance(session).MakeCall(new CallInteractionParameters("Workgroup Queue:Support", CallMadeStage.Completed));
                 Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 2); }));
                 Assert.Equal("2", listener[waiting].GetDisplayString());
+                lock (updates) Assert.Same(listener, updateSender);
                 call.Disconnect();
                 Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 1); }));
 
