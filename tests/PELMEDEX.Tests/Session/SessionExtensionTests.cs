@@ -52,6 +52,9 @@ namespace PELMEDEX.Tests.Session
 
                 profile.SetProfileItem("/common/colours", "background", "blue");
                 profile.SetProfileItem("/common/colours", "size", 12);
+                bool setAsync = false;
+                profile.SetProfileItemAsync("/common/colours", "border", "red", (s, e) => setAsync = e.Error == null, null);
+                Assert.True(StandInFixture.WaitFor(() => setAsync));
                 profile.FlushChanges();
             }
             using (var session = _Fixture.Connect("alice", "alice-secret"))
@@ -60,6 +63,7 @@ namespace PELMEDEX.Tests.Session
                 var items = profile.GetNamespaceContents("/common/colours");
                 Assert.Equal("blue", items["background"].Value);
                 Assert.Equal(12, items["size"].Value);
+                Assert.Equal("red", items["border"].Value);
 
                 profile.RemoveProfileItem("/common/colours", "background");
                 profile.FlushChanges();
