@@ -106,6 +106,8 @@ namespace PELMEDEX.Tests.Session
                 // A server request carries strings only; the stand-in passes it on as a server notification.
                 var notice = new CustomMessageHeader(CustomMessageType.ServerNotification, "standin", "notice");
                 handler.ChangeWatchedNotifications(new[] { notice }, new CustomMessageHeader[0]);
+                handler.ChangeWatchedNotifications(new[] { notice });
+                Assert.True(handler.IsWatching(header));
                 var serverRequest = new CustomRequest(notice);
                 serverRequest.Write(new[] { "one", "two" });
                 Assert.Throws<InvalidOperationException>(() => serverRequest.Write("typed values are refused"));
