@@ -114,6 +114,9 @@ namespace PELMEDEX.Tests.Session
                 asker.SendServerRequestNoResponse(serverRequest);
                 Assert.True(StandInFixture.WaitFor(() => { lock (received) return received.Count == 2; }));
                 Assert.Equal(new[] { "one", "two" }, received[1].ReadStrings());
+                bool sent = false;
+                asker.SendServerRequestNoResponseAsync(serverRequest, (s, e) => sent = e.Error == null, null);
+                Assert.True(StandInFixture.WaitFor(() => sent));
                 handler.StopWatching();
             }
         }
