@@ -82,6 +82,7 @@ namespace PELMEDEX.Tests.Session
             {
                 var header = new CustomMessageHeader(CustomMessageType.ApplicationRequest, "standin", "ping");
                 var received = new List<CustomMessage>();
+                new CustomNotification(receiver).ChangeWatchedNotifications(new CustomMessageHeader[0], new CustomMessageHeader[0]);
                 var handler = new CustomNotification(receiver);
                 handler.CustomNotificationReceived += (s, e) => { lock (received) received.Add(e.Message); };
                 handler.StartWatching(new[] { header });
