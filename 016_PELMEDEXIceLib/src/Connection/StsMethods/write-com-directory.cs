@@ -613,7 +613,7 @@ namespace PELMEDEX.IceLib.Internal
         {
             try
             {
-                return timeStamp.ToUniversalTime().ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss.f");
+                return timeStamp.ToUniversalTime().ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss.f", CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {
