@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
@@ -49,6 +50,10 @@ namespace PELMEDEX.Tests.Session
                     transfer.DownloadFileToStream(new FileTransferSettings { FilePath = where.ServerUrl, IgnoreETagCheck = true }, copy);
                     Assert.Equal("uploaded over http", Encoding.UTF8.GetString(copy.ToArray()));
                 }
+                // A destination that can't take the file (full): the download fails instead of waiting forever.
+                var full = Task.Run(() => transfer.DownloadFileToStream(new FileTransferSettings { FilePath = where.ServerUrl, IgnoreETagCheck = true }, new MemoryStream(new byte[4])));
+                Assert.True(full.Wait(30000));
+                Assert.Null(full.Result.DownloadStream);
                 Assert.ThrowsAny<IceLibException>(() => transfer.GetDownloadFilePath("missing.txt", ServerFileType.Email, true));
             }
         }
