@@ -102,6 +102,9 @@ namespace PELMEDEX.Tests.Session
 
             var stored = CommonCredentials.GetCredentials("PELMEDEX.Tests");
             Assert.True(stored.HasPersistedPassword);
+            // Another application's credentials are not the default ones (here the asking application's own).
+            CommonCredentials.SetCredentials(new StoredCredentials("PELMEDEX.Tests.Other", settings, host, new ICAuthSettings("alice", "alice-secret"), new StationlessSettings(), true), true);
+            Assert.NotEqual("PELMEDEX.Tests.Other", CommonCredentials.GetCredentials("PELMEDEX.Tests.Other", LoadFlags.OtherApplications, LoadPreference.Application).ApplicationName);
             using (var session = new IceLib.Connection.Session())
             {
                 session.Connect(stored.SessionSettings, stored.HostSettings, stored.AuthSettings, stored.StationSettings);
