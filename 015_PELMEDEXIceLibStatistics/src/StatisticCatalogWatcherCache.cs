@@ -122,6 +122,7 @@ namespace PELMEDEX.IceLib.Statistics
                     catch (Exception exception)
                     {
                         TraceTopics.Statistics.exception(exception, "While loading catalog");
+                        _Cache.StopWatching(watcher);
                         throw;
                     }
                 }
