@@ -246,10 +246,6 @@ namespace PELMEDEX.IceLib.Configuration
                         {
                             currentResultObject = new Collection<string>();
                             valuesByKey[resultKey] = currentResultObject;
-                        }
-
-                        if (!results.ContainsKey(resultKey))
-                        {
                             results[resultKey] = new ExecuteFunctionResult()
                                                      {Values = currentResultObject, Attributes = new Dictionary<string, string>()};
                         }
