@@ -500,12 +500,9 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 								else
 									_CustomDataCache.Add(reportCustomData.Id, reportCustomData);
 							}
-						}
 
-						// A snapshot copy: later cache changes do not alter a collection already
-						// handed to a caller.
-						lock (reportCustomDataLock)
-						{
+							// A snapshot copy: later cache changes do not alter a collection already
+							// handed to a caller.
 							var returnValue = new ReadOnlyCollection<ReportCustomData>(_CustomDataCache.Values.ToList());
 							return returnValue;
 						}
