@@ -703,7 +703,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private bool _ParameterCacheLoaded;
 
         /// <summary>
-        /// Returns all parameters, from the cache when it has entries, otherwise from the get
+        /// Returns all parameters, from the cache once it has been loaded, otherwise from the get
         /// procedure. refreshCache forces a database read.
         /// </summary>
         private ReadOnlyCollection<ReportParameter> GetReportParametersImpl(bool refreshCache)
