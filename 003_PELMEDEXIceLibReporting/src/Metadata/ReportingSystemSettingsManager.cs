@@ -172,8 +172,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         }
 
                         // dataCacheSync is a new local object on every call, so this lock never
-                        // excludes another caller. Concurrent reads can each rebuild and assign
-                        // the cache.
+                        // excludes another caller; the Monitor on _TransactionClient taken above
+                        // is what keeps reads and updates from rebuilding the cache at once.
                         lock (dataCacheSync)
                         {
                             // Column names are lowercased in place so the field constants in
