@@ -277,18 +277,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // Guard check
                     Guard.ArgumentNotNull(callParameters, "callParameters");
 
-                    var callInteraction = MakeCallbackCallImpl(callParameters);
-                    // Older servers lacking CallbackImprovements version 1 do not record the link
-                    // themselves, so the client writes the new call's id onto this callback. This
-                    // is skipped when no call was returned.
-                    if (callInteraction != null && !InteractionsManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.CallbackImprovements, 1))
-                    {
-                        /* Setting this attribute that represents the id of an associated call to another callback (call) that has just completed with or
-                         without success, for servers that do not support this attribute themselves.
-                         */
-                        SetStringAttribute(AttributeKey.CallbackAssociatedCallId.Name, callInteraction.InteractionId.WireId.ToString());
-                    }
-                    return callInteraction;
+                    return MakeCallbackCallImpl(callParameters);
                 }
                 catch (Exception exc)
                 {
@@ -355,10 +344,6 @@ namespace PELMEDEX.IceLib.Interactions
                     // The result is stored on the state so the completion step, running
                     // separately, can hand it to the caller.
                     asyncState._InteractionReturn = this.MakeCallbackCallImpl(asyncState._CallInteractionParameters);
-                    if (asyncState._InteractionReturn != null && !InteractionsManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.CallbackImprovements, 1))
-                    {
-                        SetStringAttribute(AttributeKey.CallbackAssociatedCallId.Name, asyncState._InteractionReturn.InteractionId.WireId.ToString());
-                    }
                 }
                 catch (Exception exc)
                 {
@@ -387,6 +372,16 @@ namespace PELMEDEX.IceLib.Interactions
             // instead of placing an unrelated call.
             callParameters.CallbackInteractionId = InteractionId;
             var interaction=InteractionsManager.MakeCall(callParameters);
+            // Older servers lacking CallbackImprovements version 1 do not record the link
+            // themselves, so the client writes the new call's id onto this callback. This
+            // is skipped when no call was returned. The sync and async paths both end here.
+            if (interaction != null && !InteractionsManager.Session.FeatureVersionSettings.SupportsFeatureVersion(InternalSupportedServerFeature.CallbackImprovements, 1))
+            {
+                /* Setting this attribute that represents the id of an associated call to another callback (call) that has just completed with or
+                 without success, for servers that do not support this attribute themselves.
+                 */
+                SetStringAttribute(AttributeKey.CallbackAssociatedCallId.Name, interaction.InteractionId.WireId.ToString());
+            }
             return interaction;
         }
 
