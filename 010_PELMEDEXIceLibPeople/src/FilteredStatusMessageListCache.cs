@@ -958,9 +958,8 @@ namespace PELMEDEX.IceLib.People
                     var reader = message.Payload.Reader;
 
                     string changedUserId = reader.ReadString();
-                    // The id count comes from the server unchecked and sizes the array directly.
+                    // The id count comes from the server unchecked.
                     uint len = reader.ReadUInt32();
-                    var listOfIdsToDispatch = new StatusMessageDetails[len];
                     var objectNamesToDispatch = new List<string>();
                     var objectNamesToStatusChanges = new Dictionary<string, ReadOnlyCollection<StatusMessageDetails>>(StringComparer.CurrentCultureIgnoreCase);
                     var visiblePresenceDetailsList = new Collection<StatusMessageDetails>();
@@ -972,7 +971,6 @@ namespace PELMEDEX.IceLib.People
                         // sent to watchers.
                         if (details != null)
                         {
-                            listOfIdsToDispatch[i] = details;
                             objectNamesToDispatch.Add(changedUserId);
                             visiblePresenceDetailsList.Add(details);
                         }
