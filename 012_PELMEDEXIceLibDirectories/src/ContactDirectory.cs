@@ -60,7 +60,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns></returns>
 		public override string ToString()
 		{
-			// Assumes _Metadata is set. An instance whose metadata was never assigned throws here.
+			// _Metadata is set by every constructor.
 			return string.Format("CD:Cat={0},Id={1},Name={2},Mode={3}",
 				_Metadata.Category, _Metadata.Id, _Metadata.DisplayName, _ViewMode.ToString());
 		}
