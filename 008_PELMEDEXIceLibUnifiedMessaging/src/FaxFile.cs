@@ -933,7 +933,6 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 						throw new ArgumentOutOfRangeException("pageIndex");
 
 					Image clonedPageImage = (Image)pageImage.Clone();
-					FaxPageAttributes clonedPageAttributes = (FaxPageAttributes)pageAttributes.Clone();
 					int frameLimit = 0;
 
 					// With MultipageTIFF set, every frame becomes its own page. Otherwise only
