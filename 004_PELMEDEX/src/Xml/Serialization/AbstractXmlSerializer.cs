@@ -108,21 +108,19 @@ namespace PELMEDEX.Xml.Serialization
             }
 
             Type t = Type.GetType(type, true);
-            if (t != null)
-            {
-                // A named type that is neither T nor derived from T is rejected before any content
-                // is read.
-                if (!typeof(T).IsAssignableFrom(t))
-                {
-                    throw new InvalidOperationException(string.Format(Resources.ExceptionUnexpectedType, t, typeof(T)));
-                }
 
-                // The wrapper element is stepped over so the runtime type's serializer reads the
-                // inner element.
-                reader.ReadStartElement();
-                this._Value = (T) new XmlSerializer(t).Deserialize(reader);
-                reader.ReadEndElement();
+            // A named type that is neither T nor derived from T is rejected before any content
+            // is read.
+            if (!typeof(T).IsAssignableFrom(t))
+            {
+                throw new InvalidOperationException(string.Format(Resources.ExceptionUnexpectedType, t, typeof(T)));
             }
+
+            // The wrapper element is stepped over so the runtime type's serializer reads the
+            // inner element.
+            reader.ReadStartElement();
+            this._Value = (T) new XmlSerializer(t).Deserialize(reader);
+            reader.ReadEndElement();
         }
 
         public void WriteXml(XmlWriter writer)
