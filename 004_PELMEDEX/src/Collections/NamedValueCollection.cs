@@ -31,10 +31,8 @@ namespace PELMEDEX.Collections
 			set
 			{
 				// Entries with the same name are replaced, so the new value is the one Find returns.
-				int index;
-				while ((index = FindIndex(name)) >= 0)
+				while (Remove(name))
 				{
-					RemoveAt(index);
 				}
 				Add(name, value);
 			}
