@@ -121,24 +121,21 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         {
             // The presence check takes the lock on its own; the lookup that follows takes it again
             // and tolerates the entry having gone in between.
-            VoicemailMessage message = null;
             if (Contains(messageId))
             {
                 lock (_SyncRootReplacement)
                 {
-                    _voicemails.TryGetValue(messageId, out message);
+                    VoicemailMessage message;
+                    if (_voicemails.TryGetValue(messageId, out message))
+                    {
+                        return message;
+                    }
                 }
             }
-            if (message != null)
-            {
-                return message;
-            }
-            else
-            {
-                // A missing, null or empty id raises an ArgumentException with a localised message
-                // instead of returning null.
-                throw new ArgumentException(Localization.LoadString(_UnifiedMessagingManager.Session, "VOICEMAIL_NOT_FOUND_ERROR"), "messageId");
-            }
+
+            // A missing, null or empty id raises an ArgumentException with a localised message
+            // instead of returning null.
+            throw new ArgumentException(Localization.LoadString(_UnifiedMessagingManager.Session, "VOICEMAIL_NOT_FOUND_ERROR"), "messageId");
         }
 
         /// <summary>
