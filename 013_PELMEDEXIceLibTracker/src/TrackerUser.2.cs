@@ -100,15 +100,8 @@ namespace PELMEDEX.IceLib.Tracker
                         // Only a present, non-null success code reaches this check. It is the only
                         // path where a database-level failure becomes an exception after a
                         // transaction that executed.
-                        try
-                        {
-                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
-                        }
-                        catch
-                        {
-                            TransactionClient.TransactionSettingsTransactionScope.Reset();
-                            throw;
-                        }
+                        TransactionClient.TransactionSettingsTransactionScope.Reset();
+                        CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     }
                     else
                     {
@@ -145,7 +138,7 @@ namespace PELMEDEX.IceLib.Tracker
             } //outer if
             // Reached only on success or on a NULL or empty success code. Exceptions from
             // CheckSuccessCodeAndThrowIfError leave the method without passing here, so the scope
-            // is reset before they are rethrown.
+            // is reset before that check.
             TransactionClient.TransactionSettingsTransactionScope.Reset();
         } // DeleteIndividualTrackerAttributeImpl
 
