@@ -123,8 +123,8 @@ namespace PELMEDEX.IceLib.Internal
         public bool IsCompleted
         {
             // When the operation did not complete synchronously, this reads the intermediate
-            // result directly without waiting for it to be assigned, so it is null until the
-            // setter below has run.
+            // result directly without waiting for it to be assigned, so it reports not completed
+            // until the setter below has run.
             get { return CompletedSynchronously || (_IntermediateResult != null && _IntermediateResult.IsCompleted); }
         }
 
