@@ -39,7 +39,8 @@ namespace PELMEDEX.IceLib.Internal
 
 		/// <summary>
 		/// The timer has no period (-1) and is rescheduled only after cleanup returns, so runs
-		/// never overlap. If CleanUpCaches throws, Change is not reached.
+		/// never overlap. A cache whose cleanup throws is traced and skipped inside CleanUpCaches,
+		/// so Change is still reached.
 		/// </summary>
 		private void CleanUpTimerCallback(Object state)
 		{
