@@ -200,8 +200,8 @@ namespace PELMEDEX.IceLib
 
         /// <summary>
         /// Returns a string value that can be used as a folder name in canonical
-        /// folder path values, ie, a string that does not contain any invalid
-        /// path characters.
+        /// folder path values, ie, a string that does not contain any characters
+        /// invalid in a file name.
         /// </summary>
         /// <param name="value">Base value</param>
         /// <returns>Safe folder value</returns>
