@@ -306,7 +306,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         /// <returns>Hash code.</returns>
         public override int GetHashCode()
         {
-            return System.StringComparer.OrdinalIgnoreCase.GetHashCode(MakeNamespacePath(this) ?? string.Empty);
+            return System.StringComparer.OrdinalIgnoreCase.GetHashCode(MakeNamespacePath(this));
         }
 
         /// <summary>
