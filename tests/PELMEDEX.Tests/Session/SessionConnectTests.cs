@@ -15,10 +15,10 @@ namespace PELMEDEX.Tests.Session
             _Fixture = fixture;
         }
 
-        private void Connect(IceLib.Connection.Session session, string user, string password)
+        private void Connect(IceLib.Connection.Session session, string user, string password, StationSettings station = null)
         {
             session.Connect(new SessionSettings(), new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
-                new ICAuthSettings(user, password), new StationlessSettings());
+                new ICAuthSettings(user, password), station ?? new StationlessSettings());
         }
 
         [Fact]
@@ -96,8 +96,7 @@ namespace PELMEDEX.Tests.Session
         {
             using (var session = new IceLib.Connection.Session())
             {
-                var ex = Assert.Throws<IceLibConnectionException>(() => session.Connect(new SessionSettings(), new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
-                    new ICAuthSettings("bob", "bob-secret"), new WorkstationSettings("9999", SupportedMedia.Call)));
+                var ex = Assert.Throws<IceLibConnectionException>(() => Connect(session, "bob", "bob-secret", new WorkstationSettings("9999", SupportedMedia.Call)));
                 Assert.Equal(-2147221496, ex.ErrorCode); // E_I3ERR_UNKNOWN_STATION
                 Assert.NotEqual(ConnectionState.Up, session.ConnectionState);
             }
