@@ -859,10 +859,9 @@ namespace PELMEDEX.StandIn
             {
                 return;
             }
-            string prefix = UserQueue(string.Empty);
-            foreach (string queue in queuesBefore.Union(queuesAfter).Where(q => q.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)))
+            foreach (string queue in queuesBefore.Union(queuesAfter).Where(IsUserQueue))
             {
-                string userId = queue.Substring(prefix.Length);
+                string userId = queue.Substring(UserQueuePrefix.Length);
                 bool onPhone = OnThePhone(userId);
                 PeopleUserStatus status;
                 lock (_PeopleLock)
