@@ -453,7 +453,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 		/// <summary>
 		/// Tasks Running on this object.
 		/// </summary>
-		internal AsyncTaskTracker<AsyncProcessInstanceState> AsynsTaskTracker
+		internal AsyncTaskTracker<AsyncProcessInstanceState> AsyncTaskTracker
 		{
 			get { return _AsyncTaskTracker; }
 		}
