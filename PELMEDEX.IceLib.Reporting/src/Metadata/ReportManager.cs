@@ -1741,7 +1741,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 {
                     Guard.ArgumentNotNull(getReportMasterByIdParameters, "getReportMasterByIdParameters");
                     var asyncState = new ReportAsyncState(getReportMasterByIdParameters, taskId, completedCallback, userState);
-                    _ReportAsyncTaskTracker.PerformTask(asyncState, GetReportMasterByIdsyncPerformTask, GetReportMasterByIdAsyncCompleted);
+                    _ReportAsyncTaskTracker.PerformTask(asyncState, GetReportMasterByIdAsyncPerformTask, GetReportMasterByIdAsyncCompleted);
                 }
                 catch (Exception e)
                 {
@@ -1754,7 +1754,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         /// Async call back for retrieval of a report.
         /// </summary>
         /// <param name="asyncState">State of the Report.</param>
-        private void GetReportMasterByIdsyncPerformTask(ReportAsyncState asyncState)
+        private void GetReportMasterByIdAsyncPerformTask(ReportAsyncState asyncState)
         {
             using (TraceContext.SessionIdFromSession(_Session))
             using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
