@@ -137,13 +137,12 @@ namespace PELMEDEX.StandIn
             LoadReporting(Path.Combine(folder, "reporting.txt"));
             foreach (var kind in _ReportingKinds.Values)
             {
-                var current = kind;
-                Procedure(kind.List, call => ListReportingRows(current));
-                Procedure(kind.Update, call => UpdateReportingRow(current, call));
+                Procedure(kind.List, call => ListReportingRows(kind));
+                Procedure(kind.Update, call => UpdateReportingRow(kind, call));
                 if (kind.Insert != null)
                 {
-                    Procedure(kind.Insert, call => InsertReportingRow(current, call));
-                    Procedure(kind.Delete, call => DeleteReportingRow(current, call));
+                    Procedure(kind.Insert, call => InsertReportingRow(kind, call));
+                    Procedure(kind.Delete, call => DeleteReportingRow(kind, call));
                 }
             }
             Procedure("GetSiteID", GetSiteId);
@@ -229,8 +228,8 @@ namespace PELMEDEX.StandIn
         {
             if (value != null && StandInReportingKind.ColumnType(column) == "bit")
             {
-                bool flag;
-                return (bool.TryParse(value, out flag) ? flag : value.Trim() == "1") ? "1" : "0";
+                bool isSet;
+                return (bool.TryParse(value, out isSet) ? isSet : value.Trim() == "1") ? "1" : "0";
             }
             return value;
         }
