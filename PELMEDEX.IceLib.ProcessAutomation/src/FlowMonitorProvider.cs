@@ -48,8 +48,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 // when bytes remain, otherwise the result is false.
                 bool hasMoreMatches = runningWorkflowQueryResponse.Payload.Reader.BaseStream.Position < runningWorkflowQueryResponse.Payload.Reader.BaseStream.Length;
                 bool isCompleteBecauseMoreMatches = hasMoreMatches && runningWorkflowQueryResponse.Payload.Reader.ReadBoolean();
-                bool result = isCompleteBecauseMoreMatches;
-                return result;
+                return isCompleteBecauseMoreMatches;
             }
             catch (Exception ex)
             {

@@ -331,8 +331,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         if (_ParentAction == null)
           return null;
 
-        ProcessAction parentAction = _ParentAction.Target as ProcessAction;
-        return parentAction;
+        return _ParentAction.Target as ProcessAction;
       }
     }
 

@@ -577,8 +577,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
                 // Only code 0 counts as success. A positive code yields Success=false with an
                 // empty ErrorString.
-                CancelResults rs = new CancelResults { Success = code == 0, ErrorString = error };
-                resultList.Add(rs);
+                resultList.Add(new CancelResults { Success = code == 0, ErrorString = error });
             }
 
             return resultList.AsReadOnly();
@@ -955,8 +954,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         error = string.Empty;
                     }
 
-                    var rs = new CancelResults { Success = code == 0, ErrorString = error };
-                    resultList.Add(rs);
+                    resultList.Add(new CancelResults { Success = code == 0, ErrorString = error });
                 }
                 return resultList.AsReadOnly();
             }
