@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 {
                     lock (_SyncRoot)
                     {
-                        uint uid = _FilterId;
+                        uint filterId = _FilterId;
                         ProcessMonitorFilter filter = _Filter;
 
                         _FilterId = 0;
@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
                         if (filter != null)
                         {
-                            _Provider.StopRunningWorkflows(filter, uid);
+                            _Provider.StopRunningWorkflows(filter, filterId);
                         }
                         else
                         {

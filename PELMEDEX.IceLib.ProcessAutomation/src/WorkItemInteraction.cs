@@ -397,7 +397,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
 		private void WorkItemStartWatchingImpl()
 		{
-			var tmp = _Cache.ManagedWatchCount;
+			var managedWatchCount = _Cache.ManagedWatchCount;
 			var keys = new[] { AttributeKey.GetKey("DummyAttributeName") };
 			// Registers this object as a watcher in the shared work-item cache. The watch belongs
 			// to this instance, so WorkItemStopWatching on the same object is what releases it.
