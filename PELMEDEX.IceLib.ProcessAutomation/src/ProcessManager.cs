@@ -3116,15 +3116,15 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                             if (e.Message.EventID == (uint)NotificationMessage.IPA_PROCESS_TASK_UPDATE_NOTIFICATION &&
                                 filterId == 2)
                             {
-                                var processInstanceId1 = e.Message.Payload.Reader.ReadString();
+                                var detailsInstanceId = e.Message.Payload.Reader.ReadString();
                                 string detailsReport = e.Message.Payload.Reader.ReadString();
                                 // An empty details report is ignored. Because the cache lookup
                                 // creates a cache when missing, the null check below never fails.
                                 if (!string.IsNullOrEmpty(detailsReport))
                                 {
-                                    var processInstanceCache1 = GetProcessInstanceCache(processInstanceId1);
-                                    if (processInstanceCache1 != null)
-                                        processInstanceCache1.HandleDetailsReportNotification(this, detailsReport);
+                                    var detailsInstanceCache = GetProcessInstanceCache(detailsInstanceId);
+                                    if (detailsInstanceCache != null)
+                                        detailsInstanceCache.HandleDetailsReportNotification(this, detailsReport);
                                 }
                             }
                             else
