@@ -301,7 +301,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref transactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // This is the fallback date when the procedure returns no date. The
                             // real value is read from output row 10 when it is present.
@@ -720,7 +720,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
                         // Only ReturnCode 0 counts as success. Any other code raises with the code
                         // in LastError.
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // The deleted category is looked up in the cache still holding the
                             // pre-delete data. If it is not cached, no resequencing happens and
@@ -1789,7 +1789,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
                         // ReturnCode reports whether the procedure ran. The procedure's own
                         // verdict is the output in row 12, which is checked next.
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Column 3 of row 12 holds the Result output value.
                             var result = transactionData.ResultSet.Tables[0].Rows[12].ItemArray[3];

@@ -268,10 +268,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					if (_TransactionClient.Execute(ref transaction))
 					{
 						TraceTopics.Reporting.note("Result Condition: {}", transaction.ReturnCode);
-						if (transaction.ReturnCode == 0)
+						if (transaction.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
 						{
 							TraceTopics.Reporting.note("Result Condition: {}", transaction.ReturnCode);
-							if (transaction.ReturnCode == 0)
+							if (transaction.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
 							{
 								var lastModifiedDate = DateTime.Now;
 								// Row 7, column 3 holds the value of the date output parameter
@@ -894,7 +894,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					if (_TransactionClient.Execute(ref transaction))
 					{
 						TraceTopics.Reporting.note("Result Condition: {}", transaction.ReturnCode);
-						if (transaction.ReturnCode == 0)
+						if (transaction.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
 						{
 							// Success needs three things: ReturnCode 0, a non-null status cell,
 							// and that cell parsing to 0.
@@ -1065,7 +1065,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					if (_TransactionClient.Execute(ref transaction))
 					{
 						TraceTopics.Reporting.note("Result Condition: {}", transaction.ReturnCode);
-						if (transaction.ReturnCode == 0)
+						if (transaction.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
 						{
 							lock (_CustomDataCacheLock)
 								_CustomDataCache.Remove(reportCustomDataId);

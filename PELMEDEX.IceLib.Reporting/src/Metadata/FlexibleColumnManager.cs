@@ -184,10 +184,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
                         // Any non-zero return code falls through to the error below, and the cache
                         // is left unchanged.
-                        if(transactionData.ReturnCode == 0)
+                        if(transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                            if (transactionData.ReturnCode == 0)
+                            if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                             {
                                 // The local clock is the fallback when the procedure returns an
                                 // empty modified date, so the cached timestamp may then differ
@@ -851,7 +851,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref transactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                        if(transactionData.ReturnCode == 0)
+                        if(transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Row 10, column 3 is the RetVal output, the eleventh parameter added
                             // above. Success requires the value to be present, numeric and equal
@@ -1065,7 +1065,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref transactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                        if(transactionData.ReturnCode == 0)
+                        if(transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Remove does nothing if the id is not cached, so deleting an uncached
                             // column still returns true.

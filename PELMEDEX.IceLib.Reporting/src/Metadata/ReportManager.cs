@@ -865,7 +865,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // This is the whole reason for the SPROC
                             DateTime lastModifiedDate = DateTime.Now;
@@ -1383,7 +1383,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref transactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
 
                             //Fix up the folder order
@@ -2415,7 +2415,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // The update result is read from row 38, column 3 of the first result
                             // table. The value 0 means the row was written. The value 1 means the
@@ -2657,7 +2657,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Get the report by ID
                             var reportMaster = GetReportMasterById(new GetReportMasterByIdParameters(updateReportMasterParameters.Id, true));

@@ -445,7 +445,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Output parameters come back as rows of result table 0 in the order
                             // they were added, and column 3 holds the value. Row 7 is the eighth

@@ -225,7 +225,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         DateTime lastModifiedDate = DateTime.Now;
 
                         TraceTopics.Reporting.note("Result Condition: {}", localTransactionData.ReturnCode);
-                        if (localTransactionData.ReturnCode == 0)
+                        if (localTransactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // The last-modified date is read from row 5, column 3 of the first
                             // result table. When that cell is empty, the client clock time taken
@@ -1000,7 +1000,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref localTransactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", localTransactionData.ReturnCode);
-                        if (localTransactionData.ReturnCode == 0)
+                        if (localTransactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // A zero return code alone does not mean the update was applied. Row
                             // 7, column 3 of the first result table must also parse as 0. A null
@@ -1234,7 +1234,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref localTransactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", localTransactionData.ReturnCode);
-                        if (localTransactionData.ReturnCode == 0)
+                        if (localTransactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Remove does nothing when the id is not cached, so a successful
                             // server delete always reports true here. Failures are thrown, not

@@ -201,11 +201,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                         // A nonzero return code means the procedure ran but refused the change. It
                         // is reported as a data-format error with the code in LastError.
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
-                            if (transactionData.ReturnCode == 0)
+                            if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                             {
                                 // The local clock is the fallback when the server returns no
                                 // modified date, so the cached stamp may differ from the stored
@@ -966,7 +966,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
 
 
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Success needs both a zero return code and a zero in row 8, column 3.
                             // For example, 1 there means the row was deleted and 2 is reported as
@@ -1194,7 +1194,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     if (_TransactionClient.Execute(ref transactionData))
                     {
                         TraceTopics.Reporting.note("Result Condition: {}", transactionData.ReturnCode);
-                        if (transactionData.ReturnCode == 0)
+                        if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // Remove does nothing if the id was not cached, so deleting a table
                             // that was never loaded still returns true.
