@@ -288,7 +288,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 																					reportReportCustomDataParameters.ReportId,
 																					reportReportCustomDataParameters.Data,
 																					reportReportCustomDataParameters.IsEncrypted,
-																					1,
+																					(int)ReportingVersions.ImportedConfigVersionNumber,
 																					_Session.UserId,
 																					lastModifiedDate);
 								// Dictionary.Add throws if the id is already cached, for example

@@ -209,7 +209,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                                                                    reportReportFlexibleColumnParameters.Description,
                                                                                    reportReportFlexibleColumnParameters.DescriptionResource,
                                                                                    reportReportFlexibleColumnParameters.ColumnName,
-                                                                                   1,
+                                                                                   (int)ReportingVersions.ImportedConfigVersionNumber,
                                                                                    _Session.UserId,
                                                                                    dateTime);
 

@@ -241,7 +241,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             // timestamp is the server's when present, otherwise the local time.
                             var insertedReportSection = new ReportSection(reportReportSectionParameters.Id,
                                 reportReportSectionParameters.Name, reportReportSectionParameters.ReportId,
-                                reportReportSectionParameters.IsVisible, 1, _Session.UserId, lastModifiedDate);
+                                reportReportSectionParameters.IsVisible, (int)ReportingVersions.ImportedConfigVersionNumber, _Session.UserId, lastModifiedDate);
                             // Dictionary.Add throws if this id is already cached, for example
                             // after a listing that included it. The row is already written on the
                             // server at that point, yet the caller still receives the exception.

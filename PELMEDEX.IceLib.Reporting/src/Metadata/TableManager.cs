@@ -235,7 +235,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                                                   reportReportTableParameters.TableName,
                                                                   reportReportTableParameters.IcDataSource,
                                                                   reportReportTableParameters.Sequence,
-                                                                  1,
+                                                                  (int)ReportingVersions.ImportedConfigVersionNumber,
                                                                   _Session.UserId,
                                                                   lastModifiedDate);
                                 // Dictionary.Add throws ArgumentException if this id is already
