@@ -307,7 +307,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             // real value is read from output row 10 when it is present.
                             var lastModifiedDate = DateTime.Now;
                             // The default of 0 is used when the result set has no rows.
-                            var version = 0;
+                            var sequence = 0;
                             if (transactionData.ResultSet.Tables[0].Rows.Count > 0)
                             {
                                 // Row index 10 is the date output (parameter 10) and column 3
@@ -326,14 +326,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 // Row index 8 is the Sequence output (parameter 8). The
                                 // ReportCategory constructor takes it in the sequence position,
                                 // just before the version, which starts at 1 for a new category.
-                                version = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[8][3]);
+                                sequence = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[8][3]);
                             }
 
                             var result = new ReportCategory(
                                 addReportCategoryParameters.Id, addReportCategoryParameters.Name, addReportCategoryParameters.NameResource,
                                 addReportCategoryParameters.Description, addReportCategoryParameters.DescriptionResource, addReportCategoryParameters.FriendlyKey,
-                                addReportCategoryParameters.IsVisible, addReportCategoryParameters.License, version,
-                                1, _Session.UserId, lastModifiedDate);
+                                addReportCategoryParameters.IsVisible, addReportCategoryParameters.License, sequence,
+                                (int)ReportingVersions.ImportedConfigVersionNumber, _Session.UserId, lastModifiedDate);
                             // Dictionary.Add throws if the Id is already cached, so adding a
                             // category whose Id is already in this session's cache fails here even
                             // though the database insert has already succeeded.

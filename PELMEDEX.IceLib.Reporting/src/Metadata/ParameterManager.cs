@@ -443,9 +443,9 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         if (transactionData.ReturnCode == (int)ExecuteProcedureReturnValue.Success)
                         {
                             // These defaults are used when the result table has no rows: the local
-                            // current time, and version 0.
+                            // current time, and sequence 0.
                             DateTime lastModifiedDate = DateTime.Now;
-                            int version = 0;
+                            int sequence = 0;
 
                             // Output values are read from result table 0 by row index, and column
                             // 3 of that row holds the value.
@@ -459,17 +459,17 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                     lastModifiedDate = Utilities.ExtractDateTime(transactionData, 0, ReportingDatabaseConstants.ParameterTable.AddParametersSprocReturnIndexLastModifiedDate, 3, string.Empty, _TransactionClient, TraceTopics.Reporting);
                                 }
 
-                                //If the version returned is not int, we will ignore it.
-                                version = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[ReportingDatabaseConstants.ParameterTable.AddParametersSprocReturnIndexVersion][3]);
+                                //If the sequence returned is not int, we will ignore it.
+                                sequence = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[ReportingDatabaseConstants.ParameterTable.AddParametersSprocReturnIndexSequence][3]);
                             }
 
-                            // The Version argument here is the value read back from the procedure,
-                            // or 0 if none came back. The later constant fills a different
+                            // The sequence argument here is the value read back from the procedure,
+                            // or 0 if none came back. The later constant fills the version
                             // constructor slot.
                             ReportParameter parameterAdded = new ReportParameter(
                                 addReportParameterParameters.Id,
                                 addReportParameterParameters.ReportId,
-                                version,
+                                sequence,
                                 addReportParameterParameters.Name,
                                 addReportParameterParameters.NameResource,
                                 addReportParameterParameters.Description,

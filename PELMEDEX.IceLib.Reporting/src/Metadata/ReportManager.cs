@@ -869,25 +869,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         {
                             // This is the whole reason for the SPROC
                             DateTime lastModifiedDate = DateTime.Now;
-                            var version = 0;
+                            var sequence = 0;
 
                             // Make sure there are items in the returned array (index starts at 0)
                             if (transactionData.ResultSet.Tables[0].Rows.Count > 0)
                             {
                                 // After a successful add, the last modified date is read from row
                                 // 36 (its output parameter), column 3 of the first result table, and
-                                // the version from row 31, column 3. When the date cell is empty, the
+                                // the sequence from row 31, column 3. When the date cell is empty, the
                                 // local time taken just before is kept.
                                 if (transactionData.ResultSet.Tables[0].Rows[36][3].ToString().Length > 0)
                                 {
                                     lastModifiedDate = Utilities.ExtractDateTime(transactionData, 0, 36, 3, String.Empty, _TransactionClient, TraceTopics.Reporting);
                                 }
-                                version = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[31][3]);
+                                sequence = Utilities.DataRowValueToInteger(transactionData.ResultSet.Tables[0].Rows[31][3]);
                             }
 
                             // Argument positions follow BuildReportObject. Here the value read
-                            // into version fills the sequence position, and the literal 1 fills
-                            // the version position.
+                            // into sequence fills the sequence position, and the version number of
+                            // a new record fills the version position.
                             var reportMaster = new ReportMaster(
                                 addReportMasterParameters.Id,
                                 addReportMasterParameters.CategoryId,
@@ -922,10 +922,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 addReportMasterParameters.AllowParameterEdit,
                                 addReportMasterParameters.AllowCount,
                                 addReportMasterParameters.RequireAcl,
-                                version,
+                                sequence,
                                 addReportMasterParameters.Notes,
                                 isReleasedBool,
-                                1,
+                                (int)ReportingVersions.ImportedConfigVersionNumber,
                                 _Session.UserId,
                                 lastModifiedDate,
                                 addReportMasterParameters.TimeoutPeriod,

@@ -185,11 +185,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
             // Result sets and output rows: an output value comes back in Tables[0] at the row of its
             // parameter slot; the parameter rows come back in the second result set. The add
-            // procedure assigns the sequence in its output slot 2, which the add path reads as
-            // "version" into the sequence position (as the category add does).
+            // procedure assigns the sequence in its output slot 2, which the add path reads into
+            // the sequence position (as the category add does).
             public static readonly Int32 GetParametersResultSetIndexParametersTable = 1;
             public static readonly Int32 AddParametersSprocReturnIndexLastModifiedDate = 30;
-            public static readonly Int32 AddParametersSprocReturnIndexVersion = 2;
+            public static readonly Int32 AddParametersSprocReturnIndexSequence = 2;
             public static readonly Int32 UpdateParametersSprocReturnIndexLastModifiedDate = 31;
             public static readonly Int32 UpdateParametersSprocReturnIndexSaveResult = 32;
 
