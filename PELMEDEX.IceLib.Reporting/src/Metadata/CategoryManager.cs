@@ -1821,15 +1821,15 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 // The cached object is rebuilt from the values sent, not re-read,
                                 // so it carries exactly the Sequence and Version the caller
                                 // passed, plus the session user.
-                                var result2 = new ReportCategory(reportReportCategoryParameters.Id, reportReportCategoryParameters.Name,
+                                var updatedCategory = new ReportCategory(reportReportCategoryParameters.Id, reportReportCategoryParameters.Name,
                                     reportReportCategoryParameters.NameResource, reportReportCategoryParameters.Description,
                                     reportReportCategoryParameters.DescriptionResource, reportReportCategoryParameters.FriendlyKey,
                                     reportReportCategoryParameters.IsVisible, reportReportCategoryParameters.License,
                                     reportReportCategoryParameters.Sequence, reportReportCategoryParameters.Version, _Session.UserId, lastModifiedDate);
                                 // The indexer adds or replaces, so updating an Id that is not
                                 // cached still puts it in the cache.
-                                _CategoryCache[result2.Id] = result2;
-                                return result2;
+                                _CategoryCache[updatedCategory.Id] = updatedCategory;
+                                return updatedCategory;
                             }
 
                             // 1 - Deleted
