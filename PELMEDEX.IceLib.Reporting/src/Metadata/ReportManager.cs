@@ -1170,7 +1170,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
             foreach (var originalReportFlexibleColumn in report.FlexibleColumnList)
             {
-                var newReportFlexibleColumn0 = new AddReportFlexibleColumnParameters(
+                var newReportFlexibleColumn = new AddReportFlexibleColumnParameters(
                     String.Empty,
                     originalReportFlexibleColumn.Name,
                     String.Empty,
@@ -1178,7 +1178,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     String.Empty,
                     newReport.Id,
                     originalReportFlexibleColumn.ColumnName);
-                _FlexibleColumnManager.AddReportFlexibleColumn(newReportFlexibleColumn0);
+                _FlexibleColumnManager.AddReportFlexibleColumn(newReportFlexibleColumn);
             }
 
             foreach (var originalReportSection in report.SectionList)

@@ -251,10 +251,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         _TransactionClient.LastError = string.Format(
                             "The result Condition indicated an error.  Error Details:  Result Condition: {0}",
                             transactionData.ReturnCode);
-                        var dataaFormatException = new IceLibException(_TransactionClient.DataFormatErrorString);
-                        TraceTopics.Reporting.exception(dataaFormatException, "Error executing transaction. Message: {}",
+                        var resultConditionException = new IceLibException(_TransactionClient.DataFormatErrorString);
+                        TraceTopics.Reporting.exception(resultConditionException, "Error executing transaction. Message: {}",
                                                         _TransactionClient.LastError);
-                        throw dataaFormatException;
+                        throw resultConditionException;
                     }
 
                     var transactionException = new IceLibException(_TransactionClient.TransactionExecutionErrorString);
@@ -1011,10 +1011,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 _TransactionClient.LastError = string.Format(
                                     "The result Condition indicated an error.  Error Details: Item Deleted. Result Condition: {0}",
                                     returnConditionCode);
-                                var dataaFormatException = new IceLibException(_TransactionClient.DataFormatErrorString);
-                                TraceTopics.Reporting.exception(dataaFormatException, "Error executing transaction. Message: {}",
+                                var itemDeletedException = new IceLibException(_TransactionClient.DataFormatErrorString);
+                                TraceTopics.Reporting.exception(itemDeletedException, "Error executing transaction. Message: {}",
                                                                 _TransactionClient.LastError);
-                                throw dataaFormatException;
+                                throw itemDeletedException;
                             }
                             _TransactionClient.LastError = string.Format(
                                 "The result Condition indicated an error.  Error Details: Item out of date. Result Condition: {0}",
@@ -1030,10 +1030,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         _TransactionClient.LastError = string.Format(
                             "The result Condition indicated an error.  Error Details:  Result Condition: {0}",
                             transactionData.ReturnCode);
-                        var dataaFormatException1 = new IceLibException(_TransactionClient.DataFormatErrorString);
-                        TraceTopics.Reporting.exception(dataaFormatException1, "Error executing transaction. Message: {}",
+                        var resultConditionException = new IceLibException(_TransactionClient.DataFormatErrorString);
+                        TraceTopics.Reporting.exception(resultConditionException, "Error executing transaction. Message: {}",
                                                         _TransactionClient.LastError);
-                        throw dataaFormatException1;
+                        throw resultConditionException;
                     }
 
                     var transactionException = new IceLibException(_TransactionClient.TransactionExecutionErrorString);
@@ -1204,10 +1204,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         _TransactionClient.LastError = string.Format(
                             "The result Condition indicated an error.  Error Details:  Result Condition: {0}",
                             transactionData.ReturnCode);
-                        var dataaFormatException = new IceLibException(_TransactionClient.DataFormatErrorString);
-                        TraceTopics.Reporting.exception(dataaFormatException, "Error executing transaction. Message: {}",
+                        var resultConditionException = new IceLibException(_TransactionClient.DataFormatErrorString);
+                        TraceTopics.Reporting.exception(resultConditionException, "Error executing transaction. Message: {}",
                                                         _TransactionClient.LastError);
-                        throw dataaFormatException;
+                        throw resultConditionException;
                     }
 
                     var transactionException = new IceLibException(_TransactionClient.TransactionExecutionErrorString);
