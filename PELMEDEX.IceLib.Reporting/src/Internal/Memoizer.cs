@@ -45,11 +45,9 @@ namespace PELMEDEX.IceLib.Reporting.Internal
         {
             // The key is the delegate itself. Delegate equality compares target and method, so a
             // fresh lambda instance that captures nothing still maps to an earlier cached entry.
-            Func<TOut> tupleKey = function;
-
-            if (_cache.ContainsKey(tupleKey))
+            if (_cache.ContainsKey(function))
             {
-                return (TOut)_cache[tupleKey];
+                return (TOut)_cache[function];
             }
 
             TOut retVal = function();
