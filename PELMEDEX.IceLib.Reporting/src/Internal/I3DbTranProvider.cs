@@ -127,9 +127,7 @@ namespace PELMEDEX.IceLib.Reporting.Internal
                 // The out parameter's value is read from the fourth column of the first row of the
                 // first table.
                 var dataCell = dataSet.Tables[0].Rows[0][3];
-                var siteId = int.Parse(dataCell.ToString());
-
-                return siteId;
+                return int.Parse(dataCell.ToString());
             };
 
             // The site id is memoized, so the procedure runs once and later calls return the
