@@ -239,11 +239,11 @@ namespace PELMEDEX.IceLib.ProcessAutomation
       {
         lock (_SyncRoot)
         {
-          string idvalue = string.Empty;
-          if (this._AdditionalAttributes.TryGetValue(_IsDesignerManagedPropertyName, out idvalue))
+          string designerManaged = string.Empty;
+          if (this._AdditionalAttributes.TryGetValue(_IsDesignerManagedPropertyName, out designerManaged))
           {
             // Only the exact string "1" counts as designer-managed; "true" or "01" give false.
-            return (idvalue == "1") ? true : false;
+            return (designerManaged == "1") ? true : false;
           }
           return false;
         }

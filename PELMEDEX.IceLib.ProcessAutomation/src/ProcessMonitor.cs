@@ -881,10 +881,10 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         internal static void DoDiffCopy(string newVal, ref ProcessLaunchMode currentVal, ref bool changed)
         {
             int intValFromServer = Convert.ToInt32(newVal);
-            ProcessLaunchMode intLaunchMode = ProcessManager.IntegerToProcessLaunchMode(intValFromServer);
-            if (!intLaunchMode.Equals(currentVal))
+            ProcessLaunchMode launchMode = ProcessManager.IntegerToProcessLaunchMode(intValFromServer);
+            if (!launchMode.Equals(currentVal))
             {
-                currentVal = intLaunchMode;
+                currentVal = launchMode;
                 changed = true;
             }
         }
