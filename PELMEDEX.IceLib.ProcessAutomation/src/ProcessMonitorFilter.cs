@@ -385,12 +385,12 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 // list, and that node is then consumed by the caller's next Read.
                 while (!isEmpty && xml.Read() && xml.Name == xml_Comparand)
                 {
-                    int ctInt;
-                    if (!Int32.TryParse(xml.GetAttribute(xml_ComparisonType), out ctInt))
+                    int comparisonType;
+                    if (!Int32.TryParse(xml.GetAttribute(xml_ComparisonType), out comparisonType))
                     {
                         // A missing or unparsable type falls back to Equals, and a missing Enabled
                         // attribute to true.
-                        ctInt = (int)ProcessMonitorFilterComparisonType.Equals;
+                        comparisonType = (int)ProcessMonitorFilterComparisonType.Equals;
                     }
 
                     bool enabled;
@@ -401,7 +401,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
 
                     dataList.Add(new ProcessMonitorFilterComparand(xml.GetAttribute(xml_MatchString),
-                        (ProcessMonitorFilterComparisonType)ctInt, enabled));
+                        (ProcessMonitorFilterComparisonType)comparisonType, enabled));
                 }
 
                 // Goes through the virtual setter, so time values are normalised again on load.
