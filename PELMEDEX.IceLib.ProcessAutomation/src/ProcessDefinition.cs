@@ -18,14 +18,14 @@ namespace PELMEDEX.IceLib.ProcessAutomation
     private static readonly string PublishedVersionInputsAttr = "PublishedVersionInputsXsd";
     private static readonly string PublishedVersionAttr = "PublishedVersion";
 
-    private class AsyncProcessDefinitonState : AsyncTaskState
+    private class AsyncProcessDefinitionState : AsyncTaskState
     {
       public readonly EventHandler<AsyncCompletedEventArgs<ProcessInstance>> _CompletedCallback;
       public readonly ProcessLaunchParameters _LaunchParameters;
 
       public ProcessInstance _ProcessInstance;
 
-      public AsyncProcessDefinitonState(ProcessLaunchParameters launchParameters, long taskId, EventHandler<AsyncCompletedEventArgs<ProcessInstance>> completedCallback, Object userState)
+      public AsyncProcessDefinitionState(ProcessLaunchParameters launchParameters, long taskId, EventHandler<AsyncCompletedEventArgs<ProcessInstance>> completedCallback, Object userState)
         : base(taskId, userState)
       {
         this._LaunchParameters = launchParameters;
@@ -39,7 +39,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
     private readonly string _Name = string.Empty;
     private readonly string _Description = string.Empty;
     private readonly Dictionary<string, string> _Attributes = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
-    private readonly AsyncTaskTracker<AsyncProcessDefinitonState> _AsyncTaskTracker;
+    private readonly AsyncTaskTracker<AsyncProcessDefinitionState> _AsyncTaskTracker;
 
     /// <summary>
     /// The read order (id, name, description, attribute count, then key/value pairs) must match the
@@ -51,7 +51,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
       this._Id = reader.ReadString();
 
-      this._AsyncTaskTracker = new AsyncTaskTracker<AsyncProcessDefinitonState>(this._Manager.Session);
+      this._AsyncTaskTracker = new AsyncTaskTracker<AsyncProcessDefinitionState>(this._Manager.Session);
 
       this._Name = reader.ReadString();
       this._Description = reader.ReadString();
@@ -288,7 +288,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
           launchParameters.ProcessName = this._Name;
 
           // Initialize task
-          AsyncProcessDefinitonState asyncState = new AsyncProcessDefinitonState(launchParameters, taskId, completedCallback, userState);
+          AsyncProcessDefinitionState asyncState = new AsyncProcessDefinitionState(launchParameters, taskId, completedCallback, userState);
 
           // Perform task
           this._AsyncTaskTracker.PerformTask(asyncState, CreateInstanceAsyncPerformTask, CreateInstanceAsyncCompleted);
@@ -301,7 +301,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
       }
     }
 
-    private void CreateInstanceAsyncPerformTask(AsyncProcessDefinitonState asyncState)
+    private void CreateInstanceAsyncPerformTask(AsyncProcessDefinitionState asyncState)
     {
       using (TraceContext.SessionIdFromSession(this._Manager.Session))
       using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
@@ -322,7 +322,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
       }
     }
 
-    private void CreateInstanceAsyncCompleted(AsyncProcessDefinitonState asyncState)
+    private void CreateInstanceAsyncCompleted(AsyncProcessDefinitionState asyncState)
     {
       using (TraceContext.SessionIdFromSession(this._Manager.Session))
       using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
