@@ -268,7 +268,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             /// update name is spelled differently from the others and must stay as it is.
             /// </summary>
             public static readonly String GetSystemSettingSproc = "sprpt_query_system_setting_2";
-            public static readonly String UpateSystemSettingSproc = "sprpt_update_system_set_by_id";
+            public static readonly String UpdateSystemSettingSproc = "sprpt_update_system_set_by_id";
 
             public static readonly String TableName = "dbo.RPT_system_settings";
             public static readonly String IdField = "system_settings_id";

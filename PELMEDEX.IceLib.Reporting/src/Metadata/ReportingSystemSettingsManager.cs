@@ -345,8 +345,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 {
                     TransactionData transactionData = new TransactionData();
 
-                    transactionData.ProcedureName = ReportingDatabaseConstants.ReportSystemSettingTable.UpateSystemSettingSproc;
-                    transactionData.TransactionName = ReportingDatabaseConstants.ReportSystemSettingTable.UpateSystemSettingSproc;
+                    transactionData.ProcedureName = ReportingDatabaseConstants.ReportSystemSettingTable.UpdateSystemSettingSproc;
+                    transactionData.TransactionName = ReportingDatabaseConstants.ReportSystemSettingTable.UpdateSystemSettingSproc;
 
                     _TransactionClient.TransactionSettingsTransactionScope.Provider = ReportingDatabaseConstants.BaseTable.TransProvider;
 
@@ -403,13 +403,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // The version is the optimistic concurrency token. The procedure compares it
                     // against the stored row and reports a conflict through the result condition
                     // output.
-                    TransactionParameter versionParamter = new TransactionParameter()
+                    TransactionParameter versionParameter = new TransactionParameter()
                     {
                         Type = ParameterType.Input,
                         DataType = ParameterDataType.Numeric,
                         Value = reportSystemSetting.Version.ToString()
                     };
-                    transactionData.Parameters.Add(versionParamter);
+                    transactionData.Parameters.Add(versionParameter);
 
                     TransactionParameter userNameGuid = new TransactionParameter()
                     {
