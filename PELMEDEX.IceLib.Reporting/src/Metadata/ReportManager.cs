@@ -1399,7 +1399,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                 // a list first because UpdateReportMasterImpl writes back into
                                 // _ReportCache, and the dictionary must not change while it is
                                 // being enumerated.
-                                var reportsInSameCategAfterDeleted = _ReportCache.Values.Where(r => r.CategoryId == deletedReportCategory && r.Sequence > sequence).Select(report1 => report1.Id).ToList();
+                                var reportsInSameCategAfterDeleted = _ReportCache.Values.Where(r => r.CategoryId == deletedReportCategory && r.Sequence > sequence).Select(laterReport => laterReport.Id).ToList();
                                 foreach (var r in reportsInSameCategAfterDeleted.Select(id => _ReportCache[id]))
                                 {
                                     // Each shifted report is written with Sequence - 1 and Version
