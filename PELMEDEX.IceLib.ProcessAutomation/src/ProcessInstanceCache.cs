@@ -320,82 +320,82 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         /// </summary>
         internal bool DiffCopy(Dictionary<ProcessInstanceProperty, string> properties)
         {
-            bool status = false;
+            bool changed = false;
             string value;
 
             lock (_SyncRoot)
             {
                 if (properties.TryGetValue(ProcessInstanceProperty.Status, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _Status._Id, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _Status._Id, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.StatusName, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _Status._Name, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _Status._Name, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.Id, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _Id, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _Id, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.ProcessLaunchMode, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchMode, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchMode, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.NumericId, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _NumericId, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _NumericId, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.DefinitionId, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _DefinitionId, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _DefinitionId, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.Name, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _Name, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _Name, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.Description, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _Description, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _Description, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.Version, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._Version, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._Version, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.StateName, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._StateName, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._StateName, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.LaunchName, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchName, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchName, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.LaunchType, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchType, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchType, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.LaunchingUserDisplayName, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchingUserDisplayName, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._LaunchingUserDisplayName, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.StartTime, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._StartTimeUtc, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._StartTimeUtc, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.EndTime, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._EndTimeUtc, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _ProcessLaunchDetails._EndTimeUtc, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.DynamicDetails, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _DynamicDetails, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _DynamicDetails, ref changed);
                 }
                 if (properties.TryGetValue(ProcessInstanceProperty.CancelReason, out value))
                 {
-                    ProcessMonitor.DoDiffCopy(value, ref _CancelReason, ref status);
+                    ProcessMonitor.DoDiffCopy(value, ref _CancelReason, ref changed);
                 }
             }
 
-            return status;
+            return changed;
         }
 
         /// <summary>
