@@ -124,11 +124,11 @@ namespace PELMEDEX.IceLib.Tracker
     			}
 
                 TraceTopics.Tracker.verbose("Parsing XML string:  {}", sourceXml);
-    			StringReader sXmlReader = new StringReader(sourceXml);
-    			XmlTextReader xTr = new XmlTextReader((TextReader)sXmlReader);
+    			StringReader stringReader = new StringReader(sourceXml);
+    			XmlTextReader xmlReader = new XmlTextReader((TextReader)stringReader);
                 // With no resolver, the reader does not fetch external DTDs or entities named in
                 // the TrackerData.
-                xTr.XmlResolver = null;
+                xmlReader.XmlResolver = null;
 				
                 string strElement = string.Empty;
 				// This array is shared across rows and handed to the Parse methods by ref. Those
@@ -143,10 +143,10 @@ namespace PELMEDEX.IceLib.Tracker
                 try
     			{
         			// Main loop
-        			while (xTr.Read())
+        			while (xmlReader.Read())
         			{
                         // Set the current element name in strElement
-                        strElement = xTr.Name;
+                        strElement = xmlReader.Name;
                         
                         // Name is "row" for both the start tag and the end tag. An end tag never
                         // reports attributes, so only the start tag produces a record.
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Tracker
         					// Do we have any attributes?
         					// NOTE:  An xml node may have attributes and/or subnodes. If the attributes don't need
         					// parsing in a different way than the attributes on the next line, do not remove it.
-        					if (xTr.HasAttributes)
+        					if (xmlReader.HasAttributes)
         					{
                                 TraceTopics.Tracker.note("This row has attributes.");
 
@@ -166,14 +166,14 @@ namespace PELMEDEX.IceLib.Tracker
         						addrCounter = 0;
         						
         						// Create an array of strings that can hold an element of strings for each attribute of the row. 
-        						strElementAttributes = new string[xTr.AttributeCount,2];
+        						strElementAttributes = new string[xmlReader.AttributeCount,2];
                                 
-        						while (xTr.MoveToNextAttribute())
+        						while (xmlReader.MoveToNextAttribute())
         						{
 
-                                    strElementAttributes[addrCounter, 0] = xTr.Name;
-        							strElementAttributes[addrCounter, 1] = xTr.Value;
-                                    TraceTopics.Tracker.verbose("   Found attribute {} with value: {}",xTr.Name, xTr.Value);
+                                    strElementAttributes[addrCounter, 0] = xmlReader.Name;
+        							strElementAttributes[addrCounter, 1] = xmlReader.Value;
+                                    TraceTopics.Tracker.verbose("   Found attribute {} with value: {}",xmlReader.Name, xmlReader.Value);
 
         							// On to the next attribute
         							addrCounter++;
