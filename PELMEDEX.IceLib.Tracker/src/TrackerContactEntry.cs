@@ -125,7 +125,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                 TraceTopics.Tracker.verbose("Parsing XML string:  {}", sourceXml);
     			StringReader stringReader = new StringReader(sourceXml);
-    			XmlTextReader xmlReader = new XmlTextReader((TextReader)stringReader);
+    			XmlTextReader xmlReader = new XmlTextReader(stringReader);
                 // With no resolver, the reader does not fetch external DTDs or entities named in
                 // the TrackerData.
                 xmlReader.XmlResolver = null;
