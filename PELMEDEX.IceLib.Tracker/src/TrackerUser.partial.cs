@@ -418,16 +418,16 @@ namespace PELMEDEX.IceLib.Tracker
 		{
 			// The task id is created first so the trace context below and the queued work share
 			// the same id. This lets their log lines be correlated.
-			long num = this._AsyncTaskTracker.CreateTaskId();
+			long taskId = this._AsyncTaskTracker.CreateTaskId();
 			using (TraceContext.SessionIdFromSession(this._Session))
 			{
-				using (TraceContext.IceLibTaskId.create(num))
+				using (TraceContext.IceLibTaskId.create(taskId))
 				{
 					TraceTopics.Tracker.status("Invoked.", new object[0]);
 					try
 					{
 						Guard.ArgumentNotNull(individual, "individual");
-						AsyncTrackerUserState asyncState = new AsyncTrackerUserState(individual, num, completedCallback, userState);
+						AsyncTrackerUserState asyncState = new AsyncTrackerUserState(individual, taskId, completedCallback, userState);
 						// The perform delegate does the insert, and the completed delegate raises
 						// the callback with the result.
 						this._AsyncTaskTracker.PerformTask(asyncState, new AsyncTaskTracker<AsyncTrackerUserState>.AsyncTaskDelegate(this.AddIndividualAsyncPerformTask), new AsyncTaskTracker<AsyncTrackerUserState>.AsyncTaskDelegate(this.AddIndividualAsyncCompleted));
