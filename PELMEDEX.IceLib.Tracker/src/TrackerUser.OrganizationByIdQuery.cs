@@ -379,12 +379,12 @@ namespace PELMEDEX.IceLib.Tracker
                     if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 11)
                         Internal.TraceTopics.Tracker.note("organization.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[12][3].ToString().Length > 0) {
-                        string tempField0 = transactionData.ResultSet.Tables[0].Rows[12][3].ToString();
+                        string modifyDateTimeText = transactionData.ResultSet.Tables[0].Rows[12][3].ToString();
                         // The result is parsed with the invariant culture, so the stored text must
                         // be in a culture-neutral format whatever the thread's culture. Text that
                         // does not parse throws FormatException, and the scope is not reset on
                         // that path.
-                        organization.ModifyDateTime=(tempField0 == null || tempField0 == String.Empty ? null : (DateTime?)DateTime.Parse(tempField0, DateTimeFormatInfo.InvariantInfo));
+                        organization.ModifyDateTime=(modifyDateTimeText == null || modifyDateTimeText == String.Empty ? null : (DateTime?)DateTime.Parse(modifyDateTimeText, DateTimeFormatInfo.InvariantInfo));
                         Internal.TraceTopics.Tracker.note("organization.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[12][3] = {}", organization.ModifyDateTime);
                     }
                     else
