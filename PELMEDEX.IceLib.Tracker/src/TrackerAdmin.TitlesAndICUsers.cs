@@ -200,7 +200,7 @@ namespace PELMEDEX.IceLib.Tracker
     {
       // The session context is opened outside the trace scope, so the scope's own entries carry
       // the session id.
-      using (ContextAttributeTracer cat = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
       {
         using (ScopeTrace scope = TraceTopics.Tracker.scope())
         {
@@ -231,8 +231,8 @@ namespace PELMEDEX.IceLib.Tracker
       // The task id is created before the trace contexts are opened, so the "Invoked." entry and
       // any exception raised while queuing are tagged with it.
       long taskId = _AsyncTaskTracker.CreateTaskId();
-      using (ContextAttributeTracer cat1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer cat2 = TraceContext.IceLibTaskId.create(taskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(taskId))
       {
         TraceTopics.Tracker.status("Invoked.");
         try
@@ -259,8 +259,8 @@ namespace PELMEDEX.IceLib.Tracker
     /// </summary>
     void GetTitlesAsyncPerformTask(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       using (ScopeTrace scope = TraceTopics.Tracker.scope())
       {
         TraceTopics.Tracker.status("Invoked.");
@@ -280,8 +280,8 @@ namespace PELMEDEX.IceLib.Tracker
 
     void GetTitlesAsyncCompleted(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       {
         // The arguments are built whether or not the work succeeded. On failure the collection is
         // null and the Exception property carries the cause.
@@ -379,7 +379,7 @@ namespace PELMEDEX.IceLib.Tracker
 
     public void ICUserModified(string ICUserId)
     {
-      using (ContextAttributeTracer cat = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
       {
         using (ScopeTrace scope = TraceTopics.Tracker.scope())
         {
@@ -411,8 +411,8 @@ namespace PELMEDEX.IceLib.Tracker
     public void ICUserModifiedAsync(string ICUserId, AsyncCompletedEventHandler completedCallback, object userState)
     {
       long taskId = _AsyncTaskTracker.CreateTaskId();
-      using (ContextAttributeTracer cat1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer cat2 = TraceContext.IceLibTaskId.create(taskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(taskId))
       {
         TraceTopics.Tracker.status("Invoked.");
         try
@@ -436,8 +436,8 @@ namespace PELMEDEX.IceLib.Tracker
 
     void ICUserModifiedAsyncPerformTask(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       using (ScopeTrace scope = TraceTopics.Tracker.scope())
       {
         TraceTopics.Tracker.status("Invoked.");
@@ -457,8 +457,8 @@ namespace PELMEDEX.IceLib.Tracker
 
     void ICUserModifiedAsyncCompleted(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       {
         // No result value exists for this call, so the plain AsyncCompletedEventArgs carries only
         // the exception, cancellation flag and user state.
@@ -550,7 +550,7 @@ namespace PELMEDEX.IceLib.Tracker
 
     public void ImportICUsers(bool updateExistingUsers, string siteIds)
     {
-      using (ContextAttributeTracer cat = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
       {
         using (ScopeTrace scope = TraceTopics.Tracker.scope())
         {
@@ -582,8 +582,8 @@ namespace PELMEDEX.IceLib.Tracker
     public void ImportICUsersAsync(bool updateExistingUsers, string siteIds, AsyncCompletedEventHandler completedCallback, object userState)
     {
       long taskId = _AsyncTaskTracker.CreateTaskId();
-      using (ContextAttributeTracer cat1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer cat2 = TraceContext.IceLibTaskId.create(taskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(taskId))
       {
         TraceTopics.Tracker.status("Invoked.");
         try
@@ -605,8 +605,8 @@ namespace PELMEDEX.IceLib.Tracker
 
     void ImportICUsersAsyncPerformTask(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       using (ScopeTrace scope = TraceTopics.Tracker.scope())
       {
         TraceTopics.Tracker.status("Invoked.");
@@ -626,8 +626,8 @@ namespace PELMEDEX.IceLib.Tracker
 
     void ImportICUsersAsyncCompleted(AsyncTrackerAdminState asyncState)
     {
-      using (ContextAttributeTracer csid1 = TraceContext.SessionIdFromSession(_Session))
-      using (ContextAttributeTracer csid2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+      using (ContextAttributeTracer sessionTracer = TraceContext.SessionIdFromSession(_Session))
+      using (ContextAttributeTracer taskTracer = TraceContext.IceLibTaskId.create(asyncState.TaskId))
       {
         System.ComponentModel.AsyncCompletedEventArgs args = new System.ComponentModel.AsyncCompletedEventArgs(
           asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
