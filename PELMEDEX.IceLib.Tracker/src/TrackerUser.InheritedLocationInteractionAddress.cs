@@ -398,9 +398,9 @@ namespace PELMEDEX.IceLib.Tracker
         /// </summary>
         public LocationInteractionAddress GetInheritedLocationInteractionAddress(string organizationId)
         {
-            using (ContextAttributeTracer ContextAttributeTracer2 = PELMEDEX.IceLib.Internal.TraceContext.SessionIdFromSession(this._Session))
+            using (ContextAttributeTracer sessionTracer = PELMEDEX.IceLib.Internal.TraceContext.SessionIdFromSession(this._Session))
             {
-                using (ScopeTrace ScopeTrace3 = Trace.Tracker.scope())
+                using (ScopeTrace traceScope = Trace.Tracker.scope())
                 {
                     Trace.Tracker.status("Invoked.");
                     try
@@ -419,9 +419,9 @@ namespace PELMEDEX.IceLib.Tracker
                         throw;
                     }
 
-                }// Close scope for ScopeTrace3.
+                }// Close scope for traceScope.
 
-            }// Close scope for ContextAttributeTracer2.
+            }// Close scope for sessionTracer.
 
         }
 
@@ -434,9 +434,9 @@ namespace PELMEDEX.IceLib.Tracker
             // The task id is created before the trace context so that every trace line for this
             // request, including failures, carries it.
             long taskId = this._AsyncTaskTracker.CreateTaskId();
-            using (ContextAttributeTracer ContextAttributeTracer3 = PELMEDEX.IceLib.Internal.TraceContext.SessionIdFromSession(this._Session))
+            using (ContextAttributeTracer sessionTracer = PELMEDEX.IceLib.Internal.TraceContext.SessionIdFromSession(this._Session))
             {
-                using (ContextAttributeTracer ContextAttributeTracer4 = PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
+                using (ContextAttributeTracer taskTracer = PELMEDEX.IceLib.Internal.TraceContext.IceLibTaskId.create(taskId))
                 {
                     Trace.Tracker.status("Invoked.");
                     try
@@ -457,9 +457,9 @@ namespace PELMEDEX.IceLib.Tracker
                         throw;
                     }
 
-                }// Close scope for ContextAttributeTracer4.
+                }// Close scope for taskTracer.
 
-            }// Close scope for ContextAttributeTracer3.
+            }// Close scope for sessionTracer.
 
         }
     }
