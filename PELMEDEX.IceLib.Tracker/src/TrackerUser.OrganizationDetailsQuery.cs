@@ -43,11 +43,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             // The single input is the organization id. It must be the first parameter added,
             // because parameters are bound by position.
-            transactionParameter.Type = (ParameterType)ParameterType.Input;
+            transactionParameter.Type = ParameterType.Input;
             // A null id leaves Value unset instead of throwing, so the procedure receives whatever
             // an unset parameter sends.
             if (id != null) transactionParameter.Value = id.ToString();
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add 4D output param(s) to the TransactionData ParameterCollection.
@@ -58,84 +58,84 @@ namespace PELMEDEX.IceLib.Tracker
             // Tables[0].Rows[N]. For example, this first output is read from Rows[1] as
             // OrganizationId, and the sixth (VarChar) is read from Rows[6] as OwnerId. Reordering
             // or inserting one shifts every field read at the end.
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
+            transactionParameter.Type = ParameterType.Output;
             // This BigInt output is the third one, read from Rows[3] into OrganizationTypeId.
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.BigInt;
+            transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
+            transactionParameter.Type = ParameterType.Output;
             // The two Bit outputs are read from Rows[4] and Rows[5], as IsActive and IsPrivate.
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.Bit;
+            transactionParameter.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.Bit;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.BigInt;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.VarChar;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
+            transactionParameter.Type = ParameterType.Output;
             // This DateTime output is the twelfth one, read from Rows[12] into ModifyDateTime. The
             // final BigInt is read from Rows[13] into Version.
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.DateTime;
+            transactionParameter.DataType = ParameterDataType.DateTime;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = (ParameterType)ParameterType.Output;
-            transactionParameter.DataType = (ParameterDataType)ParameterDataType.BigInt;
+            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 
             //--End inputs location tracker4d.xdb transaction: spintx_get_OrgDetails.
