@@ -453,7 +453,7 @@ namespace PELMEDEX.IceLib.Tracker
 					{
 						// Only the exact text "1" gives true. Any other non-empty text, such as
 						// "True" or "0", gives false.
-						locationAddress.IsDefault = (bool)(transactionData.ResultSet.Tables[0].Rows[9][3].ToString() == "1" ? true : false);
+						locationAddress.IsDefault = (transactionData.ResultSet.Tables[0].Rows[9][3].ToString() == "1" ? true : false);
 					    TraceTopics.Tracker.note("locationAddress.IsDefault:  transactionData.ResultSet.Tables[0].Rows[9][3] = {}", locationAddress.IsDefault);
                     }
                     else
@@ -484,7 +484,7 @@ namespace PELMEDEX.IceLib.Tracker
 					{
 						// Same rule as IsDefault: only the text "1" maps to true, and every other
 						// non-empty value maps to false.
-						locationAddress.IsDefaultAddressForIndividual = (bool)(transactionData.ResultSet.Tables[0].Rows[10][3].ToString() == "1" ? true : false);
+						locationAddress.IsDefaultAddressForIndividual = (transactionData.ResultSet.Tables[0].Rows[10][3].ToString() == "1" ? true : false);
 					    TraceTopics.Tracker.note("locationAddress.IsDefaultAddressForIndividual:  transactionData.ResultSet.Tables[0].Rows[10][3] = {}", locationAddress.IsDefaultAddressForIndividual);
                     }
                     else
