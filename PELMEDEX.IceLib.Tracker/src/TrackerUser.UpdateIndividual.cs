@@ -452,7 +452,7 @@ namespace PELMEDEX.IceLib.Tracker
 						// converted and checked, so an empty value is logged and the update is
 						// treated as finished without an error.
 						headerSuccessCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[26][3]);
-						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[26][3] = {}", (object)headerSuccessCode);
+						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[26][3] = {}", headerSuccessCode);
 						// This is where a failing status code turns into an exception. Any success
 						// path therefore depends on the procedure filling this output parameter.
 						TransactionClient.TransactionSettingsTransactionScope.Reset();
