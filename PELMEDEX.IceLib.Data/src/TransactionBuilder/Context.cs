@@ -213,8 +213,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <returns>This <see cref="TransactionParameter" /> as a <see cref="string" />.</returns>
         public override string ToString()
         {
-            string toString = "ParameterType: " + Type + "\r\nParameterDataType: " + DataType + "\r\nValue: " + Value;
-            return toString;
+            return "ParameterType: " + Type + "\r\nParameterDataType: " + DataType + "\r\nValue: " + Value;
         }
 
         /// <summary>
