@@ -409,8 +409,7 @@ namespace PELMEDEX.IceLib.Tracker
                         // organization.
                         Guard.ArgumentNotNull(organizationId, "organizationId");
 
-                        LocationInteractionAddress localReturnValue = this.GetInheritedLocationInteractionAddressImpl(organizationId);
-                        return localReturnValue;
+                        return this.GetInheritedLocationInteractionAddressImpl(organizationId);
                     }
 
                     catch (Exception e)

@@ -173,8 +173,7 @@ namespace PELMEDEX.IceLib.Tracker
                     PELMEDEX.Guard.ArgumentNotNull(locationId, "locationId");
                     PELMEDEX.Guard.ArgumentNotNull(organizationId, "organizationId");
 
-                    Collection<ICUserId> ICUserIdCollectionReturn = GetUsersCanViewInteractionOnImpl(locationId, organizationId);
-                return ICUserIdCollectionReturn;
+                    return GetUsersCanViewInteractionOnImpl(locationId, organizationId);
                 }
                 catch (Exception e)
                 {
@@ -436,8 +435,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                 try
                 {
-                    Collection<MultipartAccountCode> MultipartAccountCodeCollectionReturn = GetIndividualMultipartAccountCodesImpl(individualId);
-                    return MultipartAccountCodeCollectionReturn;
+                    return GetIndividualMultipartAccountCodesImpl(individualId);
                 }
                 catch (Exception e)
                 {
