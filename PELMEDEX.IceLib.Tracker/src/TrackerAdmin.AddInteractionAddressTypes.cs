@@ -145,7 +145,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 				{
 					// Column 2 acts as a null flag for the output value; when it is 1 the id stays
 					// 0 rather than being parsed from column 3.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)Data.TransactionBuilder.ParameterDataType.IntegerNull)
 					{
 						Internal.TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
 					}
@@ -398,7 +398,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					// Column 2 set to 1 marks a null output; newId then stays 0.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)Data.TransactionBuilder.ParameterDataType.IntegerNull)
 					{
 						Internal.TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}

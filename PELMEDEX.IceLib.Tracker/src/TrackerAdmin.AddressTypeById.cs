@@ -96,7 +96,7 @@ namespace PELMEDEX.IceLib.Tracker
                     addressType.Id = null;
                     // The property is cleared first so that a null flag or an empty value both
                     // leave it null rather than keeping an earlier value.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("addressType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
                     addressType.Name = null;
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)TransactionBuilder.ParameterDataType.StringNull)
                     {
                         Internal.TraceTopics.Tracker.note("addressType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -162,7 +162,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     addressType.InsertionOrder = null;
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("addressType.InsertionOrder:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -190,7 +190,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     addressType.AdminEditable = null;
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("addressType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -218,7 +218,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     addressType.Version = null;
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("addressType.Version:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }

@@ -225,7 +225,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Convert.ToInt64 on the column 2 text throws a FormatException if that text
                     // is not a whole number. That exception leaves this method without the Reset()
                     // calls written below.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressSubtype.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -260,7 +260,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
                     interactionAddressSubtype.Name = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressSubtype.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -287,7 +287,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     interactionAddressSubtype.InsertionOrder = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressSubtype.InsertionOrder:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -312,7 +312,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     interactionAddressSubtype.AdminEditable = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressSubtype.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -337,7 +337,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     interactionAddressSubtype.Version = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressSubtype.Version:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }

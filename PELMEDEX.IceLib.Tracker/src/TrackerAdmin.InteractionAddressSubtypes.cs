@@ -370,7 +370,7 @@ namespace PELMEDEX.IceLib.Tracker
                     interactionAddressType.Id = null;
                     // Convert.ToInt64 on the column 2 text throws if that text is not numeric, and
                     // this happens before any Reset call.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -402,7 +402,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Name follows the same pattern as Id. Its flag comparison uses 7 instead of
                     // 1.
                     interactionAddressType.Name = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -430,7 +430,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     interactionAddressType.AdminEditable = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -456,7 +456,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     interactionAddressType.Version = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("interactionAddressType.Version:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }

@@ -219,7 +219,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Row 4 of the result table holds the output parameter added last as tp5,
                     // after the four inputs. Column 2 equal to 1 is treated as a null flag, so
                     // newId stays 0 and 0 is returned rather than an exception being thrown.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -451,7 +451,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     // Column 2 equal to 1 marks a null output, and 0 is then returned.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -600,7 +600,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     // Column 2 equal to 1 marks a null id, and 0 is then returned.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }

@@ -124,7 +124,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // A flag of 1 means the output was NULL, so Id keeps the null assigned just
                     // above. An empty column 3 also leaves Id null; only that case is traced
                     // differently.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organizationType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organizationType.Name = null;
                     // Name is treated as NULL only when the column 2 flag equals 7. Any other flag
                     // value falls through to the column 3 text.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organizationType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     organizationType.AdminEditable = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organizationType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -221,7 +221,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     organizationType.Version = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organizationType.Version:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }

@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Tracker
 					title.Id = null;
 					// A marker of 1 in column 2 means NULL. Column 3 is then ignored even if it
 					// holds text.
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("title.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
 					}
@@ -219,7 +219,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 2)
 				{
 					title.Name = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("title.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
 					}
@@ -244,7 +244,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 3)
 				{
 					title.AdminEditable = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("title.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 					}
@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					title.Version = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("title.Version:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}

@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // would throw an index exception. That would skip the reset and the LastError
                     // message below.
                     trackerAttributeType.Id = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[1][3].ToString().Length > 0)
@@ -143,7 +143,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // The NULL indicator for the two varchar outputs is compared against a
                     // different value than the one used for the numeric outputs. Each row keeps
                     // its own comparison.
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[2][3].ToString().Length > 0)
@@ -176,7 +176,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (tData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     trackerAttributeType.LegalValues = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.LegalValues:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[3][3].ToString().Length > 0)
@@ -212,7 +212,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (tData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     trackerAttributeType.ShowIfEmpty = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.bShowIfEmpty:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0)
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (tData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     trackerAttributeType.AppliesTo = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.nAppliesTo:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0)
@@ -281,7 +281,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (tData.ResultSet.Tables[0].Rows.Count > 6)
                 {
                     trackerAttributeType.AdminEditable = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[6][2].ToString()) == 1)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[6][3].ToString().Length > 0)
@@ -315,7 +315,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (tData.ResultSet.Tables[0].Rows.Count > 7)
                 {
                     trackerAttributeType.Version = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Version:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     else if (tData.ResultSet.Tables[0].Rows[7][3].ToString().Length > 0)

@@ -120,7 +120,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // A NULL return value leaves the result at false, so a NULL and an explicit
                     // non-"1" value look the same to the caller.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("isUnknownOrSystemIndividual:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -419,7 +419,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // param6 moves the row this must read.
                 if (transactionData.ResultSet.Tables[0].Rows.Count >= (5+1))
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }

@@ -147,7 +147,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Column 2 is read as a null flag for the row: 1 means the procedure returned
                     // no success code, which is traced and treated as success without checking.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
@@ -419,7 +419,7 @@ namespace PELMEDEX.IceLib.Tracker
                 { 
                     // Column 2 equal to 1 marks the returned success code as null; that case is
                     // traced and not checked for an error.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }

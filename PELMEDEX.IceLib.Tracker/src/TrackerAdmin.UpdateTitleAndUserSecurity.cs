@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// When column 2 holds 1, the success code is taken to be NULL and no check is
 					// made.
-					if (Convert.ToInt64(td.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(td.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}

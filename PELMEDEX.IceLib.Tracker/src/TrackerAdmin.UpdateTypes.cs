@@ -92,7 +92,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// Column 2 set to 1 marks the output value as NULL; in that case no code is
 					// checked and the update is treated as having succeeded.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
@@ -317,7 +317,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// its NULL flag and column 3 its value.
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
@@ -525,7 +525,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					// A NULL output code skips the success check and counts as success.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}

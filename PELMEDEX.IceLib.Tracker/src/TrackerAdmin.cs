@@ -190,7 +190,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // A value of 1 in column 2 marks the output as NULL, and column 3 is then not
                     // read. A non-numeric value here makes Convert.ToInt64 throw a FormatException
                     // instead of the data-format IceLibException.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -530,7 +530,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // This uses the same null-flag convention as the address-type path: column 2
                     // equal to 1 means NULL, and newId is then returned as 0.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
