@@ -166,7 +166,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Column 2 of the parameter row holding 7 is treated as a null output value;
                     // in that case the result stays the empty string.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("xmlResultRows:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }
