@@ -242,7 +242,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 of the output row acts as a null flag: a value of 1 means the
                     // procedure returned NULL for the new id, so newId stays 0 and the caller
                     // receives 0 rather than an exception.
-                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 1)
+                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("newId:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }
@@ -561,7 +561,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // A value of 1 in column 2 marks the returned id as NULL; newId then stays 0
                     // and 0 is returned instead of an exception being thrown.
-                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 1)
+                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     }

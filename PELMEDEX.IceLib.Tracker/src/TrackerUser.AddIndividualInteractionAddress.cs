@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 8)
                 {
                     // Column 2 equal to 1 marks the output as null, which leaves newId at 0.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[8][3] = " + "NULL");
                     }

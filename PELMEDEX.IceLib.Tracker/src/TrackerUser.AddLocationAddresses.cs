@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Tracker
             if(transactionData.ResultSet.Tables[0].Rows.Count >12) {
                 // Column 2 is read as a null flag: a value of 1 means the procedure returned NULL
                 // for the new id, in which case the method still succeeds and returns 0.
-                if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 1) {
+                if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.IntegerNull) {
                     TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                 }else{
                     // An empty value is also accepted and leaves the result at 0, so callers
@@ -455,7 +455,7 @@ namespace PELMEDEX.IceLib.Tracker
             if(transactionData.ResultSet.Tables[0].Rows.Count >9) {
                 // A flag of 1 in column 2 marks a NULL id, which is logged and returned as 0, not
                 // raised as an error.
-                if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1) {
+                if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull) {
                     TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                 }else{
                     if(transactionData.ResultSet.Tables[0].Rows[9][3].ToString().Length >0) {

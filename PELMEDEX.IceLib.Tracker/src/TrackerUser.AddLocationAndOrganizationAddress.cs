@@ -698,7 +698,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// Column 2 equal to 1 is logged as a NULL output. newId then stays 0, so
 					// callers receive 0 rather than an exception when the database returns no ID.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
 					}

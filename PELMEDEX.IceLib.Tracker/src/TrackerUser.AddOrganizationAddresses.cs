@@ -289,7 +289,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 of the output row acts as a null indicator. A value of 1 means the
                     // procedure returned NULL for the new id, and newId then stays 0.
                     // Convert.ToInt64 throws if this column is not numeric text.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note(" newId:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     }

@@ -233,7 +233,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 of row 1 acts as a null marker. When it is 1, the result stays
                     // false and column 3 is never read. This conversion throws if the marker is
                     // not numeric.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)Data.TransactionBuilder.ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("isUnknownOrSystemIndividual:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }

@@ -548,7 +548,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 of the output row is read as a null flag: a value of 1 means the
                     // procedure returned no success code, so nothing is checked and the call
                     // counts as successful.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }

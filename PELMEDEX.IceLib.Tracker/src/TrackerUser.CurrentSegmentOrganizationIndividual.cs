@@ -128,7 +128,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // segmentId as an empty string, the same as an empty value, so callers cannot
                     // tell NULL from empty. A non-numeric column 2 makes Convert.ToInt64 throw a
                     // FormatException rather than an IceLibException.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7) // Result Type is NULL
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull) // Result Type is NULL
                     {
                         TraceTopics.Tracker.note("segmentId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -160,7 +160,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // nothing partial is returned.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7) // Result Type is NULL
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull) // Result Type is NULL
                     {
                         TraceTopics.Tracker.note("organizationId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -186,7 +186,7 @@ namespace PELMEDEX.IceLib.Tracker
 
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 7) // Result Type is NULL
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.StringNull) // Result Type is NULL
                     {
                         TraceTopics.Tracker.note("individualId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }

@@ -88,7 +88,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // means the procedure returned NULL for the success code, so column 3 is not
                     // parsed and no error check is made. This conversion throws if column 2 is
                     // empty or not numeric.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -310,7 +310,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // and is treated as a format error.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 1)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -521,7 +521,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // is indexed.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }

@@ -66,7 +66,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// Column 2 of an output-parameter row is a null flag, and a value of 1 means
 					// the output came back null. The value column is read only when this flag is
 					// not 1.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						// The successCode output parameter was null.
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
@@ -267,7 +267,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// and the index in the trace and LastError text below must change with it.
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 1)
 				{
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						// The successCode output parameter was null.
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
@@ -452,7 +452,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// the output, so its row index is 2 and it needs Count > 2.
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
 				{
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						// The successCode output parameter was null.
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");

@@ -69,7 +69,7 @@ namespace PELMEDEX.IceLib.Tracker {
                 {
                     // Column 2 holding 1 marks the output value as NULL. In that case no success
                     // code is checked and the delete counts as completed.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -301,7 +301,7 @@ namespace PELMEDEX.IceLib.Tracker {
                 {
                     // A 1 in column 2 flags the output as NULL. No success code is checked then,
                     // and the call returns normally.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -500,7 +500,7 @@ namespace PELMEDEX.IceLib.Tracker {
                 // error.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 1)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }

@@ -91,7 +91,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Look for a values in output parameters.
                     // For DeleteOrgAttribute, this is the success code which is always the row at index 2.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         // Column 2 of the output row equal to 1 marks the value as NULL. The
                         // success code is then treated as absent and nothing is checked, so the
@@ -338,7 +338,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Look for a values in output parameters.
                     // For DeleteOrgConnection, this is the success code which is always the row at index 1.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         // A value of 1 in column 2 marks the output as NULL, so no success code is
                         // checked.
@@ -591,7 +591,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Look for a values in output parameters.
                     // For DeleteOrganization, this is the success code which is always the row at index 3.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         // A value of 1 in column 2 flags the output as NULL, so no success code is
                         // checked.

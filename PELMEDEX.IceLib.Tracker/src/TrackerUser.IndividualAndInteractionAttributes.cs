@@ -295,7 +295,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// row indexes must move with them.
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{   
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{   
 						// Output value is NULL, remove dbnull
 						TraceTopics.Tracker.note("wasAdded:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
@@ -334,7 +334,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// Row 5 is the "successCode" output because it was the sixth parameter added.
 					// Column 2 equal to 1 means the database returned NULL, and then no success
 					// check is made.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{   
 						// Output value is NULL, remove dbnull
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
@@ -519,7 +519,7 @@ namespace PELMEDEX.IceLib.Tracker
 				bool wasAdded = false;
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{   
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{   
 						// Output value is NULL, remove dbnull
 						TraceTopics.Tracker.note("wasAdded:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
@@ -547,7 +547,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// Retrieve the value of output parameter 5
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
 				{   
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{   
 						// Output value is NULL, remove dbnull
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");

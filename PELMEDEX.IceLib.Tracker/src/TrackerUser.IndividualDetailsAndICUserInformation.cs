@@ -241,7 +241,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// A status of 7 is logged as NULL and the default is kept. For ids the default
 					// is string.Empty.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 7L)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("p_strIndivID:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
 					}
@@ -272,7 +272,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// 3 throws.
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
 				{
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7L)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("p_strLocID:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
 					}
@@ -300,7 +300,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
 				{
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7L)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("p_strOrgID:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 					}
@@ -330,7 +330,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// The checksum row uses status 1, not 7, for its NULL case. In that case the
 					// checksum stays 0.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1L)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("p_nSecChecksum:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}

@@ -645,7 +645,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // of the same declared DataType: 7 for Varchar, 1 for Int and Bit, and 11 for
                     // DateTime. A match leaves the field null. If a parameter's DataType changes,
                     // the number checked for its row must change with it.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 7L)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.IndividualId:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -672,7 +672,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
                     individual.IndividualTypeId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.IndividualTypeId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -701,7 +701,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     individual.TitleId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.TitleId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -729,7 +729,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     individual.LastName = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.LastName:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -756,7 +756,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     individual.FirstName = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.FirstName:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -783,7 +783,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 6)
                 {
                     individual.MiddleName = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.MiddleName:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }
@@ -810,7 +810,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 7)
                 {
                     individual.Department = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.Department:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
@@ -837,7 +837,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 8)
                 {
                     individual.Company = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.Company:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }
@@ -864,7 +864,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 9)
                 {
                     individual.JobTitle = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.JobTitle:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     }
@@ -891,7 +891,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 10)
                 {
                     individual.AssistantName = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.AssistantName:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     }
@@ -918,7 +918,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 11)
                 {
                     individual.IndividualImage = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.IndividualImage:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     }
@@ -945,7 +945,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 12)
                 {
                     individual.IndividualUrl = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.IndividualUrl:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                     }
@@ -972,7 +972,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 13)
                 {
                     individual.WebLogin = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.WebLogin:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     }
@@ -999,7 +999,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 14)
                 {
                     individual.WebPassword = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.WebPassword:  transactionData.ResultSet.Tables[0].Rows[14][3] = NULL");
                     }
@@ -1030,7 +1030,7 @@ namespace PELMEDEX.IceLib.Tracker
                     individual.ModifyDateTime = null;
                     // The DateTime row is compared with 11 rather than the 7 used for Varchar
                     // rows. This matches its DateTime parameter type.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[15][2].ToString()) == 11L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[15][2].ToString()) == (long)ParameterDataType.DateTimeNull)
                     {
                         TraceTopics.Tracker.note("individual.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[15][3] = NULL");
                     }
@@ -1060,7 +1060,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 16)
                 {
                     individual.OrganizationId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[16][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[16][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.OrganizationId:  transactionData.ResultSet.Tables[0].Rows[16][3] = NULL");
                     }
@@ -1087,7 +1087,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 17)
                 {
                     individual.IsActive = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[17][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[17][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.IsActive:  transactionData.ResultSet.Tables[0].Rows[17][3] = NULL");
                     }
@@ -1116,7 +1116,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 18)
                 {
                     individual.IsPrivate = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[18][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[18][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.IsPrivate:  transactionData.ResultSet.Tables[0].Rows[18][3] = NULL");
                     }
@@ -1144,7 +1144,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 19)
                 {
                     individual.LocationId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[19][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[19][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.LocationId:  transactionData.ResultSet.Tables[0].Rows[19][3] = NULL");
                     }
@@ -1171,7 +1171,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 20)
                 {
                     individual.SiteId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[20][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[20][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.SiteId:  transactionData.ResultSet.Tables[0].Rows[20][3] = NULL");
                     }
@@ -1199,7 +1199,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 21)
                 {
                     individual.ICUserId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[21][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[21][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.ICUserId:  transactionData.ResultSet.Tables[0].Rows[21][3] = NULL");
                     }
@@ -1226,7 +1226,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 22)
                 {
                     individual.OwnerId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[22][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[22][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.OwnerId:  transactionData.ResultSet.Tables[0].Rows[22][3] = NULL");
                     }
@@ -1253,7 +1253,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 23)
                 {
                     individual.ExternalId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[23][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[23][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.ExternalId:  transactionData.ResultSet.Tables[0].Rows[23][3] = NULL");
                     }
@@ -1280,7 +1280,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 24)
                 {
                     individual.ExternalSource = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[24][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[24][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("individual.ExternalSource:  transactionData.ResultSet.Tables[0].Rows[24][3] = NULL");
                     }
@@ -1307,7 +1307,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 25)
                 {
                     individual.ApplicationIndividualId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[25][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[25][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         // This trace text spells the name as ApplicationIndividualID, unlike the
                         // property. Log searches should allow for both spellings.
@@ -1336,7 +1336,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 26)
                 {
                     individual.Version = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[26][2].ToString()) == 1L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[26][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("individual.Version:  transactionData.ResultSet.Tables[0].Rows[26][3] = NULL");
                     }
@@ -1365,7 +1365,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // These two names are not fields of individual. They have no reset to null and
                     // keep their string.Empty start value unless the row holds text.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[27][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[27][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organizationName:  transactionData.ResultSet.Tables[0].Rows[27][3] = NULL");
                     }
@@ -1391,7 +1391,7 @@ namespace PELMEDEX.IceLib.Tracker
                 //   locationName = transactionData.ResultSet.Tables[0].Rows[28][3]
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 28)
                 {
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[28][2].ToString()) == 7L)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[28][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("locationName:  transactionData.ResultSet.Tables[0].Rows[28][3] = NULL");
                     }

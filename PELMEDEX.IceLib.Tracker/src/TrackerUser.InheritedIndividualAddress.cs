@@ -259,7 +259,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// The null marker in column 2 differs by output type: 1 for the Long and Byte
 					// outputs, 7 for the string outputs, 11 for the DateTime output. A changed
 					// parameter type needs its matching code here.
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.InteractionAddressInstanceId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
 					}
@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 3)
 				{
 					individualInteractionAddress.IndividualId = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.IndividualId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 					}
@@ -320,7 +320,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					individualInteractionAddress.InteractionAddressTypeId = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.InteractionAddressTypeId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
@@ -347,7 +347,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 5)
 				{
 					individualInteractionAddress.InteractionAddressSubtypeId = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.InteractionAddressSubtypeId:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
 					}
@@ -374,7 +374,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 6)
 				{
 					individualInteractionAddress.Value = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.Value:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
 					}
@@ -401,7 +401,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 7)
 				{
 					individualInteractionAddress.IsDefault = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.IsDefault:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
 					}
@@ -430,7 +430,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 8)
 				{
 					individualInteractionAddress.SystemInsertDate = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 11)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.SystemInsertDate:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
 					}
@@ -463,7 +463,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 9)
 				{
 					individualInteractionAddress.Version = null;
-					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+					if(System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualInteractionAddress.Version:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
 					}

@@ -176,7 +176,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// 11. Keep each comparison paired with the type of its parameter.
 					// Convert.ToInt64 throws if this cell is empty or not numeric, and that
 					// exception is not the data-format IceLibException thrown below.
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.AddressInstanceId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
 					}
@@ -211,7 +211,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 3)
 				{
                     individualAddress.AddressTypeId = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.AddressTypeId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 					}
@@ -239,7 +239,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					individualAddress.IndividualId = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.IndividualId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
@@ -267,7 +267,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 5)
 				{
 					individualAddress.StreetAddress = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.StreetAddress:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
 					}
@@ -295,7 +295,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 6)
 				{
 					individualAddress.City = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.City:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
 					}
@@ -323,7 +323,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 7)
 				{
 					individualAddress.State = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.State:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
 					}
@@ -351,7 +351,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 8)
 				{
 					individualAddress.Zip = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.Zip:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
 					}
@@ -379,7 +379,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 9)
 				{
 					individualAddress.Country = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 7L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.Country:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
 					}
@@ -407,7 +407,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 10)
 				{
 					individualAddress.IsDefault = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.IsDefault:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
 					}
@@ -437,7 +437,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 11)
 				{
 					individualAddress.SystemInsertDate = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 11L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.SystemInsertDate:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
 					}
@@ -470,7 +470,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if(transactionData.ResultSet.Tables[0].Rows.Count > 12)
 				{
 					individualAddress.Version = null ;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 1L)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("individualAddress.Version:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
 					}

@@ -193,7 +193,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// A null marker in column 2 leaves AddressInstanceId null even when column 3
 					// has text. Column 2 must parse as an integer, or Convert.ToInt64 throws
 					// before the row count check of any later field is reached.
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.AddressInstanceId:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL", new object[0]);
                     }
@@ -236,7 +236,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_ADDRESSTYPEID int OUTPUT, 
 					// Checking for null
 					locationAddress.AddressTypeId = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 1)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.AddressTypeId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL", new object[0]);
                     }
@@ -268,7 +268,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// String fields compare column 2 with a different code than the integer and
 					// bit fields do. Keep each field's code matched to the data type of its output
 					// parameter when adding fields.
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.LocationId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL", new object[0]);
                     }
@@ -299,7 +299,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_STREETADDRESS  nvarchar(128) OUTPUT, 
 					// Checking for null
 					locationAddress.StreetAddress = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.StreetAddress:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL", new object[0]);
                     }
@@ -328,7 +328,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_CITY varchar(64) OUTPUT, 
 					// Checking for null
 					locationAddress.City = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.City:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL", new object[0]);
                     }
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_STATE  varchar(64) OUTPUT, 
 					// Checking for null
 					locationAddress.State = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.State:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL", new object[0]);
                     }
@@ -386,7 +386,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_ZIP  varchar(32) OUTPUT, 
 					// Checking for null
 					locationAddress.Zip = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.Zip:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL", new object[0]);
                     }
@@ -415,7 +415,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_COUNTRY  varchar(128) OUTPUT, 
 					// Checking for null
 					locationAddress.Country = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.Country:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL", new object[0]);
                     }
@@ -444,7 +444,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_ISDEFAULT  bit OUTPUT, 
 					// Checking for null
 					locationAddress.IsDefault = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.IsDefault:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL", new object[0]);
                     }
@@ -475,7 +475,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_ISDEFAULTNDVIDUAL  bit OUTPUT, 
 					// Checking for null
 					locationAddress.IsDefaultAddressForIndividual = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 1)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.IsDefaultAddressForIndividual:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL", new object[0]);
                     }
@@ -508,7 +508,7 @@ namespace PELMEDEX.IceLib.Tracker
 					locationAddress.SystemInsertDate = null;
 					// The datetime field has its own null code in column 2, separate from the
 					// codes used for integer, string and bit fields.
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 11)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.SystemInsertDate:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL", new object[0]);
                     }
@@ -539,7 +539,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// @var_VERSION  int OUTPUT)
 					// Checking for null
 					locationAddress.Version = null;
-					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 1)
+					if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("locationAddress.Version:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL", new object[0]);
                     }

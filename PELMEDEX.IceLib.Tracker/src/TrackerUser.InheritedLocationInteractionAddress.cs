@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // for Int and Bit outputs, 7 for GUID outputs and 11 for the DateTime output;
                     // a match means the output came back NULL and the property keeps the null set
                     // above.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.InteractionAddressInstanceId:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -162,7 +162,7 @@ namespace PELMEDEX.IceLib.Tracker
                     locationInteractionAddress.LocationId = null;
                     // GUID outputs use marker 7 rather than 1 for NULL; reusing the Int check here
                     // would read a NULL GUID as a value.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.LocationId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     locationInteractionAddress.InteractionAddressTypeId = default(Int64?);
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.InteractionAddressTypeId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -214,7 +214,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     locationInteractionAddress.InteractionAddressSubtypeId = default(Int64?);
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.InteractionAddressSubtypeId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -240,7 +240,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     locationInteractionAddress.Value = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.Value:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -266,7 +266,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 6)
                 {
                     locationInteractionAddress.IsDefault = default(Boolean?);
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.IsDefault:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }
@@ -294,7 +294,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 7)
                 {
                     locationInteractionAddress.IsDefaultAddressForIndividual = default(Boolean?);
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.IsDefaultAddressForIndividual:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
@@ -321,7 +321,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     locationInteractionAddress.SystemInsertDate = default(DateTime?);
                     // The DateTime output uses marker 11 for NULL, unlike the Int and Bit outputs.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 11)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.DateTimeNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.SystemInsertDate:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }
@@ -351,7 +351,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 9)
                 {
                     locationInteractionAddress.Version = default(Int64?);
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("locationInteractionAddress.Version:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     }

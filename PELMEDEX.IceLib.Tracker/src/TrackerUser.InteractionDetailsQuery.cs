@@ -754,7 +754,7 @@ namespace PELMEDEX.IceLib.Tracker
 					interactionSegment.Id = null;
 					// Convert.ToInt64 on the text throws if column 2 is empty or not numeric, so a
 					// malformed row fails here rather than being treated as a missing value.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.Id:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
 					}
@@ -789,7 +789,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// to the cell object itself, so a value that cannot be converted throws
 					// instead of becoming null.
 					interactionSegment.TypeId = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.TypeId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 					}
@@ -823,7 +823,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// The rows for the previous and next interaction ids use the string code, like
 					// the segment id in row 2.
 					interactionSegment.PreviousInteractionId = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.sPrevIntxId:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
@@ -853,7 +853,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
 				{
 					interactionSegment.NextInteractionId = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.sNextIntxId:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
 					}
@@ -883,7 +883,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 6)
 				{
 					interactionSegment.ConferenceId = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.ConferenceId:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
 					}
@@ -915,7 +915,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// A bit parameter shares the integer NULL code. A value counts as private only
 					// when its text is exactly "1".
 					interactionSegment.IsPrivate = new bool?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.IsPrivate:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
 					}
@@ -947,7 +947,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// The segment log is taken as text, unchanged.
 					interactionSegment.SegmentLog = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.SegmentLog:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
 					}
@@ -977,7 +977,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 9)
 				{
 					interactionSegment.SegmentTypes = new SegmentTypes?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.SegmentTypes:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
 					}
@@ -1014,7 +1014,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// Date rows compare the code with 11. Within the branch the empty-text check
 					// runs twice: the outer Length test already excludes the empty case that the
 					// inner IsNullOrEmpty tests again.
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 11)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.InteractionInstantiatedDateTime:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
 					}
@@ -1046,7 +1046,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 11)
 				{
 					interactionSegment.StartDateTime = new DateTime?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 11)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.StartDateTime:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
 					}
@@ -1080,7 +1080,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// Convert.ToInt64 on the cell, so a value outside the long range throws
 					// OverflowException.
 					interactionSegment.Duration = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.Duration:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
 					}
@@ -1110,7 +1110,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 13)
 				{
 					interactionSegment.Direction = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.Direction:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
 					}
@@ -1141,7 +1141,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// Rows 14, 15, 17, 18 and 21 are strings and use the string NULL code.
 					interactionSegment.Workgroup = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.Workgroup:  transactionData.ResultSet.Tables[0].Rows[14][3] = NULL");
 					}
@@ -1170,7 +1170,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 15)
 				{
 					interactionSegment.EmailSubject = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[15][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[15][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.EmailSubject:  transactionData.ResultSet.Tables[0].Rows[15][3] = NULL");
 					}
@@ -1199,7 +1199,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 16)
 				{
 					interactionSegment.EmailPriority = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[16][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[16][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.EmailPriority:  transactionData.ResultSet.Tables[0].Rows[16][3] = NULL");
 					}
@@ -1228,7 +1228,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 17)
 				{
 					interactionSegment.EmailCc = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[17][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[17][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.EmailCc:  transactionData.ResultSet.Tables[0].Rows[17][3] = NULL");
 					}
@@ -1257,7 +1257,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 18)
 				{
 					interactionSegment.AccountCode = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[18][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[18][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.AccountCode:  transactionData.ResultSet.Tables[0].Rows[18][3] = NULL");
 					}
@@ -1286,7 +1286,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 19)
 				{
 					interactionSegment.DateOffset = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[19][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[19][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.DateOffset:  transactionData.ResultSet.Tables[0].Rows[19][3] = NULL");
 					}
@@ -1316,7 +1316,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 20)
 				{
 					interactionSegment.SiteId = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[20][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[20][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.SiteId:  transactionData.ResultSet.Tables[0].Rows[20][3] = NULL");
 					}
@@ -1345,7 +1345,7 @@ namespace PELMEDEX.IceLib.Tracker
 				if (transactionData.ResultSet.Tables[0].Rows.Count > 21)
 				{
 					interactionSegment.ApplicationIncidentId = null;
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[21][2].ToString()) == 7)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[21][2].ToString()) == (long)ParameterDataType.StringNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.ApplicationIncidentId:  transactionData.ResultSet.Tables[0].Rows[21][3] = NULL");
 					}
@@ -1376,7 +1376,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// Row 22 is the last date row. It is parsed the same way as rows 10 and 11.
 					interactionSegment.ModifyDateTime = new DateTime?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[22][2].ToString()) == 11)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[22][2].ToString()) == (long)ParameterDataType.DateTimeNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[22][3] = NULL");
 					}
@@ -1409,7 +1409,7 @@ namespace PELMEDEX.IceLib.Tracker
 					// Row 23 is the last output parameter, so table 0 must have at least 24 rows.
 					// Each earlier check fails first if it has fewer.
 					interactionSegment.Version = new long?();
-					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[23][2].ToString()) == 1)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[23][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						TraceTopics.Tracker.note("interactionSegment.Version:  transactionData.ResultSet.Tables[0].Rows[23][3] = NULL");
 					}

@@ -166,7 +166,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // shifts these indexes.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
-                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString())) == 1)
+                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString())) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("wasAdded:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -201,7 +201,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // checked.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
-                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString())) == 1)
+                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString())) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // value.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
-                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString())) == 1)
+                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString())) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("wasAdded:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -492,7 +492,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // NULL or empty value skips the success check.
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
-                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString())) == 1)
+                    if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString())) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }

@@ -622,7 +622,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // both leave LocationId null without assigning it again.
                     retLocation.LocationId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.LocationId:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     }
@@ -654,7 +654,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // empty value leaves it null.
                     retLocation.OrganizationId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.OrganizationId:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -682,7 +682,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // An empty name is kept as null here, not as an empty string.
                     retLocation.Name = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.Name:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     }
@@ -709,7 +709,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     retLocation.IsActive = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("location.IsActive:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -738,7 +738,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     retLocation.IsPrivate = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("location.IsPrivate:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -767,7 +767,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // the second one added.
                     retLocation.OwnerId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.OwnerId:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }
@@ -795,7 +795,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // ExternalId comes from the row for the @phonenumb output parameter.
                     retLocation.ExternalId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.ExternalId:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
@@ -823,7 +823,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // ExternalSource comes from the row for the @phonetype output parameter.
                     retLocation.ExternalSource = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.ExternalSource:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }
@@ -850,7 +850,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     retLocation.SiteId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("location.SiteId:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     }
@@ -880,7 +880,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // ApplicationLocationId comes from the row for the @appnumb output parameter.
                     retLocation.ApplicationLocationId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.ApplicationLocationId:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     }
@@ -908,7 +908,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // UnknownIndividualId comes from the row for the @unknownid output parameter.
                     retLocation.UnknownIndividualId = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("location.UnknownIndividualId:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     }
@@ -935,7 +935,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     retLocation.ModifyDateTime = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 11)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.DateTimeNull)
                     {
                         Trace.Tracker.note("location.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                     }
@@ -967,7 +967,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     retLocation.Version = null;
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Trace.Tracker.note("location.Version:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     }
@@ -996,7 +996,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 14)
                 {
                     // Result set value is null or type doesn't match, therefore we will return a NULL value to calling application.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[14][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         Trace.Tracker.note("organizationName:  transactionData.ResultSet.Tables[0].Rows[14][3] = NULL");
                     }

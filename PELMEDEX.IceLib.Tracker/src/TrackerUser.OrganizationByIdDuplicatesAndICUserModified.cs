@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{	
 				// A status of 7 in column 2 is treated as a null output value, so the empty-string
 				// default is returned instead of the cell text.
-				if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 7L)
+				if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
                     TraceTopics.Tracker.note("individualId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
 				else if (transactionData.ResultSet.Tables[0].Rows[3][3].ToString().Length > 0)
 					{

@@ -127,7 +127,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // For text fields a type code of 7 marks a NULL result, and the field is left
                     // null. Integer and boolean fields test for code 1 instead, and the timestamp
                     // field tests for 11, so the code compared against differs by field type.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.OrganizationId:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[1][3].ToString().Length > 0) {
                         organization.OrganizationId = (transactionData.ResultSet.Tables[0].Rows[1][3].ToString());
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
                     organization.Name = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[2][3].ToString().Length > 0) {
                         organization.Name = (transactionData.ResultSet.Tables[0].Rows[2][3].ToString());
@@ -182,7 +182,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // This field compares the type code with 1, not 7. Copying a text field's
                     // block here without changing the code would make a NULL read as a value, and
                     // the Int64 conversion below would then fail.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         Internal.TraceTopics.Tracker.note("organization.OrganizationTypeId:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[3][3].ToString().Length > 0) {
                         // Convert.ToInt64 on the raw cell throws if it holds non-numeric text. The
@@ -205,7 +205,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     organization.IsActive = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         Internal.TraceTopics.Tracker.note("organization.IsActive:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0) {
                         // Only the exact text "1" maps to true; any other non-empty value,
@@ -228,7 +228,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     organization.IsPrivate = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         Internal.TraceTopics.Tracker.note("organization.IsPrivate:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0) {
                         organization.IsPrivate = (transactionData.ResultSet.Tables[0].Rows[5][3].ToString() == "1" ? true : false);
@@ -249,7 +249,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 6)
                 {
                     organization.OwnerId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.OwnerId:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[6][3].ToString().Length > 0) {
                         organization.OwnerId = (transactionData.ResultSet.Tables[0].Rows[6][3].ToString());
@@ -270,7 +270,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 7)
                 {
                     organization.ExternalId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.ExternalId:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[7][3].ToString().Length > 0) {
                         organization.ExternalId = (transactionData.ResultSet.Tables[0].Rows[7][3].ToString());
@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 8)
                 {
                     organization.ExternalSource = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.ExternalSource:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[8][3].ToString().Length > 0) {
                         organization.ExternalSource = (transactionData.ResultSet.Tables[0].Rows[8][3].ToString());
@@ -312,7 +312,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 9)
                 {
                     organization.SiteId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         Internal.TraceTopics.Tracker.note("organization.SiteId:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[9][3].ToString().Length > 0) {
                         organization.SiteId = (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][3]));
@@ -333,7 +333,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 10)
                 {
                     organization.ApplicationOrganizationId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.ApplicationOrganizationId:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[10][3].ToString().Length > 0) {
                         organization.ApplicationOrganizationId = (transactionData.ResultSet.Tables[0].Rows[10][3].ToString());
@@ -354,7 +354,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 11)
                 {
                     organization.UnknownIndividualId = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.StringNull)
                         Internal.TraceTopics.Tracker.note("organization.UnknownIndividualId:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[11][3].ToString().Length > 0) {
                         organization.UnknownIndividualId = (transactionData.ResultSet.Tables[0].Rows[11][3].ToString());
@@ -376,7 +376,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     organization.ModifyDateTime = null;
                     // The timestamp field treats type code 11 as NULL, a value used only here.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 11)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.DateTimeNull)
                         Internal.TraceTopics.Tracker.note("organization.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[12][3].ToString().Length > 0) {
                         string modifyDateTimeText = transactionData.ResultSet.Tables[0].Rows[12][3].ToString();
@@ -402,7 +402,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 13)
                 {
                     organization.Version = null;
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         Internal.TraceTopics.Tracker.note("organization.Version:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     else if (transactionData.ResultSet.Tables[0].Rows[13][3].ToString().Length > 0) {
                         organization.Version = (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][3]));

@@ -851,7 +851,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.OrganizationId = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         // In each output row, column 2 holds a code that is compared with a fixed
                         // value to detect NULL, and column 3 holds the value. The fixed value
@@ -894,7 +894,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.Name = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
                     }
@@ -928,7 +928,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.OrganizationTypeId = default(long?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         // The numeric and bit fields are tested against a different NULL code from
                         // the string fields.
@@ -966,7 +966,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.IsActive = default(bool?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organization.IsActive:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
                     }
@@ -1002,7 +1002,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.IsPrivate = default(bool?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organization.IsPrivate:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
                     }
@@ -1037,7 +1037,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.OwnerId = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.OwnerId:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
                     }
@@ -1071,7 +1071,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.ExternalId = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.ExternalId:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
                     }
@@ -1105,7 +1105,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.ExternalSource = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.ExternalSource:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }
@@ -1139,7 +1139,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.SiteId = default(long?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organization.SiteId:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     }
@@ -1174,7 +1174,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.ApplicationOrganizationId = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.ApplicationOrganizationId:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     }
@@ -1208,7 +1208,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.UnknownIndividualId = null;
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 7)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.StringNull)
                     {
                         TraceTopics.Tracker.note("organization.UnknownIndividualId:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     }
@@ -1242,7 +1242,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.ModifyDateTime = default(DateTime?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 11)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.DateTimeNull)
                     {
                         // The date field has its own NULL code.
                         TraceTopics.Tracker.note("organization.ModifyDateTime:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
@@ -1281,7 +1281,7 @@ namespace PELMEDEX.IceLib.Tracker
                     organization.Version = default(long?);
 
                     // Check for NULL
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("organization.Version:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     }

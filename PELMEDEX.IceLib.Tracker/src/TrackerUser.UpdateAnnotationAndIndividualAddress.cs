@@ -434,7 +434,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
                     // parameter in the order they were added. Row 11 is the twelfth parameter, the
                     // Bigint output added last. Column 2 is read as a null flag, and the value 1
                     // means the procedure returned NULL for it.
-                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == 1)
+                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[11][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[11][3] = NULL");
                     }

@@ -441,7 +441,7 @@ namespace PELMEDEX.IceLib.Tracker
 				{
 					// Column 2 is treated as a null flag for the row: when it equals 1 the output
 					// value is logged as NULL and no status check is made.
-					if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[26][2].ToString()) == 1))
+					if ((Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[26][2].ToString()) == (long)ParameterDataType.IntegerNull))
 					{
 						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[26][3] = NULL");
 					}

@@ -159,7 +159,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // A null flag of 1 means the procedure returned no code, so nothing is checked
                     // and no error is raised.
-                    if (Convert.ToInt64(transaction.ResultSet.Tables[0].Rows[8][2].ToString()) == 1)
+                    if (Convert.ToInt64(transaction.ResultSet.Tables[0].Rows[8][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[8][3] = NULL");
                     }

@@ -256,7 +256,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     // Column 2 of the output row is read as a flag, and a value of 1 is treated as
                     // a null result with no code to check; no error is raised on this path.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)		// check to see if the success code is 1 (null) - this means a valid code will never be 1.
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)		// check to see if the success code is 1 (null) - this means a valid code will never be 1.
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     else
                     {

@@ -286,7 +286,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 of a parameter row is read as a null flag, and a value of 1 means
                     // the output came back NULL. Column 3 holds the value itself and is only read
                     // when the flag is not 1.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[12][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[12][3] = NULL");
                     }
@@ -671,7 +671,7 @@ namespace PELMEDEX.IceLib.Tracker
                 if (transactionData.ResultSet.Tables[0].Rows.Count > 9) {
                     // This uses the same layout as the address update: column 2 equal to 1 means
                     // NULL, and column 3 holds the value.
-                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == 1)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[9][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[9][3] = NULL");
                     }

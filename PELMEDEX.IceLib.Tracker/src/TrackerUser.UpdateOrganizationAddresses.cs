@@ -270,7 +270,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // Column 2 holds a flag; when it converts to 1 the output is treated as NULL
                     // and no success check is made, so the call counts as successful.
                     // Convert.ToInt64 throws on non-numeric text in this column.
-                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     }
@@ -615,7 +615,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {  
                     // A value of 1 in column 2 marks the output as NULL, which skips the success
                     // check and lets the call pass.
-                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == 1)
+                    if(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[10][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         Internal.TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[10][3] = NULL");
                     }

@@ -294,7 +294,7 @@ namespace PELMEDEX.IceLib.Tracker
                     // inputs and then the output were added in that order; adding, removing or
                     // reordering a parameter above shifts this index. Column 2 is read as a null
                     // flag, where 1 means the output came back NULL.
-                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == 1)
+                    if (System.Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][2].ToString()) == (long)ParameterDataType.IntegerNull)
                     {
                         TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = NULL");
                     }
