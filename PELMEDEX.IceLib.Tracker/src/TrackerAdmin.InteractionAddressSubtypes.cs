@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Tracker
                 //check for row count result set
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
                 transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet++;

@@ -55,7 +55,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // before the skip can happen.
                 if (td.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
                     td.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                    long.Parse(td.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2L)
+                    long.Parse(td.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet++;
