@@ -73,7 +73,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // format errors.
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
                     transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                    Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                    Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet += 1;

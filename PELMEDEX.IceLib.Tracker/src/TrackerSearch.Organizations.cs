@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Tracker
                 int curResultSet = 0;
                 curResultSet++;
                 // A result set with a single row and column whose value is the integer 2 is a row count result set; skip it and get to the actual result set
-                if (dataObject.ResultSet.Tables[curResultSet].Rows.Count >= 1 && dataObject.ResultSet.Tables[curResultSet].Columns.Count == 1 && Int64.Parse(dataObject.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                if (dataObject.ResultSet.Tables[curResultSet].Rows.Count >= 1 && dataObject.ResultSet.Tables[curResultSet].Columns.Count == 1 && Int64.Parse(dataObject.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet++;

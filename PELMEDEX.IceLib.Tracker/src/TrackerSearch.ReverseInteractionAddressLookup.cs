@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // is not reset on that path.
                 if ((transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1) &&
                     (transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1) &&
-                    (Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2L))
+                    (Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
                 {
                     // Skipping moves past the row-count table so the person records are read from
                     // the table that follows it.
