@@ -90,7 +90,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // empty string or on non-numeric text, and that exception leaves this method
                 // before the scope is reset.
                 if ((transactionData.ResultSet.Tables[resultSetIndex].Rows.Count >= 1) && (transactionData.ResultSet.Tables[resultSetIndex].Columns.Count == 1) &&
-                    long.Parse(transactionData.ResultSet.Tables[resultSetIndex].Rows[0][0].ToString()) == 2)
+                    long.Parse(transactionData.ResultSet.Tables[resultSetIndex].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", resultSetIndex);
                     resultSetIndex++;

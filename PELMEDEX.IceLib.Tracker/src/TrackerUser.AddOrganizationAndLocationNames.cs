@@ -492,7 +492,7 @@ namespace PELMEDEX.IceLib.Tracker
                 curResultSet++; // Skip Parameters result set
 
                 //  Discard row count
-                if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 && transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 && Int64.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)Data.TransactionBuilder.ResultSetTypes.RowCount)
                 {
                     Internal.TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet++;

@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Tracker
 				curResultSet++;
 				//DataRowCount
 				if ((transactionData.ResultSet.Tables.Count > curResultSet) && (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1)
-					&& (transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1) && (long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2))
+					&& (transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1) && (long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
 				{
 					TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 					// The data table is expected right after the skipped row-count table.

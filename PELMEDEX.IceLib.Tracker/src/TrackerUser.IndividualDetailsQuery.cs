@@ -204,7 +204,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // long.Parse throws if that cell is not numeric.
                 if ((transactionData.ResultSet.Tables[i].Rows.Count >= 1)
                     && (transactionData.ResultSet.Tables[i].Columns.Count == 1)
-                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == 2))
+                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", i);
                     i++;
@@ -408,7 +408,7 @@ namespace PELMEDEX.IceLib.Tracker
                 i++;
                 if ((transactionData.ResultSet.Tables[i].Rows.Count >= 1)
                     && (transactionData.ResultSet.Tables[i].Columns.Count == 1)
-                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == 2))
+                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", i);
                     i++;
@@ -552,7 +552,7 @@ namespace PELMEDEX.IceLib.Tracker
                 i++;
                 if ((transactionData.ResultSet.Tables[i].Rows.Count >= 1)
                     && (transactionData.ResultSet.Tables[i].Columns.Count == 1)
-                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == 2))
+                    && (long.Parse(transactionData.ResultSet.Tables[i].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", i);
                     i++;

@@ -197,7 +197,7 @@ namespace PELMEDEX.IceLib.Tracker
 				// Participants
 				if ((transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
 					transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2))
+					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
 				{
 					TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 					curResultSet++;
@@ -540,7 +540,7 @@ namespace PELMEDEX.IceLib.Tracker
 				curResultSet++;
 				if ((transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
 					transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2))
+					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
 				{
 					TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 					curResultSet++;
@@ -660,7 +660,7 @@ namespace PELMEDEX.IceLib.Tracker
 				curResultSet++;
 				if ((transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
 					transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2))
+					long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount))
 				{
 					TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 					curResultSet++;

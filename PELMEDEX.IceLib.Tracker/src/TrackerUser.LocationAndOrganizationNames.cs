@@ -103,7 +103,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // if that cell is not numeric.
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
                     transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                    long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                    long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 
@@ -478,7 +478,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // a single-column table whose first cell parses as 2.
                 if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
                     transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                    long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == 2)
+                    long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
 

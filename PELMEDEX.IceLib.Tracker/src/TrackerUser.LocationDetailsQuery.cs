@@ -153,7 +153,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // A one-column table whose first cell parses to 2 is skipped as a row-count set.
                 // If that cell is not numeric, long.Parse throws FormatException, which is not
                 // turned into an IceLibException.
-                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == 2)
+                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     Trace.Tracker.note("Result set {} is a row count result set.  Skipping.", curTable);
                     // Increment curTable
@@ -369,7 +369,7 @@ namespace PELMEDEX.IceLib.Tracker
                 curTable++;
                 // Tables[curTable] is indexed before the bounds test below, so this line expects
                 // that at least one more table exists.
-                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == 2)
+                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     Trace.Tracker.note("Result set {} is a row count result set.  Skipping.", curTable);
                     // Increment curTable
@@ -527,7 +527,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // Increment curTable
                 curTable++;
                 // This is the same row-count skip, applied before the attribute set.
-                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == 2)
+                if (transactionData.ResultSet.Tables[curTable].Rows.Count >= 1 && transactionData.ResultSet.Tables[curTable].Columns.Count == 1 && long.Parse(transactionData.ResultSet.Tables[curTable].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     Trace.Tracker.note("Result set {} is a row count result set.  Skipping.", curTable);
                     // Increment curTable
