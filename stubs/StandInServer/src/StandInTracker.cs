@@ -1293,7 +1293,7 @@ namespace PELMEDEX.StandIn
                 case "IntxPartWrapUpCode": return participants.Any(p => TrackerSame(p[20], value));
                 case "IntxPartDisplayName": return participants.Any(p => TrackerLike(p[16], value));
                 case "IntxPartRole": return participants.Any(p => TrackerSame(p[8], value));
-                case "IntxPartCallIDKey": return participants.Any(p => TrackerSame(p[11], value));
+                case "IntxPartCallIDKey": return participants.Any(p => TrackerSame(p[SegmentCallIdKey], value));
                 case "MyIndivID": return participants.Any(p => TrackerSame(p[SegmentIndividual], value));
                 case "MyOrgID": return participants.Any(p => TrackerSame(p[5], value));
                 case "MyLocID": return participants.Any(p => TrackerSame((_TrackerTables["individual"].Find(p[SegmentIndividual]) ?? new string[26])[18], value));
