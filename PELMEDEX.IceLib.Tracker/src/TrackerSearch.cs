@@ -56,7 +56,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.ProcedureName = "SearchForResolutionCandidates";
             // The stored procedure name and this transaction name together select the server-side
             // call.
-            transactionData.TransactionName = TransactionDataDefaults.FourCharCode1; ;
+            transactionData.TransactionName = TransactionDataDefaults.SearchForResolutionCandidatesCode; ;
 
             //Sets transaction defaults if not set already
             if (_TransactionClient.TransactionSettingsTransactionScope.Provider == TransactionSettingDefaults.Provider)

@@ -8,6 +8,6 @@ namespace PELMEDEX.IceLib.Tracker
         /// <summary>
         /// The four-character transaction code of SearchForResolutionCandidates.
         /// </summary>
-        internal const string FourCharCode1 = "SFRC";
+        internal const string SearchForResolutionCandidatesCode = "SFRC";
     }
 }
