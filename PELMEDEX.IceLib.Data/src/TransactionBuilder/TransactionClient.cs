@@ -1044,36 +1044,36 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                     "\nTransactionScope:\n{}\nGlobalScope:\n{}",
                     _TransactionSettingsTransactionScope,
                     _TransactionSettingsGlobalScope);
-                StringBuilder rs = new StringBuilder();
+                StringBuilder request = new StringBuilder();
 
                 //Add the Format Version
 
                 if (_TransactionSettingsTransactionScope.FormatVersion !=
                     TransactionSettingDefaults.FormatVersion)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.FormatVersion.ToString());
+                    request.Append(_TransactionSettingsTransactionScope.FormatVersion.ToString());
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.FormatVersion.ToString());
+                    request.Append(_TransactionSettingsGlobalScope.FormatVersion.ToString());
                 }
 
-                rs.Append("|");
+                request.Append("|");
 
                 //Add the Magic Token Value
-                rs.Append(_MagicToken.ToString());
-                rs.Append("|");
+                request.Append(_MagicToken.ToString());
+                request.Append("|");
 
                 if (_TransactionSettingsTransactionScope.UserId != TransactionSettingDefaults.UserId)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.UserId);
+                    request.Append(_TransactionSettingsTransactionScope.UserId);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.UserId);
+                    request.Append(_TransactionSettingsGlobalScope.UserId);
                 }
 
-                rs.Append("|");
+                request.Append("|");
 
                 // Out-of-band needs both server versions at or above their minimums. If either is
                 // too low, the request silently falls back to a direct call, and only a verbose
@@ -1100,7 +1100,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                 //Add the ProcName
                 if (outOfBand)
                 {
-                    rs.Append(_OutOfBandTransactionName);
+                    request.Append(_OutOfBandTransactionName);
 
                     // For out-of-band requests, the real procedure name travels as an extra string
                     // parameter after the caller's parameters, and ExecAsyncTran is named in its
@@ -1112,30 +1112,30 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                 }
                 else
                 {
-                    rs.Append(data.ProcedureName);
+                    request.Append(data.ProcedureName);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add the Transaction Name (Param Name)
-                rs.Append(data.TransactionName);
-                rs.Append("|");
+                request.Append(data.TransactionName);
+                request.Append("|");
 
                 //Add provider
                 if (_TransactionSettingsTransactionScope.Provider != TransactionSettingDefaults.Provider)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.Provider);
+                    request.Append(_TransactionSettingsTransactionScope.Provider);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.Provider);
+                    request.Append(_TransactionSettingsGlobalScope.Provider);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add connection Information
                 if (_TransactionSettingsTransactionScope.ConnectionInformation !=
                     TransactionSettingDefaults.ConnectionInformation)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.ConnectionInformation);
+                    request.Append(_TransactionSettingsTransactionScope.ConnectionInformation);
                 }
                 else
                 {
@@ -1147,105 +1147,105 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                     {
                         connInfo = GetDefaultConnectionInformation();
                     }
-                    rs.Append(connInfo);
+                    request.Append(connInfo);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add catalog
                 if (_TransactionSettingsTransactionScope.Catalog != TransactionSettingDefaults.Catalog)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.Catalog);
+                    request.Append(_TransactionSettingsTransactionScope.Catalog);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.Catalog);
+                    request.Append(_TransactionSettingsGlobalScope.Catalog);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add schema
                 if (_TransactionSettingsTransactionScope.Schema != TransactionSettingDefaults.Schema)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.Schema);
+                    request.Append(_TransactionSettingsTransactionScope.Schema);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.Schema);
+                    request.Append(_TransactionSettingsGlobalScope.Schema);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add timeout
                 if (_TransactionSettingsTransactionScope.Timeout != TransactionSettingDefaults.Timeout)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.Timeout.ToString());
+                    request.Append(_TransactionSettingsTransactionScope.Timeout.ToString());
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.Timeout.ToString());
+                    request.Append(_TransactionSettingsGlobalScope.Timeout.ToString());
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add transaction ID
                 if (_TransactionSettingsTransactionScope.TransactionId != TransactionSettingDefaults.TransactionId)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.TransactionId);
+                    request.Append(_TransactionSettingsTransactionScope.TransactionId);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.TransactionId);
+                    request.Append(_TransactionSettingsGlobalScope.TransactionId);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add request type
                 if (_TransactionSettingsTransactionScope.RequestType !=
                     TransactionSettingDefaults.RequestType)
                 {
-                    rs.AppendFormat("{0:d}", _TransactionSettingsTransactionScope.RequestType);
+                    request.AppendFormat("{0:d}", _TransactionSettingsTransactionScope.RequestType);
                 }
                 else
                 {
-                    rs.AppendFormat("{0:d}", _TransactionSettingsGlobalScope.RequestType);
+                    request.AppendFormat("{0:d}", _TransactionSettingsGlobalScope.RequestType);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add isolation type
                 if (_TransactionSettingsTransactionScope.IsolationType !=
                     TransactionSettingDefaults.IsolationType)
                 {
-                    rs.AppendFormat("{0:d}", _TransactionSettingsTransactionScope.IsolationType);
+                    request.AppendFormat("{0:d}", _TransactionSettingsTransactionScope.IsolationType);
                 }
                 else
                 {
-                    rs.AppendFormat("{0:d}", _TransactionSettingsGlobalScope.IsolationType);
+                    request.AppendFormat("{0:d}", _TransactionSettingsGlobalScope.IsolationType);
                 }
 
-                rs.Append("|");
+                request.Append("|");
 
                 //Add read only
                 if (_TransactionSettingsTransactionScope.ReadOnly != TransactionSettingDefaults.ReadOnly)
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.ReadOnly));
+                    request.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.ReadOnly));
                 }
                 else
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.ReadOnly));
+                    request.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.ReadOnly));
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add metadata include
                 if (_TransactionSettingsTransactionScope.IncludeParameterMetadata !=
                     TransactionSettingDefaults.IncludeParameterMetadata)
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.IncludeParameterMetadata));
+                    request.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.IncludeParameterMetadata));
                 }
                 else
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.IncludeParameterMetadata));
+                    request.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.IncludeParameterMetadata));
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add number of parameters
-                rs.Append(parameters.Count);
-                rs.Append("|");
+                request.Append(parameters.Count);
+                request.Append("|");
 
                 //Add the parameters
                 foreach (TransactionParameter parameter in parameters)
@@ -1259,16 +1259,16 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                     }
 
                     //Set the Parameter In/Out Type
-                    rs.AppendFormat("{0:d}", parameter.Type);
+                    request.AppendFormat("{0:d}", parameter.Type);
 
                     //Bar
-                    rs.Append("|");
+                    request.Append("|");
 
                     //Set the Parameter Data Type
-                    rs.AppendFormat("{0:d}", parameter.DataType);
+                    request.AppendFormat("{0:d}", parameter.DataType);
 
                     //Bar
-                    rs.Append("|");
+                    request.Append("|");
 
                     //Set the Parameter Value(Data)
                     if (parameter.DataType == ParameterDataType.Boolean)
@@ -1280,11 +1280,11 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                             || string.Compare(parameter.Value, "1", true,
                                               System.Globalization.CultureInfo.InvariantCulture) == 0)
                         {
-                            rs.AppendFormat("{0:d}", "1");
+                            request.AppendFormat("{0:d}", "1");
                         }
                         else
                         {
-                            rs.AppendFormat("{0:d}", "0");
+                            request.AppendFormat("{0:d}", "0");
                         }
                     }
                     else if (parameter.DataType == ParameterDataType.DateTime)
@@ -1296,16 +1296,16 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                             TraceTopics.TransactionBuilder.warning(
                                 "Warning, input datetime parameter was not initialized properly.  Using initialization value of {}",
                                 _AdoDateTimeNull);
-                            rs.Append(_AdoDateTimeNull);
+                            request.Append(_AdoDateTimeNull);
                         }
                         else
                         {
-                            rs.Append(parameter.Value);
+                            request.Append(parameter.Value);
                         }
                     }
                     else if (parameter.DataType == ParameterDataType.DateTimeNull)
                     {
-                        rs.Append(string.Empty);
+                        request.Append(string.Empty);
                     }
                     else if (parameter.DataType == ParameterDataType.IntegerNull
                              || parameter.DataType == ParameterDataType.BooleanNull
@@ -1325,64 +1325,64 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                         {
                             parameter.Value = parameter.Value.Replace("\"", "\"\"");
                             string s = "\"" + parameter.Value + "\"";
-                            rs.Append(s);
+                            request.Append(s);
                         }
                         else
                         {
-                            rs.Append(parameter.Value);
+                            request.Append(parameter.Value);
                         }
                     }
-                    rs.Append("|");
+                    request.Append("|");
                 }
 
                 //Add the result-set size limit
                 if (_TransactionSettingsTransactionScope.RowLimit != TransactionSettingDefaults.RowLimit)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.RowLimit);
+                    request.Append(_TransactionSettingsTransactionScope.RowLimit);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.RowLimit);
+                    request.Append(_TransactionSettingsGlobalScope.RowLimit);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add Including Metadata
                 if (
                     _TransactionSettingsTransactionScope.IncludeRowSetMetadata !=
                     TransactionSettingDefaults.IncludeRowSetMetadata)
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.IncludeRowSetMetadata));
+                    request.Append(Convert.ToInt32(_TransactionSettingsTransactionScope.IncludeRowSetMetadata));
                 }
                 else
                 {
-                    rs.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.IncludeRowSetMetadata));
+                    request.Append(Convert.ToInt32(_TransactionSettingsGlobalScope.IncludeRowSetMetadata));
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 //Add Additional Information
                 if (_TransactionSettingsTransactionScope.AdditionalInformation !=
                     TransactionSettingDefaults.AdditionalInformation)
                 {
-                    rs.Append(_TransactionSettingsTransactionScope.AdditionalInformation);
+                    request.Append(_TransactionSettingsTransactionScope.AdditionalInformation);
                 }
                 else
                 {
-                    rs.Append(_TransactionSettingsGlobalScope.AdditionalInformation);
+                    request.Append(_TransactionSettingsGlobalScope.AdditionalInformation);
                 }
-                rs.Append("|");
+                request.Append("|");
 
                 // Only the trace is cut at the size limit; the full request string is always
                 // returned.
-                if (rs.Length >= _MaximumTraceMessageSize)
+                if (request.Length >= _MaximumTraceMessageSize)
                 {
                     TraceTopics.TransactionBuilder.note("Request String is: {}",
-                                                        rs.ToString().Substring(0, _MaximumTraceMessageSize - 1));
+                                                        request.ToString().Substring(0, _MaximumTraceMessageSize - 1));
                 }
                 else
                 {
-                    TraceTopics.TransactionBuilder.note("Request String is: {}", rs.ToString());
+                    TraceTopics.TransactionBuilder.note("Request String is: {}", request.ToString());
                 }
-                return rs.ToString();
+                return request.ToString();
             }
         }
 
