@@ -22,15 +22,15 @@ namespace PELMEDEX.IceLib.Tracker
         private PELMEDEX.IceLib.Tracker.TrackerAttributeType GetTrackerAttributeTypeByIdImpl(Int64 id)
         {
             // setup transaction data and error handling
-            TransactionData tData = new TransactionData();
+            TransactionData transactionData = new TransactionData();
             // ProcedureName and TransactionName name the same lookup and are sent together.
             // Changing one without the other can make the call resolve to a different procedure
             // than the one whose outputs are read below.
-            tData.ProcedureName = "GetAttributeTypeById";
-            tData.TransactionName = "spintx_get_AttributeType_by_id";
+            transactionData.ProcedureName = "GetAttributeTypeById";
+            transactionData.TransactionName = "spintx_get_AttributeType_by_id";
             TransactionParameter tParameter;
-            TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", tData.TransactionName,
-                tData.ToString());
+            TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName,
+                transactionData.ToString());
 
             // Parameters are positional. The order they are added here has to match the stored
             // procedure's parameter list exactly. Each parameter's index is also the row index
@@ -42,7 +42,7 @@ namespace PELMEDEX.IceLib.Tracker
             // value, is passed through without a range check.
             tParameter.Value = id.ToString();
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             // Output rows 1 through 7 in order are Id, Name, LegalValues, ShowIfEmpty, AppliesTo,
             // AdminEditable and Version. Inserting, removing or reordering a parameter here shifts
@@ -50,41 +50,41 @@ namespace PELMEDEX.IceLib.Tracker
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttVarchar;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttVarchar;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Output;
             tParameter.DataType = ParameterDataType.ttNumeric;
-            tData.Parameters.Add(tParameter);
+            transactionData.Parameters.Add(tParameter);
 
-            // Execute takes tData by ref, so after this call tData holds the result set and
+            // Execute takes transactionData by ref, so after this call transactionData holds the result set and
             // warning message produced by the transaction.
-            if (TransactionClient.Execute(ref tData))
+            if (TransactionClient.Execute(ref transactionData))
             {
                 TraceTopics.Tracker.note("Output parameters: ");
                 // Every output row follows the same layout. Column 2 holds an indicator that is
@@ -94,21 +94,21 @@ namespace PELMEDEX.IceLib.Tracker
                 // a non-empty, non-NULL row assigns it.
                 Tracker.TrackerAttributeType trackerAttributeType = new Tracker.TrackerAttributeType();
                 // Fill Id output
-                if (tData.ResultSet.Tables[0].Rows.Count > 1)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 1)
                 {
                     // The row-count check comes first because indexing Rows[1] on a shorter table
                     // would throw an index exception. That would skip the reset and the LastError
                     // message below.
                     trackerAttributeType.Id = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[1][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[1][3].ToString().Length > 0)
                     {
                         // Convert.ToInt64 on text that is not a whole number throws a
                         // FormatException. That exception leaves the method directly instead of
                         // becoming the IceLibException used for short result sets.
-                        trackerAttributeType.Id = Convert.ToInt64(tData.ResultSet.Tables[0].Rows[1][3]);
+                        trackerAttributeType.Id = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[1][3]);
                         TraceTopics.Tracker.note("trackerAttributeType.Id:  transactionData.ResultSet.Tables[0].Rows[1][3] = {}",
                             trackerAttributeType.Id );
                     }
@@ -126,31 +126,31 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (1) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     // LastError is set before the throw so it already holds this message when the
                     // exception reaches the caller. For example, a table with 2 rows fails at this
                     // check and records "Row count is 2."
                     TransactionClient.LastError =
                         "Row index (1) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill varchar spTracker_Name output
-                if (tData.ResultSet.Tables[0].Rows.Count > 2)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 2)
                 {
                     trackerAttributeType.Name = null;
                     // The NULL indicator for the two varchar outputs is compared against a
                     // different value than the one used for the numeric outputs. Each row keeps
                     // its own comparison.
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[2][2].ToString()) == (long)ParameterDataType.StringNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[2][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[2][3].ToString().Length > 0)
                     {
                         // Name is stored as the raw column text with no trimming, so surrounding
                         // whitespace from the database is kept.
-                        trackerAttributeType.Name = tData.ResultSet.Tables[0].Rows[2][3].ToString();
+                        trackerAttributeType.Name = transactionData.ResultSet.Tables[0].Rows[2][3].ToString();
                         TraceTopics.Tracker.note("trackerAttributeType.Name:  transactionData.ResultSet.Tables[0].Rows[2][3] = {}",
                             trackerAttributeType.Name);
                     }
@@ -165,27 +165,27 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (2) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (2) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill varchar spTracker_LegalValues output
-                if (tData.ResultSet.Tables[0].Rows.Count > 3)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 3)
                 {
                     trackerAttributeType.LegalValues = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[3][2].ToString()) == (long)ParameterDataType.StringNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.LegalValues:  transactionData.ResultSet.Tables[0].Rows[3][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[3][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[3][3].ToString().Length > 0)
                     {
                         // The value is written through InternalLegalValues, while the NULL and
                         // empty cases set LegalValues. Both paths need to stay in step if either
                         // property changes.
                         trackerAttributeType.InternalLegalValues =
-                            tData.ResultSet.Tables[0].Rows[3][3].ToString();
+                            transactionData.ResultSet.Tables[0].Rows[3][3].ToString();
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.LegalValues:  transactionData.ResultSet.Tables[0].Rows[3][3] = {}",
                             trackerAttributeType.LegalValues);
@@ -201,26 +201,26 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (3) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (3) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill tpTracker_bShowIfEmpty output
-                if (tData.ResultSet.Tables[0].Rows.Count > 4)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
                 {
                     trackerAttributeType.ShowIfEmpty = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.bShowIfEmpty:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0)
                     {
                         // Only the exact text "1" yields true. Any other non-empty text, such as
                         // "0", "2" or "true", yields false. An empty column leaves ShowIfEmpty
                         // null, which is distinct from false.
-                        trackerAttributeType.ShowIfEmpty = (tData.ResultSet.Tables[0].Rows[4][3].ToString() == "1") ? true : false;
+                        trackerAttributeType.ShowIfEmpty = (transactionData.ResultSet.Tables[0].Rows[4][3].ToString() == "1") ? true : false;
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.bShowIfEmpty:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}",
                             trackerAttributeType.ShowIfEmpty);
@@ -236,25 +236,25 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill tnAppliesTo output
-                if (tData.ResultSet.Tables[0].Rows.Count > 5)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 5)
                 {
                     trackerAttributeType.AppliesTo = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.nAppliesTo:  transactionData.ResultSet.Tables[0].Rows[5][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0)
                     {
                         // The raw number goes through ConvertToAppliesTo rather than being cast,
                         // so the mapping to AppliesTo is decided there.
-                        trackerAttributeType.AppliesTo = ConvertToAppliesTo(Convert.ToInt64(tData.ResultSet.Tables[0].Rows[5][3]));
+                        trackerAttributeType.AppliesTo = ConvertToAppliesTo(Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]));
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.nAppliesTo:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}",
                             trackerAttributeType.AppliesTo);
@@ -270,25 +270,25 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (5) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (5) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill tnAdminEditable output
-                if (tData.ResultSet.Tables[0].Rows.Count > 6)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 6)
                 {
                     trackerAttributeType.AdminEditable = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[6][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[6][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[6][3].ToString().Length > 0)
                     {
                         // AdminEditable is kept as the raw Int64 and is not reduced to a boolean,
                         // so values other than 0 and 1 survive unchanged.
-                        trackerAttributeType.AdminEditable = Convert.ToInt64(tData.ResultSet.Tables[0].Rows[6][3]);
+                        trackerAttributeType.AdminEditable = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[6][3]);
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.AdminEditable:  transactionData.ResultSet.Tables[0].Rows[6][3] = {}",
                             trackerAttributeType.AdminEditable);
@@ -304,23 +304,23 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (6) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (6) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
                 // Fill tnVersion output
-                if (tData.ResultSet.Tables[0].Rows.Count > 7)
+                if (transactionData.ResultSet.Tables[0].Rows.Count > 7)
                 {
                     trackerAttributeType.Version = null;
-                    if (Convert.ToInt64(tData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
+                    if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][2].ToString()) == (long)ParameterDataType.IntegerNull)
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Version:  transactionData.ResultSet.Tables[0].Rows[7][3] = NULL");
-                    else if (tData.ResultSet.Tables[0].Rows[7][3].ToString().Length > 0)
+                    else if (transactionData.ResultSet.Tables[0].Rows[7][3].ToString().Length > 0)
                     {
-                        trackerAttributeType.Version = Convert.ToInt64(tData.ResultSet.Tables[0].Rows[7][3]);
+                        trackerAttributeType.Version = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[7][3]);
                         TraceTopics.Tracker.note(
                             "trackerAttributeType.Version:  transactionData.ResultSet.Tables[0].Rows[7][3] = {}",
                             trackerAttributeType.Version);
@@ -336,10 +336,10 @@ namespace PELMEDEX.IceLib.Tracker
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                     TraceTopics.Tracker.note(
                         "Error Details:  Row index (7) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.",
-                        tData.ResultSet.Tables[0].Rows.Count);
+                        transactionData.ResultSet.Tables[0].Rows.Count);
                     TransactionClient.LastError =
                         "Row index (7) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " +
-                        tData.ResultSet.Tables[0].Rows.Count + ".";
+                        transactionData.ResultSet.Tables[0].Rows.Count + ".";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
@@ -358,10 +358,10 @@ namespace PELMEDEX.IceLib.Tracker
                 // returned by the stored procedure is kept in TransactionClient.LastError.
                 IceLibException iException = new IceLibException(TransactionClient.TransactionExecutionErrorString);
                 TraceTopics.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}",
-                    tData.WarningMessage);
+                    transactionData.WarningMessage);
                 // LastError is assigned after the exception object is created but before it is
                 // thrown. Callers catching it will therefore see this warning message.
-                TransactionClient.LastError = tData.WarningMessage;
+                TransactionClient.LastError = transactionData.WarningMessage;
                 throw iException;
             }
         }

@@ -16,9 +16,9 @@ namespace PELMEDEX.IceLib.Tracker
 		private Collection<TrackerAttributeType>
 			GetTrackerAttributeTypesImpl(long appliesTo)
 		{
-            TransactionData td = new TransactionData();
-            td.ProcedureName = "GetAttributeTypes";
-            td.TransactionName = "spintx_query_AttributeTypes";
+            TransactionData transactionData = new TransactionData();
+            transactionData.ProcedureName = "GetAttributeTypes";
+            transactionData.TransactionName = "spintx_query_AttributeTypes";
 
             // Read-only is forced on only while the scope still holds its default. A caller that
             // already changed the setting keeps that choice. Every exit path below calls Reset, so
@@ -35,13 +35,13 @@ namespace PELMEDEX.IceLib.Tracker
             // from ConvertToInternalAppliesTo, not the public enum value.
             tp1.Value = appliesTo.ToString();
             tp1.DataType = ParameterDataType.Integer;
-            td.Parameters.Add(tp1);
+            transactionData.Parameters.Add(tp1);
 
-			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", td.TransactionName, td.ToString());
+			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
 
 			// On failure the server's warning message goes to LastError, and the generic
 			// execution-error string is thrown.
-			if (true == TransactionClient.Execute(ref td))
+			if (true == TransactionClient.Execute(ref transactionData))
 			{
 				TraceTopics.Tracker.note("Result Sets: ");
 
@@ -53,23 +53,23 @@ namespace PELMEDEX.IceLib.Tracker
                 // skipped. If it passes this test, a real data table that has exactly one column
                 // would be skipped as well. long.Parse throws on an empty or non-numeric cell
                 // before the skip can happen.
-                if (td.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
-                    td.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
-                    long.Parse(td.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
+                if (transactionData.ResultSet.Tables[curResultSet].Rows.Count >= 1 &&
+                    transactionData.ResultSet.Tables[curResultSet].Columns.Count == 1 &&
+                    long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[0][0].ToString()) == (long)ResultSetTypes.RowCount)
                 {
                     TraceTopics.Tracker.note("Result set {} is a row count result set.  Skipping.", curResultSet);
                     curResultSet++;
                 }
 
                 // Check to be sure a result set exists.
-                if (curResultSet >= td.ResultSet.Tables.Count)
+                if (curResultSet >= transactionData.ResultSet.Tables.Count)
                 {
                     // LastError holds the detailed text, while the thrown exception carries only
                     // the generic data-format string.
                     TransactionClient.TransactionSettingsTransactionScope.Reset();
                     TraceTopics.Tracker.error("The result set format contained an error.  Throwing IceLibException.");
-                    TraceTopics.Tracker.note("Error Details:  The current result set index ({}) is out of range for the number of result sets ({}) contained in transactionData.ResultSet.Tables[].", curResultSet, td.ResultSet.Tables.Count - 1);
-                    TransactionClient.LastError = "The current result set index (" + curResultSet + ") is out of range for the number of result sets (" + (td.ResultSet.Tables.Count - 1) + ") contained in transactionData.ResultSet.Tables[].";
+                    TraceTopics.Tracker.note("Error Details:  The current result set index ({}) is out of range for the number of result sets ({}) contained in transactionData.ResultSet.Tables[].", curResultSet, transactionData.ResultSet.Tables.Count - 1);
+                    TransactionClient.LastError = "The current result set index (" + curResultSet + ") is out of range for the number of result sets (" + (transactionData.ResultSet.Tables.Count - 1) + ") contained in transactionData.ResultSet.Tables[].";
                     throw new IceLibException(TransactionClient.DataFormatErrorString);
                 }
 
@@ -77,15 +77,15 @@ namespace PELMEDEX.IceLib.Tracker
                 // Row 0 is never read, so a table with one row yields an empty collection. The
                 // first entity is taken from row 1.
                 for (int rows = 1;
-                    rows < td.ResultSet.Tables[curResultSet].Rows.Count;
+                    rows < transactionData.ResultSet.Tables[curResultSet].Rows.Count;
                     rows++)
 				{
 					TrackerAttributeType type = new TrackerAttributeType();
 
                     // id item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 0)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 0)
                     {
-                        string str = td.ResultSet.Tables[curResultSet].Rows[rows][0].ToString();
+                        string str = transactionData.ResultSet.Tables[curResultSet].Rows[rows][0].ToString();
                         // An empty cell maps to a null Id. Any other non-numeric text makes
                         // long.Parse throw FormatException, which is not wrapped in
                         // IceLibException and skips the Reset call.
@@ -96,65 +96,65 @@ namespace PELMEDEX.IceLib.Tracker
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (0) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (0) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (0) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (0) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
                     // name item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 1)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 1)
                     {
-                        type.Name = td.ResultSet.Tables[curResultSet].Rows[rows][1].ToString();
+                        type.Name = transactionData.ResultSet.Tables[curResultSet].Rows[rows][1].ToString();
                         TraceTopics.Tracker.note("trackerAttributeTypes[{}].Name = {}", rows, type.Name);
                     }
                     else
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (1) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (1) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (1) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (1) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
                     // legal values item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 2)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 2)
                     {
                         // The raw text is stored in InternalLegalValues, and the trace reads it
                         // back through LegalValues.
-                        type.InternalLegalValues = td.ResultSet.Tables[curResultSet].Rows[rows][2].ToString();
+                        type.InternalLegalValues = transactionData.ResultSet.Tables[curResultSet].Rows[rows][2].ToString();
                         TraceTopics.Tracker.note("trackerAttributeTypes[{}].LegalValues = {}", rows, type.LegalValues);
                     }
                     else
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (2) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (2) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (2) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (2) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
 
                     // show if empty item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 3)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 3)
                     {
                         // Only the exact text "1" counts as true. "True", "-1", empty or any other
                         // value gives false.
-                        type.ShowIfEmpty = td.ResultSet.Tables[curResultSet].Rows[rows][3].ToString() == "1" ? true : false;
+                        type.ShowIfEmpty = transactionData.ResultSet.Tables[curResultSet].Rows[rows][3].ToString() == "1" ? true : false;
                         TraceTopics.Tracker.note("trackerAttributeTypes[{}].ShowIfEmpty = {}", rows, type.ShowIfEmpty);
                     }
                     else
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (3) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (3) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (3) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (3) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
                     // admin editable item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 4)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 4)
                     {
-                        string str = td.ResultSet.Tables[curResultSet].Rows[rows][4].ToString();
+                        string str = transactionData.ResultSet.Tables[curResultSet].Rows[rows][4].ToString();
                         // This follows the same rule as Id. Empty gives null, and text that is not
                         // a number throws.
                         type.AdminEditable = (str == null || str == string.Empty) ? null : long.Parse(str) as long?;
@@ -164,15 +164,15 @@ namespace PELMEDEX.IceLib.Tracker
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
                     // version item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 5)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 5)
                     {
-                        string str = td.ResultSet.Tables[curResultSet].Rows[rows][5].ToString();
+                        string str = transactionData.ResultSet.Tables[curResultSet].Rows[rows][5].ToString();
                         type.Version = (str == null || str == string.Empty) ? null : long.Parse(str) as long?;
                         TraceTopics.Tracker.note("trackerAttributeTypes[{}].Version = {}", rows, type.Version);
                     }
@@ -180,15 +180,15 @@ namespace PELMEDEX.IceLib.Tracker
                     {
                         TransactionClient.TransactionSettingsTransactionScope.Reset();
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
-                        TraceTopics.Tracker.note("Error Details:  Column index (5) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (5) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (5) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (5) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
                     // applies to item
-                    if (td.ResultSet.Tables[curResultSet].Columns.Count > 6)
+                    if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 6)
                     {
-                        string str = td.ResultSet.Tables[curResultSet].Rows[rows][6].ToString();
+                        string str = transactionData.ResultSet.Tables[curResultSet].Rows[rows][6].ToString();
                         // Unlike the other numeric columns, an unparseable value here becomes null
                         // instead of throwing. Only a parsed number goes through
                         // ConvertToAppliesTo.
@@ -216,8 +216,8 @@ namespace PELMEDEX.IceLib.Tracker
                         TraceTopics.Tracker.error("The result set format contained an error.  Throwing exception.");
                         // This message and LastError report column index 4, while the check above
                         // is for index 6.
-                        TraceTopics.Tracker.note("Error Details:  Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", td.ResultSet.Tables[curResultSet].Columns.Count);
-                        TransactionClient.LastError = "Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + td.ResultSet.Tables[curResultSet].Columns.Count + ".";
+                        TraceTopics.Tracker.note("Error Details:  Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is {}.", transactionData.ResultSet.Tables[curResultSet].Columns.Count);
+                        TransactionClient.LastError = "Column index (4) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
                         throw new IceLibException(TransactionClient.DataFormatErrorString);
                     }
 
@@ -235,8 +235,8 @@ namespace PELMEDEX.IceLib.Tracker
             // handling leave the method earlier.
             TransactionClient.TransactionSettingsTransactionScope.Reset();
             IceLibException ice = new IceLibException(TransactionClient.TransactionExecutionErrorString);
-            TraceTopics.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", td.WarningMessage);
-            TransactionClient.LastError = td.WarningMessage;
+            TraceTopics.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", transactionData.WarningMessage);
+            TransactionClient.LastError = transactionData.WarningMessage;
             throw ice;
 		}
 

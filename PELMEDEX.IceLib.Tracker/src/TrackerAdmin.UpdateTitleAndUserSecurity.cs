@@ -91,9 +91,9 @@ namespace PELMEDEX.IceLib.Tracker
 		/// </summary>
 		private void UpdateTitleImpl(Title title)
 		{
-			var td = new TransactionData();
-			td.ProcedureName = "UpdateTitle";
-			td.TransactionName = "spintx_update_Title";
+			var transactionData = new TransactionData();
+			transactionData.ProcedureName = "UpdateTitle";
+			transactionData.TransactionName = "spintx_update_Title";
 
 			var tp = new TransactionParameter();
 			tp.Type = ParameterType.Input;
@@ -111,7 +111,7 @@ namespace PELMEDEX.IceLib.Tracker
 				tp.Value = title.Id.ToString();
 			}
 			
-			td.Parameters.Add(tp);
+			transactionData.Parameters.Add(tp);
 
 			var tp1 = new TransactionParameter();
 			tp1.Type = ParameterType.Input;
@@ -129,7 +129,7 @@ namespace PELMEDEX.IceLib.Tracker
 				tp1.Value = title.Name.ToString();
 			}
 			
-			td.Parameters.Add(tp1);
+			transactionData.Parameters.Add(tp1);
 
 			var tp2 = new TransactionParameter();
 			tp2.Type = ParameterType.Input;
@@ -145,7 +145,7 @@ namespace PELMEDEX.IceLib.Tracker
 				tp2.Value = title.AdminEditable.ToString();
 			}
 			
-			td.Parameters.Add(tp2);
+			transactionData.Parameters.Add(tp2);
 
 			var tp3 = new TransactionParameter();
 			tp3.Type = ParameterType.Input;
@@ -161,16 +161,16 @@ namespace PELMEDEX.IceLib.Tracker
 				tp3.Value = title.Version.ToString();
 			}
 			
-			td.Parameters.Add(tp3);
+			transactionData.Parameters.Add(tp3);
 
-			// Output parameter; the result is read back from td.ResultSet, not from this object.
+			// Output parameter; the result is read back from transactionData.ResultSet, not from this object.
 			var tp4 = new TransactionParameter();
 			tp4.Type = ParameterType.Output;
 			tp4.DataType = ParameterDataType.Bigint;
 			
-			td.Parameters.Add(tp4);
+			transactionData.Parameters.Add(tp4);
 
-			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",  td.TransactionName, td);
+			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",  transactionData.TransactionName, transactionData);
 			
 			
 			// The encrypted token is attached only when the session has a web requestor with a
@@ -178,27 +178,27 @@ namespace PELMEDEX.IceLib.Tracker
 			if (_Session.WebRequestorCallback != null && !string.IsNullOrEmpty(_Session.WebRequestorCallback.AccessToken))
 			{
 				var helper = new IceLibTransactionHelper(this._Session);
-				td.WebRequestorToken = helper.EncryptedICAuthToken;
+				transactionData.WebRequestorToken = helper.EncryptedICAuthToken;
 			}
 
-			if( TransactionClient.Execute(ref td) )
+			if( TransactionClient.Execute(ref transactionData) )
 			{
 				Trace.Tracker.note("Output parameters: ");
 				
 				// The success code is read from the fifth row of the first table, column 3, with
 				// column 2 acting as a flag. Fewer than five rows means the result cannot be read,
 				// so it is treated as a format error rather than a success.
-				if (td.ResultSet.Tables[0].Rows.Count > 4)
+				if (transactionData.ResultSet.Tables[0].Rows.Count > 4)
 				{
 					// When column 2 holds 1, the success code is taken to be NULL and no check is
 					// made.
-					if (Convert.ToInt64(td.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
+					if (Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][2].ToString()) == (long)ParameterDataType.IntegerNull)
 					{
 						Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = NULL");
 					}
-					else if (td.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0)
+					else if (transactionData.ResultSet.Tables[0].Rows[4][3].ToString().Length > 0)
 					{
-						long errorCode = Convert.ToInt64(td.ResultSet.Tables[0].Rows[4][3]);
+						long errorCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[4][3]);
 						Trace.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[4][3] = {}", errorCode);
 						TransactionClient.TransactionSettingsTransactionScope.Reset();
 						CheckSuccessCodeAndThrowIfError(this._Session.CultureInfo, errorCode);
@@ -216,8 +216,8 @@ namespace PELMEDEX.IceLib.Tracker
 					TransactionClient.TransactionSettingsTransactionScope.Reset();
 					Trace.Tracker.error("The result set format contained an error.  Throwing exception.");
 					
-					Trace.Tracker.note(@"Error Details:  Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.", td.ResultSet.Tables[0].Rows.Count);
-					TransactionClient.LastError = "Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " + td.ResultSet.Tables[0].Rows.Count + ".";
+					Trace.Tracker.note(@"Error Details:  Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is {}.", transactionData.ResultSet.Tables[0].Rows.Count);
+					TransactionClient.LastError = "Row index (4) out of range for transactionData.ResultSet.Tables[0].Rows.Count.  Row count is " + transactionData.ResultSet.Tables[0].Rows.Count + ".";
 					throw new IceLibException(TransactionClient.DataFormatErrorString);
 				}
 
@@ -229,8 +229,8 @@ namespace PELMEDEX.IceLib.Tracker
 			{
 				TransactionClient.TransactionSettingsTransactionScope.Reset();
 				var ex = new IceLibException(TransactionClient.TransactionExecutionErrorString);
-				Trace.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", td.WarningMessage);
-				TransactionClient.LastError = td.WarningMessage;
+				Trace.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", transactionData.WarningMessage);
+				TransactionClient.LastError = transactionData.WarningMessage;
 				throw ex;
 			}
 		}
@@ -321,9 +321,9 @@ namespace PELMEDEX.IceLib.Tracker
 		/// </summary>
 		private void UpdateUserSecurityImpl(string ICUserId, long securityChecksum, string viewableUsers)
 		{
-			var td = new TransactionData();
-			td.ProcedureName = "UpdateUserSecurity";
-			td.TransactionName = "spintx_UpdateUserSecurity";
+			var transactionData = new TransactionData();
+			transactionData.ProcedureName = "UpdateUserSecurity";
+			transactionData.TransactionName = "spintx_UpdateUserSecurity";
 			
 			// Each scope setting is changed only while it still holds its default value, so a
 			// value the caller set beforehand is kept. Reset clears them again after Execute.
@@ -359,7 +359,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			tp.DataType = ParameterDataType.Varchar;
 			
-			td.Parameters.Add(tp);
+			transactionData.Parameters.Add(tp);
 
 			var tp1 = new TransactionParameter();
 			tp1.Type = ParameterType.Input;
@@ -369,7 +369,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			tp1.DataType = ParameterDataType.Bigint;
 			
-			td.Parameters.Add(tp1);
+			transactionData.Parameters.Add(tp1);
 
 			var tp2 = new TransactionParameter();
 			tp2.Type = ParameterType.Input;
@@ -381,18 +381,18 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			tp2.DataType = ParameterDataType.Varchar;
 			
-			td.Parameters.Add(tp2);
+			transactionData.Parameters.Add(tp2);
 
-			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",  td.TransactionName, td);
+			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",  transactionData.TransactionName, transactionData);
 			
 			
 			if (_Session.WebRequestorCallback != null && !string.IsNullOrEmpty(_Session.WebRequestorCallback.AccessToken))
 			{
 				var helper = new IceLibTransactionHelper(this._Session);
-				td.WebRequestorToken = helper.EncryptedICAuthToken;
+				transactionData.WebRequestorToken = helper.EncryptedICAuthToken;
 			}
 
-			if( TransactionClient.Execute(ref td) )
+			if( TransactionClient.Execute(ref transactionData) )
 			{
 				TransactionClient.TransactionSettingsTransactionScope.Reset();		
 			
@@ -402,8 +402,8 @@ namespace PELMEDEX.IceLib.Tracker
 			{
 				TransactionClient.TransactionSettingsTransactionScope.Reset();
 				var ex = new IceLibException(TransactionClient.TransactionExecutionErrorString);
-				Trace.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", td.WarningMessage);
-				TransactionClient.LastError = td.WarningMessage;
+				Trace.Tracker.error("Error executing transaction.  Throwing IceLibException.  Message:  {}", transactionData.WarningMessage);
+				TransactionClient.LastError = transactionData.WarningMessage;
 				throw ex;
 			}
 		}
