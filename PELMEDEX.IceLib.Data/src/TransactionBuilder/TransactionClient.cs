@@ -1563,7 +1563,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
                                         string[] attributeNames = new[] { "TrackerICDataSource" };
 
                                         Message request = _Session.CreateMessage(
-                                            Convert.ToInt64(_ConfigurationStringsRequestMessageType));
+                                            _ConfigurationStringsRequestMessageType);
 
                                         request.Payload.Writer.Write(attributeNames);
 
