@@ -11,16 +11,12 @@ namespace PELMEDEX.Extensions
 		{
 			// The class constraint keeps this a reference comparison; value types use IsDefault
 			// instead.
-			var isNull = target == null;
-
-			return isNull;
+			return target == null;
 		}
 
 		public static bool IsDefault<T>(this T target)
 		{
-			var isDefault = EqualityComparer<T>.Default.Equals(target, default(T));
-
-			return isDefault;
+			return EqualityComparer<T>.Default.Equals(target, default(T));
 		}
 
 		/// <summary>
