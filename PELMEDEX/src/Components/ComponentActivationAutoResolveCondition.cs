@@ -50,8 +50,7 @@ namespace PELMEDEX.Components
 
 		public override String ToString()
 		{
-			var result = "[ComponentActivationAutoResolveCondition<" + _ActivatedComponentType.FullName + ">]";
-			return result;
+			return "[ComponentActivationAutoResolveCondition<" + _ActivatedComponentType.FullName + ">]";
 		}
 	}
 

@@ -113,8 +113,7 @@ namespace PELMEDEX.Components
 			}
 
 			// Exact Type match only; base types and implemented interfaces do not match.
-			var result = (ComponentType == nameAlias.ComponentType);
-			return result;
+			return (ComponentType == nameAlias.ComponentType);
 		}
 
 		/// <summary>
@@ -125,8 +124,7 @@ namespace PELMEDEX.Components
 		/// </returns>
 		public override String ToString()
 		{
-			var result = "[TypedComponentAlias<" + ComponentType.FullName + ">]";
-			return result;
+			return "[TypedComponentAlias<" + ComponentType.FullName + ">]";
 		}
 
 		#endregion

@@ -44,8 +44,7 @@ namespace PELMEDEX.Components
 
 		public override String ToString()
 		{
-			var result = "[ComponentRegistrationAutoResolveCondition<" + (typeof(TActivatedComponent)).FullName + ">]";
-			return result;
+			return "[ComponentRegistrationAutoResolveCondition<" + (typeof(TActivatedComponent)).FullName + ">]";
 		}
 	}
 }

@@ -113,8 +113,7 @@ namespace PELMEDEX.Components
 			var otherEnumValue = Convert.ToInt64(condition.EnumValue, CultureInfo.InvariantCulture);
 			// Not symmetric: a.Equals(b) checks only that a's bits are all in b, so b.Equals(a)
 			// can be false.
-			var result = ((enumValue & otherEnumValue) == enumValue);
-			return result;
+			return ((enumValue & otherEnumValue) == enumValue);
 		}
 
 		/// <summary>
