@@ -45,9 +45,7 @@ namespace PELMEDEX.Patterns.Specification
 		/// </summary>
 		public bool IsSatisfiedBy(object entity)
 		{
-			bool result = this.IsSatisfiedBy((IComparable)entity);
-
-			return result;
+			return this.IsSatisfiedBy((IComparable)entity);
 		}
 
 		#endregion

@@ -13,8 +13,7 @@ namespace PELMEDEX.Patterns.Specification
 
 		public bool IsSatisfiedBy(T entity)
 		{
-			bool result = entity == null;
-			return result;
+			return entity == null;
 		}
 
 		#endregion

@@ -55,9 +55,7 @@ namespace PELMEDEX.Patterns.Specification
 		public bool IsSatisfiedBy(object entity)
 		{
 			string value = (string)Convert.ChangeType(entity, typeof(string));
-			bool result = this.IsSatisfiedBy(value);
-
-			return result;
+			return this.IsSatisfiedBy(value);
 		}
 
 		#endregion

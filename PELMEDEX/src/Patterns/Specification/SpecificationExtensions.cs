@@ -486,9 +486,7 @@ namespace PELMEDEX.Patterns.Specification
 		/// </summary>
 		public static ISpecification<T> AndAll<T>(this ISpecification<T> specification, IEnumerable<ISpecification<T>> list)
 		{
-			var result = list.Aggregate<ISpecification<T>, ISpecification<T>>(specification, (current, spec) => current.And(spec));
-
-			return result;
+			return list.Aggregate<ISpecification<T>, ISpecification<T>>(specification, (current, spec) => current.And(spec));
 		}
 
 		/// <summary>
@@ -496,9 +494,7 @@ namespace PELMEDEX.Patterns.Specification
 		/// </summary>
 		public static ISpecification<T> OrAny<T>(this ISpecification<T> specification, IEnumerable<ISpecification<T>> list)
 		{
-			var result = list.Aggregate<ISpecification<T>, ISpecification<T>>(specification, (current, spec) => current.Or(spec));
-
-			return result;
+			return list.Aggregate<ISpecification<T>, ISpecification<T>>(specification, (current, spec) => current.Or(spec));
 		}
 
 		/// <summary>
@@ -513,9 +509,7 @@ namespace PELMEDEX.Patterns.Specification
 				return new TrueSpecification<T>();
 			}
 
-			var result = list.Aggregate((current, spec) => current.And(spec));
-
-			return result;
+			return list.Aggregate((current, spec) => current.And(spec));
 		}
 
 		/// <summary>
@@ -528,9 +522,7 @@ namespace PELMEDEX.Patterns.Specification
 			{
 				return new TrueSpecification<T>();
 			}
-			var result = list.Aggregate((current, spec) => current.Or(spec));
-
-			return result;
+			return list.Aggregate((current, spec) => current.Or(spec));
 		}
 
 		#endregion
