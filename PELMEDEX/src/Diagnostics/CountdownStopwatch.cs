@@ -182,9 +182,7 @@ namespace PELMEDEX.Diagnostics
             var runningText = IsRunning ? "Running" : "Not running";
             var expiredText = IsExpired ? "Expired" : "Not expired";
 
-            var text = string.Format("Timeout: {0}, Remaining: {1} ({2} - {3})", Timeout, Remaining, runningText, expiredText);
-
-            return text;
+            return string.Format("Timeout: {0}, Remaining: {1} ({2} - {3})", Timeout, Remaining, runningText, expiredText);
         }
 
         #endregion
