@@ -126,8 +126,7 @@ namespace PELMEDEX.Collections
 			{
 				// Copies the keys into a new list on every call so callers cannot cast back to the
 				// live key collection and mutate it; each call costs O(n).
-				var keys = new ReadOnlyCollection<TKey>(new List<TKey>(_Dictionary.Keys));
-				return keys;
+				return new ReadOnlyCollection<TKey>(new List<TKey>(_Dictionary.Keys));
 			}
 		}
 
@@ -155,8 +154,7 @@ namespace PELMEDEX.Collections
 			{
 				// Same snapshot-per-call rule as Keys: the returned collection does not track
 				// later changes.
-				var values = new ReadOnlyCollection<TValue>(new List<TValue>(_Dictionary.Values));
-				return values;
+				return new ReadOnlyCollection<TValue>(new List<TValue>(_Dictionary.Values));
 			}
 		}
 
