@@ -1078,8 +1078,7 @@ namespace PELMEDEX.Collections
             // The base Add is used so that a sorted or filtered list puts the new item last; the
             // returned index is Count-1 after the add.
             base.Add(o);
-            int index = this.Count - 1;
-            return index;
+            return this.Count - 1;
         }
 
         /// <summary>
