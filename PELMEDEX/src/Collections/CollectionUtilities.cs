@@ -294,8 +294,7 @@ namespace PELMEDEX.Collections {
 			Guard.ArgumentNotNull(collection, "collection");
 			// The List constructor enumerates the source once, so later changes to the source do
 			// not show in the copy.
-			List<T> copy = new List<T>(collection);
-			return copy;
+			return new List<T>(collection);
 		}
 
 		/// <summary>
