@@ -36,8 +36,7 @@ namespace PELMEDEX
 			var hashcode = Randomizer.GenerateRandomString(50, false, false, false).GetHashCode();
 			var hashcodeString = hashcode.ToString("X8");
 
-			var guidString = string.Format(CultureInfo.InvariantCulture, "{0}@{1}", hashString, hashcodeString);
-		    return guidString;
+			return string.Format(CultureInfo.InvariantCulture, "{0}@{1}", hashString, hashcodeString);
 		}
 	}
 }
