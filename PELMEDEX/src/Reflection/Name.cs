@@ -40,9 +40,7 @@ namespace PELMEDEX.Reflection
                 throw new ArgumentException("The expression is not a member access expression.");
             }
 
-            var name = memberExpression.Member.Name;
-
-            return name;
+            return memberExpression.Member.Name;
         }
 
         /// <summary>
