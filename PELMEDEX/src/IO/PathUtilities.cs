@@ -205,9 +205,7 @@ namespace PELMEDEX.IO
             var separator = GetSuffixSeperator(path, numericSeperator);
             // A null format gives the plain general number format.
             var suffix = number.ToString(suffixFormat);
-            var newPath = AppendFileSuffix(path, separator + suffix);
-
-            return newPath;
+            return AppendFileSuffix(path, separator + suffix);
         }
 
         /// <summary>
