@@ -34,9 +34,7 @@ namespace PELMEDEX.ThinBridge
         public uint ReadUInt32_64bit()
         {
             ulong ret64 = ReadUInt64_64bit();
-            uint ret32 = (uint)ret64;
-
-            return ret32;
+            return (uint)ret64;
         }
 
         [CLSCompliant(false)]
@@ -303,9 +301,7 @@ namespace PELMEDEX.ThinBridge
             var strData = new byte[bytes];
             Extract(strData, strData.Length);
                 
-            String val = Encoding.UTF8.GetString(strData);
-
-            return val;
+            return Encoding.UTF8.GetString(strData);
         }
 
         public string[] ReadStrings()
