@@ -379,8 +379,7 @@ namespace PELMEDEX.ThinBridge
             AsyncCallback callback,
             Object state)
         {
-            var result = _MessagePipeline.BeginSend(message, callback, state);
-            return result;
+            return _MessagePipeline.BeginSend(message, callback, state);
         }
 
         /// <summary>
@@ -390,9 +389,7 @@ namespace PELMEDEX.ThinBridge
         /// <returns>The result of the Send operation in the form of an Message object.</returns>
         public virtual Message EndSend(IAsyncResult asyncResult)
         {
-            var returnMessage = _MessagePipeline.EndSend(asyncResult);
-
-            return returnMessage;
+            return _MessagePipeline.EndSend(asyncResult);
         }
 
         #region IBridgeClientEvents Implementation
