@@ -71,7 +71,7 @@ namespace PELMEDEX.Runtime.InteropServices
 			do
 			{
 				count++;
-				readByte = (byte)Marshal.ReadByte(nativeData, count);
+				readByte = Marshal.ReadByte(nativeData, count);
 			} while (readByte != 0x00);
 
 			string stringToReturn;
