@@ -146,12 +146,12 @@ namespace PELMEDEX.Scheduling.Recurrence
         {
             DateTime dtStart = lastOccurrenceDate.AddDays(1.0d);
             if (lastOccurrenceDate.DayOfWeek == DayOfWeek.Saturday)
-                dtStart = dtStart.AddDays((double)(7 * (this._Weeks - 1)));
+                dtStart = dtStart.AddDays(7 * (this._Weeks - 1));
             for (DateTime dtOccurrence = dtStart; dtOccurrence <= endDate; dtOccurrence = dtOccurrence.AddDays(1.0d))
             {
                 if (this.IsDaySelected(dtOccurrence.DayOfWeek)) return dtOccurrence;
                 if (dtOccurrence.DayOfWeek == DayOfWeek.Saturday)
-                    dtOccurrence = dtOccurrence.AddDays((double)(7 * (this._Weeks - 1)));
+                    dtOccurrence = dtOccurrence.AddDays(7 * (this._Weeks - 1));
             }
             return DateTime.MaxValue;
         }
