@@ -56,7 +56,7 @@ namespace PELMEDEX.ThinBridge
         public PooledIPBridgeClient(IPAddress address)
             : this(GetNetworkLayerBasedOnProtocolType(0))
         {
-            Connect(address, 3952);
+            Connect(address, Ports.IP_BRIDGE_DEFAULT_PORT);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace PELMEDEX.ThinBridge
         public PooledIPBridgeClient(String host)
             : this(GetNetworkLayerBasedOnProtocolType(0))
         {
-            Connect(host, 3952);
+            Connect(host, Ports.IP_BRIDGE_DEFAULT_PORT);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="host">The hostname to connect to</param>
         public void Connect(String host)
         {
-            InternalConnect(() => _NetworkLayer.Connect(host, 3952),
+            InternalConnect(() => _NetworkLayer.Connect(host, Ports.IP_BRIDGE_DEFAULT_PORT),
                 false,
                 default(int));
         }
@@ -206,7 +206,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="address">IPAddress to connect to</param>
         public void Connect(IPAddress address)
         {
-            InternalConnect(() => _NetworkLayer.Connect(address, 3952),
+            InternalConnect(() => _NetworkLayer.Connect(address, Ports.IP_BRIDGE_DEFAULT_PORT),
                 false,
                 default(int));
         }
