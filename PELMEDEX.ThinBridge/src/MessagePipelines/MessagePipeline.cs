@@ -6,8 +6,8 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
     internal abstract class MessagePipeline : IDisposable
     {
         private const int _DebuggingMoreTraceLevel = 91;
-        private const int _MaximumBytesAllowed = 52428800; // 50 MB
-        private const int _UnencryptedMessageVersion = 1;
+        private const int _MaximumBytesAllowed = Limits.PAYLOAD_SIZE; // 50 MB
+        private const int _UnencryptedMessageVersion = Version.MSGVERSION_UNENCRYPTED;
 
         protected int MessageVersion { get; set; }
         protected NetworkAbstractionLayer NetworkLayer { get; private set; }

@@ -11,11 +11,11 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
         {
             switch (version)
             {
-                case 1:
+                case Version.MSGVERSION_UNENCRYPTED:
                     return new UnencryptedMessagePipeline(networkLayer, events);
-                case 2:
+                case Version.MSGVERSION_CRYPTO_RSA:
                     throw new BridgeClientException(string.Format("Unsupported MessageVersion: {0}", version));
-                case 4:
+                case Version.MSGVERSION_TLS:
                     return new TlsMessagePipeline(
                         networkLayer, events, TlsMessagePipelineOptions.IgnoreCertificateErrors);
                 default:

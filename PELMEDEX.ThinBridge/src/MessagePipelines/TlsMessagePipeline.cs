@@ -46,7 +46,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
         }
 
         public TlsMessagePipeline(NetworkAbstractionLayer networkLayer, IBridgeClientEvents events, TlsMessagePipelineOptions options)
-            : this(4, networkLayer, events)
+            : this(Version.MSGVERSION_TLS, networkLayer, events)
         {
             _SslStream = new SslStream(networkLayer.Stream, true, CertificateVerficationCallback);
             SetOptions(options);
@@ -57,7 +57,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
         ///     Creates an instance used for testing.
         /// </summary>
         public TlsMessagePipeline(NetworkAbstractionLayer networkLayer, IBridgeClientEvents events, SslStream sslStream, TlsMessagePipelineOptions options)
-            : this(4, networkLayer, events)
+            : this(Version.MSGVERSION_TLS, networkLayer, events)
         {
             _SslStream = sslStream;
             SetOptions(options);

@@ -4,7 +4,7 @@ namespace PELMEDEX.ThinBridge.MessagePipelines
 {
     internal class UnencryptedMessagePipeline : MessagePipeline
     {
-        public UnencryptedMessagePipeline(NetworkAbstractionLayer networkLayer, IBridgeClientEvents events) : base(1, networkLayer, events)
+        public UnencryptedMessagePipeline(NetworkAbstractionLayer networkLayer, IBridgeClientEvents events) : base(Version.MSGVERSION_UNENCRYPTED, networkLayer, events)
         {
         }
 
