@@ -31,7 +31,7 @@ namespace PELMEDEX.ThinBridge
         /// connect methods before performing any bridge actions.
         /// </summary>
         public PooledIPBridgeClient()
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
         }
 
@@ -54,7 +54,7 @@ namespace PELMEDEX.ThinBridge
         /// </summary>
         /// <param name="address">the address to attempt to connect to</param>
         public PooledIPBridgeClient(IPAddress address)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(address, Ports.IP_BRIDGE_DEFAULT_PORT);
         }
@@ -65,7 +65,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="address">the address to attempt to connect to</param>
         /// <param name="port">the port to connect to</param>
         public PooledIPBridgeClient(IPAddress address, int port)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(address, port);
         }
@@ -77,7 +77,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="port">the port to connect to</param>
         /// <param name="messageVersion">the version of the bridge messages to send</param>
         public PooledIPBridgeClient(IPAddress address, int port, int messageVersion)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(address, port, messageVersion);
         }
@@ -100,7 +100,7 @@ namespace PELMEDEX.ThinBridge
         /// </summary>
         /// <param name="host">the host to attempt to connect to</param>
         public PooledIPBridgeClient(String host)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(host, Ports.IP_BRIDGE_DEFAULT_PORT);
         }
@@ -111,7 +111,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="host">the host to attempt to connect to</param>
         /// <param name="port">the port to connect to</param>
         public PooledIPBridgeClient(String host, int port)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(host, port);
         }
@@ -123,7 +123,7 @@ namespace PELMEDEX.ThinBridge
         /// <param name="port">the port to connect to</param>
         /// <param name="messageVersion">the version of the bridge messages to send</param>
         public PooledIPBridgeClient(String host, int port, int messageVersion)
-            : this(GetNetworkLayerBasedOnProtocolType(0))
+            : this(GetNetworkLayerBasedOnProtocolType(ProtocolType.SESSION_MANAGER_PROTOCOL))
         {
             Connect(host, port, messageVersion);
         }
@@ -147,10 +147,10 @@ namespace PELMEDEX.ThinBridge
 
             switch (protocolType)
             {
-                case 1:
+                case ProtocolType.WEBSOCKET_PROTOCOL:
                     networkLayer = new WebSocketTunnelNetworkLayer();
                     break;
-                case 0:
+                case ProtocolType.SESSION_MANAGER_PROTOCOL:
                 default:
                     networkLayer = new TcpClientNetworkLayer();
                     break;
