@@ -488,7 +488,7 @@ namespace PELMEDEX.Collections
                 // The queue is drained into a snapshot under its own lock, and handlers then run
                 // with that lock released. Events that handlers queue are left for the next flush.
                 Queue<EventArgs> tempQueue = new Queue<EventArgs>();
-                EventArgs event2;
+                EventArgs queuedEvent;
 
                 lock (_EventQueue)
                 {
@@ -500,15 +500,15 @@ namespace PELMEDEX.Collections
 
                 while (tempQueue.Count > 0)
                 {
-                    event2 = tempQueue.Dequeue();
+                    queuedEvent = tempQueue.Dequeue();
 
-                    var propertyEvent = event2 as PropertyChangedEventArgs;
+                    var propertyEvent = queuedEvent as PropertyChangedEventArgs;
                     if (propertyEvent is object)
                     {
                         EventsHelper.UnsafeRaise(this.PropertyChanged, this, propertyEvent);
                     }
 
-                    var collectionEvent = event2 as NotifyCollectionChangedEventArgs;
+                    var collectionEvent = queuedEvent as NotifyCollectionChangedEventArgs;
                     if (collectionEvent is object)
                     {
                         EventsHelper.UnsafeRaise(this.CollectionChanged, this, collectionEvent);
