@@ -205,22 +205,22 @@ namespace PELMEDEX.ThinBridge
 
     private static void TraceAsWarningOrVerbose(bool obfuscate, bool shouldTraceAsWarning, string format, params object[] data)
     {
-      var x = data;
+      var traceData = data;
       if (obfuscate)
       {
-        x = new object[data.Length+1];
-        x[0] = I3Trace.obfuscated();
-        Array.Copy(data, 0, x, 1, data.Length);
+        traceData = new object[data.Length+1];
+        traceData[0] = I3Trace.obfuscated();
+        Array.Copy(data, 0, traceData, 1, data.Length);
       }
 
       if (shouldTraceAsWarning)
       {
         // StackFrame(1) attributes the trace to the caller, not to this helper.
-        TraceTopics.BridgeClientPayload.warning(new StackFrame(1,true), format, x);
+        TraceTopics.BridgeClientPayload.warning(new StackFrame(1,true), format, traceData);
       }
       else
       {
-        TraceTopics.BridgeClientPayload.verbose(new StackFrame(1, true), format, x);
+        TraceTopics.BridgeClientPayload.verbose(new StackFrame(1, true), format, traceData);
       }
     }
 
