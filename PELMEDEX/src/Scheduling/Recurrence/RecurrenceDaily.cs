@@ -66,10 +66,10 @@ namespace PELMEDEX.Scheduling.Recurrence
                 else if (value.StartsWith("D") && (value.Length > 1))
                 {
                     _DailyRecurrence = RecurrenceDailyType.EveryXDays;
-                    string S = value.Substring(1);
+                    string daysText = value.Substring(1);
                     try
                     {
-                        _Days = (int)Convert.ToDouble(S);
+                        _Days = (int)Convert.ToDouble(daysText);
                     }
                     catch
                     {
