@@ -30,9 +30,7 @@ namespace PELMEDEX.Extensions
 				return;
 			}
 
-			var exception = exceptionFactory();
-
-			throw exception;
+			throw exceptionFactory();
 		}
 
 		public static void ThrowIfNull<T>(this T target, string message) where T : class
