@@ -14,13 +14,13 @@ namespace PELMEDEX.Diagnostics
 		/// Threshold of 60: fatal (1), error (11), warning (21) and debug (41) pass, informational
 		/// (61) and talkative (81) never do.
 		/// </summary>
-		private static readonly int _DefaultTraceLevel = 100 - 40;
-		private const int _FatalTraceLevel = 1;
-		private const int _ErrorTraceLevel = 11;
-		private const int _WarningTraceLevel = 21;
-		private const int _DebugTraceLevel = 41;
-		private const int _InformationalTraceLevel = 61;
-		private const int _TalkativeTraceLevel = 81;
+		private static readonly int _DefaultTraceLevel = TopicTraceLevel.DefaultForRelease;
+		private const int _FatalTraceLevel = TopicTraceLevel.CriticalError;
+		private const int _ErrorTraceLevel = TopicTraceLevel.Error;
+		private const int _WarningTraceLevel = TopicTraceLevel.Warning;
+		private const int _DebugTraceLevel = TopicTraceLevel.Status;
+		private const int _InformationalTraceLevel = TopicTraceLevel.Note;
+		private const int _TalkativeTraceLevel = TopicTraceLevel.VerboseNote;
 
 		public TraceListenerTopicTracer(string traceTopicName)
 		{
