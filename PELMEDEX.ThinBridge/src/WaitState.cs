@@ -8,7 +8,7 @@ namespace PELMEDEX.ThinBridge
         private const int _DefaultWaitTimeoutMilliseconds = 60000; // 60 seconds
         private const int _MaxWaitTimeoutMilliseconds = 300000; // 300 seconds (5 minutes)
         private const int _WaitTimeoutPaddingMilliseconds = 5000; // 5 seconds
-        private const int _WaitAbandonedErrorCode = -2147155967;
+        private const int _WaitAbandonedErrorCode = HRESULTs.ERR_BC_COMMUNICATION_TIMEOUT;
         private const string _WaitAbandonedErrorDescription = "Wait Abandoned";
 
         private readonly ManualResetEvent _StandardEvent;
