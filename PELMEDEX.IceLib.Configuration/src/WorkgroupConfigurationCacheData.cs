@@ -48,10 +48,10 @@ namespace PELMEDEX.IceLib.Configuration
     
             if (parentCache != null && cache != null)
             {
-                var myCoolList = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
-                if (myCoolList != null && myCoolList.Value.Count > 0)                
+                var monitoredMailboxesProperty = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
+                if (monitoredMailboxesProperty != null && monitoredMailboxesProperty.Value.Count > 0)                
                 {
-                    var localCollection = myCoolList.Value as PropertyValueCollection<WorkgroupMonitoredMailboxConfiguration>;
+                    var localCollection = monitoredMailboxesProperty.Value as PropertyValueCollection<WorkgroupMonitoredMailboxConfiguration>;
                     if (localCollection != null)
                     {
                         var parentConfigs = parentCache.GetAllWatchedObjects();
@@ -240,10 +240,10 @@ namespace PELMEDEX.IceLib.Configuration
         {
             base.UpdateChildConfigurationId(iterator);
 
-            var myCoolList = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
+            var monitoredMailboxesProperty = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
             // The property is assumed present here; a null result throws, unlike CommitImpl which
             // checks for it.
-            foreach (var p in myCoolList.Value)
+            foreach (var p in monitoredMailboxesProperty.Value)
             {
                 p.WorkgroupMonitoredMailboxConfigurationCacheData.UpdateConfigurationId(iterator);
             }
@@ -285,19 +285,19 @@ namespace PELMEDEX.IceLib.Configuration
             // committed state first.
             base.CommitImpl(); // Do original commit operation.
 
-            var myCoolList = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
-            if (myCoolList == null)
+            var monitoredMailboxesProperty = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
+            if (monitoredMailboxesProperty == null)
                 return;
 
             // Mark the children as existing since we just created them. This prevents adding to listCache twice for the same object.
-            foreach (var cp in myCoolList.Value)
+            foreach (var monitoredMailbox in monitoredMailboxesProperty.Value)
             {
                 // Children saved with the parent are marked as existing, so a later commit does
                 // not add the same object to the list cache a second time.
-                cp.WorkgroupMonitoredMailboxConfigurationCacheData.MarkAsExistingConfigurationObject();
+                monitoredMailbox.WorkgroupMonitoredMailboxConfigurationCacheData.MarkAsExistingConfigurationObject();
                 // Each child is also cleared of its forked-for-edit state so it shares the
                 // committed data rather than an edit copy.
-                cp.SetCacheDataNotForkedForEdit();
+                monitoredMailbox.SetCacheDataNotForkedForEdit();
             }            
         }
     }
