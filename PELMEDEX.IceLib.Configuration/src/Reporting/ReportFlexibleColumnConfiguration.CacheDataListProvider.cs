@@ -190,8 +190,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 doc.LoadXml(xml);
                 // Every where element counts; their child filters are merged into one set.
                 XmlNodeList list = doc.GetElementsByTagName("where");
-                List<PELMEDEX.IceLib.Reporting.Metadata.ReportFlexibleColumn> rs = GetReportFlexibleColumns(list);
-                int resultCount = rs.Count;
+                List<PELMEDEX.IceLib.Reporting.Metadata.ReportFlexibleColumn> reportFlexibleColumns = GetReportFlexibleColumns(list);
+                int resultCount = reportFlexibleColumns.Count;
 
                 XmlWriterSettings settings = new XmlWriterSettings();
                 settings.OmitXmlDeclaration = true;
@@ -205,7 +205,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     writer.WriteAttributeString("total_count", resultCount.ToString());
                     writer.WriteAttributeString("more_results", "false");
 
-                    foreach (PELMEDEX.IceLib.Reporting.Metadata.ReportFlexibleColumn reportFlexibleColumn in rs)
+                    foreach (PELMEDEX.IceLib.Reporting.Metadata.ReportFlexibleColumn reportFlexibleColumn in reportFlexibleColumns)
                     {
                         writer.WriteStartElement("ReportFlexibleColumn");
                         writer.WriteAttributeString("id", reportFlexibleColumn.Id.ToString());
@@ -303,7 +303,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 var newObject = AddReportFlexibleColumn(doc);
                 // Throws if the add element or its id attribute is missing; the id is echoed back
                 // as correlation_id so the client can pair its temporary id with the new one.
-                string corID = doc.GetElementsByTagName("add")[0].Attributes["id"].Value;
+                string correlationId = doc.GetElementsByTagName("add")[0].Attributes["id"].Value;
 
                 StringBuilder returnString = new StringBuilder();
 
@@ -313,7 +313,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                 returnString.Append("<ReportFlexibleColumn id=\"");
                 returnString.Append(newObject.Id.ToString());
                 returnString.Append("\" correlation_id=\"");
-                returnString.Append(corID);
+                returnString.Append(correlationId);
                 returnString.Append("\" />");
                 returnString.Append("</results>");
 
