@@ -216,9 +216,9 @@ namespace PELMEDEX.IceLib.Configuration
 			var enumProperty = (TPropertyEnum)Enum.ToObject(typeof(TPropertyEnum), property);
 			// The "as" cast yields null when the cache data has other generic arguments, and the
 			// next line then throws NullReferenceException.
-			CacheData<TConfigurationObject, TPropertyEnum> cachData = _ConfigurationObject.CacheData as CacheData<TConfigurationObject, TPropertyEnum>;
+			CacheData<TConfigurationObject, TPropertyEnum> cacheData = _ConfigurationObject.CacheData as CacheData<TConfigurationObject, TPropertyEnum>;
 
-			return cachData.GetPropertyValue<TConfigurationProperty>(enumProperty);
+			return cacheData.GetPropertyValue<TConfigurationProperty>(enumProperty);
 		}
 
 		#endregion
