@@ -18,14 +18,13 @@ namespace PELMEDEX.IceLib.Configuration.OCS
 		{
 			// The two date properties are ReadOnly, so the server sets them and clients cannot
 			// modify them. Notes and custom stay modifiable.
-			Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>> strs = new Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>>()
+			return new Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>>()
 			{
 				{ "DateCreated", new ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_DateCreated, "DateCreated", () => new GeneralConfigurationProperty<OfficeCommunicationServerActiveDirectoryConfiguration.Property, DateTime>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_DateCreated, "DateCreated"), PropertyModifyRestrictionType.ReadOnly) },
 				{ "DateLastModified", new ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_DateLastModified, "DateLastModified", () => new GeneralConfigurationProperty<OfficeCommunicationServerActiveDirectoryConfiguration.Property, DateTime>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_DateLastModified, "DateLastModified"), PropertyModifyRestrictionType.ReadOnly) },
 				{ "Notes", new ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_Notes, "Notes", () => new GeneralConfigurationProperty<OfficeCommunicationServerActiveDirectoryConfiguration.Property, string>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_Notes, "Notes"), PropertyModifyRestrictionType.None) },
 				{ "custom", new ConfigurationPropertyDefinition<OfficeCommunicationServerActiveDirectoryConfiguration.Property>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_CustomAttributes, "custom", () => new GeneralConfigurationProperty<OfficeCommunicationServerActiveDirectoryConfiguration.Property, IDictionary<string, string>>(OfficeCommunicationServerActiveDirectoryConfiguration.Property.StandardProperties_CustomAttributes, "custom"), PropertyModifyRestrictionType.None) }
 			};
-			return strs;
 		}
 
 		public OfficeCommunicationServerActiveDirectoryConfigurationCacheData() : 

@@ -17,14 +17,13 @@ namespace PELMEDEX.IceLib.Configuration.OCS
 		{
 			// DateCreated and DateLastModified are ReadOnly, so only the server sets them. Notes
 			// and the custom attribute dictionary can still be modified.
-			Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>> strs = new Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>>()
+			return new Dictionary<string, ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>>()
 			{
 				{ "DateCreated", new ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_DateCreated, "DateCreated", () => new GeneralConfigurationProperty<OfficeCommunicationServerStatusMessageConfiguration.Property, DateTime>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_DateCreated, "DateCreated"), PropertyModifyRestrictionType.ReadOnly) },
 				{ "DateLastModified", new ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_DateLastModified, "DateLastModified", () => new GeneralConfigurationProperty<OfficeCommunicationServerStatusMessageConfiguration.Property, DateTime>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_DateLastModified, "DateLastModified"), PropertyModifyRestrictionType.ReadOnly) },
 				{ "Notes", new ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_Notes, "Notes", () => new GeneralConfigurationProperty<OfficeCommunicationServerStatusMessageConfiguration.Property, string>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_Notes, "Notes"), PropertyModifyRestrictionType.None) },
 				{ "custom", new ConfigurationPropertyDefinition<OfficeCommunicationServerStatusMessageConfiguration.Property>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_CustomAttributes, "custom", () => new GeneralConfigurationProperty<OfficeCommunicationServerStatusMessageConfiguration.Property, IDictionary<string, string>>(OfficeCommunicationServerStatusMessageConfiguration.Property.StandardProperties_CustomAttributes, "custom"), PropertyModifyRestrictionType.None) }
 			};
-			return strs;
 		}
 
 		public OfficeCommunicationServerStatusMessageConfigurationCacheData() : 

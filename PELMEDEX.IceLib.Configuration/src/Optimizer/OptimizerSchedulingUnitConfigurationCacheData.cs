@@ -14,8 +14,7 @@ namespace PELMEDEX.IceLib.Configuration.Optimizer
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<OptimizerSchedulingUnitConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			Dictionary<string, ConfigurationPropertyDefinition<OptimizerSchedulingUnitConfiguration.Property>> strs = new Dictionary<string, ConfigurationPropertyDefinition<OptimizerSchedulingUnitConfiguration.Property>>();
-			return strs;
+			return new Dictionary<string, ConfigurationPropertyDefinition<OptimizerSchedulingUnitConfiguration.Property>>();
 		}
 
 		public OptimizerSchedulingUnitConfigurationCacheData() : 

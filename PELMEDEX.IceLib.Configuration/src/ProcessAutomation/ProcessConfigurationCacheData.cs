@@ -13,8 +13,7 @@ namespace PELMEDEX.IceLib.Configuration.ProcessAutomation
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<ProcessConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			Dictionary<string, ConfigurationPropertyDefinition<ProcessConfiguration.Property>> strs = new Dictionary<string, ConfigurationPropertyDefinition<ProcessConfiguration.Property>>();
-			return strs;
+			return new Dictionary<string, ConfigurationPropertyDefinition<ProcessConfiguration.Property>>();
 		}
 
 		public ProcessConfigurationCacheData() : 

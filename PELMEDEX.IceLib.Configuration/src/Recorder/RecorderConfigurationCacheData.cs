@@ -13,12 +13,11 @@ namespace PELMEDEX.IceLib.Configuration.Recorder
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<RecorderConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			Dictionary<string, ConfigurationPropertyDefinition<RecorderConfiguration.Property>> strs = new Dictionary<string, ConfigurationPropertyDefinition<RecorderConfiguration.Property>>()
+			return new Dictionary<string, ConfigurationPropertyDefinition<RecorderConfiguration.Property>>()
 			{
 				{ "ForceHandsetPlayback", new ConfigurationPropertyDefinition<RecorderConfiguration.Property>(RecorderConfiguration.Property.ForceHandsetPlayback, "ForceHandsetPlayback", () => new GeneralConfigurationProperty<RecorderConfiguration.Property, bool>(RecorderConfiguration.Property.ForceHandsetPlayback, "ForceHandsetPlayback"), PropertyModifyRestrictionType.None) },
 				{ "EnableSnippetRecordings", new ConfigurationPropertyDefinition<RecorderConfiguration.Property>(RecorderConfiguration.Property.EnableSnippetRecordings, "EnableSnippetRecordings", () => new GeneralConfigurationProperty<RecorderConfiguration.Property, bool>(RecorderConfiguration.Property.EnableSnippetRecordings, "EnableSnippetRecordings"), PropertyModifyRestrictionType.None) }
 			};
-			return strs;
 		}
 
 		public RecorderConfigurationCacheData() : 

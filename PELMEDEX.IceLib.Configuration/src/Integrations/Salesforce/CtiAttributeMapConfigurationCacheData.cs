@@ -26,7 +26,7 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
 		{
 			// Three keys use bool values and two use string values. Nothing here is restricted, so
 			// every mapped field can be modified.
-			System.Collections.Generic.Dictionary<string, ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>> strs = new System.Collections.Generic.Dictionary<string, ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>>()
+			return new System.Collections.Generic.Dictionary<string, ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>>()
 			{
 				{ "CallAttribute", new ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>(CtiAttributeMapConfiguration.Property.CallAttribute, "CallAttribute", () => new GeneralConfigurationProperty<CtiAttributeMapConfiguration.Property, string>(CtiAttributeMapConfiguration.Property.CallAttribute, "CallAttribute"), PropertyModifyRestrictionType.None) },
 				{ "SalesforceField", new ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>(CtiAttributeMapConfiguration.Property.SalesforceField, "SalesforceField", () => new GeneralConfigurationProperty<CtiAttributeMapConfiguration.Property, string>(CtiAttributeMapConfiguration.Property.SalesforceField, "SalesforceField"), PropertyModifyRestrictionType.None) },
@@ -34,7 +34,6 @@ namespace PELMEDEX.IceLib.Configuration.Integrations.Salesforce
 				{ "SyncOnOutbound", new ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>(CtiAttributeMapConfiguration.Property.SyncOnOutbound, "SyncOnOutbound", () => new GeneralConfigurationProperty<CtiAttributeMapConfiguration.Property, bool>(CtiAttributeMapConfiguration.Property.SyncOnOutbound, "SyncOnOutbound"), PropertyModifyRestrictionType.None) },
 				{ "IsDateTimeAttribute", new ConfigurationPropertyDefinition<CtiAttributeMapConfiguration.Property>(CtiAttributeMapConfiguration.Property.IsDateTimeAttribute, "IsDateTimeAttribute", () => new GeneralConfigurationProperty<CtiAttributeMapConfiguration.Property, bool>(CtiAttributeMapConfiguration.Property.IsDateTimeAttribute, "IsDateTimeAttribute"), PropertyModifyRestrictionType.None) }
 			};
-			return strs;
 		}
 
 		public CtiAttributeMapConfigurationCacheData() : 
