@@ -88,7 +88,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             // ObjectType is written without a has-set check, so an unset value goes out as the
             // enum default.
             writer.Write((int)ObjectType);
-            writer.Write((Int32)_AddWatchSettings.Count);
+            writer.Write(_AddWatchSettings.Count);
             for (int i = 0; i < _AddWatchSettings.Count; i++)
             {
                 ConfigurationWatchSettings element = _AddWatchSettings[i];
@@ -97,11 +97,11 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
             // The removal list holds only ID strings, not full watch settings. Its count must come
             // after all the added settings so the reader can find where that list ends.
-            writer.Write((Int32)_RemoveWatchSettings.Count);
+            writer.Write(_RemoveWatchSettings.Count);
             for (int i = 0; i < _RemoveWatchSettings.Count; i++)
             {
                 string element = _RemoveWatchSettings[i];
-                writer.Write((string)element);
+                writer.Write(element);
             }
 
             return true;

@@ -90,10 +90,10 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             }
 
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetRequestMessageVersion, "RequestMessageVersion");
-            writer.Write((Int32)RequestMessageVersion);
+            writer.Write(RequestMessageVersion);
             writer.Write((int)ObjectType);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetObjectToDelete, "ObjectToDelete");
-            writer.Write((string)ObjectToDelete);
+            writer.Write(ObjectToDelete);
             return true;
         }
 
@@ -109,9 +109,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         internal AdminDeleteObjectsRequest ReadFromAfterRequest(Session session, NotifierReader reader)
         {
-            RequestMessageVersion = (Int32)reader.ReadInt32();
+            RequestMessageVersion = reader.ReadInt32();
             ObjectType = (InternalAdminObjectType)reader.ReadInt32();
-            ObjectToDelete = (string)reader.ReadString();
+            ObjectToDelete = reader.ReadString();
             return this;
         }
     }
@@ -185,11 +185,11 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override bool SendTo(Session session, NotifierWriter writer)
         {
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetId, "Id");
-            writer.Write((string)Id);
+            writer.Write(Id);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetClassName, "ClassName");
-            writer.Write((string)ClassName);
+            writer.Write(ClassName);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetWhatIsThisString, "WhatIsThisString");
-            writer.Write((string)WhatIsThisString);
+            writer.Write(WhatIsThisString);
             return true;
         }
 
@@ -257,8 +257,8 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override bool SendTo(Session session, NotifierWriter writer)
         {
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetObjectId, "ObjectId");
-            writer.Write((string)ObjectId);
-            writer.Write((Int32)_RefDetails.Count);
+            writer.Write(ObjectId);
+            writer.Write(_RefDetails.Count);
             for (int i = 0; i < _RefDetails.Count; i++)
             {
                 ReferenceDetailsShort element = _RefDetails[i];
@@ -370,10 +370,10 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             }
 
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetResponseMessageVersion, "ResponseMessageVersion");
-            writer.Write((Int32)ResponseMessageVersion);
+            writer.Write(ResponseMessageVersion);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetServerExecutedOperation, "ServerExecutedOperation");
-            writer.Write((Boolean)ServerExecutedOperation);
-            writer.Write((Int32)_ObjectsStillReferenced.Count);
+            writer.Write(ServerExecutedOperation);
+            writer.Write(_ObjectsStillReferenced.Count);
             for (int i = 0; i < _ObjectsStillReferenced.Count; i++)
             {
                 LinkedObject element = _ObjectsStillReferenced[i];
@@ -399,8 +399,8 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             {
                 return this;
             }
-            ResponseMessageVersion = (Int32)reader.ReadInt32();
-            ServerExecutedOperation = (Boolean)reader.ReadBoolean();
+            ResponseMessageVersion = reader.ReadInt32();
+            ServerExecutedOperation = reader.ReadBoolean();
             // The referencing objects are read whatever value the flag has. An empty list is still
             // present in the stream as a count of 0.
             Int32 _ObjectsStillReferenced2 = reader.ReadInt32();

@@ -57,18 +57,18 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         public override bool SendTo(Session session, NotifierWriter writer)
         {
-            writer.Write((Int32)_WatchedObjectIds.Count);
+            writer.Write(_WatchedObjectIds.Count);
             for (int i = 0; i < _WatchedObjectIds.Count; i++)
             {
                 string element = _WatchedObjectIds[i];
-                writer.Write((string)element);
+                writer.Write(element);
             }
 
-            writer.Write((Int32)_WatchedObjectAttributes.Count);
+            writer.Write(_WatchedObjectAttributes.Count);
             for (int i = 0; i < _WatchedObjectAttributes.Count; i++)
             {
                 string element = _WatchedObjectAttributes[i];
-                writer.Write((string)element);
+                writer.Write(element);
             }
 
             return true;
@@ -164,7 +164,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
             // ObjectType has no has-set check, so an unset value is sent as the enum default.
             writer.Write((int)ObjectType);
-            writer.Write((Int32)_WatchSettings.Count);
+            writer.Write(_WatchSettings.Count);
             for (int i = 0; i < _WatchSettings.Count; i++)
             {
                 ConfigurationWatchSettings element = _WatchSettings[i];

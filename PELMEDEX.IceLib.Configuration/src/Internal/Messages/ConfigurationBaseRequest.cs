@@ -107,10 +107,10 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             // ObjectType is written without such a check, so an unset type goes out as the enum's
             // default value.
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetRequestMessageVersion, "RequestMessageVersion");
-            writer.Write((Int32)RequestMessageVersion);
+            writer.Write(RequestMessageVersion);
             writer.Write((int)ObjectType);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetInputXml, "InputXml");
-            writer.Write((string)InputXml);
+            writer.Write(InputXml);
             // Optional fields trail the required ones and may only be sent as an unbroken prefix.
             // Once one is left out, every later optional field must be left out too, or the reader
             // would assign its bytes to the wrong field.
@@ -118,7 +118,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             if (_InternalUseOnlyHasSetSupportsCompression)
             {
                 AssertIsAllowedToSendOptionalField(isNextOptionalFieldAllowed, "SupportsCompression");
-                writer.Write((Boolean)SupportsCompression);
+                writer.Write(SupportsCompression);
             }
             else
             {
@@ -142,15 +142,15 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         internal ConfigurationBaseRequest ReadFromAfterRequest(Session session, NotifierReader reader)
         {
-            RequestMessageVersion = (Int32)reader.ReadInt32();
+            RequestMessageVersion = reader.ReadInt32();
             ObjectType = (InternalAdminObjectType)reader.ReadInt32();
-            InputXml = (string)reader.ReadString();
+            InputXml = reader.ReadString();
             // A message from a sender that omits the compression flag ends right after InputXml.
             // In that case SupportsCompression keeps its default of false and its has-set flag
             // stays false.
             if (((PELMEDEX.ThinBridge.NotifierBase)reader).BaseStream.Position != ((PELMEDEX.ThinBridge.NotifierBase)reader).BaseStream.Length)
             {/*Optional*/
-                SupportsCompression = (Boolean)reader.ReadBoolean();
+                SupportsCompression = reader.ReadBoolean();
             }
 
             return this;

@@ -83,11 +83,11 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             }
 
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetResponseMessageVersion, "ResponseMessageVersion");
-            writer.Write((Int32)ResponseMessageVersion);
+            writer.Write(ResponseMessageVersion);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetResponseXml, "ResponseXml");
-            writer.Write((string)ResponseXml);
+            writer.Write(ResponseXml);
             AssertFieldSetBeforeWriting(_InternalUseOnlyHasSetResultsXml, "ResultsXml");
-            writer.Write((string)ResultsXml);
+            writer.Write(ResultsXml);
             return true;
         }
 
@@ -105,9 +105,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             {
                 return this;
             }
-            ResponseMessageVersion = (Int32)reader.ReadInt32();
-            ResponseXml = (string)reader.ReadString();
-            ResultsXml = (string)reader.ReadString();
+            ResponseMessageVersion = reader.ReadInt32();
+            ResponseXml = reader.ReadString();
+            ResultsXml = reader.ReadString();
             return this;
         }
     }
