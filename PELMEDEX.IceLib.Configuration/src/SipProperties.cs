@@ -20,7 +20,7 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		private TConfigurationProperty GetPropertyValue<TConfigurationProperty>(SipProperties<TConfigurationObject, TPropertyEnum>.Property property) where TConfigurationProperty : ConfigurationProperty<TPropertyEnum>
 		{
-			TPropertyEnum configurationObjectProperty = (TPropertyEnum)((object)Enum.ToObject(typeof(TPropertyEnum), property));
+			TPropertyEnum configurationObjectProperty = (TPropertyEnum)Enum.ToObject(typeof(TPropertyEnum), property);
 			// The "as" cast gives null when the owner's cache data is not a CacheData of these two
 			// type arguments, and the next line then throws NullReferenceException.
 			CacheData<TConfigurationObject, TPropertyEnum> cacheData = this._ConfigurationObject.CacheData as CacheData<TConfigurationObject, TPropertyEnum>;

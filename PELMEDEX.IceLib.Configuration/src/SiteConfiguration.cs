@@ -26,7 +26,7 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				lock (this._CacheData)
 				{
-					this._CacheData = (SiteConfigurationCacheData)((object)value);
+					this._CacheData = (SiteConfigurationCacheData)value;
 				}
 			}
 		}

@@ -28,7 +28,7 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				lock (this._CacheData)
 				{
-					this._CacheData = (SkillCategoryConfigurationCacheData)((object)value);
+					this._CacheData = (SkillCategoryConfigurationCacheData)value;
 				}
 			}
 		}

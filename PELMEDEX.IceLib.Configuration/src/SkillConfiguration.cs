@@ -31,7 +31,7 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				lock (this._CacheData)
 				{
-					this._CacheData = (SkillConfigurationCacheData)((object)value);
+					this._CacheData = (SkillConfigurationCacheData)value;
 				}
 			}
 		}

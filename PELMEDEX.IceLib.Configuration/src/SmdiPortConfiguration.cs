@@ -27,7 +27,7 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				lock (this._CacheData)
 				{
-					this._CacheData = (SmdiPortConfigurationCacheData)((object)value);
+					this._CacheData = (SmdiPortConfigurationCacheData)value;
 				}
 			}
 		}

@@ -25,7 +25,7 @@ namespace PELMEDEX.IceLib.Configuration
 			{
 				lock (this._CacheData)
 				{
-					this._CacheData = (SmsBrokerConfigurationCacheData)((object)value);
+					this._CacheData = (SmsBrokerConfigurationCacheData)value;
 				}
 			}
 		}
