@@ -9,8 +9,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
     {
         protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
         {
-            Validator value = new AcgTreeValidator(validatorId);
-            return value;
+            return new AcgTreeValidator(validatorId);
         }
     }
 }

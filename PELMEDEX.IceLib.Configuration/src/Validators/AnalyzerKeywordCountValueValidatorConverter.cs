@@ -9,8 +9,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
     {
         protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
         {
-            Validator value = new AnalyzerKeywordCountValueValidator(validatorId);
-            return value;
+            return new AnalyzerKeywordCountValueValidator(validatorId);
         }
     }
 }

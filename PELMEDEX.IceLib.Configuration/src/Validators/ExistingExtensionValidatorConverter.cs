@@ -7,8 +7,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
         protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
         {
             // No settings are read from the node.
-            Validator validator = new ExistingExtensionValidator(validatorId);
-            return validator;
+            return new ExistingExtensionValidator(validatorId);
         }
     }
 }

@@ -7,8 +7,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
         protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
         {
             // No settings come from the node.
-            Validator validator = new ExtensionValidator(validatorId);
-            return validator;
+            return new ExtensionValidator(validatorId);
         }
     }
 }

@@ -13,8 +13,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
             if (characterStringNode != null)
                 invalidCharacters = characterStringNode.Value;
 
-            Validator validator = new InvalidCharacterValidator(validatorId, invalidCharacters);
-            return validator;
+            return new InvalidCharacterValidator(validatorId, invalidCharacters);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 				regex = regexNode.Value;
 			}
 
-			Validator validatedValidator = new ValidFormatValidator(validatorId, regex);
-			return validatedValidator;
+			return new ValidFormatValidator(validatorId, regex);
 		}
 	}
 }

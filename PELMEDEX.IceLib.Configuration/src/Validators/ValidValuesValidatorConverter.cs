@@ -29,8 +29,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 			}
 
 			// Zero value elements give an empty list, producing a validator that accepts nothing.
-			Validator validatedValidator = new ValidValuesValidator(validatorId, validValues.AsReadOnly());
-			return validatedValidator;
+			return new ValidValuesValidator(validatorId, validValues.AsReadOnly());
 		}
 	}
 }

@@ -19,8 +19,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 		protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
 		{
 			// No settings are read from the node; only the id is used.
-			Validator validatedValidator = new WorkgroupAnalyzerKeywordCountValueValidator(validatorId);
-			return validatedValidator;
+			return new WorkgroupAnalyzerKeywordCountValueValidator(validatorId);
 		}
 	}
 }

@@ -71,8 +71,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 		protected override Validator WireProtocolToItem(string validatorId, XPathNavigator validatorNode)
 		{
 			// No settings are read from the node; only the id is used.
-			Validator validatedValidator = new WrapUpStatusTimeoutValidator(validatorId);
-			return validatedValidator;
+			return new WrapUpStatusTimeoutValidator(validatorId);
 		}
 	}
 }
