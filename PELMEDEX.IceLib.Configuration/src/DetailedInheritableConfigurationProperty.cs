@@ -32,8 +32,7 @@ namespace PELMEDEX.IceLib.Configuration
 
         internal override object CloneImpl()
         {
-            DetailedInheritableConfigurationProperty<TPropertyEnum, TValue> clone = new DetailedInheritableConfigurationProperty<TPropertyEnum, TValue>(this);
-            return clone;
+            return new DetailedInheritableConfigurationProperty<TPropertyEnum, TValue>(this);
         }
         #endregion
 

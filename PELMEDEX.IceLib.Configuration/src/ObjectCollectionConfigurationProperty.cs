@@ -68,8 +68,7 @@ namespace PELMEDEX.IceLib.Configuration
 		///<returns>A clone of this class.</returns>
 		internal override object CloneImpl()
 		{
-			var copy = new ObjectCollectionConfigurationProperty<TPropertyEnum, TValue, TChildPropertyEnum>(this);
-			return copy;
+			return new ObjectCollectionConfigurationProperty<TPropertyEnum, TValue, TChildPropertyEnum>(this);
 		}
 
 		/// <summary>

@@ -287,8 +287,7 @@ namespace PELMEDEX.IceLib.Configuration {
 		#region IDeepCloneable Inherited Members
 
 		object IDeepCloneable.Clone() {
-			PropertyValueCollection<TValue> clone = new PropertyValueCollection<TValue>(this);
-			return clone;
+			return new PropertyValueCollection<TValue>(this);
 		}
 
 		#endregion

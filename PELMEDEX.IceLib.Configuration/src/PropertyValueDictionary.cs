@@ -163,8 +163,7 @@ namespace PELMEDEX.IceLib.Configuration {
 		/// </summary>
 		/// <returns></returns>
 		public object Clone() {
-			PropertyValueDictionary<TKey, TValue> clone = new PropertyValueDictionary<TKey, TValue>(this);
-			return clone;
+			return new PropertyValueDictionary<TKey, TValue>(this);
 		}
 
 		#endregion

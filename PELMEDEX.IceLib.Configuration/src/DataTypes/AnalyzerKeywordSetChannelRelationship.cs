@@ -128,8 +128,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// </summary>
         object IDeepCloneable.Clone()
         {
-            var clone = new AnalyzerKeywordSetChannelRelationship(this);
-            return clone;
+            return new AnalyzerKeywordSetChannelRelationship(this);
         }
 
         #endregion

@@ -107,8 +107,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
 
         object IDeepCloneable.Clone()
         {
-            var clone = new BasicPhoneNumber(this);
-            return clone;
+            return new BasicPhoneNumber(this);
         }
 
         /// <summary>

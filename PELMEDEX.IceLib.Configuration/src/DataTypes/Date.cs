@@ -70,8 +70,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         object IDeepCloneable.Clone()
         {
             var dateValue = DateValue;
-            var clone = new Date(dateValue.Year, DateValue.Month, DateValue.Day);
-            return clone;
+            return new Date(dateValue.Year, DateValue.Month, DateValue.Day);
         }
     }
 }

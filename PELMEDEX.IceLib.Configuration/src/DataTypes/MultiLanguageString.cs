@@ -215,8 +215,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
 
         object IDeepCloneable.Clone()
         {
-            var clone = new MultiLanguageString(this);
-            return clone;
+            return new MultiLanguageString(this);
         }
 
         /// <summary>

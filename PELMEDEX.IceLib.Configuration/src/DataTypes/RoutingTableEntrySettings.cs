@@ -157,8 +157,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// <returns>Deeply cloned object</returns>
         public object Clone()
         {
-            var clone = new RoutingTableEntrySettings(this);
-            return clone;
+            return new RoutingTableEntrySettings(this);
         }
 
         #endregion

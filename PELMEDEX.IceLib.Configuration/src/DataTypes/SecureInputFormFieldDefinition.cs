@@ -89,8 +89,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// <returns>Deeply cloned object</returns>
         public object Clone()
         {
-            var clone = new SecureInputFormFieldDefinition(this);
-            return clone;
+            return new SecureInputFormFieldDefinition(this);
         }
     }
 }

@@ -180,8 +180,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// </summary>
         object IDeepCloneable.Clone()
         {
-            var clone = new SkillSettings(this);
-            return clone;
+            return new SkillSettings(this);
         }
 
         #endregion

@@ -168,8 +168,7 @@ namespace PELMEDEX.IceLib.Configuration.DataTypes
         /// </summary>
         object IDeepCloneable.Clone()
         {
-            var clone = new UtilizationSettings(this);
-            return clone;
+            return new UtilizationSettings(this);
         }
 
         #endregion
