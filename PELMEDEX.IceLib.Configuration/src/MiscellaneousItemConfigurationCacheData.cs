@@ -65,8 +65,7 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<MiscellaneousItemConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			var propertyDefinitions = new Dictionary<string, ConfigurationPropertyDefinition<MiscellaneousItemConfiguration.Property>>();
-			return propertyDefinitions;
+			return new Dictionary<string, ConfigurationPropertyDefinition<MiscellaneousItemConfiguration.Property>>();
 		}
 
 

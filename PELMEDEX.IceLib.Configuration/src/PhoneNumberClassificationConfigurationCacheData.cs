@@ -59,8 +59,7 @@ namespace PELMEDEX.IceLib.Configuration
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<PhoneNumberClassificationConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			var propertyDefinitions = new Dictionary<string, ConfigurationPropertyDefinition<PhoneNumberClassificationConfiguration.Property>>();
-			return propertyDefinitions;
+			return new Dictionary<string, ConfigurationPropertyDefinition<PhoneNumberClassificationConfiguration.Property>>();
 		}
 
 

@@ -61,8 +61,7 @@ namespace PELMEDEX.IceLib.Configuration
         /// </summary>
         internal static Dictionary<string, ConfigurationPropertyDefinition<SmdiPortConfiguration.Property>> LazyInitializePropertyCollection()
         {
-            Dictionary<string, ConfigurationPropertyDefinition<SmdiPortConfiguration.Property>> addProperties = new Dictionary<string, ConfigurationPropertyDefinition<SmdiPortConfiguration.Property>>();
-            return addProperties;
+            return new Dictionary<string, ConfigurationPropertyDefinition<SmdiPortConfiguration.Property>>();
         }
 
         public SmdiPortConfigurationCacheData()

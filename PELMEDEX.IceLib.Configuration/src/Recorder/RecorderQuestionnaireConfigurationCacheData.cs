@@ -16,8 +16,7 @@ namespace PELMEDEX.IceLib.Configuration.Recorder
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<RecorderQuestionnaireConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			var propertyCollection = new Dictionary<string, ConfigurationPropertyDefinition<RecorderQuestionnaireConfiguration.Property>>();
-			return propertyCollection;
+			return new Dictionary<string, ConfigurationPropertyDefinition<RecorderQuestionnaireConfiguration.Property>>();
 		}
 
 		#region Public Methods

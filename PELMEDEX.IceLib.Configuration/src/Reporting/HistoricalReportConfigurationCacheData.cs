@@ -17,8 +17,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
 		/// </summary>
 		internal static Dictionary<string, ConfigurationPropertyDefinition<HistoricalReportConfiguration.Property>> LazyInitializePropertyCollection()
 		{
-			var propertyCollection = new Dictionary<string, ConfigurationPropertyDefinition<HistoricalReportConfiguration.Property>>();
-			return propertyCollection;
+			return new Dictionary<string, ConfigurationPropertyDefinition<HistoricalReportConfiguration.Property>>();
 		}
 
 		#region Public Methods
