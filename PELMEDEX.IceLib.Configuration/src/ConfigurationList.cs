@@ -613,8 +613,7 @@ namespace PELMEDEX.IceLib.Configuration
 			cacheData.SetEditableProxyToSelf();
 			GetDefaultsForNewInstance(cacheData);
 			cacheData.MarkAsNewConfigurationObject(this);
-			var newConfigObject = cacheData.GetWrapperObject();
-			return newConfigObject;
+			return cacheData.GetWrapperObject();
 
 		}
 

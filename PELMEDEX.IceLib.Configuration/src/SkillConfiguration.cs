@@ -95,8 +95,7 @@ namespace PELMEDEX.IceLib.Configuration
 			// Throws when the server answers with an error, so a returned string always comes from
 			// a successful reply.
 			Message response = session.SendMessageAndThrowIfError(request);
-			string errorInformation = response.Payload.Reader.ReadString();
-			return errorInformation;
+			return response.Payload.Reader.ReadString();
 		}
 
 		public StandardProperties<SkillConfiguration, SkillConfiguration.Property> StandardProperties

@@ -240,8 +240,7 @@ namespace PELMEDEX.IceLib.Configuration
             // Server errors become exceptions here, so a returned string always comes from a
             // successful reply.
             var response = session.SendMessageAndThrowIfError(request);
-            var returnValue = response.Payload.Reader.ReadString();
-            return returnValue;
+            return response.Payload.Reader.ReadString();
         }
 
     }

@@ -81,8 +81,7 @@ namespace PELMEDEX.IceLib.Configuration.PropertyConverters
 
         public static string ItemToWireProtocolImpl(DataTypes.ClientTemplate item)
         {
-            string wireValue = string.Empty;
-            return wireValue;
+            return string.Empty;
         }
         #endregion
     }

@@ -51,8 +51,7 @@ namespace PELMEDEX.IceLib.Configuration.PropertyConverters
         protected override string ItemToWireProtocol(SkillSettings item)
         {
             // Writes a trailing delimiter. For example id "s1", 50 and 75 give "s1|50|75|".
-            var result = item.Id + DelimiterWireValue + item.Proficiency + DelimiterWireValue + item.DesireToUse + DelimiterWireValue;
-            return result;
+            return item.Id + DelimiterWireValue + item.Proficiency + DelimiterWireValue + item.DesireToUse + DelimiterWireValue;
         }
     }
 }

@@ -33,8 +33,7 @@ namespace PELMEDEX.IceLib.Configuration.PropertyConverters
         {
             // The "T" format under the invariant culture yields 24-hour "HH:mm:ss", for example
             // "14:05:09".
-            var result = item.TimeValue.ToString("T", System.Globalization.CultureInfo.InvariantCulture);
-            return result;
+            return item.TimeValue.ToString("T", System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

@@ -295,8 +295,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
          // The request's Id element is used as the correlation id, and is empty when it is absent.
          var correlationId = ProviderUtilities.GetTagOrDefault("Id", string.Empty, doc);
          var addReportCategoryParameters = new AddReportCategoryParameters(correlationId, name, nameResource, description, descriptionResource, friendlyKey, isVisible, license);
-         var reportCategory = _CategoryManager.AddReportCategory(addReportCategoryParameters);
-         return reportCategory;
+         return _CategoryManager.AddReportCategory(addReportCategoryParameters);
       }
 
       /// <summary>

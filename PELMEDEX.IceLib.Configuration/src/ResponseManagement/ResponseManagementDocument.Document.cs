@@ -365,8 +365,7 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
 
         public string GetXmlRepresentation()
         {
-            var output = ExportImpl(true);
-            return output;
+            return ExportImpl(true);
         }
 
         private static string GetXmlRepresentationImpl(ConfigurationManager configurationManager, string documentId)
@@ -480,8 +479,7 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
         {
             Guard.ArgumentNotNullOrEmptyString(documentXml, "documentXml");
 
-            var value = ImportImpl(documentXml, string.Empty);
-            return value;
+            return ImportImpl(documentXml, string.Empty);
         }
 
         public static ResponseManagementDocument CreateNewFromXml(string documentXml, string newTitle)
@@ -489,8 +487,7 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
             Guard.ArgumentNotNullOrEmptyString(documentXml, "documentXml");
             Guard.ArgumentNotNullOrEmptyString(newTitle, "newTitle");
 
-            var value = ImportImpl(documentXml, newTitle);
-            return value;
+            return ImportImpl(documentXml, newTitle);
         }
 
         #endregion
