@@ -94,7 +94,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 597;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminChangePassword;
          }
         }
         /// <summary>
@@ -252,7 +252,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 597;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminChangePassword;
          }
         }
         /// <summary>

@@ -71,7 +71,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)589; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminChangeWatchedObjectList; }
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         public override int ThinBridgeMessageId
         {
-            get { return (int)589; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminChangeWatchedObjectList; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)

@@ -75,7 +75,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)594; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects; }
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)594; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects; }
         }
 
         /// <summary>

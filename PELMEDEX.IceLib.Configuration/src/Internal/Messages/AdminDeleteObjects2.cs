@@ -101,7 +101,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 599;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects2;
          }
         }
         /// <summary>
@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 599;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects2;
          }
         }
         /// <summary>

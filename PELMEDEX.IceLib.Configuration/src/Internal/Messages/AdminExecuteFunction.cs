@@ -59,7 +59,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 598;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminExecuteFunction;
          }
         }
         /// <summary>
@@ -92,7 +92,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 598;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminExecuteFunction;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {

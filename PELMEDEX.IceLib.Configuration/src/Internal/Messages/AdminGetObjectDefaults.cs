@@ -17,7 +17,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 595;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectDefaults;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {
@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 595;
+          return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectDefaults;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {

@@ -12,7 +12,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return (int)593; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminModifyObjects; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
@@ -48,7 +48,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return (int)593; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminModifyObjects; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)

@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 451;
+          return PELMEDEX.IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsFound;
          }
         }
         /// <summary>
@@ -319,7 +319,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 452;
+          return PELMEDEX.IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsAdded;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {
@@ -345,7 +345,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 453;
+          return PELMEDEX.IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsUpdated;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {
@@ -371,7 +371,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override int ThinBridgeMessageId {
          get
          {
-          return 454;
+          return PELMEDEX.IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AdminObjectsRemoved;
          }
         }
         public override bool SendTo(Session session, NotifierWriter writer) {

@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)588; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminStartWatchingObjectList; }
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         public override int ThinBridgeMessageId
         {
-            get { return (int)588; }
+            get { return PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminStartWatchingObjectList; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)

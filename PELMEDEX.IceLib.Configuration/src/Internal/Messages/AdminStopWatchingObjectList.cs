@@ -36,7 +36,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         public override int ThinBridgeMessageId
         {
-            get { return (int)590; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_AdminStopWatchingObjectList; }
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return (int)590; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_AdminStopWatchingObjectList; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
