@@ -19,7 +19,7 @@ namespace PELMEDEX.IceLib.Configuration
             {
                 // Each operation uses its own message number, and the server tells the requests
                 // apart by that number alone. These values must match the server.
-                return ConfigurationManager.Session.CreateMessage(593);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminModifyObjects);
             },
             parameters,
             response =>
@@ -42,7 +42,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return GetObjectDefaultsImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(595);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectDefaults);
             },
             parameters,
             response =>
@@ -59,7 +59,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return GetObjectsImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(591);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectList);
             },
             parameters,
             response =>
@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return DeleteObjectsImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(594);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects);
             },
             parameters,
             response =>
@@ -95,7 +95,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return GetValidatorsImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(596);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectValidators);
             },
             parameters,
             response =>
@@ -112,7 +112,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return ExecuteFunctionImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(598);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminExecuteFunction);
             },
             parameters,
             response =>
@@ -129,7 +129,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return StartWatchingImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(588);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminStartWatchingObjectList);
             },
             parameters,
             response =>
@@ -144,7 +144,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return UpdateWatchImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(589);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminChangeWatchedObjectList);
             },
             parameters,
             response =>
@@ -159,7 +159,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             return StopWatchingImpl(delegate
             {
-                return ConfigurationManager.Session.CreateMessage(590);
+                return ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminStopWatchingObjectList);
             },
             parameters,
             response =>

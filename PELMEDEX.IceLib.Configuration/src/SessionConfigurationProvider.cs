@@ -38,7 +38,7 @@ namespace PELMEDEX.IceLib.Configuration
             // Fails before a message is built when the session is not usable.
             _ConfigurationManager.Session.CheckSession();
 
-            var sendMessage = _ConfigurationManager.Session.CreateMessage(593L);
+            var sendMessage = _ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminModifyObjects);
             // The payload order is request version 1, then object type, then the XML; the server
             // reads the fields in this order, so they must not be reordered.
             sendMessage.Payload.Writer
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             _ConfigurationManager.Session.CheckSession();
 
-            var sendMessage = _ConfigurationManager.Session.CreateMessage(594L);
+            var sendMessage = _ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects);
 
             sendMessage.Payload.Writer
                 .Write(1)
@@ -164,7 +164,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             _ConfigurationManager.Session.CheckSession();
 
-            var sendMessage = _ConfigurationManager.Session.CreateMessage(596L);
+            var sendMessage = _ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectValidators);
             // Payload order is version 1, object type, XML, then a boolean flag, and must match
             // what the server reads.
             sendMessage.Payload.Writer.Write(1)
@@ -190,7 +190,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             _ConfigurationManager.Session.CheckSession();
 
-            var sendMessage = _ConfigurationManager.Session.CreateMessage(598L);
+            var sendMessage = _ConfigurationManager.Session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AdminExecuteFunction);
 
             // A function call carries no object type, only the version and the function XML.
             sendMessage.Payload.Writer.Write(1)

@@ -89,7 +89,7 @@ namespace PELMEDEX.IceLib.Configuration
 		{
 			// The payload order is fixed: the int 1 first, then the skill name. The server reads
 			// it in that order, so the two writes must not be swapped.
-			Message request = session.CreateMessage(873L);
+			Message request = session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SelrebexCloudSyncErrorInformation);
 			request.Payload.Writer.Write(1);
 			request.Payload.Writer.Write(skillName);
 			// Throws when the server answers with an error, so a returned string always comes from

@@ -2246,7 +2246,7 @@ namespace PELMEDEX.IceLib.Configuration
 			var session = _CacheData.ConfigurationManager.Session;
 			// The message code and the leading values written below are part of the request format
 			// the server expects. Keep them in step with any other writer of this request.
-			Message message = session.CreateMessage(597L);
+			Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AdminChangePassword);
 			// Field order matters because the server reads them positionally: two leading
 			// integers, then the user's id string, then the new password, then the force flag.
 			message.Payload.Writer.Write(1).Write(1).Write(_CacheData.Id.Id).Write(newPassword).Write(force);

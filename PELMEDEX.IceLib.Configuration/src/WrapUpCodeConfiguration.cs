@@ -234,7 +234,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             // The request payload is a zero integer followed by the code string, and the reply is
             // one string; the order must match what the server reads.
-            var request = session.CreateMessage(873L);
+            var request = session.CreateMessage(PELMEDEX.IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SelrebexCloudSyncErrorInformation);
             request.Payload.Writer.Write(0);
             request.Payload.Writer.Write(wrapupCode);
             // Server errors become exceptions here, so a returned string always comes from a
