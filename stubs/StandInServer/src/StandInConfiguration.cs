@@ -56,17 +56,17 @@ namespace PELMEDEX.StandIn
 
     public partial class StandInServer
     {
-        private const int ConfigurationGetObjectList = 591;
-        private const int ConfigurationModifyObjects = 593;
-        private const int ConfigurationDeleteObjects = 594;
-        private const int ConfigurationGetObjectDefaults = 595;
-        private const int ConfigurationGetValidators = 596;
-        private const int ConfigurationChangePassword = 597;
-        private const int ConfigurationExecuteFunction = 598;
-        private const int ConfigurationStartWatching = 588;
-        private const int ConfigurationChangeWatch = 589;
-        private const int ConfigurationStopWatching = 590;
-        private const int ConfigurationErrorInformation = 873;
+        private const int ConfigurationGetObjectList = InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectList;
+        private const int ConfigurationModifyObjects = InternalThinManagerEventIds.eThinManagerReq_AdminModifyObjects;
+        private const int ConfigurationDeleteObjects = InternalThinManagerEventIds.eThinManagerReq_AdminDeleteObjects;
+        private const int ConfigurationGetObjectDefaults = InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectDefaults;
+        private const int ConfigurationGetValidators = InternalThinManagerEventIds.eThinManagerReq_AdminGetObjectValidators;
+        private const int ConfigurationChangePassword = InternalThinManagerEventIds.eThinManagerReq_AdminChangePassword;
+        private const int ConfigurationExecuteFunction = InternalThinManagerEventIds.eThinManagerReq_AdminExecuteFunction;
+        private const int ConfigurationStartWatching = InternalThinManagerEventIds.eThinManagerReq_AdminStartWatchingObjectList;
+        private const int ConfigurationChangeWatch = InternalThinManagerEventIds.eThinManagerReq_AdminChangeWatchedObjectList;
+        private const int ConfigurationStopWatching = InternalThinManagerEventIds.eThinManagerReq_AdminStopWatchingObjectList;
+        private const int ConfigurationErrorInformation = InternalThinManagerEventIds.eThinManagerReq_SelrebexCloudSyncErrorInformation;
 
         // Objects by wire type name ("user", "workgroup", ...), in the order they were loaded or added.
         private readonly Dictionary<string, List<StandInConfigurationObject>> _ConfigurationObjects = new Dictionary<string, List<StandInConfigurationObject>>(StringComparer.OrdinalIgnoreCase);
