@@ -120,9 +120,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         internal AdminChangeWatchedObjectListRequest ReadFromAfterRequest(Session session, NotifierReader reader)
         {
             ObjectType = (InternalAdminObjectType)reader.ReadInt32();
-            Int32 _AddWatchSettings2 = reader.ReadInt32();
+            Int32 addWatchSettingsCount = reader.ReadInt32();
             List<ConfigurationWatchSettings> tempAddWatchSettings = new List<ConfigurationWatchSettings>();
-            for (int i = 0; i < _AddWatchSettings2; i++)
+            for (int i = 0; i < addWatchSettingsCount; i++)
             {
                 ConfigurationWatchSettings watchSetting = new ConfigurationWatchSettings();
                 watchSetting.ReadFrom(session, reader);
@@ -130,9 +130,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             }
 
             AddWatchSettings = tempAddWatchSettings;
-            Int32 _RemoveWatchSettings2 = reader.ReadInt32();
+            Int32 removeWatchSettingsCount = reader.ReadInt32();
             List<string> tempRemoveWatchSettings = new List<string>();
-            for (int i = 0; i < _RemoveWatchSettings2; i++)
+            for (int i = 0; i < removeWatchSettingsCount; i++)
             {
                 string removedObjectId = reader.ReadString();
                 tempRemoveWatchSettings.Add(removedObjectId);

@@ -275,9 +275,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         public override PELMEDEX.IceLib.Internal.Messages.Message ReadFrom(Session session, NotifierReader reader)
         {
             ObjectId = reader.ReadString();
-            Int32 _RefDetails2 = reader.ReadInt32();
+            Int32 refDetailsCount = reader.ReadInt32();
             List<ReferenceDetailsShort> tempRefDetails = new List<ReferenceDetailsShort>();
-            for (int i = 0; i < _RefDetails2; i++)
+            for (int i = 0; i < refDetailsCount; i++)
             {
                 ReferenceDetailsShort refDetail = new ReferenceDetailsShort();
                 refDetail.ReadFrom(session, reader);
@@ -403,9 +403,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
             ServerExecutedOperation = reader.ReadBoolean();
             // The referencing objects are read whatever value the flag has. An empty list is still
             // present in the stream as a count of 0.
-            Int32 _ObjectsStillReferenced2 = reader.ReadInt32();
+            Int32 objectsStillReferencedCount = reader.ReadInt32();
             List<LinkedObject> tempObjectsStillReferenced = new List<LinkedObject>();
-            for (int i = 0; i < _ObjectsStillReferenced2; i++)
+            for (int i = 0; i < objectsStillReferencedCount; i++)
             {
                 LinkedObject linkedObject = new LinkedObject();
                 linkedObject.ReadFrom(session, reader);

@@ -80,19 +80,19 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         /// </summary>
         public override PELMEDEX.IceLib.Internal.Messages.Message ReadFrom(Session session, NotifierReader reader)
         {
-            Int32 _WatchedObjectIds2 = reader.ReadInt32();
+            Int32 watchedObjectIdsCount = reader.ReadInt32();
             List<string> tempWatchedObjectIds = new List<string>();
             // A negative count read from the stream skips the loop and produces an empty list.
-            for (int i = 0; i < _WatchedObjectIds2; i++)
+            for (int i = 0; i < watchedObjectIdsCount; i++)
             {
                 string watchedObjectId = reader.ReadString();
                 tempWatchedObjectIds.Add(watchedObjectId);
             }
 
             WatchedObjectIds = tempWatchedObjectIds;
-            Int32 _WatchedObjectAttributes2 = reader.ReadInt32();
+            Int32 watchedObjectAttributesCount = reader.ReadInt32();
             List<string> tempWatchedObjectAttributes = new List<string>();
-            for (int i = 0; i < _WatchedObjectAttributes2; i++)
+            for (int i = 0; i < watchedObjectAttributesCount; i++)
             {
                 string watchedObjectAttribute = reader.ReadString();
                 tempWatchedObjectAttributes.Add(watchedObjectAttribute);
@@ -187,9 +187,9 @@ namespace PELMEDEX.IceLib.Configuration.Internal.Messages
         internal AdminStartWatchingObjectListRequest ReadFromAfterRequest(Session session, NotifierReader reader)
         {
             ObjectType = (InternalAdminObjectType)reader.ReadInt32();
-            Int32 _WatchSettings2 = reader.ReadInt32();
+            Int32 watchSettingsCount = reader.ReadInt32();
             List<ConfigurationWatchSettings> tempWatchSettings = new List<ConfigurationWatchSettings>();
-            for (int i = 0; i < _WatchSettings2; i++)
+            for (int i = 0; i < watchSettingsCount; i++)
             {
                 ConfigurationWatchSettings watchSetting = new ConfigurationWatchSettings();
                 watchSetting.ReadFrom(session, reader);
