@@ -65,9 +65,9 @@ namespace PELMEDEX.IceLib.Configuration
                             cache.RemoveObjectFromCache(trackedChildPropertyValue.ConfigurationId);
 
                             #region Get Parents that reference this child
-                            foreach (var p in parentConfigs)
+                            foreach (var parentConfig in parentConfigs)
                             {
-                                var cacheData = p.CacheData as WorkgroupConfigurationCacheData;
+                                var cacheData = parentConfig.CacheData as WorkgroupConfigurationCacheData;
                                 if (cacheData != null)
                                 {
                                     var monitoredMailboxGenericConfigurationProperty = cacheData.GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
@@ -76,11 +76,10 @@ namespace PELMEDEX.IceLib.Configuration
                                         var parentCollection = monitoredMailboxGenericConfigurationProperty.Value as PropertyValueCollection<WorkgroupMonitoredMailboxConfiguration>;
                                         if (parentCollection != null && parentCollection.Count != 0)
                                         {
-                                            var possibleIndex = parentCollection;
                                             // Matches are copied with ToList before removal;
                                             // removing while enumerating the Where query would
                                             // modify the collection under the iterator.
-                                            var itemsToRemove = possibleIndex.Where(parentPropertyItem => parentPropertyItem.ConfigurationId == trackedChildPropertyValue.ConfigurationId).ToList();
+                                            var itemsToRemove = parentCollection.Where(parentPropertyItem => parentPropertyItem.ConfigurationId == trackedChildPropertyValue.ConfigurationId).ToList();
                                             foreach (WorkgroupMonitoredMailboxConfiguration removedItem in itemsToRemove)
                                             {
                                                 // RemoveUntracked is used so the removal is not
@@ -243,9 +242,9 @@ namespace PELMEDEX.IceLib.Configuration
             var monitoredMailboxesProperty = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
             // The property is assumed present here; a null result throws, unlike CommitImpl which
             // checks for it.
-            foreach (var p in monitoredMailboxesProperty.Value)
+            foreach (var monitoredMailbox in monitoredMailboxesProperty.Value)
             {
-                p.WorkgroupMonitoredMailboxConfigurationCacheData.UpdateConfigurationId(iterator);
+                monitoredMailbox.WorkgroupMonitoredMailboxConfigurationCacheData.UpdateConfigurationId(iterator);
             }
         }
 
