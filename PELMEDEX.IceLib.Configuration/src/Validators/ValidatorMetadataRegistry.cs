@@ -207,18 +207,18 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 				var selectValidators = validatorsNode.Select("validator");
 				foreach (XPathNavigator validatorNode in selectValidators)
 				{
-					var o = GetValidatorFromWire(validatorNode);
+					var validator = GetValidatorFromWire(validatorNode);
 
 					// A converter may skip adding a specific validator based on the settings
 					// used to create IceLib, such as retrieving only web-related objects.
-					if (o != null)
+					if (validator != null)
 					{
 						if (validators == null)
 						{
 							validators = new List<Validator>();
 						}
 
-						validators.Add(o);
+						validators.Add(validator);
 					}
 				}
 			}
