@@ -53,8 +53,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
          else
          {
             // AddReportCategory returns null when there is no "add" element, so a request with
-            // neither "modify" nor "add" fails on c.Id or on the attribute lookup below.
-            var c = AddReportCategory(doc);
+            // neither "modify" nor "add" fails on reportCategory.Id or on the attribute lookup below.
+            var reportCategory = AddReportCategory(doc);
             // The client's own id is echoed back as correlation_id so it can match the
             // server-assigned category id to the row it sent.
             var id = doc.GetElementsByTagName("add")[0].Attributes["id"].Value;
@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
             // The reply is built by concatenation, so the category id and the echoed id are
             // written without XML escaping.
             sb.Append("<ReportCategory id=\"");
-            sb.Append(c.Id);
+            sb.Append(reportCategory.Id);
             sb.Append("\" correlation_id=\"");
             sb.Append(id);
             sb.Append("\" />");
