@@ -166,14 +166,14 @@ namespace PELMEDEX.IceLib.Configuration
 									// The watched or cached set can hold recurrences of other
 									// schedules; only those whose ParentConfigurationId equals
 									// this parent's id are added.
-									foreach (var ss in from subObjectProp in parentSubObjectProperty
+									foreach (var scheduleRecurrence in from subObjectProp in parentSubObjectProperty
 										let cacheData = subObjectProp.ScheduleRecurrenceConfigurationCacheData
 										where string.Compare(cacheData.ParentConfigurationId, parentConfigurationId) == 0
 										select subObjectProp)
 									{
 										// Added untracked so loading from the server does not mark
 										// the property as changed.
-										parentSubObjectPropertyValue.AddUntracked(ss);
+										parentSubObjectPropertyValue.AddUntracked(scheduleRecurrence);
 									}
 								}
 								else
