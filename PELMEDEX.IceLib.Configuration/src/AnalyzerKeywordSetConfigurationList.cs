@@ -162,22 +162,22 @@ namespace PELMEDEX.IceLib.Configuration
 			// values, so 0 can mean either "no data" or a real zero accuracy.
 			float returnValue = 0.0f;
 
-			ExecuteFunctionParameters dictionary = new ExecuteFunctionParameters();
+			ExecuteFunctionParameters parameters = new ExecuteFunctionParameters();
 
-			dictionary.AddParameterValues(_KeywordNameParameter, keywordId);
+			parameters.AddParameterValues(_KeywordNameParameter, keywordId);
 
 			// A null collection leaves the parameter out entirely, while an empty collection still
 			// sends the parameter with no values; the server can tell the two apart.
 			if (words != null)
 			{
 				List<string> keywordUserWords = new List<string>(words);
-				dictionary.AddParameterValues(_KeywordUserWordsParameter, keywordUserWords.ToArray());
+				parameters.AddParameterValues(_KeywordUserWordsParameter, keywordUserWords.ToArray());
 			}
 
 			if (pronunciations != null)
 			{
 				List<string> keywordUserPronunciations = new List<string>(pronunciations);
-				dictionary.AddParameterValues(_KeywordUserPronunciationsParameter, keywordUserPronunciations.ToArray());
+				parameters.AddParameterValues(_KeywordUserPronunciationsParameter, keywordUserPronunciations.ToArray());
 			}
 
 			//We can have a null value for the anti_word section, so we need to check
@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.Configuration
 			if (antiWords != null)
 			{
 				List<string> keywordUserAntiWords = new List<string>(antiWords);
-				dictionary.AddParameterValues(_KeywordUserAntiWordsParameter, keywordUserAntiWords.ToArray());
+				parameters.AddParameterValues(_KeywordUserAntiWordsParameter, keywordUserAntiWords.ToArray());
 			}
 
 			//We can have a null value for the anti_pronunciation section, so we need to check
@@ -193,17 +193,17 @@ namespace PELMEDEX.IceLib.Configuration
 			if (antiWordPronunciations != null)
 			{
 				List<string> keywordUserAntiWordPronunciations = new List<string>(antiWordPronunciations);
-				dictionary.AddParameterValues(_KeywordUserAntiPronunciationsParameter, keywordUserAntiWordPronunciations.ToArray());
+				parameters.AddParameterValues(_KeywordUserAntiPronunciationsParameter, keywordUserAntiWordPronunciations.ToArray());
 			}
 
 			// The language is always sent, even when null or empty.
-			dictionary.AddParameterValues("language", language);
+			parameters.AddParameterValues("language", language);
 
 			var executeFunction = new ExecuteFunctionHelper<AnalyzerKeywordSetConfiguration.Property>(ConfigurationManager, _GetKeywordAccuracyFunction, null);
 
 			try
 			{
-				var results = executeFunction.Execute(dictionary);
+				var results = executeFunction.Execute(parameters);
 
 				ExecuteFunctionResult result;
 				if (results.TryGetValue(_AccuracyIndexAttribute, out result))
@@ -238,7 +238,7 @@ namespace PELMEDEX.IceLib.Configuration
 		{
 			Guard.ArgumentNotNull(configurationManager, "configurationManager");
 
-			var dictionary = new ExecuteFunctionParameters();
+			var parameters = new ExecuteFunctionParameters();
 			// A null sequence is treated like an empty one, so the function is still called with
 			// no parameters and the server returns only the overall limit.
 			if (keywordSets != null)
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.Configuration
 				{
 					// Each keyword set id becomes the parameter name and its channel the value, so
 					// a set listed twice adds a second value under the same name.
-					dictionary.AddParameterValues(keywordSetChannelMap.KeywordSetId.Id, keywordSetChannelMap.Channel.ToString());
+					parameters.AddParameterValues(keywordSetChannelMap.KeywordSetId.Id, keywordSetChannelMap.Channel.ToString());
 				}
 			}
 
@@ -262,7 +262,7 @@ namespace PELMEDEX.IceLib.Configuration
 				int keywordCountLimit = 0;
 				var languageKeywordCounts = new Dictionary<CultureInfo, KeywordCount>();
 
-				var results = executeFunction.Execute(dictionary);
+				var results = executeFunction.Execute(parameters);
 
 				foreach (var languageResults in results)
 				{
