@@ -706,18 +706,18 @@ namespace PELMEDEX.IceLib.Configuration
 			base.UpdateChildConfigurationId(iterator);
 			// The result of GetPropertyValue is dereferenced without a null check, so all three
 			// collection properties are expected to exist at this point.
-			var propertyValueCollection0 = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedExternalRegistrationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedExternalRegistrationAppearances);
-			foreach (var value in propertyValueCollection0.Value)
+			var externalRegistrationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedExternalRegistrationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedExternalRegistrationAppearances);
+			foreach (var value in externalRegistrationAppearancesProperty.Value)
 			{
 				value.ManagedExternalRegistrationAppearanceConfigurationCacheData.UpdateConfigurationId(iterator);
 			}
-			var propertyValueCollection1 = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedSharedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedSharedStationAppearances);
-			foreach (var value in propertyValueCollection1.Value)
+			var sharedStationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedSharedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedSharedStationAppearances);
+			foreach (var value in sharedStationAppearancesProperty.Value)
 			{
 				value.ManagedSharedStationAppearanceConfigurationCacheData.UpdateConfigurationId(iterator);
 			}
-			var propertyValueCollection2 = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedStationAppearances);
-			foreach (var value in propertyValueCollection2.Value)
+			var stationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedStationAppearances);
+			foreach (var value in stationAppearancesProperty.Value)
 			{
 				value.ManagedStationAppearanceConfigurationCacheData.UpdateConfigurationId(iterator);
 			}
@@ -842,14 +842,14 @@ namespace PELMEDEX.IceLib.Configuration
 			// are marked.
 			base.CommitImpl();
 			// Go through all of the items and mark them as committed, stops resending already committed external registration appearances objects.
-			var prop = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedExternalRegistrationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedExternalRegistrationAppearances);
-			if (prop == null)
+			var externalRegistrationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedExternalRegistrationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedExternalRegistrationAppearances);
+			if (externalRegistrationAppearancesProperty == null)
 			{
 				// A missing external registration property returns from the method, so the shared
 				// station and station collections below are not marked either.
 				return;
 			}
-			foreach (var value in prop.Value)
+			foreach (var value in externalRegistrationAppearancesProperty.Value)
 			{
 				// MarkAsExistingConfigurationObject is called on the cache data and
 				// SetCacheDataNotForkedForEdit on the wrapper, so both objects record the
@@ -858,25 +858,25 @@ namespace PELMEDEX.IceLib.Configuration
 				value.SetCacheDataNotForkedForEdit();
 			}
 			// Go through all of the items and mark them as committed, stops resending already committed shared station objects.
-			var prop0 = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedSharedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedSharedStationAppearances);
-			if (prop0 == null)
+			var sharedStationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedSharedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedSharedStationAppearances);
+			if (sharedStationAppearancesProperty == null)
 			{
 				// A missing shared station property returns from the method, so the station
 				// collection below is not marked.
 				return;
 			}
-			foreach (var value in prop0.Value)
+			foreach (var value in sharedStationAppearancesProperty.Value)
 			{
 				value.ManagedSharedStationAppearanceConfigurationCacheData.MarkAsExistingConfigurationObject();
 				value.SetCacheDataNotForkedForEdit();
 			}
 			// Go through all of the items and mark them as committed, stops resending already committed station objects.
-			var prop1 = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedStationAppearances);
-			if (prop1 == null)
+			var stationAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneConfiguration.Property, Collection<ManagedStationAppearanceConfiguration>>>(ManagedPhoneConfiguration.Property.ManagedStationAppearances);
+			if (stationAppearancesProperty == null)
 			{
 				return;
 			}
-			foreach (var value in prop1.Value)
+			foreach (var value in stationAppearancesProperty.Value)
 			{
 				value.ManagedStationAppearanceConfigurationCacheData.MarkAsExistingConfigurationObject();
 				value.SetCacheDataNotForkedForEdit();
