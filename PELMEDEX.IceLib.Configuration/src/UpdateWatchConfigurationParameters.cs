@@ -58,15 +58,15 @@ namespace PELMEDEX.IceLib.Configuration
 				// Each add entry is written as a count-prefixed id list followed by a
 				// count-prefixed attribute list; an empty list still writes its zero count.
 				request.Payload.Writer.Write(entry.WatchedObjectIds.Count);
-				foreach (string entry1 in entry.WatchedObjectIds)
+				foreach (string watchedObjectId in entry.WatchedObjectIds)
 				{
-					request.Payload.Writer.Write(entry1);
+					request.Payload.Writer.Write(watchedObjectId);
 				}
 
 				request.Payload.Writer.Write(entry.WatchedObjectAttributes.Count);
-				foreach (string entry1 in entry.WatchedObjectAttributes)
+				foreach (string watchedObjectAttribute in entry.WatchedObjectAttributes)
 				{
-					request.Payload.Writer.Write(entry1);
+					request.Payload.Writer.Write(watchedObjectAttribute);
 				}
 			}
 
