@@ -35,10 +35,10 @@ namespace PELMEDEX.IceLib.Configuration
         /// </summary>
         internal override ReadOnlyCollection<ScheduleConfiguration.Property> FilterOutChildObjects(ReadOnlyCollection<ScheduleConfiguration.Property> items)
         {
-            var items2 = new List<ScheduleConfiguration.Property>(items);
-            items2.Remove(ScheduleConfiguration.Property.ScheduleRecurrences);
+            var propertiesWithoutRecurrences = new List<ScheduleConfiguration.Property>(items);
+            propertiesWithoutRecurrences.Remove(ScheduleConfiguration.Property.ScheduleRecurrences);
 
-            return items2.AsReadOnly();
+            return propertiesWithoutRecurrences.AsReadOnly();
         }
 
         private readonly object _SyncRoot = new object();
