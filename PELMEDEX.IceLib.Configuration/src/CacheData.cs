@@ -481,8 +481,8 @@ namespace PELMEDEX.IceLib.Configuration
                else if (string.Equals(propertyId, "display_name", StringComparison.OrdinalIgnoreCase))
                {
                   // Only the first value node is used; more than one is logged as a warning.
-                  XPathNavigator node1 = propertyEntry.SelectSingleNode("./actual_value");
-                  XPathNodeIterator innerIter = node1.SelectChildren("value", String.Empty);
+                  XPathNavigator actualValueNode = propertyEntry.SelectSingleNode("./actual_value");
+                  XPathNodeIterator innerIter = actualValueNode.SelectChildren("value", String.Empty);
                   if (innerIter.Count > 1)
                   {
                      TraceTopics.Configuration.warning("Number of value nodes is greater than 1.");
