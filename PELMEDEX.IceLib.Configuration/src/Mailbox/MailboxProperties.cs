@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
         {
             // The session id is pushed into the trace context first, so every line written inside
             // this block carries it.
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(_UserConfiguration.CacheData.ConfigurationManager.Session))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(_UserConfiguration.CacheData.ConfigurationManager.Session))
             {
                 using (var tracer = TraceTopics.Configuration.scope())
                 {
@@ -204,8 +204,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
             // and a null-argument failure carry this task's id.
             long taskId = _AsyncTaskTracker.CreateTaskId();
 
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(taskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(taskId))
             {
                 TraceTopics.Configuration.status(
                     "User='{}', MailboxSettings='{}', InstanceId={}",
@@ -243,8 +243,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
 
             // The session and task ids are pushed again because this method runs under the
             // tracker, outside the using blocks of the method that started the task.
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 using (var tracer = TraceTopics.Configuration.scope())
                 {
@@ -274,8 +274,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
 
             // The trace context is restored here for the same reason as in the perform step, so
             // that callback tracing is tagged with this task.
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 // Error, cancellation and user state are passed through exactly as the state
                 // object holds them. The user state is the object the caller gave to
@@ -314,7 +314,7 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
         public MailboxRetrievedValues RetrievePropertiesForMailboxSettings(
             MailboxSettings mailboxSettings)
         {
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(_UserConfiguration.CacheData.ConfigurationManager.Session))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(_UserConfiguration.CacheData.ConfigurationManager.Session))
             {
                 using (var tracer = TraceTopics.Configuration.scope())
                 {
@@ -361,8 +361,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
             // request share it.
             long taskId = _AsyncTaskTracker.CreateTaskId();
 
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(taskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(taskId))
             {
                 TraceTopics.Configuration.status(
                     "User='{}', MailboxSettings='{}', InstanceId={}",
@@ -396,8 +396,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
         {
             var configurationManager = _UserConfiguration.CacheData.ConfigurationManager;
 
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 using (var tracer = TraceTopics.Configuration.scope())
                 {
@@ -428,8 +428,8 @@ namespace PELMEDEX.IceLib.Configuration.Mailbox
             var configurationManager = _UserConfiguration.CacheData.ConfigurationManager;
 
             // The trace context is restored so that the callback is raised under this task's id.
-            using (ContextAttributeTracer ct = TraceContext.SessionIdFromSession(configurationManager.Session))
-            using (ContextAttributeTracer ct2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+            using (ContextAttributeTracer sessionToken = TraceContext.SessionIdFromSession(configurationManager.Session))
+            using (ContextAttributeTracer taskToken = TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 // Raise event
                 var completedEventArgs = new RetrievePropertiesForMailboxSettingsCompletedEventArgs(
