@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Configuration
         private const string _RenameResultIncorrectMinimumHorizontalImageResolution = "6";
         private const string _RenameResultIncorrectMinimumVerticalImageResolution = "7";
         private const string _RenameResultIncorrectMaximumHorizontalImageResolution = "8";
-        private const string _RenameResultIncorrectMaximumVertiicalImageResolution = "9";
+        private const string _RenameResultIncorrectMaximumVerticalImageResolution = "9";
         private const string _RenameResultInvalidFile = "10";
         private const string _RenameResultNoRights = "11";
 
@@ -454,7 +454,7 @@ namespace PELMEDEX.IceLib.Configuration
                 case _RenameResultIncorrectMaximumHorizontalImageResolution:
                     exceptionToThrow = new IceLibException(Localization.LoadString(_CacheData.ConfigurationManager.Session.CultureInfo, "IMAGE_RESOURCE_MAXIMUM_HORIZONTAL_RESOLUTION_ERROR"));
                     break;
-                case _RenameResultIncorrectMaximumVertiicalImageResolution:
+                case _RenameResultIncorrectMaximumVerticalImageResolution:
                     exceptionToThrow = new IceLibException(Localization.LoadString(_CacheData.ConfigurationManager.Session.CultureInfo, "IMAGE_RESOURCE_MAXIMUM_VERTICAL_RESOLUTION_ERROR"));
                     break;
                 case _RenameResultInvalidFile:

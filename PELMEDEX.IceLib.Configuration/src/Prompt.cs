@@ -19,7 +19,7 @@ namespace PELMEDEX.IceLib.Configuration
         private readonly RemoteFileHelper _RemoteFileHelper;
         /// <summary>
         /// Set only by OnActionCompleted after a Record action. While true, Commit sends
-        /// _UncommitedFile in place of _FileOnServer.
+        /// _UncommittedFile in place of _FileOnServer.
         /// </summary>
         private bool _RecordCompleted; // <-- At least partially recorded
         internal ConfigurationManager _ConfigurationManager;
@@ -27,7 +27,7 @@ namespace PELMEDEX.IceLib.Configuration
         /// Server file name returned by RecordAudioImpl. It stays pending until Commit promotes it,
         /// and Commit and Cancel both reset it to empty.
         /// </summary>
-        private string _UncommitedFile = string.Empty;
+        private string _UncommittedFile = string.Empty;
 
         /// <summary>
         /// Each new prompt gets a fresh 32-character id. The message constructor overwrites it with
@@ -386,11 +386,11 @@ namespace PELMEDEX.IceLib.Configuration
                         // The new recording is only pending at this point. _RecordCompleted stays
                         // false until a Record completion arrives, so a Commit in between still
                         // keeps the old file.
-                        _UncommitedFile = replyMsg.Payload.Reader.ReadString();
+                        _UncommittedFile = replyMsg.Payload.Reader.ReadString();
                         _RecordCompleted = false;
 
                         TraceTopics.Configuration.note("Initiated recording session for Prompt. Name={}, ID={}, Correlation Id={}, fileName={}1.",
-                                                       DisplayName, Id, correlationId, _UncommitedFile);
+                                                       DisplayName, Id, correlationId, _UncommittedFile);
                         return (correlationId);
                     }
                     catch (Exception e)
@@ -535,7 +535,7 @@ namespace PELMEDEX.IceLib.Configuration
                                           .Write(Id)
                                           .Write(DisplayName)
                                           .Write(Description)
-                                          .Write(_RecordCompleted ? _UncommitedFile : _FileOnServer);
+                                          .Write(_RecordCompleted ? _UncommittedFile : _FileOnServer);
 
                         Message replyMsg = _ConfigurationManager.Session.SendMessageAndThrowIfError(msg);
                         int resultsCount = replyMsg.Payload.Reader.ReadInt32();
@@ -557,9 +557,9 @@ namespace PELMEDEX.IceLib.Configuration
                         // Cancel.
                         if (_RecordCompleted)
                         {
-                            _FileOnServer = _UncommitedFile;
+                            _FileOnServer = _UncommittedFile;
                         }
-                        _UncommitedFile = string.Empty;
+                        _UncommittedFile = string.Empty;
                         _RecordCompleted = false;
                     }
                     catch (Exception e)
@@ -611,7 +611,7 @@ namespace PELMEDEX.IceLib.Configuration
                             throw (new IceLibException(errorMsg));
                         }
 
-                        _UncommitedFile = string.Empty;
+                        _UncommittedFile = string.Empty;
                         _RecordCompleted = false;
 
                     }
@@ -714,7 +714,7 @@ namespace PELMEDEX.IceLib.Configuration
         {
             // A completion only counts as recorded if RecordAudioImpl returned a file name.
             // Without this check, Commit could send an empty file.
-            if (action == PromptAction.Record && _UncommitedFile.Length > 0) // <-- Only set RecordCompleted if the file exists
+            if (action == PromptAction.Record && _UncommittedFile.Length > 0) // <-- Only set RecordCompleted if the file exists
             {
                 _RecordCompleted = true; // is partially recorded, even if not complete
             }

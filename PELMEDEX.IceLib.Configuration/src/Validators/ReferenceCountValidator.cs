@@ -110,8 +110,8 @@ namespace PELMEDEX.IceLib.Configuration.Validators
             XPathNavigator maximumValueConstraintNode = validatorNode.SelectSingleNode("Max");
             if (maximumValueConstraintNode != null)
             {
-                string maximumValueConstrintValue = maximumValueConstraintNode.Value;
-                maximumValueFound = int.TryParse(maximumValueConstrintValue, out maximumValue);
+                string maximumValueConstraintValue = maximumValueConstraintNode.Value;
+                maximumValueFound = int.TryParse(maximumValueConstraintValue, out maximumValue);
             }
 
             Validator validator;
