@@ -137,8 +137,8 @@ namespace PELMEDEX.IceLib.Configuration
          {
             try
             {
-               var clonablePropery = configPropKeyValuePair.Value as IDeepCloneable;
-               var clonedProperty = (ConfigurationProperty<TPropertyEnum>)clonablePropery.Clone();
+               var cloneableProperty = configPropKeyValuePair.Value as IDeepCloneable;
+               var clonedProperty = (ConfigurationProperty<TPropertyEnum>)cloneableProperty.Clone();
                EditableViaProxy.SetEditableProxyOnObject(clonedProperty, this);
                clonedProperty.CultureInfo = _Cache.ConfigurationManager.Session.CultureInfo;
                _ConfigurationProperties[configPropKeyValuePair.Key] = clonedProperty;

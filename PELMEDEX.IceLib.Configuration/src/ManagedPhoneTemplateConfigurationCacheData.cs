@@ -546,24 +546,24 @@ namespace PELMEDEX.IceLib.Configuration
 		{
 			base.CommitImpl();
 
-			var managedsharedstationtemplateappearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneTemplateConfiguration.Property, Collection<ManagedSharedStationTemplateAppearanceConfiguration>>>(ManagedPhoneTemplateConfiguration.Property.ManagedSharedStationTemplateAppearances);
+			var managedSharedStationTemplateAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneTemplateConfiguration.Property, Collection<ManagedSharedStationTemplateAppearanceConfiguration>>>(ManagedPhoneTemplateConfiguration.Property.ManagedSharedStationTemplateAppearances);
 			// A missing shared station property returns early, which also skips marking the
 			// station children.
-			if (managedsharedstationtemplateappearancesProperty == null)
+			if (managedSharedStationTemplateAppearancesProperty == null)
 			{
 				return;
 			}
-			foreach (ManagedSharedStationTemplateAppearanceConfiguration childConfiguration in managedsharedstationtemplateappearancesProperty.Value)
+			foreach (ManagedSharedStationTemplateAppearanceConfiguration childConfiguration in managedSharedStationTemplateAppearancesProperty.Value)
 			{
 				childConfiguration.ManagedSharedStationTemplateAppearanceConfigurationCacheData.MarkAsExistingConfigurationObject();
 				childConfiguration.SetCacheDataNotForkedForEdit();
 			}
-			var managedstationtemplateappearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneTemplateConfiguration.Property, Collection<ManagedStationTemplateAppearanceConfiguration>>>(ManagedPhoneTemplateConfiguration.Property.ManagedStationTemplateAppearances);
-			if (managedstationtemplateappearancesProperty == null)
+			var managedStationTemplateAppearancesProperty = GetPropertyValue<GeneralConfigurationProperty<ManagedPhoneTemplateConfiguration.Property, Collection<ManagedStationTemplateAppearanceConfiguration>>>(ManagedPhoneTemplateConfiguration.Property.ManagedStationTemplateAppearances);
+			if (managedStationTemplateAppearancesProperty == null)
 			{
 				return;
 			}
-			foreach (ManagedStationTemplateAppearanceConfiguration childConfiguration in managedstationtemplateappearancesProperty.Value)
+			foreach (ManagedStationTemplateAppearanceConfiguration childConfiguration in managedStationTemplateAppearancesProperty.Value)
 			{
 				childConfiguration.ManagedStationTemplateAppearanceConfigurationCacheData.MarkAsExistingConfigurationObject();
 				childConfiguration.SetCacheDataNotForkedForEdit();
