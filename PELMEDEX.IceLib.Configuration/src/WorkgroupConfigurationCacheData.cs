@@ -204,8 +204,8 @@ namespace PELMEDEX.IceLib.Configuration
         {
             if (property.PropertyEnum == Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes)
             {
-                var genProp = (GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>)property;
-                foreach (var value in genProp.Value)
+                var monitoredMailboxesProperty = (GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>)property;
+                foreach (var value in monitoredMailboxesProperty.Value)
                 {
                     // ForceUpdate is raised only around the write so every child body is emitted
                     // whole, then lowered so later change tracking on the child is not affected.
@@ -217,7 +217,7 @@ namespace PELMEDEX.IceLib.Configuration
                 // Children removed from the collection since the last commit are written after the
                 // live ones, each flagged with is_deleted so the server drops it; they still need
                 // a full body, hence the second argument true.
-                foreach (var value in ((PropertyValueCollection<WorkgroupMonitoredMailboxConfiguration>)genProp.Value).RemovedItems)
+                foreach (var value in ((PropertyValueCollection<WorkgroupMonitoredMailboxConfiguration>)monitoredMailboxesProperty.Value).RemovedItems)
                 {
                     value.WorkgroupMonitoredMailboxConfigurationCacheData.ForceUpdate = true;
                     value.WorkgroupMonitoredMailboxConfigurationCacheData.Attributes.Add("is_deleted", "true");
@@ -251,15 +251,15 @@ namespace PELMEDEX.IceLib.Configuration
         public override void UpdateChildObjectsInCache(IConfigurationWatcher<WorkgroupConfiguration, WorkgroupConfiguration.Property> watcher, IOrderedWatchedObjectHelper<WorkgroupConfiguration, WorkgroupConfiguration.Property> newEntry)
         {
             IConfigurationWatcher<WorkgroupMonitoredMailboxConfiguration, WorkgroupMonitoredMailboxConfiguration.Property> subObjectWatcher = null;
-            CacheData<WorkgroupConfiguration, WorkgroupConfiguration.Property> newEntryCd = newEntry as CacheData<WorkgroupConfiguration, WorkgroupConfiguration.Property>;
+            CacheData<WorkgroupConfiguration, WorkgroupConfiguration.Property> newEntryCacheData = newEntry as CacheData<WorkgroupConfiguration, WorkgroupConfiguration.Property>;
             if (watcher != null && watcher.ChildWatchers != null && watcher.ChildWatchers.Count > 0)
             {
                 subObjectWatcher = watcher.ChildWatchers[0] as IConfigurationWatcher<WorkgroupMonitoredMailboxConfiguration, WorkgroupMonitoredMailboxConfiguration.Property>;
             }
 
-            if (newEntryCd != null)
+            if (newEntryCacheData != null)
             {
-                var currentProp = newEntryCd.GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
+                var currentProp = newEntryCacheData.GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
                 var nextProp = GetPropertyValue<GeneralConfigurationProperty<WorkgroupConfiguration.Property, Collection<WorkgroupMonitoredMailboxConfiguration>>>(Configuration.WorkgroupConfiguration.Property.MonitoredMailboxes);
                 // Child entries are pushed into the child cache only when the mailbox collection
                 // differs between the new entry and this data, keeping unchanged children as they
