@@ -344,9 +344,9 @@ namespace PELMEDEX.IceLib.Configuration
                 //Attempt to create validator from details
                 try
                 {
-                    using (var validatorxml = new StringReader(validatorXmlString))
+                    using (var validatorReader = new StringReader(validatorXmlString))
                     {
-                        var validatorDoc = new XPathDocument(validatorxml);
+                        var validatorDoc = new XPathDocument(validatorReader);
                         var navigator = validatorDoc.CreateNavigator();
                         ReadOnlyCollection<Validator> validatorCollection = ValidatorMetadataRegistry.GetValidatorsFromWire(navigator);
                         if (validatorCollection != null)

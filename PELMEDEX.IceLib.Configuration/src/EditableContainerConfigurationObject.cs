@@ -118,7 +118,7 @@ namespace PELMEDEX.IceLib.Configuration
             {
                 if (!String.IsNullOrEmpty(XmlStringForGetValidators))
                 {
-                    string queryxml = GetValidatorsXmlString(XmlStringForGetValidators);
+                    string queryXml = GetValidatorsXmlString(XmlStringForGetValidators);
                     string resultsXmlString = string.Empty;
 
                     // The plain provider is tried before the parameterized one. When both are null
@@ -126,13 +126,13 @@ namespace PELMEDEX.IceLib.Configuration
                     // read from the wire.
                     if (CacheData.ConfigurationProvider != null)
                     {
-                        resultsXmlString = CacheData.ConfigurationProvider.GetValidators<TPropertyEnum>(CacheData.AdminObjectType, queryxml);
+                        resultsXmlString = CacheData.ConfigurationProvider.GetValidators<TPropertyEnum>(CacheData.AdminObjectType, queryXml);
                     }
                     else if (CacheData.ParameterizedConfigurationProvider != null)
                     {
                         // .Result blocks this thread until the provider's task ends, so a
                         // synchronous caller waits here for the server reply.
-                        resultsXmlString = CacheData.ParameterizedConfigurationProvider.GetValidators<TPropertyEnum>(new GetValidatorsConfigurationParameters(CacheData.ConfigurationManager, CacheData.AdminObjectType, queryxml)).Result;
+                        resultsXmlString = CacheData.ParameterizedConfigurationProvider.GetValidators<TPropertyEnum>(new GetValidatorsConfigurationParameters(CacheData.ConfigurationManager, CacheData.AdminObjectType, queryXml)).Result;
                     }
 
                     XPathNavigator validatorsCacheDataNavigator = XmlStringToCacheDataXPathNavigator(resultsXmlString);
@@ -269,10 +269,10 @@ namespace PELMEDEX.IceLib.Configuration
         {
             try
             {
-                using (StringWriter stringwriter = new StringWriter(CultureInfo.InvariantCulture))
+                using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
                 {
                     XmlWriterSettings settings = new XmlWriterSettings { OmitXmlDeclaration = true };
-                    using (XmlWriter writer = XmlWriter.Create(stringwriter, settings))
+                    using (XmlWriter writer = XmlWriter.Create(stringWriter, settings))
                     {
                         if (writer != null)
                         {
@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.Configuration
                         }
                     }
 
-                    return stringwriter.ToString();
+                    return stringWriter.ToString();
                 }
             }
             catch (Exception e)
@@ -311,9 +311,9 @@ namespace PELMEDEX.IceLib.Configuration
 
             if (!String.IsNullOrEmpty(resultsXml))
             {
-                using (StringReader strreader = new StringReader(resultsXml))
+                using (StringReader stringReader = new StringReader(resultsXml))
                 {
-                    XPathDocument doc = new XPathDocument(strreader);
+                    XPathDocument doc = new XPathDocument(stringReader);
                     XPathNavigator nav = doc.CreateNavigator();
                     // The wire type name is searched for at any depth, and only the first match is
                     // used. With no match the result is null.

@@ -92,13 +92,13 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 			sb.Append(this.Id);
 			sb.Append("', Values=");
 
-			bool notfirst = false;
+			bool notFirst = false;
 
 			// Values are quoted and joined by commas, e.g. "[ValidValues: Id='x',
 			// Values='a','b']".
 			foreach (string item in this._ValidValues)
 			{
-				if (notfirst)
+				if (notFirst)
 				{
 					sb.Append(",'");
 				}
@@ -110,7 +110,7 @@ namespace PELMEDEX.IceLib.Configuration.Validators
 				sb.Append(item);
 				sb.Append("'");
 
-				notfirst = true;
+				notFirst = true;
 			}
 
 			sb.Append("]");
