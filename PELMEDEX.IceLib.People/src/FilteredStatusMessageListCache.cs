@@ -767,7 +767,7 @@ namespace PELMEDEX.IceLib.People
                         // locked. Readers of the cache block for the whole batch.
                         foreach (string objectName in objectNames)
                         {
-                            var request = _PeopleManager.Session.CreateMessage(23L);
+                            var request = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetStatusMessages);
                             // The reply is an Int32 count followed by that many status message id
                             // strings, read in that order.
                             request.Payload.Writer.Write(false);
@@ -906,7 +906,7 @@ namespace PELMEDEX.IceLib.People
                     // Payload layout is an Int32 count of users to start watching followed by
                     // their IDs, then an Int32 count of users to stop watching followed by their
                     // IDs. A null list is written as a count of zero.
-                    Message message = _PeopleManager.Session.CreateMessage(28L);
+                    Message message = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ModifyUserStatusMessagesWatchList);
 
                     if (startWatchUserIds == null)
                         message.Payload.Writer.Write(0);

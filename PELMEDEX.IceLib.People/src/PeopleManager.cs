@@ -359,7 +359,7 @@ namespace PELMEDEX.IceLib.People
                         {
                             IceLib.Internal.TraceTopics.People.status("InstanceId={}", _InstanceId);
 
-                            var message = _Session.CreateMessage(627);
+                            var message = _Session.CreateMessage(IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_GetDisplayNameFormats);
                             var responseMessage = _Session.SendMessage(message);
                             // Other negative errors are logged as warnings and ignored; the
                             // display-name formats then keep their previous or default values.
@@ -584,40 +584,40 @@ namespace PELMEDEX.IceLib.People
                     var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
-                    _Session.RegisterMessageHandler(70, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(132, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(21, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(24, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, bustedNewMessageHandler);
 
                     // --- Status Message List ---
-                    _Session.RegisterMessageHandler(20, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(25, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(26, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(27, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, bustedNewMessageHandler);
 
                     // --- User Entry List ---
-                    _Session.RegisterMessageHandler(422, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, bustedNewMessageHandler);
                     
                     // --- Custom Button List ---
-                    _Session.RegisterMessageHandler(92, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, bustedNewMessageHandler);
 
                     // --- User Workgroup Activation List ---
-                    _Session.RegisterMessageHandler(310, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, bustedNewMessageHandler);
                     
                     // --- Filtered Status Message List ---
-                    _Session.RegisterMessageHandler(23, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, bustedNewMessageHandler);
 
                     // --- Response Management Data Changes ---
                     var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
                     // Message 421 goes to its own handler because it concerns only the current
                     // user's response-management cache.
-                    _Session.RegisterMessageHandler(421, newMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, newMessageHandler);
 
                     // --- System Setting Notifications ---
-                    _Session.RegisterMessageHandler(541, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, bustedNewMessageHandler);
 
                     // --- Workgroup Activation List ---
-                    _Session.RegisterMessageHandler(312, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, bustedNewMessageHandler);
 
                     // --- License Event Notification ---
                     _Session.RegisterMessageHandler(253, bustedNewMessageHandler);
@@ -644,38 +644,38 @@ namespace PELMEDEX.IceLib.People
                     var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
-                    _Session.DeregisterMessageHandler(70, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(132, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(21, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(24, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, bustedNewMessageHandler);
 
                     // --- Status Message List ---
-                    _Session.DeregisterMessageHandler(20, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(25, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(26, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(27, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, bustedNewMessageHandler);
 
                     // --- User Entry List ---
-                    _Session.DeregisterMessageHandler(422, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, bustedNewMessageHandler);
                     
                     // --- Custom Button List ---
-                    _Session.DeregisterMessageHandler(92, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, bustedNewMessageHandler);
                     
                     // --- User Workgroup Activation List ---
-                    _Session.DeregisterMessageHandler(310, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, bustedNewMessageHandler);
                     
                     // --- Filtered Status Message List ---
-                    _Session.DeregisterMessageHandler(23, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, bustedNewMessageHandler);
 
                     // --- Response Management Data Changes ---
                     var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
-                    _Session.DeregisterMessageHandler(421, newMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, newMessageHandler);
 
                     // --- System Setting Notifications ---
-                    _Session.DeregisterMessageHandler(541, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, bustedNewMessageHandler);
 
                     // --- Workgroup Activation List ---
-                    _Session.DeregisterMessageHandler(312, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, bustedNewMessageHandler);
 
                     // --- License Event Notification ---
                     _Session.DeregisterMessageHandler(253, bustedNewMessageHandler);
@@ -699,7 +699,7 @@ namespace PELMEDEX.IceLib.People
                     switch (e.Message.EventID)
                     {
                         // --- User settings changed ---
-                        case 70:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged:
                             if (_UserSettingsCache != null)
                             {
                                 _UserSettingsCache.HandleUserSettingsChangedMessage(e.Message);
@@ -711,61 +711,61 @@ namespace PELMEDEX.IceLib.People
                             break;
 
                         // --- Workgroup settings changed ---
-                        case 132:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged:
                             // Static dispatch: WorkgroupCache locates the affected cache(s)
                             // through this manager itself.
                             WorkgroupCache.HandleWorkgroupDetailsChangedMessage(this, e.Message);
                             break;
 
                         // --- User status changed ---
-                        case 21:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged:
                             _UserStatusListCache.HandleStatusChangedMessage(e.Message);
                             break;
 
                         // --- Presence server up or down ---
-                        case 24:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged:
                             _UserStatusListCache.HandlePresenceServerStateChanged(e.Message);
                             break;
 
                         // --- Status message list ---
-                        case 20:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged:
                             _StatusMessageListCache.HandleStatusMessageListChangedMessage(e.Message);
                             break;
 
-                        case 25:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses:
                             _StatusMessageListCache.HandleStatusMessageListAddStatusesMessage(e.Message);
                             break;
 
-                        case 26:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses:
                             _StatusMessageListCache.HandleStatusMessageListDeleteStatusesMessage(e.Message);
                             break;
 
-                        case 27:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses:
                             _StatusMessageListCache.HandleStatusMessageListModifyStatusesMessage(e.Message);
                             break;
 
                         // --- User entry modified ---
-                        case 422:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified:
                             _UserEntryListCache.HandleEntryModifiedMessage(e.Message);
                             break;
 
                         // --- Custom button list ---
-                        case 92:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs:
                             _CustomButtonListCache.HandleCustomButtonListChangedMessage(e.Message);
                             break;
 
                         // --- User workgroup activation ---
-                        case 310:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated:
                             _UserWorkgroupActivationListCache.HandleUserActivationChangedMessage(e.Message);
                             break;
 
                         // --- Filtered status message list ---
-                        case 23:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged:
                             _FilteredStatusMessageListCache.HandleStatusMessageListChangedMessage(e.Message);
                             break;
 
                         // --- Workgroup activation list ---
-                        case 312:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate:
                             _WorkgroupActivationListCache.HandleWorkgroupActivationListChangedMessage(e.Message);
                             break;
 
@@ -775,7 +775,7 @@ namespace PELMEDEX.IceLib.People
                             break;
 
                         // --- System Setting Notifications ---
-                        case 541:
+                        case IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange:
                             UpdateDisplayNameFormats(e.Message);
                             break;
 
@@ -992,7 +992,7 @@ namespace PELMEDEX.IceLib.People
             // previous result.
             var entries = new LookupEntriesDetails(newParameters);
 
-            var message = _Session.CreateMessage(486);
+            var message = _Session.CreateMessage(IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_GetLookupEntries);
 
             // Field order is the wire format for message 486: directory count and ids, column
             // count and ids, comparison count and ids, lookup string, max entries, then the

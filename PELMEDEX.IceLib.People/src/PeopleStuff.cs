@@ -160,7 +160,7 @@ namespace PELMEDEX.IceLib.People
                     // partial cache change is possible from a dead session.
                     PeopleManager.Session.CheckSession();
 
-                    var requestMessage = PeopleManager.Session.CreateMessage(472);
+                    var requestMessage = PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetUserEntries);
                     requestMessage.Payload.Writer.Write(objectNames);
                     Message responseMessage = PeopleManager.Session.SendMessageAndThrowIfError(requestMessage);
                     NotifierReader reader = responseMessage.Payload.Reader;
@@ -286,7 +286,7 @@ namespace PELMEDEX.IceLib.People
                 {
                     TraceTopics.People.status("PeopleId={}", PeopleManager.PeopleId);
 
-                    Message requestMessage = PeopleManager.Session.CreateMessage(471);
+                    Message requestMessage = PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchUserEntries);
 
                     NotifierWriter writer = requestMessage.Payload.Writer;
                     if (addItems == null)

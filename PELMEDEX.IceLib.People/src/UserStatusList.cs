@@ -713,7 +713,7 @@ namespace PELMEDEX.IceLib.People
 			// Checks the session before building the message, so an unusable session fails here
 			// rather than partway through the exchange.
 			_UserStatusListCache.PeopleManager.Session.CheckSession();
-			var message = _UserStatusListCache.PeopleManager.Session.CreateMessage(26);
+			var message = _UserStatusListCache.PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetExtraStatusData);
 			message.Payload.Writer.Write( false ).Write( userId );
 
 			var responseMessage = _UserStatusListCache.PeopleManager.Session.SendMessageAndThrowIfError(message);

@@ -186,7 +186,7 @@ namespace PELMEDEX.IceLib.People
             {
                 // The request carries a count of 1 and then the user id. The reply is a success
                 // count, a failure count, and then either one status entry or an error string.
-                Message queryMsg = PeopleManager.Session.CreateMessage(20L);
+                Message queryMsg = PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetCurrentStatus);
                 queryMsg.Payload.Writer.Write(1); // Write one user
                 queryMsg.Payload.Writer.Write(userId);
 
@@ -441,7 +441,7 @@ namespace PELMEDEX.IceLib.People
                     TraceTopics.People.status("InstanceId={}", InstanceId);
                     PeopleManager.Session.CheckSession();
 
-                    var msg = PeopleManager.Session.CreateMessage(25L);
+                    var msg = PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ModifyUserWatchList);
 
                     var writer = msg.Payload.Writer;
 

@@ -442,7 +442,7 @@ namespace PELMEDEX.IceLib.People
 						userStatus.Stations.CopyTo(newUserStatusCache.Stations, 0);
 					}
 
-					Message requestMessage = _PeopleManager.Session.CreateMessage(22L);
+					Message requestMessage = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SetCurrentStatus);
 					StreamUpdateUserStatusRequest(_PeopleManager.Session, requestMessage.Payload.Writer);
 					// Throws on an error reply, so the local cache is updated only after the
 					// server accepts the change.

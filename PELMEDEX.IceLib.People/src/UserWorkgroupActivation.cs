@@ -62,7 +62,7 @@ namespace PELMEDEX.IceLib.People
 				try
 				{
 					peopleManager.Session.CheckSession();
-					Message requestMessage = peopleManager.Session.CreateMessage(71L);
+					Message requestMessage = peopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetUserSettings);
 					requestMessage.Payload.Writer.Write(new string[] { "Workgroups" });
 					Message responseMessage = peopleManager.Session.SendMessageAndThrowIfError(requestMessage);
 					NotifierReader reader = responseMessage.Payload.Reader;
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.People
 
 					// Build message
 					peopleManager.Session.CheckSession();
-					Message requestMessage = peopleManager.Session.CreateMessage(316L);
+					Message requestMessage = peopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueryUserWorkgroupsActivation);
 					requestMessage.Payload.Writer.Write(userId);
 
 					// Send, wait for response, and grab payload.

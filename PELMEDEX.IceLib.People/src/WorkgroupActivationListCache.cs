@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.People
                 {
                     _PeopleManager.Session.CheckSession();
 
-                    Message message = _PeopleManager.Session.CreateMessage(314L);
+                    Message message = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentActivationQuery2);
 
                     message.Payload.Writer.Write(workgroupName);
                     Message recvMessage = _PeopleManager.Session.SendMessageAndThrowIfError(message);
@@ -159,7 +159,7 @@ namespace PELMEDEX.IceLib.People
                 {
                     _PeopleManager.Session.CheckSession();
 
-                    Message request = _PeopleManager.Session.CreateMessage(315L);
+                    Message request = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentActivateAgents);
 
                     // These are the users that should be activated.
                     var activeUsers = users.Where(obj => obj.IsActive).ToList();
@@ -367,7 +367,7 @@ namespace PELMEDEX.IceLib.People
                     _PeopleManager.Session.CheckSession();
 
                     // Start watching the workgroup list.
-                    Message message = _PeopleManager.Session.CreateMessage(312L);
+                    Message message = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentActivationWatchGroups);
                     NotifierWriter writer = message.Payload.Writer;
 
                     // 1 = Workgroup.
@@ -412,7 +412,7 @@ namespace PELMEDEX.IceLib.People
                     }
 
                     // Stop watching the list.
-                    Message message = _PeopleManager.Session.CreateMessage(312L);
+                    Message message = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentActivationWatchGroups);
                     NotifierWriter writer = message.Payload.Writer;
 
                     // 1 = Workgroup.

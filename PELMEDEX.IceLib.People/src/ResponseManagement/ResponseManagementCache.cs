@@ -677,7 +677,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 
 				Session session = m_PeopleManager.Session;
 
-				PELMEDEX.ThinBridge.Message msg = session.CreateMessage(434);
+				PELMEDEX.ThinBridge.Message msg = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RespMgmtGetData);
 				msg.Payload.Writer.Write(userId);
 				PELMEDEX.ThinBridge.Message response = session.SendMessageAndThrowIfError(msg);
 
@@ -722,7 +722,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 				}
 				// send this to server.
 				Session session = m_PeopleManager.Session;
-				var msg = session.CreateMessage(435);
+				var msg = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RespMgmtSaveUserData);
 				// The leading 1 goes before the user ID and the document XML.
 				msg.Payload.Writer.Write(1);
 				msg.Payload.Writer.Write(userId);
@@ -801,7 +801,7 @@ namespace PELMEDEX.IceLib.People.ResponseManagement
 
 					Session session = m_PeopleManager.Session;
 
-					PELMEDEX.ThinBridge.Message msg = session.CreateMessage(436);
+					PELMEDEX.ThinBridge.Message msg = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RespMgmtWatchChanges);
 					msg.Payload.Writer.Write(subscribe);
 					session.SendMessageAndThrowIfError(msg);
 				}
