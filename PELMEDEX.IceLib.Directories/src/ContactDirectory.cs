@@ -1429,7 +1429,7 @@ namespace PELMEDEX.IceLib.Directories
 					// The server takes an array of ids; a single delete sends an array of one.
 					string[] ids = { entryId };
 
-					Message message = DirectoriesManager.Session.CreateMessage(115L);
+					Message message = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryDeleteContact);
 					message.Payload.Writer
 						.Write(_Metadata.Id)
 						.Write(ids);
@@ -1956,7 +1956,7 @@ namespace PELMEDEX.IceLib.Directories
 					ContactEntryImpl entry = editableEntry.ContactEntryImpl;
 					entry.PrepareForSave();
 
-					Message request = DirectoriesManager.Session.CreateMessage(113L);
+					Message request = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryUpdateContact);
 					// Payload layout: directory id, entry count (always 1 here), entry id, field
 					// count, then one pair per field made of a numeric key and a string value. An
 					// empty entry id comes from CreateContactEntry and a non-empty one from
@@ -2021,7 +2021,7 @@ namespace PELMEDEX.IceLib.Directories
 					// If this is a public directory we only want to refresh it once every 5 minutes
 					if (_Metadata.IsPrivate || EnoughTimeElapsedSinceLastRefresh())
 					{
-						Message request = DirectoriesManager.Session.CreateMessage(117L);
+						Message request = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryRefreshContacts);
 						request.Payload.Writer
 							.Write(_Metadata.Id);
 
@@ -2069,7 +2069,7 @@ namespace PELMEDEX.IceLib.Directories
 
 					string primaryDesignation = ContactEntryImpl.ConvertPrimaryNumberDesignationToString(newLinkPrimaryNumberDesignation);
 
-					Message request = DirectoriesManager.Session.CreateMessage(118L);
+					Message request = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryUpdateContactLink);
 					// Creating a link sends the speed dial directory id, one entry with an empty
 					// entry id, then the source directory id and entry id of the linked contact,
 					// then the designation.
@@ -2110,7 +2110,7 @@ namespace PELMEDEX.IceLib.Directories
 
 					string primaryDesignation = ContactEntryImpl.ConvertPrimaryNumberDesignationToString(primaryNumberDesignation);
 
-					Message request = DirectoriesManager.Session.CreateMessage(118L);
+					Message request = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryUpdateContactLink);
 					// Updating a link uses the same message as creating one. It sends this
 					// directory id and the existing speed dial entry id, with empty source
 					// directory and entry ids, so only the designation changes.

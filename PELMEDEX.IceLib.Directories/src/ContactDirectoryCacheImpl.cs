@@ -552,7 +552,7 @@ namespace PELMEDEX.IceLib.Directories
 
                         TraceTopics.Directories.note("expectedHashForTheseRows {} thru {}: {}", startRow, end, expectedHashForTheseRows);
                     }
-                    Message message = DirectoriesManager.Session.CreateMessage(111L);
+                    Message message = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetDirectoryRows);
 
                     // always send the max write time (long.MaxValue)
                     message.Payload.Writer.

@@ -348,7 +348,7 @@ namespace PELMEDEX.IceLib.Directories
 					var attributePairs = filterSettings.GetFilterAttributes();
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(450L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_TrackerDirectoryCreate);
 					msg.Payload.Writer.Write(trackerDirectoryName);
 
 					// Write the filter settings
@@ -562,7 +562,7 @@ namespace PELMEDEX.IceLib.Directories
 					var attributePairs = filterSettings.GetFilterAttributes();
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(452L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_TrackerDirectoryModify);
 					// The ID must be written before the name, since the request is read by
 					// position.
 					msg.Payload.Writer.Write(trackerDirectoryId);
@@ -768,7 +768,7 @@ namespace PELMEDEX.IceLib.Directories
 					TraceTopics.Directories.status("Speed dial name: {}, accessMask: {}", speedDialName, accessMask);
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(119L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryCreateSpeedDial);
 					// The access mask travels as one number in the server's bits, where PrimaryNumber
 					// is 16384 (the directory list's reader maps it back). An empty mask is sent as 0.
 					msg.Payload.Writer.Write(speedDialName)
@@ -943,7 +943,7 @@ namespace PELMEDEX.IceLib.Directories
 					TraceTopics.Directories.status("Speed dial id: {}, old name {}, new name: {}", metadata.Id, metadata.DisplayName, newSpeedDialDisplayName);
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(120L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryRenameSpeedDial);
 					msg.Payload.Writer.Write(metadata.Id)
 						.Write(newSpeedDialDisplayName);
 
@@ -1107,7 +1107,7 @@ namespace PELMEDEX.IceLib.Directories
 					TraceTopics.Directories.status("Directory Id: {}, Speed dial name: {}", metadata.Id, metadata.DisplayName);
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(121L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DirectoryDeleteSpeedDial);
 					msg.Payload.Writer.Write(metadata.Id);
 
 					// Send the message
@@ -1138,7 +1138,7 @@ namespace PELMEDEX.IceLib.Directories
 					TraceTopics.Directories.status("Directory Id: {}, Tracker Directory name: {}", metadata.Id, metadata.DisplayName);
 
 					// Create the request
-					var msg = DirectoriesManager.Session.CreateMessage(451L);
+					var msg = DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_TrackerDirectoryDelete);
 					msg.Payload.Writer.Write(metadata.Id);
 
 					// Send the message

@@ -279,7 +279,7 @@ namespace PELMEDEX.IceLib.Directories
                     // this reply is still adding them.
                     lock (_PendingDirectories)
                     {
-                        Message message = _DirectoriesManager.Session.CreateMessage(110);
+                        Message message = _DirectoriesManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetDirectoryConfig);
                         Message reply = _DirectoriesManager.Session.SendMessageAndThrowIfError(message);
                         NotifierReader reader = reply.Payload.Reader;
 
