@@ -485,7 +485,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 					// Request 218 carries only the message moniker. The cache is updated only
 					// after the server reports success, so a failed delete leaves the message
 					// cached.
-					Message message = _UnifiedMessagingManager.Session.CreateMessage(218L);
+					Message message = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_UMMessageDelete);
 
 					message.Payload.Writer.Write(Moniker);
 					_UnifiedMessagingManager.Session.SendMessageAndThrowIfError(message);
@@ -1094,7 +1094,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 			ValidateAttachment(attachment);
 
 			// Get info on the fax
-			var message = _UnifiedMessagingManager.Session.CreateMessage(217L);
+			var message = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_UMMessageDownload);
 
 			// The argument order is message moniker, attachment moniker, mark-as-read flag and a
 			// fixed false; this must match what the server expects for request 217.

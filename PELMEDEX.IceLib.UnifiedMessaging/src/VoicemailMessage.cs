@@ -585,7 +585,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
                 try
                 {
-                    Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(214);
+                    Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_VoiceMessageDelete);
                     requestMessage.Payload.Writer.Write(Id);
                     _UnifiedMessagingManager.Session.SendMessageAndThrowIfError(requestMessage);
 
@@ -987,7 +987,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     // rejected here with ArgumentException, before any server request.
                     ValidateAttachment(attachment);
 
-                    Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(212);
+                    Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_VoiceMessagePlay);
                     requestMessage.Payload.Writer.Write(Id).Write(attachment.Id).Write(markAsRead);
                     // The event target is registered before the request is sent, so that a server
                     // result arriving quickly still finds where to go for this message id.
@@ -1176,7 +1176,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     if (smVersion >= _SessionManager43Version)
                     {
                         TraceTopics.UnifiedMessaging.verbose("Sending message VoiceMessagePlay."); 
-                        Message statusRequestMessage = _UnifiedMessagingManager.Session.CreateMessage(0xD4);
+                        Message statusRequestMessage = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_VoiceMessagePlay);
                         statusRequestMessage.Payload.Writer.Write(Id).Write(attachment.Id).Write(markAsRead).Write(interactionId);
 
                         // Any earlier interaction is released before the new request is sent. Its
@@ -1199,7 +1199,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                         string remoteFileName = DownloadVoicemail(attachment, markAsRead);
 
                         // Send request to begin playback
-                        Message playWavAudioMessage = _UnifiedMessagingManager.Session.CreateMessage(99);
+                        Message playWavAudioMessage = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_PlayWavAudio);
                         // Only this path passes enableDigits. The 4.3 request has no field for it,
                         // so enableDigits has no effect on newer session managers.
                         playWavAudioMessage.Payload.Writer.Write(interactionId).Write(remoteFileName).Write(enableDigits);
@@ -1934,7 +1934,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
             // An invalid attachment throws here, before anything is sent to the server.
             ValidateAttachment(attachment);
 
-            Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(215);
+            Message requestMessage = _UnifiedMessagingManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_VoiceMessageDownload);
             requestMessage.Payload.Writer.Write(Id);
             requestMessage.Payload.Writer.Write(attachment.Id);
             requestMessage.Payload.Writer.Write(markAsRead);
