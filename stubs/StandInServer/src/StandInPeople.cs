@@ -90,7 +90,38 @@ namespace PELMEDEX.StandIn
         partial void StartPeople(string folder)
         {
             LoadPeople(Path.Combine(folder, "people.txt"));
-            Answers(AnswerPeople, 627, 486, 23, 24, 29, 20, 25, 26, 22, 832, 472, 471, 97, 98, 675, 71, 72, 70, 311, 316, 833, 315, 314, 312, 132, 250, 251, 434, 435, 436, 76);
+            Answers(AnswerPeople,
+                InternalThinManagerEventIds.eThinManagerReq_GetDisplayNameFormats,
+                InternalThinManagerEventIds.eThinManagerReq_GetLookupEntries,
+                InternalThinManagerEventIds.eThinManagerReq_GetStatusMessages,
+                InternalThinManagerEventIds.eThinManagerReq_WatchStatusMessages,
+                InternalThinManagerEventIds.eThinManagerReq_GetStatusMessage,
+                InternalThinManagerEventIds.eThinManagerReq_GetCurrentStatus,
+                InternalThinManagerEventIds.eThinManagerReq_ModifyUserWatchList,
+                InternalThinManagerEventIds.eThinManagerReq_GetExtraStatusData,
+                InternalThinManagerEventIds.eThinManagerReq_SetCurrentStatus,
+                InternalThinManagerEventIds.eThinManagerReq_GetStatusMessageIds,
+                InternalThinManagerEventIds.eThinManagerReq_GetUserEntries,
+                InternalThinManagerEventIds.eThinManagerReq_WatchUserEntries,
+                InternalThinManagerEventIds.eThinManagerReq_CustomButtonsConfig,
+                InternalThinManagerEventIds.eThinManagerReq_CustomButtonsWatch,
+                InternalThinManagerEventIds.eThinManagerReq_ExecuteButtonAction,
+                InternalThinManagerEventIds.eThinManagerReq_GetUserSettings,
+                InternalThinManagerEventIds.eThinManagerReq_SetUserSettings,
+                InternalThinManagerEventIds.eThinManagerReq_WatchUserSettings,
+                InternalThinManagerEventIds.eThinManagerReq_AgentActivationQuery,
+                InternalThinManagerEventIds.eThinManagerReq_QueryUserWorkgroupsActivation,
+                InternalThinManagerEventIds.eThinManagerReq_AgentActivationQueryAndWatchSelf,
+                InternalThinManagerEventIds.eThinManagerReq_AgentActivateAgents,
+                InternalThinManagerEventIds.eThinManagerReq_AgentActivationQuery2,
+                InternalThinManagerEventIds.eThinManagerReq_AgentActivationWatchGroups,
+                InternalThinManagerEventIds.eThinManagerReq_QueryWorkgroupDetails,
+                250,
+                251,
+                InternalThinManagerEventIds.eThinManagerReq_RespMgmtGetData,
+                InternalThinManagerEventIds.eThinManagerReq_RespMgmtSaveUserData,
+                InternalThinManagerEventIds.eThinManagerReq_RespMgmtWatchChanges,
+                InternalThinManagerEventIds.eThinManagerReq_ManageVoicePrompts);
         }
 
         /// <summary>Reads people.txt (its kinds of line are described at its top); a missing file leaves the state empty.</summary>
@@ -157,10 +188,10 @@ namespace PELMEDEX.StandIn
         {
             switch ((int)request.EventID)
             {
-                case 627:
+                case InternalThinManagerEventIds.eThinManagerReq_GetDisplayNameFormats:
                     // The display-name formats come as event 541 after the reply.
                     Error.Success.SendTo(null, writer);
-                    AfterReply(connection, () => Push(connection, 541, w =>
+                    AfterReply(connection, () => Push(connection, InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, w =>
                     {
                         lock (_PeopleLock)
                         {
@@ -172,10 +203,10 @@ namespace PELMEDEX.StandIn
                         }
                     }));
                     break;
-                case 486:
+                case InternalThinManagerEventIds.eThinManagerReq_GetLookupEntries:
                     AnswerLookup(reader, writer);
                     break;
-                case 23:
+                case InternalThinManagerEventIds.eThinManagerReq_GetStatusMessages:
                     // The list, with a filter and whether to start the watch.
                     reader.ReadBoolean();
                     reader.ReadString();
@@ -186,11 +217,11 @@ namespace PELMEDEX.StandIn
                         WriteStatusMessages(writer);
                     }
                     break;
-                case 24:
+                case InternalThinManagerEventIds.eThinManagerReq_WatchStatusMessages:
                     connection.WatchingStatusMessages = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     break;
-                case 29:
+                case InternalThinManagerEventIds.eThinManagerReq_GetStatusMessage:
                     {
                         string key = reader.ReadString();
                         lock (_PeopleLock)
@@ -206,19 +237,19 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 20:
+                case InternalThinManagerEventIds.eThinManagerReq_GetCurrentStatus:
                     AnswerUserStatusQuery(reader, writer);
                     break;
-                case 25:
+                case InternalThinManagerEventIds.eThinManagerReq_ModifyUserWatchList:
                     AnswerUserStatusWatch(connection, reader, writer);
                     break;
-                case 26:
+                case InternalThinManagerEventIds.eThinManagerReq_GetExtraStatusData:
                     AnswerPreviousStatusInfo(reader, writer);
                     break;
-                case 22:
+                case InternalThinManagerEventIds.eThinManagerReq_SetCurrentStatus:
                     AnswerSetUserStatus(connection, reader, writer);
                     break;
-                case 472:
+                case InternalThinManagerEventIds.eThinManagerReq_GetUserEntries:
                     {
                         string[] userIds = reader.ReadStrings();
                         Error.Success.SendTo(null, writer);
@@ -233,7 +264,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 471:
+                case InternalThinManagerEventIds.eThinManagerReq_WatchUserEntries:
                     // 1 and the users to add to the watch, or 0 to stop it.
                     lock (_PeopleLock)
                     {
@@ -248,18 +279,18 @@ namespace PELMEDEX.StandIn
                     }
                     Error.Success.SendTo(null, writer);
                     break;
-                case 97:
+                case InternalThinManagerEventIds.eThinManagerReq_CustomButtonsConfig:
                     Error.Success.SendTo(null, writer);
                     lock (_PeopleLock)
                     {
                         WriteButtons(writer);
                     }
                     break;
-                case 98:
+                case InternalThinManagerEventIds.eThinManagerReq_CustomButtonsWatch:
                     connection.WatchingButtons = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     break;
-                case 675:
+                case InternalThinManagerEventIds.eThinManagerReq_ExecuteButtonAction:
                     {
                         var activate = new ExecuteButtonActionRequest();
                         activate.ReadFrom(null, reader);
@@ -289,7 +320,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 71:
+                case InternalThinManagerEventIds.eThinManagerReq_GetUserSettings:
                     {
                         string[] names = reader.ReadStrings();
                         Error.Success.SendTo(null, writer);
@@ -303,14 +334,14 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 72:
+                case InternalThinManagerEventIds.eThinManagerReq_SetUserSettings:
                     AnswerSetUserSettings(connection, reader, writer);
                     break;
-                case 70:
+                case InternalThinManagerEventIds.eThinManagerReq_WatchUserSettings:
                     connection.WatchingUserSettings = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     break;
-                case 311:
+                case InternalThinManagerEventIds.eThinManagerReq_AgentActivationQuery:
                     {
                         var pairs = new List<string[]>();
                         for (int i = reader.ReadInt32(); i > 0; i--)
@@ -329,7 +360,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 316:
+                case InternalThinManagerEventIds.eThinManagerReq_QueryUserWorkgroupsActivation:
                     {
                         string userId = reader.ReadString();
                         Error.Success.SendTo(null, writer);
@@ -342,7 +373,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 833:
+                case InternalThinManagerEventIds.eThinManagerReq_AgentActivationQueryAndWatchSelf:
                     {
                         var query = new AgentActivationQueryAndWatchSelfRequest();
                         query.ReadFrom(null, reader);
@@ -359,10 +390,10 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                     }
                     break;
-                case 315:
+                case InternalThinManagerEventIds.eThinManagerReq_AgentActivateAgents:
                     AnswerActivateAgents(connection, reader, writer);
                     break;
-                case 314:
+                case InternalThinManagerEventIds.eThinManagerReq_AgentActivationQuery2:
                     {
                         string name = reader.ReadString();
                         lock (_PeopleLock)
@@ -386,7 +417,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 312:
+                case InternalThinManagerEventIds.eThinManagerReq_AgentActivationWatchGroups:
                     {
                         string[] names = reader.ReadStrings();
                         bool start = reader.ReadBoolean();
@@ -421,7 +452,7 @@ namespace PELMEDEX.StandIn
                         }
                     }
                     break;
-                case 132:
+                case InternalThinManagerEventIds.eThinManagerReq_QueryWorkgroupDetails:
                     AnswerWorkgroupDetails(connection, reader, writer);
                     break;
                 case 250:
@@ -440,20 +471,20 @@ namespace PELMEDEX.StandIn
                         writer.Write(new string[0]);
                     }
                     break;
-                case 434:
+                case InternalThinManagerEventIds.eThinManagerReq_RespMgmtGetData:
                     AnswerResponses(reader.ReadString(), writer);
                     break;
-                case 435:
+                case InternalThinManagerEventIds.eThinManagerReq_RespMgmtSaveUserData:
                     AnswerSaveUserDocument(connection, reader, writer);
                     break;
-                case 436:
+                case InternalThinManagerEventIds.eThinManagerReq_RespMgmtWatchChanges:
                     connection.WatchingResponses = reader.ReadBoolean();
                     Error.Success.SendTo(null, writer);
                     break;
-                case 76:
+                case InternalThinManagerEventIds.eThinManagerReq_ManageVoicePrompts:
                     AnswerVoicePrompts(connection, reader, writer);
                     break;
-                case 832:
+                case InternalThinManagerEventIds.eThinManagerReq_GetStatusMessageIds:
                     {
                         // Users to add to the watch, each with the keys of the statuses they may
                         // have, and users to remove (none of either stops the watch).
@@ -515,7 +546,7 @@ namespace PELMEDEX.StandIn
             {
                 _StatusMessages.Add(message);
             }
-            PushStatusMessages(25, message);
+            PushStatusMessages(InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, message);
         }
 
         /// <summary>Changes a status message's text and tells the watching sessions (event 27).</summary>
@@ -527,7 +558,7 @@ namespace PELMEDEX.StandIn
                 message = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
                 message.Text = text;
             }
-            PushStatusMessages(27, message);
+            PushStatusMessages(InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, message);
         }
 
         /// <summary>Deletes a status message from the table and tells the watching sessions (event 26).</summary>
@@ -539,7 +570,7 @@ namespace PELMEDEX.StandIn
                 message = _StatusMessages.First(m => string.Equals(m.Key, key, StringComparison.OrdinalIgnoreCase));
                 _StatusMessages.Remove(message);
             }
-            PushStatusMessages(26, message);
+            PushStatusMessages(InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, message);
         }
 
         /// <summary>
@@ -556,7 +587,7 @@ namespace PELMEDEX.StandIn
             PutFile(changed.IconFile, icon);
             foreach (var watcher in PeopleWatchers(c => c.WatchingStatusMessages))
             {
-                Push(watcher, 20, w =>
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, w =>
                 {
                     lock (_PeopleLock)
                     {
@@ -742,7 +773,7 @@ namespace PELMEDEX.StandIn
             {
                 return;
             }
-            Push(connection, 21, w =>
+            Push(connection, InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, w =>
             {
                 lock (_PeopleLock)
                 {
@@ -927,7 +958,7 @@ namespace PELMEDEX.StandIn
         {
             foreach (var watcher in PeopleWatchers(c => c.WatchedUserEntries.Contains(userId)))
             {
-                Push(watcher, 422, w =>
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, w =>
                 {
                     lock (_PeopleLock)
                     {
@@ -989,7 +1020,7 @@ namespace PELMEDEX.StandIn
         {
             foreach (var watcher in PeopleWatchers(c => c.WatchingButtons))
             {
-                Push(watcher, 92, w =>
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, w =>
                 {
                     lock (_PeopleLock)
                     {
@@ -1060,7 +1091,7 @@ namespace PELMEDEX.StandIn
         {
             foreach (var watcher in PeopleWatchers(c => c.WatchingUserSettings && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
             {
-                Push(watcher, 70, w =>
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, w =>
                 {
                     lock (_PeopleLock)
                     {
@@ -1194,7 +1225,7 @@ namespace PELMEDEX.StandIn
                 foreach (var watcher in PeopleWatchers(c => c.WatchingOwnActivations && users.Contains(c.User.Id, StringComparer.OrdinalIgnoreCase)))
                 {
                     string userId = watcher.User.Id;
-                    Push(watcher, 310, w =>
+                    Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, w =>
                     {
                         lock (_PeopleLock)
                         {
@@ -1208,7 +1239,7 @@ namespace PELMEDEX.StandIn
                 }
                 foreach (var watcher in PeopleWatchers(c => c.WatchedWorkgroups.Contains(workgroup.Name)))
                 {
-                    Push(watcher, 132, w =>
+                    Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, w =>
                     {
                         lock (_PeopleLock)
                         {
@@ -1223,7 +1254,7 @@ namespace PELMEDEX.StandIn
         /// <summary>Event 312: a count, then workgroup, user, display name and whether activated, for the users given (all members when null).</summary>
         private void PushWorkgroupActivations(Connection connection, PeopleWorkgroup workgroup, List<string> users)
         {
-            Push(connection, 312, w =>
+            Push(connection, InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, w =>
             {
                 lock (_PeopleLock)
                 {
@@ -1428,7 +1459,7 @@ namespace PELMEDEX.StandIn
             {
                 foreach (var watcher in PeopleWatchers(c => c.WatchingResponses && string.Equals(c.User.Id, userId, StringComparison.OrdinalIgnoreCase)))
                 {
-                    Push(watcher, 421, w => w.Write(1).Write(1).Write(0).Write(1).Write(document.Title ?? string.Empty).Write(xml));
+                    Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, w => w.Write(1).Write(1).Write(0).Write(1).Write(document.Title ?? string.Empty).Write(xml));
                 }
             });
         }
@@ -1442,7 +1473,7 @@ namespace PELMEDEX.StandIn
             }
             foreach (var watcher in PeopleWatchers(c => c.WatchingResponses))
             {
-                Push(watcher, 421, w => w.Write(0).Write(1).Write(0).Write(1).Write(title).Write(text));
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, w => w.Write(0).Write(1).Write(0).Write(1).Write(title).Write(text));
             }
         }
 
@@ -1541,7 +1572,7 @@ namespace PELMEDEX.StandIn
             }
             foreach (var watcher in PeopleWatchers(c => c.WatchedAllowedStatuses.Contains(userId)))
             {
-                Push(watcher, 23, w =>
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, w =>
                 {
                     w.Write(userId).Write((uint)keys.Length);
                     foreach (string key in keys)
@@ -1557,7 +1588,7 @@ namespace PELMEDEX.StandIn
         {
             foreach (var watcher in PeopleWatchers(c => c.WatchedStatuses.Count > 0))
             {
-                Push(watcher, 24, w => w.Write((uint)1).Write(name).Write(up));
+                Push(watcher, InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, w => w.Write((uint)1).Write(name).Write(up));
             }
         }
 
