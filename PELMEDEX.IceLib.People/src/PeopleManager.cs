@@ -581,46 +581,46 @@ namespace PELMEDEX.IceLib.People
                     // The same handler instance serves every event id. Deregistration builds a new
                     // delegate over the same method and target, which compares equal, so removal
                     // works.
-                    var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
+                    var changeNotificationHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, changeNotificationHandler);
 
                     // --- Status Message List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, bustedNewMessageHandler);
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, changeNotificationHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, changeNotificationHandler);
 
                     // --- User Entry List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, changeNotificationHandler);
                     
                     // --- Custom Button List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, changeNotificationHandler);
 
                     // --- User Workgroup Activation List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, changeNotificationHandler);
                     
                     // --- Filtered Status Message List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, changeNotificationHandler);
 
                     // --- Response Management Data Changes ---
-                    var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
+                    var rxDataChangesHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
                     // Message 421 goes to its own handler because it concerns only the current
                     // user's response-management cache.
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, newMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, rxDataChangesHandler);
 
                     // --- System Setting Notifications ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, changeNotificationHandler);
 
                     // --- Workgroup Activation List ---
-                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, changeNotificationHandler);
 
                     // --- License Event Notification ---
-                    _Session.RegisterMessageHandler(253, bustedNewMessageHandler);
+                    _Session.RegisterMessageHandler(253, changeNotificationHandler);
                 }
                 catch (Exception ex)
                 {
@@ -641,44 +641,44 @@ namespace PELMEDEX.IceLib.People
                 {
                     IceLib.Internal.TraceTopics.People.status("PeopleId={}, InstanceId={}", _PeopleId, _InstanceId);
 
-                    var bustedNewMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
+                    var changeNotificationHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleChangeNotification);
 
                     // --- Entity Events ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserSettingsChanged, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_WorkgroupDetailsChanged, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusChanged, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PresenceServerStateChanged, changeNotificationHandler);
 
                     // --- Status Message List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, bustedNewMessageHandler);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListChanged, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListAddStatuses, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListDeleteStatuses, changeNotificationHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_StatusMessageListModifyStatuses, changeNotificationHandler);
 
                     // --- User Entry List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UserEntryModified, changeNotificationHandler);
                     
                     // --- Custom Button List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_CustomButtonDefs, changeNotificationHandler);
                     
                     // --- User Workgroup Activation List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivated, changeNotificationHandler);
                     
                     // --- Filtered Status Message List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_UsersStatusMessageListChanged, changeNotificationHandler);
 
                     // --- Response Management Data Changes ---
-                    var newMessageHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, newMessageHandler);
+                    var rxDataChangesHandler = new EventHandler<IceLib.Internal.MessageReceivedEventArgs>(HandleRxDataChanges);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_RxDataUpdated, rxDataChangesHandler);
 
                     // --- System Setting Notifications ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_DisplayNameFormatsChange, changeNotificationHandler);
 
                     // --- Workgroup Activation List ---
-                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AgentActivationUpdate, changeNotificationHandler);
 
                     // --- License Event Notification ---
-                    _Session.DeregisterMessageHandler(253, bustedNewMessageHandler);
+                    _Session.DeregisterMessageHandler(253, changeNotificationHandler);
 
                 }
                 catch (Exception ex)
