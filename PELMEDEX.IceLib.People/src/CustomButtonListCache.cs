@@ -136,8 +136,8 @@ namespace PELMEDEX.IceLib.People {
 					// will be of all Types.
 					if (reader.BaseStream.Position != reader.BaseStream.Length) {
 						// Client 4.5.jf2 requirement.
-						uint count2  = reader.ReadUInt32();
-						for (int i = 0; i < count2; i++) {
+						uint displayNotificationCount  = reader.ReadUInt32();
+						for (int i = 0; i < displayNotificationCount; i++) {
 							bool displayNotification = reader.ReadBoolean();
 
 							// The flags are matched to buttons by position, so this relies on
@@ -154,8 +154,8 @@ namespace PELMEDEX.IceLib.People {
 					// layout: queue only, for all interaction types.
 					if (reader.BaseStream.Position != reader.BaseStream.Length) {
 						// Client client 1.3 requirement.
-						uint count3 = reader.ReadUInt32();
-						for (int i = 0; i < count3; i++) {
+						uint locationalDataCount = reader.ReadUInt32();
+						for (int i = 0; i < locationalDataCount; i++) {
 							ReadCustomButtonLocationalData(reader, queriedCustomButtons[i]);
 						}					
 					} else {
@@ -384,8 +384,8 @@ namespace PELMEDEX.IceLib.People {
 
 					if (reader.BaseStream.Position != reader.BaseStream.Length) {
 						// Client 4.5.jf2 requirement.
-						uint count2 = reader.ReadUInt32();
-						for (int i = 0; i < count2; i++) {
+						uint displayNotificationCount = reader.ReadUInt32();
+						for (int i = 0; i < displayNotificationCount; i++) {
 							bool displayNotification = reader.ReadBoolean();
 
 							CustomButtonCache button = updatedCustomButtons[i];
@@ -396,8 +396,8 @@ namespace PELMEDEX.IceLib.People {
 					}
 					if (reader.BaseStream.Position != reader.BaseStream.Length) {
 						// Client 1.3 requirement.
-						uint count3 = reader.ReadUInt32();
-						for (int i = 0; i < count3; i++) {
+						uint locationalDataCount = reader.ReadUInt32();
+						for (int i = 0; i < locationalDataCount; i++) {
 							ReadCustomButtonLocationalData(reader, updatedCustomButtons[i]);
 						}
 					} else {
