@@ -149,8 +149,8 @@ namespace PELMEDEX.IceLib.People
             {
                 // Every listed user is reported with all properties changed, since these objects
                 // are treated as fully replaced.
-                var list2 = Enum.GetValues(typeof (UserStatusProperty)) as IList<UserStatusProperty>;
-                var allProperties = new ReadOnlyCollection<UserStatusProperty>(list2);
+                var propertyValues = Enum.GetValues(typeof (UserStatusProperty)) as IList<UserStatusProperty>;
+                var allProperties = new ReadOnlyCollection<UserStatusProperty>(propertyValues);
                 var objectsChanged = new Dictionary<string, ReadOnlyCollection<UserStatusProperty>>(objectNames.Count);
                 foreach (var objectName in objectNames)
                 {
@@ -356,9 +356,9 @@ namespace PELMEDEX.IceLib.People
                         // Only the time of day is kept. It is moved onto today's date and shifted
                         // by the session's extra UTC offset, so a server time of 17:00 with an
                         // offset of 2 hours becomes today at 15:00.
-                        var t = DateTime.Today.Add(untilDateTime.TimeOfDay);
-                        t = t.Subtract(PeopleManager.Session.AdditionalUtcOffset);
-                        entry.UntilTime = t;
+                        var untilTime = DateTime.Today.Add(untilDateTime.TimeOfDay);
+                        untilTime = untilTime.Subtract(PeopleManager.Session.AdditionalUtcOffset);
+                        entry.UntilTime = untilTime;
                     }
 
                     if ((setProperties & 4) == 0)
