@@ -620,12 +620,12 @@ namespace PELMEDEX.IceLib.People
                 // code list.
                 while (data != 0)
                 {
-                    long b = reader.ReadInt64();
+                    long bit = reader.ReadInt64();
                     long olddata = data;
                     // Clear the bit just read from the set still pending. If it was not pending
                     // (zero, already read, or several bits at once), nothing changed and the loop
                     // stops, because reading on would lose alignment with the stream.
-                    data = data & ~b;
+                    data = data & ~bit;
                     if (olddata == data)
                     {
                         TraceTopics.People.error("Infinite loop avoided when reading workgroup details! This means the message received from SM was not in the correct format");
@@ -633,7 +633,7 @@ namespace PELMEDEX.IceLib.People
                     }
                     // A bit that passes the check above but has no case here consumes no data. Any
                     // later entry would then be read from the wrong place.
-                    switch (b)
+                    switch (bit)
                     {
                         case WORKGROUP_EXTENSION:
                             nameValueMap[WorkgroupAttributes.Extension] = reader.ReadString();
