@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Directories
                         {
                             TraceTopics.Directories.status("Writing contact directory file trying again in {} ms: {}",
                                 ContactDirectoryFileHelper.MaxRetrySleepMilliseconds, _CacheFilename);
-                            Thread.Sleep((int)ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
+                            Thread.Sleep(ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
                         }
                     }
                     catch (XmlException ex)
@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Directories
                         {
                             TraceTopics.Directories.status("Writing contact directory file trying again in {} ms: {}",
                                 ContactDirectoryFileHelper.MaxRetrySleepMilliseconds, _CacheFilename);
-                            Thread.Sleep((int)ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
+                            Thread.Sleep(ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
                         }
                     }
                     catch (XmlException ex)
@@ -468,7 +468,7 @@ namespace PELMEDEX.IceLib.Directories
                     {
                         TraceTopics.Directories.status("Writing contact directory file trying again in {} ms: {}",
                             ContactDirectoryFileHelper.MaxRetrySleepMilliseconds, _MigratedCacheFullPath);
-                        Thread.Sleep((int)ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
+                        Thread.Sleep(ContactDirectoryFileHelper.MaxRetrySleepMilliseconds);
                     }
                 }
                 catch (IsolatedStorageException ex)
