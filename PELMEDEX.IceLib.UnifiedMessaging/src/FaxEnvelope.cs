@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                     CStringSerializer.Serialize(_FromNumber, dataStream);
                     CStringSerializer.Serialize(_T30SubAddress, dataStream);
                     CStringSerializer.Serialize(_FaxDeviceName, dataStream);
-                    binaryWriter.Write((uint)_ReceptionLine);
+                    binaryWriter.Write(_ReceptionLine);
                     binaryWriter.Write((uint)_PollType);
                     CStringSerializer.Serialize(_DocumentName, dataStream);
                     CStringSerializer.Serialize(_DocumentPassword, dataStream);
