@@ -40,8 +40,8 @@ namespace PELMEDEX.IceLib.People
         private readonly string _Name;
         private bool _WatchingNotifications;
         /// <summary>
-        /// Maps attribute names to the same bit values as the constants above. The two tables must
-        /// stay in step, because the mask sent and the bits read back use different ones.
+        /// Maps attribute names to the bit values of the constants above. The mask sent is built
+        /// from this map and the bits read back are matched against the constants.
         /// </summary>
         private static readonly IDictionary<string, long> _attributeDict;
         private static readonly object _Lock = new object();
@@ -60,25 +60,25 @@ namespace PELMEDEX.IceLib.People
         static WorkgroupCache()
         {
             _attributeDict = new Dictionary<string, long>();
-            _attributeDict.Add(WorkgroupAttributes.Extension, 1);
-            _attributeDict.Add(WorkgroupAttributes.HasQueue, 2);
-            _attributeDict.Add(WorkgroupAttributes.HasMailbox, 4);
-            _attributeDict.Add(WorkgroupAttributes.QueueType, 8);
-            _attributeDict.Add(WorkgroupAttributes.HasActivation, 16);
-            _attributeDict.Add(WorkgroupAttributes.IsActive, 32);
-            _attributeDict.Add(WorkgroupAttributes.IsWrapUpActive, 64);
-            _attributeDict.Add(WorkgroupAttributes.Supervisors, 128);
-            _attributeDict.Add(WorkgroupAttributes.Members, 256);
-            _attributeDict.Add(WorkgroupAttributes.ActiveMembers, 512);
-            _attributeDict.Add(WorkgroupAttributes.WrapUpClientTimeout, 1024);
-            _attributeDict.Add(WorkgroupAttributes.WrapUpCodes, 2048);
-            _attributeDict.Add(WorkgroupAttributes.RingToneForCalls, 4096);
-            _attributeDict.Add(WorkgroupAttributes.RingToneForEmails, 8192);
-            _attributeDict.Add(WorkgroupAttributes.RingToneForChats, 0x4000);
-            _attributeDict.Add(WorkgroupAttributes.RingToneForOtherInteractions, 0x8000);
-            _attributeDict.Add(WorkgroupAttributes.CanReceiveWorkItems, 65536);
-            _attributeDict.Add(WorkgroupAttributes.AcdRoutingOutboundMailboxes, 131072);
-            _attributeDict.Add(WorkgroupAttributes.MaximumChatResponseTime, 262144);
+            _attributeDict.Add(WorkgroupAttributes.Extension, WORKGROUP_EXTENSION);
+            _attributeDict.Add(WorkgroupAttributes.HasQueue, WORKGROUP_HAS_QUEUE);
+            _attributeDict.Add(WorkgroupAttributes.HasMailbox, WORKGROUP_HAS_MAILBOX);
+            _attributeDict.Add(WorkgroupAttributes.QueueType, WORKGROUP_QUEUE_TYPE);
+            _attributeDict.Add(WorkgroupAttributes.HasActivation, WORKGROUP_HAS_ACTIVATION);
+            _attributeDict.Add(WorkgroupAttributes.IsActive, WORKGROUP_IS_ACTIVE);
+            _attributeDict.Add(WorkgroupAttributes.IsWrapUpActive, WORKGROUP_IS_WRAP_UP_ACTIVE);
+            _attributeDict.Add(WorkgroupAttributes.Supervisors, WORKGROUP_SUPERVISORS);
+            _attributeDict.Add(WorkgroupAttributes.Members, WORKGROUP_MEMBERS);
+            _attributeDict.Add(WorkgroupAttributes.ActiveMembers, WORKGROUP_ACTIVE_MEMBERS);
+            _attributeDict.Add(WorkgroupAttributes.WrapUpClientTimeout, WORKGROUP_WRAP_UP_CLIENT_TIMEOUT);
+            _attributeDict.Add(WorkgroupAttributes.WrapUpCodes, WORKGROUP_WRAP_UP_CODES);
+            _attributeDict.Add(WorkgroupAttributes.RingToneForCalls, WORKGROUP_RING_TONE_FOR_CALL);
+            _attributeDict.Add(WorkgroupAttributes.RingToneForEmails, WORKGROUP_RING_TONE_FOR_EMAIL);
+            _attributeDict.Add(WorkgroupAttributes.RingToneForChats, WORKGROUP_RING_TONE_FOR_CHAT);
+            _attributeDict.Add(WorkgroupAttributes.RingToneForOtherInteractions, WORKGROUP_RING_TONE_FOR_OTHER_INTERACTION);
+            _attributeDict.Add(WorkgroupAttributes.CanReceiveWorkItems, WORKGROUP_CAN_RECEIVE_WORK_ITEMS);
+            _attributeDict.Add(WorkgroupAttributes.AcdRoutingOutboundMailboxes, WORKGROUP_ACD_ROUTING_OUTBOUND_MAILBOXES);
+            _attributeDict.Add(WorkgroupAttributes.MaximumChatResponseTime, WORKGROUP_MAXIMUM_CHAT_RESPONSE_TIME);
         }
 
         public string Name
