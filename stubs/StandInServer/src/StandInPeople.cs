@@ -1337,7 +1337,7 @@ namespace PELMEDEX.StandIn
                     case 64: writer.Write(workgroup.Flags.Contains('W')); break;
                     case 128: writer.Write(workgroup.Supervisors); break;
                     case 256: writer.Write(workgroup.Members.Select(m => m.Key).ToArray()); break;
-                    case 512: writer.Write(workgroup.Members.Where(m => m.Value).Select(m => m.Key).ToArray()); break;
+                    case WorkgroupActiveMembers: writer.Write(workgroup.Members.Where(m => m.Value).Select(m => m.Key).ToArray()); break;
                     case 1024: writer.Write(workgroup.WrapUpTimeout); break;
                     case 2048:
                         writer.Write(workgroup.WrapUpCodes.Length);
