@@ -37,7 +37,7 @@ namespace PELMEDEX.IceLib.People
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
                         InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
-                        TraceTopics.People.verbose("Using legacy StartWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
+                        TraceTopics.People.verbose("Using legacy StartWatch because SM version is {}.", PeopleManager.Session.SessionManagerVersion);
 
                         // Query and start watch the legacy way.
                         QueryUserWorkgroupActivation(objectNames);
@@ -290,7 +290,7 @@ namespace PELMEDEX.IceLib.People
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
                         InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
-                        TraceTopics.People.verbose("Using legacy ChangeWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
+                        TraceTopics.People.verbose("Using legacy ChangeWatch because SM version is {}.", PeopleManager.Session.SessionManagerVersion);
 
                         // Query the legacy way.
                         QueryUserWorkgroupActivation(newWatchedObjects);
@@ -335,7 +335,7 @@ namespace PELMEDEX.IceLib.People
                     if (!PeopleManager.Session.FeatureVersionSettings.SupportsFeatureVersion(
                         InternalSupportedServerFeature.SupportedServerFeature_UserWorkgroupActivations, 1))
                     {
-                        TraceTopics.People.verbose("Using legacy StopWatch because SM version is {}.", (object)PeopleManager.Session.SessionManagerVersion);
+                        TraceTopics.People.verbose("Using legacy StopWatch because SM version is {}.", PeopleManager.Session.SessionManagerVersion);
 
                         // Stop watch the legacy way.
                         EndUserWorkgroupActivationWatch();
