@@ -484,8 +484,7 @@ namespace PELMEDEX.IceLib.Directories
                 }
             }
 
-            byte[] hashBytes = Encoding.Unicode.GetBytes(directoryRow.ToString());
-            return hashBytes;
+            return Encoding.Unicode.GetBytes(directoryRow.ToString());
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace PELMEDEX.IceLib.Directories
         {
             // The order Server, DirectoryId, User is fixed; anything that parses or compares this
             // string depends on it.
-            string toString = string.Format("Server={0};DirectoryId={1};User={2}", this.Server, this.DirectoryId, this.User);
-            return toString;
+            return string.Format("Server={0};DirectoryId={1};User={2}", this.Server, this.DirectoryId, this.User);
         }
     }
 }

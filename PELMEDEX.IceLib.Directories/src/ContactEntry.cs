@@ -105,8 +105,7 @@ namespace PELMEDEX.IceLib.Directories
             ContactAccessRights value = this.AccessRights;
             // Returns true if any of the requested flags is present, not all of them. For example,
             // asking for Read|Write returns true when only Read is set.
-            bool hasAccess = (value & rights) > 0;
-            return hasAccess;
+            return (value & rights) > 0;
         }
 
         /// <summary>
