@@ -319,8 +319,8 @@ namespace PELMEDEX.IceLib.Directories
                 }
 
                 // Create a new request to get contacts and 'subscribe' to updates.
-                ContactDirectoryWatchSettings newIndex = new ContactDirectoryWatchSettings(this.Index, newCountValue, this._FilterItems, this._SortItems);
-                return newIndex;
+                ContactDirectoryWatchSettings newCount = new ContactDirectoryWatchSettings(this.Index, newCountValue, this._FilterItems, this._SortItems);
+                return newCount;
             }
             catch (Exception e)
             {
