@@ -23,7 +23,7 @@ namespace PELMEDEX.IceLib.Directories
 		/// <returns></returns>
 		public uint GetNextCookie()
 		{
-			uint temp = 0;
+			uint cookieId = 0;
 			lock (_SyncRoot)
 			{
 				// Zero is reserved for NotSet, so after wrapping past uint.MaxValue the counter
@@ -32,12 +32,12 @@ namespace PELMEDEX.IceLib.Directories
 				{
 					_NextCookieId = 1;
 				}
-				temp = _NextCookieId;
+				cookieId = _NextCookieId;
 				// The increment happens inside the lock, so concurrent callers never receive the
 				// same id before the counter wraps.
-				_NextCookieId = temp + 1;
+				_NextCookieId = cookieId + 1;
 			}
-			return temp;
+			return cookieId;
 		}
 
 		/// <summary>
