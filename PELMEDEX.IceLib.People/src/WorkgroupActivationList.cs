@@ -207,7 +207,7 @@ namespace PELMEDEX.IceLib.People
 			using (TraceContext.SessionIdFromSession(_PeopleManager.Session))
 			using (TraceTopics.Session.scope())
 			{
-				TraceTopics.People.status("Invoked.  workgroupName={}, users=[{}]", workgroupName, StreamHelpers.TraceCollection("User ID", users.Select(obj => obj.UserId), null));
+				TraceTopics.People.status("Invoked.  workgroupName={}, users=[{}]", workgroupName, StreamHelpers.TraceCollection("User ID", users.Select(user => user.UserId), null));
 
 				try
 				{
@@ -235,7 +235,7 @@ namespace PELMEDEX.IceLib.People
 			using (TraceTopics.Session.scope())
 			using (TraceContext.IceLibTaskId.create(taskId))
 			{
-				TraceTopics.People.status("Invoked.  workgroupName={}, users=[{}]", workgroupName, StreamHelpers.TraceCollection("User ID", users.Select(obj => obj.UserId), null));
+				TraceTopics.People.status("Invoked.  workgroupName={}, users=[{}]", workgroupName, StreamHelpers.TraceCollection("User ID", users.Select(user => user.UserId), null));
 
 				try
 				{

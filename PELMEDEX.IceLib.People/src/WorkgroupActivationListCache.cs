@@ -162,10 +162,10 @@ namespace PELMEDEX.IceLib.People
                     Message request = _PeopleManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentActivateAgents);
 
                     // These are the users that should be activated.
-                    var activeUsers = users.Where(obj => obj.IsActive).ToList();
+                    var activeUsers = users.Where(user => user.IsActive).ToList();
 
                     // These are the users that should be deactivated.
-                    var deactivateUsers = users.Where(obj => !obj.IsActive).ToList();
+                    var deactivateUsers = users.Where(user => !user.IsActive).ToList();
 
                     // The request layout mirrors the reply read by GetUserActivationList: the
                     // workgroup name, then the activated count and ids, then the deactivated count
@@ -174,11 +174,11 @@ namespace PELMEDEX.IceLib.People
 
                     // Write out the activeUsers
                     request.Payload.Writer.Write(activeUsers.Count);
-                    activeUsers.ForEach(obj => request.Payload.Writer.Write(obj.UserId));
+                    activeUsers.ForEach(user => request.Payload.Writer.Write(user.UserId));
 
                     // Write out the deactivateUsers
                     request.Payload.Writer.Write(deactivateUsers.Count);
-                    deactivateUsers.ForEach(obj => request.Payload.Writer.Write(obj.UserId));
+                    deactivateUsers.ForEach(user => request.Payload.Writer.Write(user.UserId));
 
                     _PeopleManager.Session.SendMessageAndThrowIfError(request);
                 }
@@ -523,24 +523,24 @@ namespace PELMEDEX.IceLib.People
                     // after the lock is released.
                     lock (_Watchers)
                     {
-                        eventList = eventBuckets.Select(obj =>
+                        eventList = eventBuckets.Select(bucket =>
                                 {
                                     List<WorkgroupActivationList> watchers;
-                                    if (!_Watchers.TryGetValue(obj.Key, out watchers))
+                                    if (!_Watchers.TryGetValue(bucket.Key, out watchers))
                                     {
                                         // This really shouldn't happen since we're watching.
-                                        TraceTopics.People.note("Workgroup update received: {}", obj.Key);
+                                        TraceTopics.People.note("Workgroup update received: {}", bucket.Key);
                                     }
 
                                     // A workgroup with no current watchers still gets an empty
                                     // watcher list, so the notification step below runs without a
                                     // null check and simply notifies no one for it.
-                                    return new KeyValuePair<List<WorkgroupActivationList>, List<WorkgroupActivation>>((watchers ?? new List<WorkgroupActivationList>()).ToList(), obj.Value);
+                                    return new KeyValuePair<List<WorkgroupActivationList>, List<WorkgroupActivation>>((watchers ?? new List<WorkgroupActivationList>()).ToList(), bucket.Value);
                                 }).ToList();
                     }
 
                     // Send the events for each workgroup that changed.
-                    eventList.ForEach(obj => obj.Key.ForEach(watcher => watcher.OnListChanged(obj.Value)));
+                    eventList.ForEach(notification => notification.Key.ForEach(watcher => watcher.OnListChanged(notification.Value)));
                 }
                 catch (Exception e)
                 {
