@@ -60,17 +60,13 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
                 accessMode = StgAccessMode.ReadWrite | StgAccessMode.ShareExclusive;
             }
 
-            IStorageWrapper obj = new IStorageWrapper(workPath, true, accessMode);
-
-            return obj;
+            return new IStorageWrapper(workPath, true, accessMode);
         }
 
         public static IStorageWrapper Create(string workPath)
         {
             StgAccessMode accessMode = StgAccessMode.ReadWrite | StgAccessMode.ShareExclusive | StgAccessMode.Create;
-            IStorageWrapper obj = new IStorageWrapper(workPath, false, accessMode);
-
-            return obj;
+            return new IStorageWrapper(workPath, false, accessMode);
         }
 
         /// <summary>
