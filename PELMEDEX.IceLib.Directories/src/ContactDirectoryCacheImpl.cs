@@ -1104,19 +1104,19 @@ namespace PELMEDEX.IceLib.Directories
                             long fieldId = reader.ReadInt64();
                             string fieldValue = reader.ReadString();
 
-                            if (fieldId == 274877906944L)
+                            if (fieldId == (long)ING.ContactGet.NicknameField)
                             {
                                 alertInfo = Convert.ToInt32(fieldValue);
                             }
-                            else if (fieldId == 1099511627776L)
+                            else if (fieldId == (long)ING.ContactGet.ExternalPresenceProvidersField)
                             {
                                 fields.SetExternalPresenceProviders(fieldValue);
                             }
-                            else if (fieldId == 8796093022208L)
+                            else if (fieldId == (long)ING.ContactGet.ExternalContactEntriesField)
                             {
                                 fields.SetExternalContactEntries(fieldValue);
                             }
-                            else if (fieldId == 17592186044416L)
+                            else if (fieldId == (long)ING.ContactGet.SkillsField)
                             {
                                 fields.SetSkills(fieldValue);
                             }
