@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Interactions
 
             // The field order written below must match what the server expects for this message:
             // conference id, flag, target, then call stage.
-            Message makeCallMessage = _InteractionsManager.Session.CreateMessage(804);
+            Message makeCallMessage = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConferenceAddPartyByDialString);
             makeCallMessage.Payload.Writer
                 .Write(_ConferenceId.WireId)
                 .Write(true) // Always true here
@@ -276,7 +276,7 @@ namespace PELMEDEX.IceLib.Interactions
         private void AddPartiesImpl(Interaction[] interactions)
         {
             _InteractionsManager.Session.CheckSession();
-            Message addPartyMessage = _InteractionsManager.Session.CreateMessage(44);
+            Message addPartyMessage = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConfAddParties);
 
             string interactionType = Interaction.ToInternalInteractionType(_ConferenceType);
 
@@ -413,7 +413,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             _InteractionsManager.Session.CheckSession();
 
-            Message getPartyMessage = _InteractionsManager.Session.CreateMessage(46);
+            Message getPartyMessage = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConfGetParties);
 
             string interactionType = Interaction.ToInternalInteractionType(_ConferenceType);
 
@@ -530,7 +530,7 @@ namespace PELMEDEX.IceLib.Interactions
         {
             _InteractionsManager.Session.CheckSession();
 
-            Message createSidebarChatMessage = _InteractionsManager.Session.CreateMessage(440);
+            Message createSidebarChatMessage = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_CreateSidebarChat);
 
             string interactionType = Interaction.ToInternalInteractionType(_ConferenceType);
 

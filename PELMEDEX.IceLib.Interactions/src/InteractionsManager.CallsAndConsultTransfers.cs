@@ -600,7 +600,7 @@ namespace PELMEDEX.IceLib.Interactions
             // stage as an int, attribute count, then one key and value pair per attribute. The
             // reader expects the count before the pairs, so the count and the loop must stay in
             // step.
-            ThinBridge.Message message = _Session.CreateMessage(800);
+            ThinBridge.Message message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConsultTransferMake);
 
             message.Payload.Writer.Write(consultTransferParams.CallerInteractionId.WireId)
                                   .Write(consultTransferParams.Target)

@@ -319,7 +319,7 @@ namespace PELMEDEX.IceLib.Interactions
                     TraceTopics.Interactions.status("Invoked.");
 
                     // Create the message.
-                    var message = _Session.CreateMessage(49);
+                    var message = _Session.CreateMessage(InteractionsMethod.GetInteractionAttributes);
                     // The request holds the wire ID, a count of 1, and then exactly one attribute
                     // key (ObjectType). The count has to match the number of keys written after
                     // it.
@@ -691,7 +691,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         Interaction InvitePartyImpl(InteractionId inviteTo, InvitePartyParameters inviteParameters)
         {
-            Message message = _Session.CreateMessage(804);
+            Message message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConferenceAddPartyByDialString);
             message.Payload.Writer.Write(inviteTo.WireId);
             message.Payload.Writer.Write(false);
             message.Payload.Writer.Write(inviteParameters.Target);

@@ -311,7 +311,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                 // The callback request carries only the callback id, the target and the
                 // attributes; workgroup, stage and analysis type are not sent on this path.
-                PELMEDEX.ThinBridge.Message request = _Session.CreateMessage(429);
+                PELMEDEX.ThinBridge.Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_CallbackMakeCall);
                 request.Payload.Writer.Write(callParameters.CallbackInteractionId.WireId);
                 request.Payload.Writer.Write(callParameters.Target);
 
@@ -397,7 +397,7 @@ namespace PELMEDEX.IceLib.Interactions
                         return CallbackMakeCallInternal(callParameters);
                     }
 
-                    PELMEDEX.ThinBridge.Message request = _Session.CreateMessage(92);
+                    PELMEDEX.ThinBridge.Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_MakeCall);
                     // Field order is part of the wire format: target, workgroup, attribute count
                     // and pairs, stage flags, analysis type, callback id. Byte order marks are
                     // stripped from the target here but not in the callback path.
