@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.Interactions
             InteractionsManager.Session.CheckSession();
 
             var request = InteractionsManager.Session.CreateMessage(
-                (ushort)InternalInteractions.MessageType.ControlCallInteractionDigitsRequestResponse);
+                InternalInteractions.MessageType.ControlCallInteractionDigitsRequestResponse);
 
             // Payload order is interaction wire id, then the digit string; the server reads fields
             // by position, so the order must not change.
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Interactions
             }
 
             var request = InteractionsManager.Session.CreateMessage(
-                (ushort)InternalInteractions.MessageType.ControlCallInteractionWavRequestResponse);
+                InternalInteractions.MessageType.ControlCallInteractionWavRequestResponse);
 
             // Field order is wire id, remote file name, enableDigits flag; it must match what the
             // server expects for this message type.
@@ -173,7 +173,7 @@ namespace PELMEDEX.IceLib.Interactions
         private void StopAllWaveAudioImpl()
         {
             var request = InteractionsManager.Session.CreateMessage(
-                (ushort)InternalInteractions.MessageType.ControlCallInteractionWavStopRequest);
+                InternalInteractions.MessageType.ControlCallInteractionWavStopRequest);
 
             request.Payload.Writer
                 .Write(InteractionId.WireId);

@@ -725,7 +725,7 @@ namespace PELMEDEX.IceLib.Interactions
                 return null;
             }
 
-            ThinBridge.Message request = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.GetEmailAttachmentUri);
+            ThinBridge.Message request = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.GetEmailAttachmentUri);
             // The request carries the interaction wire id and the attachment cookie, in that
             // order.
             request.Payload.Writer.Write(InteractionId.WireId)
@@ -1099,7 +1099,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private EmailContent DownloadMessageAttachmentImpl(EmailMessageAttachment emailAttachment)
         {
-            ThinBridge.Message request = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.GetEmailMessageAttachment);
+            ThinBridge.Message request = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.GetEmailMessageAttachment);
             // Message attachments are identified by subject and cookie, not by name as file
             // attachments are.
             request.Payload.Writer.Write(InteractionId.WireId)
@@ -1241,7 +1241,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private string CopyAttachmentToPersonalStorage(EmailFileAttachment emailAttachment)
         {
-			ThinBridge.Message request = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.CopyEmailAttachment);
+			ThinBridge.Message request = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.CopyEmailAttachment);
 			// The request fields are written in the order the service reads them: wire id,
 			// attachment name, cookie. The reply holds the path of the copy in personal storage.
 			request.Payload.Writer.Write(InteractionId.WireId)
@@ -1408,7 +1408,7 @@ namespace PELMEDEX.IceLib.Interactions
             }
 
             // Create the request that tells the service to make the interaction service API call.
-            ThinBridge.Message message = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.UploadEmailAttachment);
+            ThinBridge.Message message = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.UploadEmailAttachment);
             // The field order (interaction id, bare file name, server file name, content id) must
             // match what the service reads for UploadEmailAttachment.
             message.Payload.Writer.Write(InteractionId.WireId)
@@ -1734,7 +1734,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private void RemoveFileAttachmentImpl(EmailFileAttachment emailAttachment)
         {
-			ThinBridge.Message request = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.RemoveEmailAttachment);
+			ThinBridge.Message request = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.RemoveEmailAttachment);
 			// Only the attachment name identifies what to remove, so two attachments with the same
 			// name cannot be told apart by this request.
 			request.Payload.Writer.Write(InteractionId.WireId)
@@ -1904,7 +1904,7 @@ namespace PELMEDEX.IceLib.Interactions
             // The session is checked between the save and the send request, so a lost session
             // fails here rather than while the send request is built.
             InteractionsManager.Session.CheckSession();
-            ThinBridge.Message request = InteractionsManager.Session.CreateMessage((long)Interactions.Internal.RequestId.SendEmail);
+            ThinBridge.Message request = InteractionsManager.Session.CreateMessage(Interactions.Internal.RequestId.SendEmail);
             request.Payload.Writer.Write(InteractionId.WireId);
             InteractionsManager.Session.SendMessageAndThrowIfError(request);
         }

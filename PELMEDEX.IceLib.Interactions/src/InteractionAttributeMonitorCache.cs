@@ -81,7 +81,7 @@ namespace PELMEDEX.IceLib.Interactions
 					//     AttributeKey[]: attribute keys
 					Message requestMessage =
 						_InteractionsManager.Session.CreateMessage(
-							(uint) SessionProtocolMessageType.WatchInteractionAttributes);
+							SessionProtocolMessageType.WatchInteractionAttributes);
 					// True asks the server to start or widen the watch; StopWatchingImpl sends
 					// false with the same name and value to end it.
 					requestMessage.Payload.Writer.Write(true);
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Interactions
 					//     AttributeKey[]: attribute keys
 					Message requestMessage =
 						_InteractionsManager.Session.CreateMessage(
-							(uint) SessionProtocolMessageType.WatchInteractionAttributes);
+							SessionProtocolMessageType.WatchInteractionAttributes);
 					requestMessage.Payload.Writer.Write(true);
 					AttributeKey.WriteKey(requestMessage.Payload.Writer, AttributeKey.GetKey(_MonitorId.AttributeName));
 					requestMessage.Payload.Writer.Write(_MonitorId.AttributeValue);
@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.Interactions
 					//     AttributeKey[]: attribute keys
 					Message requestMessage =
 						_InteractionsManager.Session.CreateMessage(
-							(uint) SessionProtocolMessageType.WatchInteractionAttributes);
+							SessionProtocolMessageType.WatchInteractionAttributes);
 					// The stop request has no key list; it carries only false, the name and the
 					// value.
 					requestMessage.Payload.Writer.Write(false);

@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // sent.
                     SetWatching(true);
 
-                    Message request = _InteractionsManager.Session.CreateMessage((ushort) InternalThinManagerEventIds.eThinManagerReq_HistGetCallHistory);
+                    Message request = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_HistGetCallHistory);
                     HistoryFilter filter = new HistoryFilter();
                     // The request layout is fixed: start and end time, then flags as an int, then
                     // five counts in this order. The server reads the fields by position.
@@ -206,7 +206,7 @@ namespace PELMEDEX.IceLib.Interactions
 
             // The same request is used to turn watching on and off, and the bool written next
             // chooses which.
-            Message request = _InteractionsManager.Session.CreateMessage((ushort)InternalThinManagerEventIds.eThinManagerReq_HistWatchCallHistory);
+            Message request = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_HistWatchCallHistory);
             request.Payload.Writer.Write(on);
             _InteractionsManager.Session.SendMessageAndThrowIfError(request);
         }
