@@ -27,90 +27,90 @@ namespace PELMEDEX.IceLib.Interactions
 				// Several message ids share one handler, which then picks its action by switching
 				// on the event id.
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteraction, new EventHandler<MessageReceivedEventArgs>(HandleManagerMessageReceived));
+					InteractionMessages.IMInteraction, new EventHandler<MessageReceivedEventArgs>(HandleManagerMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueContentsChangedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueContentsChangedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueItemAddedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueItemAddedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueAttributesChangedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueAttributesChangedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueItemRemovedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueItemRemovedEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueLostRightsEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueLostRightsEvent, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueConferenceItemAddedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueConferenceItemAddedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueConferenceItemUpdatedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueConferenceItemUpdatedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMQueueConferenceItemRemovedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
+					InteractionMessages.IMQueueConferenceItemRemovedResponse, new EventHandler<MessageReceivedEventArgs>(HandleQueueMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionUpdatedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionUpdatedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionDeallocatedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionDeallocatedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionLostRightsEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionLostRightsEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionMorphedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionMorphedEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionPlayWaveResultEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionPlayWaveResultEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionRecordingSnippetCreated, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
+					InteractionMessages.IMInteractionRecordingSnippetCreated, new EventHandler<MessageReceivedEventArgs>(HandleInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionPartyAddedEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionPartyAddedEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionPartyRemovedEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionPartyRemovedEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionTypingIndicatorEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionTypingIndicatorEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionNewTextEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionNewTextEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionNewUrlEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionNewUrlEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)ChatMessages.IM_InteractionNewFileEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
+					ChatMessages.IM_InteractionNewFileEvent, new EventHandler<MessageReceivedEventArgs>(HandleChatInteractionMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMEmailResolveToAddressResult, new EventHandler<MessageReceivedEventArgs>(HandleEmailResolverMessageReceived));
+					InteractionMessages.IMEmailResolveToAddressResult, new EventHandler<MessageReceivedEventArgs>(HandleEmailResolverMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAgentHelpResponse, new EventHandler<MessageReceivedEventArgs>(HandleAgentHelpResponseMessageReceived));
+					InteractionMessages.IMAgentHelpResponse, new EventHandler<MessageReceivedEventArgs>(HandleAgentHelpResponseMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAgentHelpSupvResponse, new EventHandler<MessageReceivedEventArgs>(HandleAgentHelpResponseMessageReceived));
+					InteractionMessages.IMAgentHelpSupvResponse, new EventHandler<MessageReceivedEventArgs>(HandleAgentHelpResponseMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionAlertingEvent, new EventHandler<MessageReceivedEventArgs>(HandleAlertingMessageReceived));
+					InteractionMessages.IMInteractionAlertingEvent, new EventHandler<MessageReceivedEventArgs>(HandleAlertingMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMInteractionHistoryNewInteractionEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionHistoryMessageRecieved));
+					InteractionMessages.IMInteractionHistoryNewInteractionEvent, new EventHandler<MessageReceivedEventArgs>(HandleInteractionHistoryMessageRecieved));
                 _Session.RegisterMessageHandler(
-                    (uint)EFaqMessages.IMListChanged, new EventHandler<MessageReceivedEventArgs>(HandleEFaqMessageRecieved));
+                    EFaqMessages.IMListChanged, new EventHandler<MessageReceivedEventArgs>(HandleEFaqMessageRecieved));
 
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMMonitoredAttrAdded, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
+					InteractionMessages.IMMonitoredAttrAdded, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMMonitoredAttrRemoved, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
+					InteractionMessages.IMMonitoredAttrRemoved, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMMonitoredAttrUpdated, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
+					InteractionMessages.IMMonitoredAttrUpdated, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMMonitoredAttrLostRights, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
+					InteractionMessages.IMMonitoredAttrLostRights, new EventHandler<MessageReceivedEventArgs>(HandleMonitoredAttributeMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMScreenPop, new EventHandler<MessageReceivedEventArgs>(HandleScreenPopRecieved));
+					InteractionMessages.IMScreenPop, new EventHandler<MessageReceivedEventArgs>(HandleScreenPopRecieved));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMEMailContent, new EventHandler<MessageReceivedEventArgs>(HandleEmailContentUpdated));
+					InteractionMessages.IMEMailContent, new EventHandler<MessageReceivedEventArgs>(HandleEmailContentUpdated));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceList, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
+					InteractionMessages.IMAssistanceList, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceListReset, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
+					InteractionMessages.IMAssistanceListReset, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceListChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
+					InteractionMessages.IMAssistanceListChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceListMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceItem, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceItem, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceItemParticipantChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceItemParticipantChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceItemStateChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceItemStateChanged, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceParticipantAdded, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceParticipantAdded, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceParticipantRemoved, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceParticipantRemoved, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 				_Session.RegisterMessageHandler(
-					(uint)InteractionMessages.IMAssistanceParticipantUpdated, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
+					InteractionMessages.IMAssistanceParticipantUpdated, new EventHandler<MessageReceivedEventArgs>(HandleAssistanceItemMessageReceived));
 			}
 			catch (Exception e)
 			{
@@ -167,7 +167,7 @@ namespace PELMEDEX.IceLib.Interactions
 				// case passes it on to the cache.
 				QueueContentsChangedEvent queueContentsChangedEvent = null;
 				// Package and Name are never used, except for this message.
-				if ((uint)e.Message.EventID == (uint)InteractionMessages.IMQueueContentsChangedEvent)
+				if (e.Message.EventID == (uint)InteractionMessages.IMQueueContentsChangedEvent)
 				{
 					queueContentsChangedEvent = new QueueContentsChangedEvent();
 					queueContentsChangedEvent.ReadFrom(Session, e.Message.Payload.Reader);
@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Interactions
 					if (cache != null)
 					{
 						TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-						switch ((uint)e.Message.EventID)
+						switch (e.Message.EventID)
 						{
 							case (uint)InteractionMessages.IMQueueContentsChangedEvent:
 								cache.HandleQueueContentsChanged(queueContentsChangedEvent);
@@ -255,7 +255,7 @@ namespace PELMEDEX.IceLib.Interactions
 					if (cache != null)
 					{
 						TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-						switch ((uint)e.Message.EventID)
+						switch (e.Message.EventID)
 						{
 							case (uint)InteractionMessages.IMInteractionUpdatedEvent:
 								cache.HandleInteractionUpdated(e.Message);
@@ -314,7 +314,7 @@ namespace PELMEDEX.IceLib.Interactions
 					if (cache != null)
 					{
 						TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-						switch ((uint)e.Message.EventID)
+						switch (e.Message.EventID)
 						{
 							case (uint)ChatMessages.IM_InteractionPartyAddedEvent:
 								cache.HandleChatPartyAdded(e.Message);
@@ -360,7 +360,7 @@ namespace PELMEDEX.IceLib.Interactions
 		{
 			try
 			{
-				switch ((uint)e.Message.EventID)
+				switch (e.Message.EventID)
 				{
 					case (uint)InteractionMessages.IMEmailResolveToAddressResult:
 						// The payload order is the address first and then the correlation id.
@@ -446,7 +446,7 @@ namespace PELMEDEX.IceLib.Interactions
 				AgentHelpResponse[] agentHelpResponses = GetAgentHelpResponses();
 				if (agentHelpResponses.Length > 0)
 				{
-					switch ((uint)e.Message.EventID)
+					switch (e.Message.EventID)
 					{
 						case (uint)InteractionMessages.IMAgentHelpResponse:
 							foreach (AgentHelpResponse response in agentHelpResponses)
@@ -536,7 +536,7 @@ namespace PELMEDEX.IceLib.Interactions
 				// dropped.
 				if (cache != null)
 				{
-					switch ((uint)e.Message.EventID)
+					switch (e.Message.EventID)
 					{
 						case (uint)InteractionMessages.IMInteractionAlertingEvent:
 							cache.HandleAlerting(e.Message);
@@ -580,7 +580,7 @@ namespace PELMEDEX.IceLib.Interactions
 				// Each assistance event id is passed to its own handler on the item cache. Ids
 				// that do not match a case are ignored.
 				TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-				switch ((uint)e.Message.EventID)
+				switch (e.Message.EventID)
 				{
 					case (uint)InteractionMessages.IMAssistanceItem:
 						assistItemCache.HandleAssistanceItemMessageAdded(e.Message);
@@ -630,7 +630,7 @@ namespace PELMEDEX.IceLib.Interactions
 					return;
 
 				TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-				switch ((uint)e.Message.EventID)
+				switch (e.Message.EventID)
 				{
 					case (uint)InteractionMessages.IMAssistanceList:
 						assistListCache.HandleAssistanceItemAdded(e.Message);
@@ -714,7 +714,7 @@ namespace PELMEDEX.IceLib.Interactions
 				
 				if (serverCache != null)
 				{
-					switch ((uint)mrea.Message.EventID)
+					switch (mrea.Message.EventID)
 					{
                         // Only the list-changed id is handled. Any other id routed here is
                         // ignored.
@@ -803,7 +803,7 @@ namespace PELMEDEX.IceLib.Interactions
 
 				if (interactionHistoryCache != null)
 				{
-					switch ((uint)mrea.Message.EventID)
+					switch (mrea.Message.EventID)
 					{
 						// Only the new-interaction history event is handled. Other ids are
 						// ignored.
@@ -854,7 +854,7 @@ namespace PELMEDEX.IceLib.Interactions
 					if (cache != null)
 					{
 						TraceTopics.Interactions.note("event id={}", e.Message.EventID);
-						switch ((uint)e.Message.EventID)
+						switch (e.Message.EventID)
 						{
 							case (uint)InteractionMessages.IMMonitoredAttrAdded:
 								cache.HandleInteractionAdded(e.Message);
