@@ -352,7 +352,7 @@ namespace PELMEDEX.IceLib.Interactions
                 // has data; older or shorter replies keep both at None.
                 if (response.Payload.Reader.BaseStream.Position != response.Payload.Reader.BaseStream.Length)
                 {
-                    makeCallFailureCode = ToMakeCallFailureCode((int)response.Payload.Reader.ReadInt32());
+                    makeCallFailureCode = ToMakeCallFailureCode(response.Payload.Reader.ReadInt32());
                     isdnCauseCode = ToIsdnCauseCode(response.Payload.Reader.ReadUInt32());
                 }
 
@@ -455,7 +455,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // ends after the interaction id.
                     if (response.Payload.Reader.BaseStream.Position != response.Payload.Reader.BaseStream.Length)
                     {
-                        makeCallFailureCode = ToMakeCallFailureCode((Int32) response.Payload.Reader.ReadInt32());
+                        makeCallFailureCode = ToMakeCallFailureCode(response.Payload.Reader.ReadInt32());
                         isdnCauseCode = ToIsdnCauseCode(response.Payload.Reader.ReadUInt32());
                     }
 
