@@ -15,7 +15,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.CompleteAgentAssistanceRequest; }
+            get { return ThinBridgeMessageType.CompleteAgentAssistanceRequest; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
@@ -93,7 +93,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.GetAgentAssistanceRequestList; }
+            get { return ThinBridgeMessageType.GetAgentAssistanceRequestList; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.GetAgentAssistanceRequestList; }
+            get { return ThinBridgeMessageType.GetAgentAssistanceRequestList; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
@@ -264,7 +264,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.AgentHelpResponse; }
+            get { return ThinBridgeMessageType.AgentHelpResponse; }
         }
         /// <summary>
         /// The order here must match ReadFromAfterRequest exactly; reordering either side shifts
@@ -326,7 +326,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.AgentHelpResponse; }
+            get { return ThinBridgeMessageType.AgentHelpResponse; }
         }
 
         public override bool SendTo(Session session, NotifierWriter writer)
@@ -458,7 +458,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.AgentHelpResponse; }
+            get { return ThinBridgeMessageType.AgentHelpResponse; }
         }
 
         /// <summary>
@@ -512,7 +512,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return (int)ThinBridgeMessageType.AgentHelpSupvResponseEvent; }
+            get { return ThinBridgeMessageType.AgentHelpSupvResponseEvent; }
         }
 
         /// <summary>
