@@ -625,7 +625,7 @@ namespace PELMEDEX.IceLib.Interactions
                             // The type comes from the response entry rather than from the
                             // attributes, so an entry without an ObjectType attribute is still
                             // added.
-                            HandleQueueItemAdded(null, watcherQueueContentsChanges, (uint)interaction.WireId, AttributeKey.FromWireProtocol(interaction.Attributes), interaction.InteractionType);
+                            HandleQueueItemAdded(null, watcherQueueContentsChanges, interaction.WireId, AttributeKey.FromWireProtocol(interaction.Attributes), interaction.InteractionType);
                         }
                     }
 
@@ -672,7 +672,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                         foreach (QueueContentsConferenceItemAttributes conferenceItem in requests)
                         {
-                            HandleQueueConferenceItemAdded(null, watcherQueueContentsChanges, (uint)conferenceItem.WireId, (uint)conferenceItem.ConferenceItemWireId, (uint)conferenceItem.ConferenceWireId,
+                            HandleQueueConferenceItemAdded(null, watcherQueueContentsChanges, conferenceItem.WireId, conferenceItem.ConferenceItemWireId, conferenceItem.ConferenceWireId,
                                                            AttributeKey.FromWireProtocol(conferenceItem.Attributes));
                         }
                     }
@@ -782,7 +782,7 @@ namespace PELMEDEX.IceLib.Interactions
                 foreach (QueueContentsItemAttributes itemAttributes in message.ItemsAdded)
                 {
                     var changes = new WatcherQueueContentsChanges();
-                    HandleQueueItemAdded(watcherQueueContentsChanges, changes, (uint)itemAttributes.WireId, AttributeKey.GetValues(itemAttributes.Attributes));
+                    HandleQueueItemAdded(watcherQueueContentsChanges, changes, itemAttributes.WireId, AttributeKey.GetValues(itemAttributes.Attributes));
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
                 }
@@ -793,7 +793,7 @@ namespace PELMEDEX.IceLib.Interactions
                     var changes = new WatcherQueueContentsChanges();
                     // When updateChangedCache is false, the shared interaction's attribute cache
                     // is left as it is and only watchers are told.
-                    HandleQueueItemChanged(watcherQueueContentsChanges, changes, (uint)itemAttributes.WireId, AttributeKey.GetValues(itemAttributes.Attributes), updateChangedCache);
+                    HandleQueueItemChanged(watcherQueueContentsChanges, changes, itemAttributes.WireId, AttributeKey.GetValues(itemAttributes.Attributes), updateChangedCache);
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
                 }
@@ -802,8 +802,8 @@ namespace PELMEDEX.IceLib.Interactions
                 foreach (QueueContentsConferenceItemAttributes itemAttributes in message.ConferenceItemsAdded)
                 {
                     var changes = new WatcherQueueContentsChanges();
-                    HandleQueueConferenceItemAdded(watcherQueueContentsChanges, changes, (uint)itemAttributes.WireId, (uint)itemAttributes.ConferenceItemWireId,
-                                                   (uint)itemAttributes.ConferenceWireId, AttributeKey.GetValues(itemAttributes.Attributes));
+                    HandleQueueConferenceItemAdded(watcherQueueContentsChanges, changes, itemAttributes.WireId, itemAttributes.ConferenceItemWireId,
+                                                   itemAttributes.ConferenceWireId, AttributeKey.GetValues(itemAttributes.Attributes));
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
                 }
@@ -812,7 +812,7 @@ namespace PELMEDEX.IceLib.Interactions
                 foreach (QueueContentsConferenceItemAttributes itemAttributes in message.ConferenceItemsChanged)
                 {
                     var changes = new WatcherQueueContentsChanges();
-                    HandleQueueConferenceItemChanged(watcherQueueContentsChanges, changes, (uint)itemAttributes.WireId, (uint)itemAttributes.ConferenceItemWireId, (uint)itemAttributes.ConferenceWireId,
+                    HandleQueueConferenceItemChanged(watcherQueueContentsChanges, changes, itemAttributes.WireId, itemAttributes.ConferenceItemWireId, itemAttributes.ConferenceWireId,
                                                      AttributeKey.GetValues(itemAttributes.Attributes), updateChangedCache);
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
@@ -823,7 +823,7 @@ namespace PELMEDEX.IceLib.Interactions
                 foreach (QueueContentsItem itemIDs in message.ItemsRemoved)
                 {
                     var changes = new WatcherQueueContentsChanges();
-                    HandleQueueItemRemoved(watcherQueueContentsChanges, changes, (uint)itemIDs.WireId);
+                    HandleQueueItemRemoved(watcherQueueContentsChanges, changes, itemIDs.WireId);
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
 
@@ -832,7 +832,7 @@ namespace PELMEDEX.IceLib.Interactions
                 foreach (QueueContentsConferenceItem itemIDs in message.ConferenceItemsRemoved)
                 {
                     var changes = new WatcherQueueContentsChanges();
-                    HandleQueueConferenceItemRemoved(watcherQueueContentsChanges, changes, (uint)itemIDs.WireId, (uint)itemIDs.ConferenceItemWireId, (uint)itemIDs.ConferenceWireId);
+                    HandleQueueConferenceItemRemoved(watcherQueueContentsChanges, changes, itemIDs.WireId, itemIDs.ConferenceItemWireId, itemIDs.ConferenceWireId);
                     NotifyWatchersUnBatched(changes);
                     changes.PerformPostEventActions();
                 }
