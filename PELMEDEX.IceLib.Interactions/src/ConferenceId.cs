@@ -95,8 +95,7 @@ namespace PELMEDEX.IceLib.Interactions
         public override int GetHashCode()
         {
             // Ids above int.MaxValue wrap to negative, e.g. 4294967295 gives -1; fine for hashing.
-            int hashCode = (int)Id;
-            return hashCode;
+            return (int)Id;
         }
 		
 		/// <summary>

@@ -107,8 +107,7 @@ namespace PELMEDEX.IceLib.Interactions
 		{
 			// Ids above int.MaxValue wrap to negative hash codes, for example 4294967295 hashes to
 			// -1; equal ids still give equal hashes.
-			int theHashCode = (int) Id;
-			return theHashCode;
+			return (int) Id;
 		}
 
 		/// <summary>
