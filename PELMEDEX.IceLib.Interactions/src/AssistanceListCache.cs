@@ -214,10 +214,10 @@ namespace PELMEDEX.IceLib.Interactions
 
         internal bool IsWatchingImpl(AssistanceList watchedObject)
         {
-            bool flag;
+            bool isWatching;
             lock (_WatchedObjects)
-                flag = _WatchedObjects.Contains(watchedObject);
-            return flag;
+                isWatching = _WatchedObjects.Contains(watchedObject);
+            return isWatching;
         }
 
         /// <summary>
