@@ -182,9 +182,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // returned by the implementation.
                     return new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     // A bare throw keeps the original stack trace after logging.
                     throw;
                 }
@@ -236,9 +236,9 @@ namespace PELMEDEX.IceLib.Interactions
                     _AsyncTaskTracker.PerformTask(state, GetStringAttributesAsyncPerformTask,
                         GetStringAttributesAsyncCompleted);
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -258,9 +258,9 @@ namespace PELMEDEX.IceLib.Interactions
                     asyncState._StringDictionaryReturn = GetStringAttributesImpl(
                         Foreign.AttributeKey.GetKeys(asyncState._StringsValue));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     // The exception is rethrown so the task tracker can record it on the state for
                     // the completion step.
                     throw;
@@ -341,9 +341,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // GetDateTimeAttribute.
                     return GetWatchedStringAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
             }
@@ -398,11 +398,11 @@ namespace PELMEDEX.IceLib.Interactions
                         attributeName, _InstanceId);
                     value = null;
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
                     // Any other failure is traced with the attribute name and rethrown, so the
                     // caller still sees it.
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
                 return false;
@@ -465,9 +465,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // tracing.
                     return GetWatchedStringsAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
             }
@@ -521,9 +521,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // When the attribute is not cached, values is null, not an empty collection.
                     values = null;
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
                 return false;
@@ -588,9 +588,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // time.
                     returnDate = InteractionsManager.Session.UtcStringToLocalTime(str);
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral,
+                    TraceTopics.Interactions.exception(ex,
                         "Error converting {} attribute's date [{}] to DateTime, defaulting to new DateTime()", attributeKey,
                         str);
                     returnDate = new DateTime();
@@ -703,9 +703,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // Falls back to a server query when the attribute is not watched.
                     return GetDateTimeAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
             }
@@ -740,9 +740,9 @@ namespace PELMEDEX.IceLib.Interactions
                     _AsyncTaskTracker.PerformTask(state, GetDateTimeAttributeAsyncPerformTask,
                         GetDateTimeAttributeAsyncCompleted);
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -762,9 +762,9 @@ namespace PELMEDEX.IceLib.Interactions
                     asyncState._DateTimeReturn = GetDateTimeAttributeImpl(
                         Foreign.AttributeKey.GetKey(asyncState._StringValue));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
@@ -842,9 +842,9 @@ namespace PELMEDEX.IceLib.Interactions
                     // Cache only. Empty or bad dates come back as new DateTime() and do not throw.
                     return GetWatchedDateTimeAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
             }
@@ -913,9 +913,9 @@ namespace PELMEDEX.IceLib.Interactions
                         attributeName, _InstanceId);
                     value = new DateTime();
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "Attribute={}, InstanceId={}", attributeName, _InstanceId);
                     throw;
                 }
                 return false;
@@ -940,9 +940,9 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     returnDate2 = InteractionsManager.Session.UtcStringToLocalTime(str);
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
-                    TraceTopics.Interactions.exception(ephemeral, "Error converting date [{}] for attribute {} to DateTime, defaulting to new DateTime()", str, attributeKey);
+                    TraceTopics.Interactions.exception(ex, "Error converting date [{}] for attribute {} to DateTime, defaulting to new DateTime()", str, attributeKey);
                     returnDate2 = new DateTime();
                 }
             }
@@ -1081,10 +1081,10 @@ namespace PELMEDEX.IceLib.Interactions
                     // server and are true only for "1".
                     return GetBooleanAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
                 }
-                catch (Exception ephemeral)
+                catch (Exception ex)
                 {
                     // Unlike the other getters, this trace does not include the attribute name.
-                    TraceTopics.Interactions.exception(ephemeral, "InstanceId={}", _InstanceId);
+                    TraceTopics.Interactions.exception(ex, "InstanceId={}", _InstanceId);
                     throw;
                 }
             }
