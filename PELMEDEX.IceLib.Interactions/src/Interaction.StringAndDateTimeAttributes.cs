@@ -572,11 +572,10 @@ namespace PELMEDEX.IceLib.Interactions
             string returnValue = ReadAttribute(_InteractionCache.InteractionsManager.Session.CultureInfo, response);
 
             DateTime returnDate;
-            var str = returnValue;
             // A null or empty value becomes new DateTime(), which is midnight on 1 January 0001.
             // Callers cannot tell "no value" apart from that date, and the watched path does the
             // same.
-            if (String.IsNullOrEmpty(str))
+            if (String.IsNullOrEmpty(returnValue))
             {
                 returnDate = new DateTime();
             }
@@ -586,13 +585,13 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     // The server string is treated as UTC and converted to the session's local
                     // time.
-                    returnDate = InteractionsManager.Session.UtcStringToLocalTime(str);
+                    returnDate = InteractionsManager.Session.UtcStringToLocalTime(returnValue);
                 }
                 catch (Exception ex)
                 {
                     TraceTopics.Interactions.exception(ex,
                         "Error converting {} attribute's date [{}] to DateTime, defaulting to new DateTime()", attributeKey,
-                        str);
+                        returnValue);
                     returnDate = new DateTime();
                 }
             }
