@@ -428,8 +428,8 @@ namespace PELMEDEX.IceLib.Interactions
             //Parse additional information into a dictionary
             for (int i = 0; i < memberCount; i++)
             {
-                int c = response.Payload.Reader.ReadInt32();
-                for (int j = 0; j < c; j++)
+                int propertyCount = response.Payload.Reader.ReadInt32();
+                for (int j = 0; j < propertyCount; j++)
                 {
                     String keyValue = response.Payload.Reader.ReadString();
                     if (keyValue.Equals(_UserIdKey, StringComparison.OrdinalIgnoreCase))
