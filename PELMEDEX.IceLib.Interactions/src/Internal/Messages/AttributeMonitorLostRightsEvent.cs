@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 58;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AttributeMonitorLostRights;
             }
         }
 

@@ -81,7 +81,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 56;
+        return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AttributeMonitor;
       } // End get
     } // End ThinBridgeMessageId
 

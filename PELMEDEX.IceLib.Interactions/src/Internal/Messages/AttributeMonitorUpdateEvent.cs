@@ -52,7 +52,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 57;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_AttributeMonitorUpdate;
             }
         }
 

@@ -49,7 +49,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 376;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatCreate;
 			}
 		}
 

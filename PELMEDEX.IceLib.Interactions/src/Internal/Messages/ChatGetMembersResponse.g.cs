@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 375;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatGetMembers;
             }
         }
 

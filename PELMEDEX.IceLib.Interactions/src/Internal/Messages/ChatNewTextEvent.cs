@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 370;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ChatNewText;
       } // End get
     } // End ThinBridgeMessageId
 

@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 371;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ChatNewURL;
       } // End get
     } // End ThinBridgeMessageId
 

@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 376;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ChatPartyAdded;
       } // End get
     } // End ThinBridgeMessageId
 

@@ -62,7 +62,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 377;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ChatPartyRemoved;
       } // End get
     } // End ThinBridgeMessageId
 

@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 378;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ChatTypingIndicator;
       } // End get
     } // End ThinBridgeMessageId
 

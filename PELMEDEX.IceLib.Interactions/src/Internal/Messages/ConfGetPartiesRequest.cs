@@ -67,7 +67,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 46;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ConfGetParties;
 			}
 		}
 

@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 46;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ConfGetParties;
 			}
 		}
 

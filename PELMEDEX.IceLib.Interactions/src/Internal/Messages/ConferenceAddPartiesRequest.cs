@@ -71,7 +71,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 44; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ConfAddParties; }
             }
             #endregion
 
@@ -156,7 +156,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 44; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ConfAddParties; }
             }
             #endregion
 

@@ -34,7 +34,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 460;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_EFaqListChanged;
       } // End get
     } // End ThinBridgeMessageId
 

@@ -119,7 +119,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 271; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed; }
             }
             #endregion
 
@@ -174,7 +174,7 @@
             #region Public Properties
             public override int ThinBridgeMessageId
             {
-                get { return 271; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EFaqMarkUsed; }
             }
             #endregion
 
@@ -422,7 +422,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 270; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EFaqQuery; }
             }
             #endregion
 
@@ -524,7 +524,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 270; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EFaqQuery; }
             }
             #endregion
 
@@ -593,7 +593,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 482; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch; }
             }
             #endregion
 
@@ -903,7 +903,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 482; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch; }
             }
             #endregion
 

@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 397; }
+            get { return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_EmailContentUpdated; }
         }
         #endregion
 

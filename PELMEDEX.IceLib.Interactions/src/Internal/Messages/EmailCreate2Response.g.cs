@@ -31,7 +31,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 400;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailCreate2;
             }
         }
 

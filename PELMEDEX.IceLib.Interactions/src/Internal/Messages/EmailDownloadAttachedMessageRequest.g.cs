@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 403;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachedMessage;
             }
         }
 

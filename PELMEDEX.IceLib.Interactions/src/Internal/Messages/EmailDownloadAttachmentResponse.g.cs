@@ -31,7 +31,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 404;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailDownloadAttachment;
             }
         }
 

@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 399;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailGetContents;
             }
         }
 

@@ -50,7 +50,7 @@
 
             public override int ThinBridgeMessageId
             {
-                get { return 390; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailResolveName; }
             }
             #endregion
 
@@ -100,7 +100,7 @@
             #region Public Properties
             public override int ThinBridgeMessageId
             {
-                get { return 390; }
+                get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailResolveName; }
             }
             #endregion
 

@@ -206,7 +206,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 390;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_EmailResolveResult;
       } // End get
     } // End ThinBridgeMessageId
 

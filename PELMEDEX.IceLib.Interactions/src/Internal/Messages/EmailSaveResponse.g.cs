@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 401;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailSave;
             }
         }
 

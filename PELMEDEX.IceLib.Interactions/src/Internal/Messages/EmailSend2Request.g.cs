@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 402;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailSend2;
             }
         }
 

@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 405;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailUploadAttachment;
             }
         }
 

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 405;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_EmailUploadAttachment;
             }
         }
 

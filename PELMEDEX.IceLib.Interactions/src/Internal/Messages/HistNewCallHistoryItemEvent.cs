@@ -29,7 +29,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 52;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_HistNewCallHistoryItem;
             }
         }
 

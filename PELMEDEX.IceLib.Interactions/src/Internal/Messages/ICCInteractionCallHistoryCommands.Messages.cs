@@ -30,7 +30,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		protected bool _InternalUseOnlyHasSetStartWatch = false;
 		public bool StartWatch {get{return _StartWatch;}set{_StartWatch=value;_InternalUseOnlyHasSetStartWatch=true;}}
 
-		public override int ThinBridgeMessageId { get {return 52; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_HistWatchCallHistory; } }
 
 		/// <summary>
 		/// The base header is written first. If the base refuses, nothing of this body is written
@@ -77,7 +77,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		}
 
 
-		public override int ThinBridgeMessageId { get {return 52; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_HistWatchCallHistory; } }
 
 		public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
 		{
@@ -154,7 +154,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		protected bool _InternalUseOnlyHasSetMaxOutboundCount = false;
 		public int MaxOutboundCount {get{return _MaxOutboundCount;}set{_MaxOutboundCount=value;_InternalUseOnlyHasSetMaxOutboundCount=true;}}
 
-		public override int ThinBridgeMessageId { get {return 51; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_HistGetCallHistory; } }
 
 		public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
 		{
@@ -304,7 +304,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>InteractionHistoryItem</summary>
 		public List< InteractionHistoryItem > History {get{return _History;}set{_History=value;}}
 
-		public override int ThinBridgeMessageId { get {return 51; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_HistGetCallHistory; } }
 
 		public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
 		{

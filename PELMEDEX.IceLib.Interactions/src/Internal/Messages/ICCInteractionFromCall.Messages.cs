@@ -26,7 +26,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		protected bool _InternalUseOnlyHasSetStartWatch = false;
 		public bool StartWatch {get{return _StartWatch;}set{_StartWatch=value;_InternalUseOnlyHasSetStartWatch=true;}}
 
-		public override int ThinBridgeMessageId { get {return 55; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_WatchInteractionAlert; } }
 
 		public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
 		{
@@ -232,7 +232,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>InteractionAlertDetail</summary>
 		public List< InteractionAlertDetail > Alerts {get{return _Alerts;}set{_Alerts=value;}}
 
-		public override int ThinBridgeMessageId { get {return 55; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_WatchInteractionAlert; } }
 
 		public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
 		{

@@ -139,7 +139,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>This is the list of phone number details for each number associated with a given user.</summary>
 		public List<PhoneNumberDetails> PhoneNumberDetails {get{return _PhoneNumberDetails;}set{_PhoneNumberDetails=value;}}
 
-		public override int ThinBridgeMessageId { get {return 134; } }
+		public override int ThinBridgeMessageId { get {return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueryNumberDetails2; } }
 
 		public override bool SendTo(Session session, NotifierWriter writer)
 		{

@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 54;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_InteractionAlert;
       } // End get
     } // End ThinBridgeMessageId
 

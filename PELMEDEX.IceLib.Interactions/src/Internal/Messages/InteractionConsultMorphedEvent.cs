@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 50;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_InteractionConsultMorphed;
             }
         }
 

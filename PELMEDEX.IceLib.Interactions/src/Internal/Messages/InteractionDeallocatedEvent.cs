@@ -29,7 +29,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 48;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_InteractionDeallocated;
             }
         }
 

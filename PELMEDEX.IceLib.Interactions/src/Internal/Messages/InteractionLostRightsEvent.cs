@@ -29,7 +29,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 49;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_InteractionLostRights;
             }
         }
 

@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 47;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_InteractionUpdated;
             }
         }
 

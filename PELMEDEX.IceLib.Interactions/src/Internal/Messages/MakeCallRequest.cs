@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 92;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_MakeCall;
 			}
 		}
 

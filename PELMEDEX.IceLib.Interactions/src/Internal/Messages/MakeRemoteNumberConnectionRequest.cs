@@ -66,7 +66,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 101;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_MakeRemoteNumberConnection;
 			}
 		}
 

@@ -49,7 +49,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 100;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_MakeStationConnection;
 			}
 		}
 

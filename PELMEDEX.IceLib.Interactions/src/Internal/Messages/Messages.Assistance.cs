@@ -576,7 +576,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         /// </summary>
         public override int ThinBridgeMessageId
         {
-            get { return 780; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem; }
         }
 
         #endregion
@@ -644,7 +644,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         }
 
         public override int ThinBridgeMessageId
-        { get { return 780; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceItem; } }
 
         #endregion
 
@@ -707,7 +707,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 781; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceItem; }
         }
 
         #endregion
@@ -753,7 +753,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         #region Properties
 
         public override int ThinBridgeMessageId
-        { get { return 781; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceItem; } }
 
         #endregion
 
@@ -822,7 +822,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 786; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage; }
         }
 
         #endregion
@@ -872,7 +872,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         #region Properties
 
         public override int ThinBridgeMessageId
-        { get { return 786; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SendAgentAssistanceMessage; } }
 
         #endregion
 
@@ -939,7 +939,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 782; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_CreateAgentAssistanceRequest; }
         }
 
         #endregion
@@ -1003,7 +1003,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         }
 
         public override int ThinBridgeMessageId
-        { get { return 782; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_CreateAgentAssistanceRequest; } }
 
         #endregion
 
@@ -1079,7 +1079,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 784; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest; }
         }
 
         #endregion
@@ -1129,7 +1129,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         #region Properties
 
         public override int ThinBridgeMessageId
-        { get { return 784; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_AcceptAgentAssistanceRequest; } }
 
         #endregion
 
@@ -1196,7 +1196,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 785; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest; }
         }
 
         #endregion
@@ -1246,7 +1246,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         #region Properties
 
         public override int ThinBridgeMessageId
-        { get { return 785; } }
+        { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_IgnoreAgentAssistanceRequest; } }
 
         #endregion
 
@@ -1300,7 +1300,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
         public override int ThinBridgeMessageId
         {
-            get { return 783; }
+            get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_CompleteAgentAssistanceRequest; }
         }
 
         #endregion

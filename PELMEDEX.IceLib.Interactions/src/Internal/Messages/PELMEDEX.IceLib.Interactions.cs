@@ -61,7 +61,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     /// </summary>
     public override int ThinBridgeMessageId
     {
-      get { return 99; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_PlayWavAudio; }
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 99; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_PlayWavAudio; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -154,7 +154,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     /// </summary>
     public override int ThinBridgeMessageId
     {
-      get { return 102; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StopWavAudio; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 102; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StopWavAudio; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -270,7 +270,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 377; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatModifyMembers; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -348,7 +348,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 377; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatModifyMembers; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -432,7 +432,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 379; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatModifyUsers; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -507,7 +507,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 379; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatModifyUsers; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -563,7 +563,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     /// </summary>
     public override int ThinBridgeMessageId
     {
-      get { return 378; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSetTypingIndicator; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -600,7 +600,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 378; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSetTypingIndicator; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -667,7 +667,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 370; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendText; }
     }
 
     /// <summary>
@@ -710,7 +710,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 370; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendText; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -777,7 +777,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 371; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendURL; }
     }
 
     /// <summary>
@@ -818,7 +818,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 371; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendURL; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -900,7 +900,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 372; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendFile; }
     }
 
     /// <summary>
@@ -949,7 +949,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
   {
     public override int ThinBridgeMessageId
     {
-      get { return 372; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSendFile; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -1016,7 +1016,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 380; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSetConversationWatch; }
     }
 
     /// <summary>
@@ -1158,7 +1158,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 380; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatSetConversationWatch; }
     }
 
     public override bool SendTo(PELMEDEX.IceLib.Connection.Session session, NotifierWriter writer)
@@ -1239,7 +1239,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 
     public override int ThinBridgeMessageId
     {
-      get { return 375; }
+      get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ChatGetMembers; }
     }
 
     /// <summary>

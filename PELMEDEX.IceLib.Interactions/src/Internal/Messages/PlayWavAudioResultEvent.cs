@@ -62,7 +62,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
     {
       get
       {
-        return 95;
+        return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_PlayWavAudioResult;
       } // End get
     } // End ThinBridgeMessageId
 

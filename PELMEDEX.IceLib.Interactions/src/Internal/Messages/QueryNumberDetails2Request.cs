@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 134;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueryNumberDetails2;
 			}
 		}
 

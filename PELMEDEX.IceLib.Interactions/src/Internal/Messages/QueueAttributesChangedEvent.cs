@@ -32,7 +32,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 40;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueAttributesChanged;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 46;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemAdded;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 45;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemRemoved;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

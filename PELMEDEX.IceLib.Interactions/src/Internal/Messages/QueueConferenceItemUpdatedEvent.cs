@@ -32,7 +32,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 44;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueConferenceItemUpdated;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -103,7 +103,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 39;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueContentsChanged;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -15,7 +15,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>
 		/// Unique wire ID that identifies this message.
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 43; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueueGetContents; } }
 
 	    #region Fields
 

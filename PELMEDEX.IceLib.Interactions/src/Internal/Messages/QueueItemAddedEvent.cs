@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 42;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueItemAdded;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 41;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueItemRemoved;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 43;
+				return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_QueueLostRights;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

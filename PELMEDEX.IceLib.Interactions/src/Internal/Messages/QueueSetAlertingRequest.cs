@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 54;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueueSetAlerting;
             }
         }
 

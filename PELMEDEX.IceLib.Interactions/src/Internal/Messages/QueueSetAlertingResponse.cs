@@ -15,7 +15,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 54;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueueSetAlerting;
             }
         }
 

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>
 		/// Unique wire ID that identifies this message.
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 40; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_QueueStartWatch; } }
 
 	    #region Fields
 

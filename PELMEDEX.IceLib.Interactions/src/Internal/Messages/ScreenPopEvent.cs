@@ -110,7 +110,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 53;
+                return IceLib.Internal.InternalThinSessionEventIds.eThinSessionEvt_ScreenPop;
             }
         }
 

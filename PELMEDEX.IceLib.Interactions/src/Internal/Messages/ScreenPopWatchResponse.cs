@@ -16,7 +16,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 53;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ScreenPopWatch;
             }
         }
 

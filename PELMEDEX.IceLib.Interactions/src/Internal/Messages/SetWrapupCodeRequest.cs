@@ -81,7 +81,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
         {
             get
             {
-                return 810;
+                return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetWrapupCode;
             }
         }
 

@@ -13,7 +13,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		/// <summary>
 		/// Unique wire ID that identifies this message.
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 810; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetWrapupCode; } }
 
 		/// <summary>
 		/// This method writes this message to a NotifierWriter.

@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 778;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StartWatchAgentAssistanceList;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

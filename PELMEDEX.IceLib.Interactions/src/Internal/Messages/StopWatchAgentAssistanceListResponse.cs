@@ -14,7 +14,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages
 		{
 			get
 			{
-				return 779;
+				return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_StopWatchAgentAssistanceList;
 			}
 		}
 		public override bool SendTo( Session session, NotifierWriter writer )

@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Interactions.Internal.Messages {
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 47; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_InteractionStartWatch; } }
 
 		/// <summary>
 		/// List of interactions to start watching
@@ -439,7 +439,7 @@ Attributes = __temp_Attributes;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 47; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_InteractionStartWatch; } }
 
 		/// <summary>
 		/// Result of action, if failed.
@@ -537,7 +537,7 @@ StartWatchErrors = __temp_StartWatchErrors;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 48; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_InteractionStopWatch; } }
 
 		/// <summary>
 		/// List of interactions to stop watching
@@ -630,7 +630,7 @@ InteractionsToStopWatching = __temp_InteractionsToStopWatching;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 48; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_InteractionStopWatch; } }
 
 		/// <summary>
 		/// Result of the action
@@ -808,7 +808,7 @@ StopWatchErrors = __temp_StopWatchErrors;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 49; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_GetInteractionAttributes; } }
 
 		/// <summary>
 		/// List of interaction attributes to get
@@ -902,7 +902,7 @@ Attributes = __temp_Attributes;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 49; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_GetInteractionAttributes; } }
 
 		/// <summary>
 		/// List of interaction attributes name and values
@@ -1172,7 +1172,7 @@ Attributes = __temp_Attributes;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 50; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetInteractionAttributes; } }
 
 		/// <summary>
 		/// List of attribute setters
@@ -1266,7 +1266,7 @@ AttributeSetters = __temp_AttributeSetters;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 50; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_SetInteractionAttributes; } }
 
 		/// <summary>
 		/// List of errors from the set
@@ -1400,7 +1400,7 @@ SetAttributesErrors = __temp_SetAttributesErrors;
 		/// <summary>
 		/// The MESSAGE ID
 		/// </summary>
-		public override int ThinBridgeMessageId { get { return 90; } }
+		public override int ThinBridgeMessageId { get { return IceLib.Internal.InternalThinManagerEventIds.eThinManagerReq_ExecuteAction; } }
 
 		/// <summary>
 		/// If the request is serializable in the session and should be serialized
