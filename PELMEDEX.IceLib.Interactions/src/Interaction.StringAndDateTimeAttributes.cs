@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Foreign = PELMEDEX.IceLib.Interactions.Internal;
+using InternalInteractions = PELMEDEX.IceLib.Interactions.Internal;
 
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions.Internal;
@@ -180,7 +180,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // The result is wrapped read-only, so callers cannot change the dictionary
                     // returned by the implementation.
-                    return new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(Foreign.AttributeKey.GetKeys(attributeNames)));
+                    return new PELMEDEX.IceLib.Internal.ReadOnlyDictionary<string, string>(GetStringAttributesImpl(InternalInteractions.AttributeKey.GetKeys(attributeNames)));
                 }
                 catch (Exception ex)
                 {
@@ -256,7 +256,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // The result is stored on the state and only handed to the caller in the
                     // completion step.
                     asyncState._StringDictionaryReturn = GetStringAttributesImpl(
-                        Foreign.AttributeKey.GetKeys(asyncState._StringsValue));
+                        InternalInteractions.AttributeKey.GetKeys(asyncState._StringsValue));
                 }
                 catch (Exception ex)
                 {
@@ -339,7 +339,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // Only watched attributes are read. There is no server fallback, unlike
                     // GetDateTimeAttribute.
-                    return GetWatchedStringAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
+                    return GetWatchedStringAttributeImpl(InternalInteractions.AttributeKey.GetKey(attributeName));
                 }
                 catch (Exception ex)
                 {
@@ -386,7 +386,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // Passing true here pairs with the NotCachedException catch below. A missing
                     // cache entry becomes a false return instead of an exception.
-                    value = _InteractionCache.GetAttributeAsString(Foreign.AttributeKey.GetKey(attributeName), true);
+                    value = _InteractionCache.GetAttributeAsString(InternalInteractions.AttributeKey.GetKey(attributeName), true);
                     // A cached value returns true even when that value is empty.
                     return true;
                 }
@@ -416,10 +416,10 @@ namespace PELMEDEX.IceLib.Interactions
         internal bool IsWatchedStringAttributeImpl(string attributeName)
         {
             Guard.ArgumentNotNull(attributeName, "attributeName");
-            return _InteractionCache.IsAttributeWatched(Foreign.AttributeKey.GetKey(attributeName));
+            return _InteractionCache.IsAttributeWatched(InternalInteractions.AttributeKey.GetKey(attributeName));
         }
 
-        internal string GetWatchedStringAttributeImpl(Foreign.AttributeKey attributeKey)
+        internal string GetWatchedStringAttributeImpl(InternalInteractions.AttributeKey attributeKey)
         {
             Guard.ArgumentNotNull(attributeKey, "attributeKey");
 
@@ -463,7 +463,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // Not-watched attributes are not caught here and go back to the caller after
                     // tracing.
-                    return GetWatchedStringsAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
+                    return GetWatchedStringsAttributeImpl(InternalInteractions.AttributeKey.GetKey(attributeName));
                 }
                 catch (Exception ex)
                 {
@@ -511,7 +511,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // Multi-valued attributes are stored as one string split on '|'. The result is
                     // wrapped read-only so callers cannot change the array returned from the
                     // cache.
-                    values = Array.AsReadOnly(_InteractionCache.GetAttributeAsStrings(Foreign.AttributeKey.GetKey(attributeName), '|', true));
+                    values = Array.AsReadOnly(_InteractionCache.GetAttributeAsStrings(InternalInteractions.AttributeKey.GetKey(attributeName), '|', true));
                     return true;
                 }
                 catch (NotCachedException)
@@ -529,7 +529,7 @@ namespace PELMEDEX.IceLib.Interactions
                 return false;
             }
         }
-        private ReadOnlyCollection<string> GetWatchedStringsAttributeImpl(Foreign.AttributeKey attributeKey)
+        private ReadOnlyCollection<string> GetWatchedStringsAttributeImpl(InternalInteractions.AttributeKey attributeKey)
         {
             Guard.ArgumentNotNull(attributeKey, "attributeKey");
 
@@ -552,7 +552,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         #region DateTime Get Methods
 
-        private DateTime GetDateTimeAttributeImpl(Foreign.AttributeKey attributeKey)
+        private DateTime GetDateTimeAttributeImpl(InternalInteractions.AttributeKey attributeKey)
         {
             // Watched attributes are read from the cache, so the rules for empty and unparsable
             // dates match GetWatchedDateTimeAttribute.
@@ -700,7 +700,7 @@ namespace PELMEDEX.IceLib.Interactions
                     Guard.ArgumentNotNull(attributeName, "attributeName");
 
                     // Falls back to a server query when the attribute is not watched.
-                    return GetDateTimeAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
+                    return GetDateTimeAttributeImpl(InternalInteractions.AttributeKey.GetKey(attributeName));
                 }
                 catch (Exception ex)
                 {
@@ -759,7 +759,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // The key is taken from the stored name on the worker, so GetKey failures are
                     // also reported through the callback.
                     asyncState._DateTimeReturn = GetDateTimeAttributeImpl(
-                        Foreign.AttributeKey.GetKey(asyncState._StringValue));
+                        InternalInteractions.AttributeKey.GetKey(asyncState._StringValue));
                 }
                 catch (Exception ex)
                 {
@@ -839,7 +839,7 @@ namespace PELMEDEX.IceLib.Interactions
                     Guard.ArgumentNotNull(attributeName, "attributeName");
 
                     // Cache only. Empty or bad dates come back as new DateTime() and do not throw.
-                    return GetWatchedDateTimeAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
+                    return GetWatchedDateTimeAttributeImpl(InternalInteractions.AttributeKey.GetKey(attributeName));
                 }
                 catch (Exception ex)
                 {
@@ -884,7 +884,7 @@ namespace PELMEDEX.IceLib.Interactions
                 {
                     Guard.ArgumentNotNull(attributeName, "attributeName");
 
-                    var attributeKey = Foreign.AttributeKey.GetKey(attributeName);
+                    var attributeKey = InternalInteractions.AttributeKey.GetKey(attributeName);
                     var str = _InteractionCache.GetAttributeAsString(attributeKey, true);
                     // An empty or null cached value returns true with new DateTime(). The
                     // attribute is watched; it simply has no date.
@@ -921,7 +921,7 @@ namespace PELMEDEX.IceLib.Interactions
             }
         }
 
-        internal DateTime GetWatchedDateTimeAttributeImpl(Foreign.AttributeKey attributeKey)
+        internal DateTime GetWatchedDateTimeAttributeImpl(InternalInteractions.AttributeKey attributeKey)
         {
             // This call has no second argument, unlike the Try methods. A not-watched attribute is
             // not caught here and goes back to the caller.
@@ -955,7 +955,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         #region Bool Get Methods
 
-        private bool GetBooleanAttributeImpl(Foreign.AttributeKey attributeKey)
+        private bool GetBooleanAttributeImpl(InternalInteractions.AttributeKey attributeKey)
         {
             // A watched attribute is answered from the local cache with no server round trip. Only
             // unwatched attributes reach the query message below.
@@ -1078,7 +1078,7 @@ namespace PELMEDEX.IceLib.Interactions
 
                     // Watched attributes come from the cache; unwatched ones are queried from the
                     // server and are true only for "1".
-                    return GetBooleanAttributeImpl(Foreign.AttributeKey.GetKey(attributeName));
+                    return GetBooleanAttributeImpl(InternalInteractions.AttributeKey.GetKey(attributeName));
                 }
                 catch (Exception ex)
                 {
