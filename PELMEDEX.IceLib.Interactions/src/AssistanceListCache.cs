@@ -229,7 +229,7 @@ namespace PELMEDEX.IceLib.Interactions
             TraceTopics.Interactions.status("Invoked, InstanceId={}", _InstanceId);
             message.Payload.Reader.ReadString();
             var assistanceItemId = message.Payload.Reader.ReadString();
-            var dateTime = Conversions.ConvertToDateTime(message.Payload.Reader.ReadString());
+            var initiationTime = Conversions.ConvertToDateTime(message.Payload.Reader.ReadString());
             var workgroup = message.Payload.Reader.ReadString();
             var station = message.Payload.Reader.ReadString();
             var extension = message.Payload.Reader.ReadString();
@@ -237,19 +237,19 @@ namespace PELMEDEX.IceLib.Interactions
             var interactionId = message.Payload.Reader.ReadUInt32();
             var userId = message.Payload.Reader.ReadString();
             var displayName = message.Payload.Reader.ReadString();
-            var dateTime1 = Conversions.ConvertToDateTime(message.Payload.Reader.ReadString());
+            var messageTime = Conversions.ConvertToDateTime(message.Payload.Reader.ReadString());
             var text = message.Payload.Reader.ReadString();
             var assistanceItem = new AssistanceItem(_InteractionsManager, assistanceItemId, new InteractionId(interactionId))
                                      {
                                          Extension = extension,
-                                         InitiationTime = dateTime,
+                                         InitiationTime = initiationTime,
                                          Station = station,
                                          State = InteractionsManager.ToAssistanceItemState((InternalAssistanceRequestState)state),
                                          Workgroup = workgroup,
                                      };
             // The sender of the first message is always recorded with the Initiated action.
             var assistanceParticipant = new AssistanceParticipant(userId, displayName, AssistanceParticipantAction.Initiated);
-            var assistanceMessage = new AssistanceMessage(text, dateTime1, assistanceParticipant);
+            var assistanceMessage = new AssistanceMessage(text, messageTime, assistanceParticipant);
             assistanceItem.AddParticipant(assistanceParticipant);
             assistanceItem.AddMessage(assistanceMessage);
             // The item is added to the cache before watchers are told, so handlers can find it
