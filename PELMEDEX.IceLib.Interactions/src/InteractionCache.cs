@@ -688,19 +688,19 @@ namespace PELMEDEX.IceLib.Interactions
             // Empty entries are removed, so "alice::x" gives user "alice" and the suffix "x". A
             // text made only of colons gives no entries, which leaves the user empty with no
             // suffixes.
-            string[] premier = text.Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] entries = text.Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
 
-            if (premier.Length == 1)
+            if (entries.Length == 1)
             {
-                user = premier[0].Trim();
+                user = entries[0].Trim();
             }
-            else if (premier.Length > 1)
+            else if (entries.Length > 1)
             {
-                user = premier[0].Trim();
+                user = entries[0].Trim();
 
-                string[] otherStuff = new string[premier.Length - 1];
-                Array.Copy(premier, 1, otherStuff, 0, otherStuff.Length);
-                suffixes.AddRange(otherStuff);
+                string[] otherSuffixes = new string[entries.Length - 1];
+                Array.Copy(entries, 1, otherSuffixes, 0, otherSuffixes.Length);
+                suffixes.AddRange(otherSuffixes);
             }
 
             return suffixes;
