@@ -637,8 +637,8 @@ namespace PELMEDEX.IceLib.Interactions
             // Both '|' and ',' separate roles, and empty pieces such as in "caller,,consult" are
             // dropped. Pieces are not trimmed, so " caller" with a space does not match and is
             // ignored.
-            var splitTest = speakTo.Split(new [] {'|', ','}, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string role in splitTest)
+            var roles = speakTo.Split(new [] {'|', ','}, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string role in roles)
             {
                 if (String.Compare(role, _ConsultTransferSpeakerConsult, true, CultureInfo.InvariantCulture) == 0)
                 {
