@@ -1039,7 +1039,7 @@ namespace PELMEDEX.IceLib.Interactions
             // The session is taken through the chat cache's manager. The upload and the chat
             // message must use the same session.
             var sessionInternal = _ChatInteractionCache.InteractionsManager.Session;
-            var rfh = new RemoteFileHelper(sessionInternal);
+            var remoteFileHelper = new RemoteFileHelper(sessionInternal);
             // A fresh remote name is made for each send. It is the name the file is uploaded under
             // and the name sent in the chat message, so both steps must use this one value.
             var friendlyName = RemoteFileHelper.NewRemoteFileName(ServerFileType.ChatAttachment);
@@ -1052,12 +1052,12 @@ namespace PELMEDEX.IceLib.Interactions
                 // be used after this call.
                 using (var br = new BinaryReader(fileStream))
                 {
-                    rfh.UploadFile(friendlyName, br, path);
+                    remoteFileHelper.UploadFile(friendlyName, br, path);
                 }
             }
             else
             {
-                rfh.UploadFile(path, friendlyName);
+                remoteFileHelper.UploadFile(path, friendlyName);
             }
 
             // Only the file name part of the path is sent as the display name. For example, a path
