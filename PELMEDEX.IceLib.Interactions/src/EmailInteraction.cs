@@ -2395,8 +2395,8 @@ namespace PELMEDEX.IceLib.Interactions
                         // Capabilities arrive as a decimal string parsed with the invariant
                         // culture. A non-numeric string throws FormatException here, which is
                         // logged and rethrown.
-                        long inf = Convert.ToInt64(valString, System.Globalization.CultureInfo.InvariantCulture);
-                        return EmailInteractionCapabilities.None | ToEmailInteractionCapability(inf);
+                        long internalCapabilities = Convert.ToInt64(valString, System.Globalization.CultureInfo.InvariantCulture);
+                        return EmailInteractionCapabilities.None | ToEmailInteractionCapability(internalCapabilities);
                     }
                     catch (Exception e)
                     {
@@ -2419,8 +2419,8 @@ namespace PELMEDEX.IceLib.Interactions
 				{
                     try
                     {
-                        int emailTypeInf = GetWatchedIntegerAttributeImpl(Interactions.Internal.AttributeKey.EmailType);
-                        return ToEmailResponseType(emailTypeInf);
+                        int internalEmailType = GetWatchedIntegerAttributeImpl(Interactions.Internal.AttributeKey.EmailType);
+                        return ToEmailResponseType(internalEmailType);
                     }
                     catch (Exception e)
                     {
