@@ -167,14 +167,14 @@ namespace PELMEDEX.IceLib.Interactions
         {
             // The initial value is always replaced in one branch or the other below.
             var interactionType = InteractionType.None;
-            var tempInteraction = GetSharedInteraction(interactionId.WireId );
+            var sharedInteraction = GetSharedInteraction(interactionId.WireId );
 
             // The cached type is reused only when this shared interaction already watches
             // ObjectType, because only then is its InteractionType backed by server data. In every
             // other case the type is asked for again with a server round trip.
-            if (tempInteraction != null && tempInteraction.InteractionCache != null && tempInteraction.InteractionCache.IsAttributeWatched(AttributeKey.ObjectType ) )
+            if (sharedInteraction != null && sharedInteraction.InteractionCache != null && sharedInteraction.InteractionCache.IsAttributeWatched(AttributeKey.ObjectType ) )
             {
-                interactionType = tempInteraction.InteractionType;   
+                interactionType = sharedInteraction.InteractionType;   
             }
             else
             {
