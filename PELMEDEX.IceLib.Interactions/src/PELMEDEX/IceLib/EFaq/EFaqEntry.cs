@@ -242,10 +242,10 @@ namespace PELMEDEX.IceLib.EFaq
             using (TraceContext.SessionIdFromSession(_EFaqServerCache.EFaqServerListCache.InteractionsManager.Session))
             using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
-                var notVeryElegantEventArgs = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
+                var eventArgs = new AsyncCompletedEventArgs(asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
                 // A failure inside the user callback is handled by SafeRaise and not thrown back
                 // into the tracker.
-                EventHelper.SafeRaise(asyncState.CompletedCallback, this, notVeryElegantEventArgs, TraceTopics.Interactions, _InstanceId);
+                EventHelper.SafeRaise(asyncState.CompletedCallback, this, eventArgs, TraceTopics.Interactions, _InstanceId);
             }
         }
         #endregion
