@@ -15,11 +15,11 @@ using Xunit;
 
 namespace PELMEDEX.Tests.Common
 {
-    [CollectionDefinition("Common timing", DisableParallelization = true)]
+    [CollectionDefinition("Timing", DisableParallelization = true)]
     public class TimingCollection { }
 
     // The locator waits a fixed time for answers, so these tests run when no others do.
-    [Collection("Common timing")]
+    [Collection("Timing")]
     public class NetTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>Actions on interactions, call audio and secure input against the stand-in.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsActionTests : IClassFixture<StandInFixture>
     {
         private static readonly string[] Watched =

@@ -10,7 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>Making calls, interactions by id and their attributes against the stand-in.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsCallTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;
@@ -141,6 +141,8 @@ namespace PELMEDEX.Tests.Interactions
                 other.SetRemoteName("Pat Unwatched");
                 Assert.Equal("Pat Unwatched", watched.GetStringAttribute(InteractionAttributeName.RemoteName));
                 Assert.False(watched.IsWatching());
+                // The other tests of this class read the interaction's first name.
+                other.SetRemoteName("Pat Customer");
             }
         }
     }

@@ -9,7 +9,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>Attribute monitors, alerting, screen pops and call history against the stand-in.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsMonitorTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

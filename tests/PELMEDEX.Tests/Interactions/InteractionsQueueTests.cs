@@ -9,7 +9,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>Queue watches and contents against the stand-in.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsQueueTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

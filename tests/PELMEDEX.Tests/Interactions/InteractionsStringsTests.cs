@@ -7,7 +7,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>The part's own messages come from its string table.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsStringsTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;

@@ -10,7 +10,7 @@ using Xunit;
 namespace PELMEDEX.Tests.Interactions
 {
     /// <summary>Consult transfers, conferences, connections, number details, wrap-up and auto-answer against the stand-in.</summary>
-    [Collection("Interactions interactions")]
+    [Collection("Interactions")]
     public class InteractionsTransferTests : IClassFixture<StandInFixture>
     {
         private readonly StandInFixture _Fixture;
