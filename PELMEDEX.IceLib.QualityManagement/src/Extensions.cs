@@ -14,17 +14,17 @@ namespace PELMEDEX.IceLib.QualityManagement
             // The Guid is length-prefixed. The Guid constructor needs exactly 16 bytes and throws
             // ArgumentException otherwise.
             int length = reader.ReadInt32();
-            byte[] buf = new byte[length];
-            reader.Extract(buf, length);
-            return new Guid(buf);
+            byte[] bytes = new byte[length];
+            reader.Extract(bytes, length);
+            return new Guid(bytes);
         }
 
         public static IEnumerable<Guid> ReadGuids(this NotifierReader reader)
         {
             List<Guid> guids = new List<Guid>();
             // A count of 0 or below returns an empty list, never null.
-            int num = reader.ReadInt32();
-            for (int i = 0; i < num; i++)
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
             {
                 guids.Add(reader.ReadGuid());
             }
@@ -59,10 +59,10 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 throw new ArgumentException("T must be an enumerated type");
             }
-            int tmp = reader.ReadInt32();
+            int value = reader.ReadInt32();
             // Enum.ToObject does not check that the number is defined, so unknown values pass
             // through as-is.
-            return (T)Enum.ToObject(typeof(T), (int)tmp);
+            return (T)Enum.ToObject(typeof(T), value);
         }
 
         /// <summary>
@@ -72,27 +72,27 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// <returns>The desired DateTime object.</returns>
         public static DateTime ReadDateTime(this NotifierReader reader)
         {
-            var tmp = reader.ReadString();
+            var text = reader.ReadString();
             using (TraceTopics.QualityManagement.scope())
             {
-                TraceTopics.QualityManagement.status("datetime string='{}'", tmp);
+                TraceTopics.QualityManagement.status("datetime string='{}'", text);
 
                 // Check to see what format the date string is in.
                 var dateFormats = new[] { "yyyyMMddTHHmmss.fffK", "yyyyMMddTHHmmssK" };
                 // These sentinels match the writer's, so MinValue and MaxValue round-trip without
                 // time-zone shifts.
-                if (tmp == "<min>") return DateTime.MinValue;
-                if (tmp == "<max>") return DateTime.MaxValue;
+                if (text == "<min>") return DateTime.MinValue;
+                if (text == "<max>") return DateTime.MaxValue;
 
                 DateTime result;
-                bool parsedDate = DateTime.TryParseExact(tmp, dateFormats,
+                bool parsedDate = DateTime.TryParseExact(text, dateFormats,
                     DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None, out result);
                 if (!parsedDate)
                 {
                     // The fallback is the Unix epoch in UTC. Callers cannot tell it apart from a
                     // real epoch value.
                     result = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                    TraceTopics.QualityManagement.error("Unable to parse date string= '{}'; due to error this datetime will be used: '{}';", tmp, result);
+                    TraceTopics.QualityManagement.error("Unable to parse date string= '{}'; due to error this datetime will be used: '{}';", text, result);
                 }
 
                 return result;
