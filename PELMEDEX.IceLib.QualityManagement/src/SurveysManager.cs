@@ -55,19 +55,19 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                     // The survey ID and the flag are written in this order after the request code.
                     // The receiving side reads them positionally, so the order must not change.
-                    Message request = _Session.CreateMessage(811L);
+                    Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_CSActivateSurvey);
                     request.Payload.Writer.Write(surveyId);
                     request.Payload.Writer.Write(activate);
 
-                    Message msg = _Session.SendMessageAndThrowIfError(request);
+                    Message response = _Session.SendMessageAndThrowIfError(request);
                     // Transport errors are already thrown by SendMessageAndThrowIfError. A reply
                     // that arrives but holds any value other than 1 means the request was refused.
-                    int ret = msg.Payload.Reader.ReadInt32();
-                    if (1 != ret)
+                    int status = response.Payload.Reader.ReadInt32();
+                    if (1 != status)
                     {
                         // The error text follows the status only on failure, so it is read only in
                         // that branch.
-                        string error = msg.Payload.Reader.ReadString();
+                        string error = response.Payload.Reader.ReadString();
                         throw new IceLibException(error);
                     }
 
