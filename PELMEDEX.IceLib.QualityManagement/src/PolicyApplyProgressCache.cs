@@ -32,13 +32,13 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 // Only event 470 carries policy apply progress; any other event id falls through
                 // and is ignored.
-                case 470:
+                case InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyProgress:
                     //grab values from event
-                    PolicyApplyProgressEvent pape = new PolicyApplyProgressEvent(e.Message.Payload.Reader);
-                    ProgressState state = new ProgressState(pape);
+                    PolicyApplyProgressEvent progressEvent = new PolicyApplyProgressEvent(e.Message.Payload.Reader);
+                    ProgressState state = new ProgressState(progressEvent);
 
                     //update our current list
-                    m_states[pape.type] = state;
+                    m_states[progressEvent.type] = state;
 
                     //show to watchers
                     lock (m_watchers)
@@ -67,7 +67,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                         {
                             //create request
                             PELMEDEX.ThinBridge.Message requestMessage =
-                                m_session.CreateMessage(843);
+                                m_session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStartWatch);
                             PolicyProgressStartWatchRequest request =
                                 new PolicyProgressStartWatchRequest();
                             request.serialize(requestMessage.Payload.Writer);
@@ -94,7 +94,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                         });
 
                         //register for event
-                        m_session.RegisterMessageHandler(470, HandleProgressEvent);
+                        m_session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyProgress, HandleProgressEvent);
                     }
                 }
             }
@@ -113,11 +113,11 @@ namespace PELMEDEX.IceLib.QualityManagement
                     {
                         // Deregistering before the stop request means no event is delivered to a
                         // cache with no watchers.
-                        m_session.DeregisterMessageHandler(470, HandleProgressEvent);
+                        m_session.DeregisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyProgress, HandleProgressEvent);
 
                         //create request
                         PELMEDEX.ThinBridge.Message requestMessage =
-                            m_session.CreateMessage(844);
+                            m_session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStopWatch);
                         PolicyProgressStopWatchRequest request =
                             new PolicyProgressStopWatchRequest();
                         request.serialize(requestMessage.Payload.Writer);

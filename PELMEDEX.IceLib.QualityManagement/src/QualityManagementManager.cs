@@ -160,7 +160,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 			{
 				// Registration failure is only logged, so the manager is still returned but will
 				// not see policy change events.
-				_Session.RegisterMessageHandler(461,
+				_Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyChanged,
 					HandleRecorderPolicyMessageRecieved);
 			}
 			catch (Exception e)
