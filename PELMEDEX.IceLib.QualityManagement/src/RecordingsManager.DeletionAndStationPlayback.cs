@@ -68,7 +68,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                     }
 
                     // Start the message setup
-                    Message remoteMessage = _Session.CreateMessage(853);
+                    Message remoteMessage = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RemoveRecordingAttributes);
 
                     // Put our serialization markers in
                     // Unlike CTI and InformationStore services, the RS service uses using Ion 0.4 message markers.
@@ -223,7 +223,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             _Session.CheckSession();
 
-            Message remoteMessage = _Session.CreateMessage(668);
+            Message remoteMessage = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DeleteRecordings);
 
             // The count goes ahead of the IDs so the server knows how many strings to read. For
             // three IDs the payload is 3 followed by the three strings in enumeration order.
@@ -435,7 +435,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 _Session.CheckSession();
 
-                Message remoteMessage = _Session.CreateMessage(806);
+                Message remoteMessage = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_StartStationAudioPlayback);
 
                 remoteMessage.Payload.Writer.Write(playbackUri);
                 remoteMessage.Payload.Writer.Write(station);
@@ -581,7 +581,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 _Session.CheckSession();
 
-                Message remoteMessage = _Session.CreateMessage(807);
+                Message remoteMessage = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_StopStationAudioPlayback);
                 // Only the raw numeric ID is sent. It must be the value returned when playback was
                 // started.
                 remoteMessage.Payload.Writer.Write(callId.RawId);

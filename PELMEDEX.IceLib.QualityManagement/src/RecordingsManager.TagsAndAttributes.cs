@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
 					// The request is built only after every argument has passed, so a bad argument
 					// never reaches the server.
-					request = _Session.CreateMessage(849);
+					request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RemoveRecordingTags);
 					writer = new PELMEDEX.Ion.Serialization.BinaryWriter(request.Payload.Writer.BaseStream);
 					// The payload is one marked block holding the recording ID and then the tags;
 					// the server reads the fields in this order.
@@ -255,7 +255,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
 				// Validation is finished before the request is built, so a bad recording ID never
 				// reaches the server.
-				request = _Session.CreateMessage(850);
+				request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueryRecordingAttributes);
 				writer = new PELMEDEX.Ion.Serialization.BinaryWriter(request.Payload.Writer.BaseStream);
 				// The query payload holds only the recording ID.
 				writer.WriteMarkerStart();
@@ -465,7 +465,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 					}
 
 					// The request is built only after every key and value has passed its check.
-					request = _Session.CreateMessage(851);
+					request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AddRecordingAttributes);
 					writer = new PELMEDEX.Ion.Serialization.BinaryWriter(request.Payload.Writer.BaseStream);
 					writer.WriteMarkerStart();
 					writer.Write(recordingId);
@@ -657,7 +657,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
 					// Modify uses the same payload layout as add: the recording ID, then the
 					// dictionary.
-					request = _Session.CreateMessage(852);
+					request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ModifyRecordingAttributes);
 					writer = new PELMEDEX.Ion.Serialization.BinaryWriter(request.Payload.Writer.BaseStream);
 					writer.WriteMarkerStart();
 					writer.Write(recordingId);

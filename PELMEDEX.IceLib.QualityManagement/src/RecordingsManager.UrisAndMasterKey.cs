@@ -144,7 +144,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                 // Request 620 carries recording id, media type as a UInt32, participant id,
                 // attachment id, the attribute-access flag and a trailing flag, in that order.
-                Message request = _Session.CreateMessage(620); //GetRecordingUriRequest
+                Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetRecordingPlaybackUri);
                 request.Payload.Writer.Write(recordingId);
                 request.Payload.Writer.Write(Convert.ToUInt32(mediaType));
                 request.Payload.Writer.Write(screenRecordingParticipantId);
@@ -242,7 +242,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                     // The request has no payload, and the reply is only an error string; an empty
                     // string or any other value is passed back to the caller in the result.
-                    var message = _Session.CreateMessage(829); // RevokeMasterKeyPassword
+                    var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RevokeMasterKeyPassword);
                     var response = _Session.SendMessageAndThrowIfError(message);
                     var error = response.Payload.Reader.ReadString();
 
@@ -292,7 +292,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     _Session.CheckSession();
 
-                    var message = _Session.CreateMessage(828); // ActivateMasterKeyPassword
+                    var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ActivateMasterKeyPassword);
                     // The state is fetched first for its exchange key, which encrypts the password
                     // before it leaves the client. This makes a second round trip before the
                     // activate request is sent.
@@ -366,7 +366,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     _Session.CheckSession();
 
-                    var message = _Session.CreateMessage(827); // ChangeMasterKeyPassword
+                    var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ChangeMasterKeyPassword);
                     var state = GetMasterKeyPasswordState();
 
                     const int bufferSize = 4096;
@@ -451,7 +451,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     _Session.CheckSession();
 
-                    var request = _Session.CreateMessage(830); // GetMasterKeyPasswordState
+                    var request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetMasterKeyPasswordState);
 
                     Message response = _Session.SendMessageAndThrowIfError(request);
                     // The object initializer reads the five flags in the order they are written,
@@ -640,7 +640,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                 // Request 621 carries recording id, media type as a UInt32, participant id,
                 // attachment id and the HTTPS flag, with no trailing flag.
-                Message request = _Session.CreateMessage(621); //ExportRecordingUriRequest
+                Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetRecordingExportUri);
                 request.Payload.Writer.Write(recordingId);
                 request.Payload.Writer.Write(Convert.ToUInt32(mediaType));
                 request.Payload.Writer.Write(screenRecordingParticipantId);

@@ -137,7 +137,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                eventId: 629);  // Message Type: 629 - MSG_REGISTER_USER
+                eventId: InternalThinManagerEventIds.eThinManagerReq_RecorderRegisterUser);  // Message Type: 629 - MSG_REGISTER_USER
 
             // Create payload
             message.Payload.Writer.Write(_Session.UserId);
@@ -291,7 +291,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                eventId: 629);  // Message Type: 629 - MSG_REGISTER_USER
+                eventId: InternalThinManagerEventIds.eThinManagerReq_RecorderRegisterUser);  // Message Type: 629 - MSG_REGISTER_USER
 
             // Create payload
             message.Payload.Writer.Write(_Session.UserId);
@@ -441,7 +441,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
             // Describe the message
             Message message = _Session.CreateMessage(
-                eventId: 628);  // Message Type: 628 - MSG_GET_RECORDER_EMAIL_SETTINGS
+                eventId: InternalThinManagerEventIds.eThinManagerReq_GetRecorderEmailSettings);  // Message Type: 628 - MSG_GET_RECORDER_EMAIL_SETTINGS
 
             // The reply is not parsed. Only an error from the send surfaces, as an exception.
             _Session.SendMessageAndThrowIfError(message);
@@ -747,7 +747,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 
                 // Describe the message
                 Message message = _Session.CreateMessage(
-                    eventId: 845);  // Message Type: 845 - MSG_GET_RECORDING_PLAYBACK_URI2_SECURE
+                    eventId: InternalThinManagerEventIds.eThinManagerReq_GetRecordingPlaybackUri2);  // Message Type: 845 - MSG_GET_RECORDING_PLAYBACK_URI2_SECURE
 
                 // This writer wraps the payload stream, so the marker framing and fields go into
                 // the same message body that the session sends.

@@ -18,7 +18,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             _Session.CheckSession();
 
-            var message = _Session.CreateMessage(798L);
+            var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ArchiveRecording);
             // Fields are written in the order the server reads them, which is not the parameter
             // order. For example, duration follows the quota and recordingType comes after
             // localGroup. Moving any write shifts every field after it.
@@ -116,7 +116,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             _Session.CheckSession();
 
-            var message = _Session.CreateMessage(799L);
+            var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetArchivePaths);
             var response = _Session.SendMessageAndThrowIfError(message);
 
             // Result
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                var message = _Session.CreateMessage(793L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_EncryptS3Key);
                 message.Payload.Writer.Write(secretKey);
                 var response = _Session.SendMessageAndThrowIfError(message);
                 return response.Payload.Reader.ReadString();
@@ -238,7 +238,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                var message = _Session.CreateMessage(796L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_TestS3BucketsAccess);
                 message.Payload.Writer.Write(bucket);
                 message.Payload.Writer.Write(accountId);
                 message.Payload.Writer.Write(secretKey);
@@ -263,7 +263,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             {
                 _Session.CheckSession();
 
-                var message = _Session.CreateMessage(855L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_TestS3BucketsRegionAccess);
                 // This writer wraps the payload's own base stream, so the framed values land in
                 // the message. The order is bucket, account id, secret key, region, then endpoint.
                 var writer = new Ion.Serialization.BinaryWriter(message.Payload.Writer.BaseStream);
@@ -325,7 +325,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 // Callers must pass a List<string>, because the cast throws InvalidCastException
                 // for any other sequence, arrays included, before anything is sent.
                 var s3Buckets = (List<string>)buckets;
-                var message = _Session.CreateMessage(794L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SetS3BucketsConfig);
                 message.Payload.Writer.Write(s3Buckets.Count);
                 foreach (var value in s3Buckets)
                 {
@@ -361,7 +361,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                var message = _Session.CreateMessage(795L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetS3BucketsConfig);
 
                 var response = _Session.SendMessageAndThrowIfError(message);
                 var s3Buckets = new List<string>();
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.QualityManagement
         {
             try
             {
-                var message = _Session.CreateMessage(797L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetS3BucketsFromConfigString);
                 message.Payload.Writer.Write(configStr);
 
                 var response = _Session.SendMessageAndThrowIfError(message);
@@ -454,7 +454,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 // bad id.
                 Guard.ArgumentNotNullOrEmptyString(recordingId, "recordingId");
 
-                var message = _Session.CreateMessage(847L);
+                var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueryRecordingTags);
                 var writer = new Ion.Serialization.BinaryWriter(message.Payload.Writer.BaseStream);
                 writer.WriteMarkerStart();
                 writer.Write(recordingId);
@@ -659,7 +659,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                         Guard.ArgumentNotNullOrEmptyString(tag != null ? tag.Trim() : null, "tags");
                     }
 
-                    var message = _Session.CreateMessage(848L);
+                    var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AddRecordingTags);
                     var writer = new Ion.Serialization.BinaryWriter(message.Payload.Writer.BaseStream);
                     writer.WriteMarkerStart();
                     writer.Write(recordingId);
