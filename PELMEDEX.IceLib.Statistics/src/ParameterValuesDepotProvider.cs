@@ -175,7 +175,7 @@ namespace PELMEDEX.IceLib.Statistics {
 						return;
 					}
 					Session.CheckSession();
-					PELMEDEX.ThinBridge.Message request = Session.CreateMessage(753L);
+					PELMEDEX.ThinBridge.Message request = Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesWatchReq);
 					// Nothing is sent when both lists are empty, so no round trip happens for a
 					// no-op change.
 					if (PackWatchRequest(request, itemsToWatch, itemsToNotWatch)) {

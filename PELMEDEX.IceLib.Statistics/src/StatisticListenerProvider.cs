@@ -123,7 +123,7 @@ namespace PELMEDEX.IceLib.Statistics
 
                     Session.CheckSession();
 
-                    var msg = Session.CreateMessage(750);
+                    var msg = Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_StatisticWatchReq);
                     var writer = msg.Payload.Writer;
                     // Payload layout is: watch count, watch ids, remove count, remove ids, then
                     // two trailing fields; the server reads them in this order, so it must not
@@ -185,25 +185,25 @@ namespace PELMEDEX.IceLib.Statistics
                     }
                     else
                     {
-                        var response1 = Session.SendMessage(msg);
-                        var ion1 = new BinaryReader(response1.Payload.Reader.BaseStream);
-                        ion1.ReadMarkerStart();
+                        var response = Session.SendMessage(msg);
+                        var ion = new BinaryReader(response.Payload.Reader.BaseStream);
+                        ion.ReadMarkerStart();
                         // On older servers the error information sits right after the start marker
                         // and before the count, so it must be read first or the count would be
                         // misread.
-                        StreamErrorInformation.ReadBinaryAndThrowIfError(Session.CultureInfo, ion1);
-                        var count1 = ion1.ReadUInt32();
-                        TraceTopics.Statistics.status("SendStatWatchRequest: Got response: Count={}", count1);
+                        StreamErrorInformation.ReadBinaryAndThrowIfError(Session.CultureInfo, ion);
+                        var count = ion.ReadUInt32();
+                        TraceTopics.Statistics.status("SendStatWatchRequest: Got response: Count={}", count);
 
                         var validKeys = new HashSet<string>();
                         var notificationData = new Dictionary<IStatisticListenerWatcher, Dictionary<StatisticKey, StatisticValue>>();
-                        for (var x = 0u; x < count1; x++)
+                        for (var x = 0u; x < count; x++)
                         {
-                            var keyId = ion1.ReadString();
+                            var keyId = ion.ReadString();
                             validKeys.Add(keyId);
-                            Perform_StatisticWatchUpdate(keyId, ion1, notificationData);
+                            Perform_StatisticWatchUpdate(keyId, ion, notificationData);
                         }
-                        ion1.ReadMarkerEnd();
+                        ion.ReadMarkerEnd();
 
                         foreach (var key in keysToWatch)
                         {

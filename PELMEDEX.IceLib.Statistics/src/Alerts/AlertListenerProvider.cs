@@ -69,7 +69,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     // never throws.
                     Session.CheckSession();
 
-                    var message = Session.CreateMessage(751L);
+                    var message = Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_StatisticAlertWatchReq);
                     var writer = message.Payload.Writer;
                     // Each list is written as a count followed by that many id/target pairs, with
                     // adds before removes.
