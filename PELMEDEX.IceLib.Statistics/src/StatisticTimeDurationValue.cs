@@ -156,8 +156,7 @@ namespace PELMEDEX.IceLib.Statistics
 
         public DateTime GetTimeStamp()
         {
-            var correctedTime = GetCachedValueWithClockSkew();
-            return correctedTime;
+            return GetCachedValueWithClockSkew();
         }
 
         public override string GetDisplayString()

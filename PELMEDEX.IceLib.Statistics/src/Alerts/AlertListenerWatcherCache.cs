@@ -221,8 +221,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             watchedKr.Find(k => ReferenceEquals(k.AlertSet, alertSet));
             // The result comes from the notification cache whether or not this watcher watches the
             // set; the Find result is not used.
-            var notification = _NotificationCache.Get(alertSet);
-            return notification;
+            return _NotificationCache.Get(alertSet);
         }
 
         /// <summary>
@@ -253,8 +252,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// </summary>
         internal List<AlertNotification> GetAllNotificationsForAllWatchers()
         {
-            var notifications = _NotificationCache.GetAll();
-            return notifications;
+            return _NotificationCache.GetAll();
         }
 
         internal AlertNotification ApplyAlertNotification(string alertDefinitionId, string alertRuleId, string statisticDefinitionId, DateTime timestamp, bool cleared, BinaryReader reader)
@@ -290,8 +288,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
             var notification = _NotificationCache.Update(definition, rule, timestamp, cleared, statisticDefinitionId, reader, false);
             // Update can return several notifications, but only the first is passed back to
             // callers; null or empty means nothing is forwarded.
-            var returnVal = notification != null && notification.Count > 0 ? notification[0] : null;
-            return returnVal;
+            return notification != null && notification.Count > 0 ? notification[0] : null;
         }
 
         internal void UpdateWatch(string alertDefinitionId, string alertRuleId, string statisticDefinitionId, DateTime timestamp, bool cleared, BinaryReader reader)

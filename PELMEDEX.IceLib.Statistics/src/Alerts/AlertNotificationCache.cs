@@ -247,8 +247,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     List<AlertNotification> notifications;
                     if (_AlertSetMap.TryGetValue(rule.AlertDefinition.AlertSet, out notifications))
                     {
-                        AlertRule rule1 = rule;
-                        notifications.RemoveAll(notification => notification.Rule == rule1);
+                        notifications.RemoveAll(notification => notification.Rule == rule);
                     }
                 }
 

@@ -416,8 +416,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         internal AlertDefinition GetDefinition(string definitionId)
         {
             // First throws when no definition has this id.
-            var definition = (from d in _Cache.AlertDefinitions where d.Id == definitionId select d).First();
-            return definition;       
+            return (from d in _Cache.AlertDefinitions where d.Id == definitionId select d).First();
         }
 
         internal void AddSubscriber(AlertSetSubscriber subscriber)
