@@ -1328,18 +1328,18 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
 
                     // The new owner is dropped from the subscriber list, so they are not both
                     // owner and subscriber. The change is then saved through UpdateAlertSet.
-                    EditableAlertSet eas = new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, alertSet);
-                    eas.Owner = userId;
+                    EditableAlertSet editableAlertSet = new EditableAlertSet(EditableAlertSetUpdateOperation.Modify, alertSet);
+                    editableAlertSet.Owner = userId;
 
                     // The subscriber lookup compares ids exactly, unlike the case-insensitive
                     // owner comparisons used elsewhere.
                     AlertSetSubscriber subscriber = alertSet.AlertSetSubscribers.FirstOrDefault(x => x.Id == userId);
                     if (subscriber != null)
                     {
-                        eas.RemoveSubscriber(subscriber);
+                        editableAlertSet.RemoveSubscriber(subscriber);
                     }
 
-                    UpdateAlertSet(eas);
+                    UpdateAlertSet(editableAlertSet);
                 }
                 catch (Exception ex)
                 {

@@ -77,7 +77,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// <returns>Returns all of the memos in this list.</returns>
         public ReadOnlyCollection<Memo> GetMemos()
         {
-            ReadOnlyCollection<Memo> roc;
+            ReadOnlyCollection<Memo> memos;
             
             lock (_MemoList)
             {
@@ -96,9 +96,9 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 
                 // The read-only wrapper is over a copy taken under the lock, so later adds
                 // and removals by HandleMemo do not show through it.
-                roc = new ReadOnlyCollection<Memo>(new List<Memo>(_MemoList));
+                memos = new ReadOnlyCollection<Memo>(new List<Memo>(_MemoList));
             }
-            return roc;
+            return memos;
         }
 
         #region Internal Methods
