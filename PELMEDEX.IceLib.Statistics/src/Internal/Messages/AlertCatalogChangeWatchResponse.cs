@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -27,7 +28,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 
 		public override int ThinBridgeMessageId
 		{
-			get { return 768; }
+			get { return InternalThinManagerEventIds.eThinManagerReq_AlertCatalogChangeWatch; }
 		}
 
 		public override bool SendTo(Session session, NotifierWriter writer)

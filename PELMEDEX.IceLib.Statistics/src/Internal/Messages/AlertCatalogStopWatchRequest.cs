@@ -1,4 +1,5 @@
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -15,7 +16,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 	{
 		public override int ThinBridgeMessageId
 		{
-			get { return 761; }
+			get { return InternalThinManagerEventIds.eThinManagerReq_AlertCatalogStopWatch; }
 		}
 
 		public override bool SendTo(Session session, NotifierWriter writer)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -41,7 +42,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 		{
 			get
 			{
-				return 825;
+				return InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions;
 			}
 		}
 

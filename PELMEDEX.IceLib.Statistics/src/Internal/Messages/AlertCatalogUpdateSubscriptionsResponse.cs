@@ -1,5 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -22,7 +23,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 			{
 				// Shares its id with the request; request and response are told apart by their
 				// base types, not by this number.
-				return 825;
+				return InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions;
 			}
 		}
 

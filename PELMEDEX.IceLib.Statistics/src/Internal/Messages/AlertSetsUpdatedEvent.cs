@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -31,7 +32,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 			get
 			{
 				// Each alert-set notice has its own id: added 711, updated 712, removed 713.
-				return 712;
+				return InternalThinSessionEventIds.eThinSessionEvt_AlertSetsUpdated;
 			}
 		}
 

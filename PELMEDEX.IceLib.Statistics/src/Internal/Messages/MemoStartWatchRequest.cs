@@ -1,5 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -29,7 +30,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             {
                 // Start and stop watches use neighbouring ids, 693 and 694, and each response
                 // reuses its request's id.
-                return 693;
+                return InternalThinManagerEventIds.eThinManagerReq_MemoStartWatch;
             }
         }
 

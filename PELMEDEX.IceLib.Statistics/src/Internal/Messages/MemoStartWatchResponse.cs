@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Version = System.Version;
@@ -34,7 +35,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         {
             get
             {
-                return 693;
+                return InternalThinManagerEventIds.eThinManagerReq_MemoStartWatch;
             }
         }
 

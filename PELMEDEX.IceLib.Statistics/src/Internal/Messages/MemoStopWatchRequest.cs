@@ -1,5 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -28,7 +29,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             get
             {
                 // Stop watch uses 694, one above start watch.
-                return 694;
+                return InternalThinManagerEventIds.eThinManagerReq_MemoStopWatch;
             }
         }
 

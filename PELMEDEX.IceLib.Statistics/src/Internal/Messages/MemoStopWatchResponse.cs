@@ -1,5 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -16,7 +17,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
             get
             {
                 // Shares id 694 with MemoStopWatchRequest.
-                return 694;
+                return InternalThinManagerEventIds.eThinManagerReq_MemoStopWatch;
             }
         }
 

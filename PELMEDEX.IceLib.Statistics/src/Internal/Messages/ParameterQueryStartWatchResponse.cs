@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -28,7 +29,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 		/// </summary>
 		public override int ThinBridgeMessageId
 		{
-			get { return 756; }
+			get { return InternalThinManagerEventIds.eThinManagerReq_ParameterQueryStartWatch; }
 		}
 
 		/// <summary>

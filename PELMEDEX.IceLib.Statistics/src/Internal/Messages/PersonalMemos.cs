@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.IceLib.Statistics.Internal.Messages;
 
@@ -54,7 +55,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// </summary>
         public override int ThinBridgeMessageId
         {
-            get { return 5; }
+            get { return InternalThinSessionEventIds.eThinSessionEvt_GeneralMessage; }
         }
         
         
@@ -254,7 +255,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         }
         public override int ThinBridgeMessageId
         {
-            get { return 7; }
+            get { return InternalThinSessionEventIds.eThinSessionEvt_GeneralMessageDelete; }
         }
         
         
@@ -345,7 +346,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         }
         public override int ThinBridgeMessageId
         {
-            get { return 695; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_MemoCreate; }
         }
         
         
@@ -398,7 +399,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return 695; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_MemoCreate; }
         }
         
         
@@ -445,7 +446,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         }
         public override int ThinBridgeMessageId
         {
-            get { return 696; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_MemoDelete; }
         }
         
         
@@ -484,7 +485,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
     {
         public override int ThinBridgeMessageId
         {
-            get { return 696; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_MemoDelete; }
         }
         
         

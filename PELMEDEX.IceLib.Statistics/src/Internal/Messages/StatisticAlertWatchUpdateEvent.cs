@@ -1,5 +1,6 @@
 using System;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -72,7 +73,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 		{
 			get
 			{
-				return 582;
+				return InternalThinSessionEventIds.eThinSessionEvt_StatisticAlertWatchUpdate;
 			}
 		}
 

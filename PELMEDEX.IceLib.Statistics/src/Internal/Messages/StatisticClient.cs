@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.IceLib.Statistics.Internal.Messages;
 using PELMEDEX.IceLib.Statistics;
@@ -20,7 +21,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         ///<summary>
         /// ThinBridge message ID
         ///</summary>
-        public override int ThinBridgeMessageId { get { return 583; } }
+        public override int ThinBridgeMessageId { get { return InternalThinSessionEventIds.eThinSessionEvt_StatisticParameterValuesUpdate; } }
         // Serialization methods.
         /// <summary>
         /// Send to ThinBridge notifier.
@@ -141,7 +142,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 754; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatch; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -179,7 +180,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 754; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatch; } }
         // Serialization methods.
         public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
         {
@@ -236,7 +237,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 831; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatchETags; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -295,7 +296,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 831; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatchETags; } }
         // Serialization methods.
         public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
         {
@@ -349,7 +350,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 755; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStopWatch; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -423,7 +424,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 750; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticWatchReq; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -537,7 +538,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 750; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticWatchReq; } }
         // Serialization methods.
         public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
         {
@@ -793,7 +794,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 751; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticAlertWatchReq; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -880,7 +881,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 751; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_StatisticAlertWatchReq; } }
         // Serialization methods.
         public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
         {
@@ -919,7 +920,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 765; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.
@@ -973,7 +974,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 765; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch; } }
         // Serialization methods.
         public override bool SendTo(Session session, PELMEDEX.ThinBridge.NotifierWriter writer)
         {
@@ -1024,7 +1025,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         /// <summary>
         /// ThinBridge message id
         /// </summary>
-        public override int ThinBridgeMessageId { get { return 766; } }
+        public override int ThinBridgeMessageId { get { return InternalThinManagerEventIds.eThinManagerReq_AlertSetChangeWatch; } }
         // Serialization methods.
         /// <summary>
         /// Sends the request to the ThinBridge notifier.

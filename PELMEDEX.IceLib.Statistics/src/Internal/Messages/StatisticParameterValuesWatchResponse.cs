@@ -1,4 +1,5 @@
 using PELMEDEX.IceLib.Connection;
+using PELMEDEX.IceLib.Internal;
 using PELMEDEX.IceLib.Internal.Messages;
 using PELMEDEX.ThinBridge;
 using Message = PELMEDEX.IceLib.Internal.Messages.Message;
@@ -16,7 +17,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 		/// </summary>
 		public override int ThinBridgeMessageId
 		{
-			get { return 753; }
+			get { return InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesWatchReq; }
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         }
         public override int ThinBridgeMessageId
         {
-            get { return 773; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData; }
         }
         
         
@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
         }
         public override int ThinBridgeMessageId
         {
-            get { return 773; }
+            get { return InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData; }
         }
         
         
