@@ -76,17 +76,17 @@ namespace PELMEDEX.IceLib.QualityManagement
         /// A policy change that arrives while no RecorderPolicyCache is alive is only logged, since
         /// the next cache built reads policy afresh.
         /// </summary>
-        private void HandleRecorderPolicyMessageRecieved(object sender, MessageReceivedEventArgs mrea)
+        private void HandleRecorderPolicyMessageReceived(object sender, MessageReceivedEventArgs args)
         {
             TraceTopics.QualityManagement.status("Invoked.");
-            TraceTopics.QualityManagement.note("event id={}", mrea.Message.EventID);
+            TraceTopics.QualityManagement.note("event id={}", args.Message.EventID);
             try
             {
                 RecorderPolicyCache recorderPolicyCache = _RecorderPolicyCache.Target as RecorderPolicyCache;
 
                 if (recorderPolicyCache != null)
                 {
-                    recorderPolicyCache.HandleRecorderPolicyChanged(mrea.Message);                    
+                    recorderPolicyCache.HandleRecorderPolicyChanged(args.Message);                    
                 }
                 else
                 {
@@ -120,7 +120,7 @@ namespace PELMEDEX.IceLib.QualityManagement
             return cache;
         }
 
-        internal ScrRecManager GetScrSecManager()
+        internal ScrRecManager GetScrRecManager()
         {
             ScrRecManager result;
 
@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.QualityManagement
 				// Registration failure is only logged, so the manager is still returned but will
 				// not see policy change events.
 				_Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyChanged,
-					HandleRecorderPolicyMessageRecieved);
+					HandleRecorderPolicyMessageReceived);
 			}
 			catch (Exception e)
 			{
