@@ -325,7 +325,7 @@ namespace PELMEDEX.IceLib.Statistics
 			QueryResultsChanged.SafeRaise(this, queryResultsChanged, TraceTopics.Statistics, _InstanceId);
 		}
 
-		private ParameterQueryResult ExcecuteQueryImpl(ParameterQuery query)
+		private ParameterQueryResult ExecuteQueryImpl(ParameterQuery query)
 		{
 			// Queries go straight to the provider held by the cache and do not touch the watch
 			// state. They can therefore run whether or not this depot is watching.
@@ -347,7 +347,7 @@ namespace PELMEDEX.IceLib.Statistics
 				{
 					Guard.ArgumentNotNull(query, "query");
 
-					return ExcecuteQueryImpl(query);
+					return ExecuteQueryImpl(query);
 				}
 				catch (Exception ex)
 				{
@@ -396,7 +396,7 @@ namespace PELMEDEX.IceLib.Statistics
 				{
 					// The result is kept on the state object because the completed step runs
 					// separately and builds its event args from this field.
-					asyncState.QueryResult = ExcecuteQueryImpl(asyncState.Query);
+					asyncState.QueryResult = ExecuteQueryImpl(asyncState.Query);
 				}
 				catch (Exception ex)
 				{
