@@ -73,13 +73,37 @@ namespace PELMEDEX.StandIn
         partial void StartStatistics(string folder)
         {
             LoadStatistics(Path.Combine(folder, "statistics.txt"));
-            Answers(AnswerStatisticCatalog, 831, 754, 755);
-            Answers(AnswerStatisticWatch, 750);
+            Answers(AnswerStatisticCatalog,
+                InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatchETags,
+                InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStopWatch);
+            Answers(AnswerStatisticWatch, InternalThinManagerEventIds.eThinManagerReq_StatisticWatchReq);
             Answers(AnswerDrillDown, InternalThinManagerEventIds.eThinManagerReq_GetDrillDownData);
-            Answers(AnswerParameterValues, 752, 756, 757, 758, 759);
-            Answers(AnswerMemos, 693, 694, 695, 696);
-            Answers(AnswerAlertCatalog, 760, 761, 762, 763, 764, 765, 766, 767, 768, 808, 825, 826);
-            Answers(AnswerAlertWatch, 751);
+            Answers(AnswerParameterValues,
+                InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesReq,
+                InternalThinManagerEventIds.eThinManagerReq_ParameterQueryStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_ParameterQueryStopWatch,
+                InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesValidate,
+                InternalThinManagerEventIds.eThinManagerReq_ParameterValues);
+            Answers(AnswerMemos,
+                InternalThinManagerEventIds.eThinManagerReq_MemoStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_MemoStopWatch,
+                InternalThinManagerEventIds.eThinManagerReq_MemoCreate,
+                InternalThinManagerEventIds.eThinManagerReq_MemoDelete);
+            Answers(AnswerAlertCatalog,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogStopWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogSaveAlertSet,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogDeleteAlertSet,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogSubscribe,
+                InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertSetChangeWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertSetStopWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogChangeWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AdminAlertCatalogStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions,
+                InternalThinManagerEventIds.eThinManagerReq_AdminAlertCatalogStopWatch);
+            Answers(AnswerAlertWatch, InternalThinManagerEventIds.eThinManagerReq_StatisticAlertWatchReq);
         }
 
         private void LoadStatistics(string dataFile)
@@ -271,7 +295,7 @@ namespace PELMEDEX.StandIn
             }
             switch ((int)request.EventID)
             {
-                case 831:
+                case InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatchETags:
                 {
                     var cached = new StatisticCatalogStartWatchETagsRequest();
                     cached.ReadFrom(null, reader);
@@ -291,7 +315,7 @@ namespace PELMEDEX.StandIn
                     new StatisticCatalogStartWatchETagsResponse { StatisticCategoryChanges = changes }.SendTo(null, writer);
                     break;
                 }
-                case 754:
+                case InternalThinManagerEventIds.eThinManagerReq_StatisticCatalogStartWatch:
                     new StatisticCatalogStartWatchResponse { StatisticCategoriesXml = current.Values.ToList() }.SendTo(null, writer);
                     break;
                 default:
@@ -530,7 +554,7 @@ namespace PELMEDEX.StandIn
             {
                 switch ((int)request.EventID)
                 {
-                    case 752:
+                    case InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesReq:
                     {
                         var query = new StatisticParameterValuesRequest();
                         query.ReadFrom(null, reader);
@@ -553,7 +577,7 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                         break;
                     }
-                    case 758:
+                    case InternalThinManagerEventIds.eThinManagerReq_StatisticParameterValuesValidate:
                     {
                         var validate = new StatisticParameterValuesValidateRequest();
                         validate.ReadFrom(null, reader);
@@ -573,7 +597,7 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                         break;
                     }
-                    case 759:
+                    case InternalThinManagerEventIds.eThinManagerReq_ParameterValues:
                     {
                         var details = new ParameterValuesRequest();
                         details.ReadFrom(null, reader);
@@ -589,7 +613,7 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                         break;
                     }
-                    case 756:
+                    case InternalThinManagerEventIds.eThinManagerReq_ParameterQueryStartWatch:
                     {
                         var watch = new ParameterQueryStartWatchRequest();
                         watch.ReadFrom(null, reader);
@@ -597,7 +621,7 @@ namespace PELMEDEX.StandIn
                         new ParameterQueryStartWatchResponse { QueryResults = MatchingPaths(watch.Query).Select(ParameterPath).ToList() }.SendTo(null, writer);
                         break;
                     }
-                    case 757:
+                    case InternalThinManagerEventIds.eThinManagerReq_ParameterQueryStopWatch:
                     {
                         var stop = new ParameterQueryStopWatchRequest();
                         stop.ReadFrom(null, reader);
@@ -731,7 +755,7 @@ namespace PELMEDEX.StandIn
             {
                 switch ((int)request.EventID)
                 {
-                    case 693:
+                    case InternalThinManagerEventIds.eThinManagerReq_MemoStartWatch:
                     {
                         var watch = new MemoStartWatchRequest();
                         watch.ReadFrom(null, reader);
@@ -745,14 +769,14 @@ namespace PELMEDEX.StandIn
                         response.SendTo(null, writer);
                         return;
                     }
-                    case 694:
+                    case InternalThinManagerEventIds.eThinManagerReq_MemoStopWatch:
                     {
                         var stop = new MemoStopWatchRequest();
                         stop.ReadFrom(null, reader);
                         connection.WatchedMemoLists.Remove(MemoListKey(stop.WatchSettings));
                         break;
                     }
-                    case 695:
+                    case InternalThinManagerEventIds.eThinManagerReq_MemoCreate:
                     {
                         var commit = new MemoCreateRequest();
                         commit.ReadFrom(null, reader);
@@ -783,7 +807,7 @@ namespace PELMEDEX.StandIn
                         }
                         break;
                     }
-                    case 696:
+                    case InternalThinManagerEventIds.eThinManagerReq_MemoDelete:
                     {
                         var delete = new MemoDeleteRequest();
                         delete.ReadFrom(null, reader);
@@ -863,7 +887,7 @@ namespace PELMEDEX.StandIn
             {
                 switch ((int)request.EventID)
                 {
-                    case 760:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogStartWatch:
                     {
                         var watch = new AlertCatalogStartWatchRequest();
                         watch.ReadFrom(null, reader);
@@ -871,7 +895,7 @@ namespace PELMEDEX.StandIn
                         new AlertCatalogStartWatchResponse { AlertSetXml = AlertSetsXml(connection, s => InWatchedCategory(connection, s)) }.SendTo(null, writer);
                         return;
                     }
-                    case 768:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogChangeWatch:
                     {
                         var watch = new AlertCatalogChangeWatchRequest();
                         watch.ReadFrom(null, reader);
@@ -879,17 +903,17 @@ namespace PELMEDEX.StandIn
                         new AlertCatalogChangeWatchResponse { AlertSetXml = AlertSetsXml(connection, s => InWatchedCategory(connection, s)) }.SendTo(null, writer);
                         return;
                     }
-                    case 761:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogStopWatch:
                         connection.AlertCategoryWatches = new List<AlertCategoryWatch>();
                         break;
-                    case 765:
-                    case 766:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertSetChangeWatch:
                     {
-                        var watch = request.EventID == 765 ? new AlertSetStartWatchRequest().ReadFrom(null, reader) : new AlertSetChangeWatchRequest().ReadFrom(null, reader);
-                        var watches = request.EventID == 765 ? ((AlertSetStartWatchRequest)watch).AlertSetWatches : ((AlertSetChangeWatchRequest)watch).AlertSetWatches;
+                        var watch = request.EventID == InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch ? new AlertSetStartWatchRequest().ReadFrom(null, reader) : new AlertSetChangeWatchRequest().ReadFrom(null, reader);
+                        var watches = request.EventID == InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch ? ((AlertSetStartWatchRequest)watch).AlertSetWatches : ((AlertSetChangeWatchRequest)watch).AlertSetWatches;
                         connection.AlertSetWatches = new HashSet<string>(watches.Select(w => w.AlertSetId));
                         var xml = AlertSetsXml(connection, s => connection.AlertSetWatches.Contains(s.Id));
-                        if (request.EventID == 765)
+                        if (request.EventID == InternalThinManagerEventIds.eThinManagerReq_AlertSetStartWatch)
                         {
                             new AlertSetStartWatchResponse { AlertSetXml = xml }.SendTo(null, writer);
                         }
@@ -899,17 +923,17 @@ namespace PELMEDEX.StandIn
                         }
                         return;
                     }
-                    case 767:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertSetStopWatch:
                         connection.AlertSetWatches = new HashSet<string>();
                         break;
-                    case 808:
+                    case InternalThinManagerEventIds.eThinManagerReq_AdminAlertCatalogStartWatch:
                         connection.AlertAdministratorWatch = true;
                         new AlertCatalogStartWatchResponse { AlertSetXml = AlertSetsXml(connection, s => true) }.SendTo(null, writer);
                         return;
-                    case 826:
+                    case InternalThinManagerEventIds.eThinManagerReq_AdminAlertCatalogStopWatch:
                         connection.AlertAdministratorWatch = false;
                         break;
-                    case 762:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogSaveAlertSet:
                     {
                         var save = new AlertCatalogSaveAlertSetRequest();
                         save.ReadFrom(null, reader);
@@ -930,7 +954,7 @@ namespace PELMEDEX.StandIn
                         ChangeAlertSet(connection, old, saved);
                         break;
                     }
-                    case 763:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogDeleteAlertSet:
                     {
                         var delete = new AlertCatalogDeleteAlertSetRequest();
                         delete.ReadFrom(null, reader);
@@ -943,12 +967,12 @@ namespace PELMEDEX.StandIn
                         ChangeAlertSet(connection, old, null);
                         break;
                     }
-                    case 825:
-                    case 764:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions:
+                    case InternalThinManagerEventIds.eThinManagerReq_AlertCatalogSubscribe:
                     {
                         string alertSetId;
                         List<IceLib.Statistics.Internal.Messages.AlertSetSubscriber> changes;
-                        if (request.EventID == 825)
+                        if (request.EventID == InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions)
                         {
                             var update = new AlertCatalogUpdateSubscriptionsRequest();
                             update.ReadFrom(null, reader);
@@ -966,7 +990,7 @@ namespace PELMEDEX.StandIn
                             };
                         }
                         var old = _AlertSets.FirstOrDefault(a => a.Id == alertSetId);
-                        if (old == null || (request.EventID == 825 && !string.Equals(old.Owner, userId, StringComparison.OrdinalIgnoreCase)))
+                        if (old == null || (request.EventID == InternalThinManagerEventIds.eThinManagerReq_AlertCatalogUpdateSubscriptions && !string.Equals(old.Owner, userId, StringComparison.OrdinalIgnoreCase)))
                         {
                             Failure(InternalHRESULTs.E_I3ERR_NO_RIGHTS, "The user can't change the subscribers of alert set " + alertSetId + ".").SendTo(null, writer);
                             return;
