@@ -94,23 +94,23 @@ namespace PELMEDEX.IceLib.QualityManagement
             /// (815–824) are sent from here. These ids must match the server's; 823 is not used in
             /// this class.
             /// </summary>
-            public const uint StartRecordingNotification = 462;
-            public const uint StopRecordingNotification = 463;
-            public const uint PauseRecordingsNotification = 464;
-            public const uint ResumeRecordingsNotification = 465;
-            public const uint TransferRecordingNotification = 466;
-            public const uint StartupScrRecServerNotification = 467;
-            public const uint DeleteRecordingNotification = 468;
-            public const uint ConfigChangedNotification = 469;
-            public const uint CapturePlayLoginRequest = 815;
-            public const uint CapturePlayLogoffRequest = 816;
-            public const uint StartRecordingResponse = 817;
-            public const uint StopRecordingResponse = 818;
-            public const uint PauseRecordingsResponse = 819;
-            public const uint ResumeRecordingsResponse = 820;
-            public const uint TransferRecordingResponse = 821;
-            public const uint RescueOrphansRequest = 822;
-            public const uint DeleteRecordingResponse = 824;
+            public const uint StartRecordingNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderStartRecording;
+            public const uint StopRecordingNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderStopRecording;
+            public const uint PauseRecordingsNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderPauseRecordings;
+            public const uint ResumeRecordingsNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderResumeRecordings;
+            public const uint TransferRecordingNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderTransferRecording;
+            public const uint StartupScrRecServerNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderServerStartup;
+            public const uint DeleteRecordingNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderDeleteRecording;
+            public const uint ConfigChangedNotification = (uint)InternalThinSessionEventIds.eThinSessionEvt_RecorderConfigChanged;
+            public const uint CapturePlayLoginRequest = (uint)InternalThinManagerEventIds.eThinManagerReq_ScrRecLoginClient;
+            public const uint CapturePlayLogoffRequest = (uint)InternalThinManagerEventIds.eThinManagerReq_ScrRecLogoffClient;
+            public const uint StartRecordingResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderStartScrRecordingAck;
+            public const uint StopRecordingResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderStopScrRecordingAck;
+            public const uint PauseRecordingsResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderPauseScrRecordingsAck;
+            public const uint ResumeRecordingsResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderResumeScrRecordingsAck;
+            public const uint TransferRecordingResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderTransferRecordingAck;
+            public const uint RescueOrphansRequest = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderRescueOrphans;
+            public const uint DeleteRecordingResponse = (uint)InternalThinManagerEventIds.eThinManagerReq_RecorderDeleteRecordingAck;
         }
 
         /// <summary>
