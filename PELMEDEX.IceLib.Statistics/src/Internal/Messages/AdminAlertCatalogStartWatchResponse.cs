@@ -66,9 +66,9 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 				return this;
 			}
 
-			int count0 = reader.ReadInt32();
+			int count = reader.ReadInt32();
 			List<string> list = new List<string>();
-			for(int i = 0; i < count0; ++i)
+			for(int i = 0; i < count; ++i)
 			{
 				string value = reader.ReadString();
 				list.Add(value);

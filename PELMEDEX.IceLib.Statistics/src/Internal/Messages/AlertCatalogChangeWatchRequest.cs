@@ -85,9 +85,9 @@ namespace PELMEDEX.IceLib.Statistics.Internal.Messages
 		internal AlertCatalogChangeWatchRequest ReadFromAfterRequest(Session session, NotifierReader reader)
 		{
 
-			int count0 = reader.ReadInt32();
+			int count = reader.ReadInt32();
 			List<AlertCategoryWatch> list = new List<AlertCategoryWatch>();
-			for(int i = 0; i < count0; ++i)
+			for(int i = 0; i < count; ++i)
 			{
 				AlertCategoryWatch value = new AlertCategoryWatch();
 				value.ReadFrom(session, reader);
