@@ -92,12 +92,12 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     {
                         // Get alert data by first initializing the alert set to get baseline data and to get updateable 
                         // notifications before.
-                        foreach (var i in itemsToWatch)
+                        foreach (var item in itemsToWatch)
                         {
                             // Each newly watched alert set is initialized before the watch request
                             // goes out, so baseline notifications are in the cache before updates
                             // for that set can arrive.
-                            _NotificationCache.InitializeAlertSet(i.Key.AlertSet);
+                            _NotificationCache.InitializeAlertSet(item.Key.AlertSet);
                         }
 
                         // The third argument is false here, unlike StopWatching, which passes true
@@ -108,14 +108,14 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                     {
                         if (items.Count > 0)
                         {
-                            var alterSets = items.Select(obj => obj.Key.AlertSet);
-                            if (alterSets.Count() > 0)
+                            var alertSets = items.Select(obj => obj.Key.AlertSet);
+                            if (alertSets.Count() > 0)
                             {
                                 // For each alert found, run the notification event handlers for any notifications.
-                                var distinctAlertSet = alterSets.Distinct().ToList();
-                                foreach (var a in distinctAlertSet)
+                                var distinctAlertSet = alertSets.Distinct().ToList();
+                                foreach (var alertSet in distinctAlertSet)
                                 {
-                                    watcher.RaiseAlertNotification(new AlertNotificationEventArgs(_NotificationCache.Get(a)));
+                                    watcher.RaiseAlertNotification(new AlertNotificationEventArgs(_NotificationCache.Get(alertSet)));
                                 }
                             }
                         }
