@@ -130,33 +130,33 @@ namespace PELMEDEX.IceLib.Statistics
                     foreach (var span in spans)
                     {
                         var regex = new Regex("^[0-9]+(\\.[0-9]+)?");
-                        var num = regex.Replace(span, string.Empty);
-                        var type = span.Replace(num, string.Empty);
+                        var unit = regex.Replace(span, string.Empty);
+                        var number = span.Replace(unit, string.Empty);
 
-                        switch (num)
+                        switch (unit)
                         {
                             case "-":
                                 isNegative = true;
                                 break;
                             case ("d"):
                             case ("D"):
-                                days = int.Parse(type, System.Globalization.CultureInfo.InvariantCulture);
+                                days = int.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case ("h"):
                             case ("H"):
-                                hours = int.Parse(type, System.Globalization.CultureInfo.InvariantCulture);
+                                hours = int.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case ("m"):
                             case ("M"):
-                                minutes = int.Parse(type, System.Globalization.CultureInfo.InvariantCulture);
+                                minutes = int.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case ("s"):
                             case ("S"):
-                                doubleSeconds = double.Parse(type, System.Globalization.CultureInfo.InvariantCulture);
+                                doubleSeconds = double.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case ("ms"):
                             case ("MS"):
-                                doubleMilliseconds = double.Parse(type, System.Globalization.CultureInfo.InvariantCulture);
+                                doubleMilliseconds = double.Parse(number, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             default:
                                 TraceTopics.Statistics.note("Ignoring item on parse {}", span);
@@ -222,14 +222,14 @@ namespace PELMEDEX.IceLib.Statistics
             // Also, the trace server appears to return values with seven digits of fractional seconds (really 100 nanosecond precision).
             // While it is unlikely that we'll see this precision resolution on the "trace -j" output, it's better to be safe and accept the
             // large precision.
-            int numlengths = CountDigits(text);
+            int fractionDigits = CountDigits(text);
 
             string format = "yyyy'-'MM'-'dd' 'HH':'mm':'ss";
-            if (numlengths > 0)
+            if (fractionDigits > 0)
             {
                 // One 'f' is added per fraction digit. For example, ".123" gives "yyyy-MM-dd
                 // HH:mm:ss.fff".
-                format = format + "'.'" + new String('f', numlengths);
+                format = format + "'.'" + new String('f', fractionDigits);
             }
 
             return format;
