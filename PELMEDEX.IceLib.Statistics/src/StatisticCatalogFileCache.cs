@@ -305,8 +305,8 @@ namespace PELMEDEX.IceLib.Statistics
                 {
                     try
                     {
-                        var ser = new StatisticCatalogSchemaTransformSerializer();
-                        var catalog = ser.Deserialize(new StringReader(statisticCategory)) as StatisticCatalogSchemaTransform;
+                        var serializer = new StatisticCatalogSchemaTransformSerializer();
+                        var catalog = serializer.Deserialize(new StringReader(statisticCategory)) as StatisticCatalogSchemaTransform;
                         if (catalog != null)
                         {
                             _CachedCatalog.Add(new CachedCatalogCategory(catalog.Category.Id, statisticCategory));
@@ -347,7 +347,7 @@ namespace PELMEDEX.IceLib.Statistics
                 {
                     try
                     {
-                        var ser = new StatisticCatalogSchemaTransformSerializer();
+                        var serializer = new StatisticCatalogSchemaTransformSerializer();
                         KeyedCachedCatalogCategory category = null;
                         string xml = null;
                         // A delete for a key not in the cache is ignored; otherwise the cached XML
@@ -369,7 +369,7 @@ namespace PELMEDEX.IceLib.Statistics
                         StatisticCatalogSchemaTransform catalog;
                         if (!string.IsNullOrEmpty(xml))
                         {
-                            catalog = ser.Deserialize(new StringReader(xml)) as StatisticCatalogSchemaTransform;
+                            catalog = serializer.Deserialize(new StringReader(xml)) as StatisticCatalogSchemaTransform;
                             if (catalog != null)
                             {
                                 removedCategories.Add(catalog.Category.ConvertToCategory());
@@ -382,7 +382,7 @@ namespace PELMEDEX.IceLib.Statistics
                                 continue;
                             }
 
-                            catalog = ser.Deserialize(new StringReader(statisticCategory.Value)) as StatisticCatalogSchemaTransform;
+                            catalog = serializer.Deserialize(new StringReader(statisticCategory.Value)) as StatisticCatalogSchemaTransform;
                             if (catalog != null)
                             {
                                 // A category with the same id but a different key is a changed
@@ -463,8 +463,8 @@ namespace PELMEDEX.IceLib.Statistics
 
                 foreach (var catalog in catalogs)
                 {
-                    var ser = new StatisticCatalogSchemaTransformSerializer();
-                    var transform = ser.Deserialize(new StringReader(catalog)) as StatisticCatalogSchemaTransform;
+                    var serializer = new StatisticCatalogSchemaTransformSerializer();
+                    var transform = serializer.Deserialize(new StringReader(catalog)) as StatisticCatalogSchemaTransform;
                     if (transform != null)
                     {
                         catalogCategories.Add(transform.Category, catalog);
@@ -473,8 +473,8 @@ namespace PELMEDEX.IceLib.Statistics
 
                 foreach (var categoryInCache in _CachedCatalog)
                 {
-                    var ser = new StatisticCatalogSchemaTransformSerializer();
-                    var transform = ser.Deserialize(new StringReader(categoryInCache.CategoryXml)) as StatisticCatalogSchemaTransform;
+                    var serializer = new StatisticCatalogSchemaTransformSerializer();
+                    var transform = serializer.Deserialize(new StringReader(categoryInCache.CategoryXml)) as StatisticCatalogSchemaTransform;
                     if (transform != null)
                     {
                         existingCategories.Add(transform.Category, categoryInCache.CategoryXml);

@@ -1564,10 +1564,10 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                             if (_AlertSets.ContainsKey(transform.Id))
                             {
                                 List<AlertRuleDelta> ruleDeltas;
-                                List<AlertSet.Property> alertSetPropertyName = _AlertSets[cache.Id].HelperMergeDiff(cache, out ruleDeltas);
+                                List<AlertSet.Property> changedProperties = _AlertSets[cache.Id].HelperMergeDiff(cache, out ruleDeltas);
                                 // updated is a SortedList keyed by the cached object, so its order
                                 // comes from the comparer of AlertSetCache.
-                                updated.Add(_AlertSets[cache.Id], new AlertChanges() { Cache = _AlertSets[cache.Id], Properties = alertSetPropertyName, Rules = ruleDeltas });
+                                updated.Add(_AlertSets[cache.Id], new AlertChanges() { Cache = _AlertSets[cache.Id], Properties = changedProperties, Rules = ruleDeltas });
                             }
                             else
                             {
