@@ -217,8 +217,8 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
         /// <returns>An item or null if one wasn't found.</returns>
         internal List<AlertNotification> GetNotifications(IAlertListenerWatcher watcher, AlertSet alertSet)
         {
-            var watchedKr = _Cache.GetWatchedKeys(watcher);
-            watchedKr.Find(k => ReferenceEquals(k.AlertSet, alertSet));
+            var watchedKeys = _Cache.GetWatchedKeys(watcher);
+            watchedKeys.Find(k => ReferenceEquals(k.AlertSet, alertSet));
             // The result comes from the notification cache whether or not this watcher watches the
             // set; the Find result is not used.
             return _NotificationCache.Get(alertSet);

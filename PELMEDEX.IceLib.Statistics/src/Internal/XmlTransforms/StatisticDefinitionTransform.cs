@@ -165,10 +165,10 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
 
             Dictionary<string, string> stringMappings = ParseValueStringMappings();
 
-            SWItem cat = null;
+            SWItem swItem = null;
             if (CompatibleWith != null)
             {
-                cat = new SWItem(CompatibleWith.StatId, CompatibleWith.StatCat, CompatibleWith.StatSubCat);
+                swItem = new SWItem(CompatibleWith.StatId, CompatibleWith.StatCat, CompatibleWith.StatSubCat);
             }
 
             // Set all flags right away because there is logic for the individual flags.
@@ -194,7 +194,7 @@ namespace PELMEDEX.IceLib.Statistics.Internal.XmlTransforms
                     StatisticCatalogSchemaTransform.ReadStringStrippingAllWhiteSpace(DisplayString),
                     StatisticCatalogSchemaTransform.ReadStringStrippingAllWhiteSpace(Description),
                     StatisticCatalogSchemaTransform.ReadStringStrippingAllWhiteSpace(UnitString),
-                    requiredParametersSets, cat, category, stringMappings, statisticFlags, SortIndex, Expanded,
+                    requiredParametersSets, swItem, category, stringMappings, statisticFlags, SortIndex, Expanded,
                     DrillDowns == null ? new List<DrillDown>() : DrillDowns.Select(obj => new DrillDown(obj.Id, obj.TypeHint, obj.GetHintString(session)))
                 );
 
