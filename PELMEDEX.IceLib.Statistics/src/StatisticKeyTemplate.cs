@@ -280,17 +280,17 @@ namespace PELMEDEX.IceLib.Statistics
 
 			foreach (string part in parts)
 			{
-				var subdivides = part.Split(_ValueEqualsSep);
-				if (subdivides.Length == 2)
+				var nameAndValue = part.Split(_ValueEqualsSep);
+				if (nameAndValue.Length == 2)
 				{
 					var node = new QueryNode();
 
                     // Split the value into one or two parts.  If two parts,
                     // then the first part is the value and the second is the 
                     // display string.
-                    var valueParts = subdivides[1].Split(_ValuePlusSep);
+                    var valueParts = nameAndValue[1].Split(_ValuePlusSep);
 
-					node.Parameter = subdivides[0];
+					node.Parameter = nameAndValue[0];
                     if (valueParts.Length == 2)
                     {
                         node.Value = Uri.UnescapeDataString(valueParts[0]);
@@ -298,7 +298,7 @@ namespace PELMEDEX.IceLib.Statistics
                     }
                     else
                     {
-                        node.Value = Uri.UnescapeDataString(subdivides[1]);
+                        node.Value = Uri.UnescapeDataString(nameAndValue[1]);
                         node.DisplayString = node.Value;
                     }
 					
