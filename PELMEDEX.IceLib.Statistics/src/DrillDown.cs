@@ -106,8 +106,7 @@ namespace PELMEDEX.IceLib.Statistics
                         }
                         // Each entry is read as name, hint type, id, and then a counted list of
                         // single-string values, each inside its own markers.
-                        DrillDownDataEntry ddde = new DrillDownDataEntry() { Id = valueId, Name = name, TypeHint = hintType, Values = new ReadOnlyCollection<string>(values) };
-                        types.Add(ddde);
+                        types.Add(new DrillDownDataEntry() { Id = valueId, Name = name, TypeHint = hintType, Values = new ReadOnlyCollection<string>(values) });
                         reader.ReadMarkerEnd();
                     }
 

@@ -375,8 +375,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                 var interestedWatchers = _Cache.GetWatchersByValue(a => targetIds.Any(b => b == a.Key.TargetId));
                 foreach (var watcher in interestedWatchers)
                 {
-                    var interestedWatcher = watcher;
-                    var alertsWatched = _Cache.GetValues(interestedWatcher);
+                    var alertsWatched = _Cache.GetValues(watcher);
                     // With no alert set, each watcher gets only notifications whose definition is
                     // in a set it watches. With an alert set, every notification for that set id
                     // is sent unfiltered, and the list may be empty.
@@ -384,8 +383,7 @@ namespace PELMEDEX.IceLib.Statistics.Alerts
                         notifications.Where(not => alertsWatched.Any(alert => AlertSetContainsAlertDefinition(alert.Key.AlertSet, not.Alert.Id))).ToList() :
                         notifications.Where(not => not.Alert.AlertSet.Id == alertSet.Id).ToList();
                     
-                    var listenerItem = new AlertNotificationEventArgs(notificationsToSend);
-                    watcher.RaiseAlertNotification(listenerItem);
+                    watcher.RaiseAlertNotification(new AlertNotificationEventArgs(notificationsToSend));
                 }
             }
         }
