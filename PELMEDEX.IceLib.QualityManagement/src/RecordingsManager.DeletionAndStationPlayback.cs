@@ -103,7 +103,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                     reader.ReadMarkerEnd();
 
                     // If it failed then throw the exception the server sent back
-                    if (result != 0)
+                    if (result != (int)RecordingManager.UpdateStatus.OK)
                     {
                         // On failure the server sends a second, separate marker block that holds
                         // only the error text. On success that block is absent, so it must be read

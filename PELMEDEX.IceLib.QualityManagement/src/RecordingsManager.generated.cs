@@ -470,7 +470,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                 reader.ReadMarkerEnd();
                 // On success, one framed sequence of tag strings follows. Otherwise one framed
                 // error string follows.
-                if (result == 0)
+                if (result == (int)RecordingManager.QueryStatus.OK)
                 {
                     // return result
                     reader.ReadMarkerStart();
@@ -679,7 +679,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                     reader.ReadMarkerEnd();
                     // Success carries no payload. A non-zero result is followed by one framed
                     // error string.
-                    if (result != 0)
+                    if (result != (int)RecordingManager.UpdateStatus.OK)
                     {
                         reader.ReadMarkerStart();
                         var error = reader.ReadString();
