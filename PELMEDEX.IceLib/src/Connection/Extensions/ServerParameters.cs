@@ -124,7 +124,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 			// argument failure carry the same id as the later perform and completed steps.
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(taskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(taskId))
 			{
 				TraceTopics.Session.status("Invoked. [{}]", StreamHelpers.TraceArray("serverParameterNames=", serverParameterNames));
 				try
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void GetServerParametersAsyncPerformTask(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			using (ScopeTrace scope_trace = TraceTopics.Session.scope())
 			{
 				TraceTopics.Session.status("Invoked.");
@@ -169,16 +169,16 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void GetServerParametersAsyncCompleted(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			{
-				GetServerParametersCompletedEventArgs eventArgs2 = new GetServerParametersCompletedEventArgs(
+				GetServerParametersCompletedEventArgs eventArgs = new GetServerParametersCompletedEventArgs(
 					asyncState._ServerParametersReturn,
 					asyncState.Exception,
 					asyncState.Cancelled,
 					asyncState.UserState);
 				// Raised through EventHelper.SafeRaise with the Session trace topic rather than
 				// invoked directly.
-				EventHelper.SafeRaise(asyncState._GetServerParametersCompletedCallback, this, eventArgs2, TraceTopics.Session);
+				EventHelper.SafeRaise(asyncState._GetServerParametersCompletedCallback, this, eventArgs, TraceTopics.Session);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 			// every trace line of the operation shares one id.
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(taskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(taskId))
 			{
 				TraceTopics.Session.status("Invoked. [{}]", StreamHelpers.TraceArray("serverParameterNames=", serverParameterNames));
 				try
@@ -280,7 +280,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void StartWatchingAsyncPerformTask(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			using (ScopeTrace scope_trace = TraceTopics.Session.scope())
 			{
 				TraceTopics.Session.status("Invoked.");
@@ -297,7 +297,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void StartWatchingAsyncCompleted(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			{
 				AsyncCompletedEventArgs eventArgs = new AsyncCompletedEventArgs(
 					asyncState.Exception,
@@ -358,7 +358,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(taskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(taskId))
 			{
 				TraceTopics.Session.status("Invoked. [{}] [{}] replace={}",
 					StreamHelpers.TraceArray("add=", serverParameterNamesToAdd),
@@ -388,7 +388,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void ChangeWatchedParametersAsyncPerformTask(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			using (ScopeTrace scope_trace = TraceTopics.Session.scope())
 			{
 				TraceTopics.Session.status("Invoked.");
@@ -405,7 +405,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void ChangeWatchedParametersAsyncCompleted(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			{
 				AsyncCompletedEventArgs eventArgs = new AsyncCompletedEventArgs(
 					asyncState.Exception,
@@ -446,7 +446,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		{
 			long taskId = _AsyncTaskTracker.CreateTaskId();
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(taskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(taskId))
 			{
 				TraceTopics.Session.status("Invoked.");
 				try
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void StopWatchingAsyncPerformTask(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			using (ScopeTrace scope_trace = TraceTopics.Session.scope())
 			{
 				TraceTopics.Session.status("Invoked.");
@@ -477,7 +477,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 		private void StopWatchingAsyncCompleted(AsyncServerParametersState asyncState)
 		{
 			using (ContextAttributeTracer trace_context = TraceContext.SessionIdFromSession(_ServerParameterCache.Session))
-			using (ContextAttributeTracer trace_context2 = TraceContext.IceLibTaskId.create(asyncState.TaskId))
+			using (ContextAttributeTracer task_context = TraceContext.IceLibTaskId.create(asyncState.TaskId))
 			{
 				AsyncCompletedEventArgs eventArgs = new AsyncCompletedEventArgs(
 					asyncState.Exception,
