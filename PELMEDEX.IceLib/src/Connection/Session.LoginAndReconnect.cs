@@ -180,10 +180,10 @@ namespace PELMEDEX.IceLib.Connection
 									try
 									{
 										// Retry logging in with the new AuthType parameters.
-										var track1 = _AuthSettings as SecurityTokenServiceAuthSettings;
-										if (track1 != null)
+										var stsAuthSettings = _AuthSettings as SecurityTokenServiceAuthSettings;
+										if (stsAuthSettings != null)
 										{
-											track1.SetParameters(this, _HostSettings.HostEndpoint, parameters, new string[] { ntlmChallenge, kerberosChallenge });
+											stsAuthSettings.SetParameters(this, _HostSettings.HostEndpoint, parameters, new string[] { ntlmChallenge, kerberosChallenge });
 										}
 										else
 										{
@@ -231,7 +231,7 @@ namespace PELMEDEX.IceLib.Connection
 							{
 								// Read the Session Manager Ice Server Settings
 								var numParams = reader.ReadInt32();
-								for (int index2 = 0; index2 < numParams; ++index2)
+								for (int paramIndex = 0; paramIndex < numParams; ++paramIndex)
 								{
 									var name = reader.ReadString();
 									var value = reader.ReadString();
