@@ -118,7 +118,7 @@ namespace PELMEDEX.IceLib.Connection
 						TraceContextInfo(parameters);
 
 						// Construct Message
-						Message login = new Message(168, _SessionId, 1, Instructions);
+						Message login = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId, InternalThinManagerEventIds.eThinManagerReq_CreateSession, Instructions);
 						login.Payload.Writer.Write("<PARAMETERLIST>");
 						login.Payload.Writer.Write(parameters);
 						FeatureVersionSettings.SetClientFeatureParameters(login.Payload.Writer);

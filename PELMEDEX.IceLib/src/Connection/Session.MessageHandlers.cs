@@ -733,7 +733,7 @@ namespace PELMEDEX.IceLib.Connection
 					{	
 						try
 						{
-							var requestMessage = new Message(168u, _SessionId,
+							var requestMessage = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId,
 								(uint)InternalMessageSessionMessageEventId.RequestClockSkewSessionEventId,
 								Instructions);
 

@@ -228,7 +228,7 @@ namespace PELMEDEX.IceLib.Connection
 			CheckSession();
 			// The event id and the single string payload written next form the whole request body.
 			// The server reply is checked for an error block.
-			var message = CreateMessage(30L);
+			var message = CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ForceUserLogout);
 			message.Payload.Writer.Write(userId);
 			SendMessageAndThrowIfError(message);
 		}
@@ -488,7 +488,7 @@ namespace PELMEDEX.IceLib.Connection
 					// Every message built here carries the current session id, so a message
 					// created before the session id is set carries that earlier value. The message
 					// also shares the session's Instructions.
-					var message = new Message(168L, (long)_SessionId, eventId, Instructions);
+					var message = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, (long)_SessionId, eventId, Instructions);
 					return message;
 				}
 				catch (Exception e)

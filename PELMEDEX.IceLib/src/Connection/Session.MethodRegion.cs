@@ -200,7 +200,7 @@ namespace PELMEDEX.IceLib.Connection
 
             // Server errors in the reply surface as exceptions from SendMessageAndThrowIfError,
             // before any string is read.
-            Message message = CreateMessage(3);
+            Message message = CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetAuthenticationToken);
 
             message.Payload.Writer.Write(
                 authTokenSeed.ToString());
@@ -647,7 +647,7 @@ namespace PELMEDEX.IceLib.Connection
                     // local teardown below still runs without telling the server.
                     if (_ConnectionState == ConnectionState.Up)
                     {
-                        var message = CreateMessage(2);
+                        var message = CreateMessage(InternalThinManagerEventIds.eThinManagerReq_DestroySession);
                         // The persistence flag is written only when the server supports the new
                         // persistence model, so the payload matches what that server expects to
                         // read.
@@ -724,7 +724,7 @@ namespace PELMEDEX.IceLib.Connection
             TraceParams(strParams, "ChangeStation Executing with ParameterList", _InstanceId);
 
             // xml stream now contains everything we need. blast it off.
-            Message message = new Message(168u, _SessionId, 4u, Instructions);
+            Message message = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId, InternalThinManagerEventIds.eThinManagerReq_ChangeStation, Instructions);
 
             message.Payload.Writer.Write("<PARAMETERLIST>");
             message.Payload.Writer.Write(strParams);
@@ -944,7 +944,7 @@ namespace PELMEDEX.IceLib.Connection
 
             // The requested mode travels as its internal expiration level, followed by the
             // application group id.
-            Message message = new Message(168u, _SessionId, 480u, Instructions);
+            Message message = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId, InternalThinManagerEventIds.eThinManagerReq_SetCSLoginExpiration, Instructions);
             message.Payload.Writer.Write(StationSettings.ToInternalLoginExpirationLevel(stationConnectionMode));
             message.Payload.Writer.Write(applicationGroupId);
 

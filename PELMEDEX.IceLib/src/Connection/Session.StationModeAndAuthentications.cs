@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.Connection
             CheckSession();
             // The request carries this session's ID and its Instructions value, so the server
             // applies ready state to this session only.
-            BridgeMessage request = new BridgeMessage(168, _SessionId, 481, Instructions);
+            BridgeMessage request = new BridgeMessage(ThinBridge.ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId, InternalThinManagerEventIds.eThinManagerReq_SendLoginNotification, Instructions);
             BridgeMessage response = _BridgeClient.Send(request);
             // Any error information in the response is turned into an exception here, before the
             // method returns.
@@ -444,7 +444,7 @@ namespace PELMEDEX.IceLib.Connection
 
                             // The payload order is: ISO language, then a count, then that many
                             // field values as ints. The server reads it in this exact order.
-                            BridgeMessage request = session.CreateMessage(135L);
+                            BridgeMessage request = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetAllowableAuthentications);
 
                             request.Payload.Writer.Write(isoLanguage);
                             // Support all the auth fields.

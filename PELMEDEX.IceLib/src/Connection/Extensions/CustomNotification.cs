@@ -451,7 +451,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
         void SendApplicationResponseImpl(CustomResponse customResponse)
         {
-            Message msg = _CustomNotificationsCache.Session.CreateMessage(15);
+            Message msg = _CustomNotificationsCache.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SendCustomNotification);
             // The fields are written in a fixed order: the endianness flag, the message type as an
             // int, the routing context, then the object and event ids of the original message.
             // Reordering them changes the wire layout the server reads.

@@ -212,7 +212,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             
             // Payload layout: stop flag, then unless stopping the header count followed by type,
             // the literal "Custom", object id and event id for each header.
-            Message watchMessage = _Session.CreateMessage(16L);
+            Message watchMessage = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchCustomNotification);
             watchMessage.Payload.Writer.Write(stop);
 
             if (!stop)
@@ -503,7 +503,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         /// </summary>
         internal CustomMessage SendApplicationMessageImpl(CustomNotification watcher, CustomRequest customRequest)
         {
-            Message message = Session.CreateMessage(15L);
+            Message message = Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SendCustomNotification);
             message.Payload.Writer.Write(false)
                 .Write(customRequest.Header.TypeInt())
                 .Write("Custom")
@@ -536,7 +536,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         /// </summary>
         internal CustomMessage SendCustomNotificationImpl(CustomNotification watcher, CustomRequest customRequest, string[] strings, bool serverWaits)
         {
-            Message request = Session.CreateMessage(15L);
+            Message request = Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SendCustomNotification);
             request.Payload.Writer.Write(serverWaits)
                 .Write(customRequest.Header.TypeInt())
                 .Write("Custom")

@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 try
                 {
                     // Query for the password policy
-                    Message request = _Session.CreateMessage(17L);
+                    Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetPasswordPolicy);
                     // A transport or server error throws here, before any XML is read.
                     Message response = _Session.SendMessageAndThrowIfError(request);
 
@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             {
                 try
                 {
-                    Message request = _Session.CreateMessage(11L);
+                    Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ChangePassword);
                     // Wire order is old password, new password, then a false flag; the server
                     // reads the fields in this order.
                     request.Payload.Writer.Write(oldPassword).Write(newPassword).Write(false);

@@ -9,7 +9,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         /// <summary>
         /// Fixed routing value placed first in every outgoing bridge message header.
         /// </summary>
-        private const Int64 RequestToProxyGuid = 168L;
+        private const Int64 RequestToProxyGuid = ObjectTypeIds.eTHIN_MANAGER_OBJECT;
 
 		// required parameterless constructor
 		protected PooledIPBridgeClientProxy()
