@@ -70,7 +70,7 @@ namespace PELMEDEX.IceLib.Connection
 						// Only this object type is checked against the session event ids. Every
 						// other object type, and any unknown event id of this type, goes to the
 						// registered handlers.
-						if (message.ObjectType == 169u)
+						if (message.ObjectType == ObjectTypeIds.eTHIN_SESSION_OBJECT)
 						{
                             switch (message.EventID)
 							{

@@ -16,8 +16,8 @@ namespace PELMEDEX.IceLib.Internal
         {
             switch (requestId)
             {
-                case 11:
-                case 597:
+                case InternalThinManagerEventIds.eThinManagerReq_ChangePassword:
+                case InternalThinManagerEventIds.eThinManagerReq_AdminChangePassword:
                     return true;
                 default:
                     return false;
@@ -34,8 +34,8 @@ namespace PELMEDEX.IceLib.Internal
         {
             switch (requestId)
             {
-                case 654:
-                case 655:
+                case InternalThinManagerEventIds.eThinManagerReq_StartWorkflow:
+                case InternalThinManagerEventIds.eThinManagerReq_SendWorkflowCommand:
                     return true;
                 default:
                     return false;
@@ -52,7 +52,7 @@ namespace PELMEDEX.IceLib.Internal
         {
             switch (requestId)
             {
-                case 603:
+                case InternalThinSessionEventIds.eThinSessionEvt_WorkItemShowPage:
                     return true;
                 default:
                     return false;

@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 }
 
                 EventHandler<MessageReceivedEventArgs> handler = HandleNotification;
-                _Session.RegisterMessageHandler(10L, handler);
+                _Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_CustomNotificationReceived, handler);
                 _RegisteredHandler = true;
             }
         }
@@ -120,7 +120,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 if (_Session != null)
                 {
                     EventHandler<MessageReceivedEventArgs> handler = HandleNotification;
-                    _Session.DeregisterMessageHandler(10L, handler);
+                    _Session.DeregisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_CustomNotificationReceived, handler);
                 }
 
                 _RegisteredHandler = false;
@@ -352,7 +352,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 TraceTopics.Session.status("EventID={}", e.Message.EventID);
                 switch (e.Message.EventID)
                 {
-                    case 10:
+                    case InternalThinSessionEventIds.eThinSessionEvt_CustomNotificationReceived:
                         lock (_ManagedWatchers)
                         {
                             // Drops messages that arrive after the last watcher has gone but

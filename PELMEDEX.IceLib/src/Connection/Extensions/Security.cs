@@ -39,8 +39,8 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
             // The handlers are registered once per instance, so creating a second Security on the
             // same session would raise each notification twice.
-            _Session.RegisterMessageHandler(503L, HandleUserPasswordExpired);
-            _Session.RegisterMessageHandler(504L, HandleUserPasswordEnteredNagPeriod);
+            _Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_UserPasswordExpired, HandleUserPasswordExpired);
+            _Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_UserPasswordEnteredNagPeriod, HandleUserPasswordEnteredNagPeriod);
         }
         #endregion
 
