@@ -406,8 +406,7 @@ namespace PELMEDEX.IceLib.Connection
         /// </summary>
         public virtual HostEndpoint Clone()
         {
-            HostEndpoint endpoint = new HostEndpoint(_Host, _Port);
-            return endpoint;
+            return new HostEndpoint(_Host, _Port);
         }
 
         /// <summary>

@@ -196,8 +196,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         {
             string namespacePath = CustomProfileCache.NormalizeNamespacePath(pi.NamespacePath);
             string key = CustomProfileCache.CleanDelimiters(pi.Key);
-            string path = CustomProfileCache.MakeProfilePath(namespacePath, key);
-            return path;
+            return CustomProfileCache.MakeProfilePath(namespacePath, key);
         }
 
         private static bool ObjectEquals(ProfileItem a, ProfileItem b)

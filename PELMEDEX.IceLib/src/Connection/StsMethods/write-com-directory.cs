@@ -741,8 +741,7 @@ namespace PELMEDEX.IceLib.Internal
         internal static Regex ConvertLookupStringToRegex(string input)
         {
             string pattern = GetPearl5CompatibleLookupString(input);
-            Regex regex = new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
-            return regex;
+            return new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         }
     }
 
