@@ -428,15 +428,15 @@ namespace PELMEDEX.IceLib.Connection
 		{
 			if (authSettings is ICAuthSettings)
 			{
-				parameters[_AuthTypeStringConstant] = "1"; // ICAuth
+				parameters[_AuthTypeStringConstant] = _IcAuthTypeStringConstant; // ICAuth
 			}
 			else if (authSettings is WindowsAuthSettings)
 			{
-				parameters[_AuthTypeStringConstant] = "2"; // WindowsAuth
+				parameters[_AuthTypeStringConstant] = _WindowsAuthTypeStringConstant; // WindowsAuth
 			}
 			else if (authSettings is AlternateWindowsAuthSettings)
 			{
-				parameters[_AuthTypeStringConstant] = "3"; // AlternateUserAuth
+				parameters[_AuthTypeStringConstant] = _AlternateWindowsAuthTypeStringConstant; // AlternateUserAuth
 			}
 			else if (authSettings is ProxyAlternateWindowsAuthSettings)
 			{
@@ -444,12 +444,12 @@ namespace PELMEDEX.IceLib.Connection
 				if (proxySettings.TargetUserType == ProxyTargetUserType.WindowsUser)
 				{
 					if (proxySettings.UserName.StartsWith("nt:", StringComparison.OrdinalIgnoreCase))
-						parameters[_AuthTypeStringConstant] = "2"; // WindowsAuth
+						parameters[_AuthTypeStringConstant] = _WindowsAuthTypeStringConstant; // WindowsAuth
 					else
-						parameters[_AuthTypeStringConstant] = "3"; // AlternateUserAuth
+						parameters[_AuthTypeStringConstant] = _AlternateWindowsAuthTypeStringConstant; // AlternateUserAuth
 				}
 				else
-					parameters[_AuthTypeStringConstant] = "1"; // ICAuth
+					parameters[_AuthTypeStringConstant] = _IcAuthTypeStringConstant; // ICAuth
 			}
 			else if (authSettings is ProxyAuthSettings)
 			{
@@ -457,16 +457,16 @@ namespace PELMEDEX.IceLib.Connection
 				if (proxySettings.TargetUserType == ProxyTargetUserType.WindowsUser)
 				{
 					if (proxySettings.ProxyUserName.StartsWith("nt:", StringComparison.OrdinalIgnoreCase))
-						parameters[_AuthTypeStringConstant] = "2"; // WindowsAuth
+						parameters[_AuthTypeStringConstant] = _WindowsAuthTypeStringConstant; // WindowsAuth
 					else
-						parameters[_AuthTypeStringConstant] = "3"; // AlternateUserAuth
+						parameters[_AuthTypeStringConstant] = _AlternateWindowsAuthTypeStringConstant; // AlternateUserAuth
 				}
 				else
-					parameters[_AuthTypeStringConstant] = "1"; // ICAuth
+					parameters[_AuthTypeStringConstant] = _IcAuthTypeStringConstant; // ICAuth
 			}
 			else if (authSettings is SecurityTokenServiceAuthSettings)
 			{
-				parameters[_AuthTypeStringConstant] = "4"; // SecurityTokenAuth
+				parameters[_AuthTypeStringConstant] = _StsAuthTypeStringConstant; // SecurityTokenAuth
 			}
 		}
 
