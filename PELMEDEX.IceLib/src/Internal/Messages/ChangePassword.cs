@@ -23,7 +23,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         /// ForceNewPassword has no HasSet flag and defaults to false, matching
         /// DefaultValueForForceNewPassword, so SendTo writes it without an assertion.
         /// </summary>
-        protected bool _ForceNewPassword = false;
+        protected bool _ForceNewPassword = DefaultValueForForceNewPassword;
         // properties
         public string OldPassword
         {

@@ -21,7 +21,7 @@ namespace PELMEDEX.IceLib.Internal.Messages {
             }
         }
 
-        protected bool _DisableICAuth = true;
+        protected bool _DisableICAuth = DefaultValueForDisableICAuth;
         public bool DisableICAuth
         {
             get
@@ -34,7 +34,7 @@ namespace PELMEDEX.IceLib.Internal.Messages {
             }
         }
 
-        protected bool _DisableWindowsAuth = true;
+        protected bool _DisableWindowsAuth = DefaultValueForDisableWindowsAuth;
         public bool DisableWindowsAuth
         {
             get
@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Internal.Messages {
             }
         }
 
-        protected bool _DisableAlternateWindowsAuth = true;
+        protected bool _DisableAlternateWindowsAuth = DefaultValueForDisableAlternateWindowsAuth;
         public bool DisableAlternateWindowsAuth
         {
             get
@@ -60,7 +60,7 @@ namespace PELMEDEX.IceLib.Internal.Messages {
             }
         }
 
-        protected bool _PreventCachingCredentials = true;
+        protected bool _PreventCachingCredentials = DefaultValueForPreventCachingCredentials;
         public bool PreventCachingCredentials
         {
             get

@@ -28,7 +28,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         /// ObjectType has no HasSet flag and starts as the DefaultValueForObjectType text, so it
         /// may be sent without ever being assigned.
         /// </summary>
-        protected string _ObjectType = "Custom";
+        protected string _ObjectType = DefaultValueForObjectType;
         protected string _ObjectId;
         protected bool _InternalUseOnlyHasSetObjectId;
         protected string _EventId;
