@@ -228,9 +228,7 @@ namespace PELMEDEX.IceLib
             // Keys are matched case-insensitively because they are written lower-cased in the
             // settings file.
             var currentCacheEntry = currentEntries.FirstOrDefault(e => String.Compare(_CacheDirectory, e.Key, StringComparison.OrdinalIgnoreCase) == 0);
-            var result = currentCacheEntry == null ? DateTime.MinValue : currentCacheEntry.LastCleanup;
-            
-            return result;
+            return currentCacheEntry == null ? DateTime.MinValue : currentCacheEntry.LastCleanup;
         }
 
         /// <summary>

@@ -142,9 +142,7 @@ namespace PELMEDEX.IceLib
             Guard.ArgumentNotNull(session, "session");
 
             // Gives the per-server root without a type folder, for example <base>\<server>.
-            string baseFolderPath = Path.Combine(_BaseFolderName, session.ICNamePairOrSessionManagerName);
-
-            return baseFolderPath;
+            return Path.Combine(_BaseFolderName, session.ICNamePairOrSessionManagerName);
         }
 
         /// <summary>
