@@ -9,7 +9,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         /// <summary>
         /// Fixed routing value placed first in every outgoing bridge message header.
         /// </summary>
-        private const Int64 RequestToProxyGuid = ObjectTypeIds.eTHIN_MANAGER_OBJECT;
+        private const Int64 ThinManagerObjectType = ObjectTypeIds.eTHIN_MANAGER_OBJECT;
 
 		// required parameterless constructor
 		protected PooledIPBridgeClientProxy()
@@ -26,7 +26,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         public virtual IAsyncResult BeginSendRequest<TRequest>(TRequest request, AsyncCallback callback, Object state) where TRequest : Request
         {
             PELMEDEX.ThinBridge.Message msg = new PELMEDEX.ThinBridge.Message(
-                RequestToProxyGuid,
+                ThinManagerObjectType,
                 ParentSession.SessionId,
                 (Int64)request.ThinBridgeMessageId,
                 ParentSession.Instructions);
@@ -50,7 +50,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
         public virtual TResponse SendRequest<TRequest, TResponse>(TRequest request) where TRequest : Request where TResponse : Response, new()
         {
             PELMEDEX.ThinBridge.Message msg = new PELMEDEX.ThinBridge.Message(
-                RequestToProxyGuid,
+                ThinManagerObjectType,
                 ParentSession.SessionId,
                 (Int64)request.ThinBridgeMessageId,
                 ParentSession.Instructions);
