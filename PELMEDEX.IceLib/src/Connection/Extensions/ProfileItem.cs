@@ -315,13 +315,13 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         public override string ToString()
         {
             string fmt = "{0}/{1}\r\n{2}";
-            string a = NamespacePath;
-            string b = Key;
-            object c = IsPlainTextValue
+            string namespacePath = NamespacePath;
+            string key = Key;
+            object value = IsPlainTextValue
                 ? (Value ?? string.Empty)
                 : (SerialValue ?? string.Empty);
 
-            return string.Format(fmt, a, b, c);
+            return string.Format(fmt, namespacePath, key, value);
         }
 
     }
