@@ -185,10 +185,10 @@ namespace PELMEDEX.IceLib.Connection
 			catch (IceLibConnectionException ex)
 			{
 				// 6: authentication failed; 0x80040001: invalid authentication info
-				if (ex.ConnectionErrorType == 6 &&
+				if (ex.ConnectionErrorType == ConnectionErrorTypeCode.AuthenticationSetupError &&
 					LoadedFromStoredCredentials && !HasPersistedPassword)
 				{
-					throw new IceLibConnectionException(6, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), ex) { ErrorCode = unchecked((int)0x80040001) };
+					throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), ex) { ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION };
 				}
 
 				throw;
@@ -212,15 +212,15 @@ namespace PELMEDEX.IceLib.Connection
 				}
 				else
 				{
-					throw new IceLibConnectionException(6, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED")) { ErrorCode = unchecked((int)0x80040001) };
+					throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED")) { ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION };
 				}
 			}
 			catch (IceLibConnectionException ex)
 			{
-				if (ex.ConnectionErrorType == 6 &&
+				if (ex.ConnectionErrorType == ConnectionErrorTypeCode.AuthenticationSetupError &&
 					LoadedFromStoredCredentials && !HasPersistedPassword)
 				{
-					throw new IceLibConnectionException(6, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), ex) { ErrorCode = unchecked((int)0x80040001) };
+					throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_NOPASSWD"), ex) { ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION };
 				}
 				else
 				{

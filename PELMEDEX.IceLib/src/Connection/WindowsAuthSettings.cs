@@ -256,7 +256,7 @@ namespace PELMEDEX.IceLib.Connection
                     throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError,
                                 Localization.LoadString(session, "WINDOWS_AUTH_FAILED"))
                     {
-                        ErrorCode = unchecked((int)0x80040001)
+                        ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                     };
                 }
             }
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.Connection
 				throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError,
 							Localization.LoadString(session, "WINDOWS_AUTH_FAILED"))
 				{
-					ErrorCode = unchecked((int)0x80040001)
+					ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
 				};
 			}
 

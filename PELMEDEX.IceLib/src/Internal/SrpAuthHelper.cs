@@ -85,7 +85,7 @@ namespace PELMEDEX.IceLib.Internal
             {
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
             }
 
@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Internal
                         // Don't want to go any further as we should be using a stronger encryption algorithm.
                         throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED_FIPS"))
                         {
-                            ErrorCode = -2147221503
+                            ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                         };
                     }
                     else
@@ -152,7 +152,7 @@ namespace PELMEDEX.IceLib.Internal
                             default:
                                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                                 {
-                                    ErrorCode = -2147221503
+                                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                                 };
                         }
                     }
@@ -169,7 +169,7 @@ namespace PELMEDEX.IceLib.Internal
                     if (rightM2.Length != expandedm2.Length)
                         throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                         {
-                            ErrorCode = -2147221503
+                            ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                         };
 
                     for (int i = 0; i < rightM2.Length; i++)
@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Internal
                         if (rightM2[i] != expandedm2[i])
                             throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                             {
-                                ErrorCode = -2147221503
+                                ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                             };
                     }
                 }
@@ -186,7 +186,7 @@ namespace PELMEDEX.IceLib.Internal
             {
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
             }
 
@@ -268,7 +268,7 @@ namespace PELMEDEX.IceLib.Internal
             if (u == BigInteger.Zero)
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
 
             BigInteger k = Srp6Utilities.CalculateK(srp_digest, srp_N, srp_g);
@@ -315,7 +315,7 @@ namespace PELMEDEX.IceLib.Internal
             if (u == BigInteger.Zero)
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
 
             BigInteger k = Srp6Utilities.CalculateK(srp_digest, srp_N, srp_g);
@@ -449,7 +449,7 @@ namespace PELMEDEX.IceLib.Internal
             {
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
             }
 
@@ -473,7 +473,7 @@ namespace PELMEDEX.IceLib.Internal
             {
                 throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "IC_PASSWD_AUTH_FAILED"))
                 {
-                    ErrorCode = -2147221503
+                    ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION
                 };
             }
 
