@@ -737,7 +737,7 @@ namespace PELMEDEX.IceLib.Connection
             {
                 // Only this server error code is turned into an empty result; every other error is
                 // rethrown.
-                if (e is IceLibException && ((IceLibException)e).ErrorCode == -2147221418)
+                if (e is IceLibException && ((IceLibException)e).ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
                 {
                     TraceTopics.Session.warning("Retuning 0 bytes to download since the file was not found on the IC Server.");
                     continueFlag = 0;

@@ -63,31 +63,31 @@ namespace PELMEDEX.IceLib.Connection
         // the session must be re-negotiated in the normal logon or log-on path.
         private static readonly int[] _FatalHighPriorityErrorCodes =
             {
-                -2147221497,
-                -2147221240,
-                -2147221239,
-                -2147221238,
-                -2147221503,
-                -2147221496,
-                -2147221490,
+                InternalHRESULTs.E_I3ERR_UNKNOWN_USER,
+                InternalHRESULTs.E_I3ERR_IC_AUTH_DISABLED,
+                InternalHRESULTs.E_I3ERR_INTEGRATED_WINDOWS_AUTH_DISABLED,
+                InternalHRESULTs.E_I3ERR_ALTERNATE_WINDOWS_AUTH_DISABLED,
+                InternalHRESULTs.E_I3ERR_AUTHENTICATION,
+                InternalHRESULTs.E_I3ERR_UNKNOWN_STATION,
+                InternalHRESULTs.E_I3ERR_STATION_INACTIVE,
                 -2147221494,
-                -2147221491,
+                InternalHRESULTs.E_I3ERR_NO_RIGHTS,
                 -2147221357,
-                -2147221493,
+                InternalHRESULTs.E_I3ERR_REMOTE_AT_LOCAL,
                 -2147024891,
                 -2147467259,
             };
         private static readonly int[] _NonFatalHighPriorityErrorCodes =
             {
-                -2147221416,
-                -2147221415,
-                -2147221499,
-                -2147221408,
+                InternalHRESULTs.E_I3ERR_SESSION_REFUSED_BY,
+                InternalHRESULTs.E_I3ERR_SOCKET,
+                InternalHRESULTs.E_I3ERR_INVALID_SESSION_ID,
+                InternalHRESULTs.E_I3ERR_BC_WAIT_TIMEOUT,
             };
         private static readonly int[] _LowPriorityErrorCodes =
             {
-                -2147221434,
-                -2147221488,
+                InternalHRESULTs.E_I3ERR_SERVER_TOO_BUSY,
+                InternalHRESULTs.E_I3ERR_NO_SERVER_FOUND,
             };
 
         // Parameters added to this list will not appear in any trace output

@@ -99,13 +99,13 @@ namespace PELMEDEX.IceLib.Internal.Messages
 		internal new CreateSessionError ReadFromAfterError(Session session, NotifierReader reader)
 		{
 			// Upgrade subclass type in case of inheritance
-			if (ErrorCode == -2147221437)
+			if (ErrorCode == InternalHRESULTs.E_I3ERR_AUTH_CONTINUE)
 			{
 				return new AuthContinueError() {ErrorCode = ErrorCode, ErrorMessage = ErrorMessage}.ReadFromAfterCreateSessionError(session, reader);
 			}
 			// Both codes share the refused layout; CreateSessionRefusedError then narrows them
 			// further by code.
-			if (ErrorCode == -2147221434 || ErrorCode == -2147221416)
+			if (ErrorCode == InternalHRESULTs.E_I3ERR_SERVER_TOO_BUSY || ErrorCode == InternalHRESULTs.E_I3ERR_SESSION_REFUSED_BY)
 			{
 				return new CreateSessionRefusedError() {ErrorCode = ErrorCode, ErrorMessage = ErrorMessage}.ReadFromAfterCreateSessionError(session, reader);
 			}
@@ -271,14 +271,14 @@ namespace PELMEDEX.IceLib.Internal.Messages
 			}
 
 			// Generic sub class handling
-			if (ErrorCode == -2147221434)
+			if (ErrorCode == InternalHRESULTs.E_I3ERR_SERVER_TOO_BUSY)
 			{
 				// Fields already parsed are copied over, because the subclass adds no further wire
 				// data.
 				return new ServerTooBusyError() {ErrorCode = ErrorCode, ErrorMessage = ErrorMessage, MessageType = MessageType, NewICServer = this.NewICServer}.ReadFromAfterCreateSessionRefusedError(session, reader);
 			}
 			// Generic sub class handling
-			if (ErrorCode == -2147221416)
+			if (ErrorCode == InternalHRESULTs.E_I3ERR_SESSION_REFUSED_BY)
 			{
 				return new SessionRefusedByServerError() {ErrorCode = ErrorCode, ErrorMessage = ErrorMessage, MessageType = MessageType, NewICServer = this.NewICServer}.ReadFromAfterCreateSessionRefusedError(session, reader);
 			}
