@@ -488,7 +488,7 @@ namespace PELMEDEX.IceLib.Connection
 					// Every message built here carries the current session id, so a message
 					// created before the session id is set carries that earlier value. The message
 					// also shares the session's Instructions.
-					var message = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, (long)_SessionId, eventId, Instructions);
+					var message = new Message(ObjectTypeIds.eTHIN_MANAGER_OBJECT, _SessionId, eventId, Instructions);
 					return message;
 				}
 				catch (Exception e)

@@ -107,7 +107,7 @@ namespace PELMEDEX.IceLib.Internal
         {
             // A completion done synchronously is marked by pointing the intermediate result at
             // this object itself.
-            get { return ((Object) _IntermediateResult == this); }
+            get { return (_IntermediateResult == this); }
             set
             {
                 // Setting this property, with any value, marks the operation as completed

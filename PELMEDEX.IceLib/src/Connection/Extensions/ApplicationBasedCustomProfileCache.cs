@@ -678,7 +678,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             string options;
             using (var stream = new MemoryStream())
             {
-                using (var writer = new XmlTextWriter(stream, new UTF8Encoding() as Encoding))
+                using (var writer = new XmlTextWriter(stream, new UTF8Encoding()))
                 {
                     xDocument.WriteTo(writer);
                     writer.Flush();

@@ -380,12 +380,12 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                         var customMessage = new CustomMessage(header);
 
                         // Read out the data that was sent as a byte array
-                        long startPos = ((NotifierBase)e.Message.Payload.Reader).BaseStream.Position;
-                        long length = ((NotifierBase)e.Message.Payload.Reader).BaseStream.Length - startPos;
+                        long startPos = e.Message.Payload.Reader.BaseStream.Position;
+                        long length = e.Message.Payload.Reader.BaseStream.Length - startPos;
                         var data = new byte[length];
                         byte[] rawData = e.Message.Payload.GetBytes();
 
-                        for (long i = startPos; i < ((NotifierBase)e.Message.Payload.Reader).BaseStream.Length; i++)
+                        for (long i = startPos; i < e.Message.Payload.Reader.BaseStream.Length; i++)
                         {
                             data[i - startPos] = rawData[i];
                         }

@@ -112,7 +112,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             }
             else
             {
-                profileItem = new ProfileItem(namespacePath, key, (object)serializedValues);
+                profileItem = new ProfileItem(namespacePath, key, serializedValues);
                 profileItem.DeserializationMethod = DeserializationMethod.MultiStringValue;
             }
 
@@ -234,7 +234,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         public override bool Equals(object obj)
         {
             var other = obj as ProfileItem;
-            if (other as ProfileItem == null)
+            if (other == null)
             {
                 return false;
             }

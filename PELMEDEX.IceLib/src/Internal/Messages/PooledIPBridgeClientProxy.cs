@@ -28,7 +28,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
             PELMEDEX.ThinBridge.Message msg = new PELMEDEX.ThinBridge.Message(
                 ThinManagerObjectType,
                 ParentSession.SessionId,
-                (Int64)request.ThinBridgeMessageId,
+                request.ThinBridgeMessageId,
                 ParentSession.Instructions);
 
             // Serializes the request into the payload before the send, so the message goes out
@@ -52,7 +52,7 @@ namespace PELMEDEX.IceLib.Internal.Messages
             PELMEDEX.ThinBridge.Message msg = new PELMEDEX.ThinBridge.Message(
                 ThinManagerObjectType,
                 ParentSession.SessionId,
-                (Int64)request.ThinBridgeMessageId,
+                request.ThinBridgeMessageId,
                 ParentSession.Instructions);
 
             request.SendTo(ParentSession, msg.Payload.Writer);
