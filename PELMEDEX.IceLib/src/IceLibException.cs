@@ -23,7 +23,7 @@ namespace PELMEDEX.IceLib
 		public IceLibException()
 		{
             // 0 marks a general error; connection exceptions set 1.
-            ErrorType = 0;
+            ErrorType = (int)Connection.ErrorType.General;
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib
 		public IceLibException(string message)
 			: base(message)
 		{
-            ErrorType = 0;
+            ErrorType = (int)Connection.ErrorType.General;
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib
 		public IceLibException(string message, Exception innerException)
 			: base(message, innerException)
 		{
-            ErrorType = 0;
+            ErrorType = (int)Connection.ErrorType.General;
 		}
 
 		/// <summary>
@@ -55,7 +55,7 @@ namespace PELMEDEX.IceLib
 		protected IceLibException(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{
-            ErrorType = 0;
+            ErrorType = (int)Connection.ErrorType.General;
 		}
 
 		#endregion
@@ -126,7 +126,7 @@ namespace PELMEDEX.IceLib.Connection
             // Negative connection error types are rejected; every constructor sets ErrorType to 1.
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace PELMEDEX.IceLib.Connection
         {
             Guard.ArgumentAtLeast(icelibConnectionExceptionType, "icelibConnectionExceptionType", 0);
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace PELMEDEX.IceLib.Connection
             Guard.ArgumentNotNull(info, "info");
 
             _ConnectionErrorType = icelibConnectionExceptionType;
-            ErrorType = 1;
+            ErrorType = (int)Connection.ErrorType.Connection;
         }
         #endregion
 
