@@ -359,17 +359,17 @@ namespace PELMEDEX.IceLib.Connection
 					int error = 19;
 
 					var socketEx = ex as System.Net.Sockets.SocketException;
-					if (socketEx.ErrorCode == 10061)
+					if (socketEx.ErrorCode == (int)System.Net.Sockets.SocketError.ConnectionRefused)
 					{
 						message = string.Format(Localization.LoadString(cultureInfo, "SOCKET_CONNECTION_REFUSED"), hostSettings.HostEndpoint.Host);
 						error = 13;
 					}
-					else if (socketEx.ErrorCode == 11004 || socketEx.ErrorCode == 11001)
+					else if (socketEx.ErrorCode == (int)System.Net.Sockets.SocketError.NoData || socketEx.ErrorCode == (int)System.Net.Sockets.SocketError.HostNotFound)
 					{
 						message = string.Format(Localization.LoadString(cultureInfo, "SOCKET_HOST_NAME_RESOLUTION_ERROR"), hostSettings.HostEndpoint.Host);
 						error = 20;
 					}
-					else if (socketEx.ErrorCode == 10060)
+					else if (socketEx.ErrorCode == (int)System.Net.Sockets.SocketError.TimedOut)
 					{
 						message = string.Format(Localization.LoadString(cultureInfo, "SOCKET_TIMED_OUT_ERROR"), hostSettings.HostEndpoint.Host);
 						error = 22;
