@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Connection
                     connectionExceptionType = 5;
                     break;
                 case unchecked((int)0x80040101): //-2147221503
-                    connectionExceptionType = 6;
+                    connectionExceptionType = ConnectionErrorTypeCode.AuthenticationSetupError;
                     break;
                 case unchecked((int)0X80040108): //-2147221496
                     connectionExceptionType = 7;
