@@ -225,7 +225,7 @@ namespace PELMEDEX.IceLib.Directories
 					List<string> newFilterExpressions = new List<string>(_FilterExpressions.Count);
 					foreach (string expr in _FilterExpressions)
 					{
-						newFilterExpressions.Add(Conversions.GetPearl5CompatibleLookupString(expr).ToString());
+						newFilterExpressions.Add(Conversions.GetPerl5CompatibleLookupString(expr).ToString());
 					}
 					return newFilterExpressions.AsReadOnly();
 				}

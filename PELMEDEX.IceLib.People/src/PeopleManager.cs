@@ -1016,10 +1016,10 @@ namespace PELMEDEX.IceLib.People
             }
 
             // Wildcard searches send the lookup string converted by
-            // GetPearl5CompatibleLookupString; every other comparison sends it unchanged.
+            // GetPerl5CompatibleLookupString; every other comparison sends it unchanged.
             if (entries.ComparisonTypes.Contains(LookupComparisonType.Wildcards))
             {
-                message.Payload.Writer.Write(IceLib.Internal.Conversions.GetPearl5CompatibleLookupString(entries.LookupString));
+                message.Payload.Writer.Write(IceLib.Internal.Conversions.GetPerl5CompatibleLookupString(entries.LookupString));
             }
             else
             {

@@ -673,7 +673,7 @@ namespace PELMEDEX.IceLib.Internal
         /// wildcard is kept as a literal. Example: "ab*c" escapes to "ab\*c", splits into "ab\" and
         /// "c", and gives "^ab.*c$".
         /// </summary>
-        internal static string GetPearl5CompatibleLookupString(string input)
+        internal static string GetPerl5CompatibleLookupString(string input)
         {
             string escaped = Regex.Escape(input);
             string[] parts = escaped.Split(new char[] { '*' });
@@ -740,7 +740,7 @@ namespace PELMEDEX.IceLib.Internal
         /// </summary>
         internal static Regex ConvertLookupStringToRegex(string input)
         {
-            string pattern = GetPearl5CompatibleLookupString(input);
+            string pattern = GetPerl5CompatibleLookupString(input);
             return new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         }
     }
