@@ -282,7 +282,7 @@ namespace PELMEDEX.IceLib.Interactions
 		/// The tracker is built with the manager's session in both public-facing constructors. It
 		/// is null only when the parameterless constructor is used.
 		/// </summary>
-		internal AsyncTaskTracker<AsyncInteractionState> AsynsTaskTracker
+		internal AsyncTaskTracker<AsyncInteractionState> AsyncTaskTracker
 		{
 			get { return _AsyncTaskTracker; }
 		}
