@@ -622,15 +622,15 @@ namespace PELMEDEX.IceLib.Tracker
 			var eCode = (ExtendedErrorCode)successCode;
 			switch (eCode)
 			{
-				case ExtendedErrorCode.UnspecifiedError:
+				case ExtendedErrorCode.Other:
 					throw new IceLibException(Localization.LoadString(cultureInfo, "UNSPECIFIED_ERROR"));
-				case ExtendedErrorCode.NoError:
+				case ExtendedErrorCode.Success:
 					break;
-				case ExtendedErrorCode.RecordNotFoundError:
+				case ExtendedErrorCode.RecordNotFound:
 					throw new IceLibException(Localization.LoadString(cultureInfo, "RECORD_NOT_FOUND_ERROR"));
-				case ExtendedErrorCode.RecordChangedError:
+				case ExtendedErrorCode.RecordChanged:
 					throw new IceLibException(Localization.LoadString(cultureInfo, "RECORD_CHANGED_ERROR"));
-				case ExtendedErrorCode.RecordDeactivatedError:
+				case ExtendedErrorCode.RecordDeactivated:
 					throw new IceLibException(Localization.LoadString(cultureInfo, "RECORD_DEACTIVATED_ERROR"));
 				default:
 					throw new IceLibException(Localization.LoadString(cultureInfo, "UNKNOWN_ERROR"));

@@ -165,14 +165,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// The record was deactivated.
         /// </summary>
-        RecordDeactivated = 3,
-
-        // Other names the callers use for the codes above.
-        UnspecifiedError = Other,
-        NoError = Success,
-        RecordNotFoundError = RecordNotFound,
-        RecordChangedError = RecordChanged,
-        RecordDeactivatedError = RecordDeactivated
+        RecordDeactivated = 3
     }
 
     /// <summary>
