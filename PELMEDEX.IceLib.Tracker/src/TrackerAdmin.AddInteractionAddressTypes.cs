@@ -49,7 +49,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
             
             // Parameters
             parameter1 = new Data.TransactionBuilder.TransactionParameter();
-            parameter1.Type = Data.TransactionBuilder.ParameterType.Input;
+            parameter1.Type = Data.TransactionBuilder.ParameterType.In;
 
             // A null field is sent as a typed null parameter with no value, rather than as an
             // empty string.
@@ -65,7 +65,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
             transactionData.Parameters.Add(parameter1);
             
             parameter2 = new Data.TransactionBuilder.TransactionParameter();
-			parameter2.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter2.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressSubtype.Name == null)
 			{
@@ -79,7 +79,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 			transactionData.Parameters.Add(parameter2);
 			
 			parameter3 = new Data.TransactionBuilder.TransactionParameter();
-			parameter3.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter3.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressSubtype.InsertionOrder == null)
 			{
@@ -93,7 +93,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 			transactionData.Parameters.Add(parameter3);
 			
 			parameter4 = new Data.TransactionBuilder.TransactionParameter();
-			parameter4.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter4.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressSubtype.AdminEditable == null)
 			{
@@ -107,7 +107,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 			transactionData.Parameters.Add(parameter4);
 
 			parameter5 = new Data.TransactionBuilder.TransactionParameter();
-			parameter5.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter5.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressSubtype.Version == null)
 			{
@@ -123,7 +123,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 			parameter6 = new Data.TransactionBuilder.TransactionParameter();
 			// The output parameter carries the new record's id; its position is what puts it at
 			// result row 5.
-			parameter6.Type = Data.TransactionBuilder.ParameterType.Output;
+			parameter6.Type = Data.TransactionBuilder.ParameterType.Out;
 			parameter6.DataType = Data.TransactionBuilder.ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter6);
 
@@ -324,7 +324,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 
             // Parameters
             parameter1 = new Data.TransactionBuilder.TransactionParameter();
-            parameter1.Type = Data.TransactionBuilder.ParameterType.Input;
+            parameter1.Type = Data.TransactionBuilder.ParameterType.In;
 
             if (interactionAddressType.Id == null)
 			{
@@ -338,7 +338,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
             transactionData.Parameters.Add(parameter1);
             
             parameter2 = new Data.TransactionBuilder.TransactionParameter();
-			parameter2.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter2.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressType.Name == null)
 			{
@@ -352,7 +352,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 			transactionData.Parameters.Add(parameter2);
 			
 			parameter3 = new Data.TransactionBuilder.TransactionParameter();
-			parameter3.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter3.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressType.AdminEditable == null)
 			{
@@ -366,7 +366,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 			transactionData.Parameters.Add(parameter3);
 			
 			parameter4 = new Data.TransactionBuilder.TransactionParameter();
-			parameter4.Type = Data.TransactionBuilder.ParameterType.Input;
+			parameter4.Type = Data.TransactionBuilder.ParameterType.In;
 
 			if (interactionAddressType.Version == null)
 			{
@@ -380,7 +380,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 			transactionData.Parameters.Add(parameter4);
 			
 			parameter5 = new Data.TransactionBuilder.TransactionParameter();
-			parameter5.Type = Data.TransactionBuilder.ParameterType.Output;
+			parameter5.Type = Data.TransactionBuilder.ParameterType.Out;
 			parameter5.DataType = Data.TransactionBuilder.ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter5);
 

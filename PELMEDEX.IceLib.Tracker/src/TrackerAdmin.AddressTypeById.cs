@@ -42,7 +42,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionBuilder.TransactionParameter aIAddrTypePk = new TransactionBuilder.TransactionParameter();
-            aIAddrTypePk.Type = TransactionBuilder.ParameterType.Input;
+            aIAddrTypePk.Type = TransactionBuilder.ParameterType.In;
             // The id travels as its decimal text, for example 42 becomes "42", and DataType Long
             // tells the provider how to bind it.
             aIAddrTypePk.Value = System.Convert.ToString(id);
@@ -52,27 +52,27 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameters are added after the input in a fixed order. Keep this order in
             // step with the procedure's parameter list.
             TransactionBuilder.TransactionParameter aORowsReturned = new TransactionBuilder.TransactionParameter();
-            aORowsReturned.Type = TransactionBuilder.ParameterType.Output;
+            aORowsReturned.Type = TransactionBuilder.ParameterType.Out;
             aORowsReturned.DataType = TransactionBuilder.ParameterDataType.Long;
             transactionData.Parameters.Add(aORowsReturned);
 
             TransactionBuilder.TransactionParameter aOReturnCode = new TransactionBuilder.TransactionParameter();
-            aOReturnCode.Type = TransactionBuilder.ParameterType.Output;
+            aOReturnCode.Type = TransactionBuilder.ParameterType.Out;
             aOReturnCode.DataType = TransactionBuilder.ParameterDataType.ReturnCode;
             transactionData.Parameters.Add(aOReturnCode);
 
             TransactionBuilder.TransactionParameter aONormalizedParam = new TransactionBuilder.TransactionParameter();
-            aONormalizedParam.Type = TransactionBuilder.ParameterType.Output;
+            aONormalizedParam.Type = TransactionBuilder.ParameterType.Out;
             aONormalizedParam.DataType = TransactionBuilder.ParameterDataType.Long;
             transactionData.Parameters.Add(aONormalizedParam);
 
             TransactionBuilder.TransactionParameter aONormalizedLabel1 = new TransactionBuilder.TransactionParameter();
-            aONormalizedLabel1.Type = TransactionBuilder.ParameterType.Output;
+            aONormalizedLabel1.Type = TransactionBuilder.ParameterType.Out;
             aONormalizedLabel1.DataType = TransactionBuilder.ParameterDataType.Long;
             transactionData.Parameters.Add(aONormalizedLabel1);
 
             TransactionBuilder.TransactionParameter aONormalizedLabel2 = new TransactionBuilder.TransactionParameter();
-            aONormalizedLabel2.Type = TransactionBuilder.ParameterType.Output;
+            aONormalizedLabel2.Type = TransactionBuilder.ParameterType.Out;
             aONormalizedLabel2.DataType = TransactionBuilder.ParameterDataType.Long;
             transactionData.Parameters.Add(aONormalizedLabel2);
 

@@ -112,7 +112,7 @@ namespace PELMEDEX.IceLib.Tracker
 				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Push;
 
 			TransactionParameter tranParam = new TransactionParameter();
-			tranParam.Type = ParameterType.ByVal;
+			tranParam.Type = ParameterType.In;
 			// The id is passed as its decimal text with the Int64 data type, so a value such as 42
 			// travels as "42".
 			tranParam.Value = id.ToString();
@@ -235,7 +235,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_delete_AttributeType";
 
 			TransactionParameter tranParam = new TransactionParameter();
-			tranParam.Type = ParameterType.ByVal;
+			tranParam.Type = ParameterType.In;
 			tranParam.Value = id.ToString();
 			tranParam.DataType = ParameterDataType.Int64;
 
@@ -361,7 +361,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			
 			TransactionParameter tranParam = new TransactionParameter();
-			tranParam.Type = ParameterType.ByVal;
+			tranParam.Type = ParameterType.In;
 			tranParam.Value = id.ToString();
 			tranParam.DataType = ParameterDataType.Int64;
 
@@ -468,7 +468,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_delete_ConnectionType";
 
 			TransactionParameter tranParam = new TransactionParameter();
-			tranParam.Type = ParameterType.ByVal;
+			tranParam.Type = ParameterType.In;
 			tranParam.Value = interactionAddressId.ToString();
 			tranParam.DataType = ParameterDataType.Int64;
 

@@ -37,7 +37,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.TransactionName = "spintx_delete_IndividualType";
             TransactionParameter transactionParam;
             transactionParam = new TransactionParameter();
-            transactionParam.Type = ParameterType.Input;
+            transactionParam.Type = ParameterType.In;
             // The id is sent as its decimal text, with DataType telling the server to read it as a
             // long. For example, 42 becomes "42" and -7 becomes "-7". Changing DataType without
             // changing the server procedure would break the parameter binding.
@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.TransactionName = "spintx_delete_OrganizationType";
             TransactionParameter transactionParam;
             transactionParam = new TransactionParameter();
-            transactionParam.Type = ParameterType.Input;
+            transactionParam.Type = ParameterType.In;
             // The id is sent as its decimal text with a Long data type, for example 1001 becomes
             // "1001".
             transactionParam.Value = id.ToString();
@@ -296,7 +296,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.TransactionName = "spintx_delete_Title";
             TransactionParameter transactionParam;
             transactionParam = new TransactionParameter();
-            transactionParam.Type = ParameterType.Input;
+            transactionParam.Type = ParameterType.In;
             // The id is sent as its decimal text with a Long data type, for example 3 becomes "3".
             transactionParam.Value = id.ToString();
             transactionParam.DataType = ParameterDataType.Long;

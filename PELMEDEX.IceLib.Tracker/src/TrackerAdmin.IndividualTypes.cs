@@ -26,28 +26,28 @@ namespace PELMEDEX.IceLib.Tracker
 			// All five parameters are InputOutput and are read back by position. Only the first
 			// one carries input (the id, as text); the other four are empty slots for outputs.
 			// Keep their order and data types matched to the stored transaction.
-			transactionParameter0.Type = ParameterType.InputOutput;
+			transactionParameter0.Type = ParameterType.InOut;
 			transactionParameter0.Value = id.ToString();
 			transactionParameter0.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(transactionParameter0);
 
 			TransactionParameter transactionParameter1 = new TransactionParameter();
-			transactionParameter1.Type = ParameterType.InputOutput;
+			transactionParameter1.Type = ParameterType.InOut;
 			transactionParameter1.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(transactionParameter1);
 
 			TransactionParameter transactionParameter2 = new TransactionParameter();
-			transactionParameter2.Type = ParameterType.InputOutput;
+			transactionParameter2.Type = ParameterType.InOut;
 			transactionParameter2.DataType = ParameterDataType.LongVarchar;
 			transactionData.Parameters.Add(transactionParameter2);
 
 			TransactionParameter transactionParameter3 = new TransactionParameter();
-			transactionParameter3.Type = ParameterType.InputOutput;
+			transactionParameter3.Type = ParameterType.InOut;
 			transactionParameter3.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(transactionParameter3);
 
 			TransactionParameter transactionParameter4 = new TransactionParameter();
-			transactionParameter4.Type = ParameterType.InputOutput;
+			transactionParameter4.Type = ParameterType.InOut;
 			transactionParameter4.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(transactionParameter4);
 

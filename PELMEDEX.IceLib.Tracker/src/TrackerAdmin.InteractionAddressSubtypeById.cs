@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter1 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            transactionParameter1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            transactionParameter1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             // The id is passed as decimal text, tagged Integer. For example, 42 is sent as "42".
             transactionParameter1.Value = id.ToString();
             transactionParameter1.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
@@ -180,27 +180,27 @@ namespace PELMEDEX.IceLib.Tracker
             // order and data types (Integer, String, then three Integer) form the call's parameter
             // list.
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter2 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            transactionParameter2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            transactionParameter2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             transactionParameter2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
             transactionData.Parameters.Add(transactionParameter2);
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter3 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            transactionParameter3.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            transactionParameter3.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             transactionParameter3.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 
             transactionData.Parameters.Add(transactionParameter3);
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter4 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            transactionParameter4.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            transactionParameter4.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             transactionParameter4.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
             transactionData.Parameters.Add(transactionParameter4);
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter5 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            transactionParameter5.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            transactionParameter5.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             transactionParameter5.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
             transactionData.Parameters.Add(transactionParameter5);
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter6 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            transactionParameter6.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            transactionParameter6.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             transactionParameter6.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
             transactionData.Parameters.Add(transactionParameter6);

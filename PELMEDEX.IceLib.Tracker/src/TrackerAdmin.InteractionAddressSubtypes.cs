@@ -331,24 +331,24 @@ namespace PELMEDEX.IceLib.Tracker
             // followed by four output parameters: bigint, nvarchar, bigint and bigint. These match
             // the four fields read from rows 1 to 4 below.
             TransactionParameter transactionParameter1 = new TransactionParameter();
-            transactionParameter1.Type = ParameterType.Input;
+            transactionParameter1.Type = ParameterType.In;
             transactionParameter1.Value = id.ToString();
             transactionParameter1.DataType = ParameterDataType.sqlbigint;
             transactionData.Parameters.Add(transactionParameter1);
             TransactionParameter transactionParameter2 = new TransactionParameter();
-            transactionParameter2.Type = ParameterType.Output;
+            transactionParameter2.Type = ParameterType.Out;
             transactionParameter2.DataType = ParameterDataType.sqlbigint;
             transactionData.Parameters.Add(transactionParameter2);
             TransactionParameter transactionParameter3 = new TransactionParameter();
-            transactionParameter3.Type = ParameterType.Output;
+            transactionParameter3.Type = ParameterType.Out;
             transactionParameter3.DataType = ParameterDataType.nvarchar;
             transactionData.Parameters.Add(transactionParameter3);
             TransactionParameter transactionParameter4 = new TransactionParameter();
-            transactionParameter4.Type = ParameterType.Output;
+            transactionParameter4.Type = ParameterType.Out;
             transactionParameter4.DataType = ParameterDataType.sqlbigint;
             transactionData.Parameters.Add(transactionParameter4);
             TransactionParameter transactionParameter5 = new TransactionParameter();
-            transactionParameter5.Type = ParameterType.Output;
+            transactionParameter5.Type = ParameterType.Out;
             transactionParameter5.DataType = ParameterDataType.sqlbigint;
             transactionData.Parameters.Add(transactionParameter5);
 

@@ -140,7 +140,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Parameter order is positional: id, name, admin-editable, version, then the output
             // id. Reordering these adds breaks the mapping to the stored procedure and the row
             // index read below.
-            tp1.Type = ParameterType.Input;
+            tp1.Type = ParameterType.In;
             // A missing id is sent as a typed null rather than being left out, so the parameter
             // count stays fixed at five.
             if (individualType.Id == null)
@@ -156,7 +156,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Individual Type Name
             var tp2 = new TransactionParameter();
-            tp2.Type = ParameterType.Input;
+            tp2.Type = ParameterType.In;
             // A null name is sent with the String data type and no value, not as
             // ParameterDataType.Null like the other inputs.
             if (individualType.Name == null)
@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Admin Editable
             var tp3 = new TransactionParameter();
-            tp3.Type = ParameterType.Input;
+            tp3.Type = ParameterType.In;
             if (individualType.AdminEditable == null)
             {
                 tp3.DataType = ParameterDataType.Null;
@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Version
             var tp4 = new TransactionParameter();
-            tp4.Type = ParameterType.Input;
+            tp4.Type = ParameterType.In;
             if (individualType.Version == null)
             {
                 tp4.DataType = ParameterDataType.Null;
@@ -199,7 +199,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameter must stay last. The result-row index 4 read below depends on it
             // being the fifth parameter.
             var tp5 = new TransactionParameter();
-            tp5.Type = ParameterType.Output;
+            tp5.Type = ParameterType.Out;
             tp5.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tp5);
 
@@ -381,7 +381,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Setup parameters.
             TransactionParameter tp1 = new TransactionParameter();
-            tp1.Type = ParameterType.Input;
+            tp1.Type = ParameterType.In;
             if (organizationType.Id == null)
             {
                 tp1.DataType = ParameterDataType.Null;
@@ -395,7 +395,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Organization Type Name
             var tp2 = new TransactionParameter();
-            tp2.Type = ParameterType.Input;
+            tp2.Type = ParameterType.In;
             if (organizationType.Name == null)
                 tp2.DataType = ParameterDataType.String;
             else
@@ -407,7 +407,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Admin Editable
             var tp3 = new TransactionParameter();
-            tp3.Type = ParameterType.Input;
+            tp3.Type = ParameterType.In;
             if (organizationType.AdminEditable == null)
             {
                 tp3.DataType = ParameterDataType.Null;
@@ -421,7 +421,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Version
             var tp4 = new TransactionParameter();
-            tp4.Type = ParameterType.Input;
+            tp4.Type = ParameterType.In;
             if (organizationType.Version == null)
             {
                 tp4.DataType = ParameterDataType.Null;
@@ -435,7 +435,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // The output parameter must stay fifth. Result row 4 below depends on it.
             var tp5 = new TransactionParameter();
-            tp5.Type = ParameterType.Output;
+            tp5.Type = ParameterType.Out;
             tp5.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tp5);
 
@@ -530,7 +530,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Setup parameters.
             TransactionParameter tp1 = new TransactionParameter();
-            tp1.Type = ParameterType.Input;
+            tp1.Type = ParameterType.In;
             if (title.Id == null)
             {
                 tp1.DataType = ParameterDataType.Null;
@@ -544,7 +544,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Title
             var tp2 = new TransactionParameter();
-            tp2.Type = ParameterType.Input;
+            tp2.Type = ParameterType.In;
             if (title.Name == null)
                 tp2.DataType = ParameterDataType.String;
             else
@@ -556,7 +556,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Admin Editable
             var tp3 = new TransactionParameter();
-            tp3.Type = ParameterType.Input;
+            tp3.Type = ParameterType.In;
             if (title.AdminEditable == null)
             {
                 tp3.DataType = ParameterDataType.Null;
@@ -570,7 +570,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Version
             var tp4 = new TransactionParameter();
-            tp4.Type = ParameterType.Input;
+            tp4.Type = ParameterType.In;
             if (title.Version == null)
             {
                 tp4.DataType = ParameterDataType.Null;
@@ -584,7 +584,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // The output parameter must stay fifth to match result row 4.
             var tp5 = new TransactionParameter();
-            tp5.Type = ParameterType.Output;
+            tp5.Type = ParameterType.Out;
             tp5.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tp5);
 

@@ -73,7 +73,7 @@ namespace PELMEDEX.IceLib.Tracker
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter parameter;
 
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             // The id travels as its decimal string and is typed as BigInt, so any long value,
             // including negative ones, passes through unchanged. For example, 42 is sent as "42".
             parameter.Value = id.ToString();
@@ -82,25 +82,25 @@ namespace PELMEDEX.IceLib.Tracker
 
             // This is the first output parameter, read back below from row 1 as Id.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
             transactionData.Parameters.Add(parameter);
 
             // The NVarChar output is read back from row 2 as Name.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
             transactionData.Parameters.Add(parameter);
 
             // Read back from row 3 as AdminEditable.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
             transactionData.Parameters.Add(parameter);
 
             // Read back from row 4 as Version.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
             transactionData.Parameters.Add(parameter);
 

@@ -119,7 +119,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Add query input parameter
 			TransactionParameter param0 = new TransactionParameter();
 			//Set parameter type
-			param0.Type = ParameterType.Input;
+			param0.Type = ParameterType.In;
 			//Set parameter value
 			param0.Value = id.ToString();
 			//Set input type
@@ -130,7 +130,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Add query output parameter
 			TransactionParameter param1 = new TransactionParameter();
 			//Set parameter type
-			param1.Type = ParameterType.Output;
+			param1.Type = ParameterType.Out;
 			//Set output type
 			param1.DataType = ParameterDataType.Text;
 			//Add parameter to transaction
@@ -139,7 +139,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Add query output parameter
 			TransactionParameter param2 = new TransactionParameter();
 			//Set parameter type
-			param2.Type = ParameterType.Output;
+			param2.Type = ParameterType.Out;
 			//Set output type
 			param2.DataType = ParameterDataType.Integer;
 			//Add parameter to transaction
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Add query output parameter
 			TransactionParameter param3 = new TransactionParameter();
 			//Set parameter type
-			param3.Type = ParameterType.Output;
+			param3.Type = ParameterType.Out;
 			//Set output type
 			param3.DataType = ParameterDataType.Text;
 			//Add parameter to transaction
@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Add query output parameter
 			TransactionParameter param4 = new TransactionParameter();
 			//Set parameter type
-			param4.Type = ParameterType.Output;
+			param4.Type = ParameterType.Out;
 			//Set output type
 			param4.DataType = ParameterDataType.Text;
 			//Add parameter to transaction

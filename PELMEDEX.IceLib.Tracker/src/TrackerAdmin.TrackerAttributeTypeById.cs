@@ -37,7 +37,7 @@ namespace PELMEDEX.IceLib.Tracker
             // read back from the result set, so row 1 is the first output, row 2 the second, and
             // so on.
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Input;
+            tParameter.Type = ParameterType.In;
             // The id is sent as text and tagged numeric. Any Int64, including zero or a negative
             // value, is passed through without a range check.
             tParameter.Value = id.ToString();
@@ -48,37 +48,37 @@ namespace PELMEDEX.IceLib.Tracker
             // AdminEditable and Version. Inserting, removing or reordering a parameter here shifts
             // every row index used below.
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttNumeric;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttVarchar;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttVarchar;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttNumeric;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttNumeric;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttNumeric;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
-            tParameter.Type = ParameterType.Output;
+            tParameter.Type = ParameterType.Out;
             tParameter.DataType = ParameterDataType.ttNumeric;
             transactionData.Parameters.Add(tParameter);
 

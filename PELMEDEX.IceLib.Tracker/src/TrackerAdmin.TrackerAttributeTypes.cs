@@ -30,7 +30,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             
             TransactionParameter tp1 = new TransactionParameter();
-            tp1.Type = ParameterType.Input;
+            tp1.Type = ParameterType.In;
             // The filter is sent as text with an integer data type. The value is the internal code
             // from ConvertToInternalAppliesTo, not the public enum value.
             tp1.Value = appliesTo.ToString();

@@ -89,7 +89,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
             TransactionParameter param1 = new TransactionParameter();
-            param1.Type = Opts.ParameterType.Input;
+            param1.Type = Opts.ParameterType.In;
             // For a null individualId no Value is assigned, and the parameter is still added so
             // positions stay aligned.
             if (individualId != null)
@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(param1);
 
             TransactionParameter param2 = new TransactionParameter();
-            param2.Type = Opts.ParameterType.ReturnValue;
+            param2.Type = Opts.ParameterType.Return;
             param2.DataType = Opts.ParameterDataType.ReturnValue;
             transactionData.Parameters.Add(param2);
 
@@ -339,7 +339,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
             TransactionParameter param1 = new TransactionParameter();
-            param1.Type = Opts.ParameterType.Input;
+            param1.Type = Opts.ParameterType.In;
             // A null Id is sent with no Value and an Int type; a set Id is sent as bigInt text.
             // The parameter is added either way so that the procedure's parameter positions do not
             // shift.
@@ -354,7 +354,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             transactionData.Parameters.Add(param1);
             TransactionParameter param2 = new TransactionParameter();
-            param2.Type = Opts.ParameterType.Input;
+            param2.Type = Opts.ParameterType.In;
             // A null Name uses NullAssign instead of nVarChar with no value.
             if (addressType.Name == null)
             {
@@ -367,7 +367,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             transactionData.Parameters.Add(param2);
             TransactionParameter param3 = new TransactionParameter();
-            param3.Type = Opts.ParameterType.Input;
+            param3.Type = Opts.ParameterType.In;
             // InsertionOrder, AdminEditable and Version follow the same rule as Id: Int without a
             // value when null, bigInt text when set.
             if (addressType.InsertionOrder == null)
@@ -381,7 +381,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             transactionData.Parameters.Add(param3);
             TransactionParameter param4 = new TransactionParameter();
-            param4.Type = Opts.ParameterType.Input;
+            param4.Type = Opts.ParameterType.In;
             if (addressType.AdminEditable == null)
             {
                 param4.DataType = Opts.ParameterDataType.Int;
@@ -393,7 +393,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             transactionData.Parameters.Add(param4);
             TransactionParameter param5 = new TransactionParameter();
-            param5.Type = Opts.ParameterType.Input;
+            param5.Type = Opts.ParameterType.In;
             if (addressType.Version == null)
             {
                 param5.DataType = Opts.ParameterDataType.Int;
@@ -405,7 +405,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             transactionData.Parameters.Add(param5);
             TransactionParameter param6 = new TransactionParameter();
-            param6.Type = Opts.ParameterType.ReturnValue;
+            param6.Type = Opts.ParameterType.Return;
             param6.DataType = Opts.ParameterDataType.ReturnValue;
             transactionData.Parameters.Add(param6);
 

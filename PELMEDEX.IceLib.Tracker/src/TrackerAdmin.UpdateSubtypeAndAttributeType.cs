@@ -25,7 +25,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpTransactionId = new TransactionParameter();
 
-            tpTransactionId.Type = ParameterType.Input;
+            tpTransactionId.Type = ParameterType.In;
             if (!trackerAttributeType.Id.HasValue)
             {
                 // A missing Id is sent as Unspecified rather than Null, while missing string
@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpName = new TransactionParameter();
 
-            tpName.Type = ParameterType.Input;
+            tpName.Type = ParameterType.In;
             if (trackerAttributeType.Name == null)
             {
                 tpName.DataType = ParameterDataType.Null;
@@ -55,7 +55,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpLegalValues = new TransactionParameter();
 
-            tpLegalValues.Type = ParameterType.Input;
+            tpLegalValues.Type = ParameterType.In;
             if (trackerAttributeType.LegalValues == null)
             {
                 tpLegalValues.DataType = ParameterDataType.Null;
@@ -70,7 +70,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpShowIfEmpty = new TransactionParameter();
 
-            tpShowIfEmpty.Type = ParameterType.Input;
+            tpShowIfEmpty.Type = ParameterType.In;
             if (!trackerAttributeType.ShowIfEmpty.HasValue)
             {
                 // When ShowIfEmpty has no value the parameter is typed Bit with no value; when it
@@ -86,7 +86,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpAppliesToType = new TransactionParameter();
 
-            tpAppliesToType.Type = ParameterType.Input;
+            tpAppliesToType.Type = ParameterType.In;
             if (!trackerAttributeType.AppliesTo.HasValue)
             {
                 tpAppliesToType.DataType = ParameterDataType.Unspecified;
@@ -101,7 +101,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpAdminEditable = new TransactionParameter();
 
-            tpAdminEditable.Type = ParameterType.Input;
+            tpAdminEditable.Type = ParameterType.In;
             if (!trackerAttributeType.AdminEditable.HasValue)
             {
                 tpAdminEditable.DataType = ParameterDataType.Unspecified;
@@ -115,7 +115,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpVersion = new TransactionParameter();
 
-            tpVersion.Type = ParameterType.Input;
+            tpVersion.Type = ParameterType.In;
             if (!trackerAttributeType.Version.HasValue)
             {
                 tpVersion.DataType = ParameterDataType.Unspecified;
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
             // result set below.
             TransactionParameter successCode = new TransactionParameter();
 
-            successCode.Type = ParameterType.Output;
+            successCode.Type = ParameterType.Out;
             successCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(successCode);
 
@@ -335,7 +335,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpTransactionId = new TransactionParameter();
 
-            tpTransactionId.Type = ParameterType.Input;
+            tpTransactionId.Type = ParameterType.In;
             if (!interactionAddressSubtype.Id.HasValue)
             {
                 tpTransactionId.DataType = ParameterDataType.Unspecified;
@@ -349,7 +349,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpName = new TransactionParameter();
 
-            tpName.Type = ParameterType.Input;
+            tpName.Type = ParameterType.In;
             if (interactionAddressSubtype.Name == null)
             {
                 tpName.DataType = ParameterDataType.Null;
@@ -363,7 +363,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpInsertionOrder = new TransactionParameter();
 
-            tpInsertionOrder.Type = ParameterType.Input;
+            tpInsertionOrder.Type = ParameterType.In;
             if (!interactionAddressSubtype.InsertionOrder.HasValue)
             {
                 tpInsertionOrder.DataType = ParameterDataType.Unspecified;
@@ -377,7 +377,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpAdminEditable = new TransactionParameter();
 
-            tpAdminEditable.Type = ParameterType.Input;
+            tpAdminEditable.Type = ParameterType.In;
             if (!interactionAddressSubtype.AdminEditable.HasValue)
             {
                 tpAdminEditable.DataType = ParameterDataType.Unspecified;
@@ -391,7 +391,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter tpVersion = new TransactionParameter();
 
-            tpVersion.Type = ParameterType.Input;
+            tpVersion.Type = ParameterType.In;
             if (!interactionAddressSubtype.Version.HasValue)
             {
                 tpVersion.DataType = ParameterDataType.Unspecified;
@@ -404,7 +404,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(tpVersion);
 
             TransactionParameter successCode = new TransactionParameter();
-            successCode.Type = ParameterType.Output;
+            successCode.Type = ParameterType.Out;
             successCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(successCode);
 

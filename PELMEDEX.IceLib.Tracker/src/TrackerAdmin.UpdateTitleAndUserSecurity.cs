@@ -96,7 +96,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_update_Title";
 
 			var tp = new TransactionParameter();
-			tp.Type = ParameterType.Input;
+			tp.Type = ParameterType.In;
 			
 			// Each nullable field is sent with the Null data type and no value when missing, so
 			// that parameter position is kept and the stored transaction receives SQL NULL.
@@ -114,7 +114,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(tp);
 
 			var tp1 = new TransactionParameter();
-			tp1.Type = ParameterType.Input;
+			tp1.Type = ParameterType.In;
 
 			if (title.Name == null)
 			{
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(tp1);
 
 			var tp2 = new TransactionParameter();
-			tp2.Type = ParameterType.Input;
+			tp2.Type = ParameterType.In;
 			
 			if (title.AdminEditable == null)
 			{
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(tp2);
 
 			var tp3 = new TransactionParameter();
-			tp3.Type = ParameterType.Input;
+			tp3.Type = ParameterType.In;
 			
 			if (title.Version == null)
 			{
@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			// Output parameter; the result is read back from transactionData.ResultSet, not from this object.
 			var tp4 = new TransactionParameter();
-			tp4.Type = ParameterType.Output;
+			tp4.Type = ParameterType.Out;
 			tp4.DataType = ParameterDataType.Bigint;
 			
 			transactionData.Parameters.Add(tp4);
@@ -348,7 +348,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 
 			var tp = new TransactionParameter();
-			tp.Type = ParameterType.Input;
+			tp.Type = ParameterType.In;
 			
 			// A null user id leaves Value unset but keeps the Varchar type. The public entry
 			// points reject null before this point.
@@ -362,7 +362,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(tp);
 
 			var tp1 = new TransactionParameter();
-			tp1.Type = ParameterType.Input;
+			tp1.Type = ParameterType.In;
 			
 			// The checksum is a value type, so it is always sent as a Bigint and never as Null.
 			tp1.Value = securityChecksum.ToString();
@@ -372,7 +372,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(tp1);
 
 			var tp2 = new TransactionParameter();
-			tp2.Type = ParameterType.Input;
+			tp2.Type = ParameterType.In;
 			
 			if (viewableUsers != null)
 			{

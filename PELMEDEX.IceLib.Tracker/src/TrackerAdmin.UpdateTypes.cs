@@ -28,7 +28,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_update_ConnectionType";
 
 			TransactionParameter param1 = new TransactionParameter();
-			param1.Type = ParameterType.Input;
+			param1.Type = ParameterType.In;
 			// A null member is sent as a typed null rather than omitted, so the parameter position
 			// never shifts.
 			if (interactionAddressType.Id != null)
@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
-			param2.Type = ParameterType.Input;
+			param2.Type = ParameterType.In;
 			if (interactionAddressType.Name != null)
 			{
 				param2.DataType = ParameterDataType.String;
@@ -52,7 +52,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param2);
 
 			TransactionParameter param3 = new TransactionParameter();
-			param3.Type = ParameterType.Input;
+			param3.Type = ParameterType.In;
 			if (interactionAddressType.AdminEditable != null)
 			{
 				param3.DataType = ParameterDataType.Int32;
@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
-			param4.Type = ParameterType.Input;
+			param4.Type = ParameterType.In;
 			if (interactionAddressType.Version != null)
 			{
 				param4.DataType = ParameterDataType.Int32;
@@ -75,7 +75,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter param5 = new TransactionParameter();
 			// Output-only parameter that receives the server code read back from row 4.
-			param5.Type = ParameterType.Output;
+			param5.Type = ParameterType.Out;
 			param5.DataType = ParameterDataType.Int32;
 			transactionData.Parameters.Add(param5);
 
@@ -259,7 +259,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_update_IndividualType";
 
 			TransactionParameter param1 = new TransactionParameter();
-			param1.Type = ParameterType.Input;
+			param1.Type = ParameterType.In;
 			if (individualType.Id != null)
 			{
 				param1.DataType = ParameterDataType.Int32;
@@ -270,7 +270,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
-			param2.Type = ParameterType.Input;
+			param2.Type = ParameterType.In;
 			if (individualType.Name != null)
 			{
 				param2.DataType = ParameterDataType.String;
@@ -281,7 +281,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param2);
 
 			TransactionParameter param3 = new TransactionParameter();
-			param3.Type = ParameterType.Input;
+			param3.Type = ParameterType.In;
 			if (individualType.AdminEditable != null)
 			{
 				param3.DataType = ParameterDataType.Int32;
@@ -292,7 +292,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
-			param4.Type = ParameterType.Input;
+			param4.Type = ParameterType.In;
 			if (individualType.Version != null)
 			{
 				param4.DataType = ParameterDataType.Int32;
@@ -303,7 +303,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param4);
 
 			TransactionParameter param5 = new TransactionParameter();
-			param5.Type = ParameterType.Output;
+			param5.Type = ParameterType.Out;
 			param5.DataType = ParameterDataType.Int32;
 			transactionData.Parameters.Add(param5);
 
@@ -467,7 +467,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.TransactionName = "spintx_update_OrganizationType";
 
 			TransactionParameter param1 = new TransactionParameter();
-			param1.Type = ParameterType.Input;
+			param1.Type = ParameterType.In;
 			if (organizationType.Id != null)
 			{
 				param1.DataType = ParameterDataType.Int32;
@@ -478,7 +478,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
-			param2.Type = ParameterType.Input;
+			param2.Type = ParameterType.In;
 			if (organizationType.Name != null)
 			{
 				param2.DataType = ParameterDataType.String;
@@ -489,7 +489,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param2);
 
 			TransactionParameter param3 = new TransactionParameter();
-			param3.Type = ParameterType.Input;
+			param3.Type = ParameterType.In;
 			if (organizationType.AdminEditable != null)
 			{
 				param3.DataType = ParameterDataType.Int32;
@@ -500,7 +500,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
-			param4.Type = ParameterType.Input;
+			param4.Type = ParameterType.In;
 			if (organizationType.Version != null)
 			{
 				param4.DataType = ParameterDataType.Int32;
@@ -511,7 +511,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(param4);
 
 			TransactionParameter param5 = new TransactionParameter();
-			param5.Type = ParameterType.Output;
+			param5.Type = ParameterType.Out;
 			param5.DataType = ParameterDataType.Int32;
 			transactionData.Parameters.Add(param5);
 

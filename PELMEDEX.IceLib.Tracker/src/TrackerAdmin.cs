@@ -96,7 +96,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Format the data parameters
             // Parameter 0
             TransactionParameter paramOne = new TransactionParameter();
-            paramOne.Type = ParameterType.Data;
+            paramOne.Type = ParameterType.In;
             // Parameters must be added in exactly the order the stored procedure declares them,
             // because the output row is later located by its position. A missing nullable value is
             // sent as an explicit Null-typed parameter, not omitted, so the positions stay fixed.
@@ -112,7 +112,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(paramOne);
             // Parameter 1
             TransactionParameter paramTwo = new TransactionParameter();
-            paramTwo.Type = ParameterType.Data;
+            paramTwo.Type = ParameterType.In;
             // A null Name still sends a String parameter with no value, unlike the nullable
             // integers, which switch to the Null data type.
             if (addressType.Name == null)
@@ -128,7 +128,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 2
             TransactionParameter paramThree = new TransactionParameter();
-            paramThree.Type = ParameterType.Data;
+            paramThree.Type = ParameterType.In;
             if (!addressType.InsertionOrder.HasValue)
             {
                 paramThree.DataType = ParameterDataType.Null;
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 3
             TransactionParameter paramFour = new TransactionParameter();
-            paramFour.Type = ParameterType.Data;
+            paramFour.Type = ParameterType.In;
             if (!addressType.AdminEditable.HasValue)
             {
                 paramFour.DataType = ParameterDataType.Null;
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 4
             TransactionParameter paramFive = new TransactionParameter();
-            paramFive.Type = ParameterType.Data;
+            paramFive.Type = ParameterType.In;
             if (!addressType.Version.HasValue)
             {
                 paramFive.DataType = ParameterDataType.Null;
@@ -172,7 +172,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 5 (for return value, aka newId)
             TransactionParameter paramSix = new TransactionParameter();
-            paramSix.Type = ParameterType.Output;
+            paramSix.Type = ParameterType.Out;
             paramSix.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(paramSix);
@@ -407,7 +407,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Format the data parameters
             // Parameter 0
             TransactionParameter paramOne = new TransactionParameter();
-            paramOne.Type = ParameterType.Data;
+            paramOne.Type = ParameterType.In;
             if (!trackerAttributeType.Id.HasValue)
             {
                 paramOne.DataType = ParameterDataType.Null;
@@ -421,7 +421,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 1
             TransactionParameter paramTwo = new TransactionParameter();
-            paramTwo.Type = ParameterType.Data;
+            paramTwo.Type = ParameterType.In;
             if (trackerAttributeType.Name == null)
             {
                 paramTwo.DataType = ParameterDataType.String;
@@ -435,7 +435,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 2
             TransactionParameter paramThree = new TransactionParameter();
-            paramThree.Type = ParameterType.Data;
+            paramThree.Type = ParameterType.In;
             // When LegalValues is null, the parameter is added with neither data type nor value
             // set, keeping its slot at index 2. When present, the internal serialized form is sent
             // instead of the public property.
@@ -455,7 +455,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 3
             TransactionParameter paramFour = new TransactionParameter();
-            paramFour.Type = ParameterType.Data;
+            paramFour.Type = ParameterType.In;
             // ShowIfEmpty is always sent as Boolean. When it has no value, only the type is set
             // and no value is attached, instead of switching to the Null data type.
             if (!trackerAttributeType.ShowIfEmpty.HasValue)
@@ -471,7 +471,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 4
             TransactionParameter paramFive = new TransactionParameter();
-            paramFive.Type = ParameterType.Data;
+            paramFive.Type = ParameterType.In;
             if (!trackerAttributeType.AppliesTo.HasValue)
             {
                 paramFive.DataType = ParameterDataType.Null;
@@ -487,7 +487,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 5
             TransactionParameter paramSix = new TransactionParameter();
-            paramSix.Type = ParameterType.Data;
+            paramSix.Type = ParameterType.In;
             if (!trackerAttributeType.AdminEditable.HasValue)
             {
                 paramSix.DataType = ParameterDataType.Null;
@@ -501,7 +501,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 6
             TransactionParameter paramSeven = new TransactionParameter();
-            paramSeven.Type = ParameterType.Data;
+            paramSeven.Type = ParameterType.In;
             if (!trackerAttributeType.Version.HasValue)
             {
                 paramSeven.DataType = ParameterDataType.Null;
@@ -515,7 +515,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Parameter 7 (for return value, aka newId)
             TransactionParameter paramEight = new TransactionParameter();
-            paramEight.Type = ParameterType.Output;
+            paramEight.Type = ParameterType.Out;
             paramEight.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(paramEight);

@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             var curParameter0 = new TransactionParameter();
 
-            curParameter0.Type = ParameterType.Request;
+            curParameter0.Type = ParameterType.In;
             // With a null filter the parameter's Value is left unset; the public entry points
             // always pass a string, because they reject a null filter first.
             if (filter != null)

@@ -143,7 +143,7 @@ public partial class TrackerSearch
 		
 		TransactionParameter tranParam0;
 		tranParam0 = new TransactionParameter();
-		tranParam0.Type = ParameterType.Filter;
+		tranParam0.Type = ParameterType.In;
 		// A null filter leaves Value unset. The public callers guard against null and pass
 		// filter.ToString(), so a null filter reaches this method only from another caller.
 		if(filter != null)

@@ -36,7 +36,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter myParam = new TransactionParameter();
-            myParam.Type = ParameterType.Variable;
+            myParam.Type = ParameterType.In;
             // A null filter leaves Value unset instead of sending the text of null; the public
             // methods reject a null filter before calling this.
             if (filter != null)

@@ -69,7 +69,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Setup the transaction parameters
             //Add interaction address
             TransactionParameter parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             // A null argument leaves Value unset but the parameter is still added, keeping every
             // parameter at its fixed position.
             if (interactionAddress != null)
@@ -80,7 +80,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
             // Add interaction type
             TransactionParameter parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.Input;
+            parameter1.Type = ParameterType.In;
             // The interaction type is sent as its numeric enum value in text form, for example a
             // value of 2 is sent as "2".
             parameter1.Value = ((int)internalInteractionType).ToString();
@@ -89,7 +89,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Add first name
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
             if (firstName != null)
             {
                 parameter2.Value = firstName.ToString();
@@ -98,7 +98,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter2);
             // Add last name
             TransactionParameter parameter3 = new TransactionParameter();
-            parameter3.Type = ParameterType.Input;
+            parameter3.Type = ParameterType.In;
             if (lastName != null)
             {
                 parameter3.Value = lastName.ToString();
@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             //Add organization id
             TransactionParameter parameter4 = new TransactionParameter();
-            parameter4.Type = ParameterType.Input;
+            parameter4.Type = ParameterType.In;
             if (organizationId != null)
             {
                 parameter4.Value = organizationId.ToString();
@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter4);
             //Add organization name
             TransactionParameter parameter5 = new TransactionParameter();
-            parameter5.Type = ParameterType.Input;
+            parameter5.Type = ParameterType.In;
             if (organizationName != null)
             {
                 parameter5.Value = organizationName.ToString();
@@ -126,7 +126,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter5);
             //Add location id
             TransactionParameter parameter6 = new TransactionParameter();
-            parameter6.Type = ParameterType.Input;
+            parameter6.Type = ParameterType.In;
             if (locationId != null)
             {
                 parameter6.Value = locationId.ToString();
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter6);
             //Add location name
             TransactionParameter parameter7 = new TransactionParameter();
-            parameter7.Type = ParameterType.Input;
+            parameter7.Type = ParameterType.In;
             if (locationName != null)
             {
                 parameter7.Value = locationName.ToString();
@@ -147,7 +147,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameter8 = new TransactionParameter();
             // The output parameter receives the result XML; it must stay last so that it lands at
             // row 8 of the result table.
-            parameter8.Type = ParameterType.Output;
+            parameter8.Type = ParameterType.Out;
             parameter8.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(parameter8);
 

@@ -61,7 +61,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.ProcedureName = "GetICUserMultipartAccountCodeMRU";
             transactionData.TransactionName = "spintx_GetICUserMultipartAccountCodeMRU";
             TransactionParameter parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualId != null)
                 parameter.Value = individualId;
             parameter.DataType = ParameterDataType.CharNonUnicode;

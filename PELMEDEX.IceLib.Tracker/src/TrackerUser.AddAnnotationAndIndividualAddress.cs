@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Parameters are positional: they must be added in the order the stored procedure
             // declares them, and the row index read after execution depends on that count.
             TransactionParameter parameterAnnotationId = new TransactionParameter();
-            parameterAnnotationId.Type = ParameterType.Input;
+            parameterAnnotationId.Type = ParameterType.In;
             // A missing value is sent as a typed null (DbIntNull) rather than left out, so the
             // positions of the parameters stay fixed.
             if(!annotation.Id.HasValue)
@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameterAnnotationId);
 
             TransactionParameter parameterInteractionId = new TransactionParameter();
-            parameterInteractionId.Type = ParameterType.Input;
+            parameterInteractionId.Type = ParameterType.In;
             if(annotation.InteractionId == null)
             {
                 parameterInteractionId.DataType = ParameterDataType.DbNVarCharNull;
@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameterInteractionId);
 
             TransactionParameter parameterIndividualId = new TransactionParameter();
-            parameterIndividualId.Type = ParameterType.Input;
+            parameterIndividualId.Type = ParameterType.In;
             if(annotation.IndividualId == null)
             {
                 parameterIndividualId.DataType = ParameterDataType.DbNVarCharNull;
@@ -183,7 +183,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameterIndividualId);
 
             TransactionParameter parameterIsPrivate = new TransactionParameter();
-            parameterIsPrivate.Type = ParameterType.Input;
+            parameterIsPrivate.Type = ParameterType.In;
             if(!annotation.IsPrivate.HasValue)
             {
                 parameterIsPrivate.DataType = ParameterDataType.DbBitNull;
@@ -196,7 +196,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameterIsPrivate);
 
             TransactionParameter parameterText = new TransactionParameter();
-            parameterText.Type = ParameterType.Input;
+            parameterText.Type = ParameterType.In;
             if(annotation.Text == null)
             {
                 parameterText.DataType = ParameterDataType.DbNVarCharNull;
@@ -209,7 +209,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameterText);
 
             TransactionParameter parameterVersion = new TransactionParameter();
-            parameterVersion.Type = ParameterType.Input;
+            parameterVersion.Type = ParameterType.In;
             if(!annotation.Version.HasValue)
             {
                 parameterVersion.DataType = ParameterDataType.DbIntNull;
@@ -224,7 +224,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameter carries no value in; the procedure fills it with the new record
             // id, which comes back in the result set.
             TransactionParameter parameterStoredId = new TransactionParameter();
-            parameterStoredId.Type = ParameterType.Output;
+            parameterStoredId.Type = ParameterType.Out;
             parameterStoredId.DataType = ParameterDataType.DbInt;
             transactionData.Parameters.Add(parameterStoredId);
 
@@ -397,7 +397,7 @@ namespace PELMEDEX.IceLib.Tracker
             // be added in the procedure's declared order, because the result row index depends on
             // it.
             TransactionParameter parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(!individualAddress.AddressInstanceId.HasValue)
             {
                 parameter.DataType = ParameterDataType.DbIntNull;
@@ -410,7 +410,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(!individualAddress.AddressTypeId.HasValue)
             {
                 parameter.DataType = ParameterDataType.DbIntNull;
@@ -423,7 +423,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.IndividualId == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -436,7 +436,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.StreetAddress == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -449,7 +449,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.City == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.State == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -475,7 +475,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.Zip == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -488,7 +488,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(individualAddress.Country == null)
             {
                 parameter.DataType = ParameterDataType.DbNVarCharNull;
@@ -501,7 +501,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(!individualAddress.IsDefault.HasValue)
             {
                 parameter.DataType = ParameterDataType.DbBitNull;
@@ -514,7 +514,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(!individualAddress.SystemInsertDate.HasValue)
             {
                 parameter.DataType = ParameterDataType.DbDateTimeMsecNull;
@@ -530,7 +530,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if(!individualAddress.Version.HasValue)
             {
                 parameter.DataType = ParameterDataType.DbIntNull;
@@ -544,7 +544,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // This output parameter is where the procedure returns the new address record id.
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Output;
+            parameter.Type = ParameterType.Out;
             parameter.DataType = ParameterDataType.DbInt;
             transactionData.Parameters.Add(parameter);
 

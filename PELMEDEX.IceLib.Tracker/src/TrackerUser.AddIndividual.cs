@@ -29,7 +29,7 @@ namespace PELMEDEX.IceLib.Tracker
 				this.TransactionClient.TransactionSettingsTransactionScope.Provider = "PELMEDEX.I3DBTranSPProvider.1";
 			}
 			TransactionParameter transactionParameter = new TransactionParameter();
-			transactionParameter.Type = ParameterType.Input;
+			transactionParameter.Type = ParameterType.In;
 			if (newUniqueKeyString == null)
 			{
 				// A null reference sends a Null parameter with no Value; an empty string is still
@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter);
 			TransactionParameter transactionParameter2 = new TransactionParameter();
-			transactionParameter2.Type = ParameterType.Input;
+			transactionParameter2.Type = ParameterType.In;
 			Int64? individualTypeId = individual.IndividualTypeId;
 			if (!individualTypeId.HasValue)
 			{
@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter2);
 			TransactionParameter transactionParameter3 = new TransactionParameter();
-			transactionParameter3.Type = ParameterType.Input;
+			transactionParameter3.Type = ParameterType.In;
 			Int64? titleId = individual.TitleId;
 			if (!titleId.HasValue)
 			{
@@ -71,7 +71,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter3);
 			TransactionParameter transactionParameter4 = new TransactionParameter();
-			transactionParameter4.Type = ParameterType.Input;
+			transactionParameter4.Type = ParameterType.In;
 			if (individual.LastName == null)
 			{
 				transactionParameter4.DataType = ParameterDataType.Null;
@@ -83,7 +83,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter4);
 			TransactionParameter transactionParameter5 = new TransactionParameter();
-			transactionParameter5.Type = ParameterType.Input;
+			transactionParameter5.Type = ParameterType.In;
 			if (individual.FirstName == null)
 			{
 				transactionParameter5.DataType = ParameterDataType.Null;
@@ -95,7 +95,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter5);
 			TransactionParameter transactionParameter6 = new TransactionParameter();
-			transactionParameter6.Type = ParameterType.Input;
+			transactionParameter6.Type = ParameterType.In;
 			if (individual.MiddleName == null)
 			{
 				transactionParameter6.DataType = ParameterDataType.Null;
@@ -107,7 +107,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter6);
 			TransactionParameter transactionParameter7 = new TransactionParameter();
-			transactionParameter7.Type = ParameterType.Input;
+			transactionParameter7.Type = ParameterType.In;
 			if (individual.Department == null)
 			{
 				transactionParameter7.DataType = ParameterDataType.Null;
@@ -119,7 +119,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter7);
 			TransactionParameter transactionParameter8 = new TransactionParameter();
-			transactionParameter8.Type = ParameterType.Input;
+			transactionParameter8.Type = ParameterType.In;
 			if (individual.Company == null)
 			{
 				transactionParameter8.DataType = ParameterDataType.Null;
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter8);
 			TransactionParameter transactionParameter9 = new TransactionParameter();
-			transactionParameter9.Type = ParameterType.Input;
+			transactionParameter9.Type = ParameterType.In;
 			if (individual.JobTitle == null)
 			{
 				transactionParameter9.DataType = ParameterDataType.Null;
@@ -143,7 +143,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter9);
 			TransactionParameter transactionParameter10 = new TransactionParameter();
-			transactionParameter10.Type = ParameterType.Input;
+			transactionParameter10.Type = ParameterType.In;
 			if (individual.AssistantName == null)
 			{
 				transactionParameter10.DataType = ParameterDataType.Null;
@@ -155,7 +155,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter10);
 			TransactionParameter transactionParameter11 = new TransactionParameter();
-			transactionParameter11.Type = ParameterType.Input;
+			transactionParameter11.Type = ParameterType.In;
 			if (individual.IndividualImage == null)
 			{
 				transactionParameter11.DataType = ParameterDataType.Null;
@@ -167,7 +167,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter11);
 			TransactionParameter transactionParameter12 = new TransactionParameter();
-			transactionParameter12.Type = ParameterType.Input;
+			transactionParameter12.Type = ParameterType.In;
 			if (individual.IndividualUrl == null)
 			{
 				transactionParameter12.DataType = ParameterDataType.Null;
@@ -179,7 +179,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter12);
 			TransactionParameter transactionParameter13 = new TransactionParameter();
-			transactionParameter13.Type = ParameterType.Input;
+			transactionParameter13.Type = ParameterType.In;
 			if (individual.WebLogin == null)
 			{
 				transactionParameter13.DataType = ParameterDataType.Null;
@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter13);
 			TransactionParameter transactionParameter14 = new TransactionParameter();
-			transactionParameter14.Type = ParameterType.Input;
+			transactionParameter14.Type = ParameterType.In;
 			if (individual.WebPassword == null)
 			{
 				transactionParameter14.DataType = ParameterDataType.Null;
@@ -203,7 +203,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter14);
 			TransactionParameter transactionParameter15 = new TransactionParameter();
-			transactionParameter15.Type = ParameterType.Input;
+			transactionParameter15.Type = ParameterType.In;
 			DateTime? modifyDateTime = individual.ModifyDateTime;
 			if (!modifyDateTime.HasValue)
 			{
@@ -218,7 +218,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter15);
 			TransactionParameter transactionParameter16 = new TransactionParameter();
-			transactionParameter16.Type = ParameterType.Input;
+			transactionParameter16.Type = ParameterType.In;
 			if (individual.OrganizationId == null)
 			{
 				transactionParameter16.DataType = ParameterDataType.Null;
@@ -230,7 +230,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter16);
 			TransactionParameter transactionParameter17 = new TransactionParameter();
-			transactionParameter17.Type = ParameterType.Input;
+			transactionParameter17.Type = ParameterType.In;
 			bool? isActive = individual.IsActive;
 			if (!isActive.HasValue)
 			{
@@ -245,7 +245,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter17);
 			TransactionParameter transactionParameter18 = new TransactionParameter();
-			transactionParameter18.Type = ParameterType.Input;
+			transactionParameter18.Type = ParameterType.In;
 			bool? isPrivate = individual.IsPrivate;
 			if (!isPrivate.HasValue)
 			{
@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter18);
 			TransactionParameter transactionParameter19 = new TransactionParameter();
-			transactionParameter19.Type = ParameterType.Input;
+			transactionParameter19.Type = ParameterType.In;
 			if (individual.LocationId == null)
 			{
 				transactionParameter19.DataType = ParameterDataType.Null;
@@ -270,7 +270,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter19);
 			TransactionParameter transactionParameter20 = new TransactionParameter();
-			transactionParameter20.Type = ParameterType.Input;
+			transactionParameter20.Type = ParameterType.In;
 			Int64? siteId = individual.SiteId;
 			if (!siteId.HasValue)
 			{
@@ -283,7 +283,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter20);
 			TransactionParameter transactionParameter21 = new TransactionParameter();
-			transactionParameter21.Type = ParameterType.Input;
+			transactionParameter21.Type = ParameterType.In;
 			if (individual.ICUserId == null)
 			{
 				transactionParameter21.DataType = ParameterDataType.Null;
@@ -295,7 +295,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter21);
 			TransactionParameter transactionParameter22 = new TransactionParameter();
-			transactionParameter22.Type = ParameterType.Input;
+			transactionParameter22.Type = ParameterType.In;
 			if (individual.OwnerId == null)
 			{
 				transactionParameter22.DataType = ParameterDataType.Null;
@@ -307,7 +307,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter22);
 			TransactionParameter transactionParameter23 = new TransactionParameter();
-			transactionParameter23.Type = ParameterType.Input;
+			transactionParameter23.Type = ParameterType.In;
 			if (individual.ExternalId == null)
 			{
 				transactionParameter23.DataType = ParameterDataType.Null;
@@ -319,7 +319,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter23);
 			TransactionParameter transactionParameter24 = new TransactionParameter();
-			transactionParameter24.Type = ParameterType.Input;
+			transactionParameter24.Type = ParameterType.In;
 			if (individual.ExternalSource == null)
 			{
 				transactionParameter24.DataType = ParameterDataType.Null;
@@ -331,7 +331,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter24);
 			TransactionParameter transactionParameter25 = new TransactionParameter();
-			transactionParameter25.Type = ParameterType.Input;
+			transactionParameter25.Type = ParameterType.In;
 			if (individual.ApplicationIndividualId == null)
 			{
 				transactionParameter25.DataType = ParameterDataType.Null;
@@ -343,7 +343,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			transactionData.Parameters.Add(transactionParameter25);
 			TransactionParameter transactionParameter26 = new TransactionParameter();
-			transactionParameter26.Type = ParameterType.Input;
+			transactionParameter26.Type = ParameterType.In;
 			Int64? version = individual.Version;
 			if (!version.HasValue)
 			{

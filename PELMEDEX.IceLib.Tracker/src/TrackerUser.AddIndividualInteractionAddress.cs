@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Each nullable field becomes either a typed null parameter with no value or a typed
             // parameter holding the value as a string.
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressInstanceId == null)
             {
                 parameter.DataType = ParameterDataType.NullInt32;
@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.IndividualId == null)
             {
                 parameter.DataType = ParameterDataType.NullString;
@@ -71,7 +71,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressTypeId == null)
             {
                 parameter.DataType = ParameterDataType.NullInt32;
@@ -85,7 +85,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressSubtypeId == null)
             {
                 parameter.DataType = ParameterDataType.NullInt32;
@@ -99,7 +99,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.Value == null)
             {
                 parameter.DataType = ParameterDataType.NullString;
@@ -113,7 +113,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.IsDefault == null)
             {
                 parameter.DataType = ParameterDataType.NullBoolean;
@@ -127,7 +127,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.SystemInsertDate == null)
             {
                 parameter.DataType = ParameterDataType.NullDateTime;
@@ -152,7 +152,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(parameter);
 
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             if (individualInteractionAddress.Version == null)
             {
                 parameter.DataType = ParameterDataType.NullInt32;
@@ -168,7 +168,7 @@ namespace PELMEDEX.IceLib.Tracker
             // This is the ninth parameter, so its result is read from row 8 of the first result
             // table.
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Output; //  DataServices commands
+            parameter.Type = ParameterType.Out; //  DataServices commands
             parameter.DataType = ParameterDataType.Integer; //  always int32
             transactionData.Parameters.Add(parameter);
 

@@ -27,7 +27,7 @@ namespace PELMEDEX.IceLib.Tracker
         // declares them, and the output parameter must stay last, because the output row index
         // below depends on this count.
         var inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         // Every nullable field is sent as a typed null rather than omitted, so the parameter count
         // stays fixed whatever the caller fills in.
@@ -40,7 +40,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.AddressTypeId == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -51,7 +51,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.LocationId == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -62,7 +62,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.StreetAddress == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -73,7 +73,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.City == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -84,7 +84,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.State == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -95,7 +95,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.Zip == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -106,7 +106,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.Country == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.IsDefault == null) {
             inputParm.DataType = ParameterDataType.NullBoolean;
@@ -128,7 +128,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.IsDefaultAddressForIndividual == null) {
             inputParm.DataType = ParameterDataType.NullBoolean;
@@ -139,7 +139,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.SystemInsertDate == null) {
             inputParm.DataType = ParameterDataType.NullDateTime;
@@ -153,7 +153,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationAddress.Version == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -164,7 +164,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
 
         var outputParm = new TransactionParameter {
-            Type = ParameterType.Output,
+            Type = ParameterType.Out,
             DataType = ParameterDataType.Int64
         };
         transactionData.Parameters.Add(outputParm);
@@ -337,7 +337,7 @@ namespace PELMEDEX.IceLib.Tracker
         // The input order must match the procedure's declared parameters; moving or adding one
         // shifts the output row checked below.
         var inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressInstanceId == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -348,7 +348,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.LocationId == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -359,7 +359,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressTypeId == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -370,7 +370,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressSubtypeId == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -381,7 +381,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.Value == null) {
             inputParm.DataType = ParameterDataType.NullString;
@@ -392,7 +392,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.IsDefault == null) {
             inputParm.DataType = ParameterDataType.NullBoolean;
@@ -403,7 +403,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.IsDefaultAddressForIndividual == null) {
             inputParm.DataType = ParameterDataType.NullBoolean;
@@ -414,7 +414,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.SystemInsertDate == null) {
             inputParm.DataType = ParameterDataType.NullDateTime;
@@ -427,7 +427,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
         
         inputParm = new TransactionParameter {
-            Type = ParameterType.Input
+            Type = ParameterType.In
         };
         if(locationInteractionAddress.Version == null) {
             inputParm.DataType = ParameterDataType.NullInt64;
@@ -438,7 +438,7 @@ namespace PELMEDEX.IceLib.Tracker
         transactionData.Parameters.Add(inputParm);
 
         var outputParm = new TransactionParameter {
-            Type = ParameterType.Output,
+            Type = ParameterType.Out,
             DataType = ParameterDataType.Int64
         };
         transactionData.Parameters.Add(outputParm);

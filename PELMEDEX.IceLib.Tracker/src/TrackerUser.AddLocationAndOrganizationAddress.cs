@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			// Null members are sent with a Null data type and no value. Non-null members are sent
 			// as their string form with the type the procedure expects.
@@ -94,7 +94,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramOrganizationId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramOrganizationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramOrganizationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.OrganizationId == null)
 			{
@@ -110,7 +110,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramOrganizationId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramName = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramName.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramName.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.Name == null)
 			{
@@ -126,7 +126,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramName);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramIsActive = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramIsActive.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramIsActive.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			// For nullable flags, a null member keeps the Bit data type but is given no value. A
 			// set member is sent as String using bool.ToString, which yields "True" or "False".
@@ -144,7 +144,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramIsActive);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramIsPrivate = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramIsPrivate.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramIsPrivate.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.IsPrivate == null)
 			{
@@ -160,7 +160,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramIsPrivate);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramOwnerId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramOwnerId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramOwnerId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.OwnerId == null)
 			{
@@ -176,7 +176,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramOwnerId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramExternalId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramExternalId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramExternalId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.ExternalId == null)
 			{
@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramExternalId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramExternalSource = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramExternalSource.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramExternalSource.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.ExternalSource == null)
 			{
@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramExternalSource);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramSiteId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramSiteId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramSiteId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			// A null SiteId is declared BigInt with no value, while a set one is declared Int. The
 			// same pattern applies to Version and the integer IDs of organization addresses.
@@ -226,7 +226,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramSiteId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramApplicationLocationId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramApplicationLocationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramApplicationLocationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.ApplicationLocationId == null)
 			{
@@ -242,7 +242,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramApplicationLocationId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramUnknownIndividualId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramUnknownIndividualId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramUnknownIndividualId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.UnknownIndividualId == null)
 			{
@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramUnknownIndividualId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramModifyDateTime = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramModifyDateTime.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramModifyDateTime.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			// A null date is declared DateTime with no value. A set date is sent as
 			// DateTimeString.
@@ -279,7 +279,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramModifyDateTime);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramVersion = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramVersion.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramVersion.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (location.Version == null)
 			{
@@ -459,7 +459,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramAddressInstanceId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramAddressInstanceId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramAddressInstanceId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.AddressInstanceId == null)
 			{
@@ -475,7 +475,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramAddressInstanceId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramAddressTypeId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramAddressTypeId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramAddressTypeId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.AddressTypeId == null)
 			{
@@ -491,7 +491,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramAddressTypeId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramOrganizationId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramOrganizationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramOrganizationId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.OrganizationId == null)
 			{
@@ -507,7 +507,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramOrganizationId);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramStreetAddress = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramStreetAddress.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramStreetAddress.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.StreetAddress == null)
 			{
@@ -523,7 +523,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramStreetAddress);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramCity = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramCity.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramCity.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.City == null)
 			{
@@ -539,7 +539,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramCity);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramState = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramState.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramState.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.State == null)
 			{
@@ -555,7 +555,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramState);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramZip = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramZip.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramZip.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.Zip == null)
 			{
@@ -571,7 +571,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramZip);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramCountry = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramCountry.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramCountry.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.Country == null)
 			{
@@ -587,7 +587,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramCountry);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramIsDefault = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramIsDefault.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramIsDefault.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.IsDefault == null)
 			{
@@ -603,7 +603,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramIsDefault);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramIsDefaultAddressForLocation = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramIsDefaultAddressForLocation.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramIsDefaultAddressForLocation.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.IsDefaultAddressForLocation == null)
 			{
@@ -619,7 +619,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramIsDefaultAddressForLocation);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramIsDefaultAddressForIndividual = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramIsDefaultAddressForIndividual.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramIsDefaultAddressForIndividual.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.IsDefaultAddressForIndividual == null)
 			{
@@ -635,7 +635,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramIsDefaultAddressForIndividual);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramSystemInsertDate = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramSystemInsertDate.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramSystemInsertDate.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.SystemInsertDate == null)
 			{
@@ -653,7 +653,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(paramSystemInsertDate);
 
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramVersion = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramVersion.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+			paramVersion.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
 
 			if (organizationAddress.Version == null)
 			{
@@ -672,7 +672,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// thirteen inputs it sits at result row index 13, which is what the parsing below
 			// reads.
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramNewId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
-			paramNewId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+			paramNewId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
 			paramNewId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
 
 			// Add new transaction parameter to the collection

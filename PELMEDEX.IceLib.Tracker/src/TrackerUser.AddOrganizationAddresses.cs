@@ -121,7 +121,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Interaction address instance
             TransactionParameter transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             // A missing value is sent as the matching Null data type with no Value set. Only
             // present values are converted to text.
             if (organizationInteractionAddress.InteractionAddressInstanceId.HasValue)
@@ -137,7 +137,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Organization
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.OrganizationId == null)
             {
                 transactionParameter.DataType = ParameterDataType.StringNull;
@@ -151,7 +151,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Interaction address type
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressTypeId.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Int64;
@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Interaction address subtype
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressSubtypeId.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Int64;
@@ -179,7 +179,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Value
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.Value == null)
             {
                 transactionParameter.DataType = ParameterDataType.StringNull;
@@ -193,7 +193,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Default flag
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefault.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Boolean;
@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Default for location flag
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForLocation.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Boolean;
@@ -222,7 +222,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Default for individual flag
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForIndividual.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Boolean;
@@ -236,7 +236,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // System insert date
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.SystemInsertDate.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.DateTime;
@@ -253,7 +253,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Version
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.Version.HasValue)
             {
                 transactionParameter.DataType = ParameterDataType.Int64;
@@ -267,7 +267,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // New id (output)
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.Int64;
             transactionData.Parameters.Add(transactionParameter);
 
@@ -483,7 +483,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (id == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -504,7 +504,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.Name == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -525,7 +525,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 // OrganizationTypeId and SiteId are sent as Int64 values, while the owner,
                 // application organization and unknown individual ids are sent as strings.
                 if (organization.OrganizationTypeId.HasValue)
@@ -548,7 +548,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.IsActive.HasValue)
                 {                    
                     transactionParameter.DataType = ParameterDataType.Boolean;
@@ -569,7 +569,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.IsPrivate.HasValue)
                 {                    
                     transactionParameter.DataType = ParameterDataType.Boolean;
@@ -590,7 +590,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.OwnerId == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -611,7 +611,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.ExternalId == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -632,7 +632,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.ExternalSource == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -653,7 +653,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.SiteId.HasValue)
                 {                    
                     transactionParameter.DataType = ParameterDataType.Int64;
@@ -674,7 +674,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.ApplicationOrganizationId == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -695,7 +695,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.UnknownIndividualId == null)
                 {
                     transactionParameter.DataType = ParameterDataType.StringNull;
@@ -716,7 +716,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.ModifyDateTime.HasValue)
                 {                    
                     transactionParameter.DataType = ParameterDataType.DateTime;
@@ -739,7 +739,7 @@ namespace PELMEDEX.IceLib.Tracker
             try
             {
                 TransactionParameter transactionParameter = new TransactionParameter();
-                transactionParameter.Type = ParameterType.Input;
+                transactionParameter.Type = ParameterType.In;
                 if (organization.Version.HasValue)
                 {                    
                     transactionParameter.DataType = ParameterDataType.Int64;

@@ -196,7 +196,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             Data.TransactionBuilder.TransactionParameter inParameter1 = new Data.TransactionBuilder.TransactionParameter();
-            inParameter1.Type = Data.TransactionBuilder.ParameterType.Input;
+            inParameter1.Type = Data.TransactionBuilder.ParameterType.In;
             // A null id leaves Value unassigned instead of failing here. Whatever the provider
             // does with an unset input then decides the result.
             if (individualId != null) { inParameter1.Value = individualId.ToString(); };
@@ -207,7 +207,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameter only declares the slot. The result is read from the result set,
             // not from this object.
             Data.TransactionBuilder.TransactionParameter outparameter1 = new Data.TransactionBuilder.TransactionParameter();
-            outparameter1.Type = Data.TransactionBuilder.ParameterType.Output;
+            outparameter1.Type = Data.TransactionBuilder.ParameterType.Out;
             outparameter1.DataType = Data.TransactionBuilder.ParameterDataType.String32_Bit;
             transactionData.Parameters.Add(outparameter1);
 
@@ -449,7 +449,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             Data.TransactionBuilder.TransactionParameter inParameter1 = new Data.TransactionBuilder.TransactionParameter();
-            inParameter1.Type = Data.TransactionBuilder.ParameterType.Input;
+            inParameter1.Type = Data.TransactionBuilder.ParameterType.In;
             // isPrivate is passed as its decimal text and typed Int64, so no range check is done
             // on this side. For example, 1 becomes "1".
             inParameter1.Value = isPrivate.ToString();
@@ -458,21 +458,21 @@ namespace PELMEDEX.IceLib.Tracker
 
 
             Data.TransactionBuilder.TransactionParameter inParameter2 = new Data.TransactionBuilder.TransactionParameter();
-            inParameter2.Type = Data.TransactionBuilder.ParameterType.Input;
+            inParameter2.Type = Data.TransactionBuilder.ParameterType.In;
             if (ownerId != null) { inParameter2.Value = ownerId.ToString(); };
             inParameter2.DataType = Data.TransactionBuilder.ParameterDataType.String;
             transactionData.Parameters.Add(inParameter2);
 
 
             Data.TransactionBuilder.TransactionParameter inParameter3 = new Data.TransactionBuilder.TransactionParameter();
-            inParameter3.Type = Data.TransactionBuilder.ParameterType.Input;
+            inParameter3.Type = Data.TransactionBuilder.ParameterType.In;
             if (organizationId != null) { inParameter3.Value = organizationId.ToString(); };
             inParameter3.DataType = Data.TransactionBuilder.ParameterDataType.String;
             transactionData.Parameters.Add(inParameter3);
 
 
             Data.TransactionBuilder.TransactionParameter inParameter4 = new Data.TransactionBuilder.TransactionParameter();
-            inParameter4.Type = Data.TransactionBuilder.ParameterType.Input;
+            inParameter4.Type = Data.TransactionBuilder.ParameterType.In;
             if (locationName != null) { inParameter4.Value = locationName.ToString(); };
             inParameter4.DataType = Data.TransactionBuilder.ParameterDataType.String;
             transactionData.Parameters.Add(inParameter4);

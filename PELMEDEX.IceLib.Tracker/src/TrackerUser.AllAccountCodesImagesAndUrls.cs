@@ -356,7 +356,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.NoResultSet;
             #endregion
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
             // The public entry points already reject null, so the null branch is reached only if
             // this is called from elsewhere, and then the parameter is sent with no value but
             // still typed String.
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.NoResultSet;
             #endregion
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
             if (url != null)
             {
                 parameter2.Value = url.ToString();
@@ -445,7 +445,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
             #endregion
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
             // Each nullable field is sent with a Null data type and no value instead of being
             // skipped, which keeps the positional order of the parameters fixed for the procedure.
             if (annotation.Id == null)
@@ -460,7 +460,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(parameter2);
             TransactionParameter parameter3 = new TransactionParameter();
-            parameter3.Type = ParameterType.Input;
+            parameter3.Type = ParameterType.In;
             if (annotation.InteractionId == null)
             {
                 parameter3.DataType = ParameterDataType.StringNull;
@@ -473,7 +473,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(parameter3);
             TransactionParameter parameter4 = new TransactionParameter();
-            parameter4.Type = ParameterType.Input;
+            parameter4.Type = ParameterType.In;
             if (annotation.IndividualId == null)
             {
                 parameter4.DataType = ParameterDataType.StringNull;
@@ -486,7 +486,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(parameter4);
             TransactionParameter parameter5 = new TransactionParameter();
-            parameter5.Type = ParameterType.Input;
+            parameter5.Type = ParameterType.In;
             if (annotation.IsPrivate == null)
             {
                 parameter5.DataType = ParameterDataType.BooleanNull;
@@ -499,7 +499,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(parameter5);
             TransactionParameter parameter6 = new TransactionParameter();
-            parameter6.Type = ParameterType.Input;
+            parameter6.Type = ParameterType.In;
             if (annotation.Text == null)
             {
                 parameter6.DataType = ParameterDataType.StringNull;
@@ -512,7 +512,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(parameter6);
             TransactionParameter parameter7 = new TransactionParameter();
-            parameter7.Type = ParameterType.Input;
+            parameter7.Type = ParameterType.In;
             // Version is passed along with Id; the code itself only forwards it and does not
             // compare it.
             if (annotation.Version == null)
@@ -529,7 +529,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameter8 = new TransactionParameter();
             // The single output parameter is declared last, which is why its value is looked up at
             // row 6 after execution.
-            parameter8.Type = ParameterType.Output;
+            parameter8.Type = ParameterType.Out;
             parameter8.DataType = ParameterDataType.Int64;
             transactionData.Parameters.Add(parameter8);
 

@@ -72,7 +72,7 @@ namespace PELMEDEX.IceLib.Tracker
             // three outputs. The stored procedure and the row indexes read later depend on this
             // order.
             TransactionParameter tParam1 = new TransactionParameter();
-            tParam1.Type = ParameterType.Input;
+            tParam1.Type = ParameterType.In;
             // A null input leaves Value unset instead of failing here. The public entry points
             // guard against null before calling this method.
             if (callIdKey != null)
@@ -81,24 +81,24 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(tParam1);
 
             TransactionParameter tParam2 = new TransactionParameter();
-            tParam2.Type = ParameterType.Input;
+            tParam2.Type = ParameterType.In;
             if (ICUserId != null)
                 tParam2.Value = ICUserId.ToString();
             tParam2.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(tParam2);
 
             TransactionParameter tParam3 = new TransactionParameter();
-            tParam3.Type = ParameterType.Output;
+            tParam3.Type = ParameterType.Out;
             tParam3.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(tParam3);
 
             TransactionParameter tParam4 = new TransactionParameter();
-            tParam4.Type = ParameterType.Output;
+            tParam4.Type = ParameterType.Out;
             tParam4.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(tParam4);
 
             TransactionParameter tParam5 = new TransactionParameter();
-            tParam5.Type = ParameterType.Output;
+            tParam5.Type = ParameterType.Out;
             tParam5.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(tParam5);
 

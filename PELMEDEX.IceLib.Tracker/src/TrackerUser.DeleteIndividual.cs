@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter1 = new TransactionParameter();
 
-            iceTransactionParameter1.Type = ParameterType.Input;
+            iceTransactionParameter1.Type = ParameterType.In;
             // When individualId is null the value is left unset. The public entry points reject
             // null first, so only a direct call to this method could send an unset value.
             if (individualId != null)
@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter2 = new TransactionParameter();
 
-            iceTransactionParameter2.Type = ParameterType.Input;
+            iceTransactionParameter2.Type = ParameterType.In;
             // The numeric id is sent as text, formatted with the current culture, and typed as Int
             // so the provider converts it back.
             iceTransactionParameter2.Value = trackerAttributeTypeId.ToString();
@@ -66,7 +66,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // The output parameter has no value; the procedure fills it, and it returns as the row
             // read below.
-            iceTransactionParameter3.Type = ParameterType.Output;
+            iceTransactionParameter3.Type = ParameterType.Out;
             iceTransactionParameter3.DataType = ParameterDataType.Int;
 
             transactionData.Parameters.Add(iceTransactionParameter3);
@@ -287,7 +287,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter1 = new TransactionParameter();
 
-            iceTransactionParameter1.Type = ParameterType.Input;
+            iceTransactionParameter1.Type = ParameterType.In;
             iceTransactionParameter1.Value = id.ToString();
             iceTransactionParameter1.DataType = ParameterDataType.Int;
 
@@ -295,7 +295,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter2 = new TransactionParameter();
 
-            iceTransactionParameter2.Type = ParameterType.Output;
+            iceTransactionParameter2.Type = ParameterType.Out;
             iceTransactionParameter2.DataType = ParameterDataType.Int;
 
             transactionData.Parameters.Add(iceTransactionParameter2);
@@ -485,7 +485,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter1 = new TransactionParameter();
 
-            iceTransactionParameter1.Type = ParameterType.Input;
+            iceTransactionParameter1.Type = ParameterType.In;
             if (individualId != null)
             {
                 iceTransactionParameter1.Value = individualId;
@@ -496,7 +496,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter2 = new TransactionParameter();
 
-            iceTransactionParameter2.Type = ParameterType.Input;
+            iceTransactionParameter2.Type = ParameterType.In;
             // bool.ToString gives "True" or "False", which the Bool data type tells the provider
             // to parse.
             iceTransactionParameter2.Value = deactivateIfDependencies.ToString();
@@ -506,7 +506,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter iceTransactionParameter3 = new TransactionParameter();
 
-            iceTransactionParameter3.Type = ParameterType.Output;
+            iceTransactionParameter3.Type = ParameterType.Out;
             iceTransactionParameter3.DataType = ParameterDataType.Int;
 
             transactionData.Parameters.Add(iceTransactionParameter3);

@@ -34,7 +34,7 @@ namespace PELMEDEX.IceLib.Tracker
 				TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
 			}
 			TransactionParameter inputParam1 = new TransactionParameter();
-			inputParam1.Type = ParameterType.Input;
+			inputParam1.Type = ParameterType.In;
 			// A null id leaves Value unset. The public entry points reject null before this point,
 			// so this path runs only if the method is called directly.
 			if (interactionId != null)
@@ -44,14 +44,14 @@ namespace PELMEDEX.IceLib.Tracker
 			inputParam1.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(inputParam1);
 			TransactionParameter inputParam2 = new TransactionParameter();
-			inputParam2.Type = ParameterType.Input;
+			inputParam2.Type = ParameterType.In;
 			// The long is sent as text with the Int data type, so the provider does the
 			// conversion.
 			inputParam2.Value = trackerAttributeTypeId.ToString();
 			inputParam2.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(inputParam2);
 			TransactionParameter outputParam3 = new TransactionParameter();
-			outputParam3.Type = ParameterType.Output;
+			outputParam3.Type = ParameterType.Out;
 			outputParam3.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(outputParam3);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -250,12 +250,12 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 
 			TransactionParameter inputParam1 = new TransactionParameter();
-			inputParam1.Type = ParameterType.Input;
+			inputParam1.Type = ParameterType.In;
 			inputParam1.Value = id.ToString();
 			inputParam1.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(inputParam1);
 			TransactionParameter outputParam1 = new TransactionParameter();
-			outputParam1.Type = ParameterType.Output;
+			outputParam1.Type = ParameterType.Out;
 			outputParam1.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(outputParam1);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -427,7 +427,7 @@ namespace PELMEDEX.IceLib.Tracker
 				TransactionClient.TransactionSettingsTransactionScope.ReadOnly = false;
 			}
 			TransactionParameter inputParam1 = new TransactionParameter();
-			inputParam1.Type = ParameterType.Input;
+			inputParam1.Type = ParameterType.In;
 			// A null id leaves Value unset. The public entry points guard against null first.
 			if (locationId != null)
 			{
@@ -436,12 +436,12 @@ namespace PELMEDEX.IceLib.Tracker
 			inputParam1.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(inputParam1);
 			TransactionParameter inputParam2 = new TransactionParameter();
-			inputParam2.Type = ParameterType.Input;
+			inputParam2.Type = ParameterType.In;
 			inputParam2.Value = trackerAttributeTypeId.ToString();
 			inputParam2.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(inputParam2);
 			TransactionParameter outputParam3 = new TransactionParameter();
-			outputParam3.Type = ParameterType.Output;
+			outputParam3.Type = ParameterType.Out;
 			outputParam3.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(outputParam3);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);

@@ -44,14 +44,14 @@ namespace PELMEDEX.IceLib.Tracker {
             // The parameter order fixes where the output row sits in the result set. The id goes
             // first, so the output lands at row 1.
             TransactionParameter param1 = new TransactionParameter();
-            param1.Type = ParameterType.ParameterIn;
+            param1.Type = ParameterType.In;
             param1.Value = id.ToString();
             param1.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(param1);
 
 
             TransactionParameter param2 = new TransactionParameter();
-            param2.Type = ParameterType.ParameterOut;
+            param2.Type = ParameterType.Out;
             param2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(param2);
 
@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.Tracker {
 
             // - @locationID - nvarchar
             TransactionParameter param1 = new TransactionParameter();
-            param1.Type = ParameterType.ParameterIn;
+            param1.Type = ParameterType.In;
             // A null id leaves Value unset. Both public entry points reject null before they reach
             // this method.
             if (locationId != null)
@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Tracker {
 
             // - @deleteIndividuals - bit - default = 0
             TransactionParameter param2 = new TransactionParameter();
-            param2.Type = ParameterType.ParameterIn;
+            param2.Type = ParameterType.In;
             // Bools are passed as their ToString text ("True"/"False") with the Bit data type.
             param2.Value = deleteIndividuals.ToString();
             param2.DataType = ParameterDataType.Bit;
@@ -279,13 +279,13 @@ namespace PELMEDEX.IceLib.Tracker {
 
             // - @deactivateIfDependencies - bit - default = 0
             TransactionParameter param3 = new TransactionParameter();
-            param3.Type = ParameterType.ParameterIn;
+            param3.Type = ParameterType.In;
             param3.Value = deactivateIfDependencies.ToString();
             param3.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(param3);
 
             TransactionParameter param4 = new TransactionParameter();
-            param4.Type = ParameterType.ParameterOut;
+            param4.Type = ParameterType.Out;
             param4.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(param4);
 
@@ -480,13 +480,13 @@ namespace PELMEDEX.IceLib.Tracker {
             // The id is added first and the output second. The row 1 lookup below depends on this
             // order.
             TransactionParameter param1 = new TransactionParameter();
-            param1.Type = ParameterType.ParameterIn;
+            param1.Type = ParameterType.In;
             param1.Value = id.ToString();
             param1.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(param1);
 
             TransactionParameter param2 = new TransactionParameter();
-            param2.Type = ParameterType.ParameterOut;
+            param2.Type = ParameterType.Out;
             param2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(param2);
 

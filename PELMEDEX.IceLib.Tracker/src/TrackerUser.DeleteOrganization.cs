@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for the organizationId.
             TransactionParameter parameterOrganizationId = new TransactionParameter();
-            parameterOrganizationId.Type = ParameterType.Input;
+            parameterOrganizationId.Type = ParameterType.In;
             // A null organizationId leaves Value unset instead of calling ToString on null. Both
             // public entry points reject null before this point, so only direct callers of this
             // method can reach the unset case.
@@ -62,7 +62,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for the trackerAttributeTypeId.
             TransactionParameter parameterTrackerAttributeTypeId = new TransactionParameter();
-            parameterTrackerAttributeTypeId.Type = ParameterType.Input;
+            parameterTrackerAttributeTypeId.Type = ParameterType.In;
             // ToString on a long uses the current culture, which for integers gives plain digits,
             // optionally with a leading minus sign.
             parameterTrackerAttributeTypeId.Value = trackerAttributeTypeId.ToString();
@@ -73,7 +73,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameterSuccessCode = new TransactionParameter();
             // An output parameter carries no Value. The server fills it in, and it comes back as a
             // row of the result table.
-            parameterSuccessCode.Type = ParameterType.Output;
+            parameterSuccessCode.Type = ParameterType.Out;
             parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
             transactionData.Parameters.Add(parameterSuccessCode);
 
@@ -312,7 +312,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for the id.
             TransactionParameter parameterId = new TransactionParameter();
-            parameterId.Type = ParameterType.Input;
+            parameterId.Type = ParameterType.In;
             // The id goes as digit text, typed as a bigint.
             parameterId.Value = id.ToString();
             parameterId.DataType = ParameterDataType.SqlBigInt;
@@ -320,7 +320,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an output parameter for the success code.
             TransactionParameter parameterSuccessCode = new TransactionParameter();
-            parameterSuccessCode.Type = ParameterType.Output;
+            parameterSuccessCode.Type = ParameterType.Out;
             parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
             transactionData.Parameters.Add(parameterSuccessCode);
 
@@ -545,7 +545,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for the organizationId.
             TransactionParameter parameterOrganizationId = new TransactionParameter();
-            parameterOrganizationId.Type = ParameterType.Input;
+            parameterOrganizationId.Type = ParameterType.In;
             if (organizationId != null)
             {
                 // A null id leaves Value unset. The public entry points guard against null first.
@@ -556,7 +556,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for deleteIndividuals.
             TransactionParameter parameterDeleteIndividuals = new TransactionParameter();
-            parameterDeleteIndividuals.Type = ParameterType.Input;
+            parameterDeleteIndividuals.Type = ParameterType.In;
             // bool.ToString gives "True" or "False", sent with the SqlBit type.
             parameterDeleteIndividuals.Value = deleteIndividuals.ToString();
             parameterDeleteIndividuals.DataType = ParameterDataType.SqlBit;
@@ -564,7 +564,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create an input parameter for deactivateIfDependencies.
             TransactionParameter parameterDeactivateIfDependencies = new TransactionParameter();
-            parameterDeactivateIfDependencies.Type = ParameterType.Input;
+            parameterDeactivateIfDependencies.Type = ParameterType.In;
             // Same "True"/"False" text form as deleteIndividuals.
             parameterDeactivateIfDependencies.Value = deactivateIfDependencies.ToString();
             parameterDeactivateIfDependencies.DataType = ParameterDataType.SqlBit;
@@ -573,7 +573,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Create an output parameter for the success code.
             TransactionParameter parameterSuccessCode = new TransactionParameter();
             // The server fills this in, and it is read back from row 3.
-            parameterSuccessCode.Type = ParameterType.Output;
+            parameterSuccessCode.Type = ParameterType.Out;
             parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
             transactionData.Parameters.Add(parameterSuccessCode);
 

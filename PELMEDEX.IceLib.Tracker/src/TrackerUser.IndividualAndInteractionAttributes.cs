@@ -193,7 +193,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			// Create first parameter
 			var parameter0 = new TransactionParameter();
-			parameter0.Type = ParameterType.Input;
+			parameter0.Type = ParameterType.In;
 						
 			// A missing entity id is sent as a typed SQL NULL instead of an empty string. The
 			// procedure receives the four inputs by position: entity id, attribute type id, value
@@ -215,7 +215,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create second parameter
             var parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.Input;
+            parameter1.Type = ParameterType.In;
 
 			if (individualTrackerAttribute.TrackerAttributeTypeId == null)
 			{   
@@ -232,7 +232,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create third parameter
             var parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
 						
 			if (individualTrackerAttribute.Value == null)
 			{   
@@ -251,7 +251,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create fourth parameter
             var parameter3 = new TransactionParameter();
-            parameter3.Type = ParameterType.Input;
+            parameter3.Type = ParameterType.In;
 						
 			if (individualTrackerAttribute.Version == null)
 			{   
@@ -270,13 +270,13 @@ namespace PELMEDEX.IceLib.Tracker
             var parameter4 = new TransactionParameter();
             // The two output parameters carry no value on the way in. They only reserve rows 4 and
             // 5 in the returned result table.
-            parameter4.Type = ParameterType.Output;
+            parameter4.Type = ParameterType.Out;
             parameter4.DataType = ParameterDataType.Bit;
 			transactionData.Parameters.Add(parameter4);
 
             // "successCode" output parameter
             var parameter5 = new TransactionParameter();
-            parameter5.Type = ParameterType.Output;
+            parameter5.Type = ParameterType.Out;
             parameter5.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(parameter5);
 
@@ -430,7 +430,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			// Create first parameter
 			var parameter0 = new TransactionParameter();
-			parameter0.Type = ParameterType.Input;
+			parameter0.Type = ParameterType.In;
 						
 			if (interactionTrackerAttribute.TrackerEntityId == null)
 			{   
@@ -447,7 +447,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create second parameter
             var parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.Input;
+            parameter1.Type = ParameterType.In;
 
 			if (interactionTrackerAttribute.TrackerAttributeTypeId == null)
 			{   
@@ -464,7 +464,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create third parameter
             var parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
 						
 			if (interactionTrackerAttribute.Value == null)
 			{   
@@ -481,7 +481,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Create fourth parameter
             var parameter3 = new TransactionParameter();
-            parameter3.Type = ParameterType.Input;
+            parameter3.Type = ParameterType.In;
 						
 			if (interactionTrackerAttribute.Version == null)
 			{   
@@ -498,13 +498,13 @@ namespace PELMEDEX.IceLib.Tracker
 
             // "wasAdded" output parameter
             var parameter4 = new TransactionParameter();
-            parameter4.Type = ParameterType.Output;
+            parameter4.Type = ParameterType.Out;
             parameter4.DataType = ParameterDataType.Bit;
 			transactionData.Parameters.Add(parameter4);
 
             // "successCode" output parameter
             var parameter5 = new TransactionParameter();
-            parameter5.Type = ParameterType.Output;
+            parameter5.Type = ParameterType.Out;
             parameter5.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(parameter5);
 

@@ -195,7 +195,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 
 			TransactionParameter parameter_1 = new TransactionParameter();
-			parameter_1.Type = ParameterType.Input;
+			parameter_1.Type = ParameterType.In;
 			// A null id leaves Value unset. Both public entry points reject null before reaching
 			// here.
 			if (icUserId != null)
@@ -209,19 +209,19 @@ namespace PELMEDEX.IceLib.Tracker
 			// Parameters 2 to 5 are the output slots and are added in the order the procedure
 			// declares them. Reordering these additions changes which output lands in which row.
 			TransactionParameter parameter_2 = new TransactionParameter();
-			parameter_2.Type = ParameterType.InputOutput;
+			parameter_2.Type = ParameterType.InOut;
 			parameter_2.DataType = ParameterDataType.UniqueIdentifier;
 			transactionData.Parameters.Add(parameter_2);
 			TransactionParameter parameter_3 = new TransactionParameter();
-			parameter_3.Type = ParameterType.InputOutput;
+			parameter_3.Type = ParameterType.InOut;
 			parameter_3.DataType = ParameterDataType.UniqueIdentifier;
 			transactionData.Parameters.Add(parameter_3);
 			TransactionParameter parameter_4 = new TransactionParameter();
-			parameter_4.Type = ParameterType.InputOutput;
+			parameter_4.Type = ParameterType.InOut;
 			parameter_4.DataType = ParameterDataType.UniqueIdentifier;
 			transactionData.Parameters.Add(parameter_4);
 			TransactionParameter parameter_5 = new TransactionParameter();
-			parameter_5.Type = ParameterType.InputOutput;
+			parameter_5.Type = ParameterType.InOut;
 			parameter_5.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(parameter_5);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             //  Create the transaction's parameters and add them to the transaction data
             TransactionParameter parameter0 = new TransactionParameter();
-            parameter0.Type = ParameterType.Value;
+            parameter0.Type = ParameterType.In;
 
             // A null id leaves the parameter Value unset rather than assigning it. The parameter
             // is still added so that positions stay aligned.
@@ -57,134 +57,134 @@ namespace PELMEDEX.IceLib.Tracker
             parameter0.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter0);
             TransactionParameter parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.DataReturn;
+            parameter1.Type = ParameterType.Out;
             parameter1.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter1);
 
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.DataReturn;
+            parameter2.Type = ParameterType.Out;
             parameter2.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(parameter2);
 
             TransactionParameter parameter3 = new TransactionParameter();
-            parameter3.Type = ParameterType.DataReturn;
+            parameter3.Type = ParameterType.Out;
             parameter3.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(parameter3);
 
             TransactionParameter parameter4 = new TransactionParameter();
-            parameter4.Type = ParameterType.DataReturn;
+            parameter4.Type = ParameterType.Out;
             parameter4.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter4);
 
             TransactionParameter parameter5 = new TransactionParameter();
-            parameter5.Type = ParameterType.DataReturn;
+            parameter5.Type = ParameterType.Out;
             parameter5.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter5);
 
             TransactionParameter parameter6 = new TransactionParameter();
-            parameter6.Type = ParameterType.DataReturn;
+            parameter6.Type = ParameterType.Out;
             parameter6.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter6);
 
             TransactionParameter parameter7 = new TransactionParameter();
-            parameter7.Type = ParameterType.DataReturn;
+            parameter7.Type = ParameterType.Out;
             parameter7.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter7);
 
             TransactionParameter parameter8 = new TransactionParameter();
-            parameter8.Type = ParameterType.DataReturn;
+            parameter8.Type = ParameterType.Out;
             parameter8.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter8);
 
             TransactionParameter parameter9 = new TransactionParameter();
-            parameter9.Type = ParameterType.DataReturn;
+            parameter9.Type = ParameterType.Out;
             parameter9.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter9);
 
             TransactionParameter parameter10 = new TransactionParameter();
-            parameter10.Type = ParameterType.DataReturn;
+            parameter10.Type = ParameterType.Out;
             parameter10.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter10);
 
             TransactionParameter parameter11 = new TransactionParameter();
-            parameter11.Type = ParameterType.DataReturn;
+            parameter11.Type = ParameterType.Out;
             parameter11.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter11);
 
             TransactionParameter parameter12 = new TransactionParameter();
-            parameter12.Type = ParameterType.DataReturn;
+            parameter12.Type = ParameterType.Out;
             parameter12.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter12);
 
             TransactionParameter parameter13 = new TransactionParameter();
-            parameter13.Type = ParameterType.DataReturn;
+            parameter13.Type = ParameterType.Out;
             parameter13.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter13);
 
             TransactionParameter parameter14 = new TransactionParameter();
-            parameter14.Type = ParameterType.DataReturn;
+            parameter14.Type = ParameterType.Out;
             parameter14.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter14);
 
             TransactionParameter parameter15 = new TransactionParameter();
-            parameter15.Type = ParameterType.DataReturn;
+            parameter15.Type = ParameterType.Out;
             parameter15.DataType = ParameterDataType.DateTime;
             transactionData.Parameters.Add(parameter15);
 
             TransactionParameter parameter16 = new TransactionParameter();
-            parameter16.Type = ParameterType.DataReturn;
+            parameter16.Type = ParameterType.Out;
             parameter16.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter16);
 
             TransactionParameter parameter17 = new TransactionParameter();
-            parameter17.Type = ParameterType.DataReturn;
+            parameter17.Type = ParameterType.Out;
             parameter17.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(parameter17);
 
             TransactionParameter parameter18 = new TransactionParameter();
-            parameter18.Type = ParameterType.DataReturn;
+            parameter18.Type = ParameterType.Out;
             parameter18.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(parameter18);
 
             TransactionParameter parameter19 = new TransactionParameter();
-            parameter19.Type = ParameterType.DataReturn;
+            parameter19.Type = ParameterType.Out;
             parameter19.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter19);
 
             TransactionParameter parameter20 = new TransactionParameter();
-            parameter20.Type = ParameterType.DataReturn;
+            parameter20.Type = ParameterType.Out;
             parameter20.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(parameter20);
             TransactionParameter parameter21 = new TransactionParameter();
-            parameter21.Type = ParameterType.DataReturn;
+            parameter21.Type = ParameterType.Out;
             parameter21.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter21);
             TransactionParameter parameter22 = new TransactionParameter();
-            parameter22.Type = ParameterType.DataReturn;
+            parameter22.Type = ParameterType.Out;
             parameter22.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter22);
             TransactionParameter parameter23 = new TransactionParameter();
-            parameter23.Type = ParameterType.DataReturn;
+            parameter23.Type = ParameterType.Out;
             parameter23.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter23);
             TransactionParameter parameter24 = new TransactionParameter();
-            parameter24.Type = ParameterType.DataReturn;
+            parameter24.Type = ParameterType.Out;
             parameter24.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter24);
             TransactionParameter parameter25 = new TransactionParameter();
-            parameter25.Type = ParameterType.DataReturn;
+            parameter25.Type = ParameterType.Out;
             parameter25.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter25);
             TransactionParameter parameter26 = new TransactionParameter();
-            parameter26.Type = ParameterType.DataReturn;
+            parameter26.Type = ParameterType.Out;
             parameter26.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(parameter26);
             TransactionParameter parameter27 = new TransactionParameter();
-            parameter27.Type = ParameterType.DataReturn;
+            parameter27.Type = ParameterType.Out;
             parameter27.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter27);
             TransactionParameter parameter28 = new TransactionParameter();
-            parameter28.Type = ParameterType.DataReturn;
+            parameter28.Type = ParameterType.Out;
             parameter28.DataType = ParameterDataType.Varchar;
             transactionData.Parameters.Add(parameter28);
 

@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.Tracker
             // each output by its row index.
             transactionData.Parameters.Add(new TransactionParameter() 
                 {
-                    Type = ParameterType.Input,
+                    Type = ParameterType.In,
                     Value = locationId == null ? locationId : locationId.ToString(),
                     DataType = ParameterDataType.StringVariable
                 });
@@ -169,7 +169,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             transactionData.Parameters.Add(new TransactionParameter() 
                 {
-                    Type = ParameterType.Input,
+                    Type = ParameterType.In,
                     Value = organizationId == null ? organizationId : organizationId.ToString(),
                     DataType = ParameterDataType.StringVariable
                 });           
@@ -183,50 +183,50 @@ namespace PELMEDEX.IceLib.Tracker
             // (Long). These become rows 2 through 9 of the result table.
             transactionData.Parameters.Add(new TransactionParameter() 
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.Long
             });
 
 
             transactionData.Parameters.Add(new TransactionParameter() 
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.StringVariable
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.Long
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.Long
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.StringVariable
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.Byte
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.DateTime
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
-                Type = ParameterType.Output,
+                Type = ParameterType.Out,
                 DataType = ParameterDataType.Long
             });
 

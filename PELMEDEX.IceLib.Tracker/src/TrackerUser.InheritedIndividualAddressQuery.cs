@@ -59,7 +59,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// the procedure's signature: two string inputs, then eleven outputs that line up with
 			// result rows 2 to 12.
 			param = new TransactionParameter();
-			param.Type = ParameterType.InputParameter;
+			param.Type = ParameterType.In;
 			// A null argument leaves Value unset instead of failing, and the parameter is still
 			// added so that the positions stay aligned.
 			if(locationId != null)
@@ -72,7 +72,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			
 			param = new TransactionParameter();
-			param.Type = ParameterType.InputParameter;
+			param.Type = ParameterType.In;
 			if(organizationId != null)
 			{
 				param.Value = organizationId.ToString();
@@ -88,65 +88,65 @@ namespace PELMEDEX.IceLib.Tracker
 			// StreetAddress, City, State, Zip, Country, IsDefault, SystemInsertDate and Version.
 			// Changing any DataType here also means changing the NULL marker and the conversion of
 			// its row below.
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.Int64;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.Int64;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(param);
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(param);
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
-            param.DataType = ParameterDataType.String;
-			transactionData.Parameters.Add(param);
-
-
-			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
+            param.DataType = ParameterDataType.String;
+			transactionData.Parameters.Add(param);
+
+
+			param = new TransactionParameter();
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.Boolean;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.DateTime;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
-			param.Type = ParameterType.OutputParameter;
+			param.Type = ParameterType.Out;
             param.DataType = ParameterDataType.Int64;
 			transactionData.Parameters.Add(param);
 			

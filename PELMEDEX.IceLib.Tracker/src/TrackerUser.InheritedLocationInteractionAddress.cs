@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Add the input parameter organizationId.
             TransactionParameter inputParameter0 = new TransactionParameter();
-            inputParameter0.Type = ParameterType.Input;
+            inputParameter0.Type = ParameterType.In;
 
             // A null organizationId leaves the parameter value unset; the public entry points
             // reject null before reaching here.
@@ -60,56 +60,56 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Add the output parameter InteractionAddressInstanceId.
             TransactionParameter outputParameter0 = new TransactionParameter();
-            outputParameter0.Type = ParameterType.Output;
+            outputParameter0.Type = ParameterType.Out;
             outputParameter0.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(outputParameter0);
 
             // Add the output parameter LocationId.
             TransactionParameter outputParameter1 = new TransactionParameter();
-            outputParameter1.Type = ParameterType.Output;
+            outputParameter1.Type = ParameterType.Out;
             outputParameter1.DataType = ParameterDataType.GUID;
             transactionData.Parameters.Add(outputParameter1);
 
             // Add the output parameter InteractionAddressTypeId.
             TransactionParameter outputParameter2 = new TransactionParameter();
-            outputParameter2.Type = ParameterType.Output;
+            outputParameter2.Type = ParameterType.Out;
             outputParameter2.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(outputParameter2);
 
             // Add the output parameter InteractionAddressSubtypeId.
             TransactionParameter outputParameter3 = new TransactionParameter();
-            outputParameter3.Type = ParameterType.Output;
+            outputParameter3.Type = ParameterType.Out;
             outputParameter3.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(outputParameter3);
 
             // Add the output parameter Value.
             TransactionParameter outputParameter4 = new TransactionParameter();
             // Value is declared as a GUID output and read back as a string.
-            outputParameter4.Type = ParameterType.Output;
+            outputParameter4.Type = ParameterType.Out;
             outputParameter4.DataType = ParameterDataType.GUID;
             transactionData.Parameters.Add(outputParameter4);
 
             // Add the output parameter IsDefault.
             TransactionParameter outputParameter5 = new TransactionParameter();
-            outputParameter5.Type = ParameterType.Output;
+            outputParameter5.Type = ParameterType.Out;
             outputParameter5.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(outputParameter5);
 
             // Add the output parameter IsDefaultAddressForIndividual.
             TransactionParameter outputParameter6 = new TransactionParameter();
-            outputParameter6.Type = ParameterType.Output;
+            outputParameter6.Type = ParameterType.Out;
             outputParameter6.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(outputParameter6);
 
             // Add the output parameter SystemInsertDate.
             TransactionParameter outputParameter7 = new TransactionParameter();
-            outputParameter7.Type = ParameterType.Output;
+            outputParameter7.Type = ParameterType.Out;
             outputParameter7.DataType = ParameterDataType.DateTime;
             transactionData.Parameters.Add(outputParameter7);
 
             // Add the output parameter Version.
             TransactionParameter outputParameter8 = new TransactionParameter();
-            outputParameter8.Type = ParameterType.Output;
+            outputParameter8.Type = ParameterType.Out;
             outputParameter8.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(outputParameter8);
 

@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// parameter, comes back in row 2. Adding, removing or reordering a parameter shifts
 			// every row index used in the output-parameter parsing below.
 			TransactionParameter sIntxId = new TransactionParameter();
-			sIntxId.Type = ParameterType.Input;
+			sIntxId.Type = ParameterType.In;
 			// A null id leaves Value unset instead of calling ToString on null.
 			if (interactionId != null)
 				sIntxId.Value = interactionId.ToString();
@@ -49,7 +49,7 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionData.Parameters.Add(sIntxId);
 
 			TransactionParameter sIndividualId = new TransactionParameter();
-			sIndividualId.Type = ParameterType.Input;
+			sIndividualId.Type = ParameterType.In;
 			// A null id leaves Value unset instead of calling ToString on null.
 			if (individualId != null)
 				sIndividualId.Value = individualId.ToString();
@@ -59,112 +59,112 @@ namespace PELMEDEX.IceLib.Tracker
 			// From here on every parameter is an output. Each is read back by its position in
 			// table 0, starting at row 2.
 			TransactionParameter sSegmentId = new TransactionParameter();
-			sSegmentId.Type = ParameterType.Output;
+			sSegmentId.Type = ParameterType.Out;
 			sSegmentId.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sSegmentId);
 
 			TransactionParameter nTypeId = new TransactionParameter();
-			nTypeId.Type = ParameterType.Output;
+			nTypeId.Type = ParameterType.Out;
 			nTypeId.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nTypeId);
 
 			TransactionParameter sPrevIntxId = new TransactionParameter();
-			sPrevIntxId.Type = ParameterType.Output;
+			sPrevIntxId.Type = ParameterType.Out;
 			sPrevIntxId.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sPrevIntxId);
 
 			TransactionParameter sNextIntxId = new TransactionParameter();
-			sNextIntxId.Type = ParameterType.Output;
+			sNextIntxId.Type = ParameterType.Out;
 			sNextIntxId.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sNextIntxId);
 
 			TransactionParameter nConfId = new TransactionParameter();
-			nConfId.Type = ParameterType.Output;
+			nConfId.Type = ParameterType.Out;
 			nConfId.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nConfId);
 
 			TransactionParameter nIsPrivate = new TransactionParameter();
-			nIsPrivate.Type = ParameterType.Output;
+			nIsPrivate.Type = ParameterType.Out;
 			nIsPrivate.DataType = ParameterDataType.Bit;
 			transactionData.Parameters.Add(nIsPrivate);
 
 			TransactionParameter sSegmentLog = new TransactionParameter();
-			sSegmentLog.Type = ParameterType.Output;
+			sSegmentLog.Type = ParameterType.Out;
 			sSegmentLog.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sSegmentLog);
 
 			TransactionParameter nSegmentTypes = new TransactionParameter();
-			nSegmentTypes.Type = ParameterType.Output;
+			nSegmentTypes.Type = ParameterType.Out;
 			nSegmentTypes.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nSegmentTypes);
 
 			TransactionParameter nInteractionInstantiatedDateTime = new TransactionParameter();
-			nInteractionInstantiatedDateTime.Type = ParameterType.Output;
+			nInteractionInstantiatedDateTime.Type = ParameterType.Out;
 			nInteractionInstantiatedDateTime.DataType = ParameterDataType.DateTime;
 			transactionData.Parameters.Add(nInteractionInstantiatedDateTime);
 
 			TransactionParameter nStartDateTime = new TransactionParameter();
-			nStartDateTime.Type = ParameterType.Output;
+			nStartDateTime.Type = ParameterType.Out;
 			nStartDateTime.DataType = ParameterDataType.DateTime;
 			transactionData.Parameters.Add(nStartDateTime);
 
 			TransactionParameter nDuration = new TransactionParameter();
-			nDuration.Type = ParameterType.Output;
+			nDuration.Type = ParameterType.Out;
 			nDuration.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nDuration);
 
 			TransactionParameter nDirection = new TransactionParameter();
-			nDirection.Type = ParameterType.Output;
+			nDirection.Type = ParameterType.Out;
 			nDirection.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nDirection);
 
 			TransactionParameter sWorkgroup = new TransactionParameter();
-			sWorkgroup.Type = ParameterType.Output;
+			sWorkgroup.Type = ParameterType.Out;
 			sWorkgroup.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sWorkgroup);
 
 			TransactionParameter sEmailSubject = new TransactionParameter();
-			sEmailSubject.Type = ParameterType.Output;
+			sEmailSubject.Type = ParameterType.Out;
 			sEmailSubject.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sEmailSubject);
 
 			TransactionParameter nEmailPriority = new TransactionParameter();
-			nEmailPriority.Type = ParameterType.Output;
+			nEmailPriority.Type = ParameterType.Out;
 			nEmailPriority.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nEmailPriority);
 
 			TransactionParameter sEmailCc = new TransactionParameter();
-			sEmailCc.Type = ParameterType.Output;
+			sEmailCc.Type = ParameterType.Out;
 			sEmailCc.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sEmailCc);
 
 			TransactionParameter sAccountCode = new TransactionParameter();
-			sAccountCode.Type = ParameterType.Output;
+			sAccountCode.Type = ParameterType.Out;
 			sAccountCode.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sAccountCode);
 
 			TransactionParameter nDateOffset = new TransactionParameter();
-			nDateOffset.Type = ParameterType.Output;
+			nDateOffset.Type = ParameterType.Out;
 			nDateOffset.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nDateOffset);
 
 			TransactionParameter nSiteId = new TransactionParameter();
-			nSiteId.Type = ParameterType.Output;
+			nSiteId.Type = ParameterType.Out;
 			nSiteId.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(nSiteId);
 
 			TransactionParameter sApplicationIncidentId = new TransactionParameter();
-			sApplicationIncidentId.Type = ParameterType.Output;
+			sApplicationIncidentId.Type = ParameterType.Out;
 			sApplicationIncidentId.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(sApplicationIncidentId);
 
 			TransactionParameter modifyDateTime = new TransactionParameter();
-			modifyDateTime.Type = ParameterType.Output;
+			modifyDateTime.Type = ParameterType.Out;
 			modifyDateTime.DataType = ParameterDataType.DateTime;
 			transactionData.Parameters.Add(modifyDateTime);
 
 			TransactionParameter version = new TransactionParameter();
-			version.Type = ParameterType.Output;
+			version.Type = ParameterType.Out;
 			version.DataType = ParameterDataType.Int;
 			transactionData.Parameters.Add(version);
 

@@ -85,7 +85,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter transactionParameterCStUpParmEntId = new TransactionParameter();
-            transactionParameterCStUpParmEntId.Type = ParameterType.IN;
+            transactionParameterCStUpParmEntId.Type = ParameterType.In;
             // A null entity id is sent as a typed NULL string so the procedure still receives a
             // parameter in this position; the value is sent as text either way.
             if (locationTrackerAttribute.TrackerEntityId == null)
@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmEntId);
 
             TransactionParameter transactionParameterCStUpParmAttrTypeId = new TransactionParameter();
-            transactionParameterCStUpParmAttrTypeId.Type = ParameterType.IN;
+            transactionParameterCStUpParmAttrTypeId.Type = ParameterType.In;
             // The type id and the version are sent as INT64 written as text, or as an untyped NULL
             // when missing.
             if (locationTrackerAttribute.TrackerAttributeTypeId == null)
@@ -115,7 +115,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmAttrTypeId);
 
             TransactionParameter transactionParameterCStUpParmValue = new TransactionParameter();
-            transactionParameterCStUpParmValue.Type = ParameterType.IN;
+            transactionParameterCStUpParmValue.Type = ParameterType.In;
             if (locationTrackerAttribute.Value == null)
             {
                 transactionParameterCStUpParmValue.DataType = ParameterDataType.NULL_WSTRING;
@@ -128,7 +128,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmValue);
 
             TransactionParameter transactionParameterCStUpParmVersion = new TransactionParameter();
-            transactionParameterCStUpParmVersion.Type = ParameterType.IN;
+            transactionParameterCStUpParmVersion.Type = ParameterType.In;
             if (locationTrackerAttribute.Version == null)
             {
                 transactionParameterCStUpParmVersion.DataType = ParameterDataType.NULL;
@@ -143,12 +143,12 @@ namespace PELMEDEX.IceLib.Tracker
             // OUT parameters carry no value; the provider fills them in and returns them as rows
             // of the result set.
             TransactionParameter transactionParameterCStUpParmWasAdded = new TransactionParameter();
-            transactionParameterCStUpParmWasAdded.Type = ParameterType.OUT;
+            transactionParameterCStUpParmWasAdded.Type = ParameterType.Out;
             transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.STRING;
             transactionData.Parameters.Add(transactionParameterCStUpParmWasAdded);
 
             TransactionParameter transactionParameterCError = new TransactionParameter();
-            transactionParameterCError.Type = ParameterType.OUT;
+            transactionParameterCError.Type = ParameterType.Out;
             transactionParameterCError.DataType = ParameterDataType.INT64;
             transactionData.Parameters.Add(transactionParameterCError);
 
@@ -391,7 +391,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter transactionParameterCStUpParmEntId = new TransactionParameter();
-            transactionParameterCStUpParmEntId.Type = ParameterType.IN;
+            transactionParameterCStUpParmEntId.Type = ParameterType.In;
             if (organizationTrackerAttribute.TrackerEntityId == null)
             {
                 transactionParameterCStUpParmEntId.DataType = ParameterDataType.NULL_WSTRING;
@@ -404,7 +404,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmEntId);
 
             TransactionParameter transactionParameterCStUpParmAttrTypeId = new TransactionParameter();
-            transactionParameterCStUpParmAttrTypeId.Type = ParameterType.IN;
+            transactionParameterCStUpParmAttrTypeId.Type = ParameterType.In;
             if (organizationTrackerAttribute.TrackerAttributeTypeId == null)
             {
                 transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.NULL;
@@ -417,7 +417,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmAttrTypeId);
 
             TransactionParameter transactionParameterCStUpParmValue = new TransactionParameter();
-            transactionParameterCStUpParmValue.Type = ParameterType.IN;
+            transactionParameterCStUpParmValue.Type = ParameterType.In;
             if (organizationTrackerAttribute.Value == null)
             {
                 transactionParameterCStUpParmValue.DataType = ParameterDataType.NULL_WSTRING;
@@ -430,7 +430,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmValue);
 
             TransactionParameter transactionParameterCStUpParmVersion = new TransactionParameter();
-            transactionParameterCStUpParmVersion.Type = ParameterType.IN;
+            transactionParameterCStUpParmVersion.Type = ParameterType.In;
             if (organizationTrackerAttribute.Version == null)
             {
                 transactionParameterCStUpParmVersion.DataType = ParameterDataType.NULL;
@@ -443,12 +443,12 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameterCStUpParmVersion);
 
             TransactionParameter transactionParameterCStUpParmWasAdded = new TransactionParameter();
-            transactionParameterCStUpParmWasAdded.Type = ParameterType.OUT;
+            transactionParameterCStUpParmWasAdded.Type = ParameterType.Out;
             transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.STRING;
             transactionData.Parameters.Add(transactionParameterCStUpParmWasAdded);
 
             TransactionParameter transactionParameterCError = new TransactionParameter();
-            transactionParameterCError.Type = ParameterType.OUT;
+            transactionParameterCError.Type = ParameterType.Out;
             transactionParameterCError.DataType = ParameterDataType.INT64;
             transactionData.Parameters.Add(transactionParameterCError);
 

@@ -78,7 +78,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Setup parameters.
             var orgIdparam = new TransactionParameter();
 
-            orgIdparam.Type = ParameterType.Input;
+            orgIdparam.Type = ParameterType.In;
             // A null id leaves Value unset. The public entry points reject null before reaching
             // here.
             if (organizationId != null)
@@ -440,7 +440,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Setup parameters.
             var isPrivateParam = new TransactionParameter();
 
-            isPrivateParam.Type = ParameterType.Input;
+            isPrivateParam.Type = ParameterType.In;
             // isPrivate is sent as its decimal text, for example 1 becomes "1", and is typed
             // Integer for the procedure.
             isPrivateParam.Value = isPrivate.ToString();
@@ -449,7 +449,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             var ownerIdparam = new TransactionParameter();
 
-            ownerIdparam.Type = ParameterType.Input;
+            ownerIdparam.Type = ParameterType.In;
             // ownerId and organizationName are added after isPrivate. Parameters are positional,
             // so this order must match the procedure's.
             if (ownerId != null)
@@ -459,7 +459,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             var organizationNameparam = new TransactionParameter();
 
-            organizationNameparam.Type = ParameterType.Input;
+            organizationNameparam.Type = ParameterType.In;
             if (organizationName != null)
                 organizationNameparam.Value = organizationName;
             organizationNameparam.DataType = ParameterDataType.AnyString;

@@ -55,7 +55,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input parameter {1}:  @instid
             TransactionParameter instIdParameter = new TransactionParameter();
-            instIdParameter.Type = ParameterType.Input;
+            instIdParameter.Type = ParameterType.In;
             // A null id leaves Value unset instead of throwing, so the procedure receives whatever
             // an unset input parameter maps to.
             if (id != null) instIdParameter.Value = id.ToString();
@@ -63,77 +63,77 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(instIdParameter);
             // Output variable {2}:  @owner
             TransactionParameter ownerParameter = new TransactionParameter();
-            ownerParameter.Type = ParameterType.Output;
+            ownerParameter.Type = ParameterType.Out;
             ownerParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(ownerParameter);
             // Output variable {3}:  @islocation
             TransactionParameter isLocationParameter = new TransactionParameter();
-            isLocationParameter.Type = ParameterType.Output;
+            isLocationParameter.Type = ParameterType.Out;
             isLocationParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(isLocationParameter);
             // Output variable {4}:  @phonenumb
             TransactionParameter externalIdParameter = new TransactionParameter();
-            externalIdParameter.Type = ParameterType.Output;
+            externalIdParameter.Type = ParameterType.Out;
             externalIdParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(externalIdParameter);
             // Output variable {5}:  @phonetype
             TransactionParameter externalSourceParameter = new TransactionParameter();
-            externalSourceParameter.Type = ParameterType.Output;
+            externalSourceParameter.Type = ParameterType.Out;
             // The @phonetype and @sitenumb outputs are declared as String, while the other text
             // outputs are VarChar. Keep each declaration as it is when reordering.
             externalSourceParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(externalSourceParameter);
             // Output variable {6}:  @sitenumb
             TransactionParameter siteidParameter = new TransactionParameter();
-            siteidParameter.Type = ParameterType.Output;
+            siteidParameter.Type = ParameterType.Out;
             siteidParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(siteidParameter);
             // Output variable {7}:  @appnumb
             TransactionParameter appLocIdParameter = new TransactionParameter();
-            appLocIdParameter.Type = ParameterType.Output;
+            appLocIdParameter.Type = ParameterType.Out;
             appLocIdParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(appLocIdParameter);
             // Output variable {8}:  @unknownid
             TransactionParameter unknownIndividualParameter = new TransactionParameter();
-            unknownIndividualParameter.Type = ParameterType.Output;
+            unknownIndividualParameter.Type = ParameterType.Out;
             unknownIndividualParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(unknownIndividualParameter);
             // Output variable {9}:  @modifydt
             TransactionParameter modifyDateParameter = new TransactionParameter();
-            modifyDateParameter.Type = ParameterType.Output;
+            modifyDateParameter.Type = ParameterType.Out;
             modifyDateParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(modifyDateParameter);
             // Output variable {10}:  @version
             TransactionParameter versionParameter = new TransactionParameter();
-            versionParameter.Type = ParameterType.Output;
+            versionParameter.Type = ParameterType.Out;
             // @version is declared as Int, and its value is later read through Convert.ToInt64.
             versionParameter.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(versionParameter);
             // Output variable {11}:  @locationname
             TransactionParameter locationNameParameter = new TransactionParameter();
-            locationNameParameter.Type = ParameterType.Output;
+            locationNameParameter.Type = ParameterType.Out;
             locationNameParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(locationNameParameter);
             // Output variable {12}:  @orgname
             TransactionParameter orgnameParameter = new TransactionParameter();
-            orgnameParameter.Type = ParameterType.Output;
+            orgnameParameter.Type = ParameterType.Out;
             orgnameParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(orgnameParameter);
             // Output variable {13}:  @active
             TransactionParameter isActiveParameter = new TransactionParameter();
-            isActiveParameter.Type = ParameterType.Output;
+            isActiveParameter.Type = ParameterType.Out;
             // @active is the only output declared as Boolean, but its value is still read as text
             // and compared to "1".
             isActiveParameter.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(isActiveParameter);
             // Output variable {14}:  @private
             TransactionParameter isPrivateParameter = new TransactionParameter();
-            isPrivateParameter.Type = ParameterType.Output;
+            isPrivateParameter.Type = ParameterType.Out;
             isPrivateParameter.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(isPrivateParameter);
             // Output variable {15}:  @insertdt
             TransactionParameter insertDateTimeParameter = new TransactionParameter();
-            insertDateTimeParameter.Type = ParameterType.Output;
+            insertDateTimeParameter.Type = ParameterType.Out;
             insertDateTimeParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(insertDateTimeParameter);
 

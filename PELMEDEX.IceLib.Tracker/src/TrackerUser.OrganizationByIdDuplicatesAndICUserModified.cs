@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure ;
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
 			                    
             // A null name leaves Value unset instead of failing; the public entry points reject
             // null before reaching here, so only direct calls can pass it.
@@ -143,7 +143,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
 			                    
             if (firstName != null)
             transactionParameter.Value = firstName.ToString();
@@ -152,7 +152,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
         
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
 			                    
             if (interactionAddress != null)
             transactionParameter.Value = interactionAddress.ToString();
@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The fourth parameter is the output slot that comes back as row 3 of the result set;
             // it must stay last so that row index still lines up.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.String;
 
             transactionData.Parameters.Add(transactionParameter);
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure ;
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
 			                    
             if (ICUserId != null)
             transactionParameter.Value = ICUserId.ToString();

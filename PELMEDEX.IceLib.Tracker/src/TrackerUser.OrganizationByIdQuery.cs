@@ -33,7 +33,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionClient.TransactionSettingsTransactionScope.RowLimit = 1;
 
             TransactionParameter idParameter = new TransactionParameter();
-            idParameter.Type = ParameterType.Input;
+            idParameter.Type = ParameterType.In;
             // A null id leaves the input value unset rather than passing an empty string.
             if (id != null) idParameter.Value = id.ToString();
             idParameter.DataType = ParameterDataType.CharacterStream;
@@ -42,67 +42,67 @@ namespace PELMEDEX.IceLib.Tracker
             // Output parameters must be added in the same order as the result rows read below.
             // Inserting or reordering one shifts every later row index.
             TransactionParameter IDParamParam = new TransactionParameter();
-            IDParamParam.Type = ParameterType.Output;
+            IDParamParam.Type = ParameterType.Out;
             IDParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(IDParamParam);
 
             TransactionParameter NameParamParam = new TransactionParameter();
-            NameParamParam.Type = ParameterType.Output;
+            NameParamParam.Type = ParameterType.Out;
             NameParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(NameParamParam);
 
             TransactionParameter OrganizationTypeIDParamParam = new TransactionParameter();
-            OrganizationTypeIDParamParam.Type = ParameterType.Output;
+            OrganizationTypeIDParamParam.Type = ParameterType.Out;
             OrganizationTypeIDParamParam.DataType = ParameterDataType.Int64;
             transactionData.Parameters.Add(OrganizationTypeIDParamParam);
 
             TransactionParameter IsActiveParamParam = new TransactionParameter();
-            IsActiveParamParam.Type = ParameterType.Output;
+            IsActiveParamParam.Type = ParameterType.Out;
             IsActiveParamParam.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(IsActiveParamParam);
 
             TransactionParameter IsPrivateParamParam = new TransactionParameter();
-            IsPrivateParamParam.Type = ParameterType.Output;
+            IsPrivateParamParam.Type = ParameterType.Out;
             IsPrivateParamParam.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(IsPrivateParamParam);
 
             TransactionParameter OwnerIDParamParam = new TransactionParameter();
-            OwnerIDParamParam.Type = ParameterType.Output;
+            OwnerIDParamParam.Type = ParameterType.Out;
             OwnerIDParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(OwnerIDParamParam);
 
             TransactionParameter ExternalIDParamParam = new TransactionParameter();
-            ExternalIDParamParam.Type = ParameterType.Output;
+            ExternalIDParamParam.Type = ParameterType.Out;
             ExternalIDParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(ExternalIDParamParam);
 
             TransactionParameter ExternalSourceParamParam = new TransactionParameter();
-            ExternalSourceParamParam.Type = ParameterType.Output;
+            ExternalSourceParamParam.Type = ParameterType.Out;
             ExternalSourceParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(ExternalSourceParamParam);
 
             TransactionParameter SiteIDParamParam = new TransactionParameter();
-            SiteIDParamParam.Type = ParameterType.Output;
+            SiteIDParamParam.Type = ParameterType.Out;
             SiteIDParamParam.DataType = ParameterDataType.Int64;
             transactionData.Parameters.Add(SiteIDParamParam);
 
             TransactionParameter ApplicationOrganizationIDParamParam = new TransactionParameter();
-            ApplicationOrganizationIDParamParam.Type = ParameterType.Output;
+            ApplicationOrganizationIDParamParam.Type = ParameterType.Out;
             ApplicationOrganizationIDParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(ApplicationOrganizationIDParamParam);
 
             TransactionParameter UnknownIndividualIDParamParam = new TransactionParameter();
-            UnknownIndividualIDParamParam.Type = ParameterType.Output;
+            UnknownIndividualIDParamParam.Type = ParameterType.Out;
             UnknownIndividualIDParamParam.DataType = ParameterDataType.CharacterStream;
             transactionData.Parameters.Add(UnknownIndividualIDParamParam);
 
             TransactionParameter ModifyDateTimeParamParam = new TransactionParameter();
-            ModifyDateTimeParamParam.Type = ParameterType.Output;
+            ModifyDateTimeParamParam.Type = ParameterType.Out;
             ModifyDateTimeParamParam.DataType = ParameterDataType.TimeStamp;
             transactionData.Parameters.Add(ModifyDateTimeParamParam);
 
             TransactionParameter VersionParamParam = new TransactionParameter();
-            VersionParamParam.Type = ParameterType.Output;
+            VersionParamParam.Type = ParameterType.Out;
             VersionParamParam.DataType = ParameterDataType.Int64;
             transactionData.Parameters.Add(VersionParamParam);
 

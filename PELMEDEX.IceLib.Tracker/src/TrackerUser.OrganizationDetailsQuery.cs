@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             // The single input is the organization id. It must be the first parameter added,
             // because parameters are bound by position.
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             // A null id leaves Value unset instead of throwing, so the procedure receives whatever
             // an unset parameter sends.
             if (id != null) transactionParameter.Value = id.ToString();
@@ -58,75 +58,75 @@ namespace PELMEDEX.IceLib.Tracker
             // Tables[0].Rows[N]. For example, this first output is read from Rows[1] as
             // OrganizationId, and the sixth (VarChar) is read from Rows[6] as OwnerId. Reordering
             // or inserting one shifts every field read at the end.
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             // This BigInt output is the third one, read from Rows[3] into OrganizationTypeId.
             transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             // The two Bit outputs are read from Rows[4] and Rows[5], as IsActive and IsPrivate.
             transactionParameter.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.Bit;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.VarChar;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             // This DateTime output is the twelfth one, read from Rows[12] into ModifyDateTime. The
             // final BigInt is read from Rows[13] into Version.
             transactionParameter.DataType = ParameterDataType.DateTime;
@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.BigInt;
             transactionData.Parameters.Add(transactionParameter);
 

@@ -84,7 +84,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param1 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             // The public entry points reject null, so this branch is always taken from there. If a
             // null did reach this point, the parameter would be sent with no value but still typed
             // as String, not as a null type.
@@ -98,7 +98,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param2 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(applicationIncidentId != null)
             {
                 param2.Value = applicationIncidentId.ToString();
@@ -238,7 +238,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param1 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param1.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             // Each nullable field is sent either with its Null data type and no value, or with the
             // plain type and its string form. The server then receives a typed NULL rather than an
             // empty string.
@@ -256,7 +256,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param2 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.AddressTypeId == null)
             {
                 param2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigintNull;
@@ -271,7 +271,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param3 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param3.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param3.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.IndividualId == null)
             {
                 param3.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -286,7 +286,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param4 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param4.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param4.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.StreetAddress == null)
             {
                 param4.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -301,7 +301,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param5 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param5.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param5.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.City == null)
             {
                 param5.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -316,7 +316,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param6 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param6.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param6.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.State == null)
             {
                 param6.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -331,7 +331,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param7 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param7.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param7.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.Zip == null)
             {
                 param7.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -346,7 +346,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param8 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param8.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param8.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.Country == null)
             {
                 param8.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
@@ -361,7 +361,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param9 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param9.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param9.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.IsDefault == null)
             {
                 param9.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BitNull;
@@ -378,7 +378,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param10 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param10.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param10.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.SystemInsertDate == null)
             {
                 param10.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DatetimeNull;
@@ -397,7 +397,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // Populate Parameter
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter param11 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 
-            param11.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Input;
+            param11.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.Version == null)
             {
                 param11.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigintNull;
@@ -414,7 +414,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
 
             // The output parameter carries the success code read back from row 11. It has to stay
             // the twelfth parameter, or the row index used below no longer matches.
-            param12.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Output;
+            param12.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
             param12.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bigint;
 
             transactionData.Parameters.Add(param12);

@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			TransactionParameter parameter;
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			// Every nullable property follows the same pattern. When it is null, Value stays unset
 			// and a different data type is used (String, Decimal, Bit or DateTime), and the
 			// parameter is still added. The parameter must always be added, because the procedure
@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.IndividualTypeId == null))
 			{
 				parameter.DataType = ParameterDataType.Decimal;
@@ -79,7 +79,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.TitleId == null))
 			{
 				parameter.DataType = ParameterDataType.Decimal;
@@ -93,7 +93,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.LastName == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -107,7 +107,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.FirstName == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -121,7 +121,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.MiddleName == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.Department == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -149,7 +149,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.Company == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.JobTitle == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.AssistantName == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.IndividualImage == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -205,7 +205,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.IndividualUrl == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -219,7 +219,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.WebLogin == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -233,7 +233,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.WebPassword == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.ModifyDateTime == null))
 			{
 				parameter.DataType = ParameterDataType.DateTime;
@@ -264,7 +264,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.OrganizationId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -278,7 +278,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.IsActive == null))
 			{
 				parameter.DataType = ParameterDataType.Bit;
@@ -294,7 +294,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.IsPrivate == null))
 			{
 				parameter.DataType = ParameterDataType.Bit;
@@ -308,7 +308,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.LocationId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -322,7 +322,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.SiteId == null))
 			{
 				parameter.DataType = ParameterDataType.Decimal;
@@ -336,7 +336,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.ICUserId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -350,7 +350,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.OwnerId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -364,7 +364,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.ExternalId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -378,7 +378,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.ExternalSource == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -392,7 +392,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.ApplicationIndividualId == null))
 			{
 				parameter.DataType = ParameterDataType.String;
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Input;
+			parameter.Type = ParameterType.In;
 			if ((individual.Version == null))
 			{
 				parameter.DataType = ParameterDataType.Decimal;
@@ -424,7 +424,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// This is the only output parameter. It receives the status code checked after
 			// execution and has no input value.
 			parameter = new TransactionParameter();
-			parameter.Type = ParameterType.Output;
+			parameter.Type = ParameterType.Out;
 			parameter.DataType = ParameterDataType.Number;
 			transactionData.Parameters.Add(parameter);
 

@@ -32,7 +32,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_InteractionAddressInstanceID - is a primary key
             TransactionParameter param_p_InteractionAddressInstanceID = new TransactionParameter();
-            param_p_InteractionAddressInstanceID.Type = ParameterType.Input;
+            param_p_InteractionAddressInstanceID.Type = ParameterType.In;
             // Each optional field is sent either as a typed value or as a typed null marker; the
             // null marker still occupies its slot, so the parameter order stays fixed and matches
             // the procedure's signature.
@@ -48,7 +48,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_IndividualID - is a foreign key to Individual
             TransactionParameter param_p_IndividualID = new TransactionParameter();
-            param_p_IndividualID.Type = ParameterType.Input;
+            param_p_IndividualID.Type = ParameterType.In;
             // The individual ID is passed as a string, unlike the other keys, which go as Long;
             // its null marker is StringNull to match.
             if (individualInteractionAddress.IndividualId == null)
@@ -63,7 +63,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_InteractionAddressTypeID - is a foreign key
             TransactionParameter param_p_InteractionAddressTypeID = new TransactionParameter();
-            param_p_InteractionAddressTypeID.Type = ParameterType.Input;
+            param_p_InteractionAddressTypeID.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressTypeId == null)
                 param_p_InteractionAddressTypeID.DataType = ParameterDataType.Null;
             else
@@ -75,7 +75,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_InteractionAddressSubTypeID is a foreign key - compound foreign key with InteractionAddressTypeID
             TransactionParameter param_p_InteractionAddressSubtypeID = new TransactionParameter();
-            param_p_InteractionAddressSubtypeID.Type = ParameterType.Input;
+            param_p_InteractionAddressSubtypeID.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressSubtypeId == null)
                 param_p_InteractionAddressSubtypeID.DataType = ParameterDataType.Null;
             else
@@ -87,7 +87,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_Value
             TransactionParameter param_p_Value = new TransactionParameter();
-            param_p_Value.Type = ParameterType.Input;
+            param_p_Value.Type = ParameterType.In;
             if (individualInteractionAddress.Value == null)
                 param_p_Value.DataType = ParameterDataType.StringNull;
             else
@@ -99,7 +99,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_IsDefault
             TransactionParameter param_p_IsDefault = new TransactionParameter();
-            param_p_IsDefault.Type = ParameterType.Input;
+            param_p_IsDefault.Type = ParameterType.In;
             if (individualInteractionAddress.IsDefault == null)
                 param_p_IsDefault.DataType = ParameterDataType.BooleanNull;
             else
@@ -111,7 +111,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_SystemInsertDate
             TransactionParameter param_p_SystemInsertDate = new TransactionParameter();
-            param_p_SystemInsertDate.Type = ParameterType.Input;
+            param_p_SystemInsertDate.Type = ParameterType.In;
             if (individualInteractionAddress.SystemInsertDate == null)
                 param_p_SystemInsertDate.DataType = ParameterDataType.DateTimeNull;
             else
@@ -126,7 +126,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Input Parameter:  p_Version
             TransactionParameter param_p_Version = new TransactionParameter();
-            param_p_Version.Type = ParameterType.Input;
+            param_p_Version.Type = ParameterType.In;
             // Version is passed through unchanged; the procedure receives the caller's copy of it.
             if (individualInteractionAddress.Version == null)
                 param_p_Version.DataType = ParameterDataType.Null;
@@ -141,7 +141,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter param_ReturnCode = new TransactionParameter();
             // The return-code output must stay the last parameter added; its position in the
             // result set is read as row 8 below, one past the eight inputs.
-            param_ReturnCode.Type = ParameterType.Output;
+            param_ReturnCode.Type = ParameterType.Out;
             param_ReturnCode.DataType = ParameterDataType.Long;
             transaction.Parameters.Add(param_ReturnCode);
 

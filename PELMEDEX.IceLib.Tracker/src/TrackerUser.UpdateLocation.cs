@@ -82,7 +82,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Set input parameters
             TransactionParameter transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             // A null member is sent as a typed null with no value; otherwise its text form is
             // sent. The same pattern repeats for every input below.
             if (location.LocationId == null)
@@ -95,7 +95,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.OrganizationId == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -106,7 +106,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.Name == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -117,7 +117,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             // Nullable flags and numbers use the Nullable variant of their data type rather than
             // plain Null, so the procedure still receives the declared type when no value is
             // given.
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.IsPrivate == null)
                 transactionParameter.DataType = ParameterDataType.NullableBoolean;
             else
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.OwnerId == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -153,7 +153,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.ExternalId == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -164,7 +164,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.ExternalSource == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -175,7 +175,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.SiteId == null)
                 transactionParameter.DataType = ParameterDataType.NullableInteger;
             else
@@ -186,7 +186,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.ApplicationLocationId == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -197,7 +197,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.UnknownIndividualId == null)
                 transactionParameter.DataType = ParameterDataType.Null;
             else
@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.ModifyDateTime == null)
                 transactionParameter.DataType = ParameterDataType.NullableDateTime;
             else
@@ -221,7 +221,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(transactionParameter);
 
             transactionParameter = new TransactionParameter();
-            transactionParameter.Type = ParameterType.Input;
+            transactionParameter.Type = ParameterType.In;
             if (location.Version == null)
                 transactionParameter.DataType = ParameterDataType.NullableInteger;
             else
@@ -235,7 +235,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             // The output parameter carries no value; it only reserves the slot the procedure fills
             // with its result code.
-            transactionParameter.Type = ParameterType.Output;
+            transactionParameter.Type = ParameterType.Out;
             transactionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter);
 

@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Each parameter is added in the procedure's positional order. The comment naming the
             // procedure parameter records which slot it fills; the order, not the name, links the
             // value to the procedure.
-            transactionParameter1.Type = ParameterType.Input;
+            transactionParameter1.Type = ParameterType.In;
             if (organizationAddress.AddressInstanceId == null)
             {
               // Integer inputs that are null are sent with the Null data type and no value,
@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @addressTypeID
 
             TransactionParameter transactionParameter2 = new TransactionParameter();
-            transactionParameter2.Type = ParameterType.Input;
+            transactionParameter2.Type = ParameterType.In;
             if (organizationAddress.AddressTypeId == null)
             {
               transactionParameter2.DataType = ParameterDataType.Null;
@@ -73,7 +73,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @organizationID
 
             TransactionParameter transactionParameter3 = new TransactionParameter();
-            transactionParameter3.Type = ParameterType.Input;
+            transactionParameter3.Type = ParameterType.In;
             if (organizationAddress.OrganizationId == null)
             {
               // A null string field is sent as DBNull with no value; otherwise its ToString text
@@ -90,7 +90,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @streetAddress
 
             TransactionParameter transactionParameter4 = new TransactionParameter();
-            transactionParameter4.Type = ParameterType.Input;
+            transactionParameter4.Type = ParameterType.In;
             if (organizationAddress.StreetAddress == null)
             {
               transactionParameter4.DataType = ParameterDataType.DBNull;
@@ -105,7 +105,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @city
 
             TransactionParameter transactionParameter5 = new TransactionParameter();
-            transactionParameter5.Type = ParameterType.Input;
+            transactionParameter5.Type = ParameterType.In;
             if (organizationAddress.City == null)
             {
               transactionParameter5.DataType = ParameterDataType.DBNull;
@@ -120,7 +120,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @state
 
             TransactionParameter transactionParameter6 = new TransactionParameter();
-            transactionParameter6.Type = ParameterType.Input;
+            transactionParameter6.Type = ParameterType.In;
             if (organizationAddress.State == null)
             {
               transactionParameter6.DataType = ParameterDataType.DBNull;
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @zip
 
             TransactionParameter transactionParameter7 = new TransactionParameter();
-            transactionParameter7.Type = ParameterType.Input;
+            transactionParameter7.Type = ParameterType.In;
             if (organizationAddress.Zip == null)
             {
               transactionParameter7.DataType = ParameterDataType.DBNull;
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @country
 
             TransactionParameter transactionParameter8 = new TransactionParameter();
-            transactionParameter8.Type = ParameterType.Input;
+            transactionParameter8.Type = ParameterType.In;
             if (organizationAddress.Country == null)
             {
               transactionParameter8.DataType = ParameterDataType.DBNull;
@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @isDefault
 
             TransactionParameter transactionParameter9 = new TransactionParameter();
-            transactionParameter9.Type = ParameterType.Input;
+            transactionParameter9.Type = ParameterType.In;
             if (organizationAddress.IsDefault == null)
             {
               // A null flag is sent with data type Bool and no value, and a set flag as Boolean
@@ -182,7 +182,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @isDefaultAddrForLoca
 
             TransactionParameter transactionParameter10 = new TransactionParameter();
-            transactionParameter10.Type = ParameterType.Input;
+            transactionParameter10.Type = ParameterType.In;
             if (organizationAddress.IsDefaultAddressForLocation == null)
             {
               transactionParameter10.DataType = ParameterDataType.Bool;
@@ -197,7 +197,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @isDefaultAddrForIndi
 
             TransactionParameter transactionParameter11 = new TransactionParameter();
-            transactionParameter11.Type = ParameterType.Input;
+            transactionParameter11.Type = ParameterType.In;
             if (organizationAddress.IsDefaultAddressForIndividual == null)
             {
               transactionParameter11.DataType = ParameterDataType.Bool;
@@ -212,7 +212,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @timestamp
 
             TransactionParameter transactionParameter12 = new TransactionParameter();
-            transactionParameter12.Type = ParameterType.Input;
+            transactionParameter12.Type = ParameterType.In;
             if (organizationAddress.SystemInsertDate == null)
             {
               // A null insert date is sent as DateTime with no value; a set date is sent as
@@ -232,7 +232,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @version
 
             TransactionParameter transactionParameter13 = new TransactionParameter();
-            transactionParameter13.Type = ParameterType.Input;
+            transactionParameter13.Type = ParameterType.In;
             if (organizationAddress.Version == null)
             {
               transactionParameter13.DataType = ParameterDataType.Null;
@@ -248,7 +248,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter transactionParameter14 = new TransactionParameter();
             // The output slot takes no value; the procedure fills it, and after execution its
             // result appears as the last row of the result table.
-            transactionParameter14.Type = ParameterType.Output;
+            transactionParameter14.Type = ParameterType.Out;
             transactionParameter14.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(transactionParameter14);
             
@@ -448,7 +448,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @InteractionAddressInstanceID
 
             TransactionParameter transactionParameter1 = new TransactionParameter();
-            transactionParameter1.Type = ParameterType.Input;
+            transactionParameter1.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressInstanceId == null)
             {
               transactionParameter1.DataType = ParameterDataType.Null;
@@ -463,7 +463,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @organizationId
 
             TransactionParameter transactionParameter2 = new TransactionParameter();
-            transactionParameter2.Type = ParameterType.Input;
+            transactionParameter2.Type = ParameterType.In;
             if (organizationInteractionAddress.OrganizationId == null)
             {
               transactionParameter2.DataType = ParameterDataType.DBNull;
@@ -478,7 +478,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @InteractionAddressTypeID
 
             TransactionParameter transactionParameter3 = new TransactionParameter();
-            transactionParameter3.Type = ParameterType.Input;
+            transactionParameter3.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressTypeId == null)
             {
               transactionParameter3.DataType = ParameterDataType.Null;
@@ -493,7 +493,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @InteractionAddressSubtypeID
 
             TransactionParameter transactionParameter4 = new TransactionParameter();
-            transactionParameter4.Type = ParameterType.Input;
+            transactionParameter4.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressSubtypeId == null)
             {
               transactionParameter4.DataType = ParameterDataType.Null;
@@ -508,7 +508,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @value
 
             TransactionParameter transactionParameter5 = new TransactionParameter();
-            transactionParameter5.Type = ParameterType.Input;
+            transactionParameter5.Type = ParameterType.In;
             if (organizationInteractionAddress.Value == null)
             {
               transactionParameter5.DataType = ParameterDataType.DBNull;
@@ -523,7 +523,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @isDefault
 
             TransactionParameter transactionParameter6 = new TransactionParameter();
-            transactionParameter6.Type = ParameterType.Input;
+            transactionParameter6.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefault == null)
             {
               transactionParameter6.DataType = ParameterDataType.Bool;
@@ -538,7 +538,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @IsDefaultForLocation
 
             TransactionParameter transactionParameter7 = new TransactionParameter();
-            transactionParameter7.Type = ParameterType.Input;
+            transactionParameter7.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForLocation == null)
             {
               transactionParameter7.DataType = ParameterDataType.Bool;
@@ -553,7 +553,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @IsDefaultForIndividual
 
             TransactionParameter transactionParameter8 = new TransactionParameter();
-            transactionParameter8.Type = ParameterType.Input;
+            transactionParameter8.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForIndividual == null)
             {
               transactionParameter8.DataType = ParameterDataType.Bool;
@@ -568,7 +568,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @timestamp
 
             TransactionParameter transactionParameter9 = new TransactionParameter();
-            transactionParameter9.Type = ParameterType.Input;
+            transactionParameter9.Type = ParameterType.In;
             if (organizationInteractionAddress.SystemInsertDate == null)
             {
               transactionParameter9.DataType = ParameterDataType.DateTime;
@@ -585,7 +585,7 @@ namespace PELMEDEX.IceLib.Tracker
             // @version
 
             TransactionParameter transactionParameter10 = new TransactionParameter();
-            transactionParameter10.Type = ParameterType.Input;
+            transactionParameter10.Type = ParameterType.In;
             if (organizationInteractionAddress.Version == null)
             {
               transactionParameter10.DataType = ParameterDataType.Null;
@@ -599,7 +599,7 @@ namespace PELMEDEX.IceLib.Tracker
             
             // Success code output parameter
             TransactionParameter transactionParameter11 = new TransactionParameter();
-            transactionParameter11.Type = ParameterType.Output;
+            transactionParameter11.Type = ParameterType.Out;
             transactionParameter11.DataType = ParameterDataType.Int;
             transactionData.Parameters.Add(transactionParameter11);
             

@@ -98,7 +98,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // organizationId --------------------------
             TransactionParameter parameterOrganizationId = new TransactionParameter();
-            parameterOrganizationId.Type = ParameterType.Input;
+            parameterOrganizationId.Type = ParameterType.In;
             // A null field is sent as a typed null instead of being left out, so the parameter
             // positions the procedure and the row 13 read depend on stay fixed.
             if (organization.OrganizationId == null) 
@@ -112,7 +112,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // organizationName BEGIN -------------
             TransactionParameter parameterOrganizationName = new TransactionParameter();
-            parameterOrganizationName.Type = ParameterType.Input;
+            parameterOrganizationName.Type = ParameterType.In;
             if (organization.Name == null) 
                 parameterOrganizationName.DataType = ParameterDataType.StringNull;
             else
@@ -124,7 +124,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // organizationType BEGIN -------------
             TransactionParameter parameterOrganizationType = new TransactionParameter();
-            parameterOrganizationType.Type = ParameterType.Input;
+            parameterOrganizationType.Type = ParameterType.In;
             if (organization.OrganizationTypeId == null)
                 parameterOrganizationType.DataType = ParameterDataType.IntegerNull;
             else
@@ -137,7 +137,7 @@ namespace PELMEDEX.IceLib.Tracker
             
             // IsActive BEGIN -------------
             TransactionParameter parameterIsActive = new TransactionParameter();
-            parameterIsActive.Type = ParameterType.Input;
+            parameterIsActive.Type = ParameterType.In;
             if (organization.IsActive == null) 
                 parameterIsActive.DataType = ParameterDataType.BitNull;
             else
@@ -151,7 +151,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // IsPrivate BEGIN -------------
             TransactionParameter parameterIsPrivate = new TransactionParameter();
-            parameterIsPrivate.Type = ParameterType.Input;
+            parameterIsPrivate.Type = ParameterType.In;
             if (organization.IsPrivate == null) 
                 parameterIsPrivate.DataType = ParameterDataType.BitNull;
             else
@@ -164,7 +164,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // OwnerId BEGIN -------------
             TransactionParameter parameterOwnerId = new TransactionParameter();
-            parameterOwnerId.Type = ParameterType.Input;
+            parameterOwnerId.Type = ParameterType.In;
             if (organization.OwnerId == null) 
                 parameterOwnerId.DataType = ParameterDataType.StringNull;
             else
@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // ExternalId BEGIN -------------
             TransactionParameter parameterExternalId = new TransactionParameter();
-            parameterExternalId.Type = ParameterType.Input;
+            parameterExternalId.Type = ParameterType.In;
             if (organization.ExternalId == null) 
                 parameterExternalId.DataType = ParameterDataType.StringNull;
             else
@@ -190,7 +190,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // ExternalSource BEGIN -------------
             TransactionParameter parameterExternalSource = new TransactionParameter();
-            parameterExternalSource.Type = ParameterType.Input;
+            parameterExternalSource.Type = ParameterType.In;
             if (organization.ExternalSource == null) 
                 parameterExternalSource.DataType = ParameterDataType.StringNull;
             else
@@ -203,7 +203,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // SiteId BEGIN -------------
             TransactionParameter parameterSiteId = new TransactionParameter();
-            parameterSiteId.Type = ParameterType.Input;
+            parameterSiteId.Type = ParameterType.In;
             if (organization.SiteId == null)
                 parameterSiteId.DataType = ParameterDataType.IntegerNull;
             else
@@ -216,7 +216,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // ApplicationOrganizationId BEGIN -------------
             TransactionParameter parameterApplicationOrganizationId = new TransactionParameter();
-            parameterApplicationOrganizationId.Type = ParameterType.Input;
+            parameterApplicationOrganizationId.Type = ParameterType.In;
             if (organization.ApplicationOrganizationId == null) 
                 parameterApplicationOrganizationId.DataType = ParameterDataType.StringNull;
             else
@@ -229,7 +229,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // UnknownIndividualId BEGIN -------------
             TransactionParameter parameterUnknownIndividualId = new TransactionParameter();
-            parameterUnknownIndividualId.Type = ParameterType.Input;
+            parameterUnknownIndividualId.Type = ParameterType.In;
             if (organization.UnknownIndividualId == null) 
                 parameterUnknownIndividualId.DataType = ParameterDataType.StringNull;
             else
@@ -242,7 +242,7 @@ namespace PELMEDEX.IceLib.Tracker
             
             // ModifyDateTime BEGIN -------------
             TransactionParameter parameterModifyDateTime = new TransactionParameter();
-            parameterModifyDateTime.Type = ParameterType.Input;
+            parameterModifyDateTime.Type = ParameterType.In;
             if (organization.ModifyDateTime == null)
                 parameterModifyDateTime.DataType = ParameterDataType.DatetimeNull;
             else
@@ -257,7 +257,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Version BEGIN -------------
             TransactionParameter parameterVersion = new TransactionParameter();
-            parameterVersion.Type = ParameterType.Input;
+            parameterVersion.Type = ParameterType.In;
             if (organization.Version == null)
                 parameterVersion.DataType = ParameterDataType.IntegerNull;
             else
@@ -272,7 +272,7 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameterSuccessCode = new TransactionParameter();
             // The output parameter is added last; its position decides which result row the
             // success code is read from.
-            parameterSuccessCode.Type = ParameterType.Output;
+            parameterSuccessCode.Type = ParameterType.Out;
             parameterSuccessCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterSuccessCode);
             // END successCode OUTPUT -------------
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // ICUserId --------------------------
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             // A null id leaves Value unset while the type stays String rather than StringNull; the
             // public entry points reject null, so this path is only reached when the method is
             // called directly.
@@ -473,7 +473,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // securityChecksum BEGIN -------------
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
 
             // The checksum is always sent, as its decimal text, since a long cannot be null.
             parameter.Value = securityChecksum.ToString();
@@ -483,7 +483,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             // viewableUsers BEGIN -------------
             parameter = new TransactionParameter();
-            parameter.Type = ParameterType.Input;
+            parameter.Type = ParameterType.In;
             // As with ICUserId, a null here sends a String parameter with no value; the public
             // callers guard against null first.
             if (viewableUsers != null) 

@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
                 this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Stored;
             TransactionParameter parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.Input;
+            parameter1.Type = ParameterType.In;
 
             // A null ID leaves the parameter value unset instead of formatting it. The public
             // methods already reject null, so this only matters for other callers of the Impl
@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter1.DataType = ParameterDataType.CharNonUnicode;
             transactionData.Parameters.Add(parameter1);
             TransactionParameter parameter2 = new TransactionParameter();
-            parameter2.Type = ParameterType.Input;
+            parameter2.Type = ParameterType.In;
 
             if (organizationId != null)
                 parameter2.Value = string.Format("{0}", organizationId);
@@ -281,7 +281,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.ProcedureName = "GetAccountCodeInfo";
             transactionData.TransactionName = "spintx_GetICUserMultipartAccountCodes";
             TransactionParameter parameter1 = new TransactionParameter();
-            parameter1.Type = ParameterType.Input;
+            parameter1.Type = ParameterType.In;
 
             // GetIndividualMultipartAccountCodes performs no null check, so a null individualId
             // reaches here and is sent with no value set.

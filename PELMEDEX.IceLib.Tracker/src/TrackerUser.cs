@@ -129,7 +129,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter interactionId_Input = new TransactionParameter();
-            interactionId_Input.Type = ParameterType.Input;
+            interactionId_Input.Type = ParameterType.In;
             // A null interactionId leaves the parameter value unset rather than failing here. The
             // stored procedure then receives whatever an unset input means to the transaction
             // layer.
@@ -141,7 +141,7 @@ namespace PELMEDEX.IceLib.Tracker
             tran.Parameters.Add(interactionId_Input);
 
             TransactionParameter canViewOtherPrivate_Input = new TransactionParameter();
-            canViewOtherPrivate_Input.Type = ParameterType.Input;
+            canViewOtherPrivate_Input.Type = ParameterType.In;
             // Booleans are sent as text, for example "True" or "False" from bool.ToString, and
             // typed by DataType as Bool.
             canViewOtherPrivate_Input.Value = canViewOtherPrivate.ToString();
@@ -151,7 +151,7 @@ namespace PELMEDEX.IceLib.Tracker
             // This output parameter has no value. It reserves the slot the procedure's result is
             // returned in, which is read back from the result table below.
             TransactionParameter success_Output = new TransactionParameter();
-            success_Output.Type = ParameterType.Output;
+            success_Output.Type = ParameterType.Out;
             success_Output.DataType = ParameterDataType.Bool;
             tran.Parameters.Add(success_Output);
 
@@ -359,13 +359,13 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter id_Arg = new TransactionParameter();
-            id_Arg.Type = ParameterType.Input;
+            id_Arg.Type = ParameterType.In;
             id_Arg.Value = id.ToString();
             id_Arg.DataType = ParameterDataType.Long;
             tran.Parameters.Add(id_Arg);
 
             TransactionParameter successCode_Output = new TransactionParameter();
-            successCode_Output.Type = ParameterType.Output;
+            successCode_Output.Type = ParameterType.Out;
             successCode_Output.DataType = ParameterDataType.Long;
             tran.Parameters.Add(successCode_Output);
 
@@ -553,13 +553,13 @@ namespace PELMEDEX.IceLib.Tracker
             }
 
             TransactionParameter id_Arg = new TransactionParameter();
-            id_Arg.Type = ParameterType.Input;
+            id_Arg.Type = ParameterType.In;
             id_Arg.Value = id.ToString();
             id_Arg.DataType = ParameterDataType.Long;
             tran.Parameters.Add(id_Arg);
 
             TransactionParameter successCode_Output = new TransactionParameter();
-            successCode_Output.Type = ParameterType.Output;
+            successCode_Output.Type = ParameterType.Out;
             successCode_Output.DataType = ParameterDataType.Long;
             tran.Parameters.Add(successCode_Output);
 

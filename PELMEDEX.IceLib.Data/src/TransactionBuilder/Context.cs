@@ -24,15 +24,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Return.
         /// </summary>
-        Return,
-
-        // Other names the callers use; each goes on the wire as the value of the member it names.
-        Input = In, IN = In, InputParameter = In, ParameterIn = In, ByVal = In,
-        InputImpliedTypeToDataType = In, Data = In, Value = In, Filter = In, Request = In, Variable = In,
-        Output = Out, OUT = Out, OutputParameter = Out, ParameterOut = Out,
-        OutputImpliedTypeToDataType = Out, DataReturn = Out,
-        InputOutput = InOut,
-        ReturnValue = Return
+        Return
     }
 
     /// <summary>

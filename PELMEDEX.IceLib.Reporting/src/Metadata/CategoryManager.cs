@@ -146,7 +146,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Guid - Id - Required
                     var transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = addReportCategoryParameters.Id.ToString()
                     };
@@ -156,7 +156,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - Name - Required.
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = addReportCategoryParameters.Name
                     };
@@ -167,7 +167,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - NameResource - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // Parameter 2. A null NameResource is sent as a typed database NULL rather
                     // than an empty value. An empty string is still sent as a string here.
@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - Description - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // Parameter 3. A null Description becomes database NULL.
                     if (addReportCategoryParameters.Description == null)
@@ -202,7 +202,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - DescriptionResource - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // Parameter 4. A null DescriptionResource becomes database NULL.
                     if (addReportCategoryParameters.DescriptionResource == null)
@@ -219,7 +219,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - FriendlyKey - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // Parameter 5. A null FriendlyKey becomes database NULL. Otherwise its string
                     // form is sent.
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // bool - IsVisible - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Bool,
                         Value = addReportCategoryParameters.IsVisible.ToString()
                     };
@@ -246,7 +246,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - License - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = addReportCategoryParameters.License
                     };
@@ -256,7 +256,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Sequence - Output
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Int
                     };
                     // Parameter 8 is an output: the Sequence the database assigns to the new
@@ -266,7 +266,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - LastModifiedUser - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = _Session.UserId
                     };
@@ -277,7 +277,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Tables[0].Rows[10].
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Date
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -285,7 +285,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Result - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Int
                     };
                     // Parameter 11 is an output: the procedure's result code. It comes back as
@@ -695,7 +695,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Guid - Id - Required
                     var transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = reportCategoryId.ToString()
                     };
@@ -706,7 +706,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Result - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Int
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -932,7 +932,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     var transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                     };
                     // An empty or null ReleaseVersion is sent as database NULL rather than an
                     // empty string.
@@ -1623,7 +1623,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Guid - Id - Required
                     var transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = reportReportCategoryParameters.Id.ToString()
                     };
@@ -1633,7 +1633,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - Name - Required.
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = reportReportCategoryParameters.Name
                     };
@@ -1643,7 +1643,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - NameResource - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // In the update, an empty NameResource is sent as NULL as well as a null one.
                     // The add sends NULL only for null.
@@ -1661,7 +1661,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - Description - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     // Parameter 3. Only null becomes database NULL. An empty Description is sent
                     // as an empty string.
@@ -1679,7 +1679,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - DescriptionResource - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     if (reportReportCategoryParameters.DescriptionResource == null)
                     {
@@ -1695,7 +1695,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - FriendlyKey - Null allowed
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input
+                        Type = ParameterType.In
                     };
                     if (reportReportCategoryParameters.FriendlyKey == null)
                     {
@@ -1712,7 +1712,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // bool - IsVisible - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Bool,
                         Value = reportReportCategoryParameters.IsVisible.ToString()
                     };
@@ -1721,7 +1721,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - License - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = reportReportCategoryParameters.License
                     };
@@ -1730,7 +1730,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Sequence - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Int,
                         Value = reportReportCategoryParameters.Sequence.ToString()
                     };
@@ -1741,7 +1741,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Version - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Int,
                         Value = reportReportCategoryParameters.Version.ToString()
                     };
@@ -1752,7 +1752,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string - LastModifiedUser - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Sql,
                         Value = _Session.UserId
                     };
@@ -1762,7 +1762,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Tables[0].Rows[11].
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Date
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -1770,7 +1770,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // int - Result - Required
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Int
                     };
                     // Parameter 12 is an output: the result code, returned as Tables[0].Rows[12].

@@ -172,7 +172,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					var transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.Id.ToString()
 					};
@@ -180,7 +180,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.ReportId.ToString()
 					};
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.Name
 					};
@@ -198,7 +198,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// the column is stored as NULL rather than as an empty string.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 					};
 					if (reportReportCustomDataParameters.Description == null)
 					{
@@ -215,7 +215,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// type.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Boolean,
 						Value = reportReportCustomDataParameters.IsEncrypted.ToString()
 					};
@@ -224,7 +224,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// Null data is sent as a typed Null, the same way as the description.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 					};
 					if (reportReportCustomDataParameters.Data == null)
 					{
@@ -239,7 +239,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = _Session.UserId
 					};
@@ -250,7 +250,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// above it shifts the index.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.OutputParameter,
+						Type = ParameterType.Out,
 						DataType = ParameterDataType.DateTimeString,
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -259,7 +259,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// decides success.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.OutputParameter,
+						Type = ParameterType.Out,
 						DataType = ParameterDataType.Integer,
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -447,7 +447,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					var transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter
+						Type = ParameterType.In
 					};
 
 					// The release version is passed as the only input. When it is null or empty, a
@@ -791,7 +791,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					var transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.Id.ToString()
 					};
@@ -799,7 +799,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.ReportId.ToString()
 					};
@@ -807,7 +807,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportReportCustomDataParameters.Name
 					};
@@ -815,7 +815,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 					};
 					if (reportReportCustomDataParameters.Description == null)
 					{
@@ -830,7 +830,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Boolean,
 						Value = reportReportCustomDataParameters.IsEncrypted.ToString()
 					};
@@ -838,7 +838,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 					};
 					if (reportReportCustomDataParameters.Data == null)
 					{
@@ -855,7 +855,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// the update is stale.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Integer,
 						Value = reportReportCustomDataParameters.Version.ToString()
 					};
@@ -863,7 +863,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = _Session.UserId
 					};
@@ -872,7 +872,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// Date output at index 8, read from row 8 after execution.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.OutputParameter,
+						Type = ParameterType.Out,
 						DataType = ParameterDataType.DateTimeString,
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -881,7 +881,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// changes both of these row indexes.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.OutputParameter,
+						Type = ParameterType.Out,
 						DataType = ParameterDataType.Integer,
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -1047,7 +1047,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
 					var transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.InputParameter,
+						Type = ParameterType.In,
 						DataType = ParameterDataType.Varchar,
 						Value = reportCustomDataId.ToString()
 					};
@@ -1056,7 +1056,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// The integer output is not read; success is judged from ReturnCode alone.
 					transactionParameter = new TransactionParameter()
 					{
-						Type = ParameterType.OutputParameter,
+						Type = ParameterType.Out,
 						DataType = ParameterDataType.Integer,
 					};
 					transaction.Parameters.Add(transactionParameter);

@@ -108,19 +108,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup 
                     // @g_id voice.flexible_column.id%TYPE, 
-                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
+                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
                     transactionData.Parameters.Add(flexibleColumnIdParameter);
 
                     //@g_report_id voice.flexible_column.report_id%TYPE, 
-                    var reportIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
+                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
                     transactionData.Parameters.Add(reportIdParameter);
 
                     //@name voice.flexible_column.name%TYPE, 
-                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
+                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
                     transactionData.Parameters.Add(flexibleColumnParameter);
 
                     //@name_resource voice.flexible_column.name_resource%TYPE, 
-                    var flexibleColumnResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     // A null resource is sent as a typed database null rather than as a Varchar2
                     // with no value. An empty string is still sent as Varchar2.
                     if (reportReportFlexibleColumnParameters.NameResource == null)
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnResourceParameter);
 
                     //@description voice.flexible_column.description%TYPE, 
-                    var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.Description == null)
                     {
                         flexibleColumnDescriptionParameter.DataType = ParameterDataType.Null;
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnDescriptionParameter);
 
                     //@description_resource voice.flexible_column.description_resource%TYPE, 
-                    var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.DescriptionResource == null)
                     {
                         flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Null;
@@ -161,19 +161,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnDescriptionResourceParameter);
 
                     //@g_column_name voice.flexible_column.column_name%TYPE, 
-                    var columnNameParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
+                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
                     transactionData.Parameters.Add(columnNameParameter);
 
                     //@g_last_modified_user voice.flexible_column.last_modified_user%TYPE, 
-                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
+                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
                     transactionData.Parameters.Add(modifiedUserParameter);
 
                     //@g_last_modified_dt voice.flexible_column.last_modified_dt%TYPE, 
-                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Output, DataType = ParameterDataType.Datetime };
+                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Datetime };
                     transactionData.Parameters.Add(modifiedDateParameter);
 
                     //@g_created number, 
-                    var createdParameter = new TransactionParameter { Type = ParameterType.Output, DataType = ParameterDataType.Number };
+                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
                     transactionData.Parameters.Add(createdParameter);
 
                     //transaction call 
@@ -393,7 +393,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsTransactionScope.Timeout = ReportingDatabaseConstants.BaseTable.ReportConfigTranProviderTimeoutSeconds;
 
                     // Add the release version parameter for tracking purposes.
-                    var releaseVersionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var releaseVersionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
                         releaseVersionParameter.DataType = ParameterDataType.Null;
@@ -770,19 +770,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup 
                     // @g_id voice.report_column_metadata.id%TYPE, 
-                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
+                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
                     transactionData.Parameters.Add(flexibleColumnIdParameter);
 
                     //@g_report_id voice.flexible_column.report_id%TYPE, 
-                    var reportIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
+                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
                     transactionData.Parameters.Add(reportIdParameter);
 
                     //@name voice.flexible_column.name%TYPE, 
-                    var flexibleColumnNameParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
+                    var flexibleColumnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
                     transactionData.Parameters.Add(flexibleColumnNameParameter);
 
                     //@name_resource voice.flexible_column.name_resource%TYPE, 
-                    var flexibleColumnNameResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnNameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.NameResource == null)
                     {
                         flexibleColumnNameResourceParameter.DataType = ParameterDataType.Null;
@@ -796,7 +796,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnNameResourceParameter);
 
                     //@description voice.flexible_column.description%TYPE, 
-                    var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.Description == null)
                     {
                         flexibleColumnDescriptionParameter.DataType = ParameterDataType.Null;
@@ -809,7 +809,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnDescriptionParameter);
 
                     //@description_resource voice.flexible_column.description_resource%TYPE, 
-                    var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.DescriptionResource == null)
                     {
                         flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Null;
@@ -822,23 +822,23 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(flexibleColumnDescriptionResourceParameter);
 
                     //@column_name voice.flexible_column.column_name%TYPE, 
-                    var columnNameParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
+                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
                     transactionData.Parameters.Add(columnNameParameter);
 
                     //@version voice.flexible_column.version%TYPE, 
-                    var versionParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Number, Value = reportReportFlexibleColumnParameters.Version.ToString() };
+                    var versionParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Number, Value = reportReportFlexibleColumnParameters.Version.ToString() };
                     transactionData.Parameters.Add(versionParameter);
 
                     //@last_modified_user voice.flexible_column.last_modified_user%TYPE, 
-                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
+                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
                     transactionData.Parameters.Add(modifiedUserParameter);
                     
                     //@last_modified_dt OUT voice.flexible_column.last_modified_dt%TYPE 
-                    var createdParameter = new TransactionParameter { Type = ParameterType.Output, DataType = ParameterDataType.Datetime };
+                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Datetime };
                     transactionData.Parameters.Add(createdParameter);
                     
                     //@ RetVal
-                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Output, DataType = ParameterDataType.Number };
+                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
                     transactionData.Parameters.Add(modifiedDateParameter);
 
                     //transaction call 
@@ -1051,12 +1051,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup
                     // @g_id voice.flexible_column.id%TYPE, 
-                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Varchar2, Value = reportFlexibleColumnId.ToString() };
+                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportFlexibleColumnId.ToString() };
 
                     transactionData.Parameters.Add(flexibleColumnParameter);
 
                     //@ RetVal
-                    var retValParameter = new TransactionParameter { Type = ParameterType.Output, DataType = ParameterDataType.Number };
+                    var retValParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
                     transactionData.Parameters.Add(retValParameter);
 
                     //transaction call 

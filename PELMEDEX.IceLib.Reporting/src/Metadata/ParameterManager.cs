@@ -120,14 +120,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Create Parameters
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     // Guids are sent as their string form in an NvarChar slot.
                     transactionParameter.Value = addReportParameterParameters.Id.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = addReportParameterParameters.ReportId.ToString();
                     transactionData.Parameters.Add(transactionParameter);
@@ -135,12 +135,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // This output slot sits between ReportId and Name and takes no value. Removing
                     // or moving it would shift every later argument by one position.
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = addReportParameterParameters.Name;
                     transactionData.Parameters.Add(transactionParameter);
@@ -149,7 +149,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // NvarChar but no Value. The position is kept whether or not a value is
                     // present.
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.NameResource == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.Description == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.DescriptionResource == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.FriendlyKey == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -204,7 +204,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.AssemblyName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -217,7 +217,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ClassName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -231,7 +231,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.UserControlAssemblyName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -244,7 +244,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.UserControlClassName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -258,7 +258,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     // The public Source is mapped to the internal enum, then sent as the decimal
                     // text of its integer value.
@@ -266,7 +266,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     // The data type goes through the same mapping as Source: public enum, then
                     // internal enum, then integer text.
@@ -274,7 +274,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.DefaultValue == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -287,26 +287,26 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     // Bit slots receive bool.ToString(), which gives "True" or "False".
                     transactionParameter.Value = addReportParameterParameters.IsVisible.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.IsRequired.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.DisplayByDefault.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ColumnName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -320,7 +320,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ColumnName2 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -334,13 +334,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.ConvertDateToUtc.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     // The ParameterTypes enum is sent as its raw integer text, with no mapping
                     // step.
@@ -348,7 +348,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     // License is assigned directly, with no null check, unlike the other text
                     // fields.
@@ -356,7 +356,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData1 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -369,7 +369,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData2 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -382,7 +382,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData3 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -395,25 +395,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.AllowSample.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.AllowOr.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = addReportParameterParameters.AllowAnd.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     // The session user is recorded as the author of the change.
                     transactionParameter.Value = _Session.UserId;
@@ -422,12 +422,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // The last two slots are outputs, a DateTime and an Int. Their values come
                     // back in the result rows read after execution.
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.DateTime;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -745,7 +745,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Create Parameters
                     var transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     // Both branches use NvarChar. When ReleaseVersion is null or empty, the slot
                     // is sent without a value.
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
@@ -1061,7 +1061,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Delete the parameter from the database
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     // The parameter Id, then one output Int. These two slots are the procedure's
                     // whole argument list.
@@ -1069,7 +1069,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1621,19 +1621,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Create Parameters
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = reportParameterParameters.Id.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = reportParameterParameters.ReportId.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     // Unlike add, update sends Sequence as an input at this position. The add call
                     // has an output slot here instead.
@@ -1641,13 +1641,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = reportParameterParameters.Name;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.NameResource == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1660,7 +1660,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.Description == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1673,7 +1673,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.DescriptionResource == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1686,7 +1686,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.FriendlyKey == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1699,7 +1699,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.AssemblyName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1712,7 +1712,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ClassName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1725,7 +1725,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.UserControlAssemblyName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1738,7 +1738,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.UserControlClassName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1751,19 +1751,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalParameterSource(reportParameterParameters.Source)).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalReportingParameterDataType(reportParameterParameters.DataType)).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.DefaultValue == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1776,25 +1776,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.IsVisible.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.IsRequired.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.DisplayByDefault.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ColumnName == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1807,7 +1807,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ColumnName2 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1820,25 +1820,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.ConvertDateToUtc.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionParameter.Value = ((int)reportParameterParameters.ParameterTypes).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = reportParameterParameters.License;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData1 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1851,7 +1851,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData2 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1864,7 +1864,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData3 == null)
                     {
                         transactionParameter.DataType = ParameterDataType.NvarChar;
@@ -1877,25 +1877,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.AllowSample.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.AllowOr.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Bit;
                     transactionParameter.Value = reportParameterParameters.AllowAnd.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.Int;
                     // The Version sent is checked by the procedure. A mismatch comes back as a
                     // non-zero save result, handled below.
@@ -1903,18 +1903,18 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.InputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.In;
                     transactionParameter.DataType = ParameterDataType.NvarChar;
                     transactionParameter.Value = _Session.UserId;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.DateTime;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
-                    transactionParameter.Type = ParameterType.OutputImpliedTypeToDataType;
+                    transactionParameter.Type = ParameterType.Out;
                     transactionParameter.DataType = ParameterDataType.Int;
                     transactionData.Parameters.Add(transactionParameter);
 

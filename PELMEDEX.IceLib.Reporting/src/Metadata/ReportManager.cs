@@ -187,7 +187,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsGlobalScope.ConnectionInformation = ReportingDatabaseConstants.DataSource;
 
                     // Fill out data here
-                    var releaseVersionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var releaseVersionParameter = new TransactionParameter { Type = ParameterType.In };
                     // A null or empty release version is sent as SQL NULL rather than as an empty
                     // string.
                     if (String.IsNullOrEmpty(Utilities.ReleaseVersion))
@@ -563,19 +563,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsGlobalScope.ConnectionInformation = ReportingDatabaseConstants.DataSource;
 
                     // Fill out data here
-                    var idParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.CategoryId.ToString() };
+                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.CategoryId.ToString() };
                     transactionData.Parameters.Add(categoryIdParameter);
 
-                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = addReportMasterParameters.DSKey.ToString() };
+                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.DSKey.ToString() };
                     transactionData.Parameters.Add(dsKeyParameter);
 
-                    var nameParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Name };
+                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Name };
                     transactionData.Parameters.Add(nameParameter);
 
-                    var nameResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var nameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.NameResource == null)
                     {
                         nameResourceParameter.DataType = ParameterDataType.Null;
@@ -587,7 +587,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(nameResourceParameter);
 
-                    var descriptionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var descriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.Description == null)
                     {
                         descriptionParameter.DataType = ParameterDataType.Null;
@@ -599,7 +599,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(descriptionParameter);
 
-                    var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.DescriptionResource == null)
                     {
                         descriptionResourceParameter.DataType = ParameterDataType.Null;
@@ -611,7 +611,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(descriptionResourceParameter);
 
-                    var subtitleParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var subtitleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.SubTitle == null)
                     {
                         subtitleParameter.DataType = ParameterDataType.Null;
@@ -623,7 +623,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(subtitleParameter);
 
-                    var subtitleResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var subtitleResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.SubTitleResource == null)
                     {
                         subtitleResourceParameter.DataType = ParameterDataType.Null;
@@ -635,7 +635,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(subtitleResourceParameter);
 
-                    var friendlyKeyParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var friendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     // FriendlyKey and LinkedReportFriendlyKey are sent as NULL when empty as well
                     // as when null. The other text fields send an empty string as an empty VarChar
                     // and become NULL only when null.
@@ -650,7 +650,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(friendlyKeyParameter);
 
-                    var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(addReportMasterParameters.LinkedReportFriendlyKey))
                     {
                         linkedReportFriendlyKeyParameter.DataType = ParameterDataType.Null;
@@ -662,7 +662,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(linkedReportFriendlyKeyParameter);
 
-                    var assemblyNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var assemblyNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.AssemblyName == null)
                     {
                         assemblyNameParameter.DataType = ParameterDataType.Null;
@@ -674,7 +674,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(assemblyNameParameter);
 
-                    var classNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var classNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ClassName == null)
                     {
                         classNameParameter.DataType = ParameterDataType.Null;
@@ -686,7 +686,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(classNameParameter);
 
-                    var fileNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var fileNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.FileName == null)
                     {
                         fileNameParameter.DataType = ParameterDataType.Null;
@@ -698,7 +698,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(fileNameParameter);
 
-                    var reportXmlParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var reportXmlParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ReportXml == null)
                     {
                         reportXmlParameter.DataType = ParameterDataType.Null;
@@ -710,7 +710,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(reportXmlParameter);
 
-                    var logoFileParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var logoFileParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.LogoFile == null)
                     {
                         logoFileParameter.DataType = ParameterDataType.Null;
@@ -722,19 +722,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(logoFileParameter);
 
-                    var orientationParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(addReportMasterParameters.Orientation)).ToString() };
+                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(addReportMasterParameters.Orientation)).ToString() };
                     transactionData.Parameters.Add(orientationParameter);
 
-                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = addReportMasterParameters.MaxRows.ToString() };
+                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.MaxRows.ToString() };
                     transactionData.Parameters.Add(maxRowsParameter);
 
-                    var lockedParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsLocked.ToString() };
+                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsLocked.ToString() };
                     transactionData.Parameters.Add(lockedParameter);
 
-                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsVisible.ToString() };
+                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsVisible.ToString() };
                     transactionData.Parameters.Add(isVisibleParameter);
 
-                    var icDatasourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var icDatasourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ICDataSource == null)
                     {
                         icDatasourceParameter.DataType = ParameterDataType.Null;
@@ -746,7 +746,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(icDatasourceParameter);
 
-                    var storedProcedureParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedure == null)
                     {
                         storedProcedureParameter.DataType = ParameterDataType.Null;
@@ -758,7 +758,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureParameter);
 
-                    var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedureCount == null)
                     {
                         storedProcedureCountParameter.DataType = ParameterDataType.Null;
@@ -770,7 +770,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureCountParameter);
 
-                    var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedureSample == null)
                     {
                         storedProcedureSampleParameter.DataType = ParameterDataType.Null;
@@ -782,13 +782,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureSampleParameter);
 
-                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(addReportMasterParameters.ReportType)).ToString() };
+                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(addReportMasterParameters.ReportType)).ToString() };
                     transactionData.Parameters.Add(reportTypeParameter);
 
-                    var licenseParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.License };
+                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.License };
                     transactionData.Parameters.Add(licenseParameter);
 
-                    var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ParameterPageHelpId == null)
                     {
                         paramPageHelpIdParameter.DataType = ParameterDataType.Null;
@@ -800,7 +800,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(paramPageHelpIdParameter);
 
-                    var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ReportPageHelpId == null)
                     {
                         reportPageHelpIdParameter.DataType = ParameterDataType.Null;
@@ -812,21 +812,21 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(reportPageHelpIdParameter);
 
-                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowParameterEdit.ToString() };
+                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowParameterEdit.ToString() };
                     transactionData.Parameters.Add(allowParameterEditParameter);
 
-                    var allowCountParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowCount.ToString() };
+                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowCount.ToString() };
                     transactionData.Parameters.Add(allowCountParameter);
 
-                    var requireAclParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.RequireAcl.ToString() };
+                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.RequireAcl.ToString() };
                     transactionData.Parameters.Add(requireAclParameter);
 
                     // The order is an InputOutput parameter with no value, so the stored procedure
                     // decides the position of a new report.
-                    var orderParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.Int };
+                    var orderParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
                     transactionData.Parameters.Add(orderParameter);
 
-                    var notesParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var notesParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.Notes == null)
                     {
                         notesParameter.DataType = ParameterDataType.Null;
@@ -838,24 +838,24 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(notesParameter);
 
-                    var timeoutParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = addReportMasterParameters.TimeoutPeriod.ToString() };
+                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.TimeoutPeriod.ToString() };
                     transactionData.Parameters.Add(timeoutParameter);
 
                     // Reports added through this method are always stored as released, whatever
                     // the parameters say. The same true value is put into the returned object.
                     bool isReleasedBool = true;
-                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = isReleasedBool.ToString() };
+                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = isReleasedBool.ToString() };
                     transactionData.Parameters.Add(isReleasedParameter);
 
-                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastModifiedUserParameter);
 
                     // The last modified date and the result code after it are output-only slots.
                     // Their order in Parameters must match the stored procedure's parameter order.
-                    var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.DateTime };
+                    var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(lastModifiedDateParameter);
 
-                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.Int };
+                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
                     transactionData.Parameters.Add(reportReSRParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -1371,10 +1371,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsGlobalScope.ConnectionInformation = ReportingDatabaseConstants.DataSource;
 
                     // Fill out data here
-                    var idParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = reportId.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = reportId.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var msgsParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.Int };
+                    var msgsParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
                     transactionData.Parameters.Add(msgsParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -2106,20 +2106,20 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Fill out data here
 
-                    var idParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
                     // CategoryId
-                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.CategoryId.ToString() };
+                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.CategoryId.ToString() };
                     transactionData.Parameters.Add(categoryIdParameter);
 
-                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.DSKey.ToString() };
+                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.DSKey.ToString() };
                     transactionData.Parameters.Add(dsKeyParameter);
 
-                    var nameParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Name };
+                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Name };
                     transactionData.Parameters.Add(nameParameter);
 
-                    var nameResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var nameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.NameResource == null)
                     {
                         nameResourceParameter.DataType = ParameterDataType.Null;
@@ -2131,7 +2131,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(nameResourceParameter);
 
-                    var descriptionParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var descriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.Description == null)
                     {
                         descriptionParameter.DataType = ParameterDataType.Null;
@@ -2143,7 +2143,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(descriptionParameter);
 
-                    var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.DescriptionResource == null)
                     {
                         descriptionResourceParameter.DataType = ParameterDataType.Null;
@@ -2155,7 +2155,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(descriptionResourceParameter);
 
-                    var subtitleParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var subtitleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.SubTitle == null)
                     {
                         subtitleParameter.DataType = ParameterDataType.Null;
@@ -2167,7 +2167,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(subtitleParameter);
 
-                    var subTitleResourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var subTitleResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.SubTitleResource == null)
                     {
                         subTitleResourceParameter.DataType = ParameterDataType.Null;
@@ -2179,7 +2179,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(subTitleResourceParameter);
 
-                    var friendlyKeyParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var friendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(updateReportMasterParameters.FriendlyKey))
                     {
                         friendlyKeyParameter.DataType = ParameterDataType.Null;
@@ -2191,7 +2191,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(friendlyKeyParameter);
 
-                    var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(updateReportMasterParameters.LinkedReportFriendlyKey))
                     {
                         linkedReportFriendlyKeyParameter.DataType = ParameterDataType.Null;
@@ -2203,7 +2203,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(linkedReportFriendlyKeyParameter);
 
-                    var assemblyNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var assemblyNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.AssemblyName == null)
                     {
                         assemblyNameParameter.DataType = ParameterDataType.Null;
@@ -2215,7 +2215,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(assemblyNameParameter);
 
-                    var classNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var classNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ClassName == null)
                     {
                         classNameParameter.DataType = ParameterDataType.Null;
@@ -2227,7 +2227,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(classNameParameter);
 
-                    var fileNameParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var fileNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.FileName == null)
                     {
                         fileNameParameter.DataType = ParameterDataType.Null;
@@ -2239,7 +2239,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(fileNameParameter);
 
-                    var reportXmlParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var reportXmlParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ReportXml == null)
                     {
                         reportXmlParameter.DataType = ParameterDataType.Null;
@@ -2251,7 +2251,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(reportXmlParameter);
 
-                    var logoFileParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var logoFileParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.LogoFile == null)
                     {
                         logoFileParameter.DataType = ParameterDataType.Null;
@@ -2263,19 +2263,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(logoFileParameter);
 
-                    var orientationParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(updateReportMasterParameters.Orientation)).ToString() };
+                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(updateReportMasterParameters.Orientation)).ToString() };
                     transactionData.Parameters.Add(orientationParameter);
 
-                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.MaxRows.ToString() };
+                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.MaxRows.ToString() };
                     transactionData.Parameters.Add(maxRowsParameter);
 
-                    var lockedParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsLocked.ToString() };
+                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsLocked.ToString() };
                     transactionData.Parameters.Add(lockedParameter);
 
-                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsVisible.ToString() };
+                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsVisible.ToString() };
                     transactionData.Parameters.Add(isVisibleParameter);
 
-                    var icDatasourceParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var icDatasourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ICDataSource == null)
                     {
                         icDatasourceParameter.DataType = ParameterDataType.Null;
@@ -2287,7 +2287,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(icDatasourceParameter);
 
-                    var storedProcedureParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedure == null)
                     {
                         storedProcedureParameter.DataType = ParameterDataType.Null;
@@ -2299,7 +2299,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureParameter);
 
-                    var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedureCount == null)
                     {
                         storedProcedureCountParameter.DataType = ParameterDataType.Null;
@@ -2311,7 +2311,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureCountParameter);
 
-                    var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedureSample == null)
                     {
                         storedProcedureSampleParameter.DataType = ParameterDataType.Null;
@@ -2323,13 +2323,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(storedProcedureSampleParameter);
 
-                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(updateReportMasterParameters.ReportType)).ToString() };
+                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(updateReportMasterParameters.ReportType)).ToString() };
                     transactionData.Parameters.Add(reportTypeParameter);
 
-                    var licenseParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.License };
+                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.License };
                     transactionData.Parameters.Add(licenseParameter);
 
-                    var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ParameterPageHelpId == null)
                     {
                         paramPageHelpIdParameter.DataType = ParameterDataType.Null;
@@ -2341,7 +2341,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(paramPageHelpIdParameter);
 
-                    var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ReportPageHelpId == null)
                     {
                         reportPageHelpIdParameter.DataType = ParameterDataType.Null;
@@ -2353,16 +2353,16 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(reportPageHelpIdParameter);
 
-                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowParameterEdit.ToString() };
+                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowParameterEdit.ToString() };
                     transactionData.Parameters.Add(allowParameterEditParameter);
 
-                    var allowCountParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowCount.ToString() };
+                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowCount.ToString() };
                     transactionData.Parameters.Add(allowCountParameter);
 
-                    var requireAclParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.RequireAcl.ToString() };
+                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.RequireAcl.ToString() };
                     transactionData.Parameters.Add(requireAclParameter);
 
-                    var orderParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int };
+                    var orderParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int };
                     int order = updateReportMasterParameters.Sequence;
                     // A negative sequence asks for the report to go at the end of its category.
                     // The new value is the highest cached sequence in that category plus one, so a
@@ -2375,7 +2375,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     orderParameter.Value = order.ToString();
                     transactionData.Parameters.Add(orderParameter);
 
-                    var notesParameter = new TransactionParameter { Type = ParameterType.Input };
+                    var notesParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.Notes == null)
                     {
                         notesParameter.DataType = ParameterDataType.Null;
@@ -2387,22 +2387,22 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     transactionData.Parameters.Add(notesParameter);
 
-                    var timeoutParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.TimeoutPeriod.ToString() };
+                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.TimeoutPeriod.ToString() };
                     transactionData.Parameters.Add(timeoutParameter);
 
-                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsReleased.ToString() };
+                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsReleased.ToString() };
                     transactionData.Parameters.Add(isReleasedParameter);
 
-                    var reSerializationReportParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.Version.ToString() };
+                    var reSerializationReportParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.Version.ToString() };
                     transactionData.Parameters.Add(reSerializationReportParameter);
 
-                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastModifiedUserParameter);
 
-                    var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.DateTime };
+                    var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(lastModifiedDateParameter);
 
-                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.Int };
+                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
                     transactionData.Parameters.Add(reportReSRParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -2641,14 +2641,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Fill out data here
 
-                    var idParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var lastRunUserParameter = new TransactionParameter { Type = ParameterType.Input, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastRunUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastRunUserParameter);
 
                     // This is an output-only slot typed Int. Its value is not read back here.
-                    var lastRunDateParameter = new TransactionParameter { Type = ParameterType.InputOutput, DataType = ParameterDataType.Int };
+                    var lastRunDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
                     transactionData.Parameters.Add(lastRunDateParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);

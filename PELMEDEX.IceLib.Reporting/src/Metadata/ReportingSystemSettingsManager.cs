@@ -138,7 +138,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter version = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                     };
 
                     // With no release version the parameter is typed String and gets no value, so
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter reportSettingGuidParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Char,
                         Value = reportSystemSetting.Id.ToString()
                     };
@@ -365,7 +365,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter logoParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                     };
 
                     // A null logo is sent as an untyped String parameter with no value. An empty
@@ -386,7 +386,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // BuildReportReportingSystemSettingsObject casts it back the same way.
                     TransactionParameter firstDayOfWekParameter = new TransactionParameter()
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Numeric,
                         Value = ((int)reportSystemSetting.FirstDayOfWeek).ToString()
                     };
@@ -394,7 +394,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter timeoutPeriodTimeoutParameter = new TransactionParameter()
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Numeric,
                         Value = reportSystemSetting.TimeoutPeriod.ToString()
                     };
@@ -405,7 +405,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // output.
                     TransactionParameter versionParameter = new TransactionParameter()
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Numeric,
                         Value = reportSystemSetting.Version.ToString()
                     };
@@ -413,7 +413,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter userNameGuid = new TransactionParameter()
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Char,
                         Value = _Session.UserId
                     };
@@ -423,7 +423,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // because their values are found by row position after Execute.
                     TransactionParameter dateModifiedParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Date
                     };
 
@@ -431,7 +431,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     TransactionParameter resultConditionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Numeric
                     };
 

@@ -201,7 +201,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     //return values
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.ReturnValue,
+                        Type = ParameterType.Return,
                         DataType = ParameterDataType.Long
                     };
                     // Two return-value slots are declared, one Long and one NChar. Their order
@@ -210,7 +210,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.ReturnValue,
+                        Type = ParameterType.Return,
                         DataType = ParameterDataType.NChar
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
@@ -983,14 +983,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     //return values
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.ReturnValue,
+                        Type = ParameterType.Return,
                         DataType = ParameterDataType.Long
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.ReturnValue,
+                        Type = ParameterType.Return,
                         DataType = ParameterDataType.NChar
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
@@ -1224,7 +1224,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     //return values
                     transactionParameter = new TransactionParameter
                     {
-                        Type = ParameterType.ReturnValue,
+                        Type = ParameterType.Return,
                         DataType = ParameterDataType.NChar
                     };
                     localTransactionData.Parameters.Add(transactionParameter);

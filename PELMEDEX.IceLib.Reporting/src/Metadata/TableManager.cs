@@ -126,7 +126,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     var transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportReportTableParameters.Id.ToString()
                     };
@@ -134,7 +134,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportReportTableParameters.ReportId.ToString()
                     };
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportReportTableParameters.TableName
                     };
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportReportTableParameters.IcDataSource
                     };
@@ -158,7 +158,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Integer,
                         Value = reportReportTableParameters.Sequence.ToString(CultureInfo.InvariantCulture)
                     };
@@ -168,7 +168,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // object.
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = _Session.UserId
                     };
@@ -178,14 +178,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // this Date output is the seventh parameter, which is row 6.
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Date
                     };
                     transactionData.Parameters.Add(transactionParam);
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Integer
                     };
                     transactionData.Parameters.Add(transactionParam);
@@ -434,7 +434,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter transactionParam;
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                     };
 
                     // A null or empty release version is sent as a typed null rather than an empty
@@ -886,7 +886,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     var transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportTableParameters.Id.ToString()
                     };
@@ -894,7 +894,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportTableParameters.ReportId.ToString()
                     };
@@ -902,7 +902,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportTableParameters.TableName
                     };
@@ -910,7 +910,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportTableParameters.IcDataSource
                     };
@@ -918,7 +918,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Integer,
                         Value = reportTableParameters.Sequence.ToString(CultureInfo.InvariantCulture)
                     };
@@ -926,7 +926,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.Integer,
                         Value = reportTableParameters.Version.ToString(CultureInfo.InvariantCulture)
                     };
@@ -934,7 +934,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = _Session.UserId
                     };
@@ -944,14 +944,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Integer output after it comes back on row 8.
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Date
                     };
                     transactionData.Parameters.Add(transactionParam);
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Integer
                     };
                     transactionData.Parameters.Add(transactionParam);
@@ -1175,7 +1175,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     var transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Input,
+                        Type = ParameterType.In,
                         DataType = ParameterDataType.String,
                         Value = reportTableId.ToString()
                     };
@@ -1183,7 +1183,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParam = new TransactionParameter
                     {
-                        Type = ParameterType.Output,
+                        Type = ParameterType.Out,
                         DataType = ParameterDataType.Integer
                     };
                     // The integer output is added but never read; success is decided by ReturnCode
