@@ -46,34 +46,34 @@ namespace PELMEDEX.IceLib.Tracker
             // The id travels as its decimal text, for example 42 becomes "42", and DataType Long
             // tells the provider how to bind it.
             aIAddrTypePk.Value = System.Convert.ToString(id);
-            aIAddrTypePk.DataType = TransactionBuilder.ParameterDataType.Long;
+            aIAddrTypePk.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aIAddrTypePk);
 
             // The output parameters are added after the input in a fixed order. Keep this order in
             // step with the procedure's parameter list.
             TransactionBuilder.TransactionParameter aORowsReturned = new TransactionBuilder.TransactionParameter();
             aORowsReturned.Type = TransactionBuilder.ParameterType.Out;
-            aORowsReturned.DataType = TransactionBuilder.ParameterDataType.Long;
+            aORowsReturned.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aORowsReturned);
 
             TransactionBuilder.TransactionParameter aOReturnCode = new TransactionBuilder.TransactionParameter();
             aOReturnCode.Type = TransactionBuilder.ParameterType.Out;
-            aOReturnCode.DataType = TransactionBuilder.ParameterDataType.ReturnCode;
+            aOReturnCode.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aOReturnCode);
 
             TransactionBuilder.TransactionParameter aONormalizedParam = new TransactionBuilder.TransactionParameter();
             aONormalizedParam.Type = TransactionBuilder.ParameterType.Out;
-            aONormalizedParam.DataType = TransactionBuilder.ParameterDataType.Long;
+            aONormalizedParam.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aONormalizedParam);
 
             TransactionBuilder.TransactionParameter aONormalizedLabel1 = new TransactionBuilder.TransactionParameter();
             aONormalizedLabel1.Type = TransactionBuilder.ParameterType.Out;
-            aONormalizedLabel1.DataType = TransactionBuilder.ParameterDataType.Long;
+            aONormalizedLabel1.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aONormalizedLabel1);
 
             TransactionBuilder.TransactionParameter aONormalizedLabel2 = new TransactionBuilder.TransactionParameter();
             aONormalizedLabel2.Type = TransactionBuilder.ParameterType.Out;
-            aONormalizedLabel2.DataType = TransactionBuilder.ParameterDataType.Long;
+            aONormalizedLabel2.DataType = TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(aONormalizedLabel2);
 
             // Tracing the whole transaction data before execution records exactly what was sent,

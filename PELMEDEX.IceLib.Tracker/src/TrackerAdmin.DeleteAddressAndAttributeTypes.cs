@@ -116,7 +116,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// The id is passed as its decimal text with the Int64 data type, so a value such as 42
 			// travels as "42".
 			tranParam.Value = id.ToString();
-			tranParam.DataType = ParameterDataType.Int64;
+			tranParam.DataType = ParameterDataType.Integer;
 
 			transactionData.Parameters.Add(tranParam);
 
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.Tracker
 			TransactionParameter tranParam = new TransactionParameter();
 			tranParam.Type = ParameterType.In;
 			tranParam.Value = id.ToString();
-			tranParam.DataType = ParameterDataType.Int64;
+			tranParam.DataType = ParameterDataType.Integer;
 
 			transactionData.Parameters.Add(tranParam);
 
@@ -363,7 +363,7 @@ namespace PELMEDEX.IceLib.Tracker
 			TransactionParameter tranParam = new TransactionParameter();
 			tranParam.Type = ParameterType.In;
 			tranParam.Value = id.ToString();
-			tranParam.DataType = ParameterDataType.Int64;
+			tranParam.DataType = ParameterDataType.Integer;
 
 			transactionData.Parameters.Add(tranParam);
 
@@ -470,7 +470,7 @@ namespace PELMEDEX.IceLib.Tracker
 			TransactionParameter tranParam = new TransactionParameter();
 			tranParam.Type = ParameterType.In;
 			tranParam.Value = interactionAddressId.ToString();
-			tranParam.DataType = ParameterDataType.Int64;
+			tranParam.DataType = ParameterDataType.Integer;
 
 			transactionData.Parameters.Add(tranParam);
 

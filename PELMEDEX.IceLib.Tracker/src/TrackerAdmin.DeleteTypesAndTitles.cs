@@ -42,7 +42,7 @@ namespace PELMEDEX.IceLib.Tracker
             // long. For example, 42 becomes "42" and -7 becomes "-7". Changing DataType without
             // changing the server procedure would break the parameter binding.
             transactionParam.Value = id.ToString();
-            transactionParam.DataType = ParameterDataType.Long;
+            transactionParam.DataType = ParameterDataType.Integer;
             // This is the only parameter: one input id. The server procedure must take exactly one
             // long input.
             transactionData.Parameters.Add(transactionParam);
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The id is sent as its decimal text with a Long data type, for example 1001 becomes
             // "1001".
             transactionParam.Value = id.ToString();
-            transactionParam.DataType = ParameterDataType.Long;
+            transactionParam.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParam);
 
             PELMEDEX.IceLib.Internal.TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",
@@ -299,7 +299,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParam.Type = ParameterType.In;
             // The id is sent as its decimal text with a Long data type, for example 3 becomes "3".
             transactionParam.Value = id.ToString();
-            transactionParam.DataType = ParameterDataType.Long;
+            transactionParam.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParam);
 
             PELMEDEX.IceLib.Internal.TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",

@@ -28,27 +28,27 @@ namespace PELMEDEX.IceLib.Tracker
 			// Keep their order and data types matched to the stored transaction.
 			transactionParameter0.Type = ParameterType.InOut;
 			transactionParameter0.Value = id.ToString();
-			transactionParameter0.DataType = ParameterDataType.Int;
+			transactionParameter0.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(transactionParameter0);
 
 			TransactionParameter transactionParameter1 = new TransactionParameter();
 			transactionParameter1.Type = ParameterType.InOut;
-			transactionParameter1.DataType = ParameterDataType.Int;
+			transactionParameter1.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(transactionParameter1);
 
 			TransactionParameter transactionParameter2 = new TransactionParameter();
 			transactionParameter2.Type = ParameterType.InOut;
-			transactionParameter2.DataType = ParameterDataType.LongVarchar;
+			transactionParameter2.DataType = ParameterDataType.String;
 			transactionData.Parameters.Add(transactionParameter2);
 
 			TransactionParameter transactionParameter3 = new TransactionParameter();
 			transactionParameter3.Type = ParameterType.InOut;
-			transactionParameter3.DataType = ParameterDataType.Int;
+			transactionParameter3.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(transactionParameter3);
 
 			TransactionParameter transactionParameter4 = new TransactionParameter();
 			transactionParameter4.Type = ParameterType.InOut;
-			transactionParameter4.DataType = ParameterDataType.Int;
+			transactionParameter4.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(transactionParameter4);
 
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);

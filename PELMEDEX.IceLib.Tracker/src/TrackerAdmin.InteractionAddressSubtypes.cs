@@ -333,23 +333,23 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter transactionParameter1 = new TransactionParameter();
             transactionParameter1.Type = ParameterType.In;
             transactionParameter1.Value = id.ToString();
-            transactionParameter1.DataType = ParameterDataType.sqlbigint;
+            transactionParameter1.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter1);
             TransactionParameter transactionParameter2 = new TransactionParameter();
             transactionParameter2.Type = ParameterType.Out;
-            transactionParameter2.DataType = ParameterDataType.sqlbigint;
+            transactionParameter2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter2);
             TransactionParameter transactionParameter3 = new TransactionParameter();
             transactionParameter3.Type = ParameterType.Out;
-            transactionParameter3.DataType = ParameterDataType.nvarchar;
+            transactionParameter3.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter3);
             TransactionParameter transactionParameter4 = new TransactionParameter();
             transactionParameter4.Type = ParameterType.Out;
-            transactionParameter4.DataType = ParameterDataType.sqlbigint;
+            transactionParameter4.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter4);
             TransactionParameter transactionParameter5 = new TransactionParameter();
             transactionParameter5.Type = ParameterType.Out;
-            transactionParameter5.DataType = ParameterDataType.sqlbigint;
+            transactionParameter5.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter5);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -145,7 +145,7 @@ namespace PELMEDEX.IceLib.Tracker
             // count stays fixed at five.
             if (individualType.Id == null)
             {
-                tp1.DataType = ParameterDataType.Null;
+                tp1.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -158,12 +158,12 @@ namespace PELMEDEX.IceLib.Tracker
             var tp2 = new TransactionParameter();
             tp2.Type = ParameterType.In;
             // A null name is sent with the String data type and no value, not as
-            // ParameterDataType.Null like the other inputs.
+            // ParameterDataType.StringNull like the other inputs.
             if (individualType.Name == null)
                 tp2.DataType = ParameterDataType.String;
             else
             {
-                tp2.DataType = ParameterDataType.Varchar;
+                tp2.DataType = ParameterDataType.String;
                 tp2.Value = individualType.Name.ToString();
             }
             transactionData.Parameters.Add(tp2);
@@ -173,7 +173,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp3.Type = ParameterType.In;
             if (individualType.AdminEditable == null)
             {
-                tp3.DataType = ParameterDataType.Null;
+                tp3.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -187,7 +187,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp4.Type = ParameterType.In;
             if (individualType.Version == null)
             {
-                tp4.DataType = ParameterDataType.Null;
+                tp4.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -384,7 +384,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp1.Type = ParameterType.In;
             if (organizationType.Id == null)
             {
-                tp1.DataType = ParameterDataType.Null;
+                tp1.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -400,7 +400,7 @@ namespace PELMEDEX.IceLib.Tracker
                 tp2.DataType = ParameterDataType.String;
             else
             {
-                tp2.DataType = ParameterDataType.Varchar;
+                tp2.DataType = ParameterDataType.String;
                 tp2.Value = organizationType.Name.ToString();
             }
             transactionData.Parameters.Add(tp2);
@@ -410,7 +410,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp3.Type = ParameterType.In;
             if (organizationType.AdminEditable == null)
             {
-                tp3.DataType = ParameterDataType.Null;
+                tp3.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -424,7 +424,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp4.Type = ParameterType.In;
             if (organizationType.Version == null)
             {
-                tp4.DataType = ParameterDataType.Null;
+                tp4.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -533,7 +533,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp1.Type = ParameterType.In;
             if (title.Id == null)
             {
-                tp1.DataType = ParameterDataType.Null;
+                tp1.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -549,7 +549,7 @@ namespace PELMEDEX.IceLib.Tracker
                 tp2.DataType = ParameterDataType.String;
             else
             {
-                tp2.DataType = ParameterDataType.Varchar;
+                tp2.DataType = ParameterDataType.String;
                 tp2.Value = title.Name.ToString();
             }
             transactionData.Parameters.Add(tp2);
@@ -559,7 +559,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp3.Type = ParameterType.In;
             if (title.AdminEditable == null)
             {
-                tp3.DataType = ParameterDataType.Null;
+                tp3.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -573,7 +573,7 @@ namespace PELMEDEX.IceLib.Tracker
             tp4.Type = ParameterType.In;
             if (title.Version == null)
             {
-                tp4.DataType = ParameterDataType.Null;
+                tp4.DataType = ParameterDataType.StringNull;
             }
             else
             {

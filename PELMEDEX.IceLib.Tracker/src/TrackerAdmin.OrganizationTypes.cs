@@ -77,31 +77,31 @@ namespace PELMEDEX.IceLib.Tracker
             // The id travels as its decimal string and is typed as BigInt, so any long value,
             // including negative ones, passes through unchanged. For example, 42 is sent as "42".
             parameter.Value = id.ToString();
-            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter);
 
             // This is the first output parameter, read back below from row 1 as Id.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
             parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter);
 
             // The NVarChar output is read back from row 2 as Name.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
             parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
             transactionData.Parameters.Add(parameter);
 
             // Read back from row 3 as AdminEditable.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
             parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter);
 
             // Read back from row 4 as Version.
             parameter = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
             parameter.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+            parameter.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

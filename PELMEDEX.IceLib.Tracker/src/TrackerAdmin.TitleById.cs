@@ -123,7 +123,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Set parameter value
 			param0.Value = id.ToString();
 			//Set input type
-			param0.DataType = ParameterDataType.Text;
+			param0.DataType = ParameterDataType.String;
 			//Add parameter to transaction
 			transactionData.Parameters.Add(param0);
 
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Set parameter type
 			param1.Type = ParameterType.Out;
 			//Set output type
-			param1.DataType = ParameterDataType.Text;
+			param1.DataType = ParameterDataType.String;
 			//Add parameter to transaction
 			transactionData.Parameters.Add(param1);
 
@@ -150,7 +150,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Set parameter type
 			param3.Type = ParameterType.Out;
 			//Set output type
-			param3.DataType = ParameterDataType.Text;
+			param3.DataType = ParameterDataType.String;
 			//Add parameter to transaction
 			transactionData.Parameters.Add(param3);
 
@@ -159,7 +159,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//Set parameter type
 			param4.Type = ParameterType.Out;
 			//Set output type
-			param4.DataType = ParameterDataType.Text;
+			param4.DataType = ParameterDataType.String;
 			//Add parameter to transaction
 			transactionData.Parameters.Add(param4);
 

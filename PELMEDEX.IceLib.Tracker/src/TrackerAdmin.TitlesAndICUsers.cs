@@ -342,7 +342,7 @@ namespace PELMEDEX.IceLib.Tracker
       // reject null before reaching here.
       if (ICUserId != null)
         param0.Value = ICUserId.ToString();
-      param0.DataType = ParameterDataType.NVarChar;
+      param0.DataType = ParameterDataType.String;
       
       // Parameters are positional. Adding another one before this one would shift what the
       // procedure receives.
@@ -504,7 +504,7 @@ namespace PELMEDEX.IceLib.Tracker
       param0.Type = ParameterType.In;
       // bool.ToString produces "True" or "False". This text is what is sent as the Bit parameter.
       param0.Value = updateExistingUsers.ToString();
-      param0.DataType = ParameterDataType.Bit;
+      param0.DataType = ParameterDataType.Boolean;
       
       // The order matters: the flag must be added first and the site ids second.
       transactionData.Parameters.Add(param0);
@@ -515,7 +515,7 @@ namespace PELMEDEX.IceLib.Tracker
       // A null siteIds leaves the Value unset. Both public entry points guard against null first.
       if (siteIds != null)
         param1.Value = siteIds.ToString();
-      param1.DataType = ParameterDataType.NVarChar;
+      param1.DataType = ParameterDataType.String;
       
       transactionData.Parameters.Add(param1);
 

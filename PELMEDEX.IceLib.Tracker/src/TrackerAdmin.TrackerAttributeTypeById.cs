@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The id is sent as text and tagged numeric. Any Int64, including zero or a negative
             // value, is passed through without a range check.
             tParameter.Value = id.ToString();
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             // Output rows 1 through 7 in order are Id, Name, LegalValues, ShowIfEmpty, AppliesTo,
@@ -49,37 +49,37 @@ namespace PELMEDEX.IceLib.Tracker
             // every row index used below.
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttVarchar;
+            tParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttVarchar;
+            tParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             tParameter = new TransactionParameter();
             tParameter.Type = ParameterType.Out;
-            tParameter.DataType = ParameterDataType.ttNumeric;
+            tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
             // Execute takes transactionData by ref, so after this call transactionData holds the result set and

@@ -96,12 +96,12 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 param1.Value = individualId.ToString();
             }
-            param1.DataType = Opts.ParameterDataType.nVarChar;
+            param1.DataType = Opts.ParameterDataType.String;
             transactionData.Parameters.Add(param1);
 
             TransactionParameter param2 = new TransactionParameter();
             param2.Type = Opts.ParameterType.Return;
-            param2.DataType = Opts.ParameterDataType.ReturnValue;
+            param2.DataType = Opts.ParameterDataType.Integer;
             transactionData.Parameters.Add(param2);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
@@ -345,11 +345,11 @@ namespace PELMEDEX.IceLib.Tracker
             // shift.
             if (addressType.Id == null)
             {
-                param1.DataType = Opts.ParameterDataType.Int;
+                param1.DataType = Opts.ParameterDataType.Integer;
             }
             else
             {
-                param1.DataType = Opts.ParameterDataType.bigInt;
+                param1.DataType = Opts.ParameterDataType.Integer;
                 param1.Value = addressType.Id.ToString();
             }
             transactionData.Parameters.Add(param1);
@@ -358,11 +358,11 @@ namespace PELMEDEX.IceLib.Tracker
             // A null Name uses NullAssign instead of nVarChar with no value.
             if (addressType.Name == null)
             {
-                param2.DataType = Opts.ParameterDataType.NullAssign;
+                param2.DataType = Opts.ParameterDataType.StringNull;
             }
             else
             {
-                param2.DataType = Opts.ParameterDataType.nVarChar;
+                param2.DataType = Opts.ParameterDataType.String;
                 param2.Value = addressType.Name.ToString();
             }
             transactionData.Parameters.Add(param2);
@@ -372,11 +372,11 @@ namespace PELMEDEX.IceLib.Tracker
             // value when null, bigInt text when set.
             if (addressType.InsertionOrder == null)
             {
-                param3.DataType = Opts.ParameterDataType.Int;
+                param3.DataType = Opts.ParameterDataType.Integer;
             }
             else
             {
-                param3.DataType = Opts.ParameterDataType.bigInt;
+                param3.DataType = Opts.ParameterDataType.Integer;
                 param3.Value = addressType.InsertionOrder.ToString();
             }
             transactionData.Parameters.Add(param3);
@@ -384,11 +384,11 @@ namespace PELMEDEX.IceLib.Tracker
             param4.Type = Opts.ParameterType.In;
             if (addressType.AdminEditable == null)
             {
-                param4.DataType = Opts.ParameterDataType.Int;
+                param4.DataType = Opts.ParameterDataType.Integer;
             }
             else
             {
-                param4.DataType = Opts.ParameterDataType.bigInt;
+                param4.DataType = Opts.ParameterDataType.Integer;
                 param4.Value = addressType.AdminEditable.ToString();
             }
             transactionData.Parameters.Add(param4);
@@ -396,17 +396,17 @@ namespace PELMEDEX.IceLib.Tracker
             param5.Type = Opts.ParameterType.In;
             if (addressType.Version == null)
             {
-                param5.DataType = Opts.ParameterDataType.Int;
+                param5.DataType = Opts.ParameterDataType.Integer;
             }
             else
             {
-                param5.DataType = Opts.ParameterDataType.bigInt;
+                param5.DataType = Opts.ParameterDataType.Integer;
                 param5.Value = addressType.Version.ToString();
             }
             transactionData.Parameters.Add(param5);
             TransactionParameter param6 = new TransactionParameter();
             param6.Type = Opts.ParameterType.Return;
-            param6.DataType = Opts.ParameterDataType.ReturnValue;
+            param6.DataType = Opts.ParameterDataType.Integer;
             transactionData.Parameters.Add(param6);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -30,7 +30,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 // A missing Id is sent as Unspecified rather than Null, while missing string
                 // fields below are sent as Null.
-                tpTransactionId.DataType = ParameterDataType.Unspecified;
+                tpTransactionId.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -44,11 +44,11 @@ namespace PELMEDEX.IceLib.Tracker
             tpName.Type = ParameterType.In;
             if (trackerAttributeType.Name == null)
             {
-                tpName.DataType = ParameterDataType.Null;
+                tpName.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                tpName.DataType = ParameterDataType.Char;
+                tpName.DataType = ParameterDataType.String;
                 tpName.Value = trackerAttributeType.Name.ToString();
             }
             transactionData.Parameters.Add(tpName);
@@ -58,11 +58,11 @@ namespace PELMEDEX.IceLib.Tracker
             tpLegalValues.Type = ParameterType.In;
             if (trackerAttributeType.LegalValues == null)
             {
-                tpLegalValues.DataType = ParameterDataType.Null;
+                tpLegalValues.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                tpLegalValues.DataType = ParameterDataType.Char;
+                tpLegalValues.DataType = ParameterDataType.String;
                 // The null check is on LegalValues, but the value sent is InternalLegalValues.
                 tpLegalValues.Value = trackerAttributeType.InternalLegalValues;
             }
@@ -75,11 +75,11 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 // When ShowIfEmpty has no value the parameter is typed Bit with no value; when it
                 // has one it is typed Bool and sent as the text of the bool.
-                tpShowIfEmpty.DataType = ParameterDataType.Bit;
+                tpShowIfEmpty.DataType = ParameterDataType.Boolean;
             }
             else
             {
-                tpShowIfEmpty.DataType = ParameterDataType.Bool;
+                tpShowIfEmpty.DataType = ParameterDataType.Boolean;
                 tpShowIfEmpty.Value = trackerAttributeType.ShowIfEmpty.ToString();
             }
             transactionData.Parameters.Add(tpShowIfEmpty);
@@ -89,7 +89,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpAppliesToType.Type = ParameterType.In;
             if (!trackerAttributeType.AppliesTo.HasValue)
             {
-                tpAppliesToType.DataType = ParameterDataType.Unspecified;
+                tpAppliesToType.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -104,7 +104,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpAdminEditable.Type = ParameterType.In;
             if (!trackerAttributeType.AdminEditable.HasValue)
             {
-                tpAdminEditable.DataType = ParameterDataType.Unspecified;
+                tpAdminEditable.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -118,7 +118,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpVersion.Type = ParameterType.In;
             if (!trackerAttributeType.Version.HasValue)
             {
-                tpVersion.DataType = ParameterDataType.Unspecified;
+                tpVersion.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -338,7 +338,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpTransactionId.Type = ParameterType.In;
             if (!interactionAddressSubtype.Id.HasValue)
             {
-                tpTransactionId.DataType = ParameterDataType.Unspecified;
+                tpTransactionId.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -352,11 +352,11 @@ namespace PELMEDEX.IceLib.Tracker
             tpName.Type = ParameterType.In;
             if (interactionAddressSubtype.Name == null)
             {
-                tpName.DataType = ParameterDataType.Null;
+                tpName.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                tpName.DataType = ParameterDataType.Char;
+                tpName.DataType = ParameterDataType.String;
                 tpName.Value = interactionAddressSubtype.Name.ToString();
             }
             transactionData.Parameters.Add(tpName);
@@ -366,7 +366,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpInsertionOrder.Type = ParameterType.In;
             if (!interactionAddressSubtype.InsertionOrder.HasValue)
             {
-                tpInsertionOrder.DataType = ParameterDataType.Unspecified;
+                tpInsertionOrder.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -380,7 +380,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpAdminEditable.Type = ParameterType.In;
             if (!interactionAddressSubtype.AdminEditable.HasValue)
             {
-                tpAdminEditable.DataType = ParameterDataType.Unspecified;
+                tpAdminEditable.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -394,7 +394,7 @@ namespace PELMEDEX.IceLib.Tracker
             tpVersion.Type = ParameterType.In;
             if (!interactionAddressSubtype.Version.HasValue)
             {
-                tpVersion.DataType = ParameterDataType.Unspecified;
+                tpVersion.DataType = ParameterDataType.IntegerNull;
             }
             else
             {

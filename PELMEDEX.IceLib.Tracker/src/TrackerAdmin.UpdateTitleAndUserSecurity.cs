@@ -102,12 +102,12 @@ namespace PELMEDEX.IceLib.Tracker
 			// that parameter position is kept and the stored transaction receives SQL NULL.
 			if (title.Id == null)
 			{
-				tp.DataType = ParameterDataType.Null;
+				tp.DataType = ParameterDataType.StringNull;
 			}
 			
 			else
 			{
-				tp.DataType = ParameterDataType.Bigint;
+				tp.DataType = ParameterDataType.Integer;
 				tp.Value = title.Id.ToString();
 			}
 			
@@ -118,14 +118,14 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (title.Name == null)
 			{
-				tp1.DataType = ParameterDataType.Null;
+				tp1.DataType = ParameterDataType.StringNull;
 			}
 			
 
 			
 			else
 			{
-				tp1.DataType = ParameterDataType.Varchar;
+				tp1.DataType = ParameterDataType.String;
 				tp1.Value = title.Name.ToString();
 			}
 			
@@ -136,12 +136,12 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			if (title.AdminEditable == null)
 			{
-				tp2.DataType = ParameterDataType.Null;
+				tp2.DataType = ParameterDataType.StringNull;
 			}
 			
 			else
 			{
-				tp2.DataType = ParameterDataType.Bigint;
+				tp2.DataType = ParameterDataType.Integer;
 				tp2.Value = title.AdminEditable.ToString();
 			}
 			
@@ -152,12 +152,12 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			if (title.Version == null)
 			{
-				tp3.DataType = ParameterDataType.Null;
+				tp3.DataType = ParameterDataType.StringNull;
 			}
 			
 			else
 			{
-				tp3.DataType = ParameterDataType.Bigint;
+				tp3.DataType = ParameterDataType.Integer;
 				tp3.Value = title.Version.ToString();
 			}
 			
@@ -166,7 +166,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// Output parameter; the result is read back from transactionData.ResultSet, not from this object.
 			var tp4 = new TransactionParameter();
 			tp4.Type = ParameterType.Out;
-			tp4.DataType = ParameterDataType.Bigint;
+			tp4.DataType = ParameterDataType.Integer;
 			
 			transactionData.Parameters.Add(tp4);
 
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Tracker
 				tp.Value = ICUserId.ToString();
 			}
 			
-			tp.DataType = ParameterDataType.Varchar;
+			tp.DataType = ParameterDataType.String;
 			
 			transactionData.Parameters.Add(tp);
 
@@ -367,7 +367,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// The checksum is a value type, so it is always sent as a Bigint and never as Null.
 			tp1.Value = securityChecksum.ToString();
 			
-			tp1.DataType = ParameterDataType.Bigint;
+			tp1.DataType = ParameterDataType.Integer;
 			
 			transactionData.Parameters.Add(tp1);
 
@@ -379,7 +379,7 @@ namespace PELMEDEX.IceLib.Tracker
 				tp2.Value = viewableUsers.ToString();
 			}
 			
-			tp2.DataType = ParameterDataType.Varchar;
+			tp2.DataType = ParameterDataType.String;
 			
 			transactionData.Parameters.Add(tp2);
 

@@ -33,11 +33,11 @@ namespace PELMEDEX.IceLib.Tracker
 			// never shifts.
 			if (interactionAddressType.Id != null)
 			{
-				param1.DataType = ParameterDataType.Int32;
+				param1.DataType = ParameterDataType.Integer;
 				param1.Value = interactionAddressType.Id.ToString();
 			}
 			else
-				param1.DataType = ParameterDataType.Int32Null;
+				param1.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
@@ -55,28 +55,28 @@ namespace PELMEDEX.IceLib.Tracker
 			param3.Type = ParameterType.In;
 			if (interactionAddressType.AdminEditable != null)
 			{
-				param3.DataType = ParameterDataType.Int32;
+				param3.DataType = ParameterDataType.Integer;
 				param3.Value = interactionAddressType.AdminEditable.ToString();
 			}
 			else
-				param3.DataType = ParameterDataType.Int32Null;
+				param3.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
 			param4.Type = ParameterType.In;
 			if (interactionAddressType.Version != null)
 			{
-				param4.DataType = ParameterDataType.Int32;
+				param4.DataType = ParameterDataType.Integer;
 				param4.Value = interactionAddressType.Version.ToString();
 			}
 			else
-				param4.DataType = ParameterDataType.Int32Null;
+				param4.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param4);
 
 			TransactionParameter param5 = new TransactionParameter();
 			// Output-only parameter that receives the server code read back from row 4.
 			param5.Type = ParameterType.Out;
-			param5.DataType = ParameterDataType.Int32;
+			param5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param5);
 
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",
@@ -262,11 +262,11 @@ namespace PELMEDEX.IceLib.Tracker
 			param1.Type = ParameterType.In;
 			if (individualType.Id != null)
 			{
-				param1.DataType = ParameterDataType.Int32;
+				param1.DataType = ParameterDataType.Integer;
 				param1.Value = individualType.Id.ToString();
 			}
 			else
-				param1.DataType = ParameterDataType.Int32Null;
+				param1.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
@@ -284,27 +284,27 @@ namespace PELMEDEX.IceLib.Tracker
 			param3.Type = ParameterType.In;
 			if (individualType.AdminEditable != null)
 			{
-				param3.DataType = ParameterDataType.Int32;
+				param3.DataType = ParameterDataType.Integer;
 				param3.Value = individualType.AdminEditable.ToString();
 			}
 			else
-				param3.DataType = ParameterDataType.Int32Null;
+				param3.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
 			param4.Type = ParameterType.In;
 			if (individualType.Version != null)
 			{
-				param4.DataType = ParameterDataType.Int32;
+				param4.DataType = ParameterDataType.Integer;
 				param4.Value = individualType.Version.ToString();
 			}
 			else
-				param4.DataType = ParameterDataType.Int32Null;
+				param4.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param4);
 
 			TransactionParameter param5 = new TransactionParameter();
 			param5.Type = ParameterType.Out;
-			param5.DataType = ParameterDataType.Int32;
+			param5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param5);
 
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",
@@ -470,11 +470,11 @@ namespace PELMEDEX.IceLib.Tracker
 			param1.Type = ParameterType.In;
 			if (organizationType.Id != null)
 			{
-				param1.DataType = ParameterDataType.Int32;
+				param1.DataType = ParameterDataType.Integer;
 				param1.Value = organizationType.Id.ToString();
 			}
 			else
-				param1.DataType = ParameterDataType.Int32Null;
+				param1.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param1);
 
 			TransactionParameter param2 = new TransactionParameter();
@@ -492,27 +492,27 @@ namespace PELMEDEX.IceLib.Tracker
 			param3.Type = ParameterType.In;
 			if (organizationType.AdminEditable != null)
 			{
-				param3.DataType = ParameterDataType.Int32;
+				param3.DataType = ParameterDataType.Integer;
 				param3.Value = organizationType.AdminEditable.ToString();
 			}
 			else
-				param3.DataType = ParameterDataType.Int32Null;
+				param3.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param3);
 
 			TransactionParameter param4 = new TransactionParameter();
 			param4.Type = ParameterType.In;
 			if (organizationType.Version != null)
 			{
-				param4.DataType = ParameterDataType.Int32;
+				param4.DataType = ParameterDataType.Integer;
 				param4.Value = organizationType.Version.ToString();
 			}
 			else
-				param4.DataType = ParameterDataType.Int32Null;
+				param4.DataType = ParameterDataType.IntegerNull;
 			transactionData.Parameters.Add(param4);
 
 			TransactionParameter param5 = new TransactionParameter();
 			param5.Type = ParameterType.Out;
-			param5.DataType = ParameterDataType.Int32;
+			param5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param5);
 
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}",

@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Tracker
             // sent as an explicit Null-typed parameter, not omitted, so the positions stay fixed.
             if (!addressType.Id.HasValue)
             {
-                paramOne.DataType = ParameterDataType.Null;
+                paramOne.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramThree.Type = ParameterType.In;
             if (!addressType.InsertionOrder.HasValue)
             {
-                paramThree.DataType = ParameterDataType.Null;
+                paramThree.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -145,7 +145,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramFour.Type = ParameterType.In;
             if (!addressType.AdminEditable.HasValue)
             {
-                paramFour.DataType = ParameterDataType.Null;
+                paramFour.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -161,7 +161,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramFive.Type = ParameterType.In;
             if (!addressType.Version.HasValue)
             {
-                paramFive.DataType = ParameterDataType.Null;
+                paramFive.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -410,7 +410,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramOne.Type = ParameterType.In;
             if (!trackerAttributeType.Id.HasValue)
             {
-                paramOne.DataType = ParameterDataType.Null;
+                paramOne.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -474,7 +474,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramFive.Type = ParameterType.In;
             if (!trackerAttributeType.AppliesTo.HasValue)
             {
-                paramFive.DataType = ParameterDataType.Null;
+                paramFive.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -490,7 +490,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramSix.Type = ParameterType.In;
             if (!trackerAttributeType.AdminEditable.HasValue)
             {
-                paramSix.DataType = ParameterDataType.Null;
+                paramSix.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -504,7 +504,7 @@ namespace PELMEDEX.IceLib.Tracker
             paramSeven.Type = ParameterType.In;
             if (!trackerAttributeType.Version.HasValue)
             {
-                paramSeven.DataType = ParameterDataType.Null;
+                paramSeven.DataType = ParameterDataType.StringNull;
             }
             else
             {

@@ -148,7 +148,7 @@ public partial class TrackerSearch
 		// filter.ToString(), so a null filter reaches this method only from another caller.
 		if(filter != null)
 			tranParam0.Value = filter.ToString();
-		tranParam0.DataType = ParameterDataType.XmlString;
+		tranParam0.DataType = ParameterDataType.String;
 		transactionData.Parameters.Add(tranParam0);
 
 		TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Tracker
             // the procedure is called with one string parameter in every case.
             if (filter != null)
                 parameter.Value = filter.ToString();
-            parameter.DataType = ParameterDataType.cbctString;
+            parameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -43,7 +43,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 myParam.Value = filter.ToString();
             }
-            myParam.DataType = ParameterDataType.WString;
+            myParam.DataType = ParameterDataType.String;
             dataObject.Parameters.Add(myParam);
         
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", dataObject.TransactionName, dataObject);

@@ -66,7 +66,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The enum's underlying integer is sent as text and tagged as Int. Renumbering
             // InternalInteractionType members changes what the procedure receives.
             parameter2.Value = ((int)internalInteractionType).ToString();
-            parameter2.DataType = ParameterDataType.Int;
+            parameter2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter2);
 
             TransactionParameter parameter3 = new TransactionParameter();

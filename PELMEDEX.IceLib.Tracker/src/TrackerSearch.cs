@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter.Value = interactionAddress.ToString();
             }
-            parameter.DataType = ParameterDataType.VarChar;
+            parameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter);
             // Add interaction type
             TransactionParameter parameter1 = new TransactionParameter();
@@ -84,7 +84,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The interaction type is sent as its numeric enum value in text form, for example a
             // value of 2 is sent as "2".
             parameter1.Value = ((int)internalInteractionType).ToString();
-            parameter1.DataType = ParameterDataType.UInt32;
+            parameter1.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter1);
 
             // Add first name
@@ -94,7 +94,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter2.Value = firstName.ToString();
             }
-            parameter2.DataType = ParameterDataType.VarChar;
+            parameter2.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter2);
             // Add last name
             TransactionParameter parameter3 = new TransactionParameter();
@@ -103,7 +103,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter3.Value = lastName.ToString();
             }
-            parameter3.DataType = ParameterDataType.VarChar;
+            parameter3.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter3);
 
             //Add organization id
@@ -113,7 +113,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter4.Value = organizationId.ToString();
             }
-            parameter4.DataType = ParameterDataType.VarChar;
+            parameter4.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter4);
             //Add organization name
             TransactionParameter parameter5 = new TransactionParameter();
@@ -122,7 +122,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter5.Value = organizationName.ToString();
             }
-            parameter5.DataType = ParameterDataType.VarChar;
+            parameter5.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter5);
             //Add location id
             TransactionParameter parameter6 = new TransactionParameter();
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter6.Value = locationId.ToString();
             }
-            parameter6.DataType = ParameterDataType.VarChar;
+            parameter6.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter6);
             //Add location name
             TransactionParameter parameter7 = new TransactionParameter();
@@ -140,7 +140,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter7.Value = locationName.ToString();
             }
-            parameter7.DataType = ParameterDataType.VarChar;
+            parameter7.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter7);
 
             //Add Result XML Parameter
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameter receives the result XML; it must stay last so that it lands at
             // row 8 of the result table.
             parameter8.Type = ParameterType.Out;
-            parameter8.DataType = ParameterDataType.VarChar;
+            parameter8.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter8);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

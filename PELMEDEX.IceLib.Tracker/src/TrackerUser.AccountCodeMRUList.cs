@@ -64,7 +64,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualId != null)
                 parameter.Value = individualId;
-            parameter.DataType = ParameterDataType.CharNonUnicode;
+            parameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter);
 
             // Forces the read-only setting only while it still holds its default value, so a value

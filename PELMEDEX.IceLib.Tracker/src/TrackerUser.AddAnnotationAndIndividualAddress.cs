@@ -147,11 +147,11 @@ namespace PELMEDEX.IceLib.Tracker
             // positions of the parameters stay fixed.
             if(!annotation.Id.HasValue)
             {
-                parameterAnnotationId.DataType = ParameterDataType.DbIntNull;
+                parameterAnnotationId.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameterAnnotationId.DataType = ParameterDataType.DbInt;
+                parameterAnnotationId.DataType = ParameterDataType.Integer;
                 parameterAnnotationId.Value = annotation.Id.ToString();
             }
             transactionData.Parameters.Add(parameterAnnotationId);
@@ -160,11 +160,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameterInteractionId.Type = ParameterType.In;
             if(annotation.InteractionId == null)
             {
-                parameterInteractionId.DataType = ParameterDataType.DbNVarCharNull;
+                parameterInteractionId.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameterInteractionId.DataType = ParameterDataType.DbNVarChar;
+                parameterInteractionId.DataType = ParameterDataType.String;
                 parameterInteractionId.Value = annotation.InteractionId.ToString();
             }
             transactionData.Parameters.Add(parameterInteractionId);
@@ -173,11 +173,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameterIndividualId.Type = ParameterType.In;
             if(annotation.IndividualId == null)
             {
-                parameterIndividualId.DataType = ParameterDataType.DbNVarCharNull;
+                parameterIndividualId.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameterIndividualId.DataType = ParameterDataType.DbNVarChar;
+                parameterIndividualId.DataType = ParameterDataType.String;
                 parameterIndividualId.Value = annotation.IndividualId.ToString();
             }
             transactionData.Parameters.Add(parameterIndividualId);
@@ -186,11 +186,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameterIsPrivate.Type = ParameterType.In;
             if(!annotation.IsPrivate.HasValue)
             {
-                parameterIsPrivate.DataType = ParameterDataType.DbBitNull;
+                parameterIsPrivate.DataType = ParameterDataType.BooleanNull;
             }
             else
             {
-                parameterIsPrivate.DataType = ParameterDataType.DbBit;
+                parameterIsPrivate.DataType = ParameterDataType.Boolean;
                 parameterIsPrivate.Value = annotation.IsPrivate.ToString();
             }
             transactionData.Parameters.Add(parameterIsPrivate);
@@ -199,11 +199,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameterText.Type = ParameterType.In;
             if(annotation.Text == null)
             {
-                parameterText.DataType = ParameterDataType.DbNVarCharNull;
+                parameterText.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameterText.DataType = ParameterDataType.DbNVarChar;
+                parameterText.DataType = ParameterDataType.String;
                 parameterText.Value = annotation.Text.ToString();
             }
             transactionData.Parameters.Add(parameterText);
@@ -212,11 +212,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameterVersion.Type = ParameterType.In;
             if(!annotation.Version.HasValue)
             {
-                parameterVersion.DataType = ParameterDataType.DbIntNull;
+                parameterVersion.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameterVersion.DataType = ParameterDataType.DbInt;
+                parameterVersion.DataType = ParameterDataType.Integer;
                 parameterVersion.Value = annotation.Version.ToString();
             }
             transactionData.Parameters.Add(parameterVersion);
@@ -225,7 +225,7 @@ namespace PELMEDEX.IceLib.Tracker
             // id, which comes back in the result set.
             TransactionParameter parameterStoredId = new TransactionParameter();
             parameterStoredId.Type = ParameterType.Out;
-            parameterStoredId.DataType = ParameterDataType.DbInt;
+            parameterStoredId.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterStoredId);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
@@ -400,11 +400,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(!individualAddress.AddressInstanceId.HasValue)
             {
-                parameter.DataType = ParameterDataType.DbIntNull;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbInt;
+                parameter.DataType = ParameterDataType.Integer;
                 parameter.Value = individualAddress.AddressInstanceId.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -413,11 +413,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(!individualAddress.AddressTypeId.HasValue)
             {
-                parameter.DataType = ParameterDataType.DbIntNull;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbInt;
+                parameter.DataType = ParameterDataType.Integer;
                 parameter.Value = individualAddress.AddressTypeId.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -426,11 +426,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.IndividualId == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.IndividualId.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -439,11 +439,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.StreetAddress == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.StreetAddress.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -452,11 +452,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.City == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.City.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -465,11 +465,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.State == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.State.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -478,11 +478,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.Zip == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.Zip.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -491,11 +491,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(individualAddress.Country == null)
             {
-                parameter.DataType = ParameterDataType.DbNVarCharNull;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbNVarChar;
+                parameter.DataType = ParameterDataType.String;
                 parameter.Value = individualAddress.Country.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -504,11 +504,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(!individualAddress.IsDefault.HasValue)
             {
-                parameter.DataType = ParameterDataType.DbBitNull;
+                parameter.DataType = ParameterDataType.BooleanNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbBit;
+                parameter.DataType = ParameterDataType.Boolean;
                 parameter.Value = individualAddress.IsDefault.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -517,11 +517,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(!individualAddress.SystemInsertDate.HasValue)
             {
-                parameter.DataType = ParameterDataType.DbDateTimeMsecNull;
+                parameter.DataType = ParameterDataType.DateTimeNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbDateTimeMsec;
+                parameter.DataType = ParameterDataType.DateTime;
                 // The date is written with the invariant culture and an explicit millisecond
                 // pattern, so the text does not depend on the thread's culture; for example
                 // 2:05:09.007 PM on the fifth of March 2021 becomes "2021-03-05 14:05:09.007".
@@ -533,11 +533,11 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if(!individualAddress.Version.HasValue)
             {
-                parameter.DataType = ParameterDataType.DbIntNull;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameter.DataType = ParameterDataType.DbInt;
+                parameter.DataType = ParameterDataType.Integer;
                 parameter.Value = individualAddress.Version.ToString();
             }
             transactionData.Parameters.Add(parameter);
@@ -545,7 +545,7 @@ namespace PELMEDEX.IceLib.Tracker
             // This output parameter is where the procedure returns the new address record id.
             parameter = new TransactionParameter();
             parameter.Type = ParameterType.Out;
-            parameter.DataType = ParameterDataType.DbInt;
+            parameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -34,11 +34,11 @@ namespace PELMEDEX.IceLib.Tracker
 			{
 				// A null reference sends a Null parameter with no Value; an empty string is still
 				// sent as Text.
-				transactionParameter.DataType = ParameterDataType.Null;
+				transactionParameter.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter.DataType = ParameterDataType.Text;
+				transactionParameter.DataType = ParameterDataType.String;
 				transactionParameter.Value = newUniqueKeyString.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter);
@@ -49,11 +49,11 @@ namespace PELMEDEX.IceLib.Tracker
 			{
 				// Nullable numbers send a typed BigIntOrNull rather than plain Null. The same
 				// pattern gives DateTimeOrNull and BitOrNull for the date and flag fields below.
-				transactionParameter2.DataType = ParameterDataType.BigIntOrNull;
+				transactionParameter2.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				transactionParameter2.DataType = ParameterDataType.BigInt;
+				transactionParameter2.DataType = ParameterDataType.Integer;
 				transactionParameter2.Value = individual.IndividualTypeId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter2);
@@ -62,11 +62,11 @@ namespace PELMEDEX.IceLib.Tracker
 			Int64? titleId = individual.TitleId;
 			if (!titleId.HasValue)
 			{
-				transactionParameter3.DataType = ParameterDataType.BigIntOrNull;
+				transactionParameter3.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				transactionParameter3.DataType = ParameterDataType.BigInt;
+				transactionParameter3.DataType = ParameterDataType.Integer;
 				transactionParameter3.Value = individual.TitleId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter3);
@@ -74,11 +74,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter4.Type = ParameterType.In;
 			if (individual.LastName == null)
 			{
-				transactionParameter4.DataType = ParameterDataType.Null;
+				transactionParameter4.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter4.DataType = ParameterDataType.Text;
+				transactionParameter4.DataType = ParameterDataType.String;
 				transactionParameter4.Value = individual.LastName.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter4);
@@ -86,11 +86,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter5.Type = ParameterType.In;
 			if (individual.FirstName == null)
 			{
-				transactionParameter5.DataType = ParameterDataType.Null;
+				transactionParameter5.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter5.DataType = ParameterDataType.Text;
+				transactionParameter5.DataType = ParameterDataType.String;
 				transactionParameter5.Value = individual.FirstName.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter5);
@@ -98,11 +98,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter6.Type = ParameterType.In;
 			if (individual.MiddleName == null)
 			{
-				transactionParameter6.DataType = ParameterDataType.Null;
+				transactionParameter6.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter6.DataType = ParameterDataType.Text;
+				transactionParameter6.DataType = ParameterDataType.String;
 				transactionParameter6.Value = individual.MiddleName.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter6);
@@ -110,11 +110,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter7.Type = ParameterType.In;
 			if (individual.Department == null)
 			{
-				transactionParameter7.DataType = ParameterDataType.Null;
+				transactionParameter7.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter7.DataType = ParameterDataType.Text;
+				transactionParameter7.DataType = ParameterDataType.String;
 				transactionParameter7.Value = individual.Department.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter7);
@@ -122,11 +122,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter8.Type = ParameterType.In;
 			if (individual.Company == null)
 			{
-				transactionParameter8.DataType = ParameterDataType.Null;
+				transactionParameter8.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter8.DataType = ParameterDataType.Text;
+				transactionParameter8.DataType = ParameterDataType.String;
 				transactionParameter8.Value = individual.Company.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter8);
@@ -134,11 +134,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter9.Type = ParameterType.In;
 			if (individual.JobTitle == null)
 			{
-				transactionParameter9.DataType = ParameterDataType.Null;
+				transactionParameter9.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter9.DataType = ParameterDataType.Text;
+				transactionParameter9.DataType = ParameterDataType.String;
 				transactionParameter9.Value = individual.JobTitle.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter9);
@@ -146,11 +146,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter10.Type = ParameterType.In;
 			if (individual.AssistantName == null)
 			{
-				transactionParameter10.DataType = ParameterDataType.Null;
+				transactionParameter10.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter10.DataType = ParameterDataType.Text;
+				transactionParameter10.DataType = ParameterDataType.String;
 				transactionParameter10.Value = individual.AssistantName.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter10);
@@ -158,11 +158,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter11.Type = ParameterType.In;
 			if (individual.IndividualImage == null)
 			{
-				transactionParameter11.DataType = ParameterDataType.Null;
+				transactionParameter11.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter11.DataType = ParameterDataType.Text;
+				transactionParameter11.DataType = ParameterDataType.String;
 				transactionParameter11.Value = individual.IndividualImage.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter11);
@@ -170,11 +170,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter12.Type = ParameterType.In;
 			if (individual.IndividualUrl == null)
 			{
-				transactionParameter12.DataType = ParameterDataType.Null;
+				transactionParameter12.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter12.DataType = ParameterDataType.Text;
+				transactionParameter12.DataType = ParameterDataType.String;
 				transactionParameter12.Value = individual.IndividualUrl.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter12);
@@ -182,11 +182,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter13.Type = ParameterType.In;
 			if (individual.WebLogin == null)
 			{
-				transactionParameter13.DataType = ParameterDataType.Null;
+				transactionParameter13.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter13.DataType = ParameterDataType.Text;
+				transactionParameter13.DataType = ParameterDataType.String;
 				transactionParameter13.Value = individual.WebLogin.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter13);
@@ -194,11 +194,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter14.Type = ParameterType.In;
 			if (individual.WebPassword == null)
 			{
-				transactionParameter14.DataType = ParameterDataType.Null;
+				transactionParameter14.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter14.DataType = ParameterDataType.Text;
+				transactionParameter14.DataType = ParameterDataType.String;
 				transactionParameter14.Value = individual.WebPassword.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter14);
@@ -207,7 +207,7 @@ namespace PELMEDEX.IceLib.Tracker
 			DateTime? modifyDateTime = individual.ModifyDateTime;
 			if (!modifyDateTime.HasValue)
 			{
-				transactionParameter15.DataType = ParameterDataType.DateTimeOrNull;
+				transactionParameter15.DataType = ParameterDataType.DateTimeNull;
 			}
 			else
 			{
@@ -221,11 +221,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter16.Type = ParameterType.In;
 			if (individual.OrganizationId == null)
 			{
-				transactionParameter16.DataType = ParameterDataType.Null;
+				transactionParameter16.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter16.DataType = ParameterDataType.Text;
+				transactionParameter16.DataType = ParameterDataType.String;
 				transactionParameter16.Value = individual.OrganizationId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter16);
@@ -234,11 +234,11 @@ namespace PELMEDEX.IceLib.Tracker
 			bool? isActive = individual.IsActive;
 			if (!isActive.HasValue)
 			{
-				transactionParameter17.DataType = ParameterDataType.BitOrNull;
+				transactionParameter17.DataType = ParameterDataType.BooleanNull;
 			}
 			else
 			{
-				transactionParameter17.DataType = ParameterDataType.Bit;
+				transactionParameter17.DataType = ParameterDataType.Boolean;
 				// bool.ToString yields "True" or "False", and that text is what the Bit parameter
 				// carries.
 				transactionParameter17.Value = individual.IsActive.ToString();
@@ -249,11 +249,11 @@ namespace PELMEDEX.IceLib.Tracker
 			bool? isPrivate = individual.IsPrivate;
 			if (!isPrivate.HasValue)
 			{
-				transactionParameter18.DataType = ParameterDataType.BitOrNull;
+				transactionParameter18.DataType = ParameterDataType.BooleanNull;
 			}
 			else
 			{
-				transactionParameter18.DataType = ParameterDataType.Bit;
+				transactionParameter18.DataType = ParameterDataType.Boolean;
 				transactionParameter18.Value = individual.IsPrivate.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter18);
@@ -261,11 +261,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter19.Type = ParameterType.In;
 			if (individual.LocationId == null)
 			{
-				transactionParameter19.DataType = ParameterDataType.Null;
+				transactionParameter19.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter19.DataType = ParameterDataType.Text;
+				transactionParameter19.DataType = ParameterDataType.String;
 				transactionParameter19.Value = individual.LocationId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter19);
@@ -274,11 +274,11 @@ namespace PELMEDEX.IceLib.Tracker
 			Int64? siteId = individual.SiteId;
 			if (!siteId.HasValue)
 			{
-				transactionParameter20.DataType = ParameterDataType.BigIntOrNull;
+				transactionParameter20.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				transactionParameter20.DataType = ParameterDataType.BigInt;
+				transactionParameter20.DataType = ParameterDataType.Integer;
 				transactionParameter20.Value = individual.SiteId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter20);
@@ -286,11 +286,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter21.Type = ParameterType.In;
 			if (individual.ICUserId == null)
 			{
-				transactionParameter21.DataType = ParameterDataType.Null;
+				transactionParameter21.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter21.DataType = ParameterDataType.Text;
+				transactionParameter21.DataType = ParameterDataType.String;
 				transactionParameter21.Value = individual.ICUserId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter21);
@@ -298,11 +298,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter22.Type = ParameterType.In;
 			if (individual.OwnerId == null)
 			{
-				transactionParameter22.DataType = ParameterDataType.Null;
+				transactionParameter22.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter22.DataType = ParameterDataType.Text;
+				transactionParameter22.DataType = ParameterDataType.String;
 				transactionParameter22.Value = individual.OwnerId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter22);
@@ -310,11 +310,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter23.Type = ParameterType.In;
 			if (individual.ExternalId == null)
 			{
-				transactionParameter23.DataType = ParameterDataType.Null;
+				transactionParameter23.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter23.DataType = ParameterDataType.Text;
+				transactionParameter23.DataType = ParameterDataType.String;
 				transactionParameter23.Value = individual.ExternalId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter23);
@@ -322,11 +322,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter24.Type = ParameterType.In;
 			if (individual.ExternalSource == null)
 			{
-				transactionParameter24.DataType = ParameterDataType.Null;
+				transactionParameter24.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter24.DataType = ParameterDataType.Text;
+				transactionParameter24.DataType = ParameterDataType.String;
 				transactionParameter24.Value = individual.ExternalSource.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter24);
@@ -334,11 +334,11 @@ namespace PELMEDEX.IceLib.Tracker
 			transactionParameter25.Type = ParameterType.In;
 			if (individual.ApplicationIndividualId == null)
 			{
-				transactionParameter25.DataType = ParameterDataType.Null;
+				transactionParameter25.DataType = ParameterDataType.StringNull;
 			}
 			else
 			{
-				transactionParameter25.DataType = ParameterDataType.Text;
+				transactionParameter25.DataType = ParameterDataType.String;
 				transactionParameter25.Value = individual.ApplicationIndividualId.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter25);
@@ -347,11 +347,11 @@ namespace PELMEDEX.IceLib.Tracker
 			Int64? version = individual.Version;
 			if (!version.HasValue)
 			{
-				transactionParameter26.DataType = ParameterDataType.BigIntOrNull;
+				transactionParameter26.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				transactionParameter26.DataType = ParameterDataType.BigInt;
+				transactionParameter26.DataType = ParameterDataType.Integer;
 				transactionParameter26.Value = individual.Version.ToString();
 			}
 			transactionData.Parameters.Add(transactionParameter26);

@@ -46,7 +46,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressInstanceId == null)
             {
-                parameter.DataType = ParameterDataType.NullInt32;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -60,7 +60,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.IndividualId == null)
             {
-                parameter.DataType = ParameterDataType.NullString;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -74,7 +74,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressTypeId == null)
             {
-                parameter.DataType = ParameterDataType.NullInt32;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -88,7 +88,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressSubtypeId == null)
             {
-                parameter.DataType = ParameterDataType.NullInt32;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -102,7 +102,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.Value == null)
             {
-                parameter.DataType = ParameterDataType.NullString;
+                parameter.DataType = ParameterDataType.StringNull;
             }
             else
             {
@@ -116,7 +116,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.IsDefault == null)
             {
-                parameter.DataType = ParameterDataType.NullBoolean;
+                parameter.DataType = ParameterDataType.BooleanNull;
             }
             else
             {
@@ -130,7 +130,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.SystemInsertDate == null)
             {
-                parameter.DataType = ParameterDataType.NullDateTime;
+                parameter.DataType = ParameterDataType.DateTimeNull;
             }
             else
             {
@@ -155,7 +155,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameter.Type = ParameterType.In;
             if (individualInteractionAddress.Version == null)
             {
-                parameter.DataType = ParameterDataType.NullInt32;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {

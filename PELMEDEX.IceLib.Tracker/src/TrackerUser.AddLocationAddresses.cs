@@ -32,9 +32,9 @@ namespace PELMEDEX.IceLib.Tracker
         // Every nullable field is sent as a typed null rather than omitted, so the parameter count
         // stays fixed whatever the caller fills in.
         if(locationAddress.AddressInstanceId == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationAddress.AddressInstanceId.ToString();
         }
         transactionData.Parameters.Add(inputParm);
@@ -43,9 +43,9 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.AddressTypeId == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationAddress.AddressTypeId.ToString();
         }
         transactionData.Parameters.Add(inputParm);
@@ -54,7 +54,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.LocationId == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.LocationId.ToString();
@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.StreetAddress == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.StreetAddress.ToString();
@@ -76,7 +76,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.City == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.City.ToString();
@@ -87,7 +87,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.State == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.State.ToString();
@@ -98,7 +98,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.Zip == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.Zip.ToString();
@@ -109,7 +109,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.Country == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationAddress.Country.ToString();
@@ -120,7 +120,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.IsDefault == null) {
-            inputParm.DataType = ParameterDataType.NullBoolean;
+            inputParm.DataType = ParameterDataType.BooleanNull;
         } else {
             inputParm.DataType = ParameterDataType.Boolean;
             inputParm.Value = locationAddress.IsDefault.ToString();
@@ -131,7 +131,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.IsDefaultAddressForIndividual == null) {
-            inputParm.DataType = ParameterDataType.NullBoolean;
+            inputParm.DataType = ParameterDataType.BooleanNull;
         } else {
             inputParm.DataType = ParameterDataType.Boolean;
             inputParm.Value = locationAddress.IsDefaultAddressForIndividual.ToString();
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.SystemInsertDate == null) {
-            inputParm.DataType = ParameterDataType.NullDateTime;
+            inputParm.DataType = ParameterDataType.DateTimeNull;
         } else {
             inputParm.DataType = ParameterDataType.DateTime;
             // The date is written with a fixed, culture-invariant pattern, so 5 March 2024
@@ -156,16 +156,16 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationAddress.Version == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationAddress.Version.ToString();
         }
         transactionData.Parameters.Add(inputParm);
 
         var outputParm = new TransactionParameter {
             Type = ParameterType.Out,
-            DataType = ParameterDataType.Int64
+            DataType = ParameterDataType.Integer
         };
         transactionData.Parameters.Add(outputParm);
 
@@ -340,9 +340,9 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressInstanceId == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationInteractionAddress.InteractionAddressInstanceId.ToString();
         }
         transactionData.Parameters.Add(inputParm);
@@ -351,7 +351,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.LocationId == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationInteractionAddress.LocationId.ToString();
@@ -362,9 +362,9 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressTypeId == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationInteractionAddress.InteractionAddressTypeId.ToString();
         }
         transactionData.Parameters.Add(inputParm);
@@ -373,9 +373,9 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.InteractionAddressSubtypeId == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationInteractionAddress.InteractionAddressSubtypeId.ToString();
         }
         transactionData.Parameters.Add(inputParm);
@@ -384,7 +384,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.Value == null) {
-            inputParm.DataType = ParameterDataType.NullString;
+            inputParm.DataType = ParameterDataType.StringNull;
         } else {
             inputParm.DataType = ParameterDataType.String;
             inputParm.Value = locationInteractionAddress.Value.ToString();
@@ -395,7 +395,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.IsDefault == null) {
-            inputParm.DataType = ParameterDataType.NullBoolean;
+            inputParm.DataType = ParameterDataType.BooleanNull;
         } else {
             inputParm.DataType = ParameterDataType.Boolean;
             inputParm.Value = locationInteractionAddress.IsDefault.ToString();
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.IsDefaultAddressForIndividual == null) {
-            inputParm.DataType = ParameterDataType.NullBoolean;
+            inputParm.DataType = ParameterDataType.BooleanNull;
         } else {
             inputParm.DataType = ParameterDataType.Boolean;
             inputParm.Value = locationInteractionAddress.IsDefaultAddressForIndividual.ToString();
@@ -417,7 +417,7 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.SystemInsertDate == null) {
-            inputParm.DataType = ParameterDataType.NullDateTime;
+            inputParm.DataType = ParameterDataType.DateTimeNull;
         } else {
             inputParm.DataType = ParameterDataType.DateTime;
             // The same invariant date pattern is used, giving millisecond precision regardless of
@@ -430,16 +430,16 @@ namespace PELMEDEX.IceLib.Tracker
             Type = ParameterType.In
         };
         if(locationInteractionAddress.Version == null) {
-            inputParm.DataType = ParameterDataType.NullInt64;
+            inputParm.DataType = ParameterDataType.IntegerNull;
         } else {
-            inputParm.DataType = ParameterDataType.Int64;
+            inputParm.DataType = ParameterDataType.Integer;
             inputParm.Value = locationInteractionAddress.Version.ToString();
         }
         transactionData.Parameters.Add(inputParm);
 
         var outputParm = new TransactionParameter {
             Type = ParameterType.Out,
-            DataType = ParameterDataType.Int64
+            DataType = ParameterDataType.Integer
         };
         transactionData.Parameters.Add(outputParm);
 

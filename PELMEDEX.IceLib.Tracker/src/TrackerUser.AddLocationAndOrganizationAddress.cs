@@ -82,11 +82,11 @@ namespace PELMEDEX.IceLib.Tracker
 			// as their string form with the type the procedure expects.
 			if (newId == null)
 			{
-				paramId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramId.Value = newId.ToString();
 			}
 
@@ -98,11 +98,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.OrganizationId == null)
 			{
-				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramOrganizationId.Value = location.OrganizationId.ToString();
 			}
 
@@ -114,11 +114,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.Name == null)
 			{
-				paramName.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramName.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramName.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramName.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramName.Value = location.Name.ToString();
 			}
 
@@ -132,7 +132,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// set member is sent as String using bool.ToString, which yields "True" or "False".
 			if (location.IsActive == null)
 			{
-				paramIsActive.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+				paramIsActive.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
 			}
 			else
 			{
@@ -148,7 +148,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.IsPrivate == null)
 			{
-				paramIsPrivate.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+				paramIsPrivate.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
 			}
 			else
 			{
@@ -164,11 +164,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.OwnerId == null)
 			{
-				paramOwnerId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramOwnerId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramOwnerId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramOwnerId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramOwnerId.Value = location.OwnerId.ToString();
 			}
 
@@ -180,11 +180,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.ExternalId == null)
 			{
-				paramExternalId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramExternalId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramExternalId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramExternalId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramExternalId.Value = location.ExternalId.ToString();
 			}
 
@@ -196,11 +196,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.ExternalSource == null)
 			{
-				paramExternalSource.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramExternalSource.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramExternalSource.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramExternalSource.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramExternalSource.Value = location.ExternalSource.ToString();
 			}
 
@@ -214,11 +214,11 @@ namespace PELMEDEX.IceLib.Tracker
 			// same pattern applies to Version and the integer IDs of organization addresses.
 			if (location.SiteId == null)
 			{
-				paramSiteId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+				paramSiteId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 			}
 			else
 			{
-				paramSiteId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+				paramSiteId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 				paramSiteId.Value = location.SiteId.ToString();
 			}
 
@@ -230,11 +230,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.ApplicationLocationId == null)
 			{
-				paramApplicationLocationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramApplicationLocationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramApplicationLocationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramApplicationLocationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramApplicationLocationId.Value = location.ApplicationLocationId.ToString();
 			}
 
@@ -246,11 +246,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.UnknownIndividualId == null)
 			{
-				paramUnknownIndividualId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramUnknownIndividualId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramUnknownIndividualId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramUnknownIndividualId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramUnknownIndividualId.Value = location.UnknownIndividualId.ToString();
 			}
 
@@ -268,7 +268,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				paramModifyDateTime.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTimeString;
+				paramModifyDateTime.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTime;
 				// The invariant format gives year-month-day and hour:minute:second with
 				// three-digit milliseconds, independent of the thread culture. No time-zone offset
 				// is written, so the Kind of the DateTime is lost.
@@ -283,11 +283,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (location.Version == null)
 			{
-				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 			}
 			else
 			{
-				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 				paramVersion.Value = location.Version.ToString();
 			}
 
@@ -463,11 +463,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.AddressInstanceId == null)
 			{
-				paramAddressInstanceId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+				paramAddressInstanceId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 			}
 			else
 			{
-				paramAddressInstanceId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+				paramAddressInstanceId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 				paramAddressInstanceId.Value = organizationAddress.AddressInstanceId.ToString();
 			}
 
@@ -479,11 +479,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.AddressTypeId == null)
 			{
-				paramAddressTypeId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+				paramAddressTypeId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 			}
 			else
 			{
-				paramAddressTypeId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+				paramAddressTypeId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 				paramAddressTypeId.Value = organizationAddress.AddressTypeId.ToString();
 			}
 
@@ -495,11 +495,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.OrganizationId == null)
 			{
-				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramOrganizationId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramOrganizationId.Value = organizationAddress.OrganizationId.ToString();
 			}
 
@@ -511,11 +511,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.StreetAddress == null)
 			{
-				paramStreetAddress.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramStreetAddress.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramStreetAddress.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramStreetAddress.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramStreetAddress.Value = organizationAddress.StreetAddress.ToString();
 			}
 
@@ -527,11 +527,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.City == null)
 			{
-				paramCity.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramCity.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramCity.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramCity.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramCity.Value = organizationAddress.City.ToString();
 			}
 
@@ -543,11 +543,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.State == null)
 			{
-				paramState.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramState.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramState.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramState.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramState.Value = organizationAddress.State.ToString();
 			}
 
@@ -559,11 +559,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.Zip == null)
 			{
-				paramZip.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramZip.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramZip.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramZip.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramZip.Value = organizationAddress.Zip.ToString();
 			}
 
@@ -575,11 +575,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.Country == null)
 			{
-				paramCountry.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Null;
+				paramCountry.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.StringNull;
 			}
 			else
 			{
-				paramCountry.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.NVarChar;
+				paramCountry.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.String;
 				paramCountry.Value = organizationAddress.Country.ToString();
 			}
 
@@ -591,7 +591,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.IsDefault == null)
 			{
-				paramIsDefault.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+				paramIsDefault.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
 			}
 			else
 			{
@@ -607,7 +607,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.IsDefaultAddressForLocation == null)
 			{
-				paramIsDefaultAddressForLocation.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+				paramIsDefaultAddressForLocation.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
 			}
 			else
 			{
@@ -623,7 +623,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.IsDefaultAddressForIndividual == null)
 			{
-				paramIsDefaultAddressForIndividual.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+				paramIsDefaultAddressForIndividual.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
 			}
 			else
 			{
@@ -643,7 +643,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				paramSystemInsertDate.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTimeString;
+				paramSystemInsertDate.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTime;
 				// This uses the same invariant millisecond format as location dates, so both
 				// procedures receive dates in one shape.
 				paramSystemInsertDate.Value = organizationAddress.SystemInsertDate.Value.ToString("yyyy\\-MM\\-dd HH\\:mm\\:ss\\.fff", System.Globalization.DateTimeFormatInfo.InvariantInfo);
@@ -657,11 +657,11 @@ namespace PELMEDEX.IceLib.Tracker
 
 			if (organizationAddress.Version == null)
 			{
-				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigInt;
+				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 			}
 			else
 			{
-				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+				paramVersion.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 				paramVersion.Value = organizationAddress.Version.ToString();
 			}
 
@@ -673,7 +673,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// reads.
 			PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter paramNewId = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();
 			paramNewId.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-			paramNewId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Int;
+			paramNewId.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
 			// Add new transaction parameter to the collection
 			transactionData.Parameters.Add(paramNewId);

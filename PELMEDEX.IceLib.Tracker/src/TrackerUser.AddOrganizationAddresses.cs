@@ -126,12 +126,12 @@ namespace PELMEDEX.IceLib.Tracker
             // present values are converted to text.
             if (organizationInteractionAddress.InteractionAddressInstanceId.HasValue)
             {
-                transactionParameter.DataType = ParameterDataType.Int64;
+                transactionParameter.DataType = ParameterDataType.Integer;
                 transactionParameter.Value = organizationInteractionAddress.InteractionAddressInstanceId.ToString();
             }
             else
             {
-                transactionParameter.DataType = ParameterDataType.Int64Null;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             }
             transactionData.Parameters.Add(transactionParameter);
 
@@ -154,12 +154,12 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressTypeId.HasValue)
             {
-                transactionParameter.DataType = ParameterDataType.Int64;
+                transactionParameter.DataType = ParameterDataType.Integer;
                 transactionParameter.Value = organizationInteractionAddress.InteractionAddressTypeId.ToString();
             }
             else
             {
-                transactionParameter.DataType = ParameterDataType.Int64Null;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             }
             transactionData.Parameters.Add(transactionParameter);
 
@@ -168,12 +168,12 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressSubtypeId.HasValue)
             {
-                transactionParameter.DataType = ParameterDataType.Int64;
+                transactionParameter.DataType = ParameterDataType.Integer;
                 transactionParameter.Value = organizationInteractionAddress.InteractionAddressSubtypeId.ToString();
             }
             else
             {
-                transactionParameter.DataType = ParameterDataType.Int64Null;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             }
             transactionData.Parameters.Add(transactionParameter);
 
@@ -256,19 +256,19 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter.Type = ParameterType.In;
             if (organizationInteractionAddress.Version.HasValue)
             {
-                transactionParameter.DataType = ParameterDataType.Int64;
+                transactionParameter.DataType = ParameterDataType.Integer;
                 transactionParameter.Value = organizationInteractionAddress.Version.ToString();
             }
             else
             {
-                transactionParameter.DataType = ParameterDataType.Int64Null;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             }
             transactionData.Parameters.Add(transactionParameter);
 
             // New id (output)
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.Int64;
+            transactionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter);
 
             // The full parameter list is traced at verbose level before execution, so a failed
@@ -530,12 +530,12 @@ namespace PELMEDEX.IceLib.Tracker
                 // application organization and unknown individual ids are sent as strings.
                 if (organization.OrganizationTypeId.HasValue)
                 {
-                    transactionParameter.DataType = ParameterDataType.Int64;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = organization.OrganizationTypeId.ToString();
                 }
                 else
                 {
-                    transactionParameter.DataType = ParameterDataType.Int64Null;
+                    transactionParameter.DataType = ParameterDataType.IntegerNull;
                 }                
                 transactionData.Parameters.Add(transactionParameter);
             }
@@ -656,12 +656,12 @@ namespace PELMEDEX.IceLib.Tracker
                 transactionParameter.Type = ParameterType.In;
                 if (organization.SiteId.HasValue)
                 {                    
-                    transactionParameter.DataType = ParameterDataType.Int64;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = organization.SiteId.ToString();
                 }
                 else
                 {
-                    transactionParameter.DataType = ParameterDataType.Int64Null;
+                    transactionParameter.DataType = ParameterDataType.IntegerNull;
                 }                
                 transactionData.Parameters.Add(transactionParameter);
             }
@@ -742,12 +742,12 @@ namespace PELMEDEX.IceLib.Tracker
                 transactionParameter.Type = ParameterType.In;
                 if (organization.Version.HasValue)
                 {                    
-                    transactionParameter.DataType = ParameterDataType.Int64;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = organization.Version.ToString();
                 }
                 else
                 {
-                    transactionParameter.DataType = ParameterDataType.Int64Null;
+                    transactionParameter.DataType = ParameterDataType.IntegerNull;
                 }
                 transactionData.Parameters.Add(transactionParameter);
             }

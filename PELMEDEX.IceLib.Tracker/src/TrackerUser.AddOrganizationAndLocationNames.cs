@@ -208,7 +208,7 @@ namespace PELMEDEX.IceLib.Tracker
             // not from this object.
             Data.TransactionBuilder.TransactionParameter outparameter1 = new Data.TransactionBuilder.TransactionParameter();
             outparameter1.Type = Data.TransactionBuilder.ParameterType.Out;
-            outparameter1.DataType = Data.TransactionBuilder.ParameterDataType.String32_Bit;
+            outparameter1.DataType = Data.TransactionBuilder.ParameterDataType.Boolean;
             transactionData.Parameters.Add(outparameter1);
 
 
@@ -453,7 +453,7 @@ namespace PELMEDEX.IceLib.Tracker
             // isPrivate is passed as its decimal text and typed Int64, so no range check is done
             // on this side. For example, 1 becomes "1".
             inParameter1.Value = isPrivate.ToString();
-            inParameter1.DataType = Data.TransactionBuilder.ParameterDataType.Int64;
+            inParameter1.DataType = Data.TransactionBuilder.ParameterDataType.Integer;
             transactionData.Parameters.Add(inParameter1);
 
 

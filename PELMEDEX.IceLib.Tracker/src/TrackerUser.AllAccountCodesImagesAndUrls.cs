@@ -450,11 +450,11 @@ namespace PELMEDEX.IceLib.Tracker
             // skipped, which keeps the positional order of the parameters fixed for the procedure.
             if (annotation.Id == null)
             {
-                parameter2.DataType = ParameterDataType.Int64Null;
+                parameter2.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameter2.DataType = ParameterDataType.Int64;
+                parameter2.DataType = ParameterDataType.Integer;
                 parameter2.Value = annotation.Id.ToString();
             }
 
@@ -517,11 +517,11 @@ namespace PELMEDEX.IceLib.Tracker
             // compare it.
             if (annotation.Version == null)
             {
-                parameter7.DataType = ParameterDataType.Int64Null;
+                parameter7.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                parameter7.DataType = ParameterDataType.Int64;
+                parameter7.DataType = ParameterDataType.Integer;
                 parameter7.Value = annotation.Version.ToString();
             }
 
@@ -530,7 +530,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The single output parameter is declared last, which is why its value is looked up at
             // row 6 after execution.
             parameter8.Type = ParameterType.Out;
-            parameter8.DataType = ParameterDataType.Int64;
+            parameter8.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter8);
 
             Trace.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", new object[] { transactionData.TransactionName, transactionData.ToString() });

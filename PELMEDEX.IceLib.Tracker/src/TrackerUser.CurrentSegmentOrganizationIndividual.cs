@@ -77,29 +77,29 @@ namespace PELMEDEX.IceLib.Tracker
             // guard against null before calling this method.
             if (callIdKey != null)
                 tParam1.Value = callIdKey.ToString();
-            tParam1.DataType = ParameterDataType.Varchar;
+            tParam1.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParam1);
 
             TransactionParameter tParam2 = new TransactionParameter();
             tParam2.Type = ParameterType.In;
             if (ICUserId != null)
                 tParam2.Value = ICUserId.ToString();
-            tParam2.DataType = ParameterDataType.Varchar;
+            tParam2.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParam2);
 
             TransactionParameter tParam3 = new TransactionParameter();
             tParam3.Type = ParameterType.Out;
-            tParam3.DataType = ParameterDataType.Varchar;
+            tParam3.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParam3);
 
             TransactionParameter tParam4 = new TransactionParameter();
             tParam4.Type = ParameterType.Out;
-            tParam4.DataType = ParameterDataType.Varchar;
+            tParam4.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParam4);
 
             TransactionParameter tParam5 = new TransactionParameter();
             tParam5.Type = ParameterType.Out;
-            tParam5.DataType = ParameterDataType.Varchar;
+            tParam5.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(tParam5);
 
             // The transaction data is traced before execution, so the trace includes the input

@@ -48,7 +48,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 iceTransactionParameter1.Value = individualId;
             }
-            iceTransactionParameter1.DataType = ParameterDataType.WString;
+            iceTransactionParameter1.DataType = ParameterDataType.String;
 
             transactionData.Parameters.Add(iceTransactionParameter1);
 
@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The numeric id is sent as text, formatted with the current culture, and typed as Int
             // so the provider converts it back.
             iceTransactionParameter2.Value = trackerAttributeTypeId.ToString();
-            iceTransactionParameter2.DataType = ParameterDataType.Int;
+            iceTransactionParameter2.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(iceTransactionParameter2);
 
@@ -67,7 +67,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output parameter has no value; the procedure fills it, and it returns as the row
             // read below.
             iceTransactionParameter3.Type = ParameterType.Out;
-            iceTransactionParameter3.DataType = ParameterDataType.Int;
+            iceTransactionParameter3.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(iceTransactionParameter3);
 
@@ -289,14 +289,14 @@ namespace PELMEDEX.IceLib.Tracker
 
             iceTransactionParameter1.Type = ParameterType.In;
             iceTransactionParameter1.Value = id.ToString();
-            iceTransactionParameter1.DataType = ParameterDataType.Int;
+            iceTransactionParameter1.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(iceTransactionParameter1);
 
             TransactionParameter iceTransactionParameter2 = new TransactionParameter();
 
             iceTransactionParameter2.Type = ParameterType.Out;
-            iceTransactionParameter2.DataType = ParameterDataType.Int;
+            iceTransactionParameter2.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(iceTransactionParameter2);
 
@@ -490,7 +490,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 iceTransactionParameter1.Value = individualId;
             }
-            iceTransactionParameter1.DataType = ParameterDataType.WString;
+            iceTransactionParameter1.DataType = ParameterDataType.String;
 
             transactionData.Parameters.Add(iceTransactionParameter1);
 
@@ -500,14 +500,14 @@ namespace PELMEDEX.IceLib.Tracker
             // bool.ToString gives "True" or "False", which the Bool data type tells the provider
             // to parse.
             iceTransactionParameter2.Value = deactivateIfDependencies.ToString();
-            iceTransactionParameter2.DataType = ParameterDataType.Bool;
+            iceTransactionParameter2.DataType = ParameterDataType.Boolean;
 
             transactionData.Parameters.Add(iceTransactionParameter2);
 
             TransactionParameter iceTransactionParameter3 = new TransactionParameter();
 
             iceTransactionParameter3.Type = ParameterType.Out;
-            iceTransactionParameter3.DataType = ParameterDataType.Int;
+            iceTransactionParameter3.DataType = ParameterDataType.Integer;
 
             transactionData.Parameters.Add(iceTransactionParameter3);
 

@@ -48,11 +48,11 @@ namespace PELMEDEX.IceLib.Tracker
 			// The long is sent as text with the Int data type, so the provider does the
 			// conversion.
 			inputParam2.Value = trackerAttributeTypeId.ToString();
-			inputParam2.DataType = ParameterDataType.Int;
+			inputParam2.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(inputParam2);
 			TransactionParameter outputParam3 = new TransactionParameter();
 			outputParam3.Type = ParameterType.Out;
-			outputParam3.DataType = ParameterDataType.Int;
+			outputParam3.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(outputParam3);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
 			if (TransactionClient.Execute(ref transactionData))
@@ -252,11 +252,11 @@ namespace PELMEDEX.IceLib.Tracker
 			TransactionParameter inputParam1 = new TransactionParameter();
 			inputParam1.Type = ParameterType.In;
 			inputParam1.Value = id.ToString();
-			inputParam1.DataType = ParameterDataType.Int;
+			inputParam1.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(inputParam1);
 			TransactionParameter outputParam1 = new TransactionParameter();
 			outputParam1.Type = ParameterType.Out;
-			outputParam1.DataType = ParameterDataType.Int;
+			outputParam1.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(outputParam1);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
 			if (TransactionClient.Execute(ref transactionData))
@@ -438,11 +438,11 @@ namespace PELMEDEX.IceLib.Tracker
 			TransactionParameter inputParam2 = new TransactionParameter();
 			inputParam2.Type = ParameterType.In;
 			inputParam2.Value = trackerAttributeTypeId.ToString();
-			inputParam2.DataType = ParameterDataType.Int;
+			inputParam2.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(inputParam2);
 			TransactionParameter outputParam3 = new TransactionParameter();
 			outputParam3.Type = ParameterType.Out;
-			outputParam3.DataType = ParameterDataType.Int;
+			outputParam3.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(outputParam3);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
 			if (TransactionClient.Execute(ref transactionData))

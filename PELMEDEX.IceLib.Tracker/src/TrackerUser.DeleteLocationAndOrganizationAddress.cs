@@ -265,7 +265,7 @@ namespace PELMEDEX.IceLib.Tracker {
             {
                 param1.Value = locationId.ToString();
             } // end if
-            param1.DataType = ParameterDataType.Char;
+            param1.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(param1);
 
 
@@ -274,14 +274,14 @@ namespace PELMEDEX.IceLib.Tracker {
             param2.Type = ParameterType.In;
             // Bools are passed as their ToString text ("True"/"False") with the Bit data type.
             param2.Value = deleteIndividuals.ToString();
-            param2.DataType = ParameterDataType.Bit;
+            param2.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(param2);
 
             // - @deactivateIfDependencies - bit - default = 0
             TransactionParameter param3 = new TransactionParameter();
             param3.Type = ParameterType.In;
             param3.Value = deactivateIfDependencies.ToString();
-            param3.DataType = ParameterDataType.Bit;
+            param3.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(param3);
 
             TransactionParameter param4 = new TransactionParameter();

@@ -57,7 +57,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             // The value is sent as text but typed as a uniqueidentifier, so the string must be a
             // GUID the server can parse.
-            parameterOrganizationId.DataType = ParameterDataType.SqlUniqueIdentifier;
+            parameterOrganizationId.DataType = ParameterDataType.Guid;
             transactionData.Parameters.Add(parameterOrganizationId);
 
             // Create an input parameter for the trackerAttributeTypeId.
@@ -66,7 +66,7 @@ namespace PELMEDEX.IceLib.Tracker
             // ToString on a long uses the current culture, which for integers gives plain digits,
             // optionally with a leading minus sign.
             parameterTrackerAttributeTypeId.Value = trackerAttributeTypeId.ToString();
-            parameterTrackerAttributeTypeId.DataType = ParameterDataType.SqlBigInt;
+            parameterTrackerAttributeTypeId.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterTrackerAttributeTypeId);
 
             // Create an output parameter for the success code.
@@ -74,7 +74,7 @@ namespace PELMEDEX.IceLib.Tracker
             // An output parameter carries no Value. The server fills it in, and it comes back as a
             // row of the result table.
             parameterSuccessCode.Type = ParameterType.Out;
-            parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
+            parameterSuccessCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterSuccessCode);
 
             // Output a tracer statement with the transaction data.
@@ -315,13 +315,13 @@ namespace PELMEDEX.IceLib.Tracker
             parameterId.Type = ParameterType.In;
             // The id goes as digit text, typed as a bigint.
             parameterId.Value = id.ToString();
-            parameterId.DataType = ParameterDataType.SqlBigInt;
+            parameterId.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterId);
 
             // Create an output parameter for the success code.
             TransactionParameter parameterSuccessCode = new TransactionParameter();
             parameterSuccessCode.Type = ParameterType.Out;
-            parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
+            parameterSuccessCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterSuccessCode);
 
             // Output a tracer statement with the transaction data.
@@ -551,7 +551,7 @@ namespace PELMEDEX.IceLib.Tracker
                 // A null id leaves Value unset. The public entry points guard against null first.
                 parameterOrganizationId.Value = organizationId.ToString();
             }
-            parameterOrganizationId.DataType = ParameterDataType.SqlUniqueIdentifier;
+            parameterOrganizationId.DataType = ParameterDataType.Guid;
             transactionData.Parameters.Add(parameterOrganizationId);
 
             // Create an input parameter for deleteIndividuals.
@@ -559,7 +559,7 @@ namespace PELMEDEX.IceLib.Tracker
             parameterDeleteIndividuals.Type = ParameterType.In;
             // bool.ToString gives "True" or "False", sent with the SqlBit type.
             parameterDeleteIndividuals.Value = deleteIndividuals.ToString();
-            parameterDeleteIndividuals.DataType = ParameterDataType.SqlBit;
+            parameterDeleteIndividuals.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(parameterDeleteIndividuals);
 
             // Create an input parameter for deactivateIfDependencies.
@@ -567,14 +567,14 @@ namespace PELMEDEX.IceLib.Tracker
             parameterDeactivateIfDependencies.Type = ParameterType.In;
             // Same "True"/"False" text form as deleteIndividuals.
             parameterDeactivateIfDependencies.Value = deactivateIfDependencies.ToString();
-            parameterDeactivateIfDependencies.DataType = ParameterDataType.SqlBit;
+            parameterDeactivateIfDependencies.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(parameterDeactivateIfDependencies);
 
             // Create an output parameter for the success code.
             TransactionParameter parameterSuccessCode = new TransactionParameter();
             // The server fills this in, and it is read back from row 3.
             parameterSuccessCode.Type = ParameterType.Out;
-            parameterSuccessCode.DataType = ParameterDataType.SqlBigInt;
+            parameterSuccessCode.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameterSuccessCode);
 
             // Output a tracer statement with the transaction data.

@@ -201,7 +201,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (individualTrackerAttribute.TrackerEntityId == null)
 			{   
 				// Value is NULL
-                parameter0.DataType = ParameterDataType.Null;
+                parameter0.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
@@ -220,11 +220,11 @@ namespace PELMEDEX.IceLib.Tracker
 			if (individualTrackerAttribute.TrackerAttributeTypeId == null)
 			{   
 				// Value is NULL
-                parameter1.DataType = ParameterDataType.Null;
+                parameter1.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
-                parameter1.DataType = ParameterDataType.Int;
+                parameter1.DataType = ParameterDataType.Integer;
                 parameter1.Value = individualTrackerAttribute.TrackerAttributeTypeId.ToString();
 			} // end else
 			
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (individualTrackerAttribute.Value == null)
 			{   
 				// Value is NULL
-                parameter2.DataType = ParameterDataType.Null;
+                parameter2.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
@@ -256,11 +256,11 @@ namespace PELMEDEX.IceLib.Tracker
 			if (individualTrackerAttribute.Version == null)
 			{   
 				// Value is NULL
-                parameter3.DataType = ParameterDataType.Null;
+                parameter3.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
-                parameter3.DataType = ParameterDataType.Int;
+                parameter3.DataType = ParameterDataType.Integer;
                 parameter3.Value = individualTrackerAttribute.Version.ToString();
 			} // end else
 			
@@ -271,13 +271,13 @@ namespace PELMEDEX.IceLib.Tracker
             // The two output parameters carry no value on the way in. They only reserve rows 4 and
             // 5 in the returned result table.
             parameter4.Type = ParameterType.Out;
-            parameter4.DataType = ParameterDataType.Bit;
+            parameter4.DataType = ParameterDataType.Boolean;
 			transactionData.Parameters.Add(parameter4);
 
             // "successCode" output parameter
             var parameter5 = new TransactionParameter();
             parameter5.Type = ParameterType.Out;
-            parameter5.DataType = ParameterDataType.Int;
+            parameter5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter5);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -435,7 +435,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (interactionTrackerAttribute.TrackerEntityId == null)
 			{   
 				// Value is NULL
-                parameter0.DataType = ParameterDataType.Null;
+                parameter0.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
@@ -452,11 +452,11 @@ namespace PELMEDEX.IceLib.Tracker
 			if (interactionTrackerAttribute.TrackerAttributeTypeId == null)
 			{   
 				// Value is NULL
-                parameter1.DataType = ParameterDataType.Null;
+                parameter1.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
-                parameter1.DataType = ParameterDataType.Int;
+                parameter1.DataType = ParameterDataType.Integer;
                 parameter1.Value = interactionTrackerAttribute.TrackerAttributeTypeId.ToString();
 			} // end else
 			
@@ -469,7 +469,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (interactionTrackerAttribute.Value == null)
 			{   
 				// Value is NULL
-                parameter2.DataType = ParameterDataType.Null;
+                parameter2.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
@@ -486,11 +486,11 @@ namespace PELMEDEX.IceLib.Tracker
 			if (interactionTrackerAttribute.Version == null)
 			{   
 				// Value is NULL
-                parameter3.DataType = ParameterDataType.Null;
+                parameter3.DataType = ParameterDataType.StringNull;
 			} // end if
 			else
 			{   
-                parameter3.DataType = ParameterDataType.Int;
+                parameter3.DataType = ParameterDataType.Integer;
                 parameter3.Value = interactionTrackerAttribute.Version.ToString();
 			} // end else
 			
@@ -499,13 +499,13 @@ namespace PELMEDEX.IceLib.Tracker
             // "wasAdded" output parameter
             var parameter4 = new TransactionParameter();
             parameter4.Type = ParameterType.Out;
-            parameter4.DataType = ParameterDataType.Bit;
+            parameter4.DataType = ParameterDataType.Boolean;
 			transactionData.Parameters.Add(parameter4);
 
             // "successCode" output parameter
             var parameter5 = new TransactionParameter();
             parameter5.Type = ParameterType.Out;
-            parameter5.DataType = ParameterDataType.Int;
+            parameter5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter5);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);

@@ -204,25 +204,25 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			// The id is sent as a unique identifier, so its text must parse as one on the database
 			// side.
-			parameter_1.DataType = ParameterDataType.UniqueIdentifier;
+			parameter_1.DataType = ParameterDataType.Guid;
 			transactionData.Parameters.Add(parameter_1);
 			// Parameters 2 to 5 are the output slots and are added in the order the procedure
 			// declares them. Reordering these additions changes which output lands in which row.
 			TransactionParameter parameter_2 = new TransactionParameter();
 			parameter_2.Type = ParameterType.InOut;
-			parameter_2.DataType = ParameterDataType.UniqueIdentifier;
+			parameter_2.DataType = ParameterDataType.Guid;
 			transactionData.Parameters.Add(parameter_2);
 			TransactionParameter parameter_3 = new TransactionParameter();
 			parameter_3.Type = ParameterType.InOut;
-			parameter_3.DataType = ParameterDataType.UniqueIdentifier;
+			parameter_3.DataType = ParameterDataType.Guid;
 			transactionData.Parameters.Add(parameter_3);
 			TransactionParameter parameter_4 = new TransactionParameter();
 			parameter_4.Type = ParameterType.InOut;
-			parameter_4.DataType = ParameterDataType.UniqueIdentifier;
+			parameter_4.DataType = ParameterDataType.Guid;
 			transactionData.Parameters.Add(parameter_4);
 			TransactionParameter parameter_5 = new TransactionParameter();
 			parameter_5.Type = ParameterType.InOut;
-			parameter_5.DataType = ParameterDataType.Int;
+			parameter_5.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter_5);
 			TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
 			// Execute takes the data by ref, so transactionData is read again only after the call

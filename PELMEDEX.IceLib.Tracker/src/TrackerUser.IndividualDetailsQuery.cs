@@ -54,76 +54,76 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 parameter0.Value = individualId.ToString();
             }
-            parameter0.DataType = ParameterDataType.Varchar;
+            parameter0.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter0);
             TransactionParameter parameter1 = new TransactionParameter();
             parameter1.Type = ParameterType.Out;
-            parameter1.DataType = ParameterDataType.Varchar;
+            parameter1.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter1);
 
             TransactionParameter parameter2 = new TransactionParameter();
             parameter2.Type = ParameterType.Out;
-            parameter2.DataType = ParameterDataType.Int;
+            parameter2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter2);
 
             TransactionParameter parameter3 = new TransactionParameter();
             parameter3.Type = ParameterType.Out;
-            parameter3.DataType = ParameterDataType.Int;
+            parameter3.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter3);
 
             TransactionParameter parameter4 = new TransactionParameter();
             parameter4.Type = ParameterType.Out;
-            parameter4.DataType = ParameterDataType.Varchar;
+            parameter4.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter4);
 
             TransactionParameter parameter5 = new TransactionParameter();
             parameter5.Type = ParameterType.Out;
-            parameter5.DataType = ParameterDataType.Varchar;
+            parameter5.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter5);
 
             TransactionParameter parameter6 = new TransactionParameter();
             parameter6.Type = ParameterType.Out;
-            parameter6.DataType = ParameterDataType.Varchar;
+            parameter6.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter6);
 
             TransactionParameter parameter7 = new TransactionParameter();
             parameter7.Type = ParameterType.Out;
-            parameter7.DataType = ParameterDataType.Varchar;
+            parameter7.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter7);
 
             TransactionParameter parameter8 = new TransactionParameter();
             parameter8.Type = ParameterType.Out;
-            parameter8.DataType = ParameterDataType.Varchar;
+            parameter8.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter8);
 
             TransactionParameter parameter9 = new TransactionParameter();
             parameter9.Type = ParameterType.Out;
-            parameter9.DataType = ParameterDataType.Varchar;
+            parameter9.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter9);
 
             TransactionParameter parameter10 = new TransactionParameter();
             parameter10.Type = ParameterType.Out;
-            parameter10.DataType = ParameterDataType.Varchar;
+            parameter10.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter10);
 
             TransactionParameter parameter11 = new TransactionParameter();
             parameter11.Type = ParameterType.Out;
-            parameter11.DataType = ParameterDataType.Varchar;
+            parameter11.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter11);
 
             TransactionParameter parameter12 = new TransactionParameter();
             parameter12.Type = ParameterType.Out;
-            parameter12.DataType = ParameterDataType.Varchar;
+            parameter12.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter12);
 
             TransactionParameter parameter13 = new TransactionParameter();
             parameter13.Type = ParameterType.Out;
-            parameter13.DataType = ParameterDataType.Varchar;
+            parameter13.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter13);
 
             TransactionParameter parameter14 = new TransactionParameter();
             parameter14.Type = ParameterType.Out;
-            parameter14.DataType = ParameterDataType.Varchar;
+            parameter14.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter14);
 
             TransactionParameter parameter15 = new TransactionParameter();
@@ -133,59 +133,59 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter parameter16 = new TransactionParameter();
             parameter16.Type = ParameterType.Out;
-            parameter16.DataType = ParameterDataType.Varchar;
+            parameter16.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter16);
 
             TransactionParameter parameter17 = new TransactionParameter();
             parameter17.Type = ParameterType.Out;
-            parameter17.DataType = ParameterDataType.Bit;
+            parameter17.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(parameter17);
 
             TransactionParameter parameter18 = new TransactionParameter();
             parameter18.Type = ParameterType.Out;
-            parameter18.DataType = ParameterDataType.Bit;
+            parameter18.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(parameter18);
 
             TransactionParameter parameter19 = new TransactionParameter();
             parameter19.Type = ParameterType.Out;
-            parameter19.DataType = ParameterDataType.Varchar;
+            parameter19.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter19);
 
             TransactionParameter parameter20 = new TransactionParameter();
             parameter20.Type = ParameterType.Out;
-            parameter20.DataType = ParameterDataType.Int;
+            parameter20.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter20);
             TransactionParameter parameter21 = new TransactionParameter();
             parameter21.Type = ParameterType.Out;
-            parameter21.DataType = ParameterDataType.Varchar;
+            parameter21.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter21);
             TransactionParameter parameter22 = new TransactionParameter();
             parameter22.Type = ParameterType.Out;
-            parameter22.DataType = ParameterDataType.Varchar;
+            parameter22.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter22);
             TransactionParameter parameter23 = new TransactionParameter();
             parameter23.Type = ParameterType.Out;
-            parameter23.DataType = ParameterDataType.Varchar;
+            parameter23.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter23);
             TransactionParameter parameter24 = new TransactionParameter();
             parameter24.Type = ParameterType.Out;
-            parameter24.DataType = ParameterDataType.Varchar;
+            parameter24.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter24);
             TransactionParameter parameter25 = new TransactionParameter();
             parameter25.Type = ParameterType.Out;
-            parameter25.DataType = ParameterDataType.Varchar;
+            parameter25.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter25);
             TransactionParameter parameter26 = new TransactionParameter();
             parameter26.Type = ParameterType.Out;
-            parameter26.DataType = ParameterDataType.Int;
+            parameter26.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(parameter26);
             TransactionParameter parameter27 = new TransactionParameter();
             parameter27.Type = ParameterType.Out;
-            parameter27.DataType = ParameterDataType.Varchar;
+            parameter27.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter27);
             TransactionParameter parameter28 = new TransactionParameter();
             parameter28.Type = ParameterType.Out;
-            parameter28.DataType = ParameterDataType.Varchar;
+            parameter28.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter28);
 
             // The whole transaction data, including parameter settings, is traced at verbose level

@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     Type = ParameterType.In,
                     Value = locationId == null ? locationId : locationId.ToString(),
-                    DataType = ParameterDataType.StringVariable
+                    DataType = ParameterDataType.String
                 });
                     
 
@@ -171,7 +171,7 @@ namespace PELMEDEX.IceLib.Tracker
                 {
                     Type = ParameterType.In,
                     Value = organizationId == null ? organizationId : organizationId.ToString(),
-                    DataType = ParameterDataType.StringVariable
+                    DataType = ParameterDataType.String
                 });           
             #endregion
 
@@ -184,38 +184,38 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(new TransactionParameter() 
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.Long
+                DataType = ParameterDataType.Integer
             });
 
 
             transactionData.Parameters.Add(new TransactionParameter() 
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.StringVariable
+                DataType = ParameterDataType.String
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.Long
+                DataType = ParameterDataType.Integer
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.Long
+                DataType = ParameterDataType.Integer
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.StringVariable
+                DataType = ParameterDataType.String
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.Byte
+                DataType = ParameterDataType.Integer
             });
 
             transactionData.Parameters.Add(new TransactionParameter()
@@ -227,7 +227,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionData.Parameters.Add(new TransactionParameter()
             {
                 Type = ParameterType.Out,
-                DataType = ParameterDataType.Long
+                DataType = ParameterDataType.Integer
             });
 
             #endregion

@@ -89,13 +89,13 @@ namespace PELMEDEX.IceLib.Tracker
 			// Changing any DataType here also means changing the NULL marker and the conversion of
 			// its row below.
 			param.Type = ParameterType.Out;
-            param.DataType = ParameterDataType.Int64;
+            param.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param);
 
 
 			param = new TransactionParameter();
 			param.Type = ParameterType.Out;
-            param.DataType = ParameterDataType.Int64;
+            param.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param);
 
 
@@ -147,7 +147,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			param = new TransactionParameter();
 			param.Type = ParameterType.Out;
-            param.DataType = ParameterDataType.Int64;
+            param.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(param);
 			
 			

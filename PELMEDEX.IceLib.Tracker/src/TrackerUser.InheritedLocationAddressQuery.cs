@@ -80,7 +80,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//  @var_ADDRESSINSTANCEID int OUTPUT, 
             transactionParameterO1 = new TransactionParameter();
             transactionParameterO1.Type = ParameterType.Out;
-            transactionParameterO1.DataType = ParameterDataType.Int;
+            transactionParameterO1.DataType = ParameterDataType.Integer;
             // The first output parameter. Its value is read from row 1 of the result table further
             // down.
             transactionData.Parameters.Add(transactionParameterO1);
@@ -89,7 +89,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//  @var_ADDRESSTYPEID int OUTPUT, 
             transactionParameterO2 = new TransactionParameter();
             transactionParameterO2.Type = ParameterType.Out;
-            transactionParameterO2.DataType = ParameterDataType.Int;
+            transactionParameterO2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameterO2);
 			
 		    TransactionParameter  transactionParameterO3;
@@ -163,7 +163,7 @@ namespace PELMEDEX.IceLib.Tracker
 			//  @var_VERSION  int OUTPUT)
             transactionParameterO13 = new TransactionParameter();
             transactionParameterO13.Type = ParameterType.Out;
-            transactionParameterO13.DataType = ParameterDataType.Int;
+            transactionParameterO13.DataType = ParameterDataType.Integer;
             // The last output parameter. The result table needs at least 13 rows (indices 0 to
             // 12), or the row checks below throw.
             transactionData.Parameters.Add(transactionParameterO13);

@@ -55,50 +55,50 @@ namespace PELMEDEX.IceLib.Tracker
 
             // The organizationId is sent as a GUID, so the string must hold GUID text for the
             // procedure to accept it.
-            inputParameter0.DataType = ParameterDataType.GUID;
+            inputParameter0.DataType = ParameterDataType.Guid;
             transactionData.Parameters.Add(inputParameter0);
 
             // Add the output parameter InteractionAddressInstanceId.
             TransactionParameter outputParameter0 = new TransactionParameter();
             outputParameter0.Type = ParameterType.Out;
-            outputParameter0.DataType = ParameterDataType.Int;
+            outputParameter0.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(outputParameter0);
 
             // Add the output parameter LocationId.
             TransactionParameter outputParameter1 = new TransactionParameter();
             outputParameter1.Type = ParameterType.Out;
-            outputParameter1.DataType = ParameterDataType.GUID;
+            outputParameter1.DataType = ParameterDataType.Guid;
             transactionData.Parameters.Add(outputParameter1);
 
             // Add the output parameter InteractionAddressTypeId.
             TransactionParameter outputParameter2 = new TransactionParameter();
             outputParameter2.Type = ParameterType.Out;
-            outputParameter2.DataType = ParameterDataType.Int;
+            outputParameter2.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(outputParameter2);
 
             // Add the output parameter InteractionAddressSubtypeId.
             TransactionParameter outputParameter3 = new TransactionParameter();
             outputParameter3.Type = ParameterType.Out;
-            outputParameter3.DataType = ParameterDataType.Int;
+            outputParameter3.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(outputParameter3);
 
             // Add the output parameter Value.
             TransactionParameter outputParameter4 = new TransactionParameter();
             // Value is declared as a GUID output and read back as a string.
             outputParameter4.Type = ParameterType.Out;
-            outputParameter4.DataType = ParameterDataType.GUID;
+            outputParameter4.DataType = ParameterDataType.Guid;
             transactionData.Parameters.Add(outputParameter4);
 
             // Add the output parameter IsDefault.
             TransactionParameter outputParameter5 = new TransactionParameter();
             outputParameter5.Type = ParameterType.Out;
-            outputParameter5.DataType = ParameterDataType.Bit;
+            outputParameter5.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(outputParameter5);
 
             // Add the output parameter IsDefaultAddressForIndividual.
             TransactionParameter outputParameter6 = new TransactionParameter();
             outputParameter6.Type = ParameterType.Out;
-            outputParameter6.DataType = ParameterDataType.Bit;
+            outputParameter6.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(outputParameter6);
 
             // Add the output parameter SystemInsertDate.
@@ -110,7 +110,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Add the output parameter Version.
             TransactionParameter outputParameter8 = new TransactionParameter();
             outputParameter8.Type = ParameterType.Out;
-            outputParameter8.DataType = ParameterDataType.Int;
+            outputParameter8.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(outputParameter8);
 
             // The full transaction data is traced at verbose level before execution so the

@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nTypeId = new TransactionParameter();
 			nTypeId.Type = ParameterType.Out;
-			nTypeId.DataType = ParameterDataType.Int;
+			nTypeId.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nTypeId);
 
 			TransactionParameter sPrevIntxId = new TransactionParameter();
@@ -80,12 +80,12 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nConfId = new TransactionParameter();
 			nConfId.Type = ParameterType.Out;
-			nConfId.DataType = ParameterDataType.Int;
+			nConfId.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nConfId);
 
 			TransactionParameter nIsPrivate = new TransactionParameter();
 			nIsPrivate.Type = ParameterType.Out;
-			nIsPrivate.DataType = ParameterDataType.Bit;
+			nIsPrivate.DataType = ParameterDataType.Boolean;
 			transactionData.Parameters.Add(nIsPrivate);
 
 			TransactionParameter sSegmentLog = new TransactionParameter();
@@ -95,7 +95,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nSegmentTypes = new TransactionParameter();
 			nSegmentTypes.Type = ParameterType.Out;
-			nSegmentTypes.DataType = ParameterDataType.Int;
+			nSegmentTypes.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nSegmentTypes);
 
 			TransactionParameter nInteractionInstantiatedDateTime = new TransactionParameter();
@@ -110,12 +110,12 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nDuration = new TransactionParameter();
 			nDuration.Type = ParameterType.Out;
-			nDuration.DataType = ParameterDataType.Int;
+			nDuration.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nDuration);
 
 			TransactionParameter nDirection = new TransactionParameter();
 			nDirection.Type = ParameterType.Out;
-			nDirection.DataType = ParameterDataType.Int;
+			nDirection.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nDirection);
 
 			TransactionParameter sWorkgroup = new TransactionParameter();
@@ -130,7 +130,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nEmailPriority = new TransactionParameter();
 			nEmailPriority.Type = ParameterType.Out;
-			nEmailPriority.DataType = ParameterDataType.Int;
+			nEmailPriority.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nEmailPriority);
 
 			TransactionParameter sEmailCc = new TransactionParameter();
@@ -145,12 +145,12 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter nDateOffset = new TransactionParameter();
 			nDateOffset.Type = ParameterType.Out;
-			nDateOffset.DataType = ParameterDataType.Int;
+			nDateOffset.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nDateOffset);
 
 			TransactionParameter nSiteId = new TransactionParameter();
 			nSiteId.Type = ParameterType.Out;
-			nSiteId.DataType = ParameterDataType.Int;
+			nSiteId.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(nSiteId);
 
 			TransactionParameter sApplicationIncidentId = new TransactionParameter();
@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
 
 			TransactionParameter version = new TransactionParameter();
 			version.Type = ParameterType.Out;
-			version.DataType = ParameterDataType.Int;
+			version.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(version);
 
 			// Traces the full parameter list before the call, so a failing run can be matched to

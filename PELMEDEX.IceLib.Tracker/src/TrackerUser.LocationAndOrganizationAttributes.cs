@@ -90,11 +90,11 @@ namespace PELMEDEX.IceLib.Tracker
             // parameter in this position; the value is sent as text either way.
             if (locationTrackerAttribute.TrackerEntityId == null)
             {
-                transactionParameterCStUpParmEntId.DataType = ParameterDataType.NULL_WSTRING;
+                transactionParameterCStUpParmEntId.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                transactionParameterCStUpParmEntId.DataType = ParameterDataType.WSTRING;
+                transactionParameterCStUpParmEntId.DataType = ParameterDataType.String;
                 transactionParameterCStUpParmEntId.Value = locationTrackerAttribute.TrackerEntityId.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmEntId);
@@ -105,11 +105,11 @@ namespace PELMEDEX.IceLib.Tracker
             // when missing.
             if (locationTrackerAttribute.TrackerAttributeTypeId == null)
             {
-                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.NULL;
+                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.INT64;
+                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.Integer;
                 transactionParameterCStUpParmAttrTypeId.Value = locationTrackerAttribute.TrackerAttributeTypeId.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmAttrTypeId);
@@ -118,11 +118,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmValue.Type = ParameterType.In;
             if (locationTrackerAttribute.Value == null)
             {
-                transactionParameterCStUpParmValue.DataType = ParameterDataType.NULL_WSTRING;
+                transactionParameterCStUpParmValue.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                transactionParameterCStUpParmValue.DataType = ParameterDataType.WSTRING;
+                transactionParameterCStUpParmValue.DataType = ParameterDataType.String;
                 transactionParameterCStUpParmValue.Value = locationTrackerAttribute.Value.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmValue);
@@ -131,11 +131,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmVersion.Type = ParameterType.In;
             if (locationTrackerAttribute.Version == null)
             {
-                transactionParameterCStUpParmVersion.DataType = ParameterDataType.NULL;
+                transactionParameterCStUpParmVersion.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                transactionParameterCStUpParmVersion.DataType = ParameterDataType.INT64;
+                transactionParameterCStUpParmVersion.DataType = ParameterDataType.Integer;
                 transactionParameterCStUpParmVersion.Value = locationTrackerAttribute.Version.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmVersion);
@@ -144,12 +144,12 @@ namespace PELMEDEX.IceLib.Tracker
             // of the result set.
             TransactionParameter transactionParameterCStUpParmWasAdded = new TransactionParameter();
             transactionParameterCStUpParmWasAdded.Type = ParameterType.Out;
-            transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.STRING;
+            transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameterCStUpParmWasAdded);
 
             TransactionParameter transactionParameterCError = new TransactionParameter();
             transactionParameterCError.Type = ParameterType.Out;
-            transactionParameterCError.DataType = ParameterDataType.INT64;
+            transactionParameterCError.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameterCError);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
@@ -394,11 +394,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmEntId.Type = ParameterType.In;
             if (organizationTrackerAttribute.TrackerEntityId == null)
             {
-                transactionParameterCStUpParmEntId.DataType = ParameterDataType.NULL_WSTRING;
+                transactionParameterCStUpParmEntId.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                transactionParameterCStUpParmEntId.DataType = ParameterDataType.WSTRING;
+                transactionParameterCStUpParmEntId.DataType = ParameterDataType.String;
                 transactionParameterCStUpParmEntId.Value = organizationTrackerAttribute.TrackerEntityId.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmEntId);
@@ -407,11 +407,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmAttrTypeId.Type = ParameterType.In;
             if (organizationTrackerAttribute.TrackerAttributeTypeId == null)
             {
-                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.NULL;
+                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.INT64;
+                transactionParameterCStUpParmAttrTypeId.DataType = ParameterDataType.Integer;
                 transactionParameterCStUpParmAttrTypeId.Value = organizationTrackerAttribute.TrackerAttributeTypeId.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmAttrTypeId);
@@ -420,11 +420,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmValue.Type = ParameterType.In;
             if (organizationTrackerAttribute.Value == null)
             {
-                transactionParameterCStUpParmValue.DataType = ParameterDataType.NULL_WSTRING;
+                transactionParameterCStUpParmValue.DataType = ParameterDataType.StringNull;
             }
             else
             {
-                transactionParameterCStUpParmValue.DataType = ParameterDataType.WSTRING;
+                transactionParameterCStUpParmValue.DataType = ParameterDataType.String;
                 transactionParameterCStUpParmValue.Value = organizationTrackerAttribute.Value.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmValue);
@@ -433,23 +433,23 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameterCStUpParmVersion.Type = ParameterType.In;
             if (organizationTrackerAttribute.Version == null)
             {
-                transactionParameterCStUpParmVersion.DataType = ParameterDataType.NULL;
+                transactionParameterCStUpParmVersion.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
-                transactionParameterCStUpParmVersion.DataType = ParameterDataType.INT64;
+                transactionParameterCStUpParmVersion.DataType = ParameterDataType.Integer;
                 transactionParameterCStUpParmVersion.Value = organizationTrackerAttribute.Version.ToString();
             }
             transactionData.Parameters.Add(transactionParameterCStUpParmVersion);
 
             TransactionParameter transactionParameterCStUpParmWasAdded = new TransactionParameter();
             transactionParameterCStUpParmWasAdded.Type = ParameterType.Out;
-            transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.STRING;
+            transactionParameterCStUpParmWasAdded.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameterCStUpParmWasAdded);
 
             TransactionParameter transactionParameterCError = new TransactionParameter();
             transactionParameterCError.Type = ParameterType.Out;
-            transactionParameterCError.DataType = ParameterDataType.INT64;
+            transactionParameterCError.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameterCError);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -83,7 +83,7 @@ namespace PELMEDEX.IceLib.Tracker
             // here.
             if (organizationId != null)
                 orgIdparam.Value = organizationId;
-            orgIdparam.DataType = ParameterDataType.AnyString;
+            orgIdparam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(orgIdparam);
 
             // Start the transaction
@@ -454,7 +454,7 @@ namespace PELMEDEX.IceLib.Tracker
             // so this order must match the procedure's.
             if (ownerId != null)
                 ownerIdparam.Value = ownerId;
-            ownerIdparam.DataType = ParameterDataType.AnyString;
+            ownerIdparam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(ownerIdparam);
 
             var organizationNameparam = new TransactionParameter();
@@ -462,7 +462,7 @@ namespace PELMEDEX.IceLib.Tracker
             organizationNameparam.Type = ParameterType.In;
             if (organizationName != null)
                 organizationNameparam.Value = organizationName;
-            organizationNameparam.DataType = ParameterDataType.AnyString;
+            organizationNameparam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(organizationNameparam);
 
             // Start the transaction

@@ -59,22 +59,22 @@ namespace PELMEDEX.IceLib.Tracker
             // A null id leaves Value unset instead of throwing, so the procedure receives whatever
             // an unset input parameter maps to.
             if (id != null) instIdParameter.Value = id.ToString();
-            instIdParameter.DataType = ParameterDataType.VarChar;
+            instIdParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(instIdParameter);
             // Output variable {2}:  @owner
             TransactionParameter ownerParameter = new TransactionParameter();
             ownerParameter.Type = ParameterType.Out;
-            ownerParameter.DataType = ParameterDataType.VarChar;
+            ownerParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(ownerParameter);
             // Output variable {3}:  @islocation
             TransactionParameter isLocationParameter = new TransactionParameter();
             isLocationParameter.Type = ParameterType.Out;
-            isLocationParameter.DataType = ParameterDataType.VarChar;
+            isLocationParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(isLocationParameter);
             // Output variable {4}:  @phonenumb
             TransactionParameter externalIdParameter = new TransactionParameter();
             externalIdParameter.Type = ParameterType.Out;
-            externalIdParameter.DataType = ParameterDataType.VarChar;
+            externalIdParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(externalIdParameter);
             // Output variable {5}:  @phonetype
             TransactionParameter externalSourceParameter = new TransactionParameter();
@@ -91,33 +91,33 @@ namespace PELMEDEX.IceLib.Tracker
             // Output variable {7}:  @appnumb
             TransactionParameter appLocIdParameter = new TransactionParameter();
             appLocIdParameter.Type = ParameterType.Out;
-            appLocIdParameter.DataType = ParameterDataType.VarChar;
+            appLocIdParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(appLocIdParameter);
             // Output variable {8}:  @unknownid
             TransactionParameter unknownIndividualParameter = new TransactionParameter();
             unknownIndividualParameter.Type = ParameterType.Out;
-            unknownIndividualParameter.DataType = ParameterDataType.VarChar;
+            unknownIndividualParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(unknownIndividualParameter);
             // Output variable {9}:  @modifydt
             TransactionParameter modifyDateParameter = new TransactionParameter();
             modifyDateParameter.Type = ParameterType.Out;
-            modifyDateParameter.DataType = ParameterDataType.VarChar;
+            modifyDateParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(modifyDateParameter);
             // Output variable {10}:  @version
             TransactionParameter versionParameter = new TransactionParameter();
             versionParameter.Type = ParameterType.Out;
             // @version is declared as Int, and its value is later read through Convert.ToInt64.
-            versionParameter.DataType = ParameterDataType.Int;
+            versionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(versionParameter);
             // Output variable {11}:  @locationname
             TransactionParameter locationNameParameter = new TransactionParameter();
             locationNameParameter.Type = ParameterType.Out;
-            locationNameParameter.DataType = ParameterDataType.VarChar;
+            locationNameParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(locationNameParameter);
             // Output variable {12}:  @orgname
             TransactionParameter orgnameParameter = new TransactionParameter();
             orgnameParameter.Type = ParameterType.Out;
-            orgnameParameter.DataType = ParameterDataType.VarChar;
+            orgnameParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(orgnameParameter);
             // Output variable {13}:  @active
             TransactionParameter isActiveParameter = new TransactionParameter();
@@ -129,12 +129,12 @@ namespace PELMEDEX.IceLib.Tracker
             // Output variable {14}:  @private
             TransactionParameter isPrivateParameter = new TransactionParameter();
             isPrivateParameter.Type = ParameterType.Out;
-            isPrivateParameter.DataType = ParameterDataType.Int;
+            isPrivateParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(isPrivateParameter);
             // Output variable {15}:  @insertdt
             TransactionParameter insertDateTimeParameter = new TransactionParameter();
             insertDateTimeParameter.Type = ParameterType.Out;
-            insertDateTimeParameter.DataType = ParameterDataType.VarChar;
+            insertDateTimeParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(insertDateTimeParameter);
 
             // The verbose trace dumps the full transaction data before it is sent.

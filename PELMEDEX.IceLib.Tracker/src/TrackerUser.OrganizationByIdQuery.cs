@@ -36,24 +36,24 @@ namespace PELMEDEX.IceLib.Tracker
             idParameter.Type = ParameterType.In;
             // A null id leaves the input value unset rather than passing an empty string.
             if (id != null) idParameter.Value = id.ToString();
-            idParameter.DataType = ParameterDataType.CharacterStream;
+            idParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(idParameter);
 
             // Output parameters must be added in the same order as the result rows read below.
             // Inserting or reordering one shifts every later row index.
             TransactionParameter IDParamParam = new TransactionParameter();
             IDParamParam.Type = ParameterType.Out;
-            IDParamParam.DataType = ParameterDataType.CharacterStream;
+            IDParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(IDParamParam);
 
             TransactionParameter NameParamParam = new TransactionParameter();
             NameParamParam.Type = ParameterType.Out;
-            NameParamParam.DataType = ParameterDataType.CharacterStream;
+            NameParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(NameParamParam);
 
             TransactionParameter OrganizationTypeIDParamParam = new TransactionParameter();
             OrganizationTypeIDParamParam.Type = ParameterType.Out;
-            OrganizationTypeIDParamParam.DataType = ParameterDataType.Int64;
+            OrganizationTypeIDParamParam.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(OrganizationTypeIDParamParam);
 
             TransactionParameter IsActiveParamParam = new TransactionParameter();
@@ -68,42 +68,42 @@ namespace PELMEDEX.IceLib.Tracker
 
             TransactionParameter OwnerIDParamParam = new TransactionParameter();
             OwnerIDParamParam.Type = ParameterType.Out;
-            OwnerIDParamParam.DataType = ParameterDataType.CharacterStream;
+            OwnerIDParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(OwnerIDParamParam);
 
             TransactionParameter ExternalIDParamParam = new TransactionParameter();
             ExternalIDParamParam.Type = ParameterType.Out;
-            ExternalIDParamParam.DataType = ParameterDataType.CharacterStream;
+            ExternalIDParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(ExternalIDParamParam);
 
             TransactionParameter ExternalSourceParamParam = new TransactionParameter();
             ExternalSourceParamParam.Type = ParameterType.Out;
-            ExternalSourceParamParam.DataType = ParameterDataType.CharacterStream;
+            ExternalSourceParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(ExternalSourceParamParam);
 
             TransactionParameter SiteIDParamParam = new TransactionParameter();
             SiteIDParamParam.Type = ParameterType.Out;
-            SiteIDParamParam.DataType = ParameterDataType.Int64;
+            SiteIDParamParam.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(SiteIDParamParam);
 
             TransactionParameter ApplicationOrganizationIDParamParam = new TransactionParameter();
             ApplicationOrganizationIDParamParam.Type = ParameterType.Out;
-            ApplicationOrganizationIDParamParam.DataType = ParameterDataType.CharacterStream;
+            ApplicationOrganizationIDParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(ApplicationOrganizationIDParamParam);
 
             TransactionParameter UnknownIndividualIDParamParam = new TransactionParameter();
             UnknownIndividualIDParamParam.Type = ParameterType.Out;
-            UnknownIndividualIDParamParam.DataType = ParameterDataType.CharacterStream;
+            UnknownIndividualIDParamParam.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(UnknownIndividualIDParamParam);
 
             TransactionParameter ModifyDateTimeParamParam = new TransactionParameter();
             ModifyDateTimeParamParam.Type = ParameterType.Out;
-            ModifyDateTimeParamParam.DataType = ParameterDataType.TimeStamp;
+            ModifyDateTimeParamParam.DataType = ParameterDataType.DateTime;
             transactionData.Parameters.Add(ModifyDateTimeParamParam);
 
             TransactionParameter VersionParamParam = new TransactionParameter();
             VersionParamParam.Type = ParameterType.Out;
-            VersionParamParam.DataType = ParameterDataType.Int64;
+            VersionParamParam.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(VersionParamParam);
 
             Internal.TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

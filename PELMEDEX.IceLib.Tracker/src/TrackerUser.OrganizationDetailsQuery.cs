@@ -47,7 +47,7 @@ namespace PELMEDEX.IceLib.Tracker
             // A null id leaves Value unset instead of throwing, so the procedure receives whatever
             // an unset parameter sends.
             if (id != null) transactionParameter.Value = id.ToString();
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add 4D output param(s) to the TransactionData ParameterCollection.
@@ -59,69 +59,69 @@ namespace PELMEDEX.IceLib.Tracker
             // OrganizationId, and the sixth (VarChar) is read from Rows[6] as OwnerId. Reordering
             // or inserting one shifts every field read at the end.
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
             // This BigInt output is the third one, read from Rows[3] into OrganizationTypeId.
-            transactionParameter.DataType = ParameterDataType.BigInt;
+            transactionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
             // The two Bit outputs are read from Rows[4] and Rows[5], as IsActive and IsPrivate.
-            transactionParameter.DataType = ParameterDataType.Bit;
+            transactionParameter.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.Bit;
+            transactionParameter.DataType = ParameterDataType.Boolean;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.BigInt;
+            transactionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.VarChar;
+            transactionParameter.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(transactionParameter);
 
             //--Add parameter to the TransactionData ParameterCollection.
@@ -135,7 +135,7 @@ namespace PELMEDEX.IceLib.Tracker
             //--Add parameter to the TransactionData ParameterCollection.
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.Out;
-            transactionParameter.DataType = ParameterDataType.BigInt;
+            transactionParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter);
 
             //--End inputs location tracker4d.xdb transaction: spintx_get_OrgDetails.

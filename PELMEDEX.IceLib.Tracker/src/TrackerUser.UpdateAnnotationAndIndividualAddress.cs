@@ -244,11 +244,11 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // empty string.
             if(individualAddress.AddressInstanceId == null)
             {
-                param1.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigintNull;
+                param1.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull;
             }
             else
             {
-                param1.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bigint;
+                param1.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
                 param1.Value = individualAddress.AddressInstanceId.ToString();
             }
 
@@ -259,11 +259,11 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             param2.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.AddressTypeId == null)
             {
-                param2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigintNull;
+                param2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull;
             }
             else
             {
-                param2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bigint;
+                param2.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
                 param2.Value = individualAddress.AddressTypeId.ToString();
             }
 
@@ -364,11 +364,11 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             param9.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.IsDefault == null)
             {
-                param9.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BitNull;
+                param9.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BooleanNull;
             }
             else
             {
-                param9.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bit;
+                param9.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Boolean;
                 // The value is the ToString of the nullable bool, so it is sent as "True" or
                 // "False".
                 param9.Value = individualAddress.IsDefault.ToString();
@@ -381,11 +381,11 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             param10.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.SystemInsertDate == null)
             {
-                param10.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DatetimeNull;
+                param10.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTimeNull;
             }
             else
             {
-                param10.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Datetime;
+                param10.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.DateTime;
                 // The time is formatted with the invariant culture and escaped separators, so it
                 // does not depend on the session culture. For example, 5 March 2021 14:07:09.042
                 // becomes "2021-03-05 14:07:09.042". Only the value itself is sent, with no offset
@@ -400,11 +400,11 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             param11.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.In;
             if(individualAddress.Version == null)
             {
-                param11.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.BigintNull;
+                param11.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.IntegerNull;
             }
             else
             {
-                param11.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bigint;
+                param11.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
                 param11.Value = individualAddress.Version.ToString();
             }
 
@@ -415,7 +415,7 @@ Guard.ArgumentNotNull(applicationIncidentId, "applicationIncidentId");
             // The output parameter carries the success code read back from row 11. It has to stay
             // the twelfth parameter, or the row index used below no longer matches.
             param12.Type = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterType.Out;
-            param12.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Bigint;
+            param12.DataType = PELMEDEX.IceLib.Data.TransactionBuilder.ParameterDataType.Integer;
 
             transactionData.Parameters.Add(param12);
 

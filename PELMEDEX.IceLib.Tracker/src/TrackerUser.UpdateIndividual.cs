@@ -58,7 +58,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.IndividualId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -68,11 +68,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.IndividualTypeId == null))
 			{
-				parameter.DataType = ParameterDataType.Decimal;
+				parameter.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Number;
+				parameter.DataType = ParameterDataType.Integer;
 				parameter.Value = individual.IndividualTypeId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -82,11 +82,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.TitleId == null))
 			{
-				parameter.DataType = ParameterDataType.Decimal;
+				parameter.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Number;
+				parameter.DataType = ParameterDataType.Integer;
 				parameter.Value = individual.TitleId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -100,7 +100,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.LastName.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -114,7 +114,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.FirstName.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -128,7 +128,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.MiddleName.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.Department.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -156,7 +156,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.Company.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.JobTitle.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.AssistantName.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -198,7 +198,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.IndividualImage.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -212,7 +212,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.IndividualUrl.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -226,7 +226,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.WebLogin.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -240,7 +240,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.WebPassword.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -254,7 +254,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.DbCalendarDate;
+				parameter.DataType = ParameterDataType.DateTime;
 				// The escaped separators in the format string, together with the invariant
 				// culture, produce a fixed "yyyy-MM-dd HH:mm:ss.fff" text whatever the current
 				// culture is. Milliseconds are kept and the time zone is not included.
@@ -271,7 +271,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.OrganizationId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -281,11 +281,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.IsActive == null))
 			{
-				parameter.DataType = ParameterDataType.Bit;
+				parameter.DataType = ParameterDataType.Boolean;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Character;
+				parameter.DataType = ParameterDataType.String;
 				// A bool's ToString gives "True" or "False", so this flag is sent as text with the
 				// Character type.
 				parameter.Value = individual.IsActive.ToString();
@@ -297,11 +297,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.IsPrivate == null))
 			{
-				parameter.DataType = ParameterDataType.Bit;
+				parameter.DataType = ParameterDataType.Boolean;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Character;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.IsPrivate.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -315,7 +315,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.LocationId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -325,11 +325,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.SiteId == null))
 			{
-				parameter.DataType = ParameterDataType.Decimal;
+				parameter.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Number;
+				parameter.DataType = ParameterDataType.Integer;
 				parameter.Value = individual.SiteId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -343,7 +343,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.ICUserId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.OwnerId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -371,7 +371,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.ExternalId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -385,7 +385,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.ExternalSource.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -399,7 +399,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.VarChar;
+				parameter.DataType = ParameterDataType.String;
 				parameter.Value = individual.ApplicationIndividualId.ToString();
 			}
 			transactionData.Parameters.Add(parameter);
@@ -409,11 +409,11 @@ namespace PELMEDEX.IceLib.Tracker
 			parameter.Type = ParameterType.In;
 			if ((individual.Version == null))
 			{
-				parameter.DataType = ParameterDataType.Decimal;
+				parameter.DataType = ParameterDataType.IntegerNull;
 			}
 			else
 			{
-				parameter.DataType = ParameterDataType.Number;
+				parameter.DataType = ParameterDataType.Integer;
 				// Version is the last input parameter. Its position (index 25) must stay directly
 				// before the output parameter read at row 26.
 				parameter.Value = individual.Version.ToString();
@@ -425,7 +425,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// execution and has no input value.
 			parameter = new TransactionParameter();
 			parameter.Type = ParameterType.Out;
-			parameter.DataType = ParameterDataType.Number;
+			parameter.DataType = ParameterDataType.Integer;
 			transactionData.Parameters.Add(parameter);
 
 

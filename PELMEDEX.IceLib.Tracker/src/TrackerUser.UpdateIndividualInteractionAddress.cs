@@ -37,10 +37,10 @@ namespace PELMEDEX.IceLib.Tracker
             // null marker still occupies its slot, so the parameter order stays fixed and matches
             // the procedure's signature.
             if (individualInteractionAddress.InteractionAddressInstanceId == null)
-                param_p_InteractionAddressInstanceID.DataType = ParameterDataType.Null;
+                param_p_InteractionAddressInstanceID.DataType = ParameterDataType.StringNull;
             else
             {
-                param_p_InteractionAddressInstanceID.DataType = ParameterDataType.Long;
+                param_p_InteractionAddressInstanceID.DataType = ParameterDataType.Integer;
                 param_p_InteractionAddressInstanceID.Value = (individualInteractionAddress.InteractionAddressInstanceId.ToString());
             }
 
@@ -65,10 +65,10 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter param_p_InteractionAddressTypeID = new TransactionParameter();
             param_p_InteractionAddressTypeID.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressTypeId == null)
-                param_p_InteractionAddressTypeID.DataType = ParameterDataType.Null;
+                param_p_InteractionAddressTypeID.DataType = ParameterDataType.StringNull;
             else
             {
-                param_p_InteractionAddressTypeID.DataType = ParameterDataType.Long;
+                param_p_InteractionAddressTypeID.DataType = ParameterDataType.Integer;
                 param_p_InteractionAddressTypeID.Value = (individualInteractionAddress.InteractionAddressTypeId.ToString());
             }
             transaction.Parameters.Add(param_p_InteractionAddressTypeID);
@@ -77,10 +77,10 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter param_p_InteractionAddressSubtypeID = new TransactionParameter();
             param_p_InteractionAddressSubtypeID.Type = ParameterType.In;
             if (individualInteractionAddress.InteractionAddressSubtypeId == null)
-                param_p_InteractionAddressSubtypeID.DataType = ParameterDataType.Null;
+                param_p_InteractionAddressSubtypeID.DataType = ParameterDataType.StringNull;
             else
             {
-                param_p_InteractionAddressSubtypeID.DataType = ParameterDataType.Long;
+                param_p_InteractionAddressSubtypeID.DataType = ParameterDataType.Integer;
                 param_p_InteractionAddressSubtypeID.Value = (individualInteractionAddress.InteractionAddressSubtypeId.ToString());
             }
             transaction.Parameters.Add(param_p_InteractionAddressSubtypeID);
@@ -129,10 +129,10 @@ namespace PELMEDEX.IceLib.Tracker
             param_p_Version.Type = ParameterType.In;
             // Version is passed through unchanged; the procedure receives the caller's copy of it.
             if (individualInteractionAddress.Version == null)
-                param_p_Version.DataType = ParameterDataType.Null;
+                param_p_Version.DataType = ParameterDataType.StringNull;
             else
             {
-                param_p_Version.DataType = ParameterDataType.Long;
+                param_p_Version.DataType = ParameterDataType.Integer;
                 param_p_Version.Value = (individualInteractionAddress.Version.ToString());
             }
             transaction.Parameters.Add(param_p_Version);
@@ -142,7 +142,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The return-code output must stay the last parameter added; its position in the
             // result set is read as row 8 below, one past the eight inputs.
             param_ReturnCode.Type = ParameterType.Out;
-            param_ReturnCode.DataType = ParameterDataType.Long;
+            param_ReturnCode.DataType = ParameterDataType.Integer;
             transaction.Parameters.Add(param_ReturnCode);
 
             // Execute the transaction and trace the results

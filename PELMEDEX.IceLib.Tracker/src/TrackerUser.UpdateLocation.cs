@@ -86,7 +86,7 @@ namespace PELMEDEX.IceLib.Tracker
             // A null member is sent as a typed null with no value; otherwise its text form is
             // sent. The same pattern repeats for every input below.
             if (location.LocationId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -97,7 +97,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.OrganizationId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -108,7 +108,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.Name == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -122,7 +122,7 @@ namespace PELMEDEX.IceLib.Tracker
             // plain Null, so the procedure still receives the declared type when no value is
             // given.
             if (location.IsActive == null)
-                transactionParameter.DataType = ParameterDataType.NullableBoolean;
+                transactionParameter.DataType = ParameterDataType.BooleanNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.Boolean;
@@ -133,7 +133,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.IsPrivate == null)
-                transactionParameter.DataType = ParameterDataType.NullableBoolean;
+                transactionParameter.DataType = ParameterDataType.BooleanNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.Boolean;
@@ -144,7 +144,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.OwnerId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -155,7 +155,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.ExternalId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -166,7 +166,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.ExternalSource == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -177,7 +177,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.SiteId == null)
-                transactionParameter.DataType = ParameterDataType.NullableInteger;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.Integer;
@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.ApplicationLocationId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -199,7 +199,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.UnknownIndividualId == null)
-                transactionParameter.DataType = ParameterDataType.Null;
+                transactionParameter.DataType = ParameterDataType.StringNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.String;
@@ -210,7 +210,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.ModifyDateTime == null)
-                transactionParameter.DataType = ParameterDataType.NullableDateTime;
+                transactionParameter.DataType = ParameterDataType.DateTimeNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.DateTime;
@@ -223,7 +223,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
             if (location.Version == null)
-                transactionParameter.DataType = ParameterDataType.NullableInteger;
+                transactionParameter.DataType = ParameterDataType.IntegerNull;
             else
             {
                 transactionParameter.DataType = ParameterDataType.Integer;

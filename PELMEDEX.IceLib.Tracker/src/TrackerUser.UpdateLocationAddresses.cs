@@ -78,12 +78,12 @@ namespace PELMEDEX.IceLib.Tracker
             parameter = new TransactionParameter();
             parameter.Type = ParameterType.In;
 
-            // A missing integer is sent as ParameterDataType.Empty with no Value. Missing strings
+            // A missing integer is sent as ParameterDataType.IntegerNull with no Value. Missing strings
             // use StringNull, booleans BooleanNull, and dates DateTimeNull. Every slot is still
             // added, so the positions never shift.
             if (locationAddress.AddressInstanceId == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -98,7 +98,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (locationAddress.AddressTypeId == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -253,7 +253,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (locationAddress.Version == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -519,7 +519,7 @@ namespace PELMEDEX.IceLib.Tracker
             // place.
             if (locationInteractionAddress.InteractionAddressInstanceId == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -551,7 +551,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (locationInteractionAddress.InteractionAddressTypeId == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -566,7 +566,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (locationInteractionAddress.InteractionAddressSubtypeId == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {
@@ -643,7 +643,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (locationInteractionAddress.Version == null)
             {
-                parameter.DataType = ParameterDataType.Empty;
+                parameter.DataType = ParameterDataType.IntegerNull;
             }
             else
             {

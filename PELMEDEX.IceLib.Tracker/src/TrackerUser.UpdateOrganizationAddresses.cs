@@ -46,11 +46,11 @@ namespace PELMEDEX.IceLib.Tracker
             {
               // Integer inputs that are null are sent with the Null data type and no value,
               // whereas string inputs use DBNull. The two markers are kept distinct per type.
-              transactionParameter1.DataType = ParameterDataType.Null;
+              transactionParameter1.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter1.DataType = ParameterDataType.Int;
+              transactionParameter1.DataType = ParameterDataType.Integer;
               transactionParameter1.Value = organizationAddress.AddressInstanceId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter1);
@@ -61,11 +61,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter2.Type = ParameterType.In;
             if (organizationAddress.AddressTypeId == null)
             {
-              transactionParameter2.DataType = ParameterDataType.Null;
+              transactionParameter2.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter2.DataType = ParameterDataType.Int;
+              transactionParameter2.DataType = ParameterDataType.Integer;
               transactionParameter2.Value = organizationAddress.AddressTypeId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter2);
@@ -78,11 +78,11 @@ namespace PELMEDEX.IceLib.Tracker
             {
               // A null string field is sent as DBNull with no value; otherwise its ToString text
               // is sent as VarChar.
-              transactionParameter3.DataType = ParameterDataType.DBNull;
+              transactionParameter3.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter3.DataType = ParameterDataType.VarChar;
+              transactionParameter3.DataType = ParameterDataType.String;
               transactionParameter3.Value = organizationAddress.OrganizationId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter3);
@@ -93,11 +93,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter4.Type = ParameterType.In;
             if (organizationAddress.StreetAddress == null)
             {
-              transactionParameter4.DataType = ParameterDataType.DBNull;
+              transactionParameter4.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter4.DataType = ParameterDataType.VarChar;
+              transactionParameter4.DataType = ParameterDataType.String;
               transactionParameter4.Value = organizationAddress.StreetAddress.ToString();
             }
             transactionData.Parameters.Add(transactionParameter4);
@@ -108,11 +108,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter5.Type = ParameterType.In;
             if (organizationAddress.City == null)
             {
-              transactionParameter5.DataType = ParameterDataType.DBNull;
+              transactionParameter5.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter5.DataType = ParameterDataType.VarChar;
+              transactionParameter5.DataType = ParameterDataType.String;
               transactionParameter5.Value = organizationAddress.City.ToString();
             }
             transactionData.Parameters.Add(transactionParameter5);
@@ -123,11 +123,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter6.Type = ParameterType.In;
             if (organizationAddress.State == null)
             {
-              transactionParameter6.DataType = ParameterDataType.DBNull;
+              transactionParameter6.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter6.DataType = ParameterDataType.VarChar;
+              transactionParameter6.DataType = ParameterDataType.String;
               transactionParameter6.Value = organizationAddress.State.ToString();
             }
             transactionData.Parameters.Add(transactionParameter6);
@@ -138,11 +138,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter7.Type = ParameterType.In;
             if (organizationAddress.Zip == null)
             {
-              transactionParameter7.DataType = ParameterDataType.DBNull;
+              transactionParameter7.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter7.DataType = ParameterDataType.VarChar;
+              transactionParameter7.DataType = ParameterDataType.String;
               transactionParameter7.Value = organizationAddress.Zip.ToString();
             }
             transactionData.Parameters.Add(transactionParameter7);
@@ -153,11 +153,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter8.Type = ParameterType.In;
             if (organizationAddress.Country == null)
             {
-              transactionParameter8.DataType = ParameterDataType.DBNull;
+              transactionParameter8.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter8.DataType = ParameterDataType.VarChar;
+              transactionParameter8.DataType = ParameterDataType.String;
               transactionParameter8.Value = organizationAddress.Country.ToString();
             }
             transactionData.Parameters.Add(transactionParameter8);
@@ -170,7 +170,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
               // A null flag is sent with data type Bool and no value, and a set flag as Boolean
               // carrying ToString text, which gives "True" or "False".
-              transactionParameter9.DataType = ParameterDataType.Bool;
+              transactionParameter9.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -185,7 +185,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter10.Type = ParameterType.In;
             if (organizationAddress.IsDefaultAddressForLocation == null)
             {
-              transactionParameter10.DataType = ParameterDataType.Bool;
+              transactionParameter10.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -200,7 +200,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter11.Type = ParameterType.In;
             if (organizationAddress.IsDefaultAddressForIndividual == null)
             {
-              transactionParameter11.DataType = ParameterDataType.Bool;
+              transactionParameter11.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -221,7 +221,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             else
             {
-              transactionParameter12.DataType = ParameterDataType.DateTime2;
+              transactionParameter12.DataType = ParameterDataType.DateTime;
               // The invariant culture with escaped separators gives a fixed form with
               // milliseconds, independent of the session culture, for example 2020-03-05
               // 14:07:09.123.
@@ -235,11 +235,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter13.Type = ParameterType.In;
             if (organizationAddress.Version == null)
             {
-              transactionParameter13.DataType = ParameterDataType.Null;
+              transactionParameter13.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter13.DataType = ParameterDataType.Int;
+              transactionParameter13.DataType = ParameterDataType.Integer;
               transactionParameter13.Value = organizationAddress.Version.ToString();
             }
             transactionData.Parameters.Add(transactionParameter13);
@@ -249,7 +249,7 @@ namespace PELMEDEX.IceLib.Tracker
             // The output slot takes no value; the procedure fills it, and after execution its
             // result appears as the last row of the result table.
             transactionParameter14.Type = ParameterType.Out;
-            transactionParameter14.DataType = ParameterDataType.Int;
+            transactionParameter14.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter14);
             
             // transactionData.ToString() is built even when verbose tracing is off, since it is an
@@ -451,11 +451,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter1.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressInstanceId == null)
             {
-              transactionParameter1.DataType = ParameterDataType.Null;
+              transactionParameter1.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter1.DataType = ParameterDataType.Int;
+              transactionParameter1.DataType = ParameterDataType.Integer;
               transactionParameter1.Value = organizationInteractionAddress.InteractionAddressInstanceId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter1);
@@ -466,11 +466,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter2.Type = ParameterType.In;
             if (organizationInteractionAddress.OrganizationId == null)
             {
-              transactionParameter2.DataType = ParameterDataType.DBNull;
+              transactionParameter2.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter2.DataType = ParameterDataType.VarChar;
+              transactionParameter2.DataType = ParameterDataType.String;
               transactionParameter2.Value = organizationInteractionAddress.OrganizationId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter2);
@@ -481,11 +481,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter3.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressTypeId == null)
             {
-              transactionParameter3.DataType = ParameterDataType.Null;
+              transactionParameter3.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter3.DataType = ParameterDataType.Int;
+              transactionParameter3.DataType = ParameterDataType.Integer;
               transactionParameter3.Value = organizationInteractionAddress.InteractionAddressTypeId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter3);
@@ -496,11 +496,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter4.Type = ParameterType.In;
             if (organizationInteractionAddress.InteractionAddressSubtypeId == null)
             {
-              transactionParameter4.DataType = ParameterDataType.Null;
+              transactionParameter4.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter4.DataType = ParameterDataType.Int;
+              transactionParameter4.DataType = ParameterDataType.Integer;
               transactionParameter4.Value = organizationInteractionAddress.InteractionAddressSubtypeId.ToString();
             }
             transactionData.Parameters.Add(transactionParameter4);
@@ -511,11 +511,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter5.Type = ParameterType.In;
             if (organizationInteractionAddress.Value == null)
             {
-              transactionParameter5.DataType = ParameterDataType.DBNull;
+              transactionParameter5.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter5.DataType = ParameterDataType.VarChar;
+              transactionParameter5.DataType = ParameterDataType.String;
               transactionParameter5.Value = organizationInteractionAddress.Value.ToString();
             }
             transactionData.Parameters.Add(transactionParameter5);
@@ -526,7 +526,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter6.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefault == null)
             {
-              transactionParameter6.DataType = ParameterDataType.Bool;
+              transactionParameter6.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -541,7 +541,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter7.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForLocation == null)
             {
-              transactionParameter7.DataType = ParameterDataType.Bool;
+              transactionParameter7.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -556,7 +556,7 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter8.Type = ParameterType.In;
             if (organizationInteractionAddress.IsDefaultInteractionAddressForIndividual == null)
             {
-              transactionParameter8.DataType = ParameterDataType.Bool;
+              transactionParameter8.DataType = ParameterDataType.Boolean;
             }
             else
             {
@@ -575,7 +575,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             else
             {
-              transactionParameter9.DataType = ParameterDataType.DateTime2;
+              transactionParameter9.DataType = ParameterDataType.DateTime;
               // The date is formatted with the invariant culture, giving the same fixed text form
               // as in the address update.
               transactionParameter9.Value = ((DateTime)organizationInteractionAddress.SystemInsertDate).ToString("yyyy\\-MM\\-dd HH\\:mm\\:ss\\.fff", DateTimeFormatInfo.InvariantInfo);
@@ -588,11 +588,11 @@ namespace PELMEDEX.IceLib.Tracker
             transactionParameter10.Type = ParameterType.In;
             if (organizationInteractionAddress.Version == null)
             {
-              transactionParameter10.DataType = ParameterDataType.Null;
+              transactionParameter10.DataType = ParameterDataType.StringNull;
             }
             else
             {
-              transactionParameter10.DataType = ParameterDataType.Int;
+              transactionParameter10.DataType = ParameterDataType.Integer;
               transactionParameter10.Value = organizationInteractionAddress.Version.ToString();
             }
             transactionData.Parameters.Add(transactionParameter10);
@@ -600,7 +600,7 @@ namespace PELMEDEX.IceLib.Tracker
             // Success code output parameter
             TransactionParameter transactionParameter11 = new TransactionParameter();
             transactionParameter11.Type = ParameterType.Out;
-            transactionParameter11.DataType = ParameterDataType.Int;
+            transactionParameter11.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(transactionParameter11);
             
             Internal.TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

@@ -139,10 +139,10 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameterIsActive = new TransactionParameter();
             parameterIsActive.Type = ParameterType.In;
             if (organization.IsActive == null) 
-                parameterIsActive.DataType = ParameterDataType.BitNull;
+                parameterIsActive.DataType = ParameterDataType.BooleanNull;
             else
             {
-                parameterIsActive.DataType = ParameterDataType.Bit;
+                parameterIsActive.DataType = ParameterDataType.Boolean;
                 // A bool renders as True or False here, and that text is sent as the Bit value.
                 parameterIsActive.Value = organization.IsActive.ToString();
             }
@@ -153,10 +153,10 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameterIsPrivate = new TransactionParameter();
             parameterIsPrivate.Type = ParameterType.In;
             if (organization.IsPrivate == null) 
-                parameterIsPrivate.DataType = ParameterDataType.BitNull;
+                parameterIsPrivate.DataType = ParameterDataType.BooleanNull;
             else
             {
-                parameterIsPrivate.DataType = ParameterDataType.Bit;
+                parameterIsPrivate.DataType = ParameterDataType.Boolean;
                 parameterIsPrivate.Value = organization.IsPrivate.ToString();
             }
             transactionData.Parameters.Add(parameterIsPrivate);
@@ -244,10 +244,10 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter parameterModifyDateTime = new TransactionParameter();
             parameterModifyDateTime.Type = ParameterType.In;
             if (organization.ModifyDateTime == null)
-                parameterModifyDateTime.DataType = ParameterDataType.DatetimeNull;
+                parameterModifyDateTime.DataType = ParameterDataType.DateTimeNull;
             else
             {
-                parameterModifyDateTime.DataType = ParameterDataType.Datetime;
+                parameterModifyDateTime.DataType = ParameterDataType.DateTime;
                 // The invariant culture and escaped separators keep the text the same on every
                 // machine, with milliseconds kept, for example 2020-01-02 03:04:05.678.
                 parameterModifyDateTime.Value = ((DateTime)organization.ModifyDateTime).ToString(@"yyyy\-MM\-dd HH\:mm\:ss\.fff", DateTimeFormatInfo.InvariantInfo);

@@ -54,14 +54,14 @@ namespace PELMEDEX.IceLib.Tracker
             // method.
             if (locationId != null)
                 parameter1.Value = string.Format("{0}", locationId);
-            parameter1.DataType = ParameterDataType.CharNonUnicode;
+            parameter1.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter1);
             TransactionParameter parameter2 = new TransactionParameter();
             parameter2.Type = ParameterType.In;
 
             if (organizationId != null)
                 parameter2.Value = string.Format("{0}", organizationId);
-            parameter2.DataType = ParameterDataType.CharNonUnicode;
+            parameter2.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter2);
 
 
@@ -287,7 +287,7 @@ namespace PELMEDEX.IceLib.Tracker
             // reaches here and is sent with no value set.
             if (individualId != null)
                 parameter1.Value = string.Format("{0}", individualId);
-            parameter1.DataType = ParameterDataType.CharNonUnicode;
+            parameter1.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(parameter1);
 
 

@@ -145,14 +145,14 @@ namespace PELMEDEX.IceLib.Tracker
             // Booleans are sent as text, for example "True" or "False" from bool.ToString, and
             // typed by DataType as Bool.
             canViewOtherPrivate_Input.Value = canViewOtherPrivate.ToString();
-            canViewOtherPrivate_Input.DataType = ParameterDataType.Bool;
+            canViewOtherPrivate_Input.DataType = ParameterDataType.Boolean;
             tran.Parameters.Add(canViewOtherPrivate_Input);
 
             // This output parameter has no value. It reserves the slot the procedure's result is
             // returned in, which is read back from the result table below.
             TransactionParameter success_Output = new TransactionParameter();
             success_Output.Type = ParameterType.Out;
-            success_Output.DataType = ParameterDataType.Bool;
+            success_Output.DataType = ParameterDataType.Boolean;
             tran.Parameters.Add(success_Output);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", new object[] { tran.TransactionName, tran.ToString() });
@@ -361,12 +361,12 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter id_Arg = new TransactionParameter();
             id_Arg.Type = ParameterType.In;
             id_Arg.Value = id.ToString();
-            id_Arg.DataType = ParameterDataType.Long;
+            id_Arg.DataType = ParameterDataType.Integer;
             tran.Parameters.Add(id_Arg);
 
             TransactionParameter successCode_Output = new TransactionParameter();
             successCode_Output.Type = ParameterType.Out;
-            successCode_Output.DataType = ParameterDataType.Long;
+            successCode_Output.DataType = ParameterDataType.Integer;
             tran.Parameters.Add(successCode_Output);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", new object[] { tran.TransactionName, tran.ToString() });
@@ -555,12 +555,12 @@ namespace PELMEDEX.IceLib.Tracker
             TransactionParameter id_Arg = new TransactionParameter();
             id_Arg.Type = ParameterType.In;
             id_Arg.Value = id.ToString();
-            id_Arg.DataType = ParameterDataType.Long;
+            id_Arg.DataType = ParameterDataType.Integer;
             tran.Parameters.Add(id_Arg);
 
             TransactionParameter successCode_Output = new TransactionParameter();
             successCode_Output.Type = ParameterType.Out;
-            successCode_Output.DataType = ParameterDataType.Long;
+            successCode_Output.DataType = ParameterDataType.Integer;
             tran.Parameters.Add(successCode_Output);
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", new object[] { tran.TransactionName, tran.ToString() });

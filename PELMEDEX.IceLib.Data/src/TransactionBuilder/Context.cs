@@ -100,33 +100,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Null Guid.
         /// </summary>
-        GuidNull,
-
-        // Other names the callers use; each goes on the wire as the code of the member it names.
-        Int = Integer, Int32 = Integer, Int64 = Integer, INT64 = Integer, Long = Integer,
-        BigInt = Integer, Bigint = Integer, bigInt = Integer, SqlBigInt = Integer, sqlbigint = Integer,
-        DbInt = Integer, UInt32 = Integer, Byte = Integer, Number = Integer, Numeric = Integer,
-        ttNumeric = Integer, ReturnCode = Integer, ReturnValue = Integer,
-        Integer_Null = IntegerNull, NullInt32 = IntegerNull,
-        NullInt64 = IntegerNull, Int32Null = IntegerNull, Int64Null = IntegerNull,
-        NullableInteger = IntegerNull, DbIntNull = IntegerNull, BigintNull = IntegerNull,
-        BigIntOrNull = IntegerNull, NULL = IntegerNull, Empty = IntegerNull, Unspecified = IntegerNull,
-        Decimal = IntegerNull,
-        Bool = Boolean, Bit = Boolean, DbBit = Boolean, SqlBit = Boolean, String32_Bit = Boolean,
-        NullBoolean = BooleanNull, NullableBoolean = BooleanNull, BitNull = BooleanNull,
-        BitOrNull = BooleanNull, DbBitNull = BooleanNull,
-        STRING = String, VarChar = String, Varchar = String, Varchar2 = String, ttVarchar = String,
-        LongVarchar = String, NvarChar = String, NVarChar = String, nVarChar = String, nvarchar = String,
-        DbNVarChar = String, Char = String, NChar = String, Character = String, CharNonUnicode = String,
-        CharacterStream = String, Text = String, AnyString = String, WString = String, WSTRING = String,
-        StringVariable = String, XmlString = String, cbctString = String, Sql = String,
-        NullString = StringNull, NULL_WSTRING = StringNull, DbNVarCharNull = StringNull, Null = StringNull,
-        DBNull = StringNull, NullAssign = StringNull,
-        Datetime = DateTime, Date = DateTime, DateTime2 = DateTime, DbCalendarDate = DateTime,
-        DbDateTimeMsec = DateTime, TimeStamp = DateTime, DateTimeString = DateTime,
-        DatetimeNull = DateTimeNull, NullDateTime = DateTimeNull, NullableDateTime = DateTimeNull,
-        DateTimeOrNull = DateTimeNull, DbDateTimeMsecNull = DateTimeNull,
-        GUID = Guid, UniqueIdentifier = Guid, SqlUniqueIdentifier = Guid
+        GuidNull
     };
 
     /// <summary>

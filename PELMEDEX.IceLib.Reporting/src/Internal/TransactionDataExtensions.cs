@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Reporting.Internal
             transactionData.Parameters.Add(new TransactionParameter
             {
                 Type = ParameterType.In,
-                DataType = ParameterDataType.Integer_Null,
+                DataType = ParameterDataType.IntegerNull,
                 Value = null
             });
         }

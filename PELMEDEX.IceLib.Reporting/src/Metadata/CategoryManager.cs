@@ -147,7 +147,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = addReportCategoryParameters.Id.ToString()
                     };
                     // Parameter 0. The Guid is sent in its string form.
@@ -157,7 +157,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = addReportCategoryParameters.Name
                     };
                     // Parameter 1. Name is required and is passed as given.
@@ -173,11 +173,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // than an empty value. An empty string is still sent as a string here.
                     if (addReportCategoryParameters.NameResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportCategoryParameters.NameResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -190,11 +190,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Parameter 3. A null Description becomes database NULL.
                     if (addReportCategoryParameters.Description == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportCategoryParameters.Description;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -207,11 +207,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Parameter 4. A null DescriptionResource becomes database NULL.
                     if (addReportCategoryParameters.DescriptionResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportCategoryParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -225,11 +225,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // form is sent.
                     if (addReportCategoryParameters.FriendlyKey == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportCategoryParameters.FriendlyKey.ToString();
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -238,7 +238,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Bool,
+                        DataType = ParameterDataType.Boolean,
                         Value = addReportCategoryParameters.IsVisible.ToString()
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = addReportCategoryParameters.License
                     };
                     // Parameter 7. License is required.
@@ -257,7 +257,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Int
+                        DataType = ParameterDataType.Integer
                     };
                     // Parameter 8 is an output: the Sequence the database assigns to the new
                     // category. It comes back as Tables[0].Rows[8].
@@ -267,7 +267,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = _Session.UserId
                     };
                     // Parameter 9. The session user is recorded as the last modifier.
@@ -278,7 +278,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Date
+                        DataType = ParameterDataType.DateTime
                     };
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -286,7 +286,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Int
+                        DataType = ParameterDataType.Integer
                     };
                     // Parameter 11 is an output: the procedure's result code. It comes back as
                     // Tables[0].Rows[11].
@@ -696,7 +696,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = reportCategoryId.ToString()
                     };
                     // Parameter 0 is the Guid in string form. The only other parameter is the
@@ -707,7 +707,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Int
+                        DataType = ParameterDataType.Integer
                     };
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -938,11 +938,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // empty string.
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = Utilities.ReleaseVersion;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1624,7 +1624,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = reportReportCategoryParameters.Id.ToString()
                     };
                     // Parameter 0 is the Id in string form.
@@ -1634,7 +1634,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = reportReportCategoryParameters.Name
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -1649,11 +1649,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // The add sends NULL only for null.
                     if (string.IsNullOrEmpty(reportReportCategoryParameters.NameResource))
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportReportCategoryParameters.NameResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1667,11 +1667,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // as an empty string.
                     if (reportReportCategoryParameters.Description == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportReportCategoryParameters.Description;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1683,11 +1683,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     };
                     if (reportReportCategoryParameters.DescriptionResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportReportCategoryParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1699,11 +1699,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     };
                     if (reportReportCategoryParameters.FriendlyKey == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.Null;
+                        transactionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.Sql;
+                        transactionParameter.DataType = ParameterDataType.String;
                         // Parameter 5 is the FriendlyKey's string form, or NULL when it is null.
                         transactionParameter.Value = reportReportCategoryParameters.FriendlyKey.ToString();
                     }
@@ -1713,7 +1713,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Bool,
+                        DataType = ParameterDataType.Boolean,
                         Value = reportReportCategoryParameters.IsVisible.ToString()
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -1722,7 +1722,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = reportReportCategoryParameters.License
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -1731,7 +1731,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Int,
+                        DataType = ParameterDataType.Integer,
                         Value = reportReportCategoryParameters.Sequence.ToString()
                     };
                     // Parameter 8. Sequence is supplied by the caller here. Delete uses this to
@@ -1742,7 +1742,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Int,
+                        DataType = ParameterDataType.Integer,
                         Value = reportReportCategoryParameters.Version.ToString()
                     };
                     // Parameter 9 is the Version the caller believes is current. The procedure
@@ -1753,7 +1753,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Sql,
+                        DataType = ParameterDataType.String,
                         Value = _Session.UserId
                     };
                     transactionData.Parameters.Add(transactionParameter);
@@ -1763,7 +1763,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Date
+                        DataType = ParameterDataType.DateTime
                     };
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1771,7 +1771,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Int
+                        DataType = ParameterDataType.Integer
                     };
                     // Parameter 12 is an output: the result code, returned as Tables[0].Rows[12].
                     // It is distinct from ReturnCode.

@@ -173,7 +173,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					var transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.Id.ToString()
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -181,7 +181,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.ReportId.ToString()
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -189,7 +189,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.Name
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -202,11 +202,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					};
 					if (reportReportCustomDataParameters.Description == null)
 					{
-						transactionParameter.DataType = ParameterDataType.Null;
+						transactionParameter.DataType = ParameterDataType.StringNull;
 					}
 					else
 					{
-						transactionParameter.DataType = ParameterDataType.Varchar;
+						transactionParameter.DataType = ParameterDataType.String;
 						transactionParameter.Value = reportReportCustomDataParameters.Description;
 					}
 					transaction.Parameters.Add(transactionParameter);
@@ -228,11 +228,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					};
 					if (reportReportCustomDataParameters.Data == null)
 					{
-						transactionParameter.DataType = ParameterDataType.Null;
+						transactionParameter.DataType = ParameterDataType.StringNull;
 					}
 					else
 					{
-						transactionParameter.DataType = ParameterDataType.Varchar;
+						transactionParameter.DataType = ParameterDataType.String;
 						transactionParameter.Value = reportReportCustomDataParameters.Data;
 					}
 					transaction.Parameters.Add(transactionParameter);
@@ -240,7 +240,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = _Session.UserId
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -251,7 +251,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.Out,
-						DataType = ParameterDataType.DateTimeString,
+						DataType = ParameterDataType.DateTime,
 					};
 					transaction.Parameters.Add(transactionParameter);
 
@@ -454,11 +454,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					// typed Null is sent instead of an empty string.
 					if (String.IsNullOrEmpty(Utilities.ReleaseVersion))
 					{
-						transactionParameter.DataType = ParameterDataType.Null;
+						transactionParameter.DataType = ParameterDataType.StringNull;
 					}
 					else
 					{
-						transactionParameter.DataType = ParameterDataType.Varchar;
+						transactionParameter.DataType = ParameterDataType.String;
 						transactionParameter.Value = Utilities.ReleaseVersion;
 					}
 					transaction.Parameters.Add(transactionParameter);
@@ -792,7 +792,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					var transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.Id.ToString()
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -800,7 +800,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.ReportId.ToString()
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -808,7 +808,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportReportCustomDataParameters.Name
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -819,11 +819,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					};
 					if (reportReportCustomDataParameters.Description == null)
 					{
-						transactionParameter.DataType = ParameterDataType.Null;
+						transactionParameter.DataType = ParameterDataType.StringNull;
 					}
 					else
 					{
-						transactionParameter.DataType = ParameterDataType.Varchar;
+						transactionParameter.DataType = ParameterDataType.String;
 						transactionParameter.Value = reportReportCustomDataParameters.Description;
 					}
 					transaction.Parameters.Add(transactionParameter);
@@ -842,11 +842,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					};
 					if (reportReportCustomDataParameters.Data == null)
 					{
-						transactionParameter.DataType = ParameterDataType.Null;
+						transactionParameter.DataType = ParameterDataType.StringNull;
 					}
 					else
 					{
-						transactionParameter.DataType = ParameterDataType.Varchar;
+						transactionParameter.DataType = ParameterDataType.String;
 						transactionParameter.Value = reportReportCustomDataParameters.Data;
 					}
 					transaction.Parameters.Add(transactionParameter);
@@ -864,7 +864,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = _Session.UserId
 					};
 					transaction.Parameters.Add(transactionParameter);
@@ -873,7 +873,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.Out,
-						DataType = ParameterDataType.DateTimeString,
+						DataType = ParameterDataType.DateTime,
 					};
 					transaction.Parameters.Add(transactionParameter);
 
@@ -1048,7 +1048,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 					var transactionParameter = new TransactionParameter()
 					{
 						Type = ParameterType.In,
-						DataType = ParameterDataType.Varchar,
+						DataType = ParameterDataType.String,
 						Value = reportCustomDataId.ToString()
 					};
 					transaction.Parameters.Add(transactionParameter);

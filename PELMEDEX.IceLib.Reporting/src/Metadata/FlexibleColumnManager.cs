@@ -108,15 +108,15 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup 
                     // @g_id voice.flexible_column.id%TYPE, 
-                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
+                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.Id.ToString() };
                     transactionData.Parameters.Add(flexibleColumnIdParameter);
 
                     //@g_report_id voice.flexible_column.report_id%TYPE, 
-                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
+                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
                     transactionData.Parameters.Add(reportIdParameter);
 
                     //@name voice.flexible_column.name%TYPE, 
-                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
+                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.Name }; ;
                     transactionData.Parameters.Add(flexibleColumnParameter);
 
                     //@name_resource voice.flexible_column.name_resource%TYPE, 
@@ -125,11 +125,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // with no value. An empty string is still sent as Varchar2.
                     if (reportReportFlexibleColumnParameters.NameResource == null)
                     {
-                        flexibleColumnResourceParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnResourceParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnResourceParameter.DataType = ParameterDataType.String;
                         flexibleColumnResourceParameter.Value = reportReportFlexibleColumnParameters.NameResource;
                     }
                     transactionData.Parameters.Add(flexibleColumnResourceParameter);
@@ -138,11 +138,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.Description == null)
                     {
-                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.String;
                         flexibleColumnDescriptionParameter.Value = reportReportFlexibleColumnParameters.Description;
                     }
                     transactionData.Parameters.Add(flexibleColumnDescriptionParameter);
@@ -151,29 +151,29 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.DescriptionResource == null)
                     {
-                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.String;
                         flexibleColumnDescriptionResourceParameter.Value = reportReportFlexibleColumnParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(flexibleColumnDescriptionResourceParameter);
 
                     //@g_column_name voice.flexible_column.column_name%TYPE, 
-                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
+                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.ColumnName };
                     transactionData.Parameters.Add(columnNameParameter);
 
                     //@g_last_modified_user voice.flexible_column.last_modified_user%TYPE, 
-                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
+                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = _Session.UserId };
                     transactionData.Parameters.Add(modifiedUserParameter);
 
                     //@g_last_modified_dt voice.flexible_column.last_modified_dt%TYPE, 
-                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Datetime };
+                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(modifiedDateParameter);
 
                     //@g_created number, 
-                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
+                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(createdParameter);
 
                     //transaction call 
@@ -396,11 +396,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var releaseVersionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        releaseVersionParameter.DataType = ParameterDataType.Null;
+                        releaseVersionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        releaseVersionParameter.DataType = ParameterDataType.Varchar2;
+                        releaseVersionParameter.DataType = ParameterDataType.String;
                         releaseVersionParameter.Value = Utilities.ReleaseVersion;
 
                     }
@@ -770,26 +770,26 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup 
                     // @g_id voice.report_column_metadata.id%TYPE, 
-                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Id.ToString() };
+                    var flexibleColumnIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.Id.ToString() };
                     transactionData.Parameters.Add(flexibleColumnIdParameter);
 
                     //@g_report_id voice.flexible_column.report_id%TYPE, 
-                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
+                    var reportIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.ReportId.ToString() };
                     transactionData.Parameters.Add(reportIdParameter);
 
                     //@name voice.flexible_column.name%TYPE, 
-                    var flexibleColumnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.Name }; ;
+                    var flexibleColumnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.Name }; ;
                     transactionData.Parameters.Add(flexibleColumnNameParameter);
 
                     //@name_resource voice.flexible_column.name_resource%TYPE, 
                     var flexibleColumnNameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.NameResource == null)
                     {
-                        flexibleColumnNameResourceParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnNameResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnNameResourceParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnNameResourceParameter.DataType = ParameterDataType.String;
                         flexibleColumnNameResourceParameter.Value = reportReportFlexibleColumnParameters.NameResource;
                     }
 
@@ -799,11 +799,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var flexibleColumnDescriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.Description == null)
                     {
-                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnDescriptionParameter.DataType = ParameterDataType.String;
                         flexibleColumnDescriptionParameter.Value = reportReportFlexibleColumnParameters.Description;
                     }
                     transactionData.Parameters.Add(flexibleColumnDescriptionParameter);
@@ -812,33 +812,33 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var flexibleColumnDescriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (reportReportFlexibleColumnParameters.DescriptionResource == null)
                     {
-                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Null;
+                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.Varchar2;
+                        flexibleColumnDescriptionResourceParameter.DataType = ParameterDataType.String;
                         flexibleColumnDescriptionResourceParameter.Value = reportReportFlexibleColumnParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(flexibleColumnDescriptionResourceParameter);
 
                     //@column_name voice.flexible_column.column_name%TYPE, 
-                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportReportFlexibleColumnParameters.ColumnName };
+                    var columnNameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportReportFlexibleColumnParameters.ColumnName };
                     transactionData.Parameters.Add(columnNameParameter);
 
                     //@version voice.flexible_column.version%TYPE, 
-                    var versionParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Number, Value = reportReportFlexibleColumnParameters.Version.ToString() };
+                    var versionParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = reportReportFlexibleColumnParameters.Version.ToString() };
                     transactionData.Parameters.Add(versionParameter);
 
                     //@last_modified_user voice.flexible_column.last_modified_user%TYPE, 
-                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = _Session.UserId };
+                    var modifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = _Session.UserId };
                     transactionData.Parameters.Add(modifiedUserParameter);
                     
                     //@last_modified_dt OUT voice.flexible_column.last_modified_dt%TYPE 
-                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Datetime };
+                    var createdParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(createdParameter);
                     
                     //@ RetVal
-                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
+                    var modifiedDateParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(modifiedDateParameter);
 
                     //transaction call 
@@ -1051,12 +1051,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     //parameter setup
                     // @g_id voice.flexible_column.id%TYPE, 
-                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Varchar2, Value = reportFlexibleColumnId.ToString() };
+                    var flexibleColumnParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportFlexibleColumnId.ToString() };
 
                     transactionData.Parameters.Add(flexibleColumnParameter);
 
                     //@ RetVal
-                    var retValParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Number };
+                    var retValParameter = new TransactionParameter { Type = ParameterType.Out, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(retValParameter);
 
                     //transaction call 

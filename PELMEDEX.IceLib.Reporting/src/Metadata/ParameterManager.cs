@@ -121,14 +121,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Create Parameters
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     // Guids are sent as their string form in an NvarChar slot.
                     transactionParameter.Value = addReportParameterParameters.Id.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = addReportParameterParameters.ReportId.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -136,12 +136,12 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // or moving it would shift every later argument by one position.
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.Out;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = addReportParameterParameters.Name;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -152,11 +152,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.NameResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.NameResource;
                     }
 
@@ -166,11 +166,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.Description == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.Description;
                     }
 
@@ -180,11 +180,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.DescriptionResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.DescriptionResource;
                     }
 
@@ -194,11 +194,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.FriendlyKey == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.FriendlyKey;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -207,11 +207,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.AssemblyName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.AssemblyName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -220,11 +220,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ClassName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.ClassName;
                     }
 
@@ -234,11 +234,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.UserControlAssemblyName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.UserControlAssemblyName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -247,11 +247,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.UserControlClassName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.UserControlClassName;
                     }
 
@@ -259,7 +259,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     // The public Source is mapped to the internal enum, then sent as the decimal
                     // text of its integer value.
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalParameterSource(addReportParameterParameters.Source)).ToString();
@@ -267,7 +267,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     // The data type goes through the same mapping as Source: public enum, then
                     // internal enum, then integer text.
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalReportingParameterDataType(addReportParameterParameters.DataType)).ToString();
@@ -277,31 +277,31 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.DefaultValue == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.DefaultValue;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     // Bit slots receive bool.ToString(), which gives "True" or "False".
                     transactionParameter.Value = addReportParameterParameters.IsVisible.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.IsRequired.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.DisplayByDefault.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -309,11 +309,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ColumnName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.ColumnName;
                     }
 
@@ -323,11 +323,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.ColumnName2 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.ColumnName2;
                     }
 
@@ -335,13 +335,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.ConvertDateToUtc.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     // The ParameterTypes enum is sent as its raw integer text, with no mapping
                     // step.
                     transactionParameter.Value = ((int)addReportParameterParameters.ParameterTypes).ToString();
@@ -349,7 +349,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     // License is assigned directly, with no null check, unlike the other text
                     // fields.
                     transactionParameter.Value = addReportParameterParameters.License;
@@ -359,11 +359,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData1 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.CustomData1;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -372,11 +372,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData2 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.CustomData2;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -385,36 +385,36 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (addReportParameterParameters.CustomData3 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = addReportParameterParameters.CustomData3;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.AllowSample.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.AllowOr.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = addReportParameterParameters.AllowAnd.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     // The session user is recorded as the author of the change.
                     transactionParameter.Value = _Session.UserId;
                     transactionData.Parameters.Add(transactionParameter);
@@ -428,7 +428,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.Out;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionData.Parameters.Add(transactionParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());
@@ -750,11 +750,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // is sent without a value.
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = Utilities.ReleaseVersion;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1062,7 +1062,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Delete the parameter from the database
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     // The parameter Id, then one output Int. These two slots are the procedure's
                     // whole argument list.
                     transactionParameter.Value = reportParameterId.ToString();
@@ -1070,7 +1070,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.Out;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionData.Parameters.Add(transactionParameter);
 
                     // Execute transaction
@@ -1622,19 +1622,19 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // Create Parameters
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = reportParameterParameters.Id.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = reportParameterParameters.ReportId.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     // Unlike add, update sends Sequence as an input at this position. The add call
                     // has an output slot here instead.
                     transactionParameter.Value = reportParameterParameters.Sequence.ToString();
@@ -1642,7 +1642,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = reportParameterParameters.Name;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1650,11 +1650,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.NameResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.NameResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1663,11 +1663,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.Description == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.Description;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1676,11 +1676,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.DescriptionResource == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1689,11 +1689,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.FriendlyKey == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.FriendlyKey;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1702,11 +1702,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.AssemblyName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.AssemblyName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1715,11 +1715,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ClassName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.ClassName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1728,11 +1728,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.UserControlAssemblyName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.UserControlAssemblyName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1741,24 +1741,24 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.UserControlClassName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.UserControlClassName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalParameterSource(reportParameterParameters.Source)).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = ((int)Utilities.ConvertToInternalReportingParameterDataType(reportParameterParameters.DataType)).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1766,30 +1766,30 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.DefaultValue == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.DefaultValue;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.IsVisible.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.IsRequired.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.DisplayByDefault.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1797,11 +1797,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ColumnName == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.ColumnName;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1810,30 +1810,30 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.ColumnName2 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.ColumnName2;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.ConvertDateToUtc.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionParameter.Value = ((int)reportParameterParameters.ParameterTypes).ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = reportParameterParameters.License;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1841,11 +1841,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData1 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.CustomData1;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1854,11 +1854,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData2 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.CustomData2;
                     }
                     transactionData.Parameters.Add(transactionParameter);
@@ -1867,36 +1867,36 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter.Type = ParameterType.In;
                     if (reportParameterParameters.CustomData3 == null)
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                     }
                     else
                     {
-                        transactionParameter.DataType = ParameterDataType.NvarChar;
+                        transactionParameter.DataType = ParameterDataType.String;
                         transactionParameter.Value = reportParameterParameters.CustomData3;
                     }
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.AllowSample.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.AllowOr.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Bit;
+                    transactionParameter.DataType = ParameterDataType.Boolean;
                     transactionParameter.Value = reportParameterParameters.AllowAnd.ToString();
                     transactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     // The Version sent is checked by the procedure. A mismatch comes back as a
                     // non-zero save result, handled below.
                     transactionParameter.Value = reportParameterParameters.Version.ToString();
@@ -1904,7 +1904,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.In;
-                    transactionParameter.DataType = ParameterDataType.NvarChar;
+                    transactionParameter.DataType = ParameterDataType.String;
                     transactionParameter.Value = _Session.UserId;
                     transactionData.Parameters.Add(transactionParameter);
 
@@ -1915,7 +1915,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     transactionParameter = new TransactionParameter();
                     transactionParameter.Type = ParameterType.Out;
-                    transactionParameter.DataType = ParameterDataType.Int;
+                    transactionParameter.DataType = ParameterDataType.Integer;
                     transactionData.Parameters.Add(transactionParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

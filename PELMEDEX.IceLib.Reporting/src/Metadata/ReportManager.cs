@@ -192,11 +192,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string.
                     if (String.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        releaseVersionParameter.DataType = ParameterDataType.Null;
+                        releaseVersionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        releaseVersionParameter.DataType = ParameterDataType.VarChar;
+                        releaseVersionParameter.DataType = ParameterDataType.String;
                         releaseVersionParameter.Value = Utilities.ReleaseVersion;
                     }
                     transactionData.Parameters.Add(releaseVersionParameter);
@@ -563,26 +563,26 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsGlobalScope.ConnectionInformation = ReportingDatabaseConstants.DataSource;
 
                     // Fill out data here
-                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = addReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.CategoryId.ToString() };
+                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = addReportMasterParameters.CategoryId.ToString() };
                     transactionData.Parameters.Add(categoryIdParameter);
 
-                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.DSKey.ToString() };
+                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = addReportMasterParameters.DSKey.ToString() };
                     transactionData.Parameters.Add(dsKeyParameter);
 
-                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.Name };
+                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = addReportMasterParameters.Name };
                     transactionData.Parameters.Add(nameParameter);
 
                     var nameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.NameResource == null)
                     {
-                        nameResourceParameter.DataType = ParameterDataType.Null;
+                        nameResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        nameResourceParameter.DataType = ParameterDataType.VarChar;
+                        nameResourceParameter.DataType = ParameterDataType.String;
                         nameResourceParameter.Value = addReportMasterParameters.NameResource;
                     }
                     transactionData.Parameters.Add(nameResourceParameter);
@@ -590,11 +590,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var descriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.Description == null)
                     {
-                        descriptionParameter.DataType = ParameterDataType.Null;
+                        descriptionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        descriptionParameter.DataType = ParameterDataType.VarChar;
+                        descriptionParameter.DataType = ParameterDataType.String;
                         descriptionParameter.Value = addReportMasterParameters.Description;
                     }
                     transactionData.Parameters.Add(descriptionParameter);
@@ -602,11 +602,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.DescriptionResource == null)
                     {
-                        descriptionResourceParameter.DataType = ParameterDataType.Null;
+                        descriptionResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        descriptionResourceParameter.DataType = ParameterDataType.VarChar;
+                        descriptionResourceParameter.DataType = ParameterDataType.String;
                         descriptionResourceParameter.Value = addReportMasterParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(descriptionResourceParameter);
@@ -614,11 +614,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var subtitleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.SubTitle == null)
                     {
-                        subtitleParameter.DataType = ParameterDataType.Null;
+                        subtitleParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        subtitleParameter.DataType = ParameterDataType.VarChar;
+                        subtitleParameter.DataType = ParameterDataType.String;
                         subtitleParameter.Value = addReportMasterParameters.SubTitle;
                     }
                     transactionData.Parameters.Add(subtitleParameter);
@@ -626,11 +626,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var subtitleResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.SubTitleResource == null)
                     {
-                        subtitleResourceParameter.DataType = ParameterDataType.Null;
+                        subtitleResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        subtitleResourceParameter.DataType = ParameterDataType.VarChar;
+                        subtitleResourceParameter.DataType = ParameterDataType.String;
                         subtitleResourceParameter.Value = addReportMasterParameters.SubTitleResource;
                     }
                     transactionData.Parameters.Add(subtitleResourceParameter);
@@ -641,11 +641,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // and become NULL only when null.
                     if (String.IsNullOrEmpty(addReportMasterParameters.FriendlyKey))
                     {
-                        friendlyKeyParameter.DataType = ParameterDataType.Null;
+                        friendlyKeyParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        friendlyKeyParameter.DataType = ParameterDataType.VarChar;
+                        friendlyKeyParameter.DataType = ParameterDataType.String;
                         friendlyKeyParameter.Value = addReportMasterParameters.FriendlyKey;
                     }
                     transactionData.Parameters.Add(friendlyKeyParameter);
@@ -653,11 +653,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(addReportMasterParameters.LinkedReportFriendlyKey))
                     {
-                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.Null;
+                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.VarChar;
+                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.String;
                         linkedReportFriendlyKeyParameter.Value = addReportMasterParameters.LinkedReportFriendlyKey;
                     }
                     transactionData.Parameters.Add(linkedReportFriendlyKeyParameter);
@@ -665,11 +665,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var assemblyNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.AssemblyName == null)
                     {
-                        assemblyNameParameter.DataType = ParameterDataType.Null;
+                        assemblyNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        assemblyNameParameter.DataType = ParameterDataType.VarChar;
+                        assemblyNameParameter.DataType = ParameterDataType.String;
                         assemblyNameParameter.Value = addReportMasterParameters.AssemblyName;
                     }
                     transactionData.Parameters.Add(assemblyNameParameter);
@@ -677,11 +677,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var classNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ClassName == null)
                     {
-                        classNameParameter.DataType = ParameterDataType.Null;
+                        classNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        classNameParameter.DataType = ParameterDataType.VarChar;
+                        classNameParameter.DataType = ParameterDataType.String;
                         classNameParameter.Value = addReportMasterParameters.ClassName;
                     }
                     transactionData.Parameters.Add(classNameParameter);
@@ -689,11 +689,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var fileNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.FileName == null)
                     {
-                        fileNameParameter.DataType = ParameterDataType.Null;
+                        fileNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        fileNameParameter.DataType = ParameterDataType.VarChar;
+                        fileNameParameter.DataType = ParameterDataType.String;
                         fileNameParameter.Value = addReportMasterParameters.FileName;
                     }
                     transactionData.Parameters.Add(fileNameParameter);
@@ -701,11 +701,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var reportXmlParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ReportXml == null)
                     {
-                        reportXmlParameter.DataType = ParameterDataType.Null;
+                        reportXmlParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        reportXmlParameter.DataType = ParameterDataType.VarChar;
+                        reportXmlParameter.DataType = ParameterDataType.String;
                         reportXmlParameter.Value = addReportMasterParameters.ReportXml;
                     }
                     transactionData.Parameters.Add(reportXmlParameter);
@@ -713,35 +713,35 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var logoFileParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.LogoFile == null)
                     {
-                        logoFileParameter.DataType = ParameterDataType.Null;
+                        logoFileParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        logoFileParameter.DataType = ParameterDataType.VarChar;
+                        logoFileParameter.DataType = ParameterDataType.String;
                         logoFileParameter.Value = addReportMasterParameters.LogoFile;
                     }
                     transactionData.Parameters.Add(logoFileParameter);
 
-                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(addReportMasterParameters.Orientation)).ToString() };
+                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = ((int)Utilities.ConvertToInternalOrientation(addReportMasterParameters.Orientation)).ToString() };
                     transactionData.Parameters.Add(orientationParameter);
 
-                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.MaxRows.ToString() };
+                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = addReportMasterParameters.MaxRows.ToString() };
                     transactionData.Parameters.Add(maxRowsParameter);
 
-                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsLocked.ToString() };
+                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = addReportMasterParameters.IsLocked.ToString() };
                     transactionData.Parameters.Add(lockedParameter);
 
-                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.IsVisible.ToString() };
+                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = addReportMasterParameters.IsVisible.ToString() };
                     transactionData.Parameters.Add(isVisibleParameter);
 
                     var icDatasourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ICDataSource == null)
                     {
-                        icDatasourceParameter.DataType = ParameterDataType.Null;
+                        icDatasourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        icDatasourceParameter.DataType = ParameterDataType.VarChar;
+                        icDatasourceParameter.DataType = ParameterDataType.String;
                         icDatasourceParameter.Value = addReportMasterParameters.ICDataSource;
                     }
                     transactionData.Parameters.Add(icDatasourceParameter);
@@ -749,11 +749,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedure == null)
                     {
-                        storedProcedureParameter.DataType = ParameterDataType.Null;
+                        storedProcedureParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureParameter.DataType = ParameterDataType.String;
                         storedProcedureParameter.Value = addReportMasterParameters.StoredProcedure;
                     }
                     transactionData.Parameters.Add(storedProcedureParameter);
@@ -761,11 +761,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedureCount == null)
                     {
-                        storedProcedureCountParameter.DataType = ParameterDataType.Null;
+                        storedProcedureCountParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureCountParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureCountParameter.DataType = ParameterDataType.String;
                         storedProcedureCountParameter.Value = addReportMasterParameters.StoredProcedureCount;
                     }
                     transactionData.Parameters.Add(storedProcedureCountParameter);
@@ -773,29 +773,29 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.StoredProcedureSample == null)
                     {
-                        storedProcedureSampleParameter.DataType = ParameterDataType.Null;
+                        storedProcedureSampleParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureSampleParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureSampleParameter.DataType = ParameterDataType.String;
                         storedProcedureSampleParameter.Value = addReportMasterParameters.StoredProcedureSample;
                     }
                     transactionData.Parameters.Add(storedProcedureSampleParameter);
 
-                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(addReportMasterParameters.ReportType)).ToString() };
+                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = ((int)Utilities.ConvertToInternalReportType(addReportMasterParameters.ReportType)).ToString() };
                     transactionData.Parameters.Add(reportTypeParameter);
 
-                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = addReportMasterParameters.License };
+                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = addReportMasterParameters.License };
                     transactionData.Parameters.Add(licenseParameter);
 
                     var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ParameterPageHelpId == null)
                     {
-                        paramPageHelpIdParameter.DataType = ParameterDataType.Null;
+                        paramPageHelpIdParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        paramPageHelpIdParameter.DataType = ParameterDataType.VarChar;
+                        paramPageHelpIdParameter.DataType = ParameterDataType.String;
                         paramPageHelpIdParameter.Value = addReportMasterParameters.ParameterPageHelpId;
                     }
                     transactionData.Parameters.Add(paramPageHelpIdParameter);
@@ -803,51 +803,51 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.ReportPageHelpId == null)
                     {
-                        reportPageHelpIdParameter.DataType = ParameterDataType.Null;
+                        reportPageHelpIdParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        reportPageHelpIdParameter.DataType = ParameterDataType.VarChar;
+                        reportPageHelpIdParameter.DataType = ParameterDataType.String;
                         reportPageHelpIdParameter.Value = addReportMasterParameters.ReportPageHelpId;
                     }
                     transactionData.Parameters.Add(reportPageHelpIdParameter);
 
-                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowParameterEdit.ToString() };
+                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = addReportMasterParameters.AllowParameterEdit.ToString() };
                     transactionData.Parameters.Add(allowParameterEditParameter);
 
-                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.AllowCount.ToString() };
+                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = addReportMasterParameters.AllowCount.ToString() };
                     transactionData.Parameters.Add(allowCountParameter);
 
-                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = addReportMasterParameters.RequireAcl.ToString() };
+                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = addReportMasterParameters.RequireAcl.ToString() };
                     transactionData.Parameters.Add(requireAclParameter);
 
                     // The order is an InputOutput parameter with no value, so the stored procedure
                     // decides the position of a new report.
-                    var orderParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
+                    var orderParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(orderParameter);
 
                     var notesParameter = new TransactionParameter { Type = ParameterType.In };
                     if (addReportMasterParameters.Notes == null)
                     {
-                        notesParameter.DataType = ParameterDataType.Null;
+                        notesParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        notesParameter.DataType = ParameterDataType.VarChar;
+                        notesParameter.DataType = ParameterDataType.String;
                         notesParameter.Value = addReportMasterParameters.Notes;
                     }
                     transactionData.Parameters.Add(notesParameter);
 
-                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = addReportMasterParameters.TimeoutPeriod.ToString() };
+                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = addReportMasterParameters.TimeoutPeriod.ToString() };
                     transactionData.Parameters.Add(timeoutParameter);
 
                     // Reports added through this method are always stored as released, whatever
                     // the parameters say. The same true value is put into the returned object.
                     bool isReleasedBool = true;
-                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = isReleasedBool.ToString() };
+                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = isReleasedBool.ToString() };
                     transactionData.Parameters.Add(isReleasedParameter);
 
-                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastModifiedUserParameter);
 
                     // The last modified date and the result code after it are output-only slots.
@@ -855,7 +855,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(lastModifiedDateParameter);
 
-                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
+                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(reportReSRParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -1371,10 +1371,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     _TransactionClient.TransactionSettingsGlobalScope.ConnectionInformation = ReportingDatabaseConstants.DataSource;
 
                     // Fill out data here
-                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = reportId.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = reportId.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var msgsParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
+                    var msgsParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(msgsParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -2106,27 +2106,27 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Fill out data here
 
-                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = updateReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
                     // CategoryId
-                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.CategoryId.ToString() };
+                    var categoryIdParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = updateReportMasterParameters.CategoryId.ToString() };
                     transactionData.Parameters.Add(categoryIdParameter);
 
-                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.DSKey.ToString() };
+                    var dsKeyParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = updateReportMasterParameters.DSKey.ToString() };
                     transactionData.Parameters.Add(dsKeyParameter);
 
-                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Name };
+                    var nameParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = updateReportMasterParameters.Name };
                     transactionData.Parameters.Add(nameParameter);
 
                     var nameResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.NameResource == null)
                     {
-                        nameResourceParameter.DataType = ParameterDataType.Null;
+                        nameResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        nameResourceParameter.DataType = ParameterDataType.VarChar;
+                        nameResourceParameter.DataType = ParameterDataType.String;
                         nameResourceParameter.Value = updateReportMasterParameters.NameResource;
                     }
                     transactionData.Parameters.Add(nameResourceParameter);
@@ -2134,11 +2134,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var descriptionParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.Description == null)
                     {
-                        descriptionParameter.DataType = ParameterDataType.Null;
+                        descriptionParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        descriptionParameter.DataType = ParameterDataType.VarChar;
+                        descriptionParameter.DataType = ParameterDataType.String;
                         descriptionParameter.Value = updateReportMasterParameters.Description;
                     }
                     transactionData.Parameters.Add(descriptionParameter);
@@ -2146,11 +2146,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var descriptionResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.DescriptionResource == null)
                     {
-                        descriptionResourceParameter.DataType = ParameterDataType.Null;
+                        descriptionResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        descriptionResourceParameter.DataType = ParameterDataType.VarChar;
+                        descriptionResourceParameter.DataType = ParameterDataType.String;
                         descriptionResourceParameter.Value = updateReportMasterParameters.DescriptionResource;
                     }
                     transactionData.Parameters.Add(descriptionResourceParameter);
@@ -2158,11 +2158,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var subtitleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.SubTitle == null)
                     {
-                        subtitleParameter.DataType = ParameterDataType.Null;
+                        subtitleParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        subtitleParameter.DataType = ParameterDataType.VarChar;
+                        subtitleParameter.DataType = ParameterDataType.String;
                         subtitleParameter.Value = updateReportMasterParameters.SubTitle;
                     }
                     transactionData.Parameters.Add(subtitleParameter);
@@ -2170,11 +2170,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var subTitleResourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.SubTitleResource == null)
                     {
-                        subTitleResourceParameter.DataType = ParameterDataType.Null;
+                        subTitleResourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        subTitleResourceParameter.DataType = ParameterDataType.VarChar;
+                        subTitleResourceParameter.DataType = ParameterDataType.String;
                         subTitleResourceParameter.Value = updateReportMasterParameters.SubTitleResource;
                     }
                     transactionData.Parameters.Add(subTitleResourceParameter);
@@ -2182,11 +2182,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var friendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(updateReportMasterParameters.FriendlyKey))
                     {
-                        friendlyKeyParameter.DataType = ParameterDataType.Null;
+                        friendlyKeyParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        friendlyKeyParameter.DataType = ParameterDataType.VarChar;
+                        friendlyKeyParameter.DataType = ParameterDataType.String;
                         friendlyKeyParameter.Value = updateReportMasterParameters.FriendlyKey;
                     }
                     transactionData.Parameters.Add(friendlyKeyParameter);
@@ -2194,11 +2194,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var linkedReportFriendlyKeyParameter = new TransactionParameter { Type = ParameterType.In };
                     if (String.IsNullOrEmpty(updateReportMasterParameters.LinkedReportFriendlyKey))
                     {
-                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.Null;
+                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.VarChar;
+                        linkedReportFriendlyKeyParameter.DataType = ParameterDataType.String;
                         linkedReportFriendlyKeyParameter.Value = updateReportMasterParameters.LinkedReportFriendlyKey;
                     }
                     transactionData.Parameters.Add(linkedReportFriendlyKeyParameter);
@@ -2206,11 +2206,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var assemblyNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.AssemblyName == null)
                     {
-                        assemblyNameParameter.DataType = ParameterDataType.Null;
+                        assemblyNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        assemblyNameParameter.DataType = ParameterDataType.VarChar;
+                        assemblyNameParameter.DataType = ParameterDataType.String;
                         assemblyNameParameter.Value = updateReportMasterParameters.AssemblyName;
                     }
                     transactionData.Parameters.Add(assemblyNameParameter);
@@ -2218,11 +2218,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var classNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ClassName == null)
                     {
-                        classNameParameter.DataType = ParameterDataType.Null;
+                        classNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        classNameParameter.DataType = ParameterDataType.VarChar;
+                        classNameParameter.DataType = ParameterDataType.String;
                         classNameParameter.Value = updateReportMasterParameters.ClassName;
                     }
                     transactionData.Parameters.Add(classNameParameter);
@@ -2230,11 +2230,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var fileNameParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.FileName == null)
                     {
-                        fileNameParameter.DataType = ParameterDataType.Null;
+                        fileNameParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        fileNameParameter.DataType = ParameterDataType.VarChar;
+                        fileNameParameter.DataType = ParameterDataType.String;
                         fileNameParameter.Value = updateReportMasterParameters.FileName;
                     }
                     transactionData.Parameters.Add(fileNameParameter);
@@ -2242,11 +2242,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var reportXmlParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ReportXml == null)
                     {
-                        reportXmlParameter.DataType = ParameterDataType.Null;
+                        reportXmlParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        reportXmlParameter.DataType = ParameterDataType.VarChar;
+                        reportXmlParameter.DataType = ParameterDataType.String;
                         reportXmlParameter.Value = updateReportMasterParameters.ReportXml;
                     }
                     transactionData.Parameters.Add(reportXmlParameter);
@@ -2254,35 +2254,35 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var logoFileParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.LogoFile == null)
                     {
-                        logoFileParameter.DataType = ParameterDataType.Null;
+                        logoFileParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        logoFileParameter.DataType = ParameterDataType.VarChar;
+                        logoFileParameter.DataType = ParameterDataType.String;
                         logoFileParameter.Value = updateReportMasterParameters.LogoFile;
                     }
                     transactionData.Parameters.Add(logoFileParameter);
 
-                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalOrientation(updateReportMasterParameters.Orientation)).ToString() };
+                    var orientationParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = ((int)Utilities.ConvertToInternalOrientation(updateReportMasterParameters.Orientation)).ToString() };
                     transactionData.Parameters.Add(orientationParameter);
 
-                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.MaxRows.ToString() };
+                    var maxRowsParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = updateReportMasterParameters.MaxRows.ToString() };
                     transactionData.Parameters.Add(maxRowsParameter);
 
-                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsLocked.ToString() };
+                    var lockedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.IsLocked.ToString() };
                     transactionData.Parameters.Add(lockedParameter);
 
-                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsVisible.ToString() };
+                    var isVisibleParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.IsVisible.ToString() };
                     transactionData.Parameters.Add(isVisibleParameter);
 
                     var icDatasourceParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ICDataSource == null)
                     {
-                        icDatasourceParameter.DataType = ParameterDataType.Null;
+                        icDatasourceParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        icDatasourceParameter.DataType = ParameterDataType.VarChar;
+                        icDatasourceParameter.DataType = ParameterDataType.String;
                         icDatasourceParameter.Value = updateReportMasterParameters.ICDataSource;
                     }
                     transactionData.Parameters.Add(icDatasourceParameter);
@@ -2290,11 +2290,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedure == null)
                     {
-                        storedProcedureParameter.DataType = ParameterDataType.Null;
+                        storedProcedureParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureParameter.DataType = ParameterDataType.String;
                         storedProcedureParameter.Value = updateReportMasterParameters.StoredProcedure;
                     }
                     transactionData.Parameters.Add(storedProcedureParameter);
@@ -2302,11 +2302,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureCountParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedureCount == null)
                     {
-                        storedProcedureCountParameter.DataType = ParameterDataType.Null;
+                        storedProcedureCountParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureCountParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureCountParameter.DataType = ParameterDataType.String;
                         storedProcedureCountParameter.Value = updateReportMasterParameters.StoredProcedureCount;
                     }
                     transactionData.Parameters.Add(storedProcedureCountParameter);
@@ -2314,29 +2314,29 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var storedProcedureSampleParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.StoredProcedureSample == null)
                     {
-                        storedProcedureSampleParameter.DataType = ParameterDataType.Null;
+                        storedProcedureSampleParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        storedProcedureSampleParameter.DataType = ParameterDataType.VarChar;
+                        storedProcedureSampleParameter.DataType = ParameterDataType.String;
                         storedProcedureSampleParameter.Value = updateReportMasterParameters.StoredProcedureSample;
                     }
                     transactionData.Parameters.Add(storedProcedureSampleParameter);
 
-                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = ((int)Utilities.ConvertToInternalReportType(updateReportMasterParameters.ReportType)).ToString() };
+                    var reportTypeParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = ((int)Utilities.ConvertToInternalReportType(updateReportMasterParameters.ReportType)).ToString() };
                     transactionData.Parameters.Add(reportTypeParameter);
 
-                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.License };
+                    var licenseParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = updateReportMasterParameters.License };
                     transactionData.Parameters.Add(licenseParameter);
 
                     var paramPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ParameterPageHelpId == null)
                     {
-                        paramPageHelpIdParameter.DataType = ParameterDataType.Null;
+                        paramPageHelpIdParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        paramPageHelpIdParameter.DataType = ParameterDataType.VarChar;
+                        paramPageHelpIdParameter.DataType = ParameterDataType.String;
                         paramPageHelpIdParameter.Value = updateReportMasterParameters.ParameterPageHelpId;
                     }
                     transactionData.Parameters.Add(paramPageHelpIdParameter);
@@ -2344,25 +2344,25 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var reportPageHelpIdParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.ReportPageHelpId == null)
                     {
-                        reportPageHelpIdParameter.DataType = ParameterDataType.Null;
+                        reportPageHelpIdParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        reportPageHelpIdParameter.DataType = ParameterDataType.VarChar;
+                        reportPageHelpIdParameter.DataType = ParameterDataType.String;
                         reportPageHelpIdParameter.Value = updateReportMasterParameters.ReportPageHelpId;
                     }
                     transactionData.Parameters.Add(reportPageHelpIdParameter);
 
-                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowParameterEdit.ToString() };
+                    var allowParameterEditParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.AllowParameterEdit.ToString() };
                     transactionData.Parameters.Add(allowParameterEditParameter);
 
-                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.AllowCount.ToString() };
+                    var allowCountParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.AllowCount.ToString() };
                     transactionData.Parameters.Add(allowCountParameter);
 
-                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.RequireAcl.ToString() };
+                    var requireAclParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.RequireAcl.ToString() };
                     transactionData.Parameters.Add(requireAclParameter);
 
-                    var orderParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int };
+                    var orderParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer };
                     int order = updateReportMasterParameters.Sequence;
                     // A negative sequence asks for the report to go at the end of its category.
                     // The new value is the highest cached sequence in that category plus one, so a
@@ -2378,31 +2378,31 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     var notesParameter = new TransactionParameter { Type = ParameterType.In };
                     if (updateReportMasterParameters.Notes == null)
                     {
-                        notesParameter.DataType = ParameterDataType.Null;
+                        notesParameter.DataType = ParameterDataType.StringNull;
                     }
                     else
                     {
-                        notesParameter.DataType = ParameterDataType.VarChar;
+                        notesParameter.DataType = ParameterDataType.String;
                         notesParameter.Value = updateReportMasterParameters.Notes;
                     }
                     transactionData.Parameters.Add(notesParameter);
 
-                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.TimeoutPeriod.ToString() };
+                    var timeoutParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = updateReportMasterParameters.TimeoutPeriod.ToString() };
                     transactionData.Parameters.Add(timeoutParameter);
 
-                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Bit, Value = updateReportMasterParameters.IsReleased.ToString() };
+                    var isReleasedParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Boolean, Value = updateReportMasterParameters.IsReleased.ToString() };
                     transactionData.Parameters.Add(isReleasedParameter);
 
-                    var reSerializationReportParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Int, Value = updateReportMasterParameters.Version.ToString() };
+                    var reSerializationReportParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.Integer, Value = updateReportMasterParameters.Version.ToString() };
                     transactionData.Parameters.Add(reSerializationReportParameter);
 
-                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastModifiedUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastModifiedUserParameter);
 
                     var lastModifiedDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.DateTime };
                     transactionData.Parameters.Add(lastModifiedDateParameter);
 
-                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
+                    var reportReSRParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(reportReSRParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);
@@ -2641,14 +2641,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
 
                     // Fill out data here
 
-                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = updateReportMasterParameters.Id.ToString() };
+                    var idParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = updateReportMasterParameters.Id.ToString() };
                     transactionData.Parameters.Add(idParameter);
 
-                    var lastRunUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.VarChar, Value = _Session.UserId };
+                    var lastRunUserParameter = new TransactionParameter { Type = ParameterType.In, DataType = ParameterDataType.String, Value = _Session.UserId };
                     transactionData.Parameters.Add(lastRunUserParameter);
 
                     // This is an output-only slot typed Int. Its value is not read back here.
-                    var lastRunDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Int };
+                    var lastRunDateParameter = new TransactionParameter { Type = ParameterType.InOut, DataType = ParameterDataType.Integer };
                     transactionData.Parameters.Add(lastRunDateParameter);
 
                     TraceTopics.Reporting.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData);

@@ -149,7 +149,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     else
                     {
-                        version.DataType = ParameterDataType.Char;
+                        version.DataType = ParameterDataType.String;
                         version.Value = Utilities.ReleaseVersion;
                     }
 
@@ -358,7 +358,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter reportSettingGuidParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Char,
+                        DataType = ParameterDataType.String,
                         Value = reportSystemSetting.Id.ToString()
                     };
                     transactionData.Parameters.Add(reportSettingGuidParameter);
@@ -376,7 +376,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     }
                     else
                     {
-                        logoParameter.DataType = ParameterDataType.Char;
+                        logoParameter.DataType = ParameterDataType.String;
                         logoParameter.Value = reportSystemSetting.SystemLogoFile;
                     }
 
@@ -387,7 +387,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter firstDayOfWekParameter = new TransactionParameter()
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Numeric,
+                        DataType = ParameterDataType.Integer,
                         Value = ((int)reportSystemSetting.FirstDayOfWeek).ToString()
                     };
                     transactionData.Parameters.Add(firstDayOfWekParameter);
@@ -395,7 +395,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter timeoutPeriodTimeoutParameter = new TransactionParameter()
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Numeric,
+                        DataType = ParameterDataType.Integer,
                         Value = reportSystemSetting.TimeoutPeriod.ToString()
                     };
                     transactionData.Parameters.Add(timeoutPeriodTimeoutParameter);
@@ -406,7 +406,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter versionParameter = new TransactionParameter()
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Numeric,
+                        DataType = ParameterDataType.Integer,
                         Value = reportSystemSetting.Version.ToString()
                     };
                     transactionData.Parameters.Add(versionParameter);
@@ -414,7 +414,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter userNameGuid = new TransactionParameter()
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Char,
+                        DataType = ParameterDataType.String,
                         Value = _Session.UserId
                     };
                     transactionData.Parameters.Add(userNameGuid);
@@ -424,7 +424,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter dateModifiedParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Date
+                        DataType = ParameterDataType.DateTime
                     };
 
                     transactionData.Parameters.Add(dateModifiedParameter);
@@ -432,7 +432,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     TransactionParameter resultConditionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Numeric
+                        DataType = ParameterDataType.Integer
                     };
 
                     transactionData.Parameters.Add(resultConditionParameter);

@@ -182,7 +182,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Int,
+                        DataType = ParameterDataType.Integer,
                         Value = reportReportSectionParameters.IsVisible.ToString()
                     };
                     // IsVisible is sent as the text of a bool ("True" or "False") but typed as
@@ -202,7 +202,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Return,
-                        DataType = ParameterDataType.Long
+                        DataType = ParameterDataType.Integer
                     };
                     // Two return-value slots are declared, one Long and one NChar. Their order
                     // must match the procedure's output parameters.
@@ -211,7 +211,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Return,
-                        DataType = ParameterDataType.NChar
+                        DataType = ParameterDataType.String
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
 
@@ -457,7 +457,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // with an Empty data type and no value.
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        transactionParameter.DataType = ParameterDataType.Empty;
+                        transactionParameter.DataType = ParameterDataType.IntegerNull;
                     }
                     else
                     {
@@ -956,7 +956,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.Int,
+                        DataType = ParameterDataType.Integer,
                         Value = reportReportSectionParameters.IsVisible.ToString()
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
@@ -966,7 +966,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.In,
-                        DataType = ParameterDataType.NChar,
+                        DataType = ParameterDataType.String,
                         Value = reportReportSectionParameters.Version.ToString()
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
@@ -984,14 +984,14 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Return,
-                        DataType = ParameterDataType.Long
+                        DataType = ParameterDataType.Integer
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
 
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Return,
-                        DataType = ParameterDataType.NChar
+                        DataType = ParameterDataType.String
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
 
@@ -1225,7 +1225,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParameter = new TransactionParameter
                     {
                         Type = ParameterType.Return,
-                        DataType = ParameterDataType.NChar
+                        DataType = ParameterDataType.String
                     };
                     localTransactionData.Parameters.Add(transactionParameter);
 

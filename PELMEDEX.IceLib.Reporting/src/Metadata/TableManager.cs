@@ -179,7 +179,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParam = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Date
+                        DataType = ParameterDataType.DateTime
                     };
                     transactionData.Parameters.Add(transactionParam);
 
@@ -441,7 +441,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     // string.
                     if (string.IsNullOrEmpty(Utilities.ReleaseVersion))
                     {
-                        transactionParam.DataType = ParameterDataType.Null;
+                        transactionParam.DataType = ParameterDataType.StringNull;
 
                     }
                     else
@@ -945,7 +945,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     transactionParam = new TransactionParameter
                     {
                         Type = ParameterType.Out,
-                        DataType = ParameterDataType.Date
+                        DataType = ParameterDataType.DateTime
                     };
                     transactionData.Parameters.Add(transactionParam);
 

@@ -400,7 +400,7 @@ namespace PELMEDEX.StandIn
             return reply.ToString();
         }
 
-        /// <summary>The name of a data type code (the enum's other names share its codes).</summary>
+        /// <summary>The name of a data type code.</summary>
         private static string TypeName(ParameterDataType type)
         {
             string[] names = { "Integer", "RowCountInteger", "Boolean", "String", "Real", "DateTime", "Guid" };
