@@ -44,7 +44,7 @@ private long AddInteractionAddressSubtypeImpl(InteractionAddressSubtype interact
 
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
 			{
-				this.TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Procedure;
+				this.TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Requires;
             }
             
             // Parameters
@@ -319,7 +319,7 @@ private long AddInteractionAddressTypeImpl(InteractionAddressType interactionAdd
 
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
 			{
-				this.TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Procedure;
+				this.TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Requires;
             }
 
             // Parameters

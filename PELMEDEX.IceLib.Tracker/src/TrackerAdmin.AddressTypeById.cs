@@ -38,7 +38,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 // SingleRowSingleResult matches a lookup by primary key that yields at most one
                 // record.
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionBuilder.TransactionRequestType.SingleRowSingleResult;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionBuilder.TransactionRequestType.Requires;
             }
 
             TransactionBuilder.TransactionParameter aIAddrTypePk = new TransactionBuilder.TransactionParameter();

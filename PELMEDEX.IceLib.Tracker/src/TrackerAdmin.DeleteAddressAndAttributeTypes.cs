@@ -109,7 +109,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
 				TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Push;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 
 			TransactionParameter tranParam = new TransactionParameter();
 			tranParam.Type = ParameterType.In;
@@ -357,7 +357,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
 				TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Push;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 
 			
 			TransactionParameter tranParam = new TransactionParameter();

@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == PELMEDEX.IceLib.Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
             {
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = PELMEDEX.IceLib.Data.TransactionBuilder.TransactionRequestType.Recordset;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = PELMEDEX.IceLib.Data.TransactionBuilder.TransactionRequestType.Requires;
             }
 
             PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter transactionParameter1 = new PELMEDEX.IceLib.Data.TransactionBuilder.TransactionParameter();

@@ -39,7 +39,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TraceTopics.Tracker.verbose("Executing Transaction {} with transaction data: \r\n{}", transactionData.TransactionName, transactionData.ToString());

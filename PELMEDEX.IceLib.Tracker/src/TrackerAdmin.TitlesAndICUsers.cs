@@ -332,7 +332,7 @@ namespace PELMEDEX.IceLib.Tracker
       //Set the default transactionscope request type default if allowed
       if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
       {
-        TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Nonquery;
+        TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
       }
       //Build up the procedure parameters
       TransactionParameter param0 = new TransactionParameter();
@@ -496,7 +496,7 @@ namespace PELMEDEX.IceLib.Tracker
       //Set the default transactionscope request type default if allowed
       if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
       {
-        TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Nonquery;
+        TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
       }
       //Build up the procedure parameters
       TransactionParameter param0 = new TransactionParameter();

@@ -83,7 +83,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = Opts.TransactionRequestType.Text;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = Opts.TransactionRequestType.Requires;
             }
 
 
@@ -334,7 +334,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = Opts.TransactionRequestType.Text;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = Opts.TransactionRequestType.Requires;
             }
 
 

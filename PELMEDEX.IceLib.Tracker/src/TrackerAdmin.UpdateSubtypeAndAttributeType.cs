@@ -330,7 +330,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Update;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter tpTransactionId = new TransactionParameter();

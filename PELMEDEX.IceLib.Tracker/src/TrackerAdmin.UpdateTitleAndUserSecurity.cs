@@ -344,7 +344,7 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Update;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 			}
 
 			var tp = new TransactionParameter();

@@ -91,7 +91,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Procedure;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
             // Format the data parameters
             // Parameter 0
@@ -401,7 +401,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Procedure;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             // Format the data parameters

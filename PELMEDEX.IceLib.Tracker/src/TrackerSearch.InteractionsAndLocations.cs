@@ -139,7 +139,7 @@ public partial class TrackerSearch
 		if(TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
 			TransactionClient.TransactionSettingsTransactionScope.ReadOnly = true;
 		if(TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-			TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Search;
+			TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 		
 		TransactionParameter tranParam0;
 		tranParam0 = new TransactionParameter();

@@ -36,7 +36,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
                 TransactionClient.TransactionSettingsTransactionScope.ReadOnly = true;
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Immediate;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 
             TransactionParameter parameter = new TransactionParameter();
             parameter.Type = ParameterType.In;

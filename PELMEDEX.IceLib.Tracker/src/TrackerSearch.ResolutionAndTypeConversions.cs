@@ -165,7 +165,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if ( TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType )
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Synchronous;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter transactionParameterRWP = new TransactionParameter();

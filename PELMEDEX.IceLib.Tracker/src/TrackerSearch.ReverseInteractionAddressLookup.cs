@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.Tracker
             // read.
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Result;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter parameter = new TransactionParameter();

@@ -64,7 +64,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (_TransactionClient.TransactionSettingsTransactionScope.ReadOnly == TransactionSettingDefaults.ReadOnly)
                 _TransactionClient.TransactionSettingsTransactionScope.ReadOnly = true;
             if (_TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                _TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.GetParametersAndExecute;                          
+                _TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;                          
 
             // Setup the transaction parameters
             //Add interaction address

@@ -192,7 +192,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 // OneByOne mode is forced unless the caller chose another request type, because
                 // the parsing below assumes results returned one by one.
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.OneByOne;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Requires;
             }
 
             Data.TransactionBuilder.TransactionParameter inParameter1 = new Data.TransactionBuilder.TransactionParameter();
@@ -445,7 +445,7 @@ namespace PELMEDEX.IceLib.Tracker
             // matches can come back.
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.OneByOne;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = Data.TransactionBuilder.TransactionRequestType.Requires;
             }
 
             Data.TransactionBuilder.TransactionParameter inParameter1 = new Data.TransactionBuilder.TransactionParameter();

@@ -353,7 +353,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
                 TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.NoResultSet;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             #endregion
             TransactionParameter parameter2 = new TransactionParameter();
             parameter2.Type = ParameterType.In;
@@ -403,7 +403,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
                 TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0;
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.NoResultSet;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             #endregion
             TransactionParameter parameter2 = new TransactionParameter();
             parameter2.Type = ParameterType.In;

@@ -65,7 +65,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             // Parameter order is positional: two inputs (call ID key, then user ID) followed by

@@ -480,7 +480,7 @@ namespace PELMEDEX.IceLib.Tracker
             { 
                 // This procedure is run as a stored-procedure execution request, which the other
                 // two deletes leave at the scope's current setting.
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.ExecProc;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter iceTransactionParameter1 = new TransactionParameter();

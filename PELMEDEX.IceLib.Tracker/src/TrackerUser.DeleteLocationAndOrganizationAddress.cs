@@ -253,7 +253,7 @@ namespace PELMEDEX.IceLib.Tracker {
 
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == PELMEDEX.IceLib.Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.DbWrite;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             } // end if
 
             // - @locationID - nvarchar

@@ -540,7 +540,7 @@ namespace PELMEDEX.IceLib.Tracker
             {
                 // This is the only one of these transactions that also sets RequestType. Like the
                 // other settings, it is applied only when the caller left it at its default.
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.ReadWrite;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             // Create an input parameter for the organizationId.

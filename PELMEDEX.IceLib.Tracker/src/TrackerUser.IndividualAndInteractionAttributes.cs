@@ -188,7 +188,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// RequestType
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 			}
 			
 			// Create first parameter
@@ -425,7 +425,7 @@ namespace PELMEDEX.IceLib.Tracker
 			// RequestType
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 			}
 			
 			// Create first parameter

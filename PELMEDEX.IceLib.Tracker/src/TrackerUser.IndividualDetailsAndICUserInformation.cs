@@ -191,7 +191,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Query;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 			}
 
 			TransactionParameter parameter_1 = new TransactionParameter();

@@ -41,7 +41,7 @@ namespace PELMEDEX.IceLib.Tracker
 			}
 			if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.TimedOutRetry;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 			}
 
             //  Create the transaction's parameters and add them to the transaction data

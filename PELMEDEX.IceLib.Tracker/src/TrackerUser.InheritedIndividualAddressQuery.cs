@@ -50,7 +50,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
 			{
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Execute ;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires ;
 			}
 
 			//Add the input parameters to the transaction data object

@@ -72,7 +72,7 @@ namespace PELMEDEX.IceLib.Tracker
 			{
 				// Query is the request type used here unless the caller has already set another
 				// one.
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Query;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 		    }
 
             // Set output parameters

@@ -40,7 +40,7 @@ namespace PELMEDEX.IceLib.Tracker
                 this.TransactionClient.TransactionSettingsTransactionScope.RowLimit = 1;
 
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Stored_Procedure;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 
             // Add the input parameter organizationId.
             TransactionParameter inputParameter0 = new TransactionParameter();

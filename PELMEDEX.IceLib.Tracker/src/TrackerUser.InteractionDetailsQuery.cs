@@ -34,7 +34,7 @@ namespace PELMEDEX.IceLib.Tracker
 			if (TransactionSettingDefaults.ReadOnly == TransactionClient.TransactionSettingsTransactionScope.ReadOnly)
 				TransactionClient.TransactionSettingsTransactionScope.ReadOnly = true;
 			if (TransactionSettingDefaults.RequestType == TransactionClient.TransactionSettingsTransactionScope.RequestType)
-				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Request;
+				TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
 
 			// The order of Parameters.Add calls fixes the row layout of table 0. The parameter
 			// added at index n is read back from Tables[0].Rows[n], so sSegmentId, the third

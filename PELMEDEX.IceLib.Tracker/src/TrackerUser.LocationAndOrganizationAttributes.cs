@@ -81,7 +81,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.MethodInvoke;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter transactionParameterCStUpParmEntId = new TransactionParameter();
@@ -387,7 +387,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.MethodInvoke;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             }
 
             TransactionParameter transactionParameterCStUpParmEntId = new TransactionParameter();

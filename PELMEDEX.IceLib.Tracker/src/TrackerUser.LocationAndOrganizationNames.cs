@@ -72,7 +72,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionSettingDefaults.RequestType)
             {
                 TransactionClient.TransactionSettingsTransactionScope.RequestType =
-                    TransactionRequestType.DataSet;
+                    TransactionRequestType.Requires;
             }
 
             // Setup parameters.
@@ -434,7 +434,7 @@ namespace PELMEDEX.IceLib.Tracker
                 TransactionSettingDefaults.RequestType)
             {
                 TransactionClient.TransactionSettingsTransactionScope.RequestType =
-                    TransactionRequestType.DataSet;
+                    TransactionRequestType.Requires;
             }
 
             // Setup parameters.

@@ -129,7 +129,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
             TransactionClient.TransactionSettingsTransactionScope.RowLimit = 1 ;
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-            TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure ;
+            TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires ;
 
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;
@@ -354,7 +354,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (TransactionClient.TransactionSettingsTransactionScope.RowLimit == TransactionSettingDefaults.RowLimit)
             TransactionClient.TransactionSettingsTransactionScope.RowLimit = 0 ;
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-            TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.StoredProcedure ;
+            TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires ;
 
             transactionParameter = new TransactionParameter();
             transactionParameter.Type = ParameterType.In;

@@ -78,7 +78,7 @@ namespace PELMEDEX.IceLib.Tracker
             }
             if(TransactionClient.TransactionSettingsTransactionScope.RequestType == PELMEDEX.IceLib.Data.TransactionBuilder.TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = PELMEDEX.IceLib.Data.TransactionBuilder.TransactionRequestType.ExecuteOnly;
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = PELMEDEX.IceLib.Data.TransactionBuilder.TransactionRequestType.Requires;
             }
 
             // Populate Parameter

@@ -458,7 +458,7 @@ namespace PELMEDEX.IceLib.Tracker
                 this.TransactionClient.TransactionSettingsTransactionScope.RowLimit  = 0;
             
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType  = TransactionRequestType.Stored;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType  = TransactionRequestType.Requires;
 
             // ICUserId --------------------------
             parameter = new TransactionParameter();

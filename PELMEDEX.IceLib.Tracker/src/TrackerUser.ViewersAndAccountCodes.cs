@@ -45,7 +45,7 @@ namespace PELMEDEX.IceLib.Tracker
             if (this.TransactionClient.TransactionSettingsTransactionScope.Timeout == TransactionSettingDefaults.Timeout)
                 this.TransactionClient.TransactionSettingsTransactionScope.Timeout = 120;
             if (this.TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
-                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Stored;
+                this.TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;
             TransactionParameter parameter1 = new TransactionParameter();
             parameter1.Type = ParameterType.In;
 

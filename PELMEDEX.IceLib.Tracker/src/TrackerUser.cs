@@ -125,7 +125,7 @@ namespace PELMEDEX.IceLib.Tracker
 
             if (TransactionClient.TransactionSettingsTransactionScope.RequestType == TransactionSettingDefaults.RequestType)
             {
-                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.WCF;//Must explicitly set this for tracker calls
+                TransactionClient.TransactionSettingsTransactionScope.RequestType = TransactionRequestType.Requires;//Must explicitly set this for tracker calls
             }
 
             TransactionParameter interactionId_Input = new TransactionParameter();

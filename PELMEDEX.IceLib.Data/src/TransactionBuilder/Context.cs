@@ -307,18 +307,7 @@ namespace PELMEDEX.IceLib.Data.TransactionBuilder
         /// <summary>
         /// Requires a new distributed transaction.
         /// </summary>
-        RequiresNewDistributed,
-
-        // Names the Tracker calls use for the non-distributed request type they set in place of the
-        // default; each goes on the wire as Requires.
-        WCF = Requires, Procedure = Requires, StoredProcedure = Requires, Stored_Procedure = Requires,
-        Stored = Requires, ExecProc = Requires, Execute = Requires, ExecuteOnly = Requires,
-        GetParametersAndExecute = Requires, Immediate = Requires, MethodInvoke = Requires,
-        NoResultSet = Requires, Nonquery = Requires, OneByOne = Requires, Push = Requires,
-        Query = Requires, ReadWrite = Requires, DbWrite = Requires, Update = Requires,
-        Recordset = Requires, DataSet = Requires, Request = Requires, Result = Requires, Search = Requires,
-        SingleRowSingleResult = Requires, Sql = Requires, Text = Requires, Synchronous = Requires,
-        TimedOutRetry = Requires
+        RequiresNewDistributed
     }
 
     /// <summary>
