@@ -483,7 +483,7 @@ namespace PELMEDEX.IceLib.Connection
                 if (passwdFound == false && krbPasswdFound == false)
                 {
                     TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = -2147221503 };
+                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) { ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION };
                 }
             }
             return true;
@@ -620,7 +620,7 @@ namespace PELMEDEX.IceLib.Connection
             if (_SspiClientNtlm == null && _SspiClientKerberos == null)
             {
                 TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION};
             }
 
             return true;

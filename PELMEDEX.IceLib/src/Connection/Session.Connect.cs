@@ -550,7 +550,7 @@ namespace PELMEDEX.IceLib.Connection
                 {
                     // If BridgeFactory itself throws, bridgeClient is still null and there is
                     // nothing to dispose. The check only matters when setting ParentSession fails.
-                    bridgeClient = BridgeFactory(endpoint.Host, endpoint.Port, 4, endpoint.ProtocolType);
+                    bridgeClient = BridgeFactory(endpoint.Host, endpoint.Port, ThinBridge.Version.MSGVERSION_TLS, endpoint.ProtocolType);
                     bridgeClient.ParentSession = this;
                 }
                 catch (Exception ex)

@@ -432,7 +432,7 @@ namespace PELMEDEX.IceLib.Connection
                         // disposes whether the request succeeds or throws. No connection is kept
                         // after the query.
                         PooledIPBridgeClientProxy bridgeClient = BridgeFactory(currentEndpoint.Host, currentEndpoint.Port,
-                                                                4, currentEndpoint.ProtocolType);
+                                                                ThinBridge.Version.MSGVERSION_TLS, currentEndpoint.ProtocolType);
                         try
                         {
                             TraceTopics.Session.note("Connection to Host '{}' was successful, sending GetAllowableAuthenticationsRequest.",

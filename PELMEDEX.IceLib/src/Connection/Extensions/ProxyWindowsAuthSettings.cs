@@ -392,7 +392,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                     TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
                     // The HRESULT-style code is set on the exception so callers can check it as
                     // well as the disconnect reason.
-                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                    throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION};
                 }
             }
             
@@ -558,7 +558,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             if ((_SspiClientNtlm == null) && (_SspiClientKerberos == null))
             {
                 TraceTopics.Session.warning("Neither NTLM nor Kerberos package able to be prepared.");
-                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = -2147221503};
+                throw new IceLibConnectionException(ConnectionErrorTypeCode.AuthenticationSetupError, Localization.LoadString(session, "WINDOWS_AUTH_FAILED")) {ErrorCode = InternalHRESULTs.E_I3ERR_AUTHENTICATION};
             }            
 
             return true;
