@@ -82,8 +82,8 @@ namespace PELMEDEX.IceLib.Tracker
             tParameter.DataType = ParameterDataType.Integer;
             transactionData.Parameters.Add(tParameter);
 
-            // Execute takes transactionData by ref, so after this call transactionData holds the result set and
-            // warning message produced by the transaction.
+            // Execute takes transactionData by ref, so after this call transactionData holds the result
+            // set and warning message produced by the transaction.
             if (TransactionClient.Execute(ref transactionData))
             {
                 TraceTopics.Tracker.note("Output parameters: ");

@@ -163,7 +163,8 @@ namespace PELMEDEX.IceLib.Tracker
 			
 			transactionData.Parameters.Add(tp3);
 
-			// Output parameter; the result is read back from transactionData.ResultSet, not from this object.
+			// Output parameter; the result is read back from transactionData.ResultSet, not from
+			// this object.
 			var tp4 = new TransactionParameter();
 			tp4.Type = ParameterType.Out;
 			tp4.DataType = ParameterDataType.Integer;

@@ -9,8 +9,9 @@ namespace PELMEDEX.IceLib.Tracker
 	{
 		/// <summary>
 		/// The inputs, callbacks and result slots of the asynchronous calls other than the two
-		/// lookups declared in TrackerUser.IndividualDetailsAndICUserInformation.cs. Inputs are named by type and position (the second
-		/// string input is _StringValue2), callbacks by the kind of completion they report.
+		/// lookups declared in TrackerUser.IndividualDetailsAndICUserInformation.cs. Inputs are
+		/// named by type and position (the second string input is _StringValue2), callbacks by the
+		/// kind of completion they report.
 		/// </summary>
 		private partial class AsyncTrackerUserState
 		{

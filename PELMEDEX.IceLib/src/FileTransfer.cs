@@ -638,7 +638,7 @@ namespace PELMEDEX.IceLib
           var iceEx = e as IceLibException;
           // An access-denied error would fail on the fallback route too, so it is rethrown at
           // once.
-          if (iceEx != null && iceEx.ErrorCode == InternalHRESULTs.E_I3ERR_NO_RIGHTS) // E_NOACCESS
+          if (iceEx != null && iceEx.ErrorCode == InternalHRESULTs.E_I3ERR_NO_RIGHTS)
           {
             DeleteFileIfNecessary(settings);
             TraceTopics.Session.exception(e, "Https upload failed due to insufficient rights, not using fallback method.");

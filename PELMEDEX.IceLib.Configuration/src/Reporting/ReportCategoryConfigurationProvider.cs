@@ -52,8 +52,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
          }
          else
          {
-            // AddReportCategory returns null when there is no "add" element, so a request with
-            // neither "modify" nor "add" fails on reportCategory.Id or on the attribute lookup below.
+            // AddReportCategory returns null when there is no "add" element, so a request with neither
+            // "modify" nor "add" fails on reportCategory.Id or on the attribute lookup below.
             var reportCategory = AddReportCategory(doc);
             // The client's own id is echoed back as correlation_id so it can match the
             // server-assigned category id to the row it sent.

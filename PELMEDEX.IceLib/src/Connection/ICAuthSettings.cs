@@ -184,7 +184,7 @@ namespace PELMEDEX.IceLib.Connection
 			}
 			catch (IceLibConnectionException ex)
 			{
-				// 6: authentication failed; 0x80040001: invalid authentication info
+				// Authentication failed: the authentication info is not valid
 				if (ex.ConnectionErrorType == ConnectionErrorTypeCode.AuthenticationSetupError &&
 					LoadedFromStoredCredentials && !HasPersistedPassword)
 				{
