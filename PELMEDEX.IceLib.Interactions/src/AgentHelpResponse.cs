@@ -85,7 +85,7 @@ namespace PELMEDEX.IceLib.Interactions
             Message message;
             // Message type 410 is the supervisor's reply to a help request; the server decodes the
             // payload by position, so the write order below must not change.
-            message = _InteractionsManager.Session.CreateMessage(410L);
+            message = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AgentHelpResponse);
             // The request fields are echoed back in the same order HandleAgentHelpRequest reads
             // them, followed by willHelp and the response text.
             message.Payload.Writer.Write(agentHelpRequest.Workgroup)

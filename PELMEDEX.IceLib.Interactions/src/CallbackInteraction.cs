@@ -567,7 +567,7 @@ namespace PELMEDEX.IceLib.Interactions
             InteractionsManager.Session.CheckSession();
 
             // The numeric message id must match what the server expects for set-completion.
-            var message = InteractionsManager.Session.CreateMessage(431L);
+            var message = InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_CallbackCompletion);
             // Field order is part of the wire format: the id, then a success flag, then the full
             // completion code. The flag is kept alongside the code, and Retry sends false with the
             // Retry code.

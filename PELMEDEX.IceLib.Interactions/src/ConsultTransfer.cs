@@ -253,7 +253,7 @@ namespace PELMEDEX.IceLib.Interactions {
 			// cancel itself does not rebind this object. Watching is not restarted even if the
 			// send throws.
 			StopWatchingMorphImpl(); //stop watching
-			var request = _Session.CreateMessage(803L);
+			var request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConsultTransferCancel);
 			request.Payload.Writer.Write(CallerInteractionId.WireId);
 			_Session.SendMessageAndThrowIfError(request);
 			// Disconnect the consultation interaction.  This is required for emulating legacy cancel transfer behavior.
@@ -342,7 +342,7 @@ namespace PELMEDEX.IceLib.Interactions {
 			// As with cancel, watching stops first and is never restarted, so this object is spent
 			// after a conclude attempt.
 			StopWatchingMorphImpl(); //stop watching
-			var request = _Session.CreateMessage(802L);
+			var request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConsultTransferConclude);
 			request.Payload.Writer.Write(CallerInteractionId.WireId);
 			_Session.SendMessageAndThrowIfError(request);
 		}
@@ -442,7 +442,7 @@ namespace PELMEDEX.IceLib.Interactions {
 		private void ChangeSpeakersImpl(ConsultTransferParticipants speakTo) {
 			_Session.CheckSession();
 			TraceTopics.Interactions.note("Invoked. speakTo={}", speakTo);
-			var request = _Session.CreateMessage(801L);
+			var request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ConsultTransferSpeakTo);
 			request.Payload.Writer.Write(CallerInteractionId.WireId);
 			// The server receives the internal mapping as a 32-bit integer, not the public enum
 			// value. Changing either enum's numbering changes what is sent.

@@ -218,7 +218,7 @@ namespace PELMEDEX.IceLib.Interactions
                 return null;
             }
 
-            var request = _InteractionCache.InteractionsManager.Session.CreateMessage(90L);
+            var request = _InteractionCache.InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ExecuteAction);
             var internalCapability = ToInternalInteractionCapability(interactionCapability);
             // The header order is a leading false, then the interaction wire id, then the internal
             // capability bits. It must match what the server reads for an action request.
@@ -237,7 +237,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private Message CreateQueryMessage(AttributeKey attributeKey)
         {
-            Message request = _InteractionCache.InteractionsManager.Session.CreateMessage(49L);
+            Message request = _InteractionCache.InteractionsManager.Session.CreateMessage(InteractionsMethod.GetInteractionAttributes);
             request.Payload.Writer.Write(_InteractionCache.InteractionId.WireId);
             // One key is wrapped in a one-element array, so single and multiple queries produce
             // the same wire format.
@@ -247,7 +247,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private Message CreateQueryMessage(ICollection<AttributeKey> attributeKeys)
         {
-            Message request = _InteractionCache.InteractionsManager.Session.CreateMessage(49L);
+            Message request = _InteractionCache.InteractionsManager.Session.CreateMessage(InteractionsMethod.GetInteractionAttributes);
             request.Payload.Writer.Write(_InteractionCache.InteractionId.WireId);
             AttributeKey.WriteKeys(request.Payload.Writer, attributeKeys);
             return request;
@@ -266,7 +266,7 @@ namespace PELMEDEX.IceLib.Interactions
         private Message CreateApplyMessage(IDictionary<AttributeKey, string> attributes,
             InternalAppendMode appendMode, string delimiter)
         {
-            var request = _InteractionCache.InteractionsManager.Session.CreateMessage(50L);
+            var request = _InteractionCache.InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SetInteractionAttributes);
             var writer = request.Payload.Writer
                 .Write(_InteractionCache.InteractionId.WireId)
                 .Write(attributes.Count);

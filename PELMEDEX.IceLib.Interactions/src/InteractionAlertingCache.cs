@@ -104,7 +104,7 @@ namespace PELMEDEX.IceLib.Interactions
                         }
                         TraceTopics.Interactions.status("Invoked.");
 
-                        Message requestMessage = _Manager.Session.CreateMessage(55L);
+                        Message requestMessage = _Manager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchInteractionAlert);
                         // Message 55 with true asks the server to start alerting. StopWatchingImpl
                         // sends the same message with false.
                         requestMessage.Payload.Writer.Write(true);
@@ -172,7 +172,7 @@ namespace PELMEDEX.IceLib.Interactions
                     try
                     {
                         TraceTopics.Interactions.status("Invoked.");
-                        Message requestMessage = _Manager.Session.CreateMessage(55L);
+                        Message requestMessage = _Manager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchInteractionAlert);
                         requestMessage.Payload.Writer.Write(false);
 
                         // The watcher is already removed when this is sent. If the send fails, the

@@ -476,7 +476,7 @@ namespace PELMEDEX.IceLib.Interactions
                 try
                 {
                     Trace.Interactions.status("Invoked. InstanceId={}", _InstanceId);
-                    ThinBridge.Message request = InteractionsManager.Session.CreateMessage(41L);
+                    ThinBridge.Message request = InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueueStopWatch);
                     request.Payload.Writer.Write(1)
                         .Write(_QueueId.ScopedName);
                     InteractionsManager.Session.SendMessageAndThrowIfError(request);
@@ -521,7 +521,7 @@ namespace PELMEDEX.IceLib.Interactions
                         if (_Interactions.Count > 0)
                             return _Interactions.Values.ToArray();
 
-                        ThinBridge.Message request = InteractionsManager.Session.CreateMessage(43L);
+                        ThinBridge.Message request = InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueueGetContents);
                         request.Payload.Writer.Write(_QueueId.ScopedName);
                         AttributeKey[] attrNames = GetWatchedAttributes();
                         AttributeKey.WriteKeys(request.Payload.Writer, attrNames);

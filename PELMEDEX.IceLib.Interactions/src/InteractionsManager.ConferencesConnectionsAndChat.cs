@@ -189,7 +189,7 @@ namespace PELMEDEX.IceLib.Interactions
 			////
 			//// Create message.
 			////
-			Message makeVideoStationConnectionMsg = _Session.CreateMessage(100L);
+			Message makeVideoStationConnectionMsg = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_MakeStationConnection);
 			// The station string is written first and the boolean flag second. The server reads
 			// the fields in this order, so changing it breaks the request.
 			makeVideoStationConnectionMsg.Payload.Writer.Write(station).Write(false);
@@ -379,7 +379,7 @@ namespace PELMEDEX.IceLib.Interactions
 			////
 			//// Create message.
 			////
-			Message makeVideoCallMsg = _Session.CreateMessage(101L);
+			Message makeVideoCallMsg = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_MakeRemoteNumberConnection);
 			// The number is written first and the boolean flag second, in the same layout as the
 			// station request. This order must match what the server expects.
 			makeVideoCallMsg.Payload.Writer.Write(remoteNumber).Write(false);
@@ -563,7 +563,7 @@ namespace PELMEDEX.IceLib.Interactions
 		{
 			// Unlike calls, chat replies go through SendMessageAndThrowIfError. The server error
 			// is raised there, and this method never reads the error fields itself.
-			Message makeChatMsg = _Session.CreateMessage(376L);
+			Message makeChatMsg = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ChatCreate);
 			makeChatMsg.Payload.Writer.Write(targetUser);
 
 			// Send message.
@@ -722,7 +722,7 @@ namespace PELMEDEX.IceLib.Interactions
 		/// <exception cref="MakeEmailException">Thrown when the server returns an error.</exception>
 		private EmailInteraction MakeEmailImpl(PELMEDEX.IceLib.Interactions.EmailInteractionParameters emailParameters)
 		{
-			Message makeEmailMsg = _Session.CreateMessage(400L);
+			Message makeEmailMsg = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_EmailCreate2);
 			var output = makeEmailMsg.Payload.Writer;
 			output.Write(emailParameters.OnBehalfOfWorkgroup);
 

@@ -85,7 +85,7 @@ namespace PELMEDEX.IceLib.Interactions
             // The field order below is the wire format for this message and must match what the
             // server expects. The attribute count is written just before the key and value pairs
             // so the server knows how many pairs to read.
-            var message = _Session.CreateMessage(360L);
+            var message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GenericObjectCreate);
             message.Payload.Writer
                 .Write(parameters.TargetQueueId.ScopedName)
                 .Write(
@@ -342,7 +342,7 @@ namespace PELMEDEX.IceLib.Interactions
 
         private CallbackInteraction MakeCallbackInteractionImpl(CallbackInteractionParameters parameters)
         {
-            Message message = _Session.CreateMessage(681L);
+            Message message = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_CreateCallbackInteraction);
 
             message.Payload.Writer
                 .Write(parameters.ScopedQueueName)
@@ -447,7 +447,7 @@ namespace PELMEDEX.IceLib.Interactions
         #region QueryPhoneNumberDetails
         private PhoneNumber[] QueryPhoneNumberDetailsImpl(string[] phoneNumbers)
         {
-            Message request = _Session.CreateMessage(134L);
+            Message request = _Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_QueryNumberDetails2);
 
             // The whole array goes in one write. The guard in both public entry points has already
             // rejected an empty array and null members.

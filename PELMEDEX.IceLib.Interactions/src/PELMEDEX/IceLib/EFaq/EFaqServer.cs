@@ -104,7 +104,7 @@ namespace PELMEDEX.IceLib.EFaq
             session.CheckSession();
 
             // and ask the Core to give me a message to send out
-            Message message = session.CreateMessage(270L);
+            Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_EFaqQuery);
             
             // and write out the properties!
 

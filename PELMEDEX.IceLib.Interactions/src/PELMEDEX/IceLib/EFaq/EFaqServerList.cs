@@ -593,7 +593,7 @@ namespace PELMEDEX.IceLib.EFaq
                     _InteractionsManager.Session.CheckSession();
 
                     // Construct the message.
-					PELMEDEX.ThinBridge.Message request = _InteractionsManager.Session.CreateMessage(482L);
+					PELMEDEX.ThinBridge.Message request = _InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch);
 
                     // Begin Notification.
                     request.Payload.Writer
@@ -637,7 +637,7 @@ namespace PELMEDEX.IceLib.EFaq
                 try
                 {
                     // unsubscribe to notifications
-					PELMEDEX.ThinBridge.Message request = this.InteractionsManager.Session.CreateMessage(482L);
+					PELMEDEX.ThinBridge.Message request = this.InteractionsManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_SetEFaqWatch);
 
                     // Stop the notification.
                     request.Payload.Writer
