@@ -141,7 +141,7 @@ namespace PELMEDEX.Tests.Interactions
                 other.SetRemoteName("Pat Unwatched");
                 Assert.Equal("Pat Unwatched", watched.GetStringAttribute(InteractionAttributeName.RemoteName));
                 Assert.False(watched.IsWatching());
-                // The other tests of this class read the interaction's first name.
+                // InteractionFromAnIdHasItsTypeAndAnUnknownIdIsRefused reads the interaction's first name.
                 other.SetRemoteName("Pat Customer");
             }
         }
