@@ -407,9 +407,9 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 {
                     TraceTopics.ProcessAutomation.status("InstanceId={}", _ProcessManager.InstanceId);
                     EventHandler<MessageReceivedEventArgs> eventHandler = HandleProcessDefinitionsListChanged;
-                    _ProcessManager.Session.RegisterMessageHandler(621, eventHandler);
+                    _ProcessManager.Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_SavedWorkflowsListChanged, eventHandler);
                     eventHandler = HandleProcessDefinitionChanged;
-                    _ProcessManager.Session.RegisterMessageHandler(622, eventHandler);
+                    _ProcessManager.Session.RegisterMessageHandler(InternalThinSessionEventIds.eThinSessionEvt_SavedWorkflowChanged, eventHandler);
                 }
                 catch (Exception e)
                 {
@@ -454,7 +454,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 
                     // Send a message to the server to join/leave the broadcast group.
                     _ProcessManager.Session.CheckSession();
-                    var requestMessage = _ProcessManager.Session.CreateMessage(667);
+                    var requestMessage = _ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchSavedWorkflows);
                     // The trailing true asks to join the broadcast group; StopWatchingImpl sends
                     // the same message with false to leave.
                     requestMessage.Payload.Writer.Write(_ProcessManager.Session.UserId).Write(true);
@@ -514,7 +514,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                     }
                     else
                     {
-                        var requestMessage = _ProcessManager.Session.CreateMessage(667);
+                        var requestMessage = _ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_WatchSavedWorkflows);
                         requestMessage.Payload.Writer.Write(_ProcessManager.Session.UserId).Write(false);
                         // If this send throws, the cache is already cleared but the watcher stays
                         // registered and IsWatching stays true.

@@ -1086,7 +1086,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 			_ProcessInstanceCache.ProcessManager.Session.CheckSession();
 			// Associate and disassociate send the same message type; the boolean written in the
 			// payload tells the server which one is meant.
-			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(663L);
+			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AssociateInteractionWithWorkflow);
 			PrepareAssociateInteractionRequest(msg, interactionId, callIdKey, true);
 			_ProcessInstanceCache.ProcessManager.Session.SendMessageAndThrowIfError(msg);
 		}
@@ -1302,7 +1302,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 		private void DisassociateInteractionImpl(AssociatedInteraction associatedInteraction)
 		{
 			_ProcessInstanceCache.ProcessManager.Session.CheckSession();
-			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(663L);
+			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AssociateInteractionWithWorkflow);
 			// The call id key comes from the association being removed, so the disassociate
 			// request names the same key that was used when it was linked.
 			PrepareAssociateInteractionRequest(msg, associatedInteraction.InteractionId, associatedInteraction._CallIdKey, false);
@@ -1550,7 +1550,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 		private void AssociateNotesImpl(string notes)
 		{
 			_ProcessInstanceCache.ProcessManager.Session.CheckSession();
-			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(664L);
+			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_AssociateNotesWithWorkflow);
 
 			// prepare and send the request
 			msg.Payload.Writer
@@ -1688,7 +1688,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
 		{
 			// Unlike the other requests, this one does not check the session before building the
 			// message.
-			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(665L);
+			Message msg = _ProcessInstanceCache.ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_RetryFailedWorkflows);
 
 			// prepare and send the request
 			msg.Payload.Writer.Write(failedActions.Count);

@@ -498,7 +498,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
         {
             _ProcessManager.Session.CheckSession();
 
-            Message message = _ProcessManager.Session.CreateMessage(666L);
+            Message message = _ProcessManager.Session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_GetNotesAndAssociatedInteractions);
             message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(_ProcessLaunchDetails._LaunchName);
             Message response = _ProcessManager.Session.SendMessageAndThrowIfError(message);
 
@@ -572,7 +572,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         _Watchers[pi] = watchSettings;
                         _CurrentWatchSettings = watchSettings;
 
-                        Message message = session.CreateMessage(658L);
+                        Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
                         message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
                         session.SendMessageAndThrowIfError(message);
                     }
@@ -585,7 +585,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                             _Watchers[pi] = watchSettings;
                             _CurrentWatchSettings |= watchSettings;
 
-                            Message message = session.CreateMessage(658L);
+                            Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
                             message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
                             session.SendMessageAndThrowIfError(message);
                         }
@@ -641,7 +641,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 _CurrentWatchSettings |= watchSettings;
 
                 {
-                    Message message = session.CreateMessage(658L);
+                    Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
                     message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
                     session.SendMessageAndThrowIfError(message);
                 }
@@ -671,7 +671,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         return;
                     }
 
-                    Message message = session.CreateMessage(658L);
+                    Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
                     message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(false);
                     session.SendMessageAndThrowIfError(message);
                 }
