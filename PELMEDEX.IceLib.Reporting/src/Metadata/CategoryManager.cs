@@ -897,10 +897,9 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
-                // This lock object is shared by every call on this manager, so the lock below
-                // covers the whole query and refill.
-                var refreshLock = _RefreshLock;
-                lock (refreshLock)
+                // The lock is shared by every call on this manager, so it covers the whole query
+                // and refill.
+                lock (_RefreshLock)
                 try
                 {
                     // An empty cache always goes to the server, so a session with no categories
@@ -969,35 +968,32 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         // The cache is cleared before refilling, so categories deleted on the
                         // server disappear. If building a row throws partway through, the cache is
                         // left holding only the rows before it.
-                        lock (refreshLock)
+                        // In order for us to re-populate the metadata we need to clear the current copy.
+                        _CategoryCache.Clear();
+
+                        // so the add in the dictionary does not fail if they were to use different cases
+                        for (var index = 0; index < transactionData.ResultSet.Tables[1].Columns.Count; index++)
                         {
-                            // In order for us to re-populate the metadata we need to clear the current copy.
-                            _CategoryCache.Clear();
+                            // Lowercasing every column name lets the field-name constants
+                            // match whatever case the procedure returns.
+                            transactionData.ResultSet.Tables[1].Columns[index].ColumnName =
+                                transactionData.ResultSet.Tables[1].Columns[index].ColumnName.ToLowerInvariant();
+                        }
 
-                            // so the add in the dictionary does not fail if they were to use different cases
-                            for (var index = 0; index < transactionData.ResultSet.Tables[1].Columns.Count; index++)
+                        for (var reportIndex = 0; reportIndex < transactionData.ResultSet.Tables[1].Rows.Count; reportIndex++)
+                        {
+                            var metaDataSection = BuildReportCategoryObject(
+                                transactionData.ResultSet.Tables[1].Rows[reportIndex]);
+
+                            // If the result holds the same Id twice, the later row replaces
+                            // the earlier one instead of Add throwing.
+                            if (_CategoryCache.ContainsKey(metaDataSection.Id))
                             {
-                                // Lowercasing every column name lets the field-name constants
-                                // match whatever case the procedure returns.
-                                transactionData.ResultSet.Tables[1].Columns[index].ColumnName =
-                                    transactionData.ResultSet.Tables[1].Columns[index].ColumnName.ToLowerInvariant();
+                                _CategoryCache[metaDataSection.Id] = metaDataSection;
                             }
-
-                            for (var reportIndex = 0; reportIndex < transactionData.ResultSet.Tables[1].Rows.Count; reportIndex++)
+                            else
                             {
-                                var metaDataSection = BuildReportCategoryObject(
-                                    transactionData.ResultSet.Tables[1].Rows[reportIndex]);
-
-                                // If the result holds the same Id twice, the later row replaces
-                                // the earlier one instead of Add throwing.
-                                if (_CategoryCache.ContainsKey(metaDataSection.Id))
-                                {
-                                    _CategoryCache[metaDataSection.Id] = metaDataSection;
-                                }
-                                else
-                                {
-                                    _CategoryCache.Add(metaDataSection.Id, metaDataSection);
-                                }
+                                _CategoryCache.Add(metaDataSection.Id, metaDataSection);
                             }
                         }
 

@@ -358,8 +358,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         {
             using (TraceTopics.Reporting.scope())
             {
-                var locker = _Locker;
-                lock (locker)
+                lock (_Locker)
                 try
                 {
                     // Serving from the cache means results reflect only this session's adds,
@@ -425,29 +424,26 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             throw errorException;
                         }
 
-                        lock (locker)
+                        // The cache is cleared only after the transaction has succeeded, so a
+                        // failed refresh keeps the previous contents.
+                        _FlexibleColumnCache.Clear();
+                        // Column names are lowered before the rows are read, so the field-name
+                        // constants used in BuildReportFlexibleColumnObject are matched
+                        // against lower-case names.
+                        for (int col = 0; col < transactionData.ResultSet.Tables[1].Columns.Count; col++)
                         {
-                            // The cache is cleared only after the transaction has succeeded, so a
-                            // failed refresh keeps the previous contents.
-                            _FlexibleColumnCache.Clear();
-                            // Column names are lowered before the rows are read, so the field-name
-                            // constants used in BuildReportFlexibleColumnObject are matched
-                            // against lower-case names.
-                            for (int col = 0; col < transactionData.ResultSet.Tables[1].Columns.Count; col++)
-                            {
-                                transactionData.ResultSet.Tables[1].Columns[col].ColumnName = transactionData.ResultSet.Tables[1].Columns[col].ColumnName.ToLowerInvariant();
-                            }
-                            for (int rowIndex = 0; rowIndex < transactionData.ResultSet.Tables[1].Rows.Count; rowIndex++)
-                            {
-                                var flexibleColumn = BuildReportFlexibleColumnObject(transactionData.ResultSet.Tables[1].Rows[rowIndex]);
+                            transactionData.ResultSet.Tables[1].Columns[col].ColumnName = transactionData.ResultSet.Tables[1].Columns[col].ColumnName.ToLowerInvariant();
+                        }
+                        for (int rowIndex = 0; rowIndex < transactionData.ResultSet.Tables[1].Rows.Count; rowIndex++)
+                        {
+                            var flexibleColumn = BuildReportFlexibleColumnObject(transactionData.ResultSet.Tables[1].Rows[rowIndex]);
 
-                                // When the same id appears twice, the later row wins instead of
-                                // Add throwing.
-                                if (_FlexibleColumnCache.ContainsKey(flexibleColumn.Id))
-                                    _FlexibleColumnCache[flexibleColumn.Id] = flexibleColumn;
-                                else
-                                    _FlexibleColumnCache.Add(flexibleColumn.Id, flexibleColumn);
-                            }
+                            // When the same id appears twice, the later row wins instead of
+                            // Add throwing.
+                            if (_FlexibleColumnCache.ContainsKey(flexibleColumn.Id))
+                                _FlexibleColumnCache[flexibleColumn.Id] = flexibleColumn;
+                            else
+                                _FlexibleColumnCache.Add(flexibleColumn.Id, flexibleColumn);
                         }
 
                         // Returns the freshly rebuilt cache, not the raw rows, so duplicate ids

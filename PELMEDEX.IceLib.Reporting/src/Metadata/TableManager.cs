@@ -396,8 +396,6 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             using (TraceTopics.Reporting.scope())
             lock (_TableLock)
             {
-                // The manager's shared lock, so separate calls on this session are coordinated.
-                object threadLock = _TableLock;
                 // Establish data to handle the request
                 try
                 {
@@ -474,36 +472,33 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                             throw dataFormatException;
                         }
 
-                        lock (threadLock)
+                        // The cache is cleared only after a successful call with a valid
+                        // shape, so a failed refresh keeps the previous contents.
+                        _TableCache.Clear();
+                        // Column names are lowercased in place so the name lookups in
+                        // BuildReportTableObject match whatever case the server returns.
+                        for (var i = 0; i < transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns.Count; i++)
                         {
-                            // The cache is cleared only after a successful call with a valid
-                            // shape, so a failed refresh keeps the previous contents.
-                            _TableCache.Clear();
-                            // Column names are lowercased in place so the name lookups in
-                            // BuildReportTableObject match whatever case the server returns.
-                            for (var i = 0; i < transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns.Count; i++)
+                            transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns[i].ColumnName =
+                                transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns[i].ColumnName
+                                               .ToLowerInvariant();
+                        }
+                        for (var i = 0;
+                             i <= (transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Rows.Count - 1);
+                             i++)
+                        {
+                            // Any row that fails to convert throws out of this loop and leaves
+                            // the cache holding only the rows read so far.
+                            var reportTable = BuildReportTableObject(
+                                        transactionData.ResultSet.Tables[1].Rows[i]);
+                            // If the same id appears on two rows, the later row wins.
+                            if (_TableCache.ContainsKey(reportTable.Id))
                             {
-                                transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns[i].ColumnName =
-                                    transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Columns[i].ColumnName
-                                                   .ToLowerInvariant();
+                                _TableCache[reportTable.Id] = reportTable;
                             }
-                            for (var i = 0;
-                                 i <= (transactionData.ResultSet.Tables[UtilitiesResultSetIndex].Rows.Count - 1);
-                                 i++)
+                            else
                             {
-                                // Any row that fails to convert throws out of this loop and leaves
-                                // the cache holding only the rows read so far.
-                                var reportTable = BuildReportTableObject(
-                                            transactionData.ResultSet.Tables[1].Rows[i]);
-                                // If the same id appears on two rows, the later row wins.
-                                if (_TableCache.ContainsKey(reportTable.Id))
-                                {
-                                    _TableCache[reportTable.Id] = reportTable;
-                                }
-                                else
-                                {
-                                    _TableCache.Add(reportTable.Id,reportTable);
-                                }
+                                _TableCache.Add(reportTable.Id,reportTable);
                             }
                         }
 
