@@ -70,9 +70,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 
 		internal FaxMessage Get(string messageId)
 		{	
-			// The lookup is repeated under the lock, so a concurrent Remove after Contains
-			// reports the fax as not found.
-			if (Contains(messageId))
+			// A null or empty id is not looked up; the lookup takes the lock.
+			if (!string.IsNullOrEmpty(messageId))
 			{
 				lock (_SyncRootReplacement)
 				{

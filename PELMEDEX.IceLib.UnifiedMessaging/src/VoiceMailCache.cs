@@ -119,9 +119,8 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
         /// <returns>The voicemail with the id if found in the cache.</returns>
         internal VoicemailMessage Get(string messageId)
         {
-            // The presence check takes the lock on its own; the lookup that follows takes it again
-            // and tolerates the entry having gone in between.
-            if (Contains(messageId))
+            // A null or empty id is not looked up; the lookup takes the lock.
+            if (!string.IsNullOrEmpty(messageId))
             {
                 lock (_SyncRootReplacement)
                 {
