@@ -341,20 +341,13 @@ namespace PELMEDEX.IceLib.Tracker
 					} // end if
 					else if (transactionData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0)
 					{   
-						try
-						{
-							long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]);
-							TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", successCode);
-						    // A returned success code is passed to the shared checker, which can
-						    // throw. It runs after wasAdded is read, so a code the checker treats as
-						    // an error discards a true wasAdded and no result is returned.
-						    CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
-						}
-						catch
-						{
-							TransactionClient.TransactionSettingsTransactionScope.Reset();
-							throw;
-						}
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
+						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]);
+						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", successCode);
+						// A returned success code is passed to the shared checker, which can
+						// throw. It runs after wasAdded is read, so a code the checker treats as
+						// an error discards a true wasAdded and no result is returned.
+						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
 					} // end else if
 					else
 					{
@@ -554,17 +547,10 @@ namespace PELMEDEX.IceLib.Tracker
 					} // end if
 					else if (transactionData.ResultSet.Tables[0].Rows[5][3].ToString().Length > 0)
 					{   
-						try
-						{
-							long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]);
-							TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", successCode);
-						    CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
-						}
-						catch
-						{
-							TransactionClient.TransactionSettingsTransactionScope.Reset();
-							throw;
-						}
+						TransactionClient.TransactionSettingsTransactionScope.Reset();
+						long successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[5][3]);
+						TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[5][3] = {}", successCode);
+						CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                     } // end else if
 					else
 					{

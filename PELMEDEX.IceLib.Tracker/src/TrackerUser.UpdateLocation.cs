@@ -266,19 +266,12 @@ namespace PELMEDEX.IceLib.Tracker
                         {
                             // Convert.ToInt64 throws if column 3 holds non-numeric text, so such a
                             // value escapes as a format exception rather than an IceLibException.
-                            try
-                            {
-                                Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][3]);
-                                TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = {}", successCode);
-                                // Any code judged an error here throws; the scope is reset before
-                                // the exception leaves so the next call gets the defaults.
-                                CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
-                            }
-                            catch
-                            {
-                                TransactionClient.TransactionSettingsTransactionScope.Reset();
-                                throw;
-                            }
+                            TransactionClient.TransactionSettingsTransactionScope.Reset();
+                            Int64 successCode = Convert.ToInt64(transactionData.ResultSet.Tables[0].Rows[13][3]);
+                            TraceTopics.Tracker.note("successCode:  transactionData.ResultSet.Tables[0].Rows[13][3] = {}", successCode);
+                            // Any code judged an error here throws; the scope is reset before
+                            // the exception leaves so the next call gets the defaults.
+                            CheckSuccessCodeAndThrowIfError(_Session.CultureInfo, successCode);
                         }
                         else
                         {
