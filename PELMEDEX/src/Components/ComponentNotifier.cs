@@ -51,9 +51,9 @@ namespace PELMEDEX.Components
 				// subscriber receives the event.
 				_ComponentAvailableEventHandler += value;
 				// Volatile read, so a flag set on another thread is seen here.
-				if (_ComponentAvailable && value != null)
+				if (_ComponentAvailable)
 				{
-					value(this, new ComponentRegisteredEventArgs<TComponent>(new LazyComponent<TComponent>(_FactoryAction)));
+					RaiseComponentAvailableEvent(value);
 				}
 			}
 			remove { _ComponentAvailableEventHandler -= value; }
@@ -71,20 +71,19 @@ namespace PELMEDEX.Components
 			// also finds a factory.
 			_FactoryAction = factoryAction;
 			_ComponentAvailable = true;
-			// Raised on every call; a repeated registration notifies the subscribers again.
-			RaiseComponentAvailableEvent();
+			// Raised on every call; a repeated registration notifies the subscribers again. The
+			// field is read once, so a concurrent unsubscribe cannot null it between the check and
+			// the call.
+			RaiseComponentAvailableEvent(_ComponentAvailableEventHandler);
 		}
 
 		private EventHandler<ComponentRegisteredEventArgs<TComponent>> _ComponentAvailableEventHandler;
 
 		/// <summary>
-		/// Raises the <see cref="ComponentAvailable"/> event.
+		/// Raises the <see cref="ComponentAvailable"/> event to the handlers given.
 		/// </summary>
-		private void RaiseComponentAvailableEvent()
+		private void RaiseComponentAvailableEvent(EventHandler<ComponentRegisteredEventArgs<TComponent>> handler)
 		{
-			// Copied into a local so a concurrent unsubscribe cannot null the field between the
-			// check and the call.
-			var handler = _ComponentAvailableEventHandler;
 			if (handler != null)
 			{
 				// Each raise wraps the factory in a new LazyComponent, so each event arg resolves
