@@ -172,14 +172,7 @@ namespace PELMEDEX.Collections
 		public bool Remove(NamedValue<T> namedValue)
 		{
 			// The match is by name, and the last match is removed, not the first.
-			int foundIndex = FindIndex(namedValue);
-			
-			if (foundIndex >= 0)
-			{
-				RemoveAt(foundIndex);
-				return true;
-			}
-            return false;
+			return Remove(namedValue.Name);
 		}
 
 		/// <summary>
