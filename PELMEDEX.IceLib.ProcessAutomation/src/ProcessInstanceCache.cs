@@ -572,9 +572,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                         _Watchers[pi] = watchSettings;
                         _CurrentWatchSettings = watchSettings;
 
-                        Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
-                        message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
-                        session.SendMessageAndThrowIfError(message);
+                        SendWatchRequest(session);
                     }
                     else
                     {
@@ -585,9 +583,7 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                             _Watchers[pi] = watchSettings;
                             _CurrentWatchSettings |= watchSettings;
 
-                            Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
-                            message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
-                            session.SendMessageAndThrowIfError(message);
+                            SendWatchRequest(session);
                         }
                         else
                         {
@@ -640,12 +636,18 @@ namespace PELMEDEX.IceLib.ProcessAutomation
                 _Watchers[pi] = watchSettings;
                 _CurrentWatchSettings |= watchSettings;
 
-                {
-                    Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
-                    message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
-                    session.SendMessageAndThrowIfError(message);
-                }
+                SendWatchRequest(session);
             }
+        }
+
+        /// <summary>
+        /// Asks the server to watch the instance with _CurrentWatchSettings.
+        /// </summary>
+        private void SendWatchRequest(Session session)
+        {
+            Message message = session.CreateMessage(InternalThinManagerEventIds.eThinManagerReq_ProcessInstanceWatch);
+            message.Payload.Writer.Write(_Id).Write(_DefinitionId).Write(true).Write(ToInternalProcessInstanceWatchSettings(_CurrentWatchSettings));
+            session.SendMessageAndThrowIfError(message);
         }
 
         /// <summary>
