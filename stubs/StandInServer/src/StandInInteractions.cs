@@ -177,6 +177,12 @@ namespace PELMEDEX.StandIn
             return queue.StartsWith(UserQueuePrefix, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>The user whose own queue this is, or null for another queue.</summary>
+        internal static string QueueOwner(string queue)
+        {
+            return IsUserQueue(queue) ? queue.Substring(UserQueuePrefix.Length) : null;
+        }
+
         internal StandInInteraction FindInteraction(uint id)
         {
             lock (_InteractionLock)
@@ -671,7 +677,7 @@ namespace PELMEDEX.StandIn
         /// <summary>The user that a call target names (user id, station extension or user queue), or null.</summary>
         private StandInUser UserOf(string target)
         {
-            string name = IsUserQueue(target) ? target.Substring(UserQueuePrefix.Length) : target;
+            string name = QueueOwner(target) ?? target;
             StandInUser user;
             if (_Users.TryGetValue(name, out user))
             {
@@ -1422,7 +1428,7 @@ namespace PELMEDEX.StandIn
 
         private static List<string> UsersOf(StandInInteraction interaction)
         {
-            return interaction.Queues.Where(IsUserQueue).Select(q => q.Substring(UserQueuePrefix.Length)).ToList();
+            return interaction.Queues.Where(IsUserQueue).Select(QueueOwner).ToList();
         }
 
         /// <summary>Answers an interaction: connected (and its caller with it), in the user's queue; a screen pop follows.</summary>
@@ -1836,8 +1842,7 @@ namespace PELMEDEX.StandIn
                 {
                     continue;
                 }
-                bool userQueue = IsUserQueue(queue);
-                string owner = userQueue ? queue.Substring(UserQueuePrefix.Length) : null;
+                string owner = QueueOwner(queue);
                 foreach (var session in LoggedIn())
                 {
                     bool own = session.AlertingWatch && owner != null && string.Equals(session.User.Id, owner, StringComparison.OrdinalIgnoreCase);

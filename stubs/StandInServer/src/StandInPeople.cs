@@ -890,9 +890,8 @@ namespace PELMEDEX.StandIn
             {
                 return;
             }
-            foreach (string queue in queuesBefore.Union(queuesAfter).Where(IsUserQueue))
+            foreach (string userId in queuesBefore.Union(queuesAfter).Where(IsUserQueue).Select(QueueOwner))
             {
-                string userId = queue.Substring(UserQueuePrefix.Length);
                 bool onPhone = OnThePhone(userId);
                 PeopleUserStatus status;
                 lock (_PeopleLock)
