@@ -524,7 +524,7 @@ namespace PELMEDEX.StandIn
         private List<Action> TellConfigurationWatchers(string type, StandInConfigurationObject item, int eventId)
         {
             var adminType = (InternalAdminObjectType)Enum.Parse(typeof(InternalAdminObjectType), char.ToUpperInvariant(type[0]) + type.Substring(1));
-            return TellAdminWatchers(type, adminType, item.Id, attributes => ConfigurationObjectXml(type, item, attributes, null), eventId);
+            return TellAdminWatchers(adminType, item.Id, attributes => ConfigurationObjectXml(type, item, attributes, null), eventId);
         }
 
         /// <summary>
@@ -536,7 +536,7 @@ namespace PELMEDEX.StandIn
         /// </summary>
         private List<Action> TellReportingWatchers(InternalAdminObjectType adminType, string id, string displayName, Func<string, string> value, int eventId)
         {
-            return TellAdminWatchers(ConfigurationWireType((int)adminType), adminType, id, attributes =>
+            return TellAdminWatchers(adminType, id, attributes =>
             {
                 var element = new XElement(adminType.ToString(), new XAttribute("id", id), new XAttribute("display_name", displayName));
                 foreach (string attribute in attributes)
@@ -557,8 +557,9 @@ namespace PELMEDEX.StandIn
         /// object's element is made from the properties that the session watches (none for a
         /// removed object).
         /// </summary>
-        private List<Action> TellAdminWatchers(string type, InternalAdminObjectType adminType, string id, Func<List<string>, XElement> element, int eventId)
+        private List<Action> TellAdminWatchers(InternalAdminObjectType adminType, string id, Func<List<string>, XElement> element, int eventId)
         {
+            string type = ConfigurationWireType((int)adminType);
             var events = new List<Action>();
             foreach (var watcher in LoggedIn())
             {
