@@ -788,12 +788,11 @@ namespace PELMEDEX.IceLib.Configuration
 					{
 						notifyRemoves[key] = removedObjects.ToList().AsReadOnly();
 					}
-
-					// Runs once per watcher, and runs even when no watchers are registered. With
-					// no watchers it never runs, so the delegate must tolerate zero or several
-					// calls.
-					removeObjectsFromCache();
 				}
+
+				// Runs once, after every watcher has taken its removals, and also when no
+				// watchers are registered.
+				removeObjectsFromCache();
 			}
 
 			// Callbacks are raised after the lock is released, so a watcher that calls back into

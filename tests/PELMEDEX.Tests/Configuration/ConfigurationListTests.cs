@@ -98,7 +98,18 @@ namespace PELMEDEX.Tests.Configuration
                 training.Commit();
                 Assert.True(StandInFixture.WaitFor(() => changes != null));
                 Assert.Equal("8104", watched.GetConfigurationList().Single(w => w.ConfigurationId.Id == "Training").Extension.Value);
+
+                // Two lists of the session watch Training; when bob deletes it, each hears it.
+                var second = new WorkgroupConfigurationList(ConfigurationManager.GetInstance(watching));
+                second.StartWatching(second.CreateQuerySettings().SetPropertiesToRetrieve(WorkgroupConfiguration.Property.Id, WorkgroupConfiguration.Property.Extension));
+                var removed = new List<string>();
+                watched.ConfigurationObjectsRemoved += (s, e) => { lock (removed) removed.Add("watched " + e.ObjectsAffected.Single().ConfigurationId.Id); };
+                second.ConfigurationObjectsRemoved += (s, e) => { lock (removed) removed.Add("second " + e.ObjectsAffected.Single().ConfigurationId.Id); };
                 training.Delete();
+                Assert.True(StandInFixture.WaitFor(() => removed.Count == 2));
+                Assert.Equal(new[] { "second Training", "watched Training" }, removed.OrderBy(r => r));
+                Assert.DoesNotContain(second.GetConfigurationList(), w => w.ConfigurationId.Id == "Training");
+                second.StopWatching();
 
                 // Narrowed to the ids that start with S, the list hears neither of bob's edit of
                 // Billing nor of his BarZeta, but his Sigma joins it.
