@@ -42,9 +42,9 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
         #region Private Constructors
 
         /// <summary>
-        /// Shallow copy: the item and reference lists are new lists holding the same objects, so
-        /// edits to an item show in both documents. The editable flags are not copied, so a clone
-        /// starts out non-editable.
+        /// Deep copy: the items are read back from the copied document's XML, so an edit to an
+        /// item shows in one document only. References, which cannot be edited, are shared. The
+        /// editable flags are not copied, so a clone starts out non-editable.
         /// </summary>
         private ResponseManagementDocument(ResponseManagementDocument copy)
         {
@@ -53,7 +53,7 @@ namespace PELMEDEX.IceLib.Configuration.ResponseManagement
             ImportedDescription = copy.ImportedDescription;
             Server = copy.Server;
 
-            _DocumentItems = new List<ResponseManagementDocumentItem>(copy.DocumentItems);
+            _DocumentItems = new List<ResponseManagementDocumentItem>(ImportImpl(copy.ExportImpl(false), string.Empty).DocumentItems);
             _DocumentReferences = new List<ResponseManagementDocumentReference>(copy.DocumentReferences);
             _OriginalDocumentXml = copy._OriginalDocumentXml;
             _ParentConfigurationObject = copy._ParentConfigurationObject;

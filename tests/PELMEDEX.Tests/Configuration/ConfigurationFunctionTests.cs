@@ -196,6 +196,14 @@ namespace PELMEDEX.Tests.Configuration
                 stored.DownloadDocument();
                 Assert.Equal("Openers", ((ResponseManagementCategoryDocumentItem)stored.Document.DocumentItems.Single()).Title);
 
+                // A cancelled edit of an item leaves the document as it was.
+                var downloaded = stored.Document.GetXmlRepresentation();
+                stored.PrepareForEdit();
+                ((ResponseManagementCategoryDocumentItem)stored.Document.DocumentItems.Single()).AddDocumentItem(new ResponseManagementEntryDocumentItem(ResponseManagementEntryDocumentItemType.Text, "Hello", "Hello there"));
+                stored.CancelEdit();
+                Assert.Empty(((ResponseManagementCategoryDocumentItem)stored.Document.DocumentItems.Single()).DocumentItems);
+                Assert.Equal(downloaded, stored.Document.GetXmlRepresentation());
+
                 stored.Delete();
                 Assert.Null(_Fixture.Server.GetFile("Greetings"));
                 Assert.Null(_Fixture.Server.GetConfigurationValue("responseManagementDocument", "Greetings", "id"));
