@@ -92,30 +92,30 @@ namespace PELMEDEX.IceLib.Configuration {
 
 		#region Public Properties
 		
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneFrequencyOne {
+		public GeneralConfigurationProperty<Property, int> ToneFrequencyOne {
 			// Every tone property reads from the current cache data on each access, so a cache
 			// data swap shows up immediately.
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneFrequencyOne); }
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneFrequencyOne); }
 		}
 
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneFrequencyTwo {
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneFrequencyTwo); }
+		public GeneralConfigurationProperty<Property, int> ToneFrequencyTwo {
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneFrequencyTwo); }
 		}
 
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneAmplitudeOne {
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneAmplitudeOne); }
+		public GeneralConfigurationProperty<Property, int> ToneAmplitudeOne {
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneAmplitudeOne); }
 		}
 
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneAmplitudeTwo {
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneAmplitudeTwo); }
+		public GeneralConfigurationProperty<Property, int> ToneAmplitudeTwo {
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneAmplitudeTwo); }
 		}
 
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneDuration {
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneDuration); }
+		public GeneralConfigurationProperty<Property, int> ToneDuration {
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneDuration); }
 		}
 
-		public GeneralConfigurationProperty<Property, ConfigurationId> ToneInterval {
-			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, ConfigurationId>>(Property.ToneInterval); }
+		public GeneralConfigurationProperty<Property, int> ToneInterval {
+			get { return _CacheData.GetPropertyValue<GeneralConfigurationProperty<Property, int>>(Property.ToneInterval); }
 		}
 
 		

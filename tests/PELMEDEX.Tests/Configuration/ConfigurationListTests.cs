@@ -173,6 +173,20 @@ namespace PELMEDEX.Tests.Configuration
                 Assert.True(done.WaitOne(5000));
                 Assert.Null(_Fixture.Server.GetConfigurationValue("workgroup", "Marketing", "id"));
 
+                // A beep tone's settings are numbers, written and read back as such.
+                var tones = new RecordingBeepToneConfigurationList(ConfigurationManager.GetInstance(session));
+                var soft = tones.CreateObject();
+                soft.PrepareForEdit();
+                soft.SetConfigurationId("Soft");
+                soft.ToneFrequencyOne.Value = 440;
+                soft.ToneDuration.Value = 200;
+                soft.Commit();
+                tones.StartCaching(tones.CreateQuerySettings().SetPropertiesToRetrieve(RecordingBeepToneConfiguration.Property.ToneFrequencyOne, RecordingBeepToneConfiguration.Property.ToneDuration));
+                var stored = tones.GetConfigurationList().Single(t => t.ConfigurationId.Id == "Soft");
+                Assert.Equal(440, stored.ToneFrequencyOne.Value);
+                Assert.Equal(200, stored.ToneDuration.Value);
+                soft.Delete();
+
                 var duplicate = workgroups.CreateObject();
                 duplicate.PrepareForEdit();
                 duplicate.SetConfigurationId("Billing");
