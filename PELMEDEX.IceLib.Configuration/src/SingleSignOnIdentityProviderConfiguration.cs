@@ -86,9 +86,8 @@ namespace PELMEDEX.IceLib.Configuration
             /// <summary>
             /// Gets a right filter for rights related to administrator access of this object.
             /// </summary>
-            public static RightsQueryFilter<SipBridgeConfiguration> Admin
+            public static RightsQueryFilter<SingleSignOnIdentityProviderConfiguration> Admin
             {
-                // The filters are typed for SipBridgeConfiguration, not for this class.
                 get;
                 private set;
             }
@@ -96,7 +95,7 @@ namespace PELMEDEX.IceLib.Configuration
             /// <summary>
             /// Gets a right filter for rights related to viewing this object.
             /// </summary>
-            public static RightsQueryFilter<SipBridgeConfiguration> View
+            public static RightsQueryFilter<SingleSignOnIdentityProviderConfiguration> View
             {
                 get;
                 private set;
@@ -105,11 +104,11 @@ namespace PELMEDEX.IceLib.Configuration
             static Rights()
             {
                 // Uses the right named SingleSignOnIdentityProviders for admin access.
-                SingleSignOnIdentityProviderConfiguration.Rights.Admin = new RightsQueryFilter<SipBridgeConfiguration>()
+                SingleSignOnIdentityProviderConfiguration.Rights.Admin = new RightsQueryFilter<SingleSignOnIdentityProviderConfiguration>()
                 {
                     Xml = "SingleSignOnIdentityProviders"
                 };
-                SingleSignOnIdentityProviderConfiguration.Rights.View = new RightsQueryFilter<SipBridgeConfiguration>()
+                SingleSignOnIdentityProviderConfiguration.Rights.View = new RightsQueryFilter<SingleSignOnIdentityProviderConfiguration>()
                 {
                     Xml = "ViewRight"
                 };

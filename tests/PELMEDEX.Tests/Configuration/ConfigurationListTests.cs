@@ -52,6 +52,11 @@ namespace PELMEDEX.Tests.Configuration
                 Assert.Equal("en-US", item.DefaultLanguage.Value.Name);
                 Assert.Equal(3, item.Languages.Value.Count);
 
+                // Single sign-on identity providers are queried with their own rights filters.
+                var providers = new SingleSignOnIdentityProviderConfigurationList(manager);
+                providers.StartCaching(providers.CreateQuerySettings().SetRightsFilter(SingleSignOnIdentityProviderConfiguration.Rights.Admin, SingleSignOnIdentityProviderConfiguration.Rights.View));
+                Assert.Empty(providers.GetConfigurationList());
+
                 var mistake = Assert.Throws<NotSupportedException>(() => new WorkgroupConfigurationList(manager).CreateQuerySettings().SetSortOrder(WorkgroupConfiguration.Property.Extension, ListSortDirection.Ascending));
                 Assert.Equal("The property Extension cannot be used to sort.", mistake.Message);
             }
