@@ -432,15 +432,16 @@ namespace PELMEDEX.IceLib.Interactions
 				// Remove any unneeded ObjectKeys from the _WatchedAttributeKeys and
 				// collect the remaining managed ObjectKeys
 				hasNewManagedAttributes |= RemoveUnusedAttributes(out managedAttributeKeys);
-			}
 
-			if (hasNewManagedAttributes)
-			{
-				// If we had new manages attributes or if any attributes were removed,
-				// call the impl code.  See if nothing was added, so only removals remain.
-				bool removeOnly = attributeKeysToAdd == null || !(attributeKeysToAdd.Length > 0);
-				// Unlike StartWatchingManaged, this Impl call is made after the lock is released.
-				changeWatchingAction = ChangeWatchedAttributesImpl(managedAttributeKeys.ToArray(), removeOnly);
+				if (hasNewManagedAttributes)
+				{
+					// If we had new manages attributes or if any attributes were removed,
+					// call the impl code.  See if nothing was added, so only removals remain.
+					bool removeOnly = attributeKeysToAdd == null || !(attributeKeysToAdd.Length > 0);
+					// As in StartWatchingManaged, this Impl call is made under the lock; only the
+					// action it returns runs after the lock is released.
+					changeWatchingAction = ChangeWatchedAttributesImpl(managedAttributeKeys.ToArray(), removeOnly);
+				}
 			}
 
 			if (changeWatchingAction != null)

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.Interactions.Internal;
 using PELMEDEX.Tests.Session;
 using Xunit;
 
@@ -143,6 +145,45 @@ namespace PELMEDEX.Tests.Interactions
                 Assert.False(watched.IsWatching());
                 // InteractionFromAnIdHasItsTypeAndAnUnknownIdIsRefused reads the interaction's first name.
                 other.SetRemoteName("Pat Customer");
+
+                // A stop made on another thread while a change is being sent reaches the server after it.
+                var cache = new OrderedWatchCache(InteractionsManager.GetInstance(carol));
+                var watcher = new object();
+                cache.StartWatching(watcher, new[] { AttributeKey.GetKey("Custom_Priority") });
+                Thread stopper = null;
+                cache.WhileChanging = () => { stopper = new Thread(() => cache.StopWatching(watcher)); stopper.Start(); stopper.Join(1000); };
+                cache.ChangeWatchedAttributes(watcher, new[] { AttributeKey.GetKey("Custom_Region") }, null, false);
+                stopper.Join();
+                Assert.Equal(new[] { "start", "change", "stop" }, cache.Calls);
+            }
+        }
+
+        /// <summary>Records the order of the server calls that a watched attribute cache makes.</summary>
+        private class OrderedWatchCache : WatchedAttributeCache
+        {
+            public readonly List<string> Calls = new List<string>();
+            public Action WhileChanging;
+
+            public OrderedWatchCache(InteractionsManager manager) : base(manager, typeof(object)) { }
+
+            protected override Action StartWatchingImpl(AttributeKey[] attributeKeys)
+            {
+                lock (Calls) Calls.Add("start");
+                return null;
+            }
+
+            protected override Action ChangeWatchedAttributesImpl(AttributeKey[] attributeKeys, bool removeOnly)
+            {
+                var whileChanging = WhileChanging;
+                WhileChanging = null;
+                if (whileChanging != null) whileChanging();
+                lock (Calls) Calls.Add("change");
+                return null;
+            }
+
+            protected override void StopWatchingImpl()
+            {
+                lock (Calls) Calls.Add("stop");
             }
         }
     }
