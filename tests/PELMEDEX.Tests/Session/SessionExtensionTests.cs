@@ -4,6 +4,7 @@ using System.Linq;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Connection.Extensions;
+using PELMEDEX.Runtime.Serialization;
 using Xunit;
 
 namespace PELMEDEX.Tests.Session
@@ -52,6 +53,8 @@ namespace PELMEDEX.Tests.Session
 
                 profile.SetProfileItem("/common/colours", "background", "blue");
                 profile.SetProfileItem("/common/colours", "size", 12);
+                profile.SetProfileItem("/common/colours", "shades", new[] { 3, 4 });
+                profile.SetProfileItem("/common/colours", "since", new Version(1, 2));
                 bool setAsync = false;
                 profile.SetProfileItemAsync("/common/colours", "border", "red", (s, e) => setAsync = e.Error == null, null);
                 Assert.True(StandInFixture.WaitFor(() => setAsync));
@@ -64,6 +67,9 @@ namespace PELMEDEX.Tests.Session
                 Assert.Equal("blue", items["background"].Value);
                 Assert.Equal(12, items["size"].Value);
                 Assert.Equal("red", items["border"].Value);
+                Assert.Equal(new[] { 3, 4 }, items["shades"].Value);
+                // A stored value of a type other than a simple value or an array of them is not rebuilt; its stored text comes back.
+                Assert.Equal(Base64StringSerializer.Serialize(new Version(1, 2)), items["since"].Value);
 
                 profile.RemoveProfileItem("/common/colours", "background");
                 profile.FlushChanges();

@@ -1,5 +1,11 @@
 namespace PELMEDEX.IceLib.Connection.Extensions
 {
+    using System;
+    using System.IO;
+    using System.Reflection;
+    using System.Runtime.Serialization;
+    using System.Runtime.Serialization.Formatters;
+    using System.Runtime.Serialization.Formatters.Binary;
     using PELMEDEX.Runtime.Serialization;
 
     /// <summary>
@@ -177,7 +183,30 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         }
         private static object Deserialize(string s)
         {
-            return Base64StringSerializer.Deserialize(s, Base64StringSerializerOptions.None);
+            // The binder admits only the simple values a profile item holds, so stored data of any
+            // other type throws here and the caller keeps it as its stored string.
+            var formatter = new BinaryFormatter { AssemblyFormat = FormatterAssemblyStyle.Simple, Binder = new SimpleValueBinder() };
+            using (var ms = new MemoryStream(Convert.FromBase64String(s)))
+            {
+                return formatter.Deserialize(ms);
+            }
+        }
+
+        private sealed class SimpleValueBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                // Primitives, string, decimal, DateTime, TimeSpan, Guid and arrays of them, from mscorlib only.
+                Type type = new AssemblyName(assemblyName).Name == "mscorlib" ? typeof(object).Assembly.GetType(typeName) : null;
+                Type valueType = (type != null && type.IsArray) ? type.GetElementType() : type;
+                if (valueType != null && (valueType.IsPrimitive || valueType == typeof(string) || valueType == typeof(decimal) ||
+                    valueType == typeof(DateTime) || valueType == typeof(TimeSpan) || valueType == typeof(Guid)))
+                {
+                    return type;
+                }
+
+                throw new SerializationException("Unexpected type in profile value: " + typeName);
+            }
         }
 
         internal class ProfileItemParts
