@@ -245,6 +245,13 @@ namespace PELMEDEX.ThinBridge
             // Connect via the network abstraction layer
             connectAction();
 
+            // With no version given or set before, speak TLS as the server does
+            if (!shouldSetMessageVersion && _MessageVersion == default(int))
+            {
+                shouldSetMessageVersion = true;
+                messageVersion = Version.MSGVERSION_TLS;
+            }
+
             TraceTopics.BridgeClient.always("MessageVersion={}", shouldSetMessageVersion? messageVersion : _MessageVersion);
 
             // Set the version if asked to

@@ -72,6 +72,15 @@ namespace PELMEDEX.Tests.Session
                 var reply = client.Send(new Message(0xa8L, 0L, 9999L, MessageInstructions.None));
                 Assert.True(reply.Payload.Reader.ReadInt32() < 0);
             }
+
+            // Without a message version it speaks TLS, as the server does.
+            using (var client = new PooledIPBridgeClient())
+            {
+                client.Connect("127.0.0.1", _Fixture.Server.Port);
+                var reply = client.Send(new Message(0xa8L, 0L, 9999L, MessageInstructions.None));
+                Assert.True(reply.Payload.Reader.ReadInt32() < 0);
+                Assert.Equal(Version.MSGVERSION_TLS, client.MessageVersion);
+            }
         }
     }
 }
