@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -21,6 +22,11 @@ namespace PELMEDEX.Net
         private readonly int _ProxyPort;
         private readonly string _Request;
         private int _NonceCount;
+
+        /// <summary>
+        /// Checks the server certificate of each request made here, in place of the process-wide check.
+        /// </summary>
+        public RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; set; }
 
         public HttpBase(string userName, string password, string proxyServer, int proxyPort, string request)
         {
@@ -48,6 +54,7 @@ namespace PELMEDEX.Net
         {
             var request = (HttpWebRequest)WebRequest.Create(uri);
             request.Method = requestType.ToString();
+            request.ServerCertificateValidationCallback = ServerCertificateValidationCallback;
 
             if (_ProxyServer.Length > 0)
             {

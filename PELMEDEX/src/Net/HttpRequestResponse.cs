@@ -132,7 +132,7 @@ namespace PELMEDEX.Net
             try
             {
                 //If not set, your requests may fail with transport level exceptions
-                ServicePointManager.ServerCertificateValidationCallback = delegate(object theSender,X509Certificate certificate,X509Chain chain,SslPolicyErrors sslPolicyErrors)
+                _BaseHttp.ServerCertificateValidationCallback = delegate(object theSender,X509Certificate certificate,X509Chain chain,SslPolicyErrors sslPolicyErrors)
                     {
                         return _BypassSsl || sslPolicyErrors == SslPolicyErrors.None;
                     };

@@ -59,10 +59,12 @@ namespace PELMEDEX.Tests.Common
         {
             string expected = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("user:secret"));
             Assert.Equal("welcome", AskListener(HttpAuthenticationModel.Basic, "Basic realm=\"test\"", (auth, method) => auth == expected));
+            Assert.Equal("welcome", AskListener(HttpAuthenticationModel.Basic, "Basic realm=\"test\"", (auth, method) => auth == expected, true));
         }
 
         // Answers 401 with the given challenge until a request carries a valid Authorization header.
-        private static string AskListener(HttpAuthenticationModel model, string challenge, Func<string, string, bool> isValid)
+        // The request leaves the process-wide certificate check as it found it.
+        private static string AskListener(HttpAuthenticationModel model, string challenge, Func<string, string, bool> isValid, bool bypassSsl = false)
         {
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -100,8 +102,11 @@ namespace PELMEDEX.Tests.Common
                 client.HttpUserName = "user";
                 client.HttpUserPassword = "secret";
                 client.UseNetworkCredentials = false;
+                client.BypassSSLErrors = bypassSsl;
 
+                var certificateCheck = ServicePointManager.ServerCertificateValidationCallback;
                 string result = client.GetResponse();
+                Assert.Same(certificateCheck, ServicePointManager.ServerCertificateValidationCallback);
                 Assert.True(server.Wait(5000) && server.Result);
                 return result;
             }
