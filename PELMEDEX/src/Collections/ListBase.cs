@@ -692,7 +692,7 @@ namespace PELMEDEX.Collections
             // ICloneable throws even when every item does.
             if ((typeof(ICloneable).IsAssignableFrom(typeof(T))))
             {
-                // Returns a List<T>, not a ListBase<T>, so FindAll's "as ListBase<T>" gets null.
+                // Returns a List<T>, not a ListBase<T>.
                 List<T> clone = new List<T>();
                 foreach (T item in this)
                 {
@@ -1242,9 +1242,9 @@ namespace PELMEDEX.Collections
                 throw new ArgumentNullException("match");
             }
 
-            // Clone the current list and remove all items.
-            ListBase<T> results = this.Clone() as ListBase<T>;
-            // Emptying the clone keeps only its type and settings before the matches are added.
+            // Create a new list of the current list's type and remove all items.
+            ListBase<T> results = (ListBase<T>)Activator.CreateInstance(this.GetType(), true);
+            // Emptying the new list keeps only its type before the matches are added.
             results.ClearItems();
             
             // Iterate through each item and check for a match.

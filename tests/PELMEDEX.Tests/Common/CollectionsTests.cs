@@ -185,6 +185,11 @@ namespace PELMEDEX.Tests.Common
 
             people.RemoveFilter();
             Assert.Equal(4, people.Count);
+
+            ListBase<Person> found = people.FindAll(p => p.Age > 30);
+            Assert.IsType<People>(found);
+            Assert.Equal(new[] { "Smith", "Brown" }, found.Select(p => p.Name).ToArray());
+            Assert.Equal(4, people.Count);
         }
 
         [Fact]
