@@ -124,7 +124,9 @@ namespace PELMEDEX.Collections
 				if (linkForObject != null && node != null && (first != node))
 				{
 					// grr.  this is ARGLY
+					_LinkToKey.Remove(linkForObject);
 					linkForObject = value;
+					node.Value = value;
 					_MruEntries.Remove(node);
 					_MruEntries.AddBefore(first, node);
 					_KeyToLink[key] = linkForObject;

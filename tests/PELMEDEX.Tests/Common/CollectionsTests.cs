@@ -140,6 +140,14 @@ namespace PELMEDEX.Tests.Common
             var loaded = new MruManager<string, string>("recent", 2);
             loaded.Load(new MemoryStream(stream.ToArray()));
             Assert.Equal("C", loaded.MostRecentlyUsedList["c"]);
+
+            var changed = new MostRecentlyUsed<string, string>(2);
+            changed.Add("a", "A");
+            changed.Add("b", "B");
+            changed["a"] = "A2";
+            Assert.Equal("A2,B", changed.ToString());
+            changed.Remove("a");
+            Assert.Equal("B", changed.ToString());
         }
 
         [Fact]
