@@ -206,9 +206,7 @@ namespace PELMEDEX.Diagnostics
 
 		public void NoteAtLevel(int traceLevel, string format, params object[] data)
 		{
-			// Filters on the informational level (61), so with the fixed threshold of 60 nothing
-			// is written whatever traceLevel is passed.
-			if (ShouldTrace(_InformationalTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceInformation(IonTracingStringFormatter.Format(format, data));
 			}
@@ -216,7 +214,7 @@ namespace PELMEDEX.Diagnostics
 
 		public void NoteAtLevel(StackFrame callStack, int traceLevel, string format, params object[] data)
 		{
-			if (ShouldTrace(_InformationalTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceInformation(IonTracingStringFormatter.Format(format, data));
 			}

@@ -30,9 +30,11 @@ namespace PELMEDEX.Tests.Common
                 tracer.Status("status {} of {}", 1, "x7q");
                 tracer.Verbose("verbose x7q");
                 tracer.Always("always x7q");
+                tracer.NoteAtLevel(TopicTraceLevel.Error, "note at error x7q");
+                tracer.NoteAtLevel(TopicTraceLevel.VerboseNote, "note at verbose x7q");
 
                 var lines = collector.Lines.FindAll(l => l.Contains("x7q"));
-                Assert.Equal(new[] { "Information:status 1 of x7q", "CommonTopic: always x7q" }, lines);
+                Assert.Equal(new[] { "Information:status 1 of x7q", "CommonTopic: always x7q", "Information:note at error x7q" }, lines);
             }
             finally
             {
