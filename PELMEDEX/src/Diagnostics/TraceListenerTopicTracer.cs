@@ -117,13 +117,9 @@ namespace PELMEDEX.Diagnostics
 			}
 		}
 
-		/// <summary>
-		/// Filters on the fatal level, not on the traceLevel argument, so this always passes the
-		/// threshold.
-		/// </summary>
 		public void AssertAtLevel(int traceLevel, string format, params object[] data)
 		{
-			if (ShouldTrace(_FatalTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceError(IonTracingStringFormatter.Format(format, data));
 			}
@@ -131,7 +127,7 @@ namespace PELMEDEX.Diagnostics
 
 		public void AssertAtLevel(StackFrame callStack, int traceLevel, string format, params object[] data)
 		{
-			if (ShouldTrace(_FatalTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceError(IonTracingStringFormatter.Format(format, data));
 			}
@@ -155,8 +151,7 @@ namespace PELMEDEX.Diagnostics
 
 		public void WarningAtLevel(int traceLevel, string format, params object[] data)
 		{
-			// Filters on the warning level; the traceLevel argument has no effect.
-			if (ShouldTrace(_WarningTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceWarning(IonTracingStringFormatter.Format(format, data));
 			}
@@ -164,7 +159,7 @@ namespace PELMEDEX.Diagnostics
 
 		public void WarningAtLevel(StackFrame callStack, int traceLevel, string format, params object[] data)
 		{
-			if (ShouldTrace(_WarningTraceLevel))
+			if (ShouldTrace(traceLevel))
 			{
 				Trace.TraceWarning(IonTracingStringFormatter.Format(format, data));
 			}

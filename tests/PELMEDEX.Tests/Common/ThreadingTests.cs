@@ -32,6 +32,8 @@ namespace PELMEDEX.Tests.Common
                 tracer.Always("always x7q");
                 tracer.NoteAtLevel(TopicTraceLevel.Error, "note at error x7q");
                 tracer.NoteAtLevel(TopicTraceLevel.VerboseNote, "note at verbose x7q");
+                tracer.WarningAtLevel(TopicTraceLevel.VerboseNote, "warning at verbose x7q");
+                tracer.AssertAtLevel(TopicTraceLevel.VerboseNote, "assert at verbose x7q");
 
                 var lines = collector.Lines.FindAll(l => l.Contains("x7q"));
                 Assert.Equal(new[] { "Information:status 1 of x7q", "CommonTopic: always x7q", "Information:note at error x7q" }, lines);
