@@ -26,7 +26,7 @@ namespace PELMEDEX.Net
         /// <summary>
         /// Checks the server certificate of each request made here, in place of the process-wide check.
         /// </summary>
-        public RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; set; }
+        internal RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; set; }
 
         public HttpBase(string userName, string password, string proxyServer, int proxyPort, string request)
         {
