@@ -120,15 +120,18 @@ namespace PELMEDEX.Collections
 				var linkForObject = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
 				LinkedListNode<TValue> first = _MruEntries.First;
 				LinkedListNode<TValue> node = _MruEntries.Find(linkForObject);
-				// if the object exists, and the object isn't at the front of the list
-				if (linkForObject != null && node != null && (first != node))
+				// if the object exists; it moves only if it isn't at the front of the list
+				if (linkForObject != null && node != null)
 				{
 					// grr.  this is ARGLY
 					_LinkToKey.Remove(linkForObject);
 					linkForObject = value;
 					node.Value = value;
-					_MruEntries.Remove(node);
-					_MruEntries.AddBefore(first, node);
+					if (first != node)
+					{
+						_MruEntries.Remove(node);
+						_MruEntries.AddBefore(first, node);
+					}
 					_KeyToLink[key] = linkForObject;
 					_LinkToKey[linkForObject] = key;
 				}

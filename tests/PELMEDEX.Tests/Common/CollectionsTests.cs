@@ -146,6 +146,8 @@ namespace PELMEDEX.Tests.Common
             changed.Add("b", "B");
             changed["a"] = "A2";
             Assert.Equal("A2,B", changed.ToString());
+            changed["a"] = "A3";
+            Assert.Equal("A3,B", changed.ToString());
             changed.Remove("a");
             Assert.Equal("B", changed.ToString());
         }
