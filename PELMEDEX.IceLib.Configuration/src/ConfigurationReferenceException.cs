@@ -33,6 +33,11 @@ namespace PELMEDEX.IceLib.Configuration
         {
         }
 
+        internal ConfigurationReferenceException(CultureInfo cultureInfo, Exception innerException)
+            : base(Localization.LoadString(cultureInfo, "CONFIGURATION_REFERENCE_DEFAULT_ERROR"), innerException)
+        {
+        }
+
         public ConfigurationReferenceException(CultureInfo cultureInfo, ConfigurationReferenceDetails configurationReferenceDetails)
             : this(cultureInfo, configurationReferenceDetails, null)
         {

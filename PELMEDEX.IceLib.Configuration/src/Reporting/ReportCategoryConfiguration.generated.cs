@@ -222,9 +222,9 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     this.CacheData.ParameterizedConfigurationProvider.DeleteObjects<Property>(new DeleteObjectsConfigurationParameters(this.CacheData.ConfigurationManager, this.CacheData.AdminObjectType, this.ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo);
+                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

@@ -63,11 +63,11 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                             CacheData.AdminObjectType, ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any failure, including a missing session, is rethrown as a reference error in
-                // the session's culture. The original exception is dropped.
-                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo);
+                // the session's culture, with the original exception as its inner exception.
+                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

@@ -173,12 +173,12 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                             ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any failure from either provider is rethrown as ConfigurationReferenceException
-                // in the session's culture, and the original exception is not kept as the inner
+                // in the session's culture, and the original exception is kept as the inner
                 // exception.
-                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo);
+                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

@@ -514,12 +514,12 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                             this.ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure from either provider reaches the caller only as a
+                // Any failure from either provider reaches the caller as a
                 // ConfigurationReferenceException built with the session culture. The caught
-                // exception is not passed on, so its type and message are lost here.
-                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo);
+                // exception is passed on as its inner exception.
+                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

@@ -526,12 +526,12 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     return;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any exception from either provider surfaces to callers as
-                // ConfigurationReferenceException. That exception is built only from the session
-                // culture, so callers cannot tell which provider or step failed.
-                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo);
+                // ConfigurationReferenceException, with the original exception as its inner
+                // exception.
+                throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

@@ -175,12 +175,12 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     this.CacheData.ParameterizedConfigurationProvider.DeleteObjects<Property>(new DeleteObjectsConfigurationParameters(this.CacheData.ConfigurationManager, this.CacheData.AdminObjectType, this.ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any failure from either provider is rethrown as a
-                // ConfigurationReferenceException built from the session culture, so the original
-                // exception type and message do not reach the caller.
-                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo);
+                // ConfigurationReferenceException built from the session culture, with the original
+                // exception as its inner exception.
+                throw new ConfigurationReferenceException(this.CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
 

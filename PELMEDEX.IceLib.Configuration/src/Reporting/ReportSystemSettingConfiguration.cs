@@ -156,12 +156,12 @@ namespace PELMEDEX.IceLib.Configuration.Reporting
                     CacheData.ParameterizedConfigurationProvider.DeleteObjects<Property>(new DeleteObjectsConfigurationParameters(CacheData.ConfigurationManager, CacheData.AdminObjectType, ConfigurationId));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                // Every failure, including the provider's own exceptions, is rethrown as a
-               // ConfigurationReferenceException in the session culture, so the original exception
-               // is lost.
-               throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo);
+               // ConfigurationReferenceException in the session culture, with the original exception
+               // as its inner exception.
+               throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo, ex);
             }
         }
         /// <summary>

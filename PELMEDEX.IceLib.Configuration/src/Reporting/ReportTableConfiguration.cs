@@ -157,8 +157,8 @@ namespace PELMEDEX.IceLib.Configuration.Reporting {
 		/// Handles deleting this report table.
 		/// </summary>
 		internal override void DeleteImpl() {
-			// Any failure from either provider path is reported as a reference error, whatever its
-			// real cause.
+			// Any failure from either provider path is reported as a reference error, with its real
+			// cause as the inner exception.
 			try {
 				// Try and delete this Report Table
 				if (CacheData.ConfigurationProvider != null) {
@@ -168,9 +168,9 @@ namespace PELMEDEX.IceLib.Configuration.Reporting {
 				} else if (CacheData.ParameterizedConfigurationProvider != null) {
 					CacheData.ParameterizedConfigurationProvider.DeleteObjects<Property>(new DeleteObjectsConfigurationParameters(CacheData.ConfigurationManager, CacheData.AdminObjectType, ConfigurationId));
 				}
-			} catch (Exception) {
+			} catch (Exception ex) {
 				// A report table that is still in use cannot be deleted.
-				throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo);
+				throw new ConfigurationReferenceException(CacheData.ConfigurationManager.Session.CultureInfo, ex);
 			}
 		}
 	}

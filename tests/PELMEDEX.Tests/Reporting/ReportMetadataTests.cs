@@ -201,7 +201,8 @@ namespace PELMEDEX.Tests.Reporting
 
                 Listed(parameters).Single(p => p.Name.Value == "Workgroup").Delete();
                 Listed(tables).Single(t => t.TableName.Value == "IWrkgrpQueueStats").Delete();
-                Listed(sections).Single(s => s.Name.Value == "Details").Delete();
+                var details = Listed(sections).Single(s => s.Name.Value == "Details");
+                details.Delete();
                 Listed(customData).Single(d => d.Name.Value == "PageSize").Delete();
                 Listed(flexibleColumns).Single(c => c.Name.Value == "Account").Delete();
                 Assert.Single(Listed(parameters));
@@ -209,6 +210,10 @@ namespace PELMEDEX.Tests.Reporting
                 Assert.Single(Listed(sections));
                 Assert.Single(Listed(customData));
                 Assert.Single(Listed(flexibleColumns));
+
+                // A delete that can't reach the server is refused, with the failure inside.
+                session.Disconnect();
+                Assert.NotNull(Assert.Throws<ConfigurationReferenceException>(() => details.Delete()).InnerException);
             }
         }
 
