@@ -84,9 +84,9 @@ namespace PELMEDEX.IceLib.Tracker
 
             // Add the output parameter Value.
             TransactionParameter outputParameter4 = new TransactionParameter();
-            // Value is declared as a GUID output and read back as a string.
+            // Value is text, such as a phone number, so it is declared as a string output.
             outputParameter4.Type = ParameterType.Out;
-            outputParameter4.DataType = ParameterDataType.Guid;
+            outputParameter4.DataType = ParameterDataType.String;
             transactionData.Parameters.Add(outputParameter4);
 
             // Add the output parameter IsDefault.
