@@ -7,6 +7,7 @@ namespace PELMEDEX.IceLib.Tracker
     /// </summary>
     public class MultipartAccountCodeExtended
     {
+        private string _WorkItemId;
         private string _AccountCode;
         private string _UserCode1;
         private string _UserCode2;
@@ -81,6 +82,12 @@ namespace PELMEDEX.IceLib.Tracker
         private string _ExternalIndividualOrganizationZip;
         private string _ExternalIndividualOrganizationCountry;
         private string _ExternalIndividualOrganizationDefaultInteractionAddress;
+
+        public string WorkItemId
+        {
+            get { return _WorkItemId; }
+            set { _WorkItemId = value; }
+        }
 
         public string AccountCode
         {

@@ -97,16 +97,13 @@ namespace PELMEDEX.IceLib.Tracker
 					// too narrow therefore fails on row 1, at the first missing index.
 					if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 0)
 					{
-						// A DBNull cell gives "" from ToString, which leaves WorkItemCodeId null.
-						// Text that is not an integer makes long.Parse throw FormatException, and
-						// a value outside the long range throws OverflowException. Neither is
-						// turned into IceLibException, and neither path calls Reset.
+						// Column 0 is the work item id, as in GetIndividualMultipartAccountCodes,
+						// taken as text like the other id columns.
 						string stringField = transactionData.ResultSet.Tables[curResultSet].Rows[i][0].ToString();
-						multipartAccountCodeT.WorkItemCodeId = (stringField != null) && (stringField != "") ? 
-							(long?) long.Parse(stringField) : null;
+						multipartAccountCodeT.WorkItemId = stringField;
 						// The traced index is the row index i, which is one more than the record's
 						// position in the returned collection. Row 1 becomes item 0.
-						TraceTopics.Tracker.note("accountCodes[{}].WorkItemCodeId = {}", i, multipartAccountCodeT.WorkItemCodeId);
+						TraceTopics.Tracker.note("accountCodes[{}].WorkItemId = {}", i, multipartAccountCodeT.WorkItemId);
 					}
 					else
 					{
@@ -242,10 +239,8 @@ namespace PELMEDEX.IceLib.Tracker
 						TransactionClient.LastError = "Column index (9) out of range for transactionData.ResultSet.Tables[curResultSet].Columns.Count.  Column count is " + transactionData.ResultSet.Tables[curResultSet].Columns.Count + ".";
 						throw new IceLibException(TransactionClient.DataFormatErrorString);
 					}
-					// Column 10 writes WorkItemCodeId a second time. A non-empty value overwrites
-					// what column 0 set. An empty value keeps column 0's value, which may be null,
-					// and logs a warning. Example: column 0 "5" with column 10 "" gives 5 plus the
-					// warning. Column 0 "5" with column 10 "7" gives 7.
+					// Column 10 is the only source of WorkItemCodeId. An empty value leaves it null
+					// and logs a warning. Example: column 10 "7" gives 7.
 					if (transactionData.ResultSet.Tables[curResultSet].Columns.Count > 10)
 					{
 						if ((transactionData.ResultSet.Tables[curResultSet].Rows[i][10].ToString() == null) || (transactionData.ResultSet.Tables[curResultSet].Rows[i][10].ToString() == ""))
@@ -254,12 +249,12 @@ namespace PELMEDEX.IceLib.Tracker
 						}
 						else
 						{
-							// long.Parse here throws the same FormatException or OverflowException
-							// as for column 0 when the text is not an in-range integer.
+							// long.Parse here throws FormatException or OverflowException when the
+							// text is not an in-range integer. Neither is turned into
+							// IceLibException, and neither path calls Reset.
 							multipartAccountCodeT.WorkItemCodeId	 = long.Parse(transactionData.ResultSet.Tables[curResultSet].Rows[i][10].ToString());
 						}
-						// This trace shows the final WorkItemCodeId, after both column 0 and
-						// column 10 have been applied.
+						// This trace shows the final WorkItemCodeId, as column 10 gave it.
 						TraceTopics.Tracker.note("accountCodes[{}].WorkItemCodeId = {}", i, multipartAccountCodeT.WorkItemCodeId);
 					}
 					else

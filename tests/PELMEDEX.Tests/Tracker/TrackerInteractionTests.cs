@@ -100,6 +100,8 @@ namespace PELMEDEX.Tests.Tracker
                 Assert.Equal("+1 217 555 0100", full.InternalIndividualOrganizationDefaultInteractionAddress);
                 Assert.Equal("Shelbyville", full.ExternalIndividualCity);
                 Assert.Equal(7, full.WorkItemCodeId);
+                // Column 0 is the account code's work item id, apart from its work item code.
+                Assert.Equal("1", full.WorkItemId);
             }
         }
 
