@@ -37,7 +37,7 @@ namespace PELMEDEX.IceLib.Statistics
         /// </summary>
         private readonly SimpleWatcherCacheStore<StatisticKey, ValueItem, IStatisticListenerWatcher> _Cache;
         /// <summary>
-        /// Set by the first status-message statistic to be watched and cleared when any watcher
+        /// Set by the first status-message statistic to be watched and cleared when the last watcher
         /// stops, so the shared list is referenced at most once per cache.
         /// </summary>
         private bool _WatchingStatusMessages = false;
@@ -340,8 +340,8 @@ namespace PELMEDEX.IceLib.Statistics
         }
 
         /// <summary>
-        /// Stops the status-message reference before the watcher's keys are released, even when
-        /// other watchers still need status messages.
+        /// Stops the status-message reference, with the catalog, only once no other watcher is
+        /// active, since other watchers may still need status messages.
         /// </summary>
         internal void StopWatching(IStatisticListenerWatcher watcher)
         {
@@ -349,8 +349,6 @@ namespace PELMEDEX.IceLib.Statistics
             {
                 try
                 {
-                    StopStatusWatch();
-
                     // Send request to server
                     Action<List<ValueItem>> sendToListenerFunction =
                         itemsToNotWatch => _Provider.SendStatWatchRequest(null, itemsToNotWatch, true);
@@ -368,6 +366,8 @@ namespace PELMEDEX.IceLib.Statistics
                             // thread that already holds it.
                             lock (_SyncRoot)
                             {
+                                StopStatusWatch();
+
                                 if (_StatisticCatalog != null)
                                 {
                                     _StatisticCatalog.StopWatching();

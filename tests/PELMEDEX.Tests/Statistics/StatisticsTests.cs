@@ -6,6 +6,7 @@ using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
+using PELMEDEX.IceLib.People;
 using PELMEDEX.IceLib.Statistics;
 using PELMEDEX.Tests.Session;
 using Xunit;
@@ -45,7 +46,7 @@ namespace PELMEDEX.Tests.Statistics
                     Assert.True(catalog.IsReady());
 
                     Assert.Equal(new[] { "standin.queue", "standin.system" }, catalog.GetStatisticCategories().Select(c => c.Id).OrderBy(id => id));
-                    Assert.Equal(4, catalog.GetStatisticDefinitions().Count);
+                    Assert.Equal(5, catalog.GetStatisticDefinitions().Count);
                     Assert.Equal(3, catalog.GetStatisticDefinitions("standin.queue").Count);
                     Assert.Equal(new[] { "Interval", "Workgroup" }, catalog.GetParameterTypes().Select(p => p.DisplayText).OrderBy(t => t));
                     var waiting = catalog.GetStatisticDefinition(StatisticKeyTemplate.CreateTemplate("standin.queue:InteractionsWaiting").StatisticIdentifier);
@@ -69,7 +70,7 @@ namespace PELMEDEX.Tests.Statistics
                     Assert.True(done.Wait(5000));
                     Assert.Null(error);
                     Assert.True(StandInFixture.WaitFor(catalog.IsReady));
-                    Assert.Equal(4, catalog.GetStatisticDefinitions().Count);
+                    Assert.Equal(5, catalog.GetStatisticDefinitions().Count);
                     catalog.StopWatching();
                 }
             }
@@ -116,8 +117,25 @@ namespace PELMEDEX.Tests.Statistics
                 call.Disconnect();
                 Assert.True(StandInFixture.WaitFor(() => { lock (updates) return updates.OfType<StatisticIntValue>().Any(v => v.Value == 1); }));
 
+                // Two listeners of a status-message statistic share the status message list: one that stops keeps it for the other.
+                var catalog = new StatisticCatalog(StatisticsManager.GetInstance(session));
+                catalog.StartWatching();
+                Assert.True(StandInFixture.WaitFor(catalog.IsReady));
+                var status = Key("standin.system:Status");
+                Assert.Equal(StatisticValueType.StatusMessageKey, catalog.GetStatisticDefinition(status.Identifier).ValueType);
+                var statusMessages = PeopleManager.GetInstance(session).StatusMessageListCache;
+                var other = new StatisticListener(StatisticsManager.GetInstance(session));
+                other.StartWatching(new[] { status });
+                listener.ChangeWatchedKeys(new[] { status }, null, false);
+                Assert.Equal(1, statusMessages.WatchCount);
+                other.StopWatching();
+                Assert.True(listener.IsWatching(status));
+                Assert.Equal(1, statusMessages.WatchCount);
+
                 listener.StopWatching();
                 Assert.False(listener.IsWatching());
+                Assert.Equal(0, statusMessages.WatchCount);
+                catalog.StopWatching();
             }
         }
 
