@@ -28,8 +28,8 @@ namespace PELMEDEX.Collections
         private bool _isSorted;
         /// <summary>
         /// Snapshot of the list taken the first time it is sorted or shuffled; RemoveSortCore
-        /// restores this order and then empties it. While it is empty the next sort or shuffle
-        /// takes a fresh snapshot.
+        /// restores this order to the items the list still holds and then empties it. While it
+        /// is empty the next sort or shuffle takes a fresh snapshot.
         /// </summary>
         private List<T> _OriginalList = new List<T>();
         /// <summary>
@@ -262,11 +262,16 @@ namespace PELMEDEX.Collections
             if (!_isSorted)
                 return;
 
-            // Restore the original order
+            // Restore the original order of the items the list still holds; items added since the
+            // snapshot follow them, and items removed or filtered out since stay out.
+            List<T> current = new List<T>(this);
             this.Clear();
             // The items are added back one at a time, so each one raises Added and Modified again
             // after Clear.
             foreach (T item in _OriginalList)
+                if (current.Remove(item))
+                    this.Add(item);
+            foreach (T item in current)
                 this.Add(item);
             // Emptied so the next sort takes a new snapshot of whatever the list holds then.
             _OriginalList.Clear();

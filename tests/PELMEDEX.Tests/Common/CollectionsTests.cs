@@ -220,6 +220,14 @@ namespace PELMEDEX.Tests.Common
             people.Sort("Age DESC, Name");
 
             Assert.Equal(new[] { "Brown", "Adams", "Smith", "Sato", "Jones" }, people.Select(p => p.Name).ToArray());
+
+            people.Add(new Person("Cole", 30));
+            people.Remove(people.Single(p => p.Name == "Sato"));
+            people.Filter = "Age > 30";
+            ((IBindingList)people).RemoveSort();
+            Assert.Equal(new[] { "Smith", "Brown", "Adams" }, people.Select(p => p.Name).ToArray());
+            people.RemoveFilter();
+            Assert.Equal(new[] { "Adams", "Brown", "Cole", "Jones", "Smith" }, people.Select(p => p.Name).OrderBy(n => n).ToArray());
         }
     }
 }
