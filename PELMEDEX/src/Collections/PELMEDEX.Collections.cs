@@ -393,6 +393,9 @@ namespace PELMEDEX.Collections
 					if (_mostRecentlyUsedList == null)
 						return;
 
+					// Deserialization fills only the dictionary; rebuild the usage order and maps
+					_mostRecentlyUsedList.Initialize();
+
 					// Reset MaxEntries to what it should be
 					_mostRecentlyUsedList.MaxEntries = _maxEntries;
 				}

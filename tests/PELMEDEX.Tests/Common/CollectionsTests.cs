@@ -140,6 +140,10 @@ namespace PELMEDEX.Tests.Common
             var loaded = new MruManager<string, string>("recent", 2);
             loaded.Load(new MemoryStream(stream.ToArray()));
             Assert.Equal("C", loaded.MostRecentlyUsedList["c"]);
+            loaded.MostRecentlyUsedList.Add("d", "D");
+            Assert.Equal(new[] { "c", "d" }, loaded.MostRecentlyUsedList.Keys.OrderBy(k => k).ToArray());
+            loaded.MostRecentlyUsedList.Remove("c");
+            Assert.Equal(new[] { "d" }, loaded.MostRecentlyUsedList.Keys.ToArray());
 
             var changed = new MostRecentlyUsed<string, string>(2);
             changed.Add("a", "A");
