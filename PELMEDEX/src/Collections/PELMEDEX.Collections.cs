@@ -288,7 +288,7 @@ namespace PELMEDEX.Collections
 		private readonly XmlSerializer _serializer;
 
 		/// <summary>
-		/// Stays 0 when the constructor is given 0. Load then sets MaxEntries to 0 on the list it
+		/// Stays 0 when the constructor is given 0. Load then keeps the MaxEntries of the list it
 		/// loaded.
 		/// </summary>
 		private readonly int _maxEntries;
@@ -396,8 +396,9 @@ namespace PELMEDEX.Collections
 					// Deserialization fills only the dictionary; rebuild the usage order and maps
 					_mostRecentlyUsedList.Initialize();
 
-					// Reset MaxEntries to what it should be
-					_mostRecentlyUsedList.MaxEntries = _maxEntries;
+					// Reset MaxEntries to what it should be; 0 keeps the loaded list's limit, as in the constructor
+					if (_maxEntries != 0)
+						_mostRecentlyUsedList.MaxEntries = _maxEntries;
 				}
 			}
 		}

@@ -144,6 +144,10 @@ namespace PELMEDEX.Tests.Common
             Assert.Equal(new[] { "c", "d" }, loaded.MostRecentlyUsedList.Keys.OrderBy(k => k).ToArray());
             loaded.MostRecentlyUsedList.Remove("c");
             Assert.Equal(new[] { "d" }, loaded.MostRecentlyUsedList.Keys.ToArray());
+            var unlimited = new MruManager<string, string>("recent", 0);
+            unlimited.Load(new MemoryStream(stream.ToArray()));
+            unlimited.MostRecentlyUsedList.Add("e", "E");
+            Assert.Equal(new[] { "a", "c", "e" }, unlimited.MostRecentlyUsedList.Keys.OrderBy(k => k).ToArray());
 
             var changed = new MostRecentlyUsed<string, string>(2);
             changed.Add("a", "A");
