@@ -287,10 +287,6 @@ namespace PELMEDEX.Collections
                 // This is here to avoid a warning when building, apparently the value it defines is never used
                 var unusedValue = enumerator.Current;
 
-                if (((object)unusedValue).GetHashCode() < 0) {
-                    // Move enumerator, but don't use index
-                    continue;
-                }
                 array.SetValue(enumerator.Current, index);
                 index ++;
 

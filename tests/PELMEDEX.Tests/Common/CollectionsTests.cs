@@ -74,6 +74,13 @@ namespace PELMEDEX.Tests.Common
             Assert.False(keyed.Remove("missing"));
             Assert.True(keyed.Remove("a.example"));
             Assert.Equal("Add,Remove", string.Join(",", actions));
+
+            var names = new NotifyingKeyedCollection<string, string>(s => s);
+            names.Add("Ann");
+            names.Add("Bob");
+            var copy = new string[2];
+            names.CopyTo((Array)copy, 0);
+            Assert.Equal(new[] { "Ann", "Bob" }, copy.OrderBy(n => n).ToArray());
         }
 
         [Fact]
