@@ -114,11 +114,11 @@ namespace PELMEDEX.Data
 						toCreate[col] = GetField(ds[count], col);
 					}
 
-					catch (Exception e)
+					catch (Exception)
 					{
-						// A value that cannot be read stores the exception message in the cell, so
-						// the load is not aborted.
-						toCreate[col] = e.Message;
+						// A value that cannot be read stops the load with the DataException from
+						// GetField, which names the column, rather than storing its message as data.
+						throw;
 					}
 				}
 				dt.Rows.Add(toCreate);
@@ -240,12 +240,11 @@ namespace PELMEDEX.Data
 					{
 						throw new DataException(Resources.NoSuchValueExistsException + @" " + fieldName);
 					}
-					// A field or property whose value is null makes ToString throw; the catch
-					// below wraps that in a DataException.
-					return f.GetValue(obj).ToString();
+					// A field or property whose value is null gives a null cell.
+					return f.GetValue(obj)?.ToString();
 				}
 
-				return p.GetValue(obj, null).ToString();
+				return p.GetValue(obj, null)?.ToString();
 			}
 
 			catch (Exception e)

@@ -91,6 +91,11 @@ namespace PELMEDEX.Tests.Common
             public int Age { get; set; }
         }
 
+        public class Unloaded
+        {
+            public string Name { get { throw new InvalidOperationException("not loaded"); } }
+        }
+
         [Fact]
         public void ObjectAdapterFillsATableFromObjects()
         {
@@ -101,6 +106,11 @@ namespace PELMEDEX.Tests.Common
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("Bob", table.Rows[1]["Name"]);
             Assert.Equal("40", table.Rows[0]["Age"]);
+
+            new ObjectAdapter().Fill(ds, "people", new[] { new Person { Age = 30 } });
+            Assert.Equal(DBNull.Value, table.Rows[2]["Name"]);
+            Assert.Equal("30", table.Rows[2]["Age"]);
+            Assert.Throws<DataException>(() => new ObjectAdapter().Fill(new DataTable(), new Unloaded()));
         }
 
         [Fact]
