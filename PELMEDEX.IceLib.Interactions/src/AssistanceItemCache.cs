@@ -120,9 +120,9 @@ namespace PELMEDEX.IceLib.Interactions
                     AssistanceItem copy = _WatchedObjects.Find( x => x.AssistanceItemId == objectToWatch.AssistanceItemId );
                     // The object was added just before Find runs, and every watcher here has the
                     // same id, so Find always returns the first watcher in the list. For the very
-                    // first watcher that is the object itself, and the copy only happens when that
-                    // first watcher has more than one participant.
-                    if( copy != null && copy.Participants.Count > 1 )
+                    // first watcher that is the object itself, so the copy only happens when
+                    // another watcher was already in the list.
+                    if( copy != null && _WatchedObjects.Count > 1 )
                     {
                         // Copy properties.
                         objectToWatch.Extension = copy.Extension;

@@ -56,8 +56,14 @@ namespace PELMEDEX.Tests.Interactions
                 item.StateChanged += (s, e) => { lock (states) states.Add(e.AssistanceItemState); };
                 item.MessageAdded += (s, e) => { lock (messages) messages.Add(e.Message.Participant.UserId + ": " + e.Message.Message); };
                 item.ParticipantAdded += (s, e) => { lock (participants) participants.Add(e.Participant.UserId); };
+                // The list's own item for the request is watched first: the item watched second
+                // takes its state and participants from it.
+                var listed = agentList.GetAssistanceRequests().Single(i => i.AssistanceItemId == item.AssistanceItemId);
+                listed.StartWatching();
                 item.StartWatching();
                 Assert.Equal("carol", item.Participants.Single().UserId);
+                Assert.Equal("Support", item.Workgroup);
+                Assert.Equal("The customer wants a refund", item.Messages.Single().Message);
 
                 supervisorList.Accept(item.AssistanceItemId, "On my way");
                 Assert.True(StandInFixture.WaitFor(() => { lock (messages) return messages.Count == 1; }));
@@ -95,6 +101,7 @@ namespace PELMEDEX.Tests.Interactions
                 ignored.StopWatching();
 
                 bobItem.StopWatching();
+                listed.StopWatching();
                 item.StopWatching();
                 agentList.StopWatching();
                 supervisorList.StopWatching();
