@@ -135,7 +135,9 @@ namespace PELMEDEX.IceLib.Interactions
                         objectToWatch.InitiationTime = copy.InitiationTime;
 
                         // Copy participants. Create a new instance of them so the events are not raised on the original object.
-                        foreach( AssistanceParticipant participant in copy.Participants.ToList() )
+                        // As with the server's list below, one with the same user id (ignoring case)
+                        // and action that the new watcher already has (an item of a list) is skipped.
+                        foreach( AssistanceParticipant participant in copy.Participants.Where( copied => objectToWatch.Participants.FirstOrDefault( p => String.Compare( p.UserId, copied.UserId, StringComparison.InvariantCultureIgnoreCase ) == 0 && p.Action == copied.Action ) == null ).ToList() )
                         {
                             // New participant instances are made so that a later change to one
                             // watcher's participant is not seen on another watcher.
@@ -145,11 +147,11 @@ namespace PELMEDEX.IceLib.Interactions
                         // Copy messages.
                         foreach( AssistanceMessage message in copy.Messages.ToList() )
                         {
-                            // Make sure the message doesn't already exist.
-                            if( !objectToWatch.Messages.Contains( message ) )
+                            // Make sure the message doesn't already exist: as with the server's
+                            // history below, one with the same TimeAdded and text (ignoring case).
+                            if( objectToWatch.Messages.FirstOrDefault( m => m.TimeAdded == message.TimeAdded && String.Compare( m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase ) == 0 ) == null )
                             {
-                                // Messages are shared by reference. The Contains check skips any
-                                // message instance that is already in the list.
+                                // Messages are shared by reference.
                                 objectToWatch.AddMessage( message );
                             }
                         }

@@ -94,6 +94,13 @@ namespace PELMEDEX.Tests.Interactions
                 ignored.StartWatching();
                 supervisorList.Accept(ignored.AssistanceItemId, "Looking");
                 Assert.True(StandInFixture.WaitFor(() => ignored.Participants.Any(p => p.UserId == "bob")));
+                // Watched second, the list's item holds each participant and message once.
+                Assert.True(StandInFixture.WaitFor(() => ignored.Messages.Count == 2));
+                var listedIgnored = agentList.GetAssistanceRequests().Single(i => i.AssistanceItemId == ignored.AssistanceItemId);
+                listedIgnored.StartWatching();
+                Assert.Equal(new[] { "bob", "carol" }, listedIgnored.Participants.Select(p => p.UserId).OrderBy(u => u));
+                Assert.Equal(new[] { "Second question", "Looking" }, listedIgnored.Messages.Select(m => m.Message));
+                listedIgnored.StopWatching();
                 supervisorList.Ignore(ignored.AssistanceItemId, "Busy");
                 Assert.True(StandInFixture.WaitFor(() => { lock (changed) return changed.Contains(AssistanceParticipantAction.Ignored); }));
                 Assert.Equal(AssistanceParticipantAction.Ignored, ignored.Participants.Single(p => p.UserId == "bob").Action);
