@@ -80,12 +80,31 @@ namespace PELMEDEX.IceLib.Interactions
             PELMEDEX.Guard.ArgumentNotNullOrEmptyString(attributeValue, "attributeValue");
             PELMEDEX.Guard.ArgumentNotNull(factory, "factory");
 
-            // Values are not checked for '|', so a value containing one is split here into
-            // separate elements.
-            string[] attributeValues = attributeValue.Split('|');
+            // Elements are split at each '|' outside a quoted value; a '|' inside one (read past
+            // \" as ParseValue does) is part of the value.
+            List<string> attributeValues = new List<string>();
+            bool quoted = false;
+            int start = 0;
+            for (int i = 0; i < attributeValue.Length; i++)
+            {
+                if (quoted && attributeValue[i] == '\\' && i + 1 < attributeValue.Length && attributeValue[i + 1] == '"')
+                {
+                    i++;
+                }
+                else if (attributeValue[i] == '"')
+                {
+                    quoted = !quoted;
+                }
+                else if (attributeValue[i] == '|' && !quoted)
+                {
+                    attributeValues.Add(attributeValue.Substring(start, i - start));
+                    start = i + 1;
+                }
+            }
+            attributeValues.Add(attributeValue.Substring(start));
 
             Collection<T> attributeValueElements = new Collection<T>();
-            for (int i = 0; i < attributeValues.Length; i++)
+            for (int i = 0; i < attributeValues.Count; i++)
             {
                 string encoding = attributeValues[i];
                 string name;

@@ -154,6 +154,11 @@ namespace PELMEDEX.Tests.Interactions
                 manager.AddWrapUpAssignment(assignment);
                 remote.StartWatching(new[] { InteractionAttributeName.WrapUpAssignments });
                 Assert.Equal("RESOLVED", remote.WrapUpAssignments.Single().WrapUpCode);
+                // A '|' inside a quoted value is part of the value, not a separator between assignments.
+                manager.AddWrapUpAssignment(new WrapUpAssignment(remote.InteractionId, remote.InteractionId, 2, "SOLD|UPSELL", DateTime.UtcNow));
+                Assert.True(Eventually(() => remote.WrapUpAssignments.Count >= 2));
+                Assert.Equal(new[] { "RESOLVED", "SOLD|UPSELL" }, remote.WrapUpAssignments.Select(a => a.WrapUpCode));
+                Assert.Equal(2, remote.WrapUpAssignments[1].SegmentId);
 
                 var answered = new List<Interaction>();
                 InteractionsManager.GetInstance(dave).InteractionAutoAnswered += (s, e) => { lock (answered) answered.Add(e.Interaction); };
