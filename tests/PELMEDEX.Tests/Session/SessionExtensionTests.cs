@@ -110,6 +110,18 @@ namespace PELMEDEX.Tests.Session
                 Assert.Equal(CustomMessageType.ApplicationResponse, responses[0].Header.CustomMessageType);
                 Assert.Equal("hello alice", responses[0].ReadString());
 
+                // A response sent from a handler as soon as the request arrives (here one on the asking session) comes back too.
+                var quick = new CustomMessageHeader(CustomMessageType.ApplicationRequest, "standin", "quick");
+                var answerer = new CustomNotification(sender);
+                answerer.CustomNotificationReceived += (s, e) => { var answer = new CustomResponse(e.Message); answer.Write("at once"); answerer.SendApplicationResponse(answer); };
+                answerer.StartWatching(new[] { quick });
+                var quickRequest = new CustomRequest(quick);
+                quickRequest.Write("quick");
+                asker.SendApplicationRequest(quickRequest);
+                Assert.True(StandInFixture.WaitFor(() => { lock (responses) return responses.Count == 2; }));
+                Assert.Equal("at once", responses[1].ReadString());
+                answerer.StopWatching();
+
                 // A server request carries strings only; the stand-in passes it on as a server notification.
                 var notice = new CustomMessageHeader(CustomMessageType.ServerNotification, "standin", "notice");
                 handler.ChangeWatchedNotifications(new[] { notice }, new CustomMessageHeader[0]);

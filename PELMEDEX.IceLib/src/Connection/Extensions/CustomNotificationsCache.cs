@@ -497,9 +497,10 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         }
 
         /// <summary>
-        /// The leading false is the server-waits flag. The response watch is added only after the
-        /// send succeeds, so a failed send leaves no stale watch. The returned message holds the
-        /// immediate reply bytes, labelled as a server notification.
+        /// The leading false is the server-waits flag. The response watch is added before the
+        /// send, so a response that comes back at once already has its watcher; a failed send
+        /// leaves the watch until a response with that header arrives. The returned message holds
+        /// the immediate reply bytes, labelled as a server notification.
         /// </summary>
         internal CustomMessage SendApplicationMessageImpl(CustomNotification watcher, CustomRequest customRequest)
         {
@@ -514,12 +515,12 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             byte[] customData = StringHelper.RemoveByteOrderMarks(customRequest._Payload.GetBytes(0, customRequest._Payload.GetLength()));
             message.Payload.Writer.PutData(customData, customData.Length);
 
-            Message resultMessage = Session.SendMessageAndThrowIfError(message);
-
             if (customRequest.Header.CustomMessageType == CustomMessageType.ApplicationRequest)
             {
                 AddResponseWatch(watcher, customRequest.Header);
             }
+
+            Message resultMessage = Session.SendMessageAndThrowIfError(message);
 
             byte[] data = resultMessage.Payload.GetBytes();
 
@@ -544,12 +545,12 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 .Write(customRequest.EventId);
             request.Payload.Writer.Write(StringHelper.RemoveByteOrderMarks(strings));
 
-            Message result = Session.SendMessageAndThrowIfError(request);
-
             if (customRequest.Header.CustomMessageType == CustomMessageType.ApplicationRequest)
             {
                 AddResponseWatch(watcher, customRequest.Header);
             }
+
+            Message result = Session.SendMessageAndThrowIfError(request);
             
             byte[] data = result.Payload.GetBytes();
             var resultHeader = new CustomMessageHeader(CustomMessageType.ServerNotification,
