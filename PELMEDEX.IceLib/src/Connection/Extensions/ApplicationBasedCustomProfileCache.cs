@@ -610,10 +610,11 @@ namespace PELMEDEX.IceLib.Connection.Extensions
 
             try
             {
-                // A missing server file counts as an empty profile.
+                // A missing server file counts as an empty profile. Any other failure is passed
+                // on, so the upload does not replace the server's settings with the local edits.
                 contents = GetCustomProfileContents();
             }
-            catch
+            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
             {
                 // Do nothing, if the Thin Client server doesn't have this file it will throw an exception.
             }
