@@ -78,6 +78,13 @@ namespace PELMEDEX.Tests.Session
             {
                 Assert.Null(CustomProfile.GetLegacyCustomProfile(session).GetProfileItem("/common/colours", "background"));
             }
+            // An application's profile that was never saved has no file on the server yet: it reads as empty.
+            using (var session = _Fixture.Connect("alice", "alice-secret", null, new SessionSettings { ApplicationProfileName = "NeverSaved" }))
+            {
+                var profile = CustomProfile.GetApplicationCustomProfile(session);
+                Assert.False(profile.CheckForApplicationBasedSettings());
+                Assert.Null(profile.GetProfileItem("/app", "colour"));
+            }
         }
 
         [Fact]

@@ -115,7 +115,15 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // spellings.
             namespacePath = NormalizeNamespacePath(namespacePath);
 
-            var profileContents = GetCustomProfileContents();
+            var profileContents = string.Empty;
+            try
+            {
+                profileContents = GetCustomProfileContents();
+            }
+            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
+            {
+                // A profile that was never saved has no file on the server yet.
+            }
 
             var itemsToReturn = new Dictionary<string, ProfileItem>();
 
@@ -276,7 +284,16 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         {
             var hasApplicationBasedSettings = false;
 
-            var contents    = GetCustomProfileContents();
+            var contents    = string.Empty;
+            try
+            {
+                contents    = GetCustomProfileContents();
+            }
+            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
+            {
+                // A profile that was never saved has no file on the server yet.
+            }
+
             if (!string.IsNullOrEmpty(contents))
             {
                 try
