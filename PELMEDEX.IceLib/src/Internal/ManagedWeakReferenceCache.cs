@@ -364,7 +364,7 @@ namespace PELMEDEX.IceLib.Internal
 			_Comparer = equalityComparer;
 
 			_WeakReferenceCache = ManagedWeakReferenceCacheHelper();
-			this.TopicTracer.note("New ManagedWeakReferenceCache with container type {} and comparer {}. InstanceId={}.", _ContainerType, _Comparer.ToString(), _InstanceId);
+			this.TopicTracer.note("New ManagedWeakReferenceCache with container type {} and comparer {}. InstanceId={}.", _ContainerType, _Comparer?.ToString(), _InstanceId);
 		}
 
 		public ManagedWeakReferenceCache(ManagedWeakReferenceCacheContainer containerType, IComparer<TCachedItemKey> comparer, TopicTracer topicTracer)
@@ -375,7 +375,7 @@ namespace PELMEDEX.IceLib.Internal
 
 			_WeakReferenceCache = ManagedWeakReferenceCacheHelper();
 
-			this.TopicTracer.note("New ManagedWeakReferenceCache with container type {} and comparer {}. InstanceId={}.", _ContainerType, _Comparer.ToString(), _InstanceId);
+			this.TopicTracer.note("New ManagedWeakReferenceCache with container type {} and comparer {}. InstanceId={}.", _ContainerType, _Comparer?.ToString(), _InstanceId);
 		}
 
 		/// <summary>
