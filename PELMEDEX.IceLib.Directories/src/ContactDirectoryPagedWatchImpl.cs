@@ -1081,6 +1081,11 @@ namespace PELMEDEX.IceLib.Directories
             {
                 try
                 {
+                    // As in ChangePagedWatching, the waiting count is raised before _SyncRoot is
+                    // taken, so a notification arriving meanwhile is queued instead of waiting for
+                    // _SyncRoot while it holds the queue lock.
+                    SetWaitingOnWatch(true);
+
                     lock (_SyncRoot)
                     {
                         if (_ResultSet._WatchSettings == null)
@@ -1105,6 +1110,10 @@ namespace PELMEDEX.IceLib.Directories
                 {
                     TraceTopics.Directories.exception(ex, "Refresh paged watch: InstanceId={}", _InstanceId);
                     throw;
+                }
+                finally
+                {
+                    ProcessWaitingNotifications();
                 }
             }
         }

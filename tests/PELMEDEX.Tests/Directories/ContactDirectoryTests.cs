@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.Tests.Session;
@@ -204,6 +205,29 @@ namespace PELMEDEX.Tests.Directories
                 sales.StartWatching();
                 Assert.Throws<InvalidOperationException>(() => sales.ChangeWatched(new ContactDirectoryWatchSettings(0, 10, purchasing, byLastName)));
                 sales.StopWatching();
+
+                // A refresh on another thread while a change to the view is handled, whose handler
+                // reads the view, ends, and so does the handling.
+                var view = new ContactDirectoryPagedWatchImpl(DirectoriesManager.GetInstance(alice), sales.Metadata, sales);
+                view.StartPagedWatching(new ContactDirectoryWatchSettings(0, 10, northwindOrContoso, byLastName));
+                Thread refresh = null;
+                var handled = new ManualResetEvent(false);
+                sales.ContactDirectoryChanged += (s, e) =>
+                {
+                    if (refresh == null)
+                    {
+                        refresh = new Thread(view.RefreshPagedWatch);
+                        refresh.Start();
+                        Thread.Sleep(500);
+                        view.GetPagedWatchedObjects();
+                        handled.Set();
+                    }
+                };
+                bobs.UpdateContactEntry(new EditableContactEntry(cole) { Company = "Northwind" });
+                Assert.True(handled.WaitOne(10000));
+                Assert.True(refresh.Join(10000));
+                Assert.Equal(new[] { "Adams", "Berg", "Cole", "Stone", "Young" }, view.GetPagedWatchedObjects().Select(c => c.LastName).ToArray());
+                view.StopPagedWatching();
             }
         }
     }
