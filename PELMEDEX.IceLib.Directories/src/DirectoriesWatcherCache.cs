@@ -428,14 +428,16 @@ namespace PELMEDEX.IceLib.Directories
                         {
                             shouldRemoveWatch = true;
                         }
-                    }
 
-                    // StopWatchingImpl runs before the caches are cleared. Only the last watcher
-                    // to leave triggers it; earlier watchers just drop out of the set.
-                    if (shouldRemoveWatch == true)
-                    {   
-                        StopWatchingImpl();
-                        ClearWatcherCache(watcher);
+                        // StopWatchingImpl runs before the caches are cleared. Only the last watcher
+                        // to leave triggers it; earlier watchers just drop out of the set. Both run
+                        // under the _Watchers lock, as the start does, so a watcher that starts
+                        // meanwhile waits and then starts the watch anew.
+                        if (shouldRemoveWatch == true)
+                        {   
+                            StopWatchingImpl();
+                            ClearWatcherCache(watcher);
+                        }
                     }
                 }
                 catch (Exception e)

@@ -78,6 +78,19 @@ namespace PELMEDEX.Tests.Directories
                 Assert.Equal(4, company.GetList().Count);
                 company.StopWatching();
                 Assert.Throws<InvalidOperationException>(() => company.StopWatching());
+
+                // The last watcher stops while another starts: the new one keeps the whole directory.
+                var other = Open(alice, "Company");
+                for (int i = 0; i < 10; i++)
+                {
+                    company.StartWatching();
+                    var stopping = new Thread(company.StopWatching);
+                    stopping.Start();
+                    other.StartWatching();
+                    stopping.Join();
+                    Assert.Equal(4, other.GetList().Count);
+                    other.StopWatching();
+                }
             }
         }
 
