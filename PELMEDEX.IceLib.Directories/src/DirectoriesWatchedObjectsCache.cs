@@ -282,23 +282,23 @@ namespace PELMEDEX.IceLib.Directories
               {
                 needToStopWatching = true;
               }
-            }
 
-            // Clear the list of watched contacts while not holding the _Watchers lock
-            lock (_WatchedObjects)
-            {
+              // Clear the list of watched contacts while still holding the _Watchers lock, so a
+              // watcher that starts meanwhile waits and then starts the watch anew
+              lock (_WatchedObjects)
+              {
+                if (needToStopWatching)
+                {
+                  _WatchedObjects.Clear();
+                }
+              }
+
+              // Finally call StopWatching if we need to... again under the _Watchers lock, as
+              // StartWatching calls StartWatchingImpl
               if (needToStopWatching)
               {
-                _WatchedObjects.Clear();
+                StopWatchingImpl();
               }
-            }
-
-            // Finally call StopWatching if we need to... again, not holding any locks while doing this
-            if (needToStopWatching)
-            {
-              // Called with no lock held, so work done while stopping cannot deadlock against
-              // callers that take either lock.
-              StopWatchingImpl();
             }
           }
           catch (Exception e)

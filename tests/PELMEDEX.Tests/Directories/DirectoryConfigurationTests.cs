@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.Directories;
 using PELMEDEX.Tests.Session;
@@ -16,6 +17,29 @@ namespace PELMEDEX.Tests.Directories
         public DirectoryConfigurationTests(StandInFixture fixture)
         {
             _Fixture = fixture;
+        }
+
+        /// <summary>A watched cache whose last watcher's stop takes long enough for another watcher to start on a second thread.</summary>
+        private class StartDuringStop : DirectoriesWatchedObjectsCache<DirectoryMetadata, DirectoryMetadataHelper>
+        {
+            public DirectoryMetadata Entry;
+            public object Starting;
+            public Thread Starter;
+            public bool Running;
+
+            protected override void StartWatchingImpl()
+            {
+                AddObjectToCache(Entry.Id, Entry);
+                Running = true;
+            }
+
+            protected override void StopWatchingImpl()
+            {
+                Starter = new Thread(() => StartWatching(Starting));
+                Starter.Start();
+                Starter.Join(1000);
+                Running = false;
+            }
         }
 
         private static int Count(List<string> seen)
@@ -52,6 +76,15 @@ namespace PELMEDEX.Tests.Directories
                 Assert.Throws<InvalidOperationException>(() => bobs.StartWatching());
                 bobs.StopWatching();
                 Assert.Throws<NotCachedException>(() => bobs.GetList());
+
+                // The last watcher stops while another starts: the new one's watch runs and keeps its entries.
+                var cache = new StartDuringStop { Entry = company, Starting = bobs };
+                cache.StartWatching(configuration);
+                cache.StopWatching(configuration);
+                Assert.True(cache.Starter.Join(10000));
+                Assert.True(cache.IsWatching(bobs));
+                Assert.True(cache.Running);
+                Assert.Single(cache.GetAllWatchedObjects(bobs));
             }
         }
 
