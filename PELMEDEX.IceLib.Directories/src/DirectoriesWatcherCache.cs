@@ -101,9 +101,10 @@ namespace PELMEDEX.IceLib.Directories
             {
                 try
                 {
-                    // Starts at zero, so when the watcher was not registered the method still goes
-                    // on to clean up the caches. StopWatching relies on this, because it removes
-                    // the watcher itself before calling here.
+                    // The count is read whether or not the watcher was registered: StopWatching
+                    // removes the watcher itself before calling here, and a paged view, which is
+                    // not registered, calls here when it stops. The caches are cleaned up only
+                    // when no watcher is left.
                     int remainingWatchers = 0;
 
                     lock (_Watchers)
@@ -111,10 +112,10 @@ namespace PELMEDEX.IceLib.Directories
                         if (_Watchers.ContainsKey(watcher))
                         {
                             _Watchers.Remove(watcher);
-                            // Read inside the lock; a watcher added after the lock is released can
-                            // still see the caches emptied below.
-                            remainingWatchers = _Watchers.Count;
                         }
+                        // Read inside the lock; a watcher added after the lock is released can
+                        // still see the caches emptied below.
+                        remainingWatchers = _Watchers.Count;
                     }
 
                     // Is this the last one?

@@ -91,6 +91,13 @@ namespace PELMEDEX.Tests.Directories
                     Assert.Equal(4, other.GetList().Count);
                     other.StopWatching();
                 }
+
+                // A paged view of the same directory stopping leaves the whole directory cached.
+                company.StartWatching();
+                other.StartWatching(new ContactDirectoryWatchSettings(0, 2, new ContactFilterMatch(ContactProperty.LastName, ContactFilterType.Prefix, "B"), new ContactSortItem(ContactProperty.LastName, ListSortDirection.Ascending)));
+                other.StopWatching();
+                Assert.Equal(4, company.GetList().Count);
+                company.StopWatching();
             }
         }
 
