@@ -356,15 +356,15 @@ namespace PELMEDEX.IceLib.Directories
                                 }
                             }
                         }
-                    }
-                    
-                    // This runs outside the _Watchers lock because ClearWatcherCache takes that
-                    // lock and then the _WatchedObjects lock; keeping the cleanup here avoids
-                    // holding both at once on this path.
-                    if (notifyWatchers)
-                    {
-                        // The start was cancelled, so remove the watcher and clean up the caches.
-                        ClearWatcherCache(watcher);
+
+                        // This runs under the _Watchers lock, as StopWatching's cleanup does, so a
+                        // watcher waiting to start does not count the cancelled one as another
+                        // watcher and skip the start.
+                        if (notifyWatchers)
+                        {
+                            // The start was cancelled, so remove the watcher and clean up the caches.
+                            ClearWatcherCache(watcher);
+                        }
                     }
                 }
                 catch (Exception e)
