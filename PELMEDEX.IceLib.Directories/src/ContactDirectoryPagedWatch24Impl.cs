@@ -211,6 +211,13 @@ namespace PELMEDEX.IceLib.Directories
                 {
                     TraceTopics.Directories.status("Paged watch24 got change notification");
 
+                    // After a stop or reset there are no settings and no view, so the change is
+                    // dropped; the local directory may still be watching.
+                    if (_WatchSettings == null)
+                    {
+                        return;
+                    }
+
                     var added = new List<ContactEntry>();
                     var removed = new List<ContactEntry>();
                     var changed = new SortedList<ContactEntry, List<Enum>>();

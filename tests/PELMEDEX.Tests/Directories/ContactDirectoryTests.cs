@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using PELMEDEX.IceLib;
@@ -18,6 +19,21 @@ namespace PELMEDEX.Tests.Directories
         public ContactDirectoryTests(StandInFixture fixture)
         {
             _Fixture = fixture;
+        }
+
+        private class Collector : TraceListener
+        {
+            public readonly List<string> Lines = new List<string>();
+            public override void Write(string message) { }
+            public override void WriteLine(string message) { lock (Lines) Lines.Add(message); }
+
+            public bool Saw(params string[] parts)
+            {
+                lock (Lines)
+                {
+                    return Lines.Any(l => parts.All(l.Contains));
+                }
+            }
         }
 
         private static ContactDirectory Open(IceLib.Connection.Session session, string directoryId)
@@ -248,6 +264,26 @@ namespace PELMEDEX.Tests.Directories
                 Assert.True(refresh.Join(10000));
                 Assert.Equal(new[] { "Adams", "Berg", "Cole", "Stone", "Young" }, view.GetPagedWatchedObjects().Select(c => c.LastName).ToArray());
                 view.StopPagedWatching();
+
+                // A 2.4 view reset while its local directory still watches: a change that arrives
+                // then finds no view to apply to, and no handler fails on it.
+                var collector = new Collector();
+                Trace.Listeners.Add(collector);
+                try
+                {
+                    var view24 = new ContactDirectoryPagedWatch24Impl(DirectoriesManager.GetInstance(alice), sales.Metadata, sales, false);
+                    view24.StartPagedWatching(new ContactDirectoryWatchSettings(0, 10, northwindOrContoso, byLastName));
+                    Assert.Equal(new[] { "Adams", "Berg", "Cole", "Stone", "Young" }, view24.GetPagedWatchedObjects().Select(c => c.LastName).ToArray());
+                    view24.ResetPagedWatch();
+                    bobs.DeleteContactEntry(cole.EntryId);
+                    Assert.True(StandInFixture.WaitFor(() => collector.Saw("Paged watch24 got change notification")));
+                    Assert.False(StandInFixture.WaitFor(() => collector.Saw("NullReferenceException", "ContactDirectoryPagedWatch24Impl"), 1000));
+                    view24.StopPagedWatching();
+                }
+                finally
+                {
+                    Trace.Listeners.Remove(collector);
+                }
             }
         }
     }
