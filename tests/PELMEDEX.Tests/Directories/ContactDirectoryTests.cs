@@ -36,6 +36,34 @@ namespace PELMEDEX.Tests.Directories
             }
         }
 
+        /// <summary>A watcher cache whose last watcher's stop takes long enough for another watcher to start on a second thread.</summary>
+        private class StartDuringStop : DirectoriesWatcherCache<ContactEntry, ContactEntryHash, ContactEntryHelper>
+        {
+            public ContactEntry Entry;
+            public object Starting;
+            public Thread Starter;
+            public bool Running;
+
+            public StartDuringStop()
+            {
+                SharedCache = new SharedCache<ContactEntry, ContactEntryHash>("StartDuringStop");
+            }
+
+            protected override void StartWatchingImpl()
+            {
+                MergeObjectsIntoCache(new List<ContactEntry> { Entry });
+                Running = true;
+            }
+
+            protected override void StopWatchingImpl()
+            {
+                Starter = new Thread(() => StartWatching(Starting));
+                Starter.Start();
+                Starter.Join(1000);
+                Running = false;
+            }
+        }
+
         private static ContactDirectory Open(IceLib.Connection.Session session, string directoryId)
         {
             var manager = DirectoriesManager.GetInstance(session);
@@ -107,6 +135,13 @@ namespace PELMEDEX.Tests.Directories
                     Assert.Equal(4, other.GetList().Count);
                     other.StopWatching();
                 }
+                var cache = new StartDuringStop { Entry = bob, Starting = other };
+                cache.StartWatching(company);
+                cache.StopWatching(company);
+                Assert.True(cache.Starter.Join(10000));
+                Assert.True(cache.IsWatching(other));
+                Assert.True(cache.Running);
+                Assert.Equal(1, cache.GetTotalCount(other));
 
                 // A paged view of the same directory stopping leaves the whole directory cached.
                 company.StartWatching();
