@@ -44,7 +44,7 @@ namespace PELMEDEX.IceLib.QualityManagement
                     lock (m_watchers)
                     {
                         var args = new PolicyApplyProgress.UpdateEventArgs(state);
-                        m_watchers.ForEach(x => x.OnUpdated(args));
+                        new List<PolicyApplyProgress>(m_watchers).ForEach(x => x.OnUpdated(args));
                     }
                     break;
             }

@@ -3,7 +3,8 @@
 // 542 and again whenever they change), export URIs of a recording's media (621: the recording itself, a
 // participant's screen recording or an e-mail attachment), recordings sent by e-mail (626, kept in an
 // outbox), tags (847 to 849) and attributes (850 to 853) of recordings, audio playback on a station
-// (806, 807) and the registration of recorder users (629). Its recordings, e-mail settings,
+// (806, 807), the registration of recorder users (629) and the watch of policy apply progress (843,
+// 844; the progress goes out as event 470). Its recordings, e-mail settings,
 // playbacks and recorder users come from qualitymanagement.txt beside server.txt, and requests
 // change them.
 using System;
@@ -72,7 +73,9 @@ namespace PELMEDEX.StandIn
                 InternalThinManagerEventIds.eThinManagerReq_QueryRecordingAttributes,
                 InternalThinManagerEventIds.eThinManagerReq_AddRecordingAttributes,
                 InternalThinManagerEventIds.eThinManagerReq_ModifyRecordingAttributes,
-                InternalThinManagerEventIds.eThinManagerReq_RemoveRecordingAttributes);
+                InternalThinManagerEventIds.eThinManagerReq_RemoveRecordingAttributes,
+                InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStartWatch,
+                InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStopWatch);
         }
 
         /// <summary>Reads qualitymanagement.txt (its header says what each line means); a missing file leaves the state empty.</summary>
@@ -130,6 +133,19 @@ namespace PELMEDEX.StandIn
             foreach (var session in SessionsOf(userId).Where(c => c.WatchesRecorderEmail))
             {
                 PushRecorderEmail(session);
+            }
+        }
+
+        /// <summary>
+        /// Reports the apply progress of a recorder policy (its type and apply state as numbered in
+        /// the library's enums) to the sessions that watch it, as event 470.
+        /// </summary>
+        public void ReportPolicyApplyProgress(int policyType, int applyState, ulong total, ulong progress)
+        {
+            string timestamp = DateTime.UtcNow.ToString("yyyyMMddTHHmmssK", CultureInfo.InvariantCulture);
+            foreach (var session in LoggedIn().Where(c => c.WatchesPolicyProgress))
+            {
+                Push(session, InternalThinSessionEventIds.eThinSessionEvt_RecorderPolicyProgress, w => w.Write(1).Write(policyType).Write(applyState).Write(total).Write(progress).Write(timestamp));
             }
         }
 
@@ -197,6 +213,15 @@ namespace PELMEDEX.StandIn
                     }
                     break;
                 }
+                case InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStartWatch:
+                    // No status: the version, then no progress yet (progress comes as event 470).
+                    connection.WatchesPolicyProgress = true;
+                    writer.Write(1).Write(0);
+                    break;
+                case InternalThinManagerEventIds.eThinManagerReq_RecorderPolicyProgressStopWatch:
+                    connection.WatchesPolicyProgress = false;
+                    writer.Write(1);
+                    break;
                 default:
                     // Tags and attributes travel in Ion markers: one block with the status, then one
                     // with the result or with the error text.
@@ -465,6 +490,7 @@ namespace PELMEDEX.StandIn
         private partial class Connection
         {
             public bool WatchesRecorderEmail;
+            public bool WatchesPolicyProgress;
         }
     }
 }

@@ -132,6 +132,45 @@ namespace PELMEDEX.Tests.QualityManagement
             }
         }
 
+        [Fact]
+        public void PolicyApplyProgressReachesEachWatcherThatStopsWhenItCompletes()
+        {
+            using (var session = _Fixture.Connect("alice", "alice-secret"))
+            {
+                var manager = QualityManagementManager.GetInstance(session);
+                var watchers = new[] { new PolicyApplyProgress(manager), new PolicyApplyProgress(manager) };
+                var seen = new List<string>();
+                foreach (var watcher in watchers)
+                {
+                    var progress = watcher;
+                    EventHandler<PolicyApplyProgress.UpdateEventArgs> updated = null;
+                    updated = (sender, e) =>
+                    {
+                        lock (seen) { seen.Add(Array.IndexOf(watchers, progress) + " " + e.State.State); }
+                        if (e.State.State == EPolicyApplyState.Complete)
+                        {
+                            progress.Updated -= updated;
+                        }
+                    };
+                    progress.Updated += updated;
+                }
+
+                // Each watcher stops watching from its handler when the apply completes; the other still hears of it.
+                _Fixture.Server.ReportPolicyApplyProgress((int)ERecorderPolicyType.Retention, (int)EPolicyApplyState.Processing, 10, 5);
+                _Fixture.Server.ReportPolicyApplyProgress((int)ERecorderPolicyType.Retention, (int)EPolicyApplyState.Complete, 10, 10);
+                Assert.True(StandInFixture.WaitFor(() => { lock (seen) { return seen.Count == 4; } }));
+                Assert.Equal(new[] { "0 Complete", "0 Processing", "1 Complete", "1 Processing" }, seen.OrderBy(s => s));
+                Assert.Equal(10UL, watchers[1].States[ERecorderPolicyType.Retention].Progress);
+
+                // With both gone the watch was stopped, so a new watcher starts it again.
+                ProgressState next = null;
+                watchers[0].Updated += (sender, e) => next = e.State;
+                _Fixture.Server.ReportPolicyApplyProgress((int)ERecorderPolicyType.Security, (int)EPolicyApplyState.Gathering, 0, 0);
+                Assert.True(StandInFixture.WaitFor(() => next != null));
+                Assert.Equal(ERecorderPolicyType.Security, next.Type);
+            }
+        }
+
 #pragma warning disable 618 // the recorder user calls are obsolete, but still jobs of the library
         [Fact]
         public void RecorderUserIsRegisteredAndDeregistered()
