@@ -115,15 +115,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             // spellings.
             namespacePath = NormalizeNamespacePath(namespacePath);
 
-            var profileContents = string.Empty;
-            try
-            {
-                profileContents = GetCustomProfileContents();
-            }
-            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
-            {
-                // A profile that was never saved has no file on the server yet.
-            }
+            var profileContents = GetCustomProfileContents();
 
             var itemsToReturn = new Dictionary<string, ProfileItem>();
 
@@ -284,16 +276,7 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         {
             var hasApplicationBasedSettings = false;
 
-            var contents    = string.Empty;
-            try
-            {
-                contents    = GetCustomProfileContents();
-            }
-            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
-            {
-                // A profile that was never saved has no file on the server yet.
-            }
-
+            var contents    = GetCustomProfileContents();
             if (!string.IsNullOrEmpty(contents))
             {
                 try
@@ -331,7 +314,16 @@ namespace PELMEDEX.IceLib.Connection.Extensions
                 using (var fileTransfer = new FileTransfer(Session, FileTransferProvider))
                 {
                     FileTransfer.DownloadResults downloadResults;
-                    var filePath    = fileTransfer.GetDownloadFilePath(_SafeFileName, ServerFileType.ApplicationSettings, false);
+                    FileTransfer.ServerFilePath filePath;
+                    try
+                    {
+                        filePath    = fileTransfer.GetDownloadFilePath(_SafeFileName, ServerFileType.ApplicationSettings, false);
+                    }
+                    catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
+                    {
+                        // A profile that was never saved has no file on the server yet: it reads as empty.
+                        return result;
+                    }
                     var settings    = new FileTransferSettings
                     {
                         FilePath = filePath.ServerUrl,
@@ -625,16 +617,9 @@ namespace PELMEDEX.IceLib.Connection.Extensions
             var contents            = string.Empty;
             var itemsFromServer     = new Dictionary<string, ProfileItem>();
 
-            try
-            {
-                // A missing server file counts as an empty profile. Any other failure is passed
-                // on, so the upload does not replace the server's settings with the local edits.
-                contents = GetCustomProfileContents();
-            }
-            catch (IceLibException ex) when (ex.ErrorCode == InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND)
-            {
-                // Do nothing, if the Thin Client server doesn't have this file it will throw an exception.
-            }
+            // A missing server file reads as an empty profile. Any other failure is passed on, so
+            // the upload does not replace the server's settings with the local edits.
+            contents = GetCustomProfileContents();
 
             if (!string.IsNullOrEmpty(contents))
             {
