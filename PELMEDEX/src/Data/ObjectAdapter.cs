@@ -109,17 +109,9 @@ namespace PELMEDEX.Data
 				DataRow toCreate = dt.NewRow();
 				foreach (string col in columns)
 				{
-					try
-					{
-						toCreate[col] = GetField(ds[count], col);
-					}
-
-					catch (Exception)
-					{
-						// A value that cannot be read stops the load with the DataException from
-						// GetField, which names the column, rather than storing its message as data.
-						throw;
-					}
+					// A value that cannot be read stops the load with the DataException from
+					// GetField, which names the column, rather than storing its message as data.
+					toCreate[col] = GetField(ds[count], col);
 				}
 				dt.Rows.Add(toCreate);
 			}
