@@ -5,7 +5,7 @@ namespace PELMEDEX.IceLib.Internal {
     
     
     /// <remarks/>
-    [System.Xml.Serialization.XmlSchemaAttribute(AttributeFormDefault=System.Xml.Schema.XmlSchemaForm.Unqualified, ElementFormDefault=System.Xml.Schema.XmlSchemaForm.Qualified)]
+    [System.Xml.Serialization.XmlType(AnonymousType=true)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlRootAttribute("ExternalSystemConfigurationData", Namespace="", IsNullable=false)]
