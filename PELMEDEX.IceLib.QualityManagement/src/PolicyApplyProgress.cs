@@ -53,7 +53,16 @@ namespace PELMEDEX.IceLib.QualityManagement
                             TraceTopics.QualityManagement.note(
                                 "About to start watching");
 
-                            m_cache.StartWatching(this);
+                            try
+                            {
+                                m_cache.StartWatching(this);
+                            }
+                            catch
+                            {
+                                //take the handler back out, as the cache takes this watcher back out
+                                m_updated -= value;
+                                throw;
+                            }
 
                             TraceTopics.QualityManagement.note("watching");
 

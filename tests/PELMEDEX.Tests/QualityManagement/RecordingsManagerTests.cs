@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using PELMEDEX.IceLib;
+using PELMEDEX.IceLib.Connection;
 using PELMEDEX.IceLib.Interactions;
 using PELMEDEX.IceLib.QualityManagement;
 using PELMEDEX.Tests.Session;
@@ -140,6 +141,15 @@ namespace PELMEDEX.Tests.QualityManagement
                 var manager = QualityManagementManager.GetInstance(session);
                 var watchers = new[] { new PolicyApplyProgress(manager), new PolicyApplyProgress(manager) };
                 var seen = new List<string>();
+
+                // A watch that can't start (the session is down) is taken back whole, so once the
+                // session is up again the next handler starts it, and the refused one hears nothing.
+                Action reconnect = () => session.Connect(new SessionSettings(), new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
+                    new ICAuthSettings("alice", "alice-secret"), new StationlessSettings());
+                session.Disconnect();
+                Assert.ThrowsAny<IceLibException>(() => watchers[0].Updated += (sender, e) => { lock (seen) { seen.Add("refused"); } });
+                reconnect();
+
                 foreach (var watcher in watchers)
                 {
                     var progress = watcher;
