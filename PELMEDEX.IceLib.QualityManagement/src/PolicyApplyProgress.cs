@@ -79,11 +79,11 @@ namespace PELMEDEX.IceLib.QualityManagement
                 {
                     m_updated -= value;
                     // When the last handler is gone, watching stops on the cache and the flag is
-                    // reset so the next subscriber restarts it.
+                    // reset first, so the next subscriber restarts it even if the stop request fails.
                     if (m_updated == null || m_updated.GetInvocationList().Length == 0)
                     {
-                        m_cache.StopWatching(this);
                         m_watching = false;
+                        m_cache.StopWatching(this);
                     }
                 }
             }

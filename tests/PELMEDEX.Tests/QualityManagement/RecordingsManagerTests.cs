@@ -174,10 +174,22 @@ namespace PELMEDEX.Tests.QualityManagement
 
                 // With both gone the watch was stopped, so a new watcher starts it again.
                 ProgressState next = null;
-                watchers[0].Updated += (sender, e) => next = e.State;
+                EventHandler<PolicyApplyProgress.UpdateEventArgs> onNext = (sender, e) => next = e.State;
+                watchers[0].Updated += onNext;
                 _Fixture.Server.ReportPolicyApplyProgress((int)ERecorderPolicyType.Security, (int)EPolicyApplyState.Gathering, 0, 0);
                 Assert.True(StandInFixture.WaitFor(() => next != null));
                 Assert.Equal(ERecorderPolicyType.Security, next.Type);
+
+                // A watch whose stop can't reach the server (the session is down) is stopped all the
+                // same, so once the session is up again the next handler starts it anew.
+                session.Disconnect();
+                Assert.ThrowsAny<IceLibException>(() => watchers[0].Updated -= onNext);
+                reconnect();
+                next = null;
+                watchers[0].Updated += onNext;
+                _Fixture.Server.ReportPolicyApplyProgress((int)ERecorderPolicyType.Retention, (int)EPolicyApplyState.Gathering, 0, 0);
+                Assert.True(StandInFixture.WaitFor(() => next != null));
+                Assert.Equal(ERecorderPolicyType.Retention, next.Type);
             }
         }
 
