@@ -365,7 +365,8 @@ namespace PELMEDEX.IceLib.Interactions
                 assistanceItem.InitiationTime = compareItem.InitiationTime;
                 // All watchers receive the same InteractionId instance from the snapshot.
                 assistanceItem.InteractionId = compareItem.InteractionId;
-                assistanceItem.State = compareItem.State;
+                // The payload carries no state: the watcher keeps its own, and the event's item takes it.
+                compareItem.State = assistanceItem.State;
                 assistanceItem.Station = compareItem.Station;
                 assistanceItem.Workgroup = compareItem.Workgroup;
 
