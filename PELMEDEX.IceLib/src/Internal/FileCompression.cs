@@ -98,8 +98,9 @@ namespace PELMEDEX.IceLib.Internal
             bool isValidZipFile = (currentFileExists && currentFileLength > 0);
             Ionic.Zip.ZipFile zip = (isValidZipFile) ? new Ionic.Zip.ZipFile(zipFileName) : new Ionic.Zip.ZipFile();
             
-            // The entry sits at the root of the archive and replaces one of the same name.
-            zip.UpdateEntry(fileNameInZip, fileContents);
+            // The entry sits at the root of the archive and replaces one of the same name. Its text is
+            // written as UTF-8 with no byte order mark, as GetFileBytes's callers decode it.
+            zip.UpdateEntry(fileNameInZip, fileContents, new System.Text.UTF8Encoding());
             // An archive that was opened from disk is saved back to its own path, while a new
             // archive needs the target name supplied.
             if (isValidZipFile)

@@ -135,8 +135,9 @@ namespace PELMEDEX.StandIn
                 {
                     var prepare = new PrepareFileTransferURLRequest();
                     prepare.ReadFrom(null, reader);
-                    // An upload gets a fresh name under its file type; a download names a stored file.
-                    string name = prepare.IsDownload ? prepare.BareName : prepare.FileType + "/" + Guid.NewGuid().ToString("N") + "_" + prepare.BareName;
+                    // An upload gets a fresh name under its file type, save application settings, which replace the
+                    // file that a download of their name reads; a download names a stored file.
+                    string name = prepare.IsDownload || prepare.FileType == HttpFileType.ApplicationSettings ? prepare.BareName : prepare.FileType + "/" + Guid.NewGuid().ToString("N") + "_" + prepare.BareName;
                     if (prepare.IsDownload && GetFile(name) == null)
                     {
                         new PrepareFileTransferURLResponse { Error = Failure(InternalHRESULTs.E_I3ERR_FILE_NOT_FOUND, "The file is not on this server: " + name) }.SendTo(null, writer);

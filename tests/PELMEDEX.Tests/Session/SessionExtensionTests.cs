@@ -85,6 +85,20 @@ namespace PELMEDEX.Tests.Session
                 Assert.False(profile.CheckForApplicationBasedSettings());
                 Assert.Null(profile.GetProfileItem("/app", "colour"));
             }
+            // An application's profile that was saved reads back in the next session.
+            using (var session = _Fixture.Connect("alice", "alice-secret", null, new SessionSettings { ApplicationProfileName = "Themes" }))
+            {
+                var profile = CustomProfile.GetApplicationCustomProfile(session);
+                profile.SetProfileItem("/app", "theme", "dark");
+                profile.SetProfileItem("/app", "size", 12);
+                profile.FlushChanges();
+            }
+            using (var session = _Fixture.Connect("alice", "alice-secret", null, new SessionSettings { ApplicationProfileName = "Themes" }))
+            {
+                var items = CustomProfile.GetApplicationCustomProfile(session).GetNamespaceContents("/app");
+                Assert.Equal("dark", items["theme"].Value);
+                Assert.Equal(12, items["size"].Value);
+            }
         }
 
         [Fact]
