@@ -99,6 +99,24 @@ namespace PELMEDEX.Tests.Session
                 Assert.Equal("dark", items["theme"].Value);
                 Assert.Equal(12, items["size"].Value);
             }
+            // Another application's profile is read-only; once the session connects again under that
+            // application's name, the same profile is its own and can be edited.
+            using (var session = _Fixture.Connect("alice", "alice-secret", null, new SessionSettings { ApplicationProfileName = "Viewer" }))
+            {
+                var other = CustomProfile.GetOtherApplicationCustomProfile(session, "Themes");
+                Assert.False(other.CanEditProfileItems);
+                session.Connect(new SessionSettings { ApplicationProfileName = "Themes" }, new HostSettings(new HostEndpoint("127.0.0.1", _Fixture.Server.Port)),
+                    new ICAuthSettings("alice", "alice-secret"), new StationlessSettings());
+                var own = CustomProfile.GetApplicationCustomProfile(session);
+                Assert.True(own.CanEditProfileItems);
+                own.SetProfileItem("/app", "theme", "light");
+                own.FlushChanges();
+                GC.KeepAlive(other);
+            }
+            using (var session = _Fixture.Connect("alice", "alice-secret", null, new SessionSettings { ApplicationProfileName = "Themes" }))
+            {
+                Assert.Equal("light", CustomProfile.GetApplicationCustomProfile(session).GetProfileItem("/app", "theme").Value);
+            }
         }
 
         [Fact]

@@ -81,16 +81,20 @@ namespace PELMEDEX.IceLib.Connection.Extensions
         public static ApplicationBasedCustomProfileCache GetInstance(CustomProfileParameters parameters, bool allowEditing)
         {
             // The key uses only the session instance and profile name, so a later call with a
-            // different allowEditing or refresh option gets back the first cached instance
-            // unchanged.
+            // different refresh option gets back the first cached instance unchanged. Its
+            // editing flag is set to the later call's, since a reconnect under another
+            // application profile name changes whether the session may edit this profile.
             Guard.ArgumentNotNull(parameters, "parameters");
 
-            return _CustomProfileCaches.GetOrCreate(
+            var cache = _CustomProfileCaches.GetOrCreate(
                 new ApplicationBasedCustomProfileCacheKey(parameters.Session.InstanceId, parameters.ApplicationProfileName),
                 () =>
                     {
                         return new ApplicationBasedCustomProfileCache(parameters, allowEditing);
                     });
+            cache.AllowEditing = allowEditing;
+
+            return cache;
         }
 
         private ApplicationBasedCustomProfileCache(CustomProfileParameters parameters, bool allowEditing)
