@@ -13,9 +13,9 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 	internal interface ILockBytes
 	{
 		/// <summary>
-		/// The result is an HRESULT and must be checked; pv is an out pointer filled by the callee.
+		/// The result is an HRESULT and must be checked; pv points to the caller's buffer of cb bytes, which the callee fills.
 		/// </summary>
-		int ReadAt(long ulOffset, out IntPtr pv, int cb);
+		int ReadAt(long ulOffset, IntPtr pv, int cb);
 
 		int WriteAt(long ulOffset, IntPtr pv, int cb);
 

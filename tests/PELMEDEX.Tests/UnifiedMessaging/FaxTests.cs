@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using PELMEDEX.IceLib;
 using PELMEDEX.IceLib.UnifiedMessaging;
@@ -163,6 +164,59 @@ namespace PELMEDEX.Tests.UnifiedMessaging
                 Assert.Equal("standin-fax-1", properties.FaxDeviceName);
                 Assert.Equal(42, properties.Duration);
                 Assert.Equal(new DateTime(2026, 11, 30, 15, 0, 0, DateTimeKind.Utc).ToLocalTime(), properties.TimeSent);
+            }
+        }
+
+        private delegate int QueryInterfaceSlot(IntPtr self, ref Guid iid, out IntPtr ppv);
+        private delegate int ReferenceSlot(IntPtr self);
+        private delegate int ReadAtSlot(IntPtr self, long ulOffset, IntPtr pv, int cb, IntPtr pcbRead);
+
+        /// <summary>A fax file's byte array as a native ILockBytes, read through the interop declaration.</summary>
+        [Fact]
+        public void FaxStorageBytesAreReadIntoTheCallersBuffer()
+        {
+            byte[] sector = Encoding.ASCII.GetBytes("compound file header bytes");
+            var iidLockBytes = new Guid("0000000a-0000-0000-C000-000000000046");
+            QueryInterfaceSlot queryInterface = (IntPtr self, ref Guid iid, out IntPtr ppv) =>
+            {
+                bool known = iid == iidLockBytes || iid == new Guid("00000000-0000-0000-C000-000000000046");
+                ppv = known ? self : IntPtr.Zero;
+                return known ? 0 : unchecked((int)0x80004002);
+            };
+            ReferenceSlot reference = self => 1;
+            ReadAtSlot readAt = (self, ulOffset, pv, cb, pcbRead) =>
+            {
+                int count = Math.Min(cb, sector.Length - (int)ulOffset);
+                Marshal.Copy(sector, (int)ulOffset, pv, count);
+                if (pcbRead != IntPtr.Zero)
+                    Marshal.WriteInt32(pcbRead, count);
+                return 0;
+            };
+            IntPtr vtable = Marshal.AllocHGlobal(4 * IntPtr.Size);
+            IntPtr native = Marshal.AllocHGlobal(IntPtr.Size);
+            IntPtr buffer = Marshal.AllocHGlobal(16);
+            Marshal.WriteIntPtr(vtable, 0, Marshal.GetFunctionPointerForDelegate(queryInterface));
+            Marshal.WriteIntPtr(vtable, IntPtr.Size, Marshal.GetFunctionPointerForDelegate(reference));
+            Marshal.WriteIntPtr(vtable, 2 * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(reference));
+            Marshal.WriteIntPtr(vtable, 3 * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(readAt));
+            Marshal.WriteIntPtr(native, vtable);
+            object lockBytes = Marshal.GetObjectForIUnknown(native);
+            try
+            {
+                ((ILockBytes)lockBytes).ReadAt(0, buffer, 16);
+                var read = new byte[16];
+                Marshal.Copy(buffer, read, 0, 16);
+                Assert.Equal("compound file he", Encoding.ASCII.GetString(read));
+            }
+            finally
+            {
+                Marshal.ReleaseComObject(lockBytes);
+                GC.KeepAlive(queryInterface);
+                GC.KeepAlive(reference);
+                GC.KeepAlive(readAt);
+                Marshal.FreeHGlobal(buffer);
+                Marshal.FreeHGlobal(native);
+                Marshal.FreeHGlobal(vtable);
             }
         }
     }
