@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace PELMEDEX.IceLib.UnifiedMessaging
 {
 	/// <summary>
-	/// COM byte-array backing for structured storage. Only ReadAt and WriteAt return an HRESULT;
-	/// the other methods throw on failure.
+	/// COM byte-array backing for structured storage. ReadAt and WriteAt return the count of bytes
+	/// read or written (pcbRead, pcbWritten); every method throws on a failing HRESULT.
 	/// </summary>
 	[ComImport]
 	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -13,7 +13,7 @@ namespace PELMEDEX.IceLib.UnifiedMessaging
 	internal interface ILockBytes
 	{
 		/// <summary>
-		/// The result is an HRESULT and must be checked; pv points to the caller's buffer of cb bytes, which the callee fills.
+		/// The result is the count of bytes read, which can be less than cb; pv points to the caller's buffer of cb bytes, which the callee fills.
 		/// </summary>
 		int ReadAt(long ulOffset, IntPtr pv, int cb);
 

@@ -203,7 +203,7 @@ namespace PELMEDEX.Tests.UnifiedMessaging
             object lockBytes = Marshal.GetObjectForIUnknown(native);
             try
             {
-                ((ILockBytes)lockBytes).ReadAt(0, buffer, 16);
+                Assert.Equal(16, ((ILockBytes)lockBytes).ReadAt(0, buffer, 16)); // the count read, not an HRESULT
                 var read = new byte[16];
                 Marshal.Copy(buffer, read, 0, 16);
                 Assert.Equal("compound file he", Encoding.ASCII.GetString(read));
