@@ -2366,11 +2366,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                     int order = updateReportMasterParameters.Sequence;
                     // A negative sequence asks for the report to go at the end of its category.
                     // The new value is the highest cached sequence in that category plus one, so a
-                    // category whose last report is 4 gives 5. The value is computed from
-                    // _ReportCache only, not from the server.
+                    // category whose last report is 4 gives 5, and one with no cached reports 1.
+                    // The value is computed from _ReportCache only, not from the server.
                     if (order < 0)
                     {
-                        order = _ReportCache.Values.Where(r => r.CategoryId.Equals(updateReportMasterParameters.CategoryId)).Max(r => r.Sequence) + 1;
+                        order = _ReportCache.Values.Where(r => r.CategoryId.Equals(updateReportMasterParameters.CategoryId)).Select(r => r.Sequence).DefaultIfEmpty(0).Max() + 1;
                     }
                     orderParameter.Value = order.ToString();
                     transactionData.Parameters.Add(orderParameter);

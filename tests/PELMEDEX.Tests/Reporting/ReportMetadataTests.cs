@@ -78,6 +78,15 @@ namespace PELMEDEX.Tests.Reporting
                 results.Commit();
                 Assert.Equal("Calls by campaign", Listed(reports).Single(r => r.Name.Value == "Campaign Results").Description.Value);
 
+                // A report moved to the end (a negative sequence) of a category that has no reports yet becomes its first.
+                var queues = Listed(categories).Single(c => c.Name.Value == "Queue Statistics");
+                results = Listed(reports).Single(r => r.Name.Value == "Campaign Results");
+                results.PrepareForEdit();
+                results.CategoryId.Value = queues.ConfigurationId.Id;
+                results.Sequence.Value = -1;
+                results.Commit();
+                Assert.Equal(1, Listed(reports).Single(r => r.Name.Value == "Campaign Results").Sequence.Value);
+
                 campaigns.PrepareForEdit();
                 campaigns.Description.Value = "Outbound campaigns";
                 campaigns.Commit();
