@@ -2432,8 +2432,8 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                     lastModifiedDate = Utilities.ExtractDateTime(transactionData, 0, 37, 3, String.Empty, _TransactionClient, TraceTopics.Reporting);
                                 }
 
-                                // The cached object keeps updateReportMasterParameters.Sequence as
-                                // passed, not the value computed into order above.
+                                // The cached object keeps the sequence written, the value computed
+                                // into order above.
                                 var reportMaster = new ReportMaster(
                                     updateReportMasterParameters.Id,
                                     updateReportMasterParameters.CategoryId,
@@ -2468,7 +2468,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                     updateReportMasterParameters.AllowParameterEdit,
                                     updateReportMasterParameters.AllowCount,
                                     updateReportMasterParameters.RequireAcl,
-                                    updateReportMasterParameters.Sequence,
+                                    order,
                                     updateReportMasterParameters.Notes,
                                     updateReportMasterParameters.IsReleased,
                                     updateReportMasterParameters.Version,

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using PELMEDEX.IceLib.Configuration;
 using PELMEDEX.IceLib.Configuration.Reporting;
+using PELMEDEX.IceLib.Reporting.Metadata;
 using PELMEDEX.Tests.Session;
 using Xunit;
 
@@ -78,13 +79,14 @@ namespace PELMEDEX.Tests.Reporting
                 results.Commit();
                 Assert.Equal("Calls by campaign", Listed(reports).Single(r => r.Name.Value == "Campaign Results").Description.Value);
 
-                // A report moved to the end (a negative sequence) of a category that has no reports yet becomes its first.
+                // A report moved to the end (a negative sequence) of a category that has no reports yet becomes its first, in the cached listing too.
                 var queues = Listed(categories).Single(c => c.Name.Value == "Queue Statistics");
                 results = Listed(reports).Single(r => r.Name.Value == "Campaign Results");
                 results.PrepareForEdit();
                 results.CategoryId.Value = queues.ConfigurationId.Id;
                 results.Sequence.Value = -1;
                 results.Commit();
+                Assert.Equal(1, ReportManager.GetInstance(session).GetReportMasters().Single(m => m.Name == "Campaign Results").Sequence);
                 Assert.Equal(1, Listed(reports).Single(r => r.Name.Value == "Campaign Results").Sequence.Value);
 
                 campaigns.PrepareForEdit();
