@@ -30,6 +30,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
         private readonly Dictionary<Guid, ReportMaster> _ReportCache;
 
         /// <summary>
+        /// True once the cache has been filled from the server.
+        /// </summary>
+        private bool _ReportCacheLoaded;
+
+        /// <summary>
         /// The asynchronous task tracker.
         /// </summary>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Code speed is more important than the metric.")]
@@ -164,9 +169,10 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 try
                 {
                     // The cache is served only when the caller did not ask for a refresh and it
-                    // already holds at least one report. An empty cache always goes to the server,
-                    // even with refreshCache false.
-                    if (!refreshCache && _ReportCache.Any())
+                    // has been filled from the server and holds at least one report. An empty
+                    // cache, or one that holds only reports added or updated before it was ever
+                    // filled, always goes to the server, even with refreshCache false.
+                    if (!refreshCache && _ReportCacheLoaded && _ReportCache.Any())
                     {
                         //revert to using linq to sort
                         return new ReadOnlyCollection<ReportMaster>(_ReportCache.Values.OrderBy(r => r.Sequence).ToList());
@@ -228,6 +234,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                         lock (_ReportCache)
                         {
                             _ReportCache.Clear();
+                            _ReportCacheLoaded = false;
                             // Column names are lowered before any row is read, so the field
                             // constants used in BuildReportObject are matched against lowercase
                             // names.
@@ -249,6 +256,7 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                                     _ReportCache.Add(report.Id, report);
                                 }
                             }
+                            _ReportCacheLoaded = true;
                         }
                         // The result is ordered by Sequence. An empty listing gives an empty
                         // collection, not null.

@@ -89,6 +89,19 @@ namespace PELMEDEX.Tests.Reporting
                 Assert.Equal(1, ReportManager.GetInstance(session).GetReportMasters().Single(m => m.Name == "Campaign Results").Sequence);
                 Assert.Equal(1, Listed(reports).Single(r => r.Name.Value == "Campaign Results").Sequence.Value);
 
+                // A session that never listed the reports lists all of them after it updates one.
+                using (var other = _Fixture.Connect("bob", "bob-secret"))
+                {
+                    var r = ReportManager.GetInstance(session).GetReportMasters().Single(m => m.Name == "Campaign Results");
+                    ReportManager.GetInstance(other).UpdateReportMaster(new UpdateReportMasterParameters(r.Id, r.CategoryId, r.DSKey, r.Name, r.NameResource,
+                        r.Description, r.DescriptionResource, r.SubTitle, r.SubTitleResource, r.FriendlyKey, r.LinkedReportFriendlyKey, r.AssemblyName,
+                        r.ClassName, r.ReportXml, r.LogoFile, r.Orientation, r.MaxRows, r.LastRunDateTimeUtc, r.LastRunUserId, r.RunCount, r.IsLocked,
+                        r.IsVisible, r.ICDataSource, r.StoredProcedure, r.StoredProcedureCount, r.StoredProcedureSample, r.ReportType, r.License,
+                        r.ParameterPageHelpId, r.ReportPageHelpId, r.AllowParameterEdit, r.AllowCount, r.RequireAcl, r.Sequence, "Checked", r.IsReleased,
+                        r.Version + 1, r.TimeoutPeriod, r.FileName));
+                    Assert.Equal(new[] { "Agent Summary", "Campaign Results" }, ReportManager.GetInstance(other).GetReportMasters().Select(m => m.Name).OrderBy(n => n));
+                }
+
                 campaigns.PrepareForEdit();
                 campaigns.Description.Value = "Outbound campaigns";
                 campaigns.Commit();
