@@ -404,11 +404,15 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
                 // at that point.
                 var returnValue = asyncState.ReportsCollectionReturn;
                 // In the shallow variant, this completion step still fills the child lists, so the
-                // asynchronous shallow call returns populated reports.
-                PrePopulateLists(asyncState.RefreshReportCache);
-                foreach (var reportMaster in returnValue)
+                // asynchronous shallow call returns populated reports. A background step that
+                // failed or was cancelled left no reports, and the callback gets its error.
+                if (returnValue != null)
                 {
-                    PopulateLists(reportMaster);
+                    PrePopulateLists(asyncState.RefreshReportCache);
+                    foreach (var reportMaster in returnValue)
+                    {
+                        PopulateLists(reportMaster);
+                    }
                 }
 
                 var eventArgs = new GetReportMastersCompletedEventArgs(returnValue, asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
@@ -528,10 +532,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 var returnValue = asyncState.ReportsCollectionReturn;
-                PrePopulateLists(asyncState.RefreshReportCache);
-                foreach (var reportMaster in returnValue)
+                if (returnValue != null)
                 {
-                    PopulateLists(reportMaster);
+                    PrePopulateLists(asyncState.RefreshReportCache);
+                    foreach (var reportMaster in returnValue)
+                    {
+                        PopulateLists(reportMaster);
+                    }
                 }
 
                 var eventArgs = new GetReportMastersCompletedEventArgs(returnValue, asyncState.Exception, asyncState.Cancelled, asyncState.UserState);

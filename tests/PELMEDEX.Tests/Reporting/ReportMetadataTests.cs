@@ -111,6 +111,15 @@ namespace PELMEDEX.Tests.Reporting
                 Listed(categories).Single(c => c.Name.Value == "Campaigns").Delete();
                 Assert.Equal(new[] { "Agent Performance", "Queue Statistics" }, Listed(categories).Select(c => c.Name.Value));
                 Assert.Equal("Agent Summary", Listed(reports).Single().Name.Value);
+
+                // A listing that can't reach the server raises its callback with the failure.
+                session.Disconnect();
+                GetReportMastersCompletedEventArgs listed = null, shallow = null;
+                ReportManager.GetInstance(session).GetReportMastersAsync(true, (s, e) => listed = e, null);
+                ReportManager.GetInstance(session).GetReportMastersShallowAsync(true, (s, e) => shallow = e, null);
+                Assert.True(StandInFixture.WaitFor(() => listed != null && shallow != null));
+                Assert.NotNull(listed.Error);
+                Assert.NotNull(shallow.Error);
             }
         }
 
