@@ -1913,10 +1913,13 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             {
                 var returnValue = asyncState.ReportsCollectionReturn;
 
-                PrePopulateLists(asyncState.GetReportMastersByCategoryIdParameters.RefreshCache);
-                foreach (var reportMaster in returnValue)
+                if (returnValue != null)
                 {
-                    PopulateLists(reportMaster);
+                    PrePopulateLists(asyncState.GetReportMastersByCategoryIdParameters.RefreshCache);
+                    foreach (var reportMaster in returnValue)
+                    {
+                        PopulateLists(reportMaster);
+                    }
                 }
                 var eventArgs = new GetReportMastersByCategoryIdCompletedEventArgs(returnValue, asyncState.Exception, asyncState.Cancelled, asyncState.UserState);
 

@@ -120,6 +120,10 @@ namespace PELMEDEX.Tests.Reporting
                 Assert.True(StandInFixture.WaitFor(() => listed != null && shallow != null));
                 Assert.NotNull(listed.Error);
                 Assert.NotNull(shallow.Error);
+                GetReportMastersByCategoryIdCompletedEventArgs inCategory = null;
+                ReportManager.GetInstance(session).GetReportMastersByCategoryIdAsync(new GetReportMastersByCategoryIdParameters(new Guid(queues.ConfigurationId.Id), true), (s, e) => inCategory = e, null);
+                Assert.True(StandInFixture.WaitFor(() => inCategory != null));
+                Assert.NotNull(inCategory.Error);
             }
         }
 
