@@ -1684,11 +1684,11 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 var reportMaster = asyncState.ReportReturn;
-                // When the background lookup failed, ReportReturn stays null and only the refresh
-                // step runs before the callback.
-                PrePopulateLists(asyncState.GetReportMasterByFriendlyKeyParameters.RefreshCache);
+                // When the background lookup failed, ReportReturn stays null and the callback gets
+                // its error without the refresh step.
                 if (reportMaster != null)
                 {
+                    PrePopulateLists(asyncState.GetReportMasterByFriendlyKeyParameters.RefreshCache);
                     PopulateLists(reportMaster);
                 }
 
@@ -1801,9 +1801,9 @@ namespace PELMEDEX.IceLib.Reporting.Metadata
             using (TraceContext.IceLibTaskId.create(asyncState.TaskId))
             {
                 var reportMaster = asyncState.ReportReturn;
-                PrePopulateLists(asyncState.GetReportMasterByIdParameters.RefreshCache);
                 if (reportMaster != null)
                 {
+                    PrePopulateLists(asyncState.GetReportMasterByIdParameters.RefreshCache);
                     PopulateLists(reportMaster);
                 }
 

@@ -124,6 +124,14 @@ namespace PELMEDEX.Tests.Reporting
                 ReportManager.GetInstance(session).GetReportMastersByCategoryIdAsync(new GetReportMastersByCategoryIdParameters(new Guid(queues.ConfigurationId.Id), true), (s, e) => inCategory = e, null);
                 Assert.True(StandInFixture.WaitFor(() => inCategory != null));
                 Assert.NotNull(inCategory.Error);
+                GetReportMasterByIdCompletedEventArgs byId = null;
+                ReportManager.GetInstance(session).GetReportMasterByIdAsync(new GetReportMasterByIdParameters(new Guid(AgentSummary), true), (s, e) => byId = e, null);
+                Assert.True(StandInFixture.WaitFor(() => byId != null));
+                Assert.NotNull(byId.Error);
+                GetReportMasterByFriendlyKeyCompletedEventArgs byKey = null;
+                ReportManager.GetInstance(session).GetReportMasterByFriendlyKeyAsync(new GetReportMasterByFriendlyKeyParameters(Guid.Empty, "agent-summary", true), (s, e) => byKey = e, null);
+                Assert.True(StandInFixture.WaitFor(() => byKey != null));
+                Assert.NotNull(byKey.Error);
             }
         }
 
