@@ -84,8 +84,8 @@ namespace PELMEDEX.Collections
 		{
 			get
 			{
-				// Only a value whose runtime type is exactly TValue is used. A value of a derived
-				// type yields default and leaves the order unchanged.
+				// A value of TValue or of a type derived from it is used; a null value yields default
+				// and leaves the order unchanged.
 				var linkForObject = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
 				LinkedListNode<TValue> first = _MruEntries.First;
 				if (linkForObject != null)
@@ -238,7 +238,7 @@ namespace PELMEDEX.Collections
 
 		private bool IsTValueType(object objectValue)
 		{
-			return objectValue != null && objectValue.GetType() == typeof(TValue);
+			return objectValue is TValue;
 		}
 
 		private LinkedListNode<TValue> AddInternal(TKey key, TValue value)

@@ -165,6 +165,14 @@ namespace PELMEDEX.Tests.Common
             Assert.Equal("A3,B", changed.ToString());
             changed.Remove("a");
             Assert.Equal("B", changed.ToString());
+
+            var objects = new MostRecentlyUsed<string, object>(2);
+            objects.Add("a", "A");
+            objects.Add("b", "B");
+            objects.Add("c", "C");
+            Assert.Equal(new[] { "b", "c" }, objects.Keys.OrderBy(k => k).ToArray());
+            objects.Remove("b");
+            Assert.Equal(new[] { "c" }, objects.Keys.ToArray());
         }
 
         [Fact]
