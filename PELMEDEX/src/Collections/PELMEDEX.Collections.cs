@@ -30,14 +30,14 @@ namespace PELMEDEX.Collections
 		private event EventHandler<PurgedFromCacheEventArgs> purgeFromCacheEvent;
 
 		/// <summary>
-		/// Maps each key to the value stored in its list node; together with _LinkToKey this gives
-		/// lookups in both directions.
+		/// Maps each key to its list node; together with _LinkToKey, which maps the node back to the
+		/// key, this gives lookups in both directions.
 		/// </summary>
 		private readonly HybridDictionary _KeyToLink = new HybridDictionary();
 		private readonly HybridDictionary _LinkToKey = new HybridDictionary();
 		/// <summary>
-		/// Front is the most recently used value and the tail is the next to be evicted. Nodes are
-		/// located by value, so duplicate values across keys share a single match.
+		/// Front is the most recently used value and the tail is the next to be evicted. Each key
+		/// has its own node, so keys with equal values keep their own places.
 		/// </summary>
 		private readonly LinkedList<TValue> _MruEntries = new LinkedList<TValue>();
 		#endregion
@@ -84,15 +84,10 @@ namespace PELMEDEX.Collections
 		{
 			get
 			{
-				// A value of TValue or of a type derived from it is used; a null value yields default
-				// and leaves the order unchanged.
-				var linkForObject = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
+				LinkedListNode<TValue> node = _KeyToLink[key] as LinkedListNode<TValue>;
 				LinkedListNode<TValue> first = _MruEntries.First;
-				if (linkForObject != null)
+				if (node != null)
 				{
-					// Find compares by value and is linear in the list length, so each read costs
-					// O(n).
-					LinkedListNode<TValue> node = _MruEntries.Find(linkForObject);
 					// if the object exists, and the object isn't at the front of the list
 					if (node != null && first != null && (first != node))
 					{
@@ -117,23 +112,17 @@ namespace PELMEDEX.Collections
 
 				// When the key exists, the value is replaced and the entry moves to the front,
 				// unless it is already first.
-				var linkForObject = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
 				LinkedListNode<TValue> first = _MruEntries.First;
-				LinkedListNode<TValue> node = _MruEntries.Find(linkForObject);
+				LinkedListNode<TValue> node = _KeyToLink[key] as LinkedListNode<TValue>;
 				// if the object exists; it moves only if it isn't at the front of the list
-				if (linkForObject != null && node != null)
+				if (node != null)
 				{
-					// grr.  this is ARGLY
-					_LinkToKey.Remove(linkForObject);
-					linkForObject = value;
 					node.Value = value;
 					if (first != node)
 					{
 						_MruEntries.Remove(node);
 						_MruEntries.AddBefore(first, node);
 					}
-					_KeyToLink[key] = linkForObject;
-					_LinkToKey[linkForObject] = key;
 				}
 
 				// Call the base method for storage
@@ -196,10 +185,9 @@ namespace PELMEDEX.Collections
 			if (containsKey)
 			{
 				//  Take care of refreshing the position if it already is in the cache...
-				var linkValue = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
-				if (linkValue != null)
+				LinkedListNode<TValue> found = _KeyToLink[key] as LinkedListNode<TValue>;
+				if (found != null)
 				{
-					LinkedListNode<TValue> found = _MruEntries.Find(linkValue);
 					LinkedListNode<TValue> first = _MruEntries.First;
 					if (found != null && first != null && (found != first))
 					{
@@ -213,14 +201,11 @@ namespace PELMEDEX.Collections
 
 		public void Remove(TKey key)
 		{
-			// A key that is absent or holds a null value reads as default, and then nothing is
-			// removed.
-			var linkValue = IsTValueType(_KeyToLink[key]) ? (TValue)_KeyToLink[key] : default(TValue);
+			// A key that is absent has no node, and then nothing is removed.
+			var linkValue = _KeyToLink[key] as LinkedListNode<TValue>;
 
 			if (linkValue != null)
 			{
-				// This removes the first node holding an equal value, which may not be the node
-				// created for this key when values repeat.
 				_MruEntries.Remove(linkValue);
 				_KeyToLink.Remove(key);
 				_LinkToKey.Remove(linkValue);
@@ -236,19 +221,14 @@ namespace PELMEDEX.Collections
 
 		#region Private Methods
 
-		private bool IsTValueType(object objectValue)
-		{
-			return objectValue is TValue;
-		}
-
 		private LinkedListNode<TValue> AddInternal(TKey key, TValue value)
 		{
 			_MruEntries.AddFirst(new LinkedListNode<TValue>(value));
 			LinkedListNode<TValue> link = _MruEntries.First;
 
-			// Reverse lookup links. key->value and value->key
-			_KeyToLink[key] = link.Value;
-			_LinkToKey[link.Value] = key;
+			// Reverse lookup links. key->node and node->key
+			_KeyToLink[key] = link;
+			_LinkToKey[link] = key;
 			return link;
 		}
 
@@ -265,7 +245,7 @@ namespace PELMEDEX.Collections
 				LinkedListNode<TValue> node = _MruEntries.Last;
 				if (node != null)
 				{
-					var oldValue = _LinkToKey[node.Value];
+					var oldValue = _LinkToKey[node];
 
 					if (purgeFromCacheEvent != null && purgeFromCacheEvent.GetInvocationList().Length > 0)
 						purgeFromCacheEvent(this, new PurgedFromCacheEventArgs(oldValue, node.Value));

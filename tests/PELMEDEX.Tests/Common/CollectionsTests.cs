@@ -173,6 +173,18 @@ namespace PELMEDEX.Tests.Common
             Assert.Equal(new[] { "b", "c" }, objects.Keys.OrderBy(k => k).ToArray());
             objects.Remove("b");
             Assert.Equal(new[] { "c" }, objects.Keys.ToArray());
+
+            var equal = new MostRecentlyUsed<string, string>(2);
+            object evicted = null;
+            equal.OnPurgeFromCache += (s, e) => evicted = e.Key;
+            equal.Add("a", "X");
+            equal.Add("b", "Y");
+            equal.Add("c", "X");
+            Assert.Equal("a", evicted);
+            Assert.Equal(new[] { "b", "c" }, equal.Keys.OrderBy(k => k).ToArray());
+            equal.Add("d", "Z");
+            Assert.Equal("b", evicted);
+            Assert.Equal(new[] { "c", "d" }, equal.Keys.OrderBy(k => k).ToArray());
         }
 
         [Fact]
