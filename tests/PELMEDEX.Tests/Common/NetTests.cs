@@ -44,6 +44,17 @@ namespace PELMEDEX.Tests.Common
 
                 Assert.Equal(IPAddress.Loopback, responses.Single().IPAddress);
                 Assert.Equal("net.tcp://here:1", responses.Single().EndpointProperties["endpoint"]);
+
+                var probe = new System.Net.Sockets.UdpClient(0);
+                var other = new ServiceData { ServiceGuid = Guid.NewGuid(), Address = "127.0.0.1", Port = ((IPEndPoint)probe.Client.LocalEndPoint).Port };
+                probe.Close();
+                using (var second = new ServicePublisher(other))
+                {
+                    second.PublishServiceEndpoint(new Hashtable { { "endpoint", "net.tcp://there:2" } });
+
+                    Assert.Equal("net.tcp://here:1", ServiceLocator.LocateService("loopbackService", 500).Single().EndpointProperties["endpoint"]);
+                    Assert.Equal("net.tcp://there:2", ServiceLocator.LocateService(other, 500).Single().EndpointProperties["endpoint"]);
+                }
             }
         }
 

@@ -44,13 +44,16 @@ namespace PELMEDEX.Net.Rendezvous {
 
 		UdpClient listener;
 		byte[] response;
+		ServiceData service;
 
         public ServicePublisher(string serviceName) {
             ServicePublisher.m_CurrentService = null;
-            ServicePublisher.m_CurrentService = RendezvousSettings.Services.Get(serviceName);
+            this.service = RendezvousSettings.Services.Get(serviceName);
+            ServicePublisher.m_CurrentService = this.service;
         }
 
         public ServicePublisher(ServiceData serviceData) {
+            this.service = serviceData;
             ServicePublisher.m_CurrentService = serviceData;
         }
 
@@ -58,13 +61,13 @@ namespace PELMEDEX.Net.Rendezvous {
 			BinaryFormatter bf = new BinaryFormatter();
 			MemoryStream ms = new MemoryStream();
 			// Remote client can check guid on connection response packets.
-			ms.Write(m_CurrentService.ServiceGuid.ToByteArray(), 0, 16);
+			ms.Write(this.service.ServiceGuid.ToByteArray(), 0, 16);
 			bf.Serialize(ms, endpointProps);
 			this.response = ms.ToArray();
 
 			// Need to create a new socket, since this could be a re-publish.
 			if (this.listener == null) {
-				this.listener = new UdpClient(m_CurrentService.Port);
+				this.listener = new UdpClient(this.service.Port);
 			}
             ListenForRequests();
 		}
@@ -72,16 +75,16 @@ namespace PELMEDEX.Net.Rendezvous {
         private void ListenForRequests(){
 
             // A loopback address (a publisher found on this machine only) joins no group.
-            if (!IPAddress.IsLoopback(IPAddress.Parse(m_CurrentService.Address)))
-                listener.JoinMulticastGroup(IPAddress.Parse(m_CurrentService.Address), m_CurrentService.RouterHops);
+            if (!IPAddress.IsLoopback(IPAddress.Parse(this.service.Address)))
+                listener.JoinMulticastGroup(IPAddress.Parse(this.service.Address), this.service.RouterHops);
             Thread t = new Thread(new ThreadStart(ThreadProc));
 			t.Start();
         }
 
 		public void Stop() {
 			if (this.listener != null) {
-				if (!IPAddress.IsLoopback(IPAddress.Parse(m_CurrentService.Address)))
-					listener.DropMulticastGroup(IPAddress.Parse(m_CurrentService.Address));
+				if (!IPAddress.IsLoopback(IPAddress.Parse(this.service.Address)))
+					listener.DropMulticastGroup(IPAddress.Parse(this.service.Address));
 				this.listener.Close();
 				this.listener = null;
 			}
@@ -101,7 +104,7 @@ namespace PELMEDEX.Net.Rendezvous {
 						byte[] gBytes = new byte[16];
 						Array.Copy(request, gBytes, 16);
 						Guid g = new Guid(gBytes);
-						if (g == m_CurrentService.ServiceGuid) {
+						if (g == this.service.ServiceGuid) {
 							this.listener.Send(this.response, this.response.Length, remote);
 						}
 					} catch (SocketException) {
