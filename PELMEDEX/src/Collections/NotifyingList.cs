@@ -280,21 +280,14 @@ namespace PELMEDEX.Collections
 		public new void RemoveRange(int index, int count)
 		{
 			var list = new List<T>();
-			// Removed fires here with an empty array. Each item is then reported again by Remove.
-			this.OnRemoved(list.ToArray());
 
             for (int i = 0; i < count; i++)
             {
-                // All items are captured before any removal, so the shifting indices do not skip
-                // entries.
+                // The items are captured before the removal, so that Removed can report them.
                 list.Add(this[index + i]);
 			}
-            foreach (var item in list)
-            {
-                // Removes by value, so the first equal item goes, not necessarily the one at that
-                // index.
-                Remove(item);
-            }
+            base.RemoveRange(index, count);
+			this.OnRemoved(list.ToArray());
 		}
 		#endregion
 

@@ -54,6 +54,12 @@ namespace PELMEDEX.Tests.Common
             list.Remove("b");
             Assert.Equal(new[] { "+a,b", "a>c", "-b" }, log);
 
+            list.AddRange(new[] { "d", "c" });
+            log.Clear();
+            list.RemoveRange(2, 1);
+            Assert.Equal(new[] { "-c" }, log);
+            Assert.Equal(new[] { "c", "d" }, list);
+
 #pragma warning disable 618
             IBindingList binding = new NotifyingBindingList<Version> { new Version(2, 0), new Version(1, 5) };
 #pragma warning restore 618
