@@ -243,13 +243,8 @@ namespace PELMEDEX.Collections
 			if (Contains(o)) 
 			{
 				base.Remove(o);
-				// Removed fires only when no equal item is left, so removing one of two duplicates
-				// raises no event.
-				if (!Contains(o)) 
-				{
-					removed = true;
-					this.OnRemoved(new T[] { o });
-				}
+				removed = true;
+				this.OnRemoved(new T[] { o });
 			}
 			return removed;
 		}

@@ -59,6 +59,11 @@ namespace PELMEDEX.Tests.Common
             list.RemoveRange(2, 1);
             Assert.Equal(new[] { "-c" }, log);
             Assert.Equal(new[] { "c", "d" }, list);
+            list.Add("d");
+            log.Clear();
+            Assert.True(list.Remove("d"));
+            Assert.Equal(new[] { "-d" }, log);
+            Assert.Equal(new[] { "c", "d" }, list);
 
 #pragma warning disable 618
             IBindingList binding = new NotifyingBindingList<Version> { new Version(2, 0), new Version(1, 5) };
