@@ -117,9 +117,6 @@ namespace PELMEDEX.Collections
 		void ICollection<T>.CopyTo(T[] array, int arrayIndex)
 		{
 			CopyTo(array, arrayIndex);
-			// CopyTo reports the whole target array as added, even though the list itself does not
-			// change.
-			OnAdded(array);
 		}
 
 		#endregion

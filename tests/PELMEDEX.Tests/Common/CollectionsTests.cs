@@ -64,6 +64,9 @@ namespace PELMEDEX.Tests.Common
             Assert.True(list.Remove("d"));
             Assert.Equal(new[] { "-d" }, log);
             Assert.Equal(new[] { "c", "d" }, list);
+            log.Clear();
+            Assert.Equal(new[] { "c", "d" }, new List<string>(list));
+            Assert.Empty(log);
 
 #pragma warning disable 618
             IBindingList binding = new NotifyingBindingList<Version> { new Version(2, 0), new Version(1, 5) };
