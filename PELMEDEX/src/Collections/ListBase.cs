@@ -1353,15 +1353,10 @@ namespace PELMEDEX.Collections
         public bool Remove(T o)
         {
             bool removed = false;
-            // Contains is called before and after, so the list is scanned up to three times.
             if (this.Contains(o))
             {
                 base.Remove(o);
-                // When duplicates exist, only one copy is removed and the method returns false.
-                if (!this.Contains(o))
-                {
-                    removed = true;
-                }
+                removed = true;
             }
             return removed;
         }

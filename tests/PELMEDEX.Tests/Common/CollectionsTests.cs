@@ -68,6 +68,14 @@ namespace PELMEDEX.Tests.Common
             Assert.Equal(new[] { "c", "d" }, new List<string>(list));
             Assert.Empty(log);
 
+            var smith = new Person("Smith", 40);
+            var people = new People();
+            people.Add(smith);
+            people.Add(new Person("Jones", 20));
+            people.Add(smith);
+            Assert.True(people.Remove(smith));
+            Assert.Equal("Jones,Smith", string.Join(",", people));
+
 #pragma warning disable 618
             IBindingList binding = new NotifyingBindingList<Version> { new Version(2, 0), new Version(1, 5) };
 #pragma warning restore 618
