@@ -1398,9 +1398,9 @@ namespace PELMEDEX.Collections
             }
             foreach (T item in o)
             {
-                // Removal is by value, so a duplicate found earlier in the list may be removed
-                // instead of the one at that position.
-                Remove(item);
+                // The gathered items sit together from the first position in range, and each
+                // removal moves the next one there.
+                base.RemoveAt(Math.Max(index, 0));
             }
         }
 

@@ -75,6 +75,9 @@ namespace PELMEDEX.Tests.Common
             people.Add(smith);
             Assert.True(people.Remove(smith));
             Assert.Equal("Jones,Smith", string.Join(",", people));
+            people.Insert(0, smith);
+            people.RemoveRange(2, 1);
+            Assert.Equal("Smith,Jones", string.Join(",", people));
 
 #pragma warning disable 618
             IBindingList binding = new NotifyingBindingList<Version> { new Version(2, 0), new Version(1, 5) };
