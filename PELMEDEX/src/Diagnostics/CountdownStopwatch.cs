@@ -197,6 +197,10 @@ namespace PELMEDEX.Diagnostics
             var dueTime = _Timeout < TimeSpan.Zero ? _Timeout : Remaining;
             if (_Timeout >= TimeSpan.Zero && dueTime < TimeSpan.Zero)
             { dueTime = TimeSpan.Zero; }
+            // The timer drops a due time's fraction of a millisecond, so it is rounded up; else the
+            // callback ran before IsExpired turned true.
+            if (_Timeout >= TimeSpan.Zero)
+            { dueTime = TimeSpan.FromMilliseconds(Math.Ceiling(dueTime.TotalMilliseconds)); }
 
             _Timer.Change(dueTime, _Infinite);
         }

@@ -48,12 +48,20 @@ namespace PELMEDEX.Tests.Common
         public void CountdownStopwatchExpiresAndCallsBack()
         {
             var fired = new ManualResetEventSlim();
-            var watch = new CountdownStopwatch(s => fired.Set(), null, 50);
+            CountdownStopwatch watch = null;
+            bool expiredInCallback = false;
+            watch = new CountdownStopwatch(s => { expiredInCallback = watch.IsExpired; fired.Set(); }, null, 50);
 
             Assert.False(watch.IsExpired);
             Assert.True(fired.Wait(5000));
+            Assert.True(expiredInCallback);
             Assert.True(watch.IsExpired);
             Assert.True(watch.Remaining <= TimeSpan.Zero);
+            // A restart counts down again; the callback runs once the new countdown has expired.
+            fired.Reset();
+            watch.Restart();
+            Assert.True(fired.Wait(5000));
+            Assert.True(expiredInCallback);
             Assert.True(new CountdownStopwatch(TimeSpan.FromHours(1), true).IsExpired);
         }
 
