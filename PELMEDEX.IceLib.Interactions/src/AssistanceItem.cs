@@ -853,6 +853,22 @@ namespace PELMEDEX.IceLib.Interactions
         }
 
         /// <summary>
+        /// Whether the messages list holds one with the same TimeAdded and text (ignoring case).
+        /// </summary>
+        internal bool HasMessage(AssistanceMessage message)
+        {
+            return Messages.FirstOrDefault(m => m.TimeAdded == message.TimeAdded && String.Compare(m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase) == 0) != null;
+        }
+
+        /// <summary>
+        /// Whether the participants list holds one with the same user id (ignoring case) and action.
+        /// </summary>
+        internal bool HasParticipant(AssistanceParticipant participant)
+        {
+            return Participants.FirstOrDefault(p => String.Compare(p.UserId, participant.UserId, StringComparison.InvariantCultureIgnoreCase) == 0 && p.Action == participant.Action) != null;
+        }
+
+        /// <summary>
         /// Adds a participant to the participants list.
         /// </summary>
         internal void AddParticipant(AssistanceParticipant participant)

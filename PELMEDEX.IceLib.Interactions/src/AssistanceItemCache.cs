@@ -137,7 +137,7 @@ namespace PELMEDEX.IceLib.Interactions
                         // Copy participants. Create a new instance of them so the events are not raised on the original object.
                         // As with the server's list below, one with the same user id (ignoring case)
                         // and action that the new watcher already has (an item of a list) is skipped.
-                        foreach( AssistanceParticipant participant in copy.Participants.Where( copied => objectToWatch.Participants.FirstOrDefault( p => String.Compare( p.UserId, copied.UserId, StringComparison.InvariantCultureIgnoreCase ) == 0 && p.Action == copied.Action ) == null ).ToList() )
+                        foreach( AssistanceParticipant participant in copy.Participants.Where( copied => !objectToWatch.HasParticipant( copied ) ).ToList() )
                         {
                             // New participant instances are made so that a later change to one
                             // watcher's participant is not seen on another watcher.
@@ -149,7 +149,7 @@ namespace PELMEDEX.IceLib.Interactions
                         {
                             // Make sure the message doesn't already exist: as with the server's
                             // history below, one with the same TimeAdded and text (ignoring case).
-                            if( objectToWatch.Messages.FirstOrDefault( m => m.TimeAdded == message.TimeAdded && String.Compare( m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase ) == 0 ) == null )
+                            if( !objectToWatch.HasMessage( message ) )
                             {
                                 // Messages are shared by reference.
                                 objectToWatch.AddMessage( message );
@@ -195,7 +195,7 @@ namespace PELMEDEX.IceLib.Interactions
                     // A server participant is skipped if a participant with the same user id
                     // (compared ignoring case) and the same action is already present. The same
                     // user with a different action is added as a new entry.
-                    foreach (AssistanceParticipant assistanceParticipant in participants.Where( assistanceParticipant => objectToWatch.Participants.FirstOrDefault( p => String.Compare( p.UserId, assistanceParticipant.UserId, StringComparison.InvariantCultureIgnoreCase ) == 0 && p.Action == assistanceParticipant.Action ) == null ) )
+                    foreach (AssistanceParticipant assistanceParticipant in participants.Where( assistanceParticipant => !objectToWatch.HasParticipant( assistanceParticipant ) ) )
                     {
                         objectToWatch.AddParticipant(assistanceParticipant);
                     }
@@ -206,7 +206,7 @@ namespace PELMEDEX.IceLib.Interactions
                     IEnumerable<AssistanceMessage> history = response.AssistanceRequestItem.History.Select(snippet => new { snippet = snippet, assistanceParticipant = objectToWatch.Participants.FirstOrDefault(participant => String.Compare(participant.UserId, snippet.UserName, StringComparison.OrdinalIgnoreCase) == 0 ) }).Select(a => new AssistanceMessage(a.snippet.Text, Conversions.ConvertToDateTime(a.snippet.Timestamp), a.assistanceParticipant));
                     // A history message is skipped when an existing message has the same TimeAdded
                     // and the same text, compared ignoring case.
-                    foreach (AssistanceMessage message in history.Where(message => objectToWatch.Messages.FirstOrDefault((m) => m.TimeAdded == message.TimeAdded && String.Compare(m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase) == 0) == null))
+                    foreach (AssistanceMessage message in history.Where(message => !objectToWatch.HasMessage(message)))
                     {
                         objectToWatch.AddMessage(message);
                     }

@@ -149,7 +149,7 @@ namespace PELMEDEX.IceLib.Interactions
                             //process history
                             foreach (AssistanceMessage message in assistanceRequestItem.History.Select(snippet => new { snippet, assistanceParticipant = item.Participants.FirstOrDefault(participant => string.Compare(participant.UserId, snippet.UserName, StringComparison.OrdinalIgnoreCase) == 0) })
                                 .Select(a => new AssistanceMessage(a.snippet.Text, Conversions.ConvertToDateTime(a.snippet.Timestamp), a.assistanceParticipant))
-                                    .Where(message => item.Messages.FirstOrDefault(m => m.TimeAdded == message.TimeAdded && string.Compare(m.Message, message.Message, StringComparison.InvariantCultureIgnoreCase) == 0) == null))
+                                    .Where(message => !item.HasMessage(message)))
                                 item.AddMessage(message);
 
                             // Added under the _AssistanceItems lock, as the event handlers use.
