@@ -86,16 +86,13 @@ namespace PELMEDEX.Collections
 			{
 				LinkedListNode<TValue> node = _KeyToLink[key] as LinkedListNode<TValue>;
 				LinkedListNode<TValue> first = _MruEntries.First;
-				if (node != null)
+				// if the object exists, and the object isn't at the front of the list
+				if (node != null && first != null && (first != node))
 				{
-					// if the object exists, and the object isn't at the front of the list
-					if (node != null && first != null && (first != node))
-					{
-						_MruEntries.Remove(node);
-						// Moving the node to the front marks this key as just used, so it is the
-						// last one to be evicted.
-						_MruEntries.AddBefore(first, node);
-					}
+					_MruEntries.Remove(node);
+					// Moving the node to the front marks this key as just used, so it is the
+					// last one to be evicted.
+					_MruEntries.AddBefore(first, node);
 				}
 
 				return base[key];
@@ -186,14 +183,11 @@ namespace PELMEDEX.Collections
 			{
 				//  Take care of refreshing the position if it already is in the cache...
 				LinkedListNode<TValue> found = _KeyToLink[key] as LinkedListNode<TValue>;
-				if (found != null)
+				LinkedListNode<TValue> first = _MruEntries.First;
+				if (found != null && first != null && (found != first))
 				{
-					LinkedListNode<TValue> first = _MruEntries.First;
-					if (found != null && first != null && (found != first))
-					{
-						_MruEntries.Remove(found);
-						_MruEntries.AddBefore(first, found);
-					}
+					_MruEntries.Remove(found);
+					_MruEntries.AddBefore(first, found);
 				}
 			}
 			return containsKey;
